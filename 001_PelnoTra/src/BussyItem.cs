@@ -1,0 +1,67 @@
+using Network.Messages;
+using UnityEngine;
+
+/// <summary>
+/// Slot for one offered trade item; its data comes from the UICustomDataHolder on this object, and
+/// UpdateData must be called after that data is set.
+/// </summary>
+public class BussyItem : MonoBehaviour
+{
+	private void Awake()
+	{
+		GameObject gameObject = base.transform.Find("Back").gameObject;
+		UIEventListener.Get(gameObject).onClick = OnTips;
+	}
+
+	public void UpdateData()
+	{
+		QueryTradeList queryTradeList = Common.UICustomDataHolder.Get(base.gameObject).data as QueryTradeList;
+		if (queryTradeList == null)
+		{
+			base.gameObject.SetActive(false);
+			return;
+		}
+		UISprite component = base.transform.Find("Icon").GetComponent<UISprite>();
+		UISprite component2 = base.transform.Find("Quality").GetComponent<UISprite>();
+		UILabel component3 = base.transform.Find("Num").GetComponent<UILabel>();
+		// Stack counts of 0 or 1 show no number, so only real stacks display a count.
+		component3.text = ((queryTradeList.m_pileCount <= 1) ? string.Empty : queryTradeList.m_pileCount.ToString());
+		UIResourPath.SetAllSprite(ResourceType.Public, component2, "Gridbak_" + queryTradeList.m_quality);
+		// IDs above 30000 are looked up as equipment, the rest as items; a missing record falls
+		// back to the default icon of that kind.
+		if (queryTradeList.m_itemID > 30000)
+		{
+			Database.Equipment equipment = Database.Equipment.Get((int)queryTradeList.m_itemID);
+			if (equipment != null)
+			{
+				UIResourPath.SetAllIcon(ResourceType.Equip, component, equipment.Icon);
+			}
+			else
+			{
+				UIResourPath.SetAllIcon(ResourceType.Equip, component, ItemSet.defaultEquipPic);
+			}
+		}
+		else
+		{
+			Database.Item item = Database.Item.Get((int)queryTradeList.m_itemID);
+			if (item != null)
+			{
+				UIResourPath.SetAllIcon(ResourceType.Item, component, item.iconPath);
+			}
+			else
+			{
+				UIResourPath.SetAllIcon(ResourceType.Item, component, ItemSet.defaultItemPic);
+			}
+		}
+	}
+
+	private void OnTips(GameObject go)
+	{
+		QueryTradeList queryTradeList = Common.UICustomDataHolder.Get(base.gameObject).data as QueryTradeList;
+		if (queryTradeList != null)
+		{
+			// Tips are anchored to the Back sprite, the same object whose click opens them.
+			Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(queryTradeList.m_itemUID, 100000000uL, base.transform.Find("Back").gameObject, null, null, true);
+		}
+	}
+}

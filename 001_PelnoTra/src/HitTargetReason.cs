@@ -1,0 +1,10 @@
+using Region;
+
+/// <summary>
+/// Skill is 0, so an unset field reads as a skill hit.
+/// </summary>
+public enum HitTargetReason
+{
+	Skill = 0,
+	Item,
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using Engine;
+using Engine.Utility;
+using GameLogic;
+using Common;
+using Network;
+using Network.Messages;
+using ResData;
+using Hotfix_LT.UI;
+
+/// <summary>
+/// m_sortTime is never set by the constructor and stays 0 until assigned elsewhere.
+/// </summary>
+public class MailInfoEx
+{
+    public int                m_sortTime;
+    public Network.Messages.MailInfo  m_mailInfo;
+    public MailInfoEx( Network.Messages.MailInfo mailInfo )
+    {
+        m_mailInfo = mailInfo;
+    }
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Locale;
+using Network;
+using Database;
+
+/// <summary>
+/// Crafting list of recipes whose product is equipment.
+/// </summary>
+public class MakeEquipsPanel : MakeResTemp
+{
+    protected override void InitItemList()
+    {
+        List<int> itemIdList = Database.ItemTinker.GetKeys();
+        Transform containerTrans = transform.FindChild("ItemList/Panel");
+        m_itemListParent = containerTrans.FindChild("List");
+        GameObject curItem = containerTrans.FindChild("List/Item").gameObject;
+        // The template row is hidden at scale zero and only cloned; its labels are set before each
+        // clone so the copy inherits them.
+        curItem.transform.localScale = Vector3.zero;
+
+        UILabel nameLabel = curItem.transform.FindChild("Name").GetComponent<UILabel>();
+        Transform canMakeTrans = curItem.transform.FindChild("CanMake");
+
+        List<int> noEnoughIds = null;
+        int num = 0;
+        if (itemIdList != null)
+        {
+            for (int i = 0; i < itemIdList.Count; i++)
+            {
+                ItemTinker info = ItemTinker.Get(itemIdList[i]);
+                // Only recipes for the player's class whose product id is above 30000 are listed;
+                // exactly 30000 is listed in neither panel.
+                if (info != null && ItemCheck.CheckEquipCareer(info.Occupation) && info.itemid > 30000)
+                {
+                    var equip = Database.Equipment.Get(info.itemid);
+                    nameLabel.text = equip != null ? equip.Name : string.Empty;
+                    // The "CanMake" mark shows when every material is on hand.
+                    if (ResourceMakeManager.GetNoEnoughMaterialId(info.NeedItem, out noEnoughIds))
+                    {
+                        canMakeTrans.localScale = Vector3.one;
+                    }
+                    else
+                    {
+                        canMakeTrans.localScale = Vector3.zero;
+                    }
+
+                    GameObject curObj = NGUITools.AddChild(m_itemListParent.gameObject, curItem) as GameObject;
+                    // The first listed recipe is shown in the detail view and preselected.
+                    if (num == 0)
+                    {
+                        UpdateDetail(info);
+                        if (curObj != null)
+                        {
+                            curObj.GetComponent<UIToggle>().SetValue(true);
+                        }
+                    }
+
+                    if (curObj != null)
+                    {
+                        curObj.name = info.id.ToString();
+                        // Rows are laid out 75 units apart downward: the third row sits at y =
+                        // -150.
+                        curObj.transform.localPosition = new Vector3(0, -75 * num, 0);
+                        num++;
+                        UIEventListener uiEvent = UIEventListener.Get(curObj);
+                        // The recipe rides on the listener so a click can pass it to UpdateDetail.
+                        uiEvent.parameter = info;
+                        uiEvent.onClick += UpdateDetail;
+                    }
+                }
+            }
+        }
+        containerTrans.GetComponent<UIScrollView>().ResetPosition();
+    }
+}

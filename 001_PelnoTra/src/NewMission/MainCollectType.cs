@@ -1,0 +1,13 @@
+namespace NewMission
+{
+    /// <summary>
+    /// 主线_收集物品
+    /// </summary>
+    public class MainCollectType : BaseCollectType
+    {
+        public MainCollectType(Mission miss) : base(miss)
+        {
+        }
+
+    }
+}

@@ -1,0 +1,13 @@
+using Common;
+using Protocol;
+using UnityEngine;
+
+/// <summary>
+/// Marks a skill as new; newMark starts at 1.
+/// </summary>
+public class SkillMark
+{
+	public int skillID;
+
+	public int newMark = 1;
+}

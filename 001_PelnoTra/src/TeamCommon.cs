@@ -1,0 +1,5 @@
+using UnityEngine;
+using Global;
+using Common;
+using Engine;
+using Engine.Utility;

@@ -1,0 +1,11 @@
+using Common;
+using CustomEnum;
+
+public class UIVariableSwitch
+{
+    /// <summary>
+    /// 显示技能掉血数值
+    /// </summary>
+    public static bool SkillHurtShow = false;
+
+}

@@ -1,0 +1,20 @@
+namespace Common.Collections.Generic
+{
+	/// <summary>
+	/// Returned from iteration callbacks to continue or stop the loop.
+	/// </summary>
+	public enum CollectionsIterationOp
+	{
+		Continue = 0,
+		Break = 1,
+	}
+
+	/// <summary>
+	/// Next holds an int index for chaining entries, not a reference.
+	/// </summary>
+	internal struct Link
+	{
+		public int HashCode;
+		public int Next;
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using GameLogic;
+
+namespace GameLogic
+{
+    public class ErrorDesc
+    {
+        public class Desc
+        {
+            public string text;
+            public string paramTypes;
+            public DescType enumValue;
+            
+            /// <summary>
+            /// A description built without an explicit mode is shown as Tips.
+            /// </summary>
+            public Desc(string t, string types, DescType value = DescType.Tips)
+            {
+                text = t;
+                paramTypes = types;
+                enumValue = value;
+            }
+        }
+        
+        /// <summary>
+        /// Values are powers of two, so modes can be combined as flags; Default is 0 and matches no
+        /// flag.
+        /// </summary>
+        public enum DescType
+        {
+            Default     = 0,
+            Tips		= 1,
+            Hide		= 2,
+            Chat		= 4,
+            Msgbox		= 8,
+            Fatal		= 16,
+
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.IO;
+using Network.Serializer;
+
+namespace Network.Messages
+{
+    /// <summary>
+    /// Single-flag reply to U2GS_AddImpression.
+    /// </summary>
+    public class GS2U_AddImpressionResult : BaseMessage
+    {
+                public const MessageType ID = MessageType.MSG_GS2U_AddImpressionResult;
+
+        public bool m_result;
+
+        public GS2U_AddImpressionResult()
+        {
+
+        }
+
+
+               
+        public new static BaseMessage Create( BinaryReader s)
+        {
+           GS2U_AddImpressionResult p = new GS2U_AddImpressionResult();
+           p . Deserialize(s);
+           return p;
+        }
+        public override MessageType GetId()
+        {
+            return (MessageType)ID;
+        }
+
+
+
+
+            
+        /// <summary>
+        /// Body is one boolean.
+        /// </summary>
+        public override int Deserialize(BinaryReader reader)
+        {
+            long start_position = reader.BaseStream.Position;
+            m_result = MessageSerializer.Read_Boolean(reader);
+            return (int)(reader.BaseStream.Position - start_position);
+        }
+    }
+}

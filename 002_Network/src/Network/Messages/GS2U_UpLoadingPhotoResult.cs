@@ -1,0 +1,47 @@
+using System.IO;
+using Network.Serializer;
+
+namespace Network.Messages
+{
+    /// <summary>
+    /// Single-flag reply to a photo upload.
+    /// </summary>
+    public class GS2U_UpLoadingPhotoResult : BaseMessage
+    {
+                public const MessageType ID = MessageType.MSG_GS2U_UpLoadingPhotoResult;
+
+        public bool m_result;
+
+        public GS2U_UpLoadingPhotoResult()
+        {
+
+        }
+
+
+               
+        public new static BaseMessage Create( BinaryReader s)
+        {
+           GS2U_UpLoadingPhotoResult p = new GS2U_UpLoadingPhotoResult();
+           p . Deserialize(s);
+           return p;
+        }
+        public override MessageType GetId()
+        {
+            return (MessageType)ID;
+        }
+
+
+
+
+            
+        /// <summary>
+        /// Body is one boolean and nothing else.
+        /// </summary>
+        public override int Deserialize(BinaryReader reader)
+        {
+            long start_position = reader.BaseStream.Position;
+            m_result = MessageSerializer.Read_Boolean(reader);
+            return (int)(reader.BaseStream.Position - start_position);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.IO;
+using System.Net.Sockets;
+using UnityEngine;
+
+namespace Network.Messages
+{
+	/// <summary>
+	/// Client request for the leaderboard of the given type byte.
+	/// </summary>
+	public class U2GS_RequestRank : BaseMessage
+	{
+		public const MessageType ID = MessageType.MSG_U2GS_RequestRank;
+		public byte m_type;
+
+		public U2GS_RequestRank()
+		{
+		}
+
+		public override MessageType GetId()
+		{
+			return MessageType.MSG_U2GS_RequestRank;
+		}
+
+		public override int Serialize(BinaryWriter writer)
+		{
+			long oldPosition = writer.BaseStream.Position;
+			MessageSerializer.Write_Byte(writer, m_type);
+
+			return (int)(writer.BaseStream.Position - oldPosition);
+		}
+	}
+}

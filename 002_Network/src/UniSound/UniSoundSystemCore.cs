@@ -1,0 +1,1990 @@
+using System.Collections.Generic;
+using Common;
+using UnityEngine;
+
+namespace UniSound
+{
+	public class UniSoundSystemCore
+	{
+		public bool IsValid()
+		{
+			return this.m_valid;
+		}
+
+		/// <summary>
+		/// Channels 0 to 2 are MP3 sources and 3 to 10 are Wave. A sound can only use a channel of
+		/// its buffer's source type.
+		/// </summary>
+		public HSndErr Initialize(object reserve)
+		{
+			this.m_valid = true;
+			for (int num = 0; num != 3; num++)
+			{
+				this.m_channels[num] = new UniSoundChannel(this, SoundSourceType.MP3, num);
+			}
+			for (int num2 = 3; num2 != 11; num2++)
+			{
+				this.m_channels[num2] = new UniSoundChannel(this, SoundSourceType.Wave, num2);
+			}
+			for (int num3 = 0; num3 != 32; num3++)
+			{
+				this.m_sfxInstances[num3] = new SoundFXInstance();
+			}
+			for (int num4 = 0; num4 != 4; num4++)
+			{
+				this.m_volumeConfig[num4] = new UniSoundSystemCore.SFXVolumeFader();
+			}
+			return HSndErr.OK;
+		}
+
+		public void Uninitialize()
+		{
+			this.m_sfxBank.Uninitialize();
+			this.m_sfxBank = null;
+		}
+
+		public List<AudioSource> GetAudioSourceContainer()
+		{
+			return this.m_soundSources;
+		}
+
+		public void ManagerSoundBank(GESoundFXBank sb)
+		{
+			this.m_sfxBank = sb;
+			this.m_sfxBank.PostInit();
+		}
+
+		public HSndErr Suspend()
+		{
+			return this.PauseSFXInstance(SoundType.UnDefine, true, false);
+		}
+
+		public HSndErr Resume()
+		{
+			return this.PauseSFXInstance(SoundType.UnDefine, false, false);
+		}
+
+		public HSndErr PauseSFXInstance(int sfxInstID, bool pause = true, SoundType type = SoundType.UnDefine, bool notify = true)
+		{
+			if (!this.IsValid())
+			{
+				return HSndErr.FAIL;
+			}
+			SoundFXInstance soundFXInstance = this.FindSFXInstanceItem(sfxInstID, type);
+			if (pause)
+			{
+				return this.PauseSFXInstance(soundFXInstance, notify);
+			}
+			return this.ResumeSFXInstance(soundFXInstance, notify);
+		}
+
+		public HSndErr StopSFXInstance(int sfxInstID, SoundType type = SoundType.UnDefine, bool notify = true)
+		{
+			if (!this.IsValid())
+			{
+				return HSndErr.FAIL;
+			}
+			SoundFXInstance soundFXInstance = this.FindSFXInstanceItem(sfxInstID, type);
+			return this.StopSFXInstance(soundFXInstance, notify);
+		}
+
+		public HSndErr PauseSFXInstance(SoundType type = SoundType.UnDefine, bool pause = true, bool notify = true)
+		{
+			if (!this.IsValid())
+			{
+				return HSndErr.FAIL;
+			}
+			if (type == SoundType.UnDefine)
+			{
+				if (pause)
+				{
+					for (int num = 0; num != 32; num++)
+					{
+						this.PauseSFXInstance(this.m_sfxInstances[num], notify);
+					}
+				}
+				else
+				{
+					for (int num2 = 0; num2 != 32; num2++)
+					{
+						this.ResumeSFXInstance(this.m_sfxInstances[num2], notify);
+					}
+				}
+			}
+			else if (pause)
+			{
+				for (int num3 = 0; num3 != 32; num3++)
+				{
+					if (type == this.m_sfxInstances[num3].m_soundType)
+					{
+						this.PauseSFXInstance(this.m_sfxInstances[num3], notify);
+					}
+				}
+			}
+			else
+			{
+				for (int num4 = 0; num4 != 32; num4++)
+				{
+					if (type == this.m_sfxInstances[num4].m_soundType)
+					{
+						this.ResumeSFXInstance(this.m_sfxInstances[num4], notify);
+					}
+				}
+			}
+			return HSndErr.OK;
+		}
+
+		public HSndErr StopSFXInstance(SoundType type = SoundType.UnDefine, bool notify = true, UniSoundSystemCore.SoundOperationFilter filtered = null)
+		{
+			if (!this.IsValid())
+			{
+				return HSndErr.FAIL;
+			}
+			if (type == SoundType.UnDefine)
+			{
+				for (int num = 0; num != 32; num++)
+				{
+					// The filter returns true for instances that must be spared.
+					if (filtered == null || !filtered(this.m_sfxInstances[num]))
+					{
+						this.StopSFXInstance(this.m_sfxInstances[num], notify);
+					}
+				}
+			}
+			else
+			{
+				for (int num2 = 0; num2 != 32; num2++)
+				{
+					if (filtered == null || !filtered(this.m_sfxInstances[num2]))
+					{
+						if (type == this.m_sfxInstances[num2].m_soundType)
+						{
+							this.StopSFXInstance(this.m_sfxInstances[num2], notify);
+						}
+					}
+				}
+			}
+			return HSndErr.OK;
+		}
+
+		public HSndErr TerminateCallbackSFXInstance(bool clearCallback)
+		{
+			for (int num = 0; num != 32; num++)
+			{
+				// Paused instances are kept. Only sounds with a callback are stopped, and the
+				// callback may be cleared first so no Stop notice goes out.
+				if (this.m_sfxInstances[num].m_callback != null && this.m_sfxInstances[num].m_instId != -1)
+				{
+					if (this.IsPause(this.m_sfxInstances[num]))
+					{
+						continue;
+					}
+					if (clearCallback)
+					{
+						this.m_sfxInstances[num].m_callback = null;
+					}
+					this.StopSFXInstance(this.m_sfxInstances[num], true);
+				}
+			}
+			return HSndErr.OK;
+		}
+
+		public bool IsValid(int sfxInstID, SoundType type = SoundType.UnDefine)
+		{
+			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
+			if (soundFXInstance != null)
+			{
+				for (int num = 0; num != 10; num++)
+				{
+					if (soundFXInstance.m_channelUsedGUID[num] == -1)
+					{
+						break;
+					}
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num]);
+					if (uniSoundChannel != null && uniSoundChannel.IsValid())
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+			return false;
+		}
+
+		public bool IsPlaying(string name, SoundType type = SoundType.UnDefine)
+		{
+			int sFXID = this.GetSFXID(name);
+			if (sFXID != -1)
+			{
+				for (int num = 0; num != 32; num++)
+				{
+					SoundFXInstance soundFXInstance = this.m_sfxInstances[num];
+					if (soundFXInstance.m_soundFXId == sFXID)
+					{
+						if (type == soundFXInstance.m_soundType || type == SoundType.UnDefine)
+						{
+							return true;
+						}
+					}
+				}
+			}
+			return false;
+		}
+
+		public bool IsPlaying(int sfxInstID, SoundType type = SoundType.UnDefine)
+		{
+			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
+			if (soundFXInstance != null)
+			{
+				for (int num = 0; num != 10; num++)
+				{
+					if (soundFXInstance.m_channelUsedGUID[num] == -1)
+					{
+						break;
+					}
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num]);
+					if (uniSoundChannel != null && uniSoundChannel.IsPlaying() && uniSoundChannel.IsValid())
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+			return false;
+		}
+
+		public bool IsPause(int sfxInstID, SoundType type = SoundType.UnDefine)
+		{
+			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
+			if (soundFXInstance != null)
+			{
+				for (int num = 0; num != 10; num++)
+				{
+					if (soundFXInstance.m_channelUsedGUID[num] == -1)
+					{
+						break;
+					}
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num]);
+					if (uniSoundChannel != null && uniSoundChannel.IsValid() && !uniSoundChannel.IsPlaying())
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+			return false;
+		}
+
+		public GESoundFXBank GetSFXBank()
+		{
+			return this.m_sfxBank;
+		}
+
+		public int GetSFXID(string sfxName)
+		{
+			if (this.m_sfxBank != null)
+			{
+				return this.m_sfxBank.GetSoundFXID(sfxName);
+			}
+			return -1;
+		}
+
+		public UniSoundFX GetFXInfo(int id)
+		{
+			if (this.m_sfxBank != null && id != -1)
+			{
+				return this.m_sfxBank.GetSoundFX(id);
+			}
+			return null;
+		}
+
+		public UniSoundChannel GetChannel(int id)
+		{
+			// Index 0 is excluded, so the first MP3 channel cannot be fetched here.
+			if (id > 0 && id < 11)
+			{
+				return this.m_channels[id];
+			}
+			return null;
+		}
+
+		public UniSoundChannel FindChannelByUsedID(int usedID)
+		{
+			if (usedID == -1)
+			{
+				return null;
+			}
+			for (int num = 0; num != 11; num++)
+			{
+				if (this.m_channels[num].GetChannelUsedGUID() == usedID)
+				{
+					return this.m_channels[num];
+				}
+			}
+			return null;
+		}
+
+		public void ManageSFXBank(GESoundFXBank bank)
+		{
+			this.m_sfxBank = bank;
+			this.m_sfxBank.PostInit();
+		}
+
+		public SoundFXInstance FindSFXInstance(int id, SoundType type = SoundType.UnDefine)
+		{
+			if (id == -1)
+			{
+				return null;
+			}
+			if (type == SoundType.UnDefine)
+			{
+				for (int num = 0; num != 32; num++)
+				{
+					if (this.m_sfxInstances[num].m_instId == id)
+					{
+						return this.m_sfxInstances[num];
+					}
+				}
+			}
+			else
+			{
+				for (int num2 = 0; num2 != 32; num2++)
+				{
+					if (this.m_sfxInstances[num2].m_instId == id && type == this.m_sfxInstances[num2].m_soundType)
+					{
+						return this.m_sfxInstances[num2];
+					}
+				}
+			}
+			return null;
+		}
+
+		public void SetGlobalVolume(SoundType _type, float volume)
+		{
+			int num = (int)_type;
+			volume = Mathf.Clamp(volume, 0f, 1f);
+			// Setting a volume cancels any fade in progress on that category.
+			if (this.m_volumeConfig[num].baseVolume != volume || this.m_volumeConfig[num].curVolume != volume)
+			{
+				this.m_volumeConfig[num].isFadingVolume = false;
+				this.m_volumeConfig[num].baseVolume = volume;
+				this.m_volumeConfig[num].curVolume = volume;
+				this.m_volumeConfig[num].targetVolumeToFade = volume;
+				for (int num2 = 0; num2 != 11; num2++)
+				{
+					if (this.m_channels[num2].IsValid())
+					{
+						this.m_channels[num2].Dirty(ChannelPropertyChangeFlag.GlobalVolumeChangedBit);
+					}
+				}
+			}
+		}
+
+		public float GetGlobalVolume(SoundType type)
+		{
+			return this.m_volumeConfig[(int)type].baseVolume;
+		}
+
+		public float GetCurrentVolume(SoundType type)
+		{
+			return this.m_volumeConfig[(int)type].curVolume;
+		}
+
+		public float GetCurrentMusicVolume()
+		{
+			return this.m_volumeConfig[1].curVolume;
+		}
+
+		public float GetCurrentAmbientVolume()
+		{
+			return this.m_volumeConfig[3].curVolume;
+		}
+
+		public float GetCurrentSpeechVolume()
+		{
+			return this.m_volumeConfig[2].curVolume;
+		}
+
+		public float GetCurrentSFXVolume()
+		{
+			return this.m_volumeConfig[0].curVolume;
+		}
+
+		/// <summary>
+		/// While fading this reports where the volume is heading, otherwise the current volume.
+		/// </summary>
+		public float GetDestMusicVolume()
+		{
+			return (!this.m_volumeConfig[1].isFadingVolume) ? this.m_volumeConfig[1].curVolume : this.m_volumeConfig[1].targetVolumeToFade;
+		}
+
+		public float GetDestAmbientVolume()
+		{
+			return (!this.m_volumeConfig[3].isFadingVolume) ? this.m_volumeConfig[3].curVolume : this.m_volumeConfig[3].targetVolumeToFade;
+		}
+
+		public float GetDestSpeechVolume()
+		{
+			return (!this.m_volumeConfig[2].isFadingVolume) ? this.m_volumeConfig[2].curVolume : this.m_volumeConfig[2].targetVolumeToFade;
+		}
+
+		public float GetDestSFXVolume()
+		{
+			return (!this.m_volumeConfig[0].isFadingVolume) ? this.m_volumeConfig[0].curVolume : this.m_volumeConfig[0].targetVolumeToFade;
+		}
+
+		public float GetMasterVolumeScale()
+		{
+			return this.m_masterVolumeScale;
+		}
+
+		public void SetCurrentMusicVolume(float volume)
+		{
+			this.m_volumeConfig[1].curVolume = volume;
+		}
+
+		public void SetCurrentSFXVolume(float volume)
+		{
+			this.m_volumeConfig[0].curVolume = volume;
+		}
+
+		public void SetCurrentAmbientVolume(float volume)
+		{
+			this.m_volumeConfig[3].curVolume = volume;
+		}
+
+		public void SetCurrentSpeechVolume(float volume)
+		{
+			this.m_volumeConfig[2].curVolume = volume;
+		}
+
+		/// <summary>
+		/// Returns the previous scale. The new value is clamped to 0 to 1.
+		/// </summary>
+		public float SetMasterVolumeScale(float scale)
+		{
+			scale = Mathf.Clamp01(scale);
+			float masterVolumeScale = this.m_masterVolumeScale;
+			if (scale != this.m_masterVolumeScale)
+			{
+				this.m_masterVolumeScale = scale;
+				for (int i = 0; i < this.m_channels.Length; i++)
+				{
+					if (this.m_channels[i].IsValid())
+					{
+						this.m_channels[i].Dirty(ChannelPropertyChangeFlag.VolumeChangedBit);
+					}
+				}
+			}
+			return masterVolumeScale;
+		}
+
+		public bool IsPlayCurrentSoundImmutable()
+		{
+			return this.m_playCurrentSoundImmutable;
+		}
+
+		public void MarkPlaySoundImmutable(bool flag = true)
+		{
+			this.m_playCurrentSoundImmutable = flag;
+		}
+
+		public bool IsGlobalVolumeFaderWillFinish(SoundType type)
+		{
+			return this.m_volumeConfig[(int)type].stopWhenFinished;
+		}
+
+		public void FadeGlobalSoundVolume(SoundType _type, float targetVolume, float timeToFade, bool? stop, bool notify = true)
+		{
+			// A zero or negative duration would divide by zero in Update, so it is forced to one
+			// second.
+			if (timeToFade <= 0f)
+			{
+				timeToFade = 1f;
+			}
+			int num = (int)_type;
+			this.m_volumeConfig[num].isFadingVolume = true;
+			this.m_volumeConfig[num].targetVolumeToFade = targetVolume;
+			this.m_volumeConfig[num].timeVolumeToFade = timeToFade;
+			// The remaining time starts at the full duration and counts down in Update.
+			this.m_volumeConfig[num].timeVolumeFaded = this.m_volumeConfig[num].timeVolumeToFade;
+			this.m_volumeConfig[num].startVolumeToFade = this.m_volumeConfig[num].curVolume;
+			// A null stop keeps whatever stop-on-finish request is already pending rather than
+			// clearing it.
+			this.m_volumeConfig[num].stopWhenFinished = ((stop == null) ? this.m_volumeConfig[num].stopWhenFinished : stop.Value);
+			this.m_volumeConfig[num].notify = notify;
+		}
+
+		public void UpdateSoundInstancePosition(int id, float x, float y, float z)
+		{
+			SoundFXInstance soundFXInstance = this.FindSFXInstanceItem(id, SoundType.UnDefine);
+			// Music never moves, and 2D sounds ignore positions. Passing the same position clears
+			// the moved flag.
+			if (soundFXInstance != null && soundFXInstance.m_soundType != SoundType.Music)
+			{
+				SoundFXInstance soundFXInstance2 = soundFXInstance;
+				if (soundFXInstance2.m_is3D)
+				{
+					if (soundFXInstance2.m_x != x || soundFXInstance2.m_y != y || soundFXInstance2.m_z != z)
+					{
+						soundFXInstance2.m_hasSoundMoved = true;
+						soundFXInstance2.m_x = x;
+						soundFXInstance2.m_y = y;
+						soundFXInstance2.m_z = z;
+					}
+					else
+					{
+						soundFXInstance2.m_hasSoundMoved = false;
+					}
+				}
+			}
+		}
+
+		public bool IsFading(SoundType type)
+		{
+			return this.m_volumeConfig[(int)type].isFadingVolume;
+		}
+
+		public bool IsFadeOut(SoundType type)
+		{
+			return this.m_volumeConfig[(int)type].isFadingVolume && this.m_volumeConfig[(int)type].stopWhenFinished;
+		}
+
+		public uint GetTaggedItemCount(uint tag)
+		{
+			return this.m_tagCounter.Get(tag);
+		}
+
+		public HSndErr Play(int fxid, out int sfxInstID, SoundType type = SoundType.UnDefine, SoundFXListener callback = null, bool is3d = false, float posX = 0f, float posY = 0f, float posZ = 0f, float maxDist = 0f, float minDist = 0f, int reUseInstID = -1, object userData = null, uint tag = 0U)
+		{
+			HSndErr hsndErr = HSndErr.FAIL;
+			sfxInstID = -1;
+			// A pooled instance slot is claimed before the bank lookup. It is not marked used
+			// until a channel starts, so an early return leaves it free.
+			SoundFXInstance soundFXInstance = this.FindEmptySFXInstance();
+			if (soundFXInstance == null)
+			{
+				return HSndErr.FAIL;
+			}
+			UniSoundFX soundFX = this.m_sfxBank.GetSoundFX(fxid);
+			if (soundFX == null)
+			{
+				return HSndErr.EPOINTER;
+			}
+			SoundType soundType = soundFX.soundType;
+			if (type != SoundType.UnDefine)
+			{
+				soundType = type;
+			}
+			soundFXInstance.m_is3D = false;
+			if (is3d)
+			{
+				// Explicit distances win only when they form a valid range. Otherwise the sound's
+				// own 3D range is used, and if that is missing too, the previous values left on
+				// the pooled slot remain.
+				if (maxDist > minDist)
+				{
+					soundFXInstance.m_maxDist = maxDist;
+					soundFXInstance.m_minDist = minDist;
+				}
+				else if (soundFX.is3D)
+				{
+					soundFXInstance.m_maxDist = soundFX.maxDist;
+					soundFXInstance.m_minDist = soundFX.minDist;
+				}
+			}
+			if (is3d)
+			{
+				soundFXInstance.m_x = posX;
+				soundFXInstance.m_y = posY;
+				soundFXInstance.m_z = posZ;
+				soundFXInstance.m_is3D = true;
+				// An invalid range downgrades the sound to 2D instead of failing the play.
+				if (soundFXInstance.m_maxDist <= soundFXInstance.m_minDist)
+				{
+					soundFXInstance.m_is3D = false;
+					ULogFile.sharedInstance.Log("3D sound parameters are invalid! maxDist == minDist");
+				}
+			}
+			soundFXInstance.m_instId = -1;
+			soundFXInstance.m_loop = soundFX.IsLoop();
+			soundFXInstance.m_channelUsedGUID[0] = -1;
+			int num = 0;
+			int num2 = 0;
+			// Blend plays every sample at once on its own channel. Any other mix type plays one
+			// sample and advances the sample chosen for the next play.
+			if (soundFX.mixType == SoundMixType.Blend)
+			{
+				num = soundFX.sampleNum;
+				for (int i = 0; i < soundFX.sampleNum; i++)
+				{
+					UniSoundFX.SampleInfo sampleInfo = soundFX.samples[i];
+					PlayParams playParams = default(PlayParams);
+					playParams.volume = sampleInfo.volume;
+					playParams.playType = sampleInfo.playType;
+					playParams.pan = sampleInfo.pan;
+					playParams.repeatTimes = sampleInfo.loopCount;
+					playParams.priority = sampleInfo.priority;
+					playParams.soundType = soundType;
+					playParams.is3D = soundFXInstance.m_is3D;
+					if (playParams.is3D)
+					{
+						playParams.position.x = posX;
+						playParams.position.y = posY;
+						playParams.position.z = posZ;
+						playParams.range.x = soundFXInstance.m_minDist;
+						playParams.range.y = soundFXInstance.m_maxDist;
+					}
+					playParams.immutable = ((!this.IsPlayCurrentSoundImmutable()) ? 0 : 1);
+					// The instance loops if the sound or any one of its blended samples loops.
+					soundFXInstance.m_loop = (soundFXInstance.m_loop || sampleInfo.playType == SoundPlayType.Loop);
+					UniSoundChannel uniSoundChannel = null;
+					hsndErr = this.Play(sampleInfo.buffer, playParams, out uniSoundChannel, null);
+					if ((int)hsndErr >= 0)
+					{
+						soundFXInstance.m_channelUsedGUID[num2] = uniSoundChannel.GetUsedID();
+						num2++;
+					}
+				}
+				if (num2 > 0)
+				{
+					// reUseInstID lets Apply recreate a sound under its captured id so that
+					// callers' handles stay valid.
+					if (reUseInstID == -1)
+					{
+						soundFXInstance.m_instId = UniSoundSystemCore.GenSFXInstID();
+					}
+					else
+					{
+						soundFXInstance.m_instId = reUseInstID;
+					}
+					soundFXInstance.m_soundFXId = fxid;
+					soundFXInstance.m_channelNum = num2;
+					soundFXInstance.m_newFlag = true;
+					soundFXInstance.m_userData = userData;
+					soundFXInstance.m_callback = callback;
+					soundFXInstance.m_soundType = soundType;
+					soundFXInstance.m_tag = tag;
+					// Every tag counted here must be removed exactly once, on manual stop or
+					// automatic end, or GetTaggedItemCount drifts.
+					if (soundFXInstance.m_tag != 0U)
+					{
+						this.m_tagCounter.Add(soundFXInstance.m_tag);
+					}
+					if (soundFXInstance.m_callback != null)
+					{
+						SoundFXNotifyInfo extraInfo = default(SoundFXNotifyInfo);
+						extraInfo.isManualNotify = true;
+						soundFXInstance.m_callback(soundFXInstance, SFXCallbackMsgType.Start, extraInfo);
+					}
+				}
+			}
+			else
+			{
+				num = 1;
+				UniSoundFX.SampleInfo sampleInfo2 = soundFX.samples[soundFX.nextChoose];
+				soundFX.GenNextSampleRandom();
+				PlayParams playParams2;
+				playParams2 = default(PlayParams);
+				playParams2.volume = sampleInfo2.volume;
+				playParams2.playType = sampleInfo2.playType;
+				playParams2.pan = sampleInfo2.pan;
+				playParams2.repeatTimes = sampleInfo2.loopCount;
+				playParams2.priority = sampleInfo2.priority;
+				playParams2.soundType = soundType;
+				playParams2.is3D = soundFXInstance.m_is3D;
+				if (playParams2.is3D)
+				{
+					playParams2.position = new Vector3(posX, posY, posZ);
+					playParams2.range = new Vector2(soundFXInstance.m_minDist, soundFXInstance.m_maxDist);
+				}
+				playParams2.immutable = ((!this.IsPlayCurrentSoundImmutable()) ? 0 : 1);
+				UniSoundChannel uniSoundChannel2 = null;
+				hsndErr = this.Play(sampleInfo2.buffer, playParams2, out uniSoundChannel2, null);
+				if ((int)hsndErr >= 0)
+				{
+					if (reUseInstID == -1)
+					{
+						soundFXInstance.m_instId = UniSoundSystemCore.GenSFXInstID();
+					}
+					else
+					{
+						soundFXInstance.m_instId = reUseInstID;
+					}
+					soundFXInstance.m_soundFXId = fxid;
+					soundFXInstance.m_channelUsedGUID[num2] = uniSoundChannel2.GetUsedID();
+					soundFXInstance.m_userData = userData;
+					soundFXInstance.m_loop = (sampleInfo2.playType == SoundPlayType.Loop);
+					soundFXInstance.m_callback = callback;
+					soundFXInstance.m_soundType = soundType;
+					soundFXInstance.m_channelNum = ++num2;
+					soundFXInstance.m_newFlag = true;
+					soundFXInstance.m_tag = tag;
+					if (soundFXInstance.m_tag != 0U)
+					{
+						this.m_tagCounter.Add(soundFXInstance.m_tag);
+					}
+					if (soundFXInstance.m_callback != null)
+					{
+						SoundFXNotifyInfo extraInfo2 = default(SoundFXNotifyInfo);
+						extraInfo2.isManualNotify = true;
+						soundFXInstance.m_callback(soundFXInstance, SFXCallbackMsgType.Start, extraInfo2);
+					}
+				}
+			}
+			if ((int)hsndErr >= 0)
+			{
+				sfxInstID = soundFXInstance.m_instId;
+			}
+			// num is the number of samples attempted and num2 the number started; this encodes 0
+			// for all, 1 for some and -1 for none.
+			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+		}
+
+		public HSndErr PlayByFileName(string fileName, out int sfxInstID, PlayParams playParams, SoundFXListener callback = null, bool is3d = false, float posX = 0f, float posY = 0f, float posZ = 0f, float maxDist = 0f, float minDist = 0f, int reUseInstID = -1, object userData = null, uint tag = 0U)
+		{
+			HSndErr hsndErr = HSndErr.FAIL;
+			sfxInstID = -1;
+			if (string.IsNullOrEmpty(fileName))
+			{
+				return HSndErr.FAIL;
+			}
+			SoundFXInstance soundFXInstance = this.FindEmptySFXInstance();
+			if (soundFXInstance == null)
+			{
+				return HSndErr.FAIL;
+			}
+			UniSoundBuffer uniSoundBuffer = this.m_sfxBank.LoadSound(fileName, false);
+			if (uniSoundBuffer == null)
+			{
+				return HSndErr.FAIL;
+			}
+			soundFXInstance.m_is3D = false;
+			if (is3d)
+			{
+				if (maxDist > minDist)
+				{
+					soundFXInstance.m_maxDist = maxDist;
+					soundFXInstance.m_minDist = minDist;
+				}
+				soundFXInstance.m_x = posX;
+				soundFXInstance.m_y = posY;
+				soundFXInstance.m_z = posZ;
+				soundFXInstance.m_is3D = true;
+				if (soundFXInstance.m_maxDist <= soundFXInstance.m_minDist)
+				{
+					soundFXInstance.m_is3D = false;
+				}
+			}
+			soundFXInstance.m_instId = -1;
+			soundFXInstance.m_loop = false;
+			soundFXInstance.m_channelUsedGUID[0] = -1;
+			int num = 0;
+			int num2 = 0;
+			num = 1;
+			UniSoundChannel uniSoundChannel = null;
+			// Immutable is forced on when either the system flag or the caller's parameters
+			// request it.
+			playParams.immutable = ((!this.IsPlayCurrentSoundImmutable() && playParams.immutable == 0) ? 0 : 1);
+			if (playParams.is3D)
+			{
+				playParams.position = new Vector3(posX, posY, posZ);
+				playParams.range = new Vector2(soundFXInstance.m_minDist, soundFXInstance.m_maxDist);
+			}
+			hsndErr = this.Play(uniSoundBuffer, playParams, out uniSoundChannel, null);
+			// Unlike Play, only a result of exactly OK counts as success here. On failure the
+			// loaded buffer is freed, since nothing else owns it.
+			if ((int)hsndErr == 0)
+			{
+				soundFXInstance.m_instId = UniSoundSystemCore.GenSFXInstID();
+				soundFXInstance.m_channelUsedGUID[num2] = uniSoundChannel.GetUsedID();
+				soundFXInstance.m_loop = (playParams.playType == SoundPlayType.Loop);
+				soundFXInstance.m_userData = userData;
+				soundFXInstance.m_soundType = playParams.soundType;
+				soundFXInstance.m_channelNum = ++num2;
+				soundFXInstance.m_newFlag = true;
+				soundFXInstance.m_is3D = playParams.is3D;
+				// The dynamic buffer is owned by the instance and freed when it stops or ends.
+				soundFXInstance.m_dynamicSfx = uniSoundBuffer;
+				soundFXInstance.m_dynamicSfxFileName = fileName;
+				soundFXInstance.m_callback = callback;
+				soundFXInstance.m_tag = tag;
+				if (soundFXInstance.m_tag != 0U)
+				{
+					this.m_tagCounter.Add(soundFXInstance.m_tag);
+				}
+				if (soundFXInstance.m_callback != null)
+				{
+					SoundFXNotifyInfo extraInfo = default(SoundFXNotifyInfo);
+					extraInfo.isManualNotify = true;
+					soundFXInstance.m_callback(soundFXInstance, SFXCallbackMsgType.Start, extraInfo);
+				}
+				sfxInstID = soundFXInstance.m_instId;
+			}
+			else
+			{
+				this.m_sfxBank.FreeMemory(uniSoundBuffer);
+			}
+			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+		}
+
+		public UniSoundSystemCore.SystemStateBlock AllocStateBlock()
+		{
+			return new UniSoundSystemCore.SystemStateBlock();
+		}
+
+		public HSndErr Capture(UniSoundSystemCore.SystemStateBlock state, SystemStateType mask = SystemStateType.All, UniSoundSystemCore.UserCaptureSndStateBlockProcFunc userCaptureFunc = null)
+		{
+			state.mask = mask;
+			if ((mask & SystemStateType.Volume) != SystemStateType.NONE)
+			{
+				if ((mask & SystemStateType.SFX_Normal) != SystemStateType.NONE)
+				{
+					state.volumeConfig[0] = this.m_volumeConfig[0].Clone();
+				}
+				if ((mask & SystemStateType.SFX_Music) != SystemStateType.NONE)
+				{
+					state.volumeConfig[1] = this.m_volumeConfig[1].Clone();
+				}
+				if ((mask & SystemStateType.SFX_Speech) != SystemStateType.NONE)
+				{
+					state.volumeConfig[2] = this.m_volumeConfig[2].Clone();
+				}
+				if ((mask & SystemStateType.SFX_Ambient) != SystemStateType.NONE)
+				{
+					state.volumeConfig[3] = this.m_volumeConfig[3].Clone();
+				}
+			}
+			for (int num = 0; num != 32; num++)
+			{
+				if (this.m_sfxInstances[num].m_instId != -1)
+				{
+					switch (this.m_sfxInstances[num].m_soundType)
+					{
+					case SoundType.Normal:
+						if ((mask & SystemStateType.SFX_Normal) != SystemStateType.NONE)
+						{
+							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+						}
+						break;
+					case SoundType.Music:
+						if ((mask & SystemStateType.SFX_Music) != SystemStateType.NONE)
+						{
+							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+						}
+						break;
+					case SoundType.Speech:
+						if ((mask & SystemStateType.SFX_Speech) != SystemStateType.NONE)
+						{
+							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+						}
+						break;
+					case SoundType.Ambient:
+						if ((mask & SystemStateType.SFX_Ambient) != SystemStateType.NONE)
+						{
+							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+						}
+						break;
+					}
+					// Captured clones can have their callbacks stripped so a later restore does
+					// not notify stale listeners.
+					if ((mask & SystemStateType.Callback) != SystemStateType.NONE && state.sfxInstances[num] != null)
+					{
+						state.sfxInstances[num].m_callback = null;
+					}
+				}
+			}
+			int num2 = 0;
+			int num3 = 0;
+			for (int num4 = 0; num4 != 11; num4++)
+			{
+				// -1 marks a channel state as not captured. This is the default for channels that
+				// are idle or filtered out by the mask.
+				state.channelStates[num4].channelIndex = -1;
+				if (this.m_channels[num4].valid)
+				{
+					switch (this.m_channels[num4].initParams.soundType)
+					{
+					case SoundType.Normal:
+						if ((mask & SystemStateType.SFX_Normal) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					case SoundType.Music:
+						if ((mask & SystemStateType.SFX_Music) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					case SoundType.Speech:
+						if ((mask & SystemStateType.SFX_Speech) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					case SoundType.Ambient:
+						if ((mask & SystemStateType.SFX_Ambient) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					default:
+						continue;
+					}
+					num2++;
+					if (this.m_channels[num4].GetState(out state.channelStates[num4]) == HSndErr.OK)
+					{
+						num3++;
+					}
+				}
+			}
+			// Returns 0 when there was nothing to capture or every state read succeeded, and 1 if
+			// any channel failed.
+			return (HSndErr)((num2 <= 0) ? 0 : ((num2 != num3) ? 1 : 0));
+		}
+
+		public HSndErr Apply(UniSoundSystemCore.SystemStateBlock stateBlock, UniSoundSystemCore.SndPlayFunc userPlayFunc = null, UniSoundSystemCore.UserApplySndStateBlockProcFunc userApplyFunc = null)
+		{
+			HSndErr hsndErr = HSndErr.OK;
+			if (userApplyFunc != null)
+			{
+				userApplyFunc(stateBlock.userBuffer, stateBlock.userBufferSizeInByte);
+			}
+			if ((stateBlock.mask & SystemStateType.Volume) != SystemStateType.NONE)
+			{
+				if ((stateBlock.mask & SystemStateType.SFX_Normal) != SystemStateType.NONE)
+				{
+					// The captured fader objects are installed directly, not copied, so one block
+					// applied twice shares its faders with the live system.
+					this.m_volumeConfig[0] = stateBlock.volumeConfig[0];
+				}
+				if ((stateBlock.mask & SystemStateType.SFX_Music) != SystemStateType.NONE)
+				{
+					this.m_volumeConfig[1] = stateBlock.volumeConfig[1];
+				}
+				if ((stateBlock.mask & SystemStateType.SFX_Speech) != SystemStateType.NONE)
+				{
+					this.m_volumeConfig[2] = stateBlock.volumeConfig[2];
+				}
+				if ((stateBlock.mask & SystemStateType.SFX_Ambient) != SystemStateType.NONE)
+				{
+					this.m_volumeConfig[3] = stateBlock.volumeConfig[3];
+				}
+			}
+			for (int num = 0; num != 32; num++)
+			{
+				SoundFXInstance soundFXInstance = this.m_sfxInstances[num];
+				if (soundFXInstance.m_instId != -1)
+				{
+					switch (soundFXInstance.m_soundType)
+					{
+					case SoundType.Normal:
+						if ((stateBlock.mask & SystemStateType.SFX_Normal) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					case SoundType.Music:
+						if ((stateBlock.mask & SystemStateType.SFX_Music) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					case SoundType.Speech:
+						if ((stateBlock.mask & SystemStateType.SFX_Speech) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					case SoundType.Ambient:
+						if ((stateBlock.mask & SystemStateType.SFX_Ambient) == SystemStateType.NONE)
+						{
+							continue;
+						}
+						break;
+					default:
+						continue;
+					}
+					// First pass: any live instance of a restored category that is absent from the
+					// block is stopped.
+					int num2 = 0;
+					while (num2 != 32)
+					{
+						if (stateBlock.sfxInstances[num2] != null && soundFXInstance.m_instId == stateBlock.sfxInstances[num2].m_instId)
+						{
+							break;
+						}
+						num2++;
+					}
+					if (num2 == 32 && this.StopSFXInstance(soundFXInstance, true) != HSndErr.OK)
+					{
+						return hsndErr;
+					}
+				}
+			}
+			for (int num3 = 0; num3 != 32; num3++)
+			{
+				SoundFXInstance soundFXInstance2 = stateBlock.sfxInstances[num3];
+				if (soundFXInstance2 != null && soundFXInstance2.m_instId != -1)
+				{
+					// Second pass: instances still alive only get their channel states restored.
+					// Missing ones are replayed under their old id and then given the captured
+					// states.
+					if (this.IsValid(soundFXInstance2.m_instId, SoundType.UnDefine))
+					{
+						for (int i = 0; i < soundFXInstance2.m_channelNum; i++)
+						{
+							if (soundFXInstance2.m_channelUsedGUID[i] == -1)
+							{
+								break;
+							}
+							UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance2.m_channelUsedGUID[i]);
+							if (uniSoundChannel != null && uniSoundChannel.channelIndex >= 0)
+							{
+								ChannelState channelState = stateBlock.channelStates[uniSoundChannel.channelIndex];
+								uniSoundChannel.SetState(channelState);
+							}
+						}
+					}
+					else
+					{
+						ChannelState[] array = new ChannelState[10];
+						int num4 = 0;
+						for (int j = 0; j < soundFXInstance2.m_channelNum; j++)
+						{
+							array[j].channelUsedGUID = -1;
+							int k;
+							for (k = 0; k != 11; k++)
+							{
+								if (soundFXInstance2.m_channelUsedGUID[j] == stateBlock.channelStates[k].channelUsedGUID)
+								{
+									break;
+								}
+							}
+							if (k != 11)
+							{
+								array[num4] = stateBlock.channelStates[k];
+								num4++;
+							}
+						}
+						// An instance is replayed only if every one of its channels was found in
+						// the block. A partial capture is skipped.
+						if (num4 == soundFXInstance2.m_channelNum)
+						{
+							int num5 = -1;
+							if (userPlayFunc == null)
+							{
+								hsndErr = this.Play(soundFXInstance2.m_soundFXId, out num5, soundFXInstance2.m_soundType, soundFXInstance2.m_callback, soundFXInstance2.m_is3D, soundFXInstance2.m_x, soundFXInstance2.m_y, soundFXInstance2.m_z, soundFXInstance2.m_maxDist, soundFXInstance2.m_minDist, soundFXInstance2.m_instId, soundFXInstance2.m_userData, soundFXInstance2.m_tag);
+							}
+							else
+							{
+								num5 = userPlayFunc(soundFXInstance2.m_soundFXId, out num5, soundFXInstance2.m_soundType, soundFXInstance2.m_dynamicSfxFileName, soundFXInstance2.m_dynamicSfxParams, soundFXInstance2.m_callback, soundFXInstance2.m_is3D, soundFXInstance2.m_x, soundFXInstance2.m_y, soundFXInstance2.m_z, soundFXInstance2.m_maxDist, soundFXInstance2.m_minDist, soundFXInstance2.m_instId, soundFXInstance2.m_userData, soundFXInstance2.m_tag);
+							}
+							if (num5 != -1)
+							{
+								SoundFXInstance soundFXInstance3 = this.FindSFXInstanceItem(soundFXInstance2.m_instId, SoundType.UnDefine);
+								for (int l = 0; l < soundFXInstance3.m_channelNum; l++)
+								{
+									if (l >= num4)
+									{
+										break;
+									}
+									if (soundFXInstance3.m_channelUsedGUID[l] == -1)
+									{
+										break;
+									}
+									UniSoundChannel uniSoundChannel2 = this.FindChannelByUsedID(soundFXInstance3.m_channelUsedGUID[l]);
+									if (uniSoundChannel2 != null)
+									{
+										uniSoundChannel2.SetState(array[l]);
+									}
+								}
+							}
+							else
+							{
+								// A failed replay stops restoring the remaining instances.
+								break;
+							}
+						}
+					}
+				}
+			}
+			return hsndErr;
+		}
+
+		public void Dump()
+		{
+			for (int num = 0; num != 32; num++)
+			{
+				SoundFXInstance soundFXInstance = this.m_sfxInstances[num];
+				if (soundFXInstance.m_instId != -1)
+				{
+					for (int i = 0; i < soundFXInstance.m_channelNum; i++)
+					{
+						if (soundFXInstance.m_channelUsedGUID[i] == -1)
+						{
+							break;
+						}
+						UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[i]);
+						if (uniSoundChannel != null)
+						{
+							ChannelState channelState;
+							uniSoundChannel.GetState(out channelState);
+						}
+					}
+				}
+			}
+		}
+
+		private HSndErr PauseChannel(int[] channels, bool pause)
+		{
+			if (!this.IsValid())
+			{
+				return HSndErr.FAIL;
+			}
+			int num = 0;
+			int num2 = 0;
+			if (channels == null)
+			{
+				if (pause)
+				{
+					for (int num3 = 0; num3 != 11; num3++)
+					{
+						if (this.m_channels[num3].IsValid())
+						{
+							num++;
+							if (this.m_channels[num3].Pause() >= HSndErr.OK)
+							{
+								num2++;
+							}
+						}
+					}
+				}
+				else
+				{
+					for (int num4 = 0; num4 != 11; num4++)
+					{
+						if (this.m_channels[num4].IsValid())
+						{
+							num++;
+							if (this.m_channels[num4].Resume() >= HSndErr.OK)
+							{
+								num2++;
+							}
+						}
+					}
+				}
+			}
+			else if (pause)
+			{
+				for (int num5 = 0; num5 != channels.Length; num5++)
+				{
+					if (this.m_channels[channels[num5]].IsValid())
+					{
+						num++;
+						if (this.m_channels[channels[num5]].Pause() >= HSndErr.OK)
+						{
+							num2++;
+						}
+					}
+				}
+			}
+			else
+			{
+				for (int num6 = 0; num6 != channels.Length; num6++)
+				{
+					if (this.m_channels[channels[num6]].IsValid())
+					{
+						num++;
+						if (this.m_channels[channels[num6]].Resume() >= HSndErr.OK)
+						{
+							num2++;
+						}
+					}
+				}
+			}
+			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+		}
+
+		private HSndErr Play(UniSoundBuffer buffer, PlayParams playParam, out UniSoundChannel pNewChannel, UniSoundChannel.SoundEventNotify_Callback eventListener)
+		{
+			pNewChannel = null;
+			if (buffer == null)
+			{
+				return HSndErr.EPOINTER;
+			}
+			SoundSourceType sourceType = buffer.GetSourceType();
+			// A free channel of the buffer's source type is preferred. Otherwise the busy channel
+			// with the highest GetPriority value of that type is stopped and reused.
+			UniSoundChannel uniSoundChannel = this.FindEmptyChannel(sourceType);
+			if (uniSoundChannel == null)
+			{
+				uniSoundChannel = this.FindLowestPriorityChannel(sourceType);
+				if (uniSoundChannel == null)
+				{
+					return HSndErr.NO_FREE_CHANNEL;
+				}
+				if (uniSoundChannel.Stop() != HSndErr.OK)
+				{
+					return HSndErr.FAIL;
+				}
+			}
+			if (uniSoundChannel == null)
+			{
+				return HSndErr.NO_FREE_CHANNEL;
+			}
+			if (uniSoundChannel != null)
+			{
+				uniSoundChannel.Release();
+			}
+			AudioSource freeAudioSource = this.GetFreeAudioSource();
+			if (freeAudioSource == null)
+			{
+				return HSndErr.NO_FREE_CHANNEL;
+			}
+			freeAudioSource.transform.position = playParam.position;
+			freeAudioSource.clip = buffer.GetData();
+			// The source starts at 0 volume for 2D sounds. Commit below applies the real volume
+			// for those. 3D sounds start at full volume and skip Commit here.
+			if (freeAudioSource.clip != null && playParam.is3D)
+			{
+				freeAudioSource.volume = 1f;
+			}
+			else
+			{
+				freeAudioSource.volume = 0f;
+			}
+			freeAudioSource.pan = 0f;
+			freeAudioSource.priority = 128;
+			freeAudioSource.minDistance = playParam.range.x;
+			freeAudioSource.maxDistance = playParam.range.y;
+			// Each play takes a fresh, increasing GUID. Instances hold GUIDs rather than channel
+			// references, so a stale GUID simply fails to resolve once the channel is reused.
+			uniSoundChannel.SetChannelUsedGUID(this.m_channelUseGUIDGen = this.m_channelUseGUIDGen + 1);
+			uniSoundChannel.listener = eventListener;
+			uniSoundChannel.valid = true;
+			uniSoundChannel.channel = freeAudioSource;
+			uniSoundChannel.soundBuffer = buffer;
+			uniSoundChannel.initParams = playParam;
+			uniSoundChannel.SetInitParams();
+			uniSoundChannel.isPlay = true;
+			// Every property is marked dirty so the channel's next Commit or Update pushes the
+			// full set of parameters.
+			uniSoundChannel.commitFlag = ChannelPropertyChangeFlag.AllChanged;
+			if (playParam.playType == SoundPlayType.Normal)
+			{
+				freeAudioSource.loop = false;
+			}
+			else if (playParam.playType == SoundPlayType.Loop)
+			{
+				freeAudioSource.loop = true;
+			}
+			else if (playParam.playType == SoundPlayType.Repeat)
+			{
+				freeAudioSource.loop = false;
+			}
+			if (!playParam.is3D)
+			{
+				uniSoundChannel.Commit();
+			}
+			freeAudioSource.Play();
+			pNewChannel = uniSoundChannel;
+			return HSndErr.OK;
+		}
+
+		private static int GenSFXInstID()
+		{
+			return UniSoundSystemCore.__idGen++;
+		}
+
+		private HSndErr StopSFXInstance(SoundFXInstance item, bool notify = true)
+		{
+			if (item == null)
+			{
+				return HSndErr.EPOINTER;
+			}
+			if (item.m_instId == -1)
+			{
+				return HSndErr.FAIL;
+			}
+			if (item.m_destroied)
+			{
+				return HSndErr.OK;
+			}
+			int num = 0;
+			int num2 = 0;
+			for (int i = 0; i < 10; i++)
+			{
+				if (item.m_channelUsedGUID[i] == -1)
+				{
+					break;
+				}
+				UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
+				if (uniSoundChannel != null)
+				{
+					num++;
+					if (uniSoundChannel.Stop() >= HSndErr.OK)
+					{
+						num2++;
+					}
+				}
+			}
+			// The instance is torn down only if at least one channel actually stopped. If none
+			// did, it keeps its id and stays registered.
+			if (num2 > 0)
+			{
+				// Marked destroyed before the callback, so a Stop issued from inside the callback
+				// returns OK without repeating the teardown.
+				item.m_destroied = true;
+				if (item.m_tag != 0U)
+				{
+					this.m_tagCounter.Remove(item.m_tag);
+				}
+				item.m_tag = 0U;
+				// The callback is detached before it is invoked, so it fires at most once per
+				// instance.
+				SoundFXListener callback = item.m_callback;
+				item.m_callback = null;
+				if (callback != null)
+				{
+					if (notify)
+					{
+						SoundFXNotifyInfo extraInfo = default(SoundFXNotifyInfo);
+						extraInfo.isManualNotify = true;
+						callback(item, SFXCallbackMsgType.Stop, extraInfo);
+					}
+				}
+				if (item.m_dynamicSfx != null)
+				{
+					this.m_sfxBank.FreeMemory(item.m_dynamicSfx);
+					item.m_dynamicSfx = null;
+				}
+				item.m_userData = null;
+				item.m_instId = -1;
+				item.m_destroied = false;
+			}
+			// The same status convention is used throughout: 0 if every attempted channel
+			// succeeded, 1 for partial success, -1 for none. An instance with no live channels
+			// yields 0.
+			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+		}
+
+		private HSndErr PauseSFXInstance(SoundFXInstance item, bool notify = true)
+		{
+			if (item == null)
+			{
+				return HSndErr.EPOINTER;
+			}
+			// Pause and resume reject id 0 rather than -1, so a free slot still passes this check.
+			// Its channels are then skipped because every GUID is -1.
+			if (item.m_instId == 0)
+			{
+				return HSndErr.FAIL;
+			}
+			int num = 0;
+			int num2 = 0;
+			for (int i = 0; i < 10; i++)
+			{
+				if (item.m_channelUsedGUID[i] == -1)
+				{
+					break;
+				}
+				UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
+				if (uniSoundChannel != null)
+				{
+					num++;
+					if (uniSoundChannel.Pause() >= HSndErr.OK)
+					{
+						num2++;
+					}
+				}
+			}
+			if (num2 > 0 && item.m_callback != null)
+			{
+				if (notify)
+				{
+					SoundFXNotifyInfo extraInfo = default(SoundFXNotifyInfo);
+					extraInfo.isManualNotify = true;
+					item.m_callback(item, SFXCallbackMsgType.Pause, extraInfo);
+				}
+			}
+			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+		}
+
+		private HSndErr ResumeSFXInstance(SoundFXInstance item, bool notify = true)
+		{
+			if (item == null)
+			{
+				return HSndErr.EPOINTER;
+			}
+			if (item.m_instId == 0)
+			{
+				return HSndErr.FAIL;
+			}
+			int num = 0;
+			int num2 = 0;
+			for (int i = 0; i < 10; i++)
+			{
+				if (item.m_channelUsedGUID[i] == -1)
+				{
+					break;
+				}
+				UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
+				if (uniSoundChannel != null)
+				{
+					num++;
+					if (uniSoundChannel.Resume() >= HSndErr.OK)
+					{
+						num2++;
+					}
+				}
+			}
+			if (num2 > 0 && item.m_callback != null)
+			{
+				if (notify)
+				{
+					SoundFXNotifyInfo extraInfo = default(SoundFXNotifyInfo);
+					extraInfo.isManualNotify = true;
+					item.m_callback(item, SFXCallbackMsgType.Resume, extraInfo);
+				}
+			}
+			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+		}
+
+		private bool IsPause(SoundFXInstance item)
+		{
+			if (item != null)
+			{
+				for (int i = 0; i != 10; i++)
+				{
+					if (item.m_channelUsedGUID[i] == -1)
+					{
+						break;
+					}
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
+					if (uniSoundChannel != null && !uniSoundChannel.IsPlaying() && uniSoundChannel.IsValid())
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+			return false;
+		}
+
+		private bool IsPlaying(SoundFXInstance item)
+		{
+			if (item != null)
+			{
+				for (int i = 0; i != 10; i++)
+				{
+					if (item.m_channelUsedGUID[i] == -1)
+					{
+						break;
+					}
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
+					if (uniSoundChannel != null && uniSoundChannel.IsPlaying() && uniSoundChannel.IsValid())
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+			return false;
+		}
+
+		private SoundFXInstance FindSFXInstanceItem(int id, SoundType type = SoundType.UnDefine)
+		{
+			if (id == -1)
+			{
+				return null;
+			}
+			if (type == SoundType.UnDefine)
+			{
+				for (int num = 0; num != 32; num++)
+				{
+					if (this.m_sfxInstances[num].m_instId == id)
+					{
+						return this.m_sfxInstances[num];
+					}
+				}
+			}
+			else
+			{
+				for (int num2 = 0; num2 != 32; num2++)
+				{
+					if (this.m_sfxInstances[num2].m_instId == id && type == this.m_sfxInstances[num2].m_soundType)
+					{
+						return this.m_sfxInstances[num2];
+					}
+				}
+			}
+			return null;
+		}
+
+		private UniSoundChannel FindEmptyChannel(SoundSourceType type)
+		{
+			for (int num = 0; num != 11; num++)
+			{
+				if (!this.m_channels[num].IsValid() && this.m_channels[num].GetSourceType() == type)
+				{
+					return this.m_channels[num];
+				}
+			}
+			return null;
+		}
+
+		private UniSoundChannel FindLowestPriorityChannel(SoundSourceType type)
+		{
+			UniSoundChannel uniSoundChannel = null;
+			int num = 0;
+			for (int num2 = 0; num2 != 11; num2++)
+			{
+				if (this.m_channels[num2].IsValid() && this.m_channels[num2].GetSourceType() == type)
+				{
+					int num3 = 0;
+					num3 = this.m_channels[num2].GetPriority();
+					// Starting the best value at 0 means channels whose priority is 0 or less are
+					// never chosen for replacement.
+					if (num3 > num)
+					{
+						num = num3;
+						uniSoundChannel = this.m_channels[num2];
+					}
+				}
+			}
+			return uniSoundChannel;
+		}
+
+		private SoundFXInstance FindEmptySFXInstance()
+		{
+			for (int num = 0; num != 32; num++)
+			{
+				if (this.m_sfxInstances[num].m_instId == -1)
+				{
+					return this.m_sfxInstances[num];
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// This empties the block and returns FAIL for a non-null block and OK for null, despite
+		/// its name.
+		/// </summary>
+		private HSndErr ApplyStateBlock(UniSoundSystemCore.SystemStateBlock stateBlock, UniSoundSystemCore.SndPlayFunc userPlayFunc = null, UniSoundSystemCore.UserApplySndStateBlockProcFunc userApplyFunc = null)
+		{
+			UniSoundSystemCore.SystemStateBlock systemStateBlock = stateBlock;
+			HSndErr result;
+			if (systemStateBlock != null)
+			{
+				systemStateBlock.Reset();
+				for (int num = 0; num != 11; num++)
+				{
+					systemStateBlock.channelStates[num].channelIndex = -1;
+					systemStateBlock.channelStates[num].channelUsedGUID = -1;
+				}
+				for (int num2 = 0; num2 != 32; num2++)
+				{
+					systemStateBlock.sfxInstances[num2] = null;
+				}
+				for (int num3 = 0; num3 != 4; num3++)
+				{
+					systemStateBlock.volumeConfig[num3] = new UniSoundSystemCore.SFXVolumeFader();
+				}
+				result = HSndErr.FAIL;
+			}
+			else
+			{
+				result = HSndErr.OK;
+			}
+			return result;
+		}
+
+		public HSndErr Update(float elapsedTime)
+		{
+			bool flag = false;
+			for (int num = 0; num != 4; num++)
+			{
+				if (this.m_volumeConfig[num].isFadingVolume)
+				{
+					// Finishing is detected one frame after the timer reaches zero, so the last
+					// pass snaps to the target. Progress is then exactly 1, so the interpolation
+					// below yields the target too.
+					if (this.m_volumeConfig[num].timeVolumeFaded <= 0f)
+					{
+						this.m_volumeConfig[num].timeVolumeFaded = 0f;
+						this.m_volumeConfig[num].curVolume = this.m_volumeConfig[num].targetVolumeToFade;
+						this.m_volumeConfig[num].isFadingVolume = false;
+					}
+					// Progress runs from 0 to 1 as timeVolumeFaded counts down from
+					// timeVolumeToFade. Example: start 1.0, target 0.2, 2s fade, 0.5s left gives 1
+					// - 0.5/2 = 0.75, so volume = 1.0 + (-0.8 * 0.75) = 0.4.
+					float num2 = 1f - this.m_volumeConfig[num].timeVolumeFaded / this.m_volumeConfig[num].timeVolumeToFade;
+					float num3 = this.m_volumeConfig[num].targetVolumeToFade - this.m_volumeConfig[num].startVolumeToFade;
+					float volume = this.m_volumeConfig[num].startVolumeToFade + num3 * num2;
+					this.m_volumeConfig[num].curVolume = volume;
+					// Decrementing after the volume is computed means the first frame of a fade
+					// still outputs the start volume.
+					this.m_volumeConfig[num].timeVolumeFaded -= elapsedTime;
+					flag = true;
+					// A fade-out stops every instance of this category only after the fade has
+					// fully finished. The flag is then cleared so the next fade does not inherit
+					// it.
+					if (!this.m_volumeConfig[num].isFadingVolume && this.m_volumeConfig[num].stopWhenFinished)
+					{
+						// The fader index is cast back to SoundType, so the order of
+						// m_volumeConfig must match the SoundType values: 0 Normal, 1 Music, 2
+						// Speech, 3 Ambient.
+						this.StopSFXInstance((SoundType)num, this.m_volumeConfig[num].notify, null);
+						this.m_volumeConfig[num].stopWhenFinished = false;
+						this.m_volumeConfig[num].isFadingVolume = false;
+					}
+				}
+			}
+			if (flag)
+			{
+				for (int num4 = 0; num4 != 11; num4++)
+				{
+					if (this.m_channels[num4].IsValid())
+					{
+						this.m_channels[num4].Dirty(ChannelPropertyChangeFlag.VolumeChangedBit);
+					}
+				}
+			}
+			for (int num5 = 0; num5 != 32; num5++)
+			{
+				SoundFXInstance soundFXInstance = this.m_sfxInstances[num5];
+				if (soundFXInstance.m_instId != -1 && !soundFXInstance.m_destroied)
+				{
+					bool flag2 = false;
+					for (int num6 = 0; num6 != 10; num6++)
+					{
+						if (soundFXInstance.m_channelUsedGUID[num6] == -1)
+						{
+							break;
+						}
+						UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num6]);
+						if (uniSoundChannel != null)
+						{
+							if (soundFXInstance.m_is3D)
+							{
+								if (soundFXInstance.m_hasSoundMoved || soundFXInstance.m_newFlag)
+								{
+									// Only the first live channel's AudioSource is moved. Every
+									// channel of one instance shares the same position.
+									if (!flag2)
+									{
+										flag2 = true;
+										AudioSource channel = uniSoundChannel.channel;
+										channel.transform.position = new Vector3(soundFXInstance.m_x, soundFXInstance.m_y, soundFXInstance.m_z);
+									}
+								}
+							}
+							uniSoundChannel.Update();
+						}
+						// A channel that is gone or no longer valid is released and its slot
+						// cleared. The instance stays alive until every one of its channels has
+						// been dropped this way.
+						if (uniSoundChannel == null || (uniSoundChannel != null && !uniSoundChannel.IsValid()))
+						{
+							if (uniSoundChannel != null)
+							{
+								uniSoundChannel.Release();
+							}
+							soundFXInstance.m_channelUsedGUID[num6] = -1;
+							// m_channelNum reaches zero only after every channel has ended. This
+							// is what triggers the automatic Stop callback below.
+							soundFXInstance.m_channelNum--;
+						}
+					}
+					// Movement and new-instance flags are one-frame signals and are cleared after
+					// each update pass.
+					soundFXInstance.m_hasSoundMoved = false;
+					soundFXInstance.m_newFlag = false;
+					if (soundFXInstance.m_channelNum <= 0)
+					{
+						// m_destroied guards against re-entrant stops while the callback runs. The
+						// slot is freed by setting m_instId to -1 at the end.
+						soundFXInstance.m_destroied = true;
+						if (soundFXInstance.m_tag != 0U)
+						{
+							this.m_tagCounter.Remove(soundFXInstance.m_tag);
+						}
+						soundFXInstance.m_tag = 0U;
+						SoundFXListener callback = soundFXInstance.m_callback;
+						soundFXInstance.m_callback = null;
+						if (callback != null)
+						{
+							SoundFXNotifyInfo extraInfo = default(SoundFXNotifyInfo);
+							// isManualNotify is false here because the sound ended by itself
+							// rather than through a Stop call.
+							extraInfo.isManualNotify = false;
+							callback(soundFXInstance, SFXCallbackMsgType.Stop, extraInfo);
+						}
+						if (soundFXInstance.m_dynamicSfx != null)
+						{
+							this.m_sfxBank.FreeMemory(soundFXInstance.m_dynamicSfx);
+							soundFXInstance.m_dynamicSfx = null;
+						}
+						soundFXInstance.m_dynamicSfxFileName = null;
+						soundFXInstance.m_instId = -1;
+						soundFXInstance.m_userData = null;
+						soundFXInstance.m_destroied = false;
+					}
+				}
+			}
+			return HSndErr.OK;
+		}
+
+		public AudioSource GetFreeAudioSource()
+		{
+			// A source counts as free when it is not playing. A paused source is therefore treated
+			// as free and can be handed out again.
+			return this.m_soundSources.Find((AudioSource source) => !source.isPlaying);
+		}
+
+		private int m_defaultPriority = 128;
+
+		private float m_masterVolumeScale = 1f;
+
+		private UniSoundChannel[] m_channels = new UniSoundChannel[11];
+
+		private SoundFXInstance[] m_sfxInstances = new SoundFXInstance[32];
+
+		private UniSoundSystemCore.SFXVolumeFader[] m_volumeConfig = new UniSoundSystemCore.SFXVolumeFader[4];
+
+		private List<AudioSource> m_soundSources = new List<AudioSource>();
+
+		private bool m_valid;
+
+		private bool m_playCurrentSoundImmutable;
+
+		private UniSoundSystemCore.TagCounter m_tagCounter = new UniSoundSystemCore.TagCounter();
+
+		private GESoundFXBank m_sfxBank;
+
+		private float m_defaultPan;
+
+		private int m_channelUseGUIDGen;
+
+		private static int __idGen = 1;
+
+		private struct ListenerInfo
+		{
+			public ListenerInfo(float x, float y, float z, bool _dirty)
+			{
+				this.posX = x;
+				this.posY = y;
+				this.posZ = z;
+				this.dirty = _dirty;
+			}
+
+			public float posX;
+
+			public float posY;
+
+			public float posZ;
+
+			public bool dirty;
+		}
+
+		public class SystemStateBlock
+		{
+			public SystemStateBlock()
+			{
+			}
+
+			internal void Reset()
+			{
+				this.mask = SystemStateType.NONE;
+				this.userBufferSizeInByte = 0U;
+			}
+
+			internal const int MaxUserBufferSize = 32;
+
+			internal SystemStateType mask;
+
+			internal uint userBufferSizeInByte;
+
+			internal ChannelState[] channelStates = new ChannelState[11];
+
+			internal SoundFXInstance[] sfxInstances = new SoundFXInstance[32];
+
+			internal UniSoundSystemCore.SFXVolumeFader[] volumeConfig = new UniSoundSystemCore.SFXVolumeFader[4];
+
+			internal byte[] userBuffer = new byte[32];
+		}
+
+		private class TagCounter
+		{
+			public TagCounter()
+			{
+			}
+
+			public void ClearAll()
+			{
+				// m_dirty lets ClearAll skip the wipe when nothing was added since the last clear.
+				if (this.m_dirty)
+				{
+					this.m_dirty = false;
+					for (int i = 0; i < this.m_arrayPart.Length; i++)
+					{
+						this.m_arrayPart[i] = 0U;
+					}
+					this.m_hashPart.Clear();
+				}
+			}
+
+			public void Clear(uint tag)
+			{
+				// Tags below 32 are counted in a flat array. Larger tags go to a dictionary, and
+				// entries are dropped when their count reaches zero.
+				if (tag < (uint)this.m_arrayPart.Length)
+				{
+					if (this.m_arrayPart[tag] != 0U)
+					{
+						this.m_dirty = true;
+						this.m_arrayPart[tag] = 0U;
+					}
+				}
+				else if (this.m_hashPart.ContainsKey(tag))
+				{
+					this.m_dirty = true;
+					this.m_hashPart.Remove(tag);
+				}
+			}
+
+			public uint Get(uint tag)
+			{
+				if (tag < (uint)this.m_arrayPart.Length)
+				{
+					return this.m_arrayPart[tag];
+				}
+				uint result = 0U;
+				this.m_hashPart.TryGetValue(tag, out result);
+				return result;
+			}
+
+			public void Remove(uint tag)
+			{
+				if (tag < (uint)this.m_arrayPart.Length)
+				{
+					// Removing an absent or zero tag is ignored, so counts never wrap below zero.
+					if (this.m_arrayPart[tag] > 0U)
+					{
+						this.m_dirty = true;
+						this.m_arrayPart[tag] -= 1U;
+					}
+				}
+				else
+				{
+					uint num = 0U;
+					if (this.m_hashPart.TryGetValue(tag, out num) && num > 0U)
+					{
+						this.m_hashPart[tag] = num - 1U;
+						if (num == 1U)
+						{
+							this.m_hashPart.Remove(tag);
+						}
+					}
+				}
+			}
+
+			public void Add(uint tag)
+			{
+				this.m_dirty = true;
+				if (tag < (uint)this.m_arrayPart.Length)
+				{
+					this.m_arrayPart[tag] += 1U;
+				}
+				else
+				{
+					uint num = 0U;
+					if (!this.m_hashPart.TryGetValue(tag, out num))
+					{
+						this.m_hashPart.Add(tag, 1U);
+					}
+					else
+					{
+						this.m_hashPart[tag] = num + 1U;
+					}
+				}
+			}
+
+			private bool m_dirty;
+
+			private uint[] m_arrayPart = new uint[32];
+
+			private Dictionary<uint, uint> m_hashPart = new Dictionary<uint, uint>();
+		}
+
+		public delegate bool SndFXNotifyFunc(SoundFXInstance sfxInstance, SFXCallbackMsgType type, SoundFXNotifyInfo extraInfo);
+
+		public delegate int SndPlayFunc(int sfxID, out int instId, SoundType sndType, string fileName, PlayParams playParams, SoundFXListener listerner, bool is3d, float posX, float posY, float posZ, float maxDist, float minDist, int reUseInstID, object pUserData, uint tag);
+
+		public delegate uint UserCaptureSndStateBlockProcFunc(object userData, uint maxSizeInByte);
+
+		public delegate bool UserApplySndStateBlockProcFunc(object userData, uint userDataSizeInByte);
+
+		internal class SFXVolumeFader
+		{
+			public SFXVolumeFader()
+			{
+				this.Reset();
+			}
+
+			public UniSoundSystemCore.SFXVolumeFader Clone()
+			{
+				return new UniSoundSystemCore.SFXVolumeFader
+				{
+					baseVolume = this.baseVolume,
+					curVolume = this.curVolume,
+					targetVolumeToFade = this.targetVolumeToFade,
+					startVolumeToFade = this.startVolumeToFade,
+					timeVolumeToFade = this.timeVolumeToFade,
+					timeVolumeFaded = this.timeVolumeFaded,
+					isFadingVolume = this.isFadingVolume,
+					stopWhenFinished = this.stopWhenFinished,
+					notify = this.notify
+				};
+			}
+
+			public void Reset()
+			{
+				this.baseVolume = 1f;
+				this.curVolume = 1f;
+				this.targetVolumeToFade = 1f;
+				this.startVolumeToFade = 1f;
+				this.timeVolumeToFade = 0f;
+				this.timeVolumeFaded = 0f;
+				this.isFadingVolume = false;
+				this.stopWhenFinished = false;
+				this.notify = false;
+			}
+
+			public float baseVolume;
+
+			public float curVolume;
+
+			public float targetVolumeToFade;
+
+			public float startVolumeToFade;
+
+			public float timeVolumeToFade;
+
+			public float timeVolumeFaded;
+
+			public bool isFadingVolume;
+
+			public bool stopWhenFinished;
+
+			public bool notify;
+		}
+
+		public delegate void SoundFXListener(SoundFXInstance sfxInstance, SFXCallbackMsgType type, SoundFXNotifyInfo extraInfo);
+
+		public delegate bool SoundOperationFilter(SoundFXInstance inst);
+	}
+}
