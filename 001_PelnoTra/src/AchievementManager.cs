@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Cyrivan;
 using Network;
-using Cyrivan.Achievement;
 using UnityEngine;
-using GameCore;
 using Network.Messages;
 using Common;
 using Common.CommonHelper;

@@ -4,8 +4,6 @@ using Common;
 using Database;
 using Locale;
 using Network.Messages;
-using Protocol;
-using SPELL;
 using UnityEngine;
 using PelroTo;
 using PelroTo.VFX;

@@ -4,13 +4,10 @@ using Common;
 using Common.CommonHelper;
 using Common.Utils;
 using Game;
-using GwGame;
 using PelnoTra;
-using GwStruct;
 using Locale;
 using Network;
 using Network.Messages;
-using Proto;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
 using Common;
-using UWA.Core;
 
 public class AssetsUtils {
 

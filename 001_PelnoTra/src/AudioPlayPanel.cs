@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using Sound;
 
 /// <summary>
 /// Countdown popup shown while a voice message plays; game volume is lowered while it is open.

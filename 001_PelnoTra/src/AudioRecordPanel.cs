@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Common;
-using JaldeLio.Table;
 
 // 语音记录界面
 internal class AudioRecordPanel : UIScene

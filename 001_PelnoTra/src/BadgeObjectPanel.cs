@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using SPELL;
 using UnityEngine;
 
 public class BadgeObjectPanel : UIScene

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Common;
 using Database;
-using UI;
 
 /// <summary>
 /// Camera control.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Engine;
 using System.Collections.Generic;
 using HUD;
 using Common;

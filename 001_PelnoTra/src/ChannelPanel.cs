@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JaldeLio.Table;
 using UnityEngine;
 using Common;
 

@@ -1,5 +1,3 @@
-using JaldeLio;
-using JaldeLio.Table;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -7,7 +7,6 @@ using Network.Messages;
 using Common;
 using Locale;
 using RalriVel.USpeak.Core;
-using JsonFx.Json;
 using Daily;
 using PelnoTra;
 

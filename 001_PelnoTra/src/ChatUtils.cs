@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Game;
 using Database;
-using Net;
 using Common;
 using Locale;
 using System.Linq;

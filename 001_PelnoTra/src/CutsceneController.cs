@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Common;
-using UniAnimation;
 using PelnoTra;
 using PelnoTra.Cutscene;
 

@@ -8,7 +8,6 @@ using Common;
 using UnityEngine;
 using PelnoTra;
 using Goods;
-using Task;
 
 /// <summary>
 /// Tracks daily activity counts, claimed reward thresholds and recoverable resources, and keeps the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Common;
 using System;
-using GwNetwork;
 using PelnoTra;
 using Database;
 using UICommon;

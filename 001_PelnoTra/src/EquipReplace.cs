@@ -6,7 +6,6 @@ using Common;
 using Network;
 using Network.Messages;
 using Database;
-using Foundation;
 using UICommon;
 using PelroTo;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GW.Event;
 using System;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@ using Common;
 using Network.Messages;
 using Game;
 using Locale;
-using Script;
 
 public class FriendsManager : Singleton<FriendsManager>
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using JsonFx.Json;
 using Network;
 using Network.Messages;
 using UnityEngine;

@@ -8,7 +8,6 @@ using Network;
 using Network.Messages;
 using PlatformHelper;
 using PelroTo;
-using UnitySDK;
 using UnityEngine;
 
 

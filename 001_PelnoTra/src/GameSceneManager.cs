@@ -1,6 +1,5 @@
 using System;
 using Common;
-using TNetSdk;
 using UnityEngine;
 
 public class GameSceneManager : Common.GameManager.IGameSceneManager

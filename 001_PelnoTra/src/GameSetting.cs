@@ -1,11 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Protocol;
-using Data;
 using Common;
 using PelnoTra;
-using ErrorCode = Protocol.ErrorCode;
 using Locale;
 
 public class GameSetting : UIScene

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using JsonFx.Json;
 using Common;
 using Common.CommonHelper;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
-using SoyEngine;
 using UnityEngine;
-using Lordanex;
 using Goods;
 using Database;
 using Game;

@@ -4,7 +4,6 @@ using Network.Messages;
 using Locale;
 using Common;
 using Database;
-using Protocol;
 
 public class GuildPVPLogic
 {   

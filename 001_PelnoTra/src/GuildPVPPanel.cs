@@ -1,5 +1,4 @@
 using Locale;
-using Logic;
 using Network.Messages;
 using Network;
 using System.Collections.Generic;

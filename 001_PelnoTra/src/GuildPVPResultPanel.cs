@@ -2,7 +2,6 @@ using UnityEngine;
 using Locale;
 using Network.Messages;
 using Common;
-using Logic;
 using System.Collections.Generic;
 
 public class GuildPVPResultPanel : UIScene

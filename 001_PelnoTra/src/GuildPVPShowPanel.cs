@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Locale;
-using Logic;
 using Network.Messages;
 using Common;
 

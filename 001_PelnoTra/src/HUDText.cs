@@ -1,7 +1,5 @@
 using UnityEngine;
 using Common;
-using GameData;
-using Holoville.HOTween;
 
 // 消息优先级
 public enum MsgPriority

@@ -1,4 +1,3 @@
-using Region;
 
 /// <summary>
 /// Each nonzero value names a single hit outcome the target cannot perform.

@@ -1,4 +1,3 @@
-using Region;
 
 /// <summary>
 /// Skill is 0, so an unset field reads as a skill hit.

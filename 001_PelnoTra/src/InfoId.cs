@@ -1,9 +1,5 @@
 using UnityEngine;
 using Common;
-using Effect;
-using Region;
-using Skill.ClassEx;
-using GameData;
 using Action = System.Action;
 
 

@@ -5,7 +5,6 @@ using PelnoTra;
 using Common;
 using Common.CommonHelper;
 using Database;
-using DATABASE;
 using System;
 
 /// <summary>

@@ -1,19 +1,12 @@
 using UnityEngine;
 
-using JsonFx.Json;
 
-using Global;
 using Common;
 using Locale;
 using Common.CommonHelper;
 
 using AresResources;
-using Stage;
 
-using Protocols;
-using Module.Log;
-using Games.LobbyModule;
-using Games.GlobalDungeon;
 
 public class LoginPanel : UIScene
 {

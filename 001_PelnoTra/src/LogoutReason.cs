@@ -1,6 +1,4 @@
 using UnityEngine;
-using Packet;
-using Actor;
 using EquipmentDefine;
 using Goods;
 

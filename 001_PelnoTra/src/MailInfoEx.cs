@@ -1,12 +1,8 @@
 using UnityEngine;
-using Engine;
-using Engine.Utility;
 using GameLogic;
 using Common;
 using Network;
 using Network.Messages;
-using ResData;
-using Hotfix_LT.UI;
 
 /// <summary>
 /// m_sortTime is never set by the constructor and stays 0 until assigned elsewhere.

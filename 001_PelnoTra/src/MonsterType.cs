@@ -1,6 +1,4 @@
-using GameData;
 using UnityEngine;
-using Logic;
 
 /// <summary>
 /// 怪物类型

@@ -3,7 +3,6 @@ using UnityEngine;
 using Network.Messages;
 using Network;
 using PelnoTra;
-using JsonFx.Json;
 using System.Collections.Generic;
 using Goods;
 

@@ -1,5 +1,3 @@
-using JsonFx.Json;
-using Region;
 
 /// <summary>
 /// Starts at 1, so 0 never names a field.

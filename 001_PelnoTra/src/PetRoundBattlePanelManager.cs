@@ -4,14 +4,11 @@ using Game;
 
 using UnityEngine;
 
-using Assets.Scripts.Script.ClientLogic.PetRoundBattle;
 using Common.Dialogue;
 using Network.Messages;
-using File;
 using Locale;
 using Network;
 using Common;
-using Battle;
 /// <summary>
 /// 宠物回合战斗面板管理
 /// </summary>

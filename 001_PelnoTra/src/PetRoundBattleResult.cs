@@ -1,9 +1,7 @@
 using UnityEngine;
 
 using Locale;
-using UI;
 using Network.Messages;
-using File;
 using Common;
 using Network;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Locale;
-using UI;
 using Network.Messages;
-using File;
 using Common;
 using Network;
 using System.Collections.Generic;

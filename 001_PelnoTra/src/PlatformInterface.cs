@@ -1,6 +1,5 @@
 using Common;
 using Game;
-using Logic.SceneBattle;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -7,7 +7,6 @@ using Database;
 using Common;
 using PelnoTra;
 using Goods;
-using Profession;
 
 public class PreferentialPushPanel : UIScene
 {

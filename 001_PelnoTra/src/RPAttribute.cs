@@ -1,8 +1,6 @@
 using UnityEngine;
 using Common;
-using UI;
 using Network.Messages;
-using Protocol.MessageConvert;
 /// <summary>
 /// 远程RP查看界面
 /// </summary>

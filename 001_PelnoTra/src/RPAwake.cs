@@ -1,5 +1,4 @@
 using Locale;
-using Role;
 using System.Collections.Generic;
 using Fashion;
 using Transform;

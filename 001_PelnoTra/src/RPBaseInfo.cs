@@ -1,18 +1,12 @@
 using Common;
-using Drawing;
 using Goods;
 using Locale;
 using Network.Messages;
-using Newtork.NetModel;
-using Role;
-using RoleCommon;
 using System.Collections.Generic;
 using System.Text;
 using Fashion;
-using RoleSkin;
 using UICommon;
 using UnityEngine;
-using Arena;
 
 /// <summary>
 /// Panel section with another player's stats, titles, membership, guild, arena, equipment slots and

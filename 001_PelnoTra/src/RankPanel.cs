@@ -12,7 +12,6 @@ using Network;
 using Common;
 using Common.CommonHelper;
 using MountAndPet;
-using TitleSystem;
 
 class RankPanel : UIScene
 {

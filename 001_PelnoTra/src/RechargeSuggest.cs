@@ -1,4 +1,3 @@
-using App;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

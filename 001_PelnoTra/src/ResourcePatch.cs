@@ -4,19 +4,13 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using AresResources;
-using MMIS;
 using Common;
-using Kernel;
 using Network;
 using Game;
 using System.Security.Cryptography;
 using UpdateModel;
-using AresNetworking;
-using ConfigXml;
-using PluginsPackageNative;
 using PlatformHelper;
 using UpdateModel.interfaces;
-using JsonFx.Json;
 
 public class ResourcePatch : UpdateModel.IUpdateMode
 {

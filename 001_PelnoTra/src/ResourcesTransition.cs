@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.IO;
-using GameData;
 using System;
 using System.Threading;
-using SevenZip.Compression.LZMA;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Collections.Generic;
 
 /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine;
 using PelnoTra;
 
 using Common;
-using BrameroResources;
 
 public class ResourcesUtils
 {

@@ -7,7 +7,6 @@ using Database;
 using Game;
 using Goods;
 using PelnoTra;
-using MovementFunc;
 using EquipmentDefine;
 
 /// <summary>

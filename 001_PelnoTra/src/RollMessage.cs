@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientServer;
 using CommonTools;
 
 /// <summary>

@@ -1,9 +1,6 @@
 using Common;
 using Game;
 using Locale;
-using Lordanex;
-using Lordanex.SaveData;
-using Team;
 using UnityEngine;
 
 /// <summary>

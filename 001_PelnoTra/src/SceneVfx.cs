@@ -3,7 +3,6 @@ using PelroTo.VFX;
 using Common.Graphics;
 using PelroTo;
 using Common;
-using LuaInterface;
 using Database;
 
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using Common;
 using Locale;
 using Common.CommonHelper;
-using JsonFx.Json;
-using ClientServer;
 using Database;
 using Goods;
 

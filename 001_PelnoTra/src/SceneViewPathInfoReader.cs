@@ -5,22 +5,16 @@ using SimpleJSON;
 
 using System.Security;
 using System.Security.Permissions;
-using Mono.Xml;
 using System;
 using System.IO;
 using Common;
 using Common.ClientConfig;
 using Common.ServerConfig;
-using Pathfinding;
-using GW;
 using GameLogic;
 using Common.Utils;
-using Games.GlobeDefine;
 using System.Text;
 using Game;
-using Games.Item;
 using PelnoTra;
-using Games.ServerAttribute;
 
 
 /// <summary>

@@ -1,6 +1,4 @@
 using Common;
-using GameData;
-using Foundation;
 
 /// <summary>
 /// 召唤军团成员时，选择成员的方式

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Locale;
 using Common;
-using Protocols;
 
 public class ServerListPanel : UIScene
 {

@@ -1,11 +1,5 @@
 using Common;
-using Global;
 using UnityEngine;
-using Engine;
-using Engine.Utility;
-using GameData;
-using DataCenter;
-using Engine.Events;
 
 /// <summary>
 /// 性别

@@ -1,4 +1,3 @@
-using Scene;
 using System;
 using System.Collections.Generic;
 using PelroTo.VFX;

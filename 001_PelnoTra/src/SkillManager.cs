@@ -1,10 +1,6 @@
 using System;
-using Role;
 using Common;
-using Networks;
-using U3D_Render;
 using System.Collections.Generic;
-using DataCenter;
 
 /// <summary>
 /// Loads skill definitions and per-level money costs from the database, keyed by skill id, and

@@ -1,5 +1,4 @@
 using Common;
-using Protocol;
 using UnityEngine;
 
 /// <summary>

@@ -3,12 +3,7 @@ using System.IO;
 using UnityEngine;
 using Common;
 using Common.Utils;
-using UI;
-using ClientNetwork.Datas;
-using ClientNetwork.Session;
 using PlatformHelper;
-using Config;
-using UWA.Core;
 using AresResources;
 
 public class Start : MonoBehaviour

@@ -3,7 +3,6 @@ using Common;
 using Locale;
 using Common.Tween;
 using Common.CommonHelper;
-using ClientServer;
 using Database;
 using Goods;
 

@@ -1,5 +1,2 @@
 using UnityEngine;
-using Global;
 using Common;
-using Engine;
-using Engine.Utility;

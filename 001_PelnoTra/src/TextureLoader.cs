@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using AresRenderSystem;
 using Common;
-using JsonFx.IO;
 using Common.Utils;
 using Object = UnityEngine.Object;
 

@@ -1,11 +1,6 @@
 using UnityEngine;
 using Goods;
 using Locale;
-using ClientServer;
-using MessageBox;
-using Net;
-using Newbie;
-using Config;
 using Common;
 
 public static class UILabelTool

@@ -1,12 +1,5 @@
 using System.Collections.Generic;
 using System;
-using GameDefine;
-using DG.Tweening;
-using Games.CityMonster;
-using Date;
-using Games.TraitorsCamp;
-using GCGame;
-using Games.GlobeDefine;
 
 /// <summary>
 /// 注册网络消息

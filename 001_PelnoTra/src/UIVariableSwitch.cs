@@ -1,5 +1,4 @@
 using Common;
-using CustomEnum;
 
 public class UIVariableSwitch
 {

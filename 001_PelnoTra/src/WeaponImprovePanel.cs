@@ -1,5 +1,4 @@
 using Common;
-using Constants;
 using Database;
 using Locale;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using JSONClass = JsonFx.Json.JsonReader;
 using Common;
 using System.Linq;
 using System;

@@ -1,4 +1,3 @@
-using MsgPack;
 using Common;
 
 public enum TBoldFontType

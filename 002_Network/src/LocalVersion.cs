@@ -1,7 +1,6 @@
 using System;
 using Common;
 using Common.Utils;
-using Mono.Xml;
 using System.Xml;
 using System.Security;
 using UnityEngine;

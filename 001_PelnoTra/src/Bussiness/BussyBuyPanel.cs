@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Network;
 using Network.Messages;
 using Locale;
-using JsonFx.Json;
 
 namespace Bussiness
 {

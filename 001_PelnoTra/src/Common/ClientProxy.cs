@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Common;
 using Network;
-using Protocol;
 using PelnoTra;
 using UniLuax;
-using UISystem;
 using PelroTo;
 using DayNightSwitch;
 using Guide;
@@ -15,8 +13,6 @@ using Goods;
 using Database;
 using Locale;
 using PlatformHelper;
-using Cutscene;
-using Cloud;
 
 /// <summary>
 /// Unity component that hosts the client for the whole session: it boots engine services in Awake,

@@ -2,7 +2,6 @@ using UnityEngine;
 using Locale;
 using System.Collections;
 using PelroTo;
-using GameCmd;
 using Network;
 using Network.Messages;
 using Game;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Locale;
 using System.Collections.Generic;
-using GameCmd;
 using Network.Messages;
 using Network;
 using Common;

@@ -1,6 +1,4 @@
 using Common;
-using GameData;
-using MinigameLogicContract;
 using Daily;
 
 namespace Daily

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CommonTools;
 using Network.Messages;
-using JsonFx.Json;
 using UICommon;
 using Locale;
 namespace Daily

@@ -7,10 +7,8 @@ using Common;
 using Game;
 using MapElement;
 using PelnoTra;
-using Quatelix;
 using DailyTypeDef = Daily.DailyType;
 using PelroTo;
-using Widget;
 using DarkLand;
 
 namespace Daily

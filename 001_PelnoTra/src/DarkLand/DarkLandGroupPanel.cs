@@ -1,4 +1,3 @@
-using common;
 using Common;
 using System;
 using System.Collections.Generic;
@@ -6,9 +5,6 @@ using UnityEngine;
 using Network;
 
 using Database;
-using Newbie;
-using Newbie.Event;
-using Red;
 
 namespace DarkLand
 {

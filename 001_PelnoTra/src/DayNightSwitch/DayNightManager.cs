@@ -5,7 +5,6 @@ using System.Collections;
 using Game;
 using Common;
 using UnityEngine;
-using GameResource;
 using UnityEngine.SceneManagement;
 using Database;
 using PelnoTra;

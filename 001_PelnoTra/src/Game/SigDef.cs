@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Network;
 using PelnoTra;
-using ai;
 using Network.Messages;
 using PelroTo;
 using Database;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using SSync;
-using JsonFx.Json;
 
 namespace Game
 {

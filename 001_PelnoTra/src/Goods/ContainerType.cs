@@ -1,4 +1,3 @@
-using Packet;
 using Common;
 
 namespace Goods

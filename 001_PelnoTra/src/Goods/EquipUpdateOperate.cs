@@ -1,6 +1,5 @@
 using Common;
 using EquipmentDefine;
-using GameData;
 
 /// <summary>
 /// 装备升级附加行为

@@ -1,4 +1,3 @@
-using ClientService.Protocol;
 using Common;
 using GameLogic;
 using UnityEngine;

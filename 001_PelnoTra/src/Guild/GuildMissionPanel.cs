@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Common;
-using Battle;
 using Daily;
 using Network;
 using MapElement;

@@ -6,9 +6,7 @@ namespace HUD {
 	using EasyMath;
 	using Database;
 	using PelnoTra;
-	using GwScript;
 	using PelroTo;
-	using UniScript;
 	using Common;
 	using Common.CommonHelper;
 

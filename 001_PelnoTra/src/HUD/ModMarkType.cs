@@ -1,5 +1,4 @@
 using UICommon;
-using UIComponent;
 using UnityEngine;
 
 namespace HUD{

@@ -4,10 +4,8 @@ using JaltaVan;
 using Common;
 using PelnoTra;
 using PelroTo;
-using UniAnimation;
 using UniSound;
 using Database;
-using VFX_System_Editor;
 
 namespace JaltaVanEx
 {

@@ -4,7 +4,6 @@ using PelroTo;
 using PelnoTra;
 using UniSound;
 using UniSound.UniSoundSystemCore;
-using VFX_System;
 
 namespace JaltaVanEx
 {

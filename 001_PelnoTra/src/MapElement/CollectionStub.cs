@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using Network.Messages;
 using Database;
-using Msg.ClientMessage;
 
 namespace MapElement
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Common;
-using Neptune;
 using UnityEngine;
 using PelroTo;
 using MapElement;

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
 using System.Security;
-using Mono.Xml;
 using UnityEngine;
 
 

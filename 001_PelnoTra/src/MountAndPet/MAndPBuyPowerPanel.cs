@@ -5,13 +5,8 @@ using Network;
 using Network.Handler;
 using Network.Messages;
 using Database;
-using Games.GlobeDefine;
-using Fm_ChatFmUI;
 using Locale;
 using UICommon;
-using Actors;
-using Snd;
-using MedalDefine;
 
 namespace MountAndPet
 {

@@ -6,10 +6,7 @@ using Network;
 using Network.Handler;
 using Network.Messages;
 using Database;
-using Games.GlobeDefine;
-using Fm_ChatFmUI;
 using UICommon;
-using Actors;
 using Locale;
 
 namespace MountAndPet

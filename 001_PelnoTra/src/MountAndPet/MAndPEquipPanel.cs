@@ -7,16 +7,9 @@ using Network;
 using Network.Handler;
 using Network.Messages;
 using Database;
-using Games.GlobeDefine;
-using Fm_ChatFmUI;
 using Locale;
 using UICommon;
-using Actors;
 using Game;
-using Games;
-using SkillDefine;
-using Snd;
-using MedalDefine;
 
 namespace MountAndPet
 {

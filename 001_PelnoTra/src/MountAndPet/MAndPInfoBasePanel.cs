@@ -6,15 +6,9 @@ using Network;
 using Network.Handler;
 using Network.Messages;
 using Database;
-using Games.GlobeDefine;
-using Fm_ChatFmUI;
 using Locale;
 using UICommon;
-using Actors;
 using Game;
-using Games;
-using SkillDefine;
-using Snd;
 
 
 namespace MountAndPet

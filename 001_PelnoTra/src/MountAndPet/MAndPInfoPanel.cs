@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Global;
 using Network.Messages;
 using PelnoTra;
 using PelroTo;

@@ -3,7 +3,6 @@ using System;
 
 using UnityEngine;
 
-using Global;
 using Network.Messages;
 
 namespace MountAndPet

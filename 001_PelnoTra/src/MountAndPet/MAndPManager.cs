@@ -6,12 +6,8 @@ using Network.Messages;
 using Locale;
 using Database;
 using PelnoTra;
-using enums_h;
 using Game;
 using MountAndPet;
-using Loader;
-using Loader.AssetBundles;
-using Foundation;
 
 namespace MountAndPet
 {

@@ -5,9 +5,6 @@ namespace MountAndPet
     using Network;
     using Common;
     using UICommon;
-    using GUInterface;
-    using Cyrivan;
-    using UI;
     using Database;
 
     /// <summary>

@@ -2,9 +2,7 @@ namespace MountAndPet
 {
     using UnityEngine;
     using Common;
-    using GUInterface;
     using Network;
-    using Cyrivan;
     using Goods;
     using Network.Messages;
     using UICommon;

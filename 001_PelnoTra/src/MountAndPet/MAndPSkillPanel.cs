@@ -2,12 +2,8 @@ namespace MountAndPet
 {
     using UnityEngine;
     using Network.Messages;
-    using Cyrivan;
     using Common;
-    using Equip;
     using Goods;
-    using Cyrivan.Game;
-    using GUInterface;
     using Database;
 
     /// <summary>

@@ -6,8 +6,6 @@ namespace MountAndPet
     using Network.Messages;
     using Network;
     using UICommon;
-    using Equip;
-    using GUInterface;
 
     /// <summary>
     /// Arranges lit, non-special pets into battle slots. PvE and PvP keep separate orders, and PvP

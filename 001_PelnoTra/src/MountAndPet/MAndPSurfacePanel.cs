@@ -11,7 +11,6 @@ using Locale;
 using Network;
 using Network.Messages;
 using PelroTo;
-using UnityEngineEx;
 using PelnoTra;
 
 namespace MountAndPet

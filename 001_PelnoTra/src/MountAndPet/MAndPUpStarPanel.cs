@@ -11,7 +11,6 @@ using Database;
 using Locale;
 using Network;
 using Network.Messages;
-using UnityEngineEx;
 
 namespace MountAndPet
 {

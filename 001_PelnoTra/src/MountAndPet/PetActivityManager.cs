@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
-using ProtoBuf;
 using Game;
 using Common;
 

@@ -5,17 +5,11 @@ using Network.Packets;
 using Network.ServerConfig;
 using Network.Messages;
 using Common;
-using MessageBoard;
 using Locale;
 using Game;
-using Newer.MessageBoard;
 using UICommon;
 using Database;
-using DataCenter;
-using Snap;
 using Network.Packets.GMPacket;
-using Effect;
-using Effect.SpecialEffect;
 
 namespace MountAndPet
 {

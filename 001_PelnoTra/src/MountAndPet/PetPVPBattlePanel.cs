@@ -1,14 +1,11 @@
 using System.Collections.Generic;
-using DataCenter;
 using Common;
-using Proto;
 using Database;
 using Locale;
 using Game;
 using UICommon;
 using UnityEngine;
 using Goods;
-using ResData;
 using System;
 
 namespace MountAndPet

@@ -1,6 +1,5 @@
 using Database;
 using System.Collections.Generic;
-using BehaviourMachine;
 
 namespace NewMission
 {

@@ -9,7 +9,6 @@ using Common.CommonHelper;
 using Locale;
 using Database;
 using MapElement;
-using AsyncResourceLoader;
 
 namespace NewMission
 {

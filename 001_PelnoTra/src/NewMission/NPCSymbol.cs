@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using PelnoTra;
-using GwGuide;
 
 namespace NewMission
 {

@@ -1,17 +1,9 @@
 using UnityEngine;
 using Common;
-using AsyncResourceLoader;
 using UICommon;
-using GwUI;
-using GwClient;
-using GwGuide;
-using UnitAI;
-using Result;
 using Database;
 using Network;
 using PelnoTra;
-using GwConfig;
-using GwAbilities;
 using Network.Messages;
 
 namespace NewMission

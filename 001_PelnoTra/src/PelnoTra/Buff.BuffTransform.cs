@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using Core;
 using PelroTo;
 using PelroTo.VFX;
 using PelroTo.VFXRuntime;

@@ -4,7 +4,6 @@ using UnityEngine;
 using Locale;
 
 using Common;
-using GCGame;
 using Network.Messages;
 using PelroTo;
 

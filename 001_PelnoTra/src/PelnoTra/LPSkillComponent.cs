@@ -1,8 +1,6 @@
-using Assets.Scripts.GameSystem;
 
 using Common;
 using Network.Messages;
-using TableIndex;
 using UnityEngine;
 using Channel = Common.Channel;
 using Random = System.Random;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Battle;
 using Common;
 using Database;
 using Game;
@@ -9,7 +8,6 @@ using PelnoTra.VFX;
 using Locale;
 using Network;
 using Network.Messages;
-using SGDefine;
 using PelroTo;
 using UnityEngine;
 

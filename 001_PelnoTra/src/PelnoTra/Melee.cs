@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using PelroTo;
 using PelroTo.VFX;
-using GwDesign;
 
 namespace PelnoTra
 {

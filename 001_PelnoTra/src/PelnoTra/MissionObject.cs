@@ -1,7 +1,6 @@
 using Common;
 using Database;
 using NewMission;
-using RoleLoader;
 using System;
 using PelroTo;
 using UnityEngine;

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using JsonFx.Json;
-using JsonFx.Json.Resolvers;
 using System.Runtime.InteropServices;
 
 using PelnoTra;
-using Pathea;
-using Pathea.Effect;
 using UnityEngine;
 using PelroTo;
 using UniLuax;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Common;
 
-using LuaInterface;
 
 using UnityEngine;
 

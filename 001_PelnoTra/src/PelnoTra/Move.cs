@@ -4,10 +4,7 @@ using UnityEngine;
 using Locale;
 
 using Common;
-using GCGame.Table;
-using Return;
 
-using GCGame;
 using PelroTo;
 using Network.Messages;
 using Network;

@@ -2,10 +2,7 @@ using UnityEngine;
 
 using Common;
 using Network;
-using GCGame.Table;
-using Return;
 
-using GCGame;
 using Network.Messages;
 
 namespace PelnoTra

@@ -7,9 +7,6 @@ namespace PelnoTra
 	using Database;
 	using Attribute = Database.Attribute;
 	using Network.Messages;
-	using Forms;
-	using Unit;
-	using AssetManage;
 	using PelroTo;
 
 	/// <summary>

@@ -2,7 +2,6 @@ using Common;
 using Common.CommonHelper;
 using UnityEngine;
 using System.Collections.Generic;
-using UI;
 using PelroTo;
 using HUD;
 using PelnoTra.PlayerBT;
@@ -11,7 +10,6 @@ using Database;
 using Game;
 using Game.Proto;
 using Network;
-using MACRO;
 
 namespace PelnoTra
 {

@@ -9,8 +9,6 @@ using Common;
 using Network;
 using Network.Messages;
 
-using GCGame.Table;
-using GCGame;
 
 using PelroTo;
 

@@ -6,9 +6,6 @@ namespace PelnoTra
 	using Database;
 	using Attribute = Database.Attribute;
 	using Network.Messages;
-	using Forms;
-	using Unit;
-	using AssetManage;
 	using PelroTo;
 
     /// <summary>

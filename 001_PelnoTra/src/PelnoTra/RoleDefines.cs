@@ -1,5 +1,3 @@
-using GWGame.Jitter.LinearMath;
-using GwPerfTrack;
 using PelnoTra;
 using PelroTo;
 using UnityEngine;

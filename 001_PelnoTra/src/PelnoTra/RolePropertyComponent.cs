@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Database;
 using Goods;
 using HUD;
-using UI;
 using PelroTo;
 
 namespace PelnoTra

@@ -4,29 +4,17 @@ namespace PelnoTra
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using Config;
 	using Database;
 	using Common;
 	using Game;
 	using Game.Logic;
-	using Ro;
-	using Ro.Jobs;
-	using Effect;
-	using WCellLibDatabase;
-	using ActionCmd;
-	using GuildSpace;
 	using UpdateModel;
 	using PelnoTra.PlayerBT;
 	using Network;
 	using Network.Messages;
 	using Locale;
-	using Clock;
 	using NewMission;	
-	using UI;
 	using Goods;
-	using ResourceManager.ResourceSystem;
-	using ResourceManager.ResourceSystem.RuntimeLoaders;
-	using JsonFx.Json;
 
 	public partial class Scene : PelroTo.BaseScene
 	{

@@ -1,22 +1,15 @@
-using LuaInterface;
-using Priveza;
 using System;
 using UnityEngine;
 using PelroTo;
 using Common;
 using Network.Messages;
-using GamePhysics;
 using Database;
 using UnityEngine.Rendering;
 using System.Collections.Generic;
 using MapElement;
 using DayNightSwitch;
-using CommonTipsDesc;
-using HotFix_Project.Scene.UI.BattleValue;
 using Game;
-using MathUtil;
 using PlatformHelper;
-using Utility;
 using Locale;
 
 namespace PelnoTra

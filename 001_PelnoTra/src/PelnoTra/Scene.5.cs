@@ -1,27 +1,16 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CrossBindingAdaptor;
 using Database;
 using Network;
 using System.Linq;
 using MapElement;
 using NewMission;
 using Common;
-using LuaInterface;
-using Utility;
 using PelroTo;
 using PelroTo.VFX;
-using Protocol;
-using Protocol.Ext;
 using Object = UnityEngine.Object;
-using Talent;
-using WordProtocol;
-using PactProtocol;
 using EasyMath;
-using Battle;
 using Database.Ext;
-using TeleportGate;
-using Friend;
 
 namespace PelnoTra
 {

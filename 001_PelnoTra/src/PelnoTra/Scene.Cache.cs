@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Network.Messages;
-using U2NetMsg;
-using Constant;
 using Config = Network.Messages;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Common;
 using Database;
-using GwSkill;
 using Network;
 using Network.Messages;
 using PelroTo;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PelroTo;
 using PelroTo.VFX;
-using UnityUtil;
 using Database;
 using Network;
 using Network.Messages;

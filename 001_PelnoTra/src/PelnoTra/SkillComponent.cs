@@ -7,7 +7,6 @@ using Network;
 using Common;
 using Network.Messages;
 using Network.Enums;
-using Utility;
 
 namespace PelnoTra
 {

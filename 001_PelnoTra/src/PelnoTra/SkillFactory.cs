@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Editor;
-using U3D_Render;
-using Role;
 
 namespace PelnoTra
 {

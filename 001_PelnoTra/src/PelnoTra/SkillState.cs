@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Network.Messages;
-using Hardcoded;
 using PelnoTra.Navigation;
 using PelroTo;
-using JsonFx.Json;
-using Obsanex.JsonContracts;
 
 namespace PelnoTra
 {

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using PelroTo;
 using Common;
-using LuaInterface;
 using PelnoTra;
-using Utility;
 using Database;
 
 namespace PelnoTra

@@ -1,9 +1,7 @@
 namespace PelnoTra
 {
     using Common;
-    using JsonFx.Json;
     using NewMission;
-    using Newportolio;
     using System;
     using System.Collections;
     using System.Collections.Generic;

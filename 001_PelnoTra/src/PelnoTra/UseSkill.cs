@@ -1,8 +1,5 @@
 using PelroTo;
 using Common;
-using Net;
-using GW;
-using Skill;
 
 namespace PelnoTra
 {

@@ -1,13 +1,11 @@
 using System;
 using PelroTo;
 using Common;
-using Net;
 using Locale;
 using Common.DebugPanel;
 using Game;
 using NewMission;
 using UniSoundSystem;
-using TaskSystem;
 using Database;
 
 namespace PelnoTra

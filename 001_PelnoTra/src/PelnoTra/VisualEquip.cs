@@ -1,6 +1,5 @@
 namespace PelnoTra
 {
-	using AssetManage;
 	using PelroTo;
 
 	/// <summary>

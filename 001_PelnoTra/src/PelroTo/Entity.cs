@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PelnoTra;
 using PelnoTra.PFSM;
 using Common;
-using MathEx;
 using UnityEngine;
 
 namespace PelroTo

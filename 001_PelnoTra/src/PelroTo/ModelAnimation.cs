@@ -1,5 +1,4 @@
 using System;
-using GwPerfTrack;
 using UnityEngine;
 
 namespace PelroTo

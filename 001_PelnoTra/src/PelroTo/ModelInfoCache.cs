@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System;
 using Common.Collections.Generic;
-using LuaInterface;
 
 namespace PelroTo
 {

@@ -1,4 +1,3 @@
-using GwPerfTrack;
 using PelnoTra;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using JsonFx.Json;
 using Common;
 using Common.Collections.Generic;
 

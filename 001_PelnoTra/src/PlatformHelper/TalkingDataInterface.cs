@@ -1,6 +1,5 @@
 using Database;
 using GameLogic;
-using ResData;
 using Common;
 
 namespace PlatformHelper

@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Config;
-using UI;
-using GwUI;
 using Goods;
 using Network.Messages;
 

@@ -5,8 +5,6 @@ namespace Shop
     using Network;
     using Network.Messages;
     using UnityEngine;
-    using JsonFx;
-    using JsonFx.Json;
     using Database;
 
     /// <summary>

@@ -1,11 +1,8 @@
 using System;
 using System.Diagnostics;
-using Protocol.Message;
 using Shop.Channel;
 using UICommon;
-using UIComponent;
 using UnityEngine;
-using Debugger = Carriage.Utils.Debugger;
 using Object = System.Object;
 
 

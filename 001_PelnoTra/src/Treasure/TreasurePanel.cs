@@ -2,7 +2,6 @@ using Common;
 using Database;
 using Goods;
 using Locale;
-using Mission;
 using NewMission;
 using System.Collections.Generic;
 using UnityEngine;

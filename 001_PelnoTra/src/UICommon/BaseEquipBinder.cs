@@ -1,5 +1,3 @@
-using Gw_UITemplate.GreenWord.ItemProperty.ItemPart;
-using GwUI;
 using UnityEngine;
 
 namespace UICommon

@@ -1,11 +1,8 @@
-using ArtNature;
-using ArtPathfinding;
 using Common;
 using Daily;
 using Locale;
 using Network;
 using Network.Messages;
-using Pathfinding;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,6 +1,4 @@
 using MountAndPet;
-using Task;
-using Team;
 using UICommon;
 using UnityEngine;
 

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Common;
-using Protocol;
 using System;
-using GUIDSDisplayTypeMsgACT;
-using JsonFx.Json;
 using Network.Messages;
 
 namespace Welfare

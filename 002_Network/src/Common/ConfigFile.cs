@@ -4,7 +4,6 @@ namespace Common
     using System.IO;
     using System.Linq;
     using System.Security;
-    using Mono.Xml;
     using UnityEngine;
     
     public class ConfigFile

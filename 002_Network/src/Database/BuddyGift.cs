@@ -5,12 +5,10 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Common;
 using UniLua;
-using ComponentAce.Compression.Libs.zlib;
 using UniLuax;
 using Common.Collections;
 using Common.Collections.Generic.Lit;
 
-using Quanevan;
 using Database;
 
 namespace Database

@@ -4,7 +4,6 @@ using Common;
 using UniLua;
 using UniLuax;
 using Common.DataAccess;
-using Downloader;
 
 namespace Database
 {

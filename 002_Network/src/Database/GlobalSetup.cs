@@ -1,6 +1,5 @@
 using Common;
 using Common.Collections.Generic.Lit;
-using DynamicEvents.FunctionGraph;
 using System;
 using System.Collections.Generic;
 using UniLua;

@@ -1,5 +1,4 @@
 using Common;
-using DynamicEvents.FunctionGraph;
 using UniLuax;
 
 namespace Database

@@ -1,10 +1,6 @@
 using UniLuax;
 using UniLua;
 using UnityEngine;
-using StorySystem;
-using Framework;
-using LuaInterface;
-using DataTable;
 
 namespace Database
 {

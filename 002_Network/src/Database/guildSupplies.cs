@@ -9,7 +9,6 @@ using UnityEngine;
 using Common;
 using UniLua;
 using UniLuax;
-using ZLibNet;
 using Lit = Common.Collections.Generic.Lit;
 
 namespace Database

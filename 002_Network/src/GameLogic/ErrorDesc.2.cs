@@ -1,5 +1,3 @@
-using Ultra;
-using Utility.LuaExpand;
 
 namespace GameLogic
 {

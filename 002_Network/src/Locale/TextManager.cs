@@ -1,7 +1,6 @@
 using UnityEngine;
 using Database;
 using GameLogic.GameHellper;
-using EngineCore;
 
 namespace Locale
 {

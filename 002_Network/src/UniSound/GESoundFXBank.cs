@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security;
 using Common;
-using Mono.Xml;
 
 namespace UniSound
 {

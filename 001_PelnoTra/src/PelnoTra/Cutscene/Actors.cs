@@ -2,10 +2,7 @@ using System;
 using UnityEngine;
 using Common;
 using ET = PelroTo.EntityAssetsLoader.EntityLoadAudioEvent.EventType;
-using QActionCmds;
-using StatisticsUtils;
 using PelroTo;
-using NewbieGuide;
 using NewMission;
 
 namespace PelnoTra.Cutscene

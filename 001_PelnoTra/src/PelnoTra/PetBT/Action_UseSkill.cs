@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameLogic;
-using PlayerInfo;
 using Common;
 using Database;
 using PelroTo;

@@ -4,7 +4,6 @@ using PelnoTra.PFSM;
 using Common;
 using Database;
 using GameLogic;
-using GameDefine;
 using PelroTo;
 
 namespace PelnoTra.PetBT

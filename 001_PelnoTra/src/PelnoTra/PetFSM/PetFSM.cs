@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GFx;
 using UnityEngine;
 using PelroTo.VFX;
 using PelroTo;

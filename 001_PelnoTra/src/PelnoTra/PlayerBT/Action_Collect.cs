@@ -2,7 +2,6 @@ using BehaviorTree;
 using UnityEngine;
 using PelnoTra.PlayerBT;
 using PelroTo;
-using Mathematics;
 
 namespace PelnoTra.PlayerBT
 {

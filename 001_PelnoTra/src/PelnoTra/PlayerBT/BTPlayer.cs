@@ -1,7 +1,5 @@
-using GW.Util;
 using UnityEngine;
 using BehaviorTree;
-using XPath;
 using PelroTo;
 using Game;
 using System.Collections.Generic;

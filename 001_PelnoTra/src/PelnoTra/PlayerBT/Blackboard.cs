@@ -6,7 +6,6 @@ using Network;
 using PelroTo;
 using BehaviorTree;
 using PelnoTra.PlayerBT;
-using Mathematics;
 using Database;
 
 namespace PelnoTra.PlayerBT

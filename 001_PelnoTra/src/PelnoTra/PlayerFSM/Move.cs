@@ -1,4 +1,3 @@
-using Assets.Scripts.GameSystem;
 using PelroTo;
 using UnityEngine;
 

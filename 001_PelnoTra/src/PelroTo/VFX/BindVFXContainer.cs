@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common;
 using Common.SimpleLog;
-using Define;
 using UnityEngine;
 
 namespace PelroTo.VFX

@@ -4,9 +4,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Security.Cryptography;
-using HashTableManage;
 using UpdateModel.updateLog;
-using ICSharpCode.SharpZipLib.Zip;
 using UpdateModel.net;
 
 namespace UpdateModel.resourceManage {

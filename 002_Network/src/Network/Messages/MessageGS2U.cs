@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO;
 using System.Security.Cryptography;
-using Ionic.Zlib.CF;
 
 namespace Network.Messages
 {

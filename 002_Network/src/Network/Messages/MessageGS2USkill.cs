@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using Ionic.Zlib.CF;
 
 namespace Network.Messages
 {

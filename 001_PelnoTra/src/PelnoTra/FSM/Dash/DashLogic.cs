@@ -1,6 +1,4 @@
 using Common;
-using GCGame.Table;
-using GCGame;
 using PelnoTra;
 using Network;
 using Network.Messages;
