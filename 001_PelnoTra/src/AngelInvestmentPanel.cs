@@ -27,7 +27,7 @@ public class AngelInvestmentPanel : UIScene
 
         // Only the list reply is handled here; buy and claim replies are expected to come back as
         // a fresh GS2U_AngelInvestmentList, which rebuilds the whole view.
-        m_msgReg = new Network.NetMessageReg(new System.Collections.Generic.KeyValuePair<Network.Messages.MessageType, Network.NetMessageHandler>[]{
+        m_msgReg = new Network.NetMessageReg(new System.Collections.Generic.KeyValuePair<Network.MessageType, Network.NetMessageHandler>[]{
             Network.NetMessageReg.Bind<Network.Messages.GS2U_AngelInvestmentList>(OnNetMessage),
         });
 

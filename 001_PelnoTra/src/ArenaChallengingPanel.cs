@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common;
 using Common.CommonHelper;
-using Common.Utils;
 using Game;
 using PelnoTra;
 using Locale;

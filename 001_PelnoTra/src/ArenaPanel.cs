@@ -1,6 +1,6 @@
 using Common;
 using Common.CommonHelper;
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 using Database;
 using Game;
 using PelnoTra;

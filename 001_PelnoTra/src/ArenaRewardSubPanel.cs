@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Common.CommonHelper.UIHelps;
+using Common.CommonHelper;
 using Locale;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Common;
-using Common.Utils;
 
 [Serializable]
 public class ListString : List<string> { }

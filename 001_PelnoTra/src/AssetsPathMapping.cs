@@ -1,6 +1,5 @@
 using System.IO;
 using Common;
-using Common.Utils;
 
 public class AssetsPathMapping : Singleton<AssetsPathMapping> {
 

@@ -4,7 +4,6 @@ using PelnoTra;
 using Network;
 using Common;
 using Common.CommonHelper;
-using UnityEngine.UI;
 
 /// <summary>
 /// Connects attribute and PK-mode signals for the local player to the character panel, level-up

@@ -96,7 +96,7 @@ public class CrossServerArenaManager : Singleton<CrossServerArenaManager>
 
     public override void Initialize()
     {
-        m_msgReg = new NetMessageReg(new KeyValuePair<Network.Messages.MessageType, Network.NetMessageHandler>[]{
+        m_msgReg = new NetMessageReg(new KeyValuePair<Network.MessageType, Network.NetMessageHandler>[]{
             NetMessageReg.Bind<GS2U_UpdateArenaTeamMember>(OnNetMessage),
             NetMessageReg.Bind<DeleteArenaTeamMember>(OnNetMessage),
             NetMessageReg.Bind<GS2U_ArenaRoleList>(OnNetMessage),

@@ -5,6 +5,7 @@ using Network;
 using Network.Messages;
 using Database;
 using Common;
+using Daily;
 using UnityEngine;
 using PelnoTra;
 using Goods;

@@ -4,15 +4,6 @@ using Goods;
 using UnityEngine;
 using Common;
 
-/// <summary>
-/// Filter used by the item picker; OtherEquips lists only the items passed in by the caller.
-/// </summary>
-public enum SelectType
-{
-    All,
-    OtherEquips,
-    ContainAddAttribute
-}
 
 public class EquipSelectPanel : UIScene
 {

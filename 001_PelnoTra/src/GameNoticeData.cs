@@ -325,7 +325,7 @@ public class GameNoticeData : Singleton<GameNoticeData>
     {
         if (str != null)
         {
-            return EasyMath.DecodeUInt32ToString(str, color);
+            return EasyMath.MathTools.DecodeUInt32ToString(str, color);
         }
 
         return string.Empty;

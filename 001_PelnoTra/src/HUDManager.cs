@@ -4,7 +4,6 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Common;
-using Common.States;
 using PelnoTra;
 using Game;
 using Common.Collections.Generic;

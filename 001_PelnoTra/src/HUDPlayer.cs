@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common.ResNew;
 using Common.ServerConfig;
-using Common.Utils;
 using Game;
 using PelnoTra;
 using HUD;
@@ -11,7 +10,7 @@ using UnityEngine;
 using Network.Messages;
 using Common.CommonHelper;
 using PelroTo;
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 using Common.HelpFunction;
 
 public class HUDPlayer : MonoBehaviour 
@@ -1664,7 +1663,7 @@ public class HUDPlayer : MonoBehaviour
                 Vector3 targetBodyPos = Vector3.zero;
                 if (HUDHelper.GetModelBodyPos(userEntity, ref userBodyPos) && HUDHelper.GetModelBodyPos(targetEntity, ref targetBodyPos))
                 {
-                    combatMsg.m_direction = EasyMath.WorldPosToScreenDegree_Limited(userBodyPos, targetBodyPos);
+                    combatMsg.m_direction = EasyMath.MathTools.WorldPosToScreenDegree_Limited(userBodyPos, targetBodyPos);
                 }
             }
         }

@@ -4,6 +4,7 @@ using System.Text;
 using Locale;
 using UnityEngine;
 using System.Collections.Generic;
+using Node = Common.FileTree.Node;
 
 /// <summary>
 /// Help window. Builds a tree of buttons from the help file tree on the left and shows the chosen

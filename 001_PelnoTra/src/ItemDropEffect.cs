@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 using Network.Messages;
 using HUD;
 using Database;

@@ -1,7 +1,6 @@
 using Common.ResNew;
 using Common.Structs;
 using Common.Structs.ProtoBuf;
-using Common.Utils;
 using PelnoTra;
 using Network.Messages;
 using System;

@@ -7,7 +7,6 @@ using Common;
 using System;
 using Network.State;
 using Network.States;
-using Common.State;
 using Network.Protocol;
 using System.Net.Sockets;
 using Locale;

@@ -6,7 +6,7 @@ using UnityEngine;
 
 using Common;
 using Common.CommonHelper;
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 
 using Locale;
 
@@ -1259,7 +1259,7 @@ public class NoticePanel : UIScene
                 {
                     // When "color" parses as an int, it is passed as the second argument to the
                     // decode routine. Otherwise the raw text is returned.
-                    return EasyMath.DecodeUInt32ToString(tempStr, color);
+                    return EasyMath.MathTools.DecodeUInt32ToString(tempStr, color);
                 }
                 return tempStr;
             }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 using Common;
 using Locale;
 using Common.CommonHelper;

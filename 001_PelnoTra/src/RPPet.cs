@@ -11,7 +11,6 @@ using PelroTo;
 using MountAndPet;
 using Common;
 using Common.CommonHelper;
-using Common.CommonHelper.UI;
 
 /// <summary>
 /// Panel showing another player's pet: name, level, power, stars, base stats, 3D model, equipment

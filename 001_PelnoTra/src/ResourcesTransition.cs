@@ -4,6 +4,7 @@ using System.IO;
 using System;
 using System.Threading;
 using System.Collections.Generic;
+using ICSharpCode.SharpZipLib.Zip;
 
 /// <summary>
 /// Copies the installed package's resources into writable storage once, with one reader thread and

@@ -11,7 +11,6 @@ using Common;
 using Common.ClientConfig;
 using Common.ServerConfig;
 using GameLogic;
-using Common.Utils;
 using System.Text;
 using Game;
 using PelnoTra;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Reflection;
-using Common.Utils;
 
 using Common;
-using Common.State;
 using Common.GameManager;
 
 using Game;

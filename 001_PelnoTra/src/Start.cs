@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 using Common;
-using Common.Utils;
 using PlatformHelper;
 using AresResources;
 

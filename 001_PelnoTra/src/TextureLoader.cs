@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Common;
-using Common.Utils;
 using Object = UnityEngine.Object;
 
 //是对加了包在项目uTexture上的一个封装 参考BaseLogicManager类

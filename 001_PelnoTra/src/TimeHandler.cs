@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Common;
 using UnityEngine;
 using Welfare;
+using Daily;
 
 public class TimeIntervalConter
 {

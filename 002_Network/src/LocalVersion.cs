@@ -1,6 +1,5 @@
 using System;
 using Common;
-using Common.Utils;
 using System.Xml;
 using System.Security;
 using UnityEngine;

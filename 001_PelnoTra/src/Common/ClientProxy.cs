@@ -189,7 +189,7 @@ public class ClientProxy : MonoBehaviour
 
         void OnGUI()
         {
-            Common.Misc.DrawDebugInfo();
+            Misc.DrawDebugInfo();
         }
 
         /// <summary>

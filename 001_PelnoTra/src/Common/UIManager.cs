@@ -119,7 +119,7 @@ namespace Common
         /// Panels that exclude T are closed before loading, and T is recorded as open even if the
         /// load fails.
         /// </summary>
-        public T OpenScene<T>(string prefabPath,bool isMonopolize, bool play = true, bool isBundle = true) where T : UIScene
+        public T OpenScene<T>(string prefabPath,bool isMonopolize = true, bool play = true, bool isBundle = true) where T : UIScene
         {
             CloseExclusivePanel<T>();
 

@@ -5,7 +5,6 @@ using UnityEngine;
 namespace Diamond
 {
 	using Common;
-	using Common.Utils;
 	using Network;
 	using Network.Messages;
 	using Locale;

@@ -5,6 +5,7 @@ namespace Game
     using System.Collections.Generic;
     using UniLua;
     using UniLuax;
+    using LuaTable = UniLuax.LuaTable;
 
     #region struct
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Database;
-using Database.Extension;
 using UnityEngine;
 
 namespace Goods

@@ -1221,7 +1221,7 @@ namespace Goods
         /// </summary>
         public override void Initialize()
         {
-            m_msgReg = new Network.NetMessageReg(new KeyValuePair<Network.Messages.MessageType, Network.NetMessageHandler>[]{
+            m_msgReg = new Network.NetMessageReg(new KeyValuePair<Network.MessageType, Network.NetMessageHandler>[]{
                 Network.NetMessageReg.Bind<Network.Messages.GS2U_InitSlot>(OnNetMessage),
                 Network.NetMessageReg.Bind<Network.Messages.GS2U_InitItem>(OnNetMessage),
                 Network.NetMessageReg.Bind<Network.Messages.GS2U_InitEquip>(OnNetMessage),

@@ -113,7 +113,7 @@ namespace HUD {
 					// The factor grows from 1 toward 2.2 as the angle moves away from ms_pi_half,
 					// so curves leaning further sideways get a larger third argument than
 					// near-vertical ones.
-					float tagFactor = 1 + Mathf.Abs(EasyMath.UnilateralCloseTo(ms_pi_half, tagAngle)/ms_pi_half)*1.2f;
+					float tagFactor = 1 + Mathf.Abs(EasyMath.MathTools.UnilateralCloseTo(ms_pi_half, tagAngle)/ms_pi_half)*1.2f;
 					HUDHelper.ms_useableTopLeftCurve.Add(
 						new EasyMath.PreSettingAnimeCurve(
 							HUDHelper.ms_curveTime,
@@ -128,7 +128,7 @@ namespace HUD {
 				HUDHelper.ms_useableTopRightCurve = new List<EasyMath.PreSettingAnimeCurve>();
 				for(int i = 0; i < 4; i++) {
 					float tagAngle = ms_curveStartAngle + ms_curveGapAngle * i;
-					float tagFactor = 1 + Mathf.Abs(EasyMath.UnilateralCloseTo(ms_pi_half, tagAngle)/ms_pi_half) * 1.2f;
+					float tagFactor = 1 + Mathf.Abs(EasyMath.MathTools.UnilateralCloseTo(ms_pi_half, tagAngle)/ms_pi_half) * 1.2f;
 					HUDHelper.ms_useableTopRightCurve.Add(
 						new EasyMath.PreSettingAnimeCurve(
 							HUDHelper.ms_curveTime,

@@ -2,7 +2,8 @@
 
 using UnityEngine;
 using System.Collections.Generic;
-using Common.CommonHelper.ContainerUtils;
+using Common.CommonHelper;
+using static Common.CommonHelper.ContainerUtils;
 
 namespace HUD
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Common.CommonHelper.ContainerUtils;
+using static Common.CommonHelper.ContainerUtils;
 using System;
 using Common.CommonHelper;
 namespace HUD

@@ -1,8 +1,8 @@
 using JaltaVan;
 using UnityEngine;
-using UniLuax.LuaTinker;
+using static UniLuax.LuaTinker;
 using PelroTo;
-using PelroTo.SlotTool;
+using static PelroTo.SlotTool;
 using PelnoTra;
 using Common;
 

@@ -3,7 +3,6 @@ using JaltaVan;
 using PelroTo;
 using PelnoTra;
 using UniSound;
-using UniSound.UniSoundSystemCore;
 
 namespace JaltaVanEx
 {
@@ -32,7 +31,7 @@ namespace JaltaVanEx
 					{
 						// Any sound type other than music or ambience plays as a one-shot effect,
 						// positioned at m_owner when one is set.
-						if (info.soundType != SoundType.MUSIC && info.soundType != SoundType.AMBIENT)
+						if (info.soundType != SoundType.Music && info.soundType != SoundType.Ambient)
 						{
 							// 播放音效
 							if (m_owner == null)
@@ -42,15 +41,15 @@ namespace JaltaVanEx
 							else
 							{
 								var pos = m_owner.position;
-								usound.PlayByName(m_soundname, SoundType.NONE, null, true, pos.x, pos.y, pos.z);
+								usound.PlayByName(m_soundname, SoundType.UnDefine, null, true, pos.x, pos.y, pos.z);
 							}
 						}
-						else if (info.soundType == SoundType.MUSIC)
+						else if (info.soundType == SoundType.Music)
 						{
 							// 播放/切换到背景音乐
 							usound.CrossFadeMusic(m_soundname, 1.0f, true);
 						}
-						else if (info.soundType == SoundType.AMBIENT)
+						else if (info.soundType == SoundType.Ambient)
 						{
 							// 播放/切换到环境音
 							usound.CrossFadeAmbient(m_soundname, 0.3f, true);

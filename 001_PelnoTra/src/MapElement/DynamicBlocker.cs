@@ -43,15 +43,15 @@ namespace MapElement
         public float m_radius = 1;
         public Vector2 m_size = Vector2.one;
 
-        [TriggerBehaviorMessageId(TriggerBehaviorMessageType.Open)]
+        [TriggerBehaviorMessageId((int)TriggerBehaviorMessageType.Open)]
         public string m_openMessageId = string.Empty;
-        [TriggerBehaviorMessageFromat(TriggerBehaviorMessageType.Open)]
+        [TriggerBehaviorMessageFromat((int)TriggerBehaviorMessageType.Open)]
         public string m_openArgFormat = string.Empty;
         public List<string> m_openArgs = null;
         public float m_openDelayTime = 0;
-        [TriggerBehaviorMessageId(TriggerBehaviorMessageType.Close)]
+        [TriggerBehaviorMessageId((int)TriggerBehaviorMessageType.Close)]
         public string m_closeMessageId = string.Empty;
-        [TriggerBehaviorMessageFromat(TriggerBehaviorMessageType.Close)]
+        [TriggerBehaviorMessageFromat((int)TriggerBehaviorMessageType.Close)]
         public string m_closeArgFormat = string.Empty;
         public List<string> m_closeArgs = null;
         public float m_closeDelayTime = 0;

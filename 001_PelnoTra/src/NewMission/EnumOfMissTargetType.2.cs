@@ -16,5 +16,8 @@ namespace NewMission
 		PlanesInstance = 17,//位面副本
 		DailyMiss = 18,//每日任务目标
 		LevelLimit = 19,//等级限制类目标
+		Escort = 20,
+		InstancePass = 21,
+		InstanceKill = 22,
 	}
 }

@@ -40,7 +40,10 @@ namespace NewMission
             return m_targetMapDelegate(GetTargetId());
         }
 
-        public abstract string GetMissProgressDescription();
+        public virtual string GetMissProgressDescription()
+        {
+            return string.Empty;
+        }
 
         /// <summary>
         /// Adds steps to reach the target's map when it differs from fromMap. With no fromMap, the

@@ -248,7 +248,7 @@ namespace NewMission
             // registration runs.
             m_getMap = MissionManager.Instance.NewAutoMiss.EntityTable.GetMapNameOfNpc;
             m_msgReg = new NetMessageReg(
-               NetMessageReg.MakePair(Network.Messages.MessageType.GS2U_TalkToNpcResult, OnLS2U_TalkToNpcResult)
+               NetMessageReg.MakePair(Network.MessageType.GS2U_TalkToNpcResult, OnLS2U_TalkToNpcResult)
                 );
         }
 

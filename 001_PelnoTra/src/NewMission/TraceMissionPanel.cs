@@ -25,7 +25,7 @@ namespace NewMission
 		public float m_proPercent = 0;
 		private const int ShowFlowingLightLevel = 20;
 		private GameObject m_effect;
-		private VFX.BindVFXContainer m_vfxPlayer;
+		private PelroTo.VFX.BindVFXContainer m_vfxPlayer;
 		public static string missCompleteEffectPath = "eternal/g_4";
 		public bool m_isfirstIntoGame = true;
 		private UISprite m_progressBar;
@@ -62,7 +62,7 @@ namespace NewMission
 		#region Life Functions
 		void Awake()
 		{
-			m_vfxPlayer = new VFX.BindVFXContainer();
+			m_vfxPlayer = new PelroTo.VFX.BindVFXContainer();
 			missionName = Locale.TextManager.GetText_S(Locale.TextDef.ID_111098);
 			missionContent = Locale.TextManager.GetText_S(Locale.TextDef.ID_222577);
 			Transform offset 					= this.gameObject.transform.FindChild("Anchor/Offset").transform;

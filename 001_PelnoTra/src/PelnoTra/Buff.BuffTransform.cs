@@ -2,7 +2,6 @@ using UnityEngine;
 using Common;
 using PelroTo;
 using PelroTo.VFX;
-using PelroTo.VFXRuntime;
 
 
 namespace PelnoTra

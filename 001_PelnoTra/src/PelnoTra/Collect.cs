@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using PelnoTra.Utils;
 using PelroTo;
 using Database;
 using NewMission;

@@ -6,7 +6,6 @@ using Common;
 using Network.Messages;
 using PelroTo;
 
-using Debug = Common.Debug;
 
 
 namespace PelnoTra {

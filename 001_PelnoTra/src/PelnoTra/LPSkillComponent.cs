@@ -2,7 +2,6 @@
 using Common;
 using Network.Messages;
 using UnityEngine;
-using Channel = Common.Channel;
 using Random = System.Random;
 
 namespace PelnoTra

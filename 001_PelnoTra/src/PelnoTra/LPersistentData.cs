@@ -5,7 +5,7 @@ using PelnoTra;
 using PelnoTra.PlayerBT;
 using Network.Messages;
 using UnityEngine;
-using Game.Sig;
+using static Game.Sig;
 
 namespace PelnoTra
 {
@@ -213,14 +213,14 @@ namespace PelnoTra
         public static float GetSurvival()
         {
             if (props == null) return 0;
-            float dodge = props.GetBattleProp(Network.Messages.AllBattleProp.Dodge);
+            float dodge = props.GetBattleProp(AllBattleProp.Dodge);
 
-            float parry = props.GetBattleProp(Network.Messages.AllBattleProp.Parry);
+            float parry = props.GetBattleProp(AllBattleProp.Parry);
 
 
-            float block = props.GetBattleProp(Network.Messages.AllBattleProp.Block);
-            float blockfactor = props.GetBattleProp(Network.Messages.AllBattleProp.Blockfactor);
-            float maxhp = props.GetBattleProp(Network.Messages.AllBattleProp.Maxhp);
+            float block = props.GetBattleProp(AllBattleProp.Block);
+            float blockfactor = props.GetBattleProp(AllBattleProp.Blockfactor);
+            float maxhp = props.GetBattleProp(AllBattleProp.Maxhp);
 
             // For example, maxhp 1000, resist 0.5 and dodge 0.2 with the rest 0 gives 1000 / 0.5 /
             // 0.9, about 2222.
@@ -236,27 +236,27 @@ namespace PelnoTra
         public static float GetDamage()
         {
             if (props == null) return 0;
-            float holydamage = props.GetBattleProp(Network.Messages.AllBattleProp.Holydamage);
+            float holydamage = props.GetBattleProp(AllBattleProp.Holydamage);
 
 
-            float physicaldamage = props.GetBattleProp(Network.Messages.AllBattleProp.Physicaldamage);
-            float sheaddamage = props.GetBattleProp(Network.Messages.AllBattleProp.Shadowdamage);
-            float elementdamage = props.GetBattleProp(Network.Messages.AllBattleProp.Elementdamage);
+            float physicaldamage = props.GetBattleProp(AllBattleProp.Physicaldamage);
+            float sheaddamage = props.GetBattleProp(AllBattleProp.Shadowdamage);
+            float elementdamage = props.GetBattleProp(AllBattleProp.Elementdamage);
 
             float avgDamage = holydamage + physicaldamage + sheaddamage + elementdamage;
-            float attackspeed = props.GetBattleProp(Network.Messages.AllBattleProp.Attackspeed);
+            float attackspeed = props.GetBattleProp(AllBattleProp.Attackspeed);
 
-            float critical = props.GetBattleProp(Network.Messages.AllBattleProp.Critical);
-
-
-            float criticalfactor = props.GetBattleProp(Network.Messages.AllBattleProp.Criticalfactor);
+            float critical = props.GetBattleProp(AllBattleProp.Critical);
 
 
-            float HurtMaster = props.GetBattleProp(Network.Messages.AllBattleProp.HurtMaster);
+            float criticalfactor = props.GetBattleProp(AllBattleProp.Criticalfactor);
 
 
-            float coolspeed = props.GetBattleProp(Network.Messages.AllBattleProp.Coolspeed);
-            float energySave = props.GetBattleProp(Network.Messages.AllBattleProp.EnergySave);
+            float HurtMaster = props.GetBattleProp(AllBattleProp.HurtMaster);
+
+
+            float coolspeed = props.GetBattleProp(AllBattleProp.Coolspeed);
+            float energySave = props.GetBattleProp(AllBattleProp.EnergySave);
 
             // Sum of the four damage types, multiplied by one plus each modifier; crit adds
             // critical * criticalfactor.
@@ -268,20 +268,20 @@ namespace PelnoTra
         /// </summary>
         private static float GetAvgResist()
         {
-            float physicalresist = props.GetBattleProp(Network.Messages.AllBattleProp.Physicalresist);
+            float physicalresist = props.GetBattleProp(AllBattleProp.Physicalresist);
 
 
-            float holyresist = props.GetBattleProp(Network.Messages.AllBattleProp.Holyresist);
+            float holyresist = props.GetBattleProp(AllBattleProp.Holyresist);
 
 
-            float shadowresist = props.GetBattleProp(Network.Messages.AllBattleProp.Shadowresist);
-            float elementresist = props.GetBattleProp(Network.Messages.AllBattleProp.Elementresist);
+            float shadowresist = props.GetBattleProp(AllBattleProp.Shadowresist);
+            float elementresist = props.GetBattleProp(AllBattleProp.Elementresist);
 
-            float physicaldefence = props.GetBattleProp(Network.Messages.AllBattleProp.Physicaldefence);
+            float physicaldefence = props.GetBattleProp(AllBattleProp.Physicaldefence);
             // The holy, shadow and element resists all read the same Magicdefence value.
-            float holydefence = props.GetBattleProp(Network.Messages.AllBattleProp.Magicdefence);
-            float shadowdefence = props.GetBattleProp(Network.Messages.AllBattleProp.Magicdefence);
-            float elementdefence = props.GetBattleProp(Network.Messages.AllBattleProp.Magicdefence);
+            float holydefence = props.GetBattleProp(AllBattleProp.Magicdefence);
+            float shadowdefence = props.GetBattleProp(AllBattleProp.Magicdefence);
+            float elementdefence = props.GetBattleProp(AllBattleProp.Magicdefence);
 
             // Defence turns leftover damage into a further reduction: resist 0.2 with defence 1280
             // gives 1 - 0.8 / 2 = 0.6.

@@ -75,7 +75,7 @@ namespace PelnoTra
 		{
 			int anim;
 			int id = UnpackId(e.id, out anim);
-			return MissObjInfo.GetResourcePath(id, anim);
+			return RoleLoader.MissObjInfo.GetResourcePath(id, anim);
 		}
 		
 		static void PostLoadModelInit(Transform model)
@@ -91,7 +91,7 @@ namespace PelnoTra
 		protected override PelroTo.EntitySkin LoadSkin(EntityInitInfo baseInfo)
 		{
 			EntitySkin skin = null;
-			MissObjInfo info = baseInfo as MissObjInfo;
+			RoleLoader.MissObjInfo info = baseInfo as RoleLoader.MissObjInfo;
 			if(info != null)
 			{
 				var asset = Scene.LoadModelAsyncEx(info, null, PostLoadModelInit, ModelLODLevel.Default, 
@@ -109,7 +109,7 @@ namespace PelnoTra
 		protected override bool InitializeCustom(EntityInitInfo baseInfo)
 		{
 			m_vfxLODLevel = VFXLODLevel.Default;
-			MissObjInfo info = baseInfo as MissObjInfo;
+			RoleLoader.MissObjInfo info = baseInfo as RoleLoader.MissObjInfo;
 			m_id = (int)info.m_id;
 			// m_id must be set before the base call and SyncInfo, which look the object up by it.
 			base.InitializeCustom(baseInfo);
@@ -117,7 +117,7 @@ namespace PelnoTra
 			return true;
 		}
 		
-		public void SyncInfo(MissObjInfo initInfo)
+		public void SyncInfo(RoleLoader.MissObjInfo initInfo)
 		{
 			ActiveSkin(true);
 			SetDirection(initInfo.GetDirection(), false, false);

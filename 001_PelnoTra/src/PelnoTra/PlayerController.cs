@@ -2,9 +2,7 @@ using PelnoTra.PlayerBT;
 using Network.Messages;
 using PelroTo;
 
-using split = Common.StringHelper;
 using UnityEngine;
-using GC2GS_GmCmdRequest = Network.Messages.GC2GS_GmCmdRequest;
 
 
 namespace PelnoTra

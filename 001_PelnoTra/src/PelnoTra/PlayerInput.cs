@@ -8,7 +8,6 @@ using PelnoTra.PlayerBT;
 using PelnoTra.VFX;
 using Database;
 using Game;
-using Game.Proto;
 using Network;
 
 namespace PelnoTra

@@ -4,7 +4,6 @@ namespace PelnoTra
 	using Common;
 	using Game;
 	using Database;
-	using Attribute = Database.Attribute;
 	using Network.Messages;
 	using PelroTo;
 

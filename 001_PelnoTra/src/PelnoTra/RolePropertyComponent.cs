@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Game;
 using Common;
-using Common.Utils;
 using System.Collections.Generic;
 using Database;
 using Goods;

@@ -7,7 +7,6 @@ namespace PelnoTra
 	using Database;
 	using Common;
 	using Game;
-	using Game.Logic;
 	using UpdateModel;
 	using PelnoTra.PlayerBT;
 	using Network;

@@ -4,7 +4,6 @@ using PelroTo;
 using Common;
 using Network.Messages;
 using Database;
-using UnityEngine.Rendering;
 using System.Collections.Generic;
 using MapElement;
 using DayNightSwitch;

@@ -10,7 +10,6 @@ using PelroTo;
 using PelroTo.VFX;
 using Object = UnityEngine.Object;
 using EasyMath;
-using Database.Ext;
 
 namespace PelnoTra
 {

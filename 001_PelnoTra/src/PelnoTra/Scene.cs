@@ -6,7 +6,7 @@ using PelroTo;
 using System.Collections.Generic;
 using UnityEngine;
 
-using EquipmentDefine = Database.EquipmentDefine;
+using EquipmentDefine = global::EquipmentDefine;
 
 namespace PelnoTra
 {

@@ -2,7 +2,6 @@ using PelroTo;
 using PelroTo.VFX;
 using Common;
 using System.Collections.Generic;
-using PelnoTra.Grid;
 //原位播放完vfx后，播销毁动画
 namespace PelnoTra
 {

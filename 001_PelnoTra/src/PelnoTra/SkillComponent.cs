@@ -6,7 +6,6 @@ using PelroTo;
 using Network;
 using Common;
 using Network.Messages;
-using Network.Enums;
 
 namespace PelnoTra
 {

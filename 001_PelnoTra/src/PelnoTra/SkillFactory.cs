@@ -70,7 +70,7 @@ namespace PelnoTra
 			T newSkillState = null;
 			List<SkillState> list = null;
 			//试图从m_skillStateListDic获取指定类型的技能状态
-			if (m_skillStateListDic.TryGetValue(typeof(T), ref list) && list != null && list.Count > 0) {
+			if (m_skillStateListDic.TryGetValue(typeof(T), out list) && list != null && list.Count > 0) {
 				for (int i = 0; i < list.Count; ++i) {
 					SkillState skillState = list[i];
 					if (skillState.isSpare) {
@@ -222,7 +222,7 @@ namespace PelnoTra
 			//获取技能状态列表
 			List<SkillState> skillList = null;
 			//如果存在T类型的技能状态列表则添加，不存在则创建后添加
-			if (m_skillStateListDic.TryGetValue(stateType, ref skillList)) {
+			if (m_skillStateListDic.TryGetValue(stateType, out skillList)) {
 				// Duplicates are skipped and growth stops past maxCount. The first state of a new
 				// type always creates its list.
 				if (skillList.Count <= maxCount && !skillList.Contains(state)) {

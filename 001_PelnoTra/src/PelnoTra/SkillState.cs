@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Network.Messages;
-using PelnoTra.Navigation;
 using PelroTo;
 
 namespace PelnoTra

@@ -8,6 +8,7 @@ namespace PelnoTra
     using System.Text.RegularExpressions;
     using UniLua;
     using UniLuax;
+    using LuaTable = UniLuax.LuaTable;
     using PelroTo;
     using UniSound;
     using UnityEngine;

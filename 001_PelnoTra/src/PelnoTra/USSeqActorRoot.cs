@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UniLuax.LuaTinker;
+using static UniLuax.LuaTinker;
 using Common;
 using JaltaVan;
 

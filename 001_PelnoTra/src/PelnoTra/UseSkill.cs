@@ -9,7 +9,7 @@ namespace PelnoTra
     /// </summary>
     public class UseSkill : TransitionState
     {
-        private Skill.Skill m_skill = null;
+        private Skill m_skill = null;
         private Character m_character = null;
         private float m_start;
 		private int m_eventGuard = 0;

@@ -2,10 +2,9 @@ using System;
 using PelroTo;
 using Common;
 using Locale;
-using Common.DebugPanel;
 using Game;
 using NewMission;
-using UniSoundSystem;
+using static UniSoundSystem;
 using Database;
 
 namespace PelnoTra

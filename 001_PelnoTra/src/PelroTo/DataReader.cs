@@ -1,5 +1,4 @@
 using Common;
-using Common.Log;
 using System;
 
 namespace PelroTo

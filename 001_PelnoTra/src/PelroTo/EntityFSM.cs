@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GamePhysics = Common.PhysicsWrapper;
 using Input = UnityEngine.Input;
 using Random = UnityEngine.Random;
 

@@ -1,6 +1,5 @@
 using System;
 using SimpleAI;
-using Common.SimpleLog;
 
 namespace PelroTo
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using SimpleAI;
 using SimpleAI.Navigation;
-using Common.SimpleLog;
 
 namespace PelroTo
 {

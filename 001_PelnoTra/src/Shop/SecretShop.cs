@@ -9,7 +9,7 @@ namespace Shop
     /// <summary>
     /// 神秘商店.
     /// </summary>
-    public class SecretShop : Common.UIScene
+    public class SecretShop : UIScene
     {
         /// <summary>
         /// Both m_DiamondsNum and m_myMoney point at the same label, so the Diamond balance writes

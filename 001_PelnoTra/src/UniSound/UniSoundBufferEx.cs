@@ -108,10 +108,10 @@ namespace UniSound
 			string ext = null;
 			switch (type)
 			{
-				case SoundSourceType.BGM:
+				case SoundSourceType.MP3:
 					ext = ".mp3";
 					break;
-				case SoundSourceType.SFX:
+				case SoundSourceType.Wave:
 					ext = ".wav";
 					break;
 				// An empty extension makes SyncLoadAudio and AsyncLoadAudio skip loading.

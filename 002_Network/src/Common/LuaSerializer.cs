@@ -6,7 +6,8 @@ using UnityEngine;
 
 using UniLua;
 using UniLuax;
-using UniLuax.LuaTinker;
+using LuaTable = UniLuax.LuaTable;
+using static UniLuax.LuaTinker;
 
 namespace Common {
     /// <summary>

@@ -626,7 +626,7 @@ namespace Common {
                     if (t == null) {
                         break;
                     }
-                    sb.Append(CSharpExtensions.TypeExtensions.ToGenericTypeString(t));
+                    sb.Append(ToGenericTypeString(t));
                 }
 
                 sb.Append(' ');
@@ -641,7 +641,7 @@ namespace Common {
                     for (int i = 0; i < tArgName.Count; i++) {
                         Type t = FindType(tArgName[i]);
                         if (t == null) { failed = true; break; }
-                        sb.Append(CSharpExtensions.TypeExtensions.ToGenericTypeString(t));
+                        sb.Append(ToGenericTypeString(t));
                         if (i < tArgName.Count - 1) { sb.Append(", "); }
                     }
                     if (failed) { break; }
@@ -655,7 +655,7 @@ namespace Common {
                     for (int i = 0; i < argName.Count; i++) {
                         Type t = FindType(argName[i]);
                         if (t == null) { failed = true; break; }
-                        sb.Append(CSharpExtensions.TypeExtensions.ToGenericTypeString(t));
+                        sb.Append(ToGenericTypeString(t));
                         if (i < argName.Count - 1) { sb.Append(", "); }
                     }
                     if (failed) { break; }

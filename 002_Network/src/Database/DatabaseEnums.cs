@@ -93,5 +93,13 @@ namespace Database
 		CrossServerBattle = 15,
 		GuildResident = 16,
 		CrossArena = 17,
+		GuildToHold = GuildPVP,
+		GuildDarkBattle = DarkLand,
+		GuildDarkPrepare = DarkLandPrePare,
+		/// <summary>
+		/// A plane map (type 2) of the duel kind, numbered as TPlaneSubType.DuelPlanes.
+		/// </summary>
+		TTowerCross = 4,
+		LocalServerArena = 18,
 	}
 }

@@ -22,7 +22,7 @@ namespace Database
 		/// A per-level cache kept apart from m_idCache. ClearCache leaves it alone, and
 		/// ClearCacheEx empties both.
 		/// </summary>
-		static Dictionary<int, Mysterious_shop[]> m_idCacheEx = new Dictionary<int, Mysterious_shop[]>();
+		static System.Collections.Generic.Dictionary<int, Mysterious_shop[]> m_idCacheEx = new System.Collections.Generic.Dictionary<int, Mysterious_shop[]>();
 		
 		static Lit.Dictionary<int, Mysterious_shop> m_idCache = new Lit.Dictionary<int, Mysterious_shop>();
 

@@ -43,13 +43,13 @@ public class MonthlySigninaward
     private int m_tpye4;                                              // [ro] 奖励类型
     private int m_tpye5;                                              // [ro] 奖励类型
     private int m_type;                                               // [ro] 类型[绝对]
-    private static Dictionary<int, MonthlySigninaward[]> m_idCacheEx; // 按月索引的缓存数据
+    private static System.Collections.Generic.Dictionary<int, MonthlySigninaward[]> m_idCacheEx; // 按月索引的缓存数据
     #endregion
 
     #region ===============================[ Ctor ]===============================
     static MonthlySigninaward()
     {
-        m_idCacheEx = new Dictionary<int, MonthlySigninaward[]>();
+        m_idCacheEx = new System.Collections.Generic.Dictionary<int, MonthlySigninaward[]>();
         m_ids = null;
         m_idCache = new Lit.Dictionary<int, MonthlySigninaward>() ;
         if (LuaDatabase.sharedInstance.Load(DBName)) { DBLoadedItems.MarkAutoLoaded(DBName, typeof(MonthlySigninaward)); }

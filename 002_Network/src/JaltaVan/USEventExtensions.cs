@@ -3,7 +3,7 @@ namespace JaltaVan
     using Common;
     using UnityEngine;
     using System.Collections.Generic;
-    using UniLuax.LuaTinker;
+    using static UniLuax.LuaTinker;
     using UniLua;
     using System;
 

@@ -1,6 +1,7 @@
 using UniLuax;
+using LuaTable = UniLuax.LuaTable;
 using UniLua;
-using UniLuax.LuaTinker;
+using static UniLuax.LuaTinker;
 using JaltaVan;
 using UnityEngine;
 using Common;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using UniLua;
 using UniLuax;
-using UniLuax.LuaTinker;
+using static UniLuax.LuaTinker;
 
 using Common;
 

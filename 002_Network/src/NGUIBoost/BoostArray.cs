@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Common.Collections.Generic;
+using System.Collections.Generic;
 
 namespace NGUIBoost
 {

@@ -4,6 +4,7 @@ using System.Text;
 using NGUI;
 using Common;
 using Common.Collections.Generic;
+using System.Collections.Generic;
 
 namespace NGUIBoost {
 /// <summary>

@@ -836,7 +836,7 @@ namespace UniLuax {
             int top = L.GetTop();
             int retCount = 0;
             try {
-                L.PushCSharpClosure(new LuaTinker.ET_MessageHandler(LuaTinker.OnError), 0);
+                L.PushCSharpClosure(LuaTinker.OnError, 0);
                 int errFunc = L.GetTop();
                 do {
                     if ((int)ThreadStatus.LUA_OK != L.L_LoadString(cmd)) break;

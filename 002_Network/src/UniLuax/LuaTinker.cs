@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Common;
 using UniLua;
-using Common.ReflectionInfoUtility;
 using DebugTool = System.Diagnostics.Debug;
 using Debugger = System.Diagnostics.Debugger;
 using Console = System.Console;

@@ -4,7 +4,6 @@ using System.Text;
 using UniLua;
 using UnityEngine;
 using Common;
-using Common.ReflectionInfoUtility;
 using UniLua.Tools;
 using DebugTool = System.Diagnostics.Debug;
 using Conditional = System.Diagnostics.ConditionalAttribute;

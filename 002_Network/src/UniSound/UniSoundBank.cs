@@ -25,7 +25,7 @@ namespace UniSound
             string purename; 
             UniSoundBuffer buf;
             var type = UniSoundBuffer.GetSourceTypeFromName(fileName, out purename);
-            if (type == SoundSourceType.SST_Unknown)
+            if (type == SoundSourceType.UnDefine)
             {
             }
             // The key is the name returned by GetSourceTypeFromName, so file names that map to the
@@ -59,7 +59,7 @@ namespace UniSound
         {
             string purename;
             var type = UniSoundBuffer.GetSourceTypeFromName(fileName, out purename);
-            if (type == SoundSourceType.SST_Unknown)
+            if (type == SoundSourceType.UnDefine)
             {
                 return null;
             }

@@ -1,4 +1,3 @@
-using Common.CommonLibrary;
 using UnityEngine;
 
 namespace Common.CommonHelper

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Common;
-using ET = PelroTo.EntityAssetsLoader.EntityLoadAudioEvent.EventType;
 using PelroTo;
 using NewMission;
 

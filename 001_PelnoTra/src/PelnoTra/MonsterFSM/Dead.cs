@@ -4,7 +4,7 @@ using Database;
 using Game;
 using PelroTo;
 using UnityEngine;
-using UniSoundSystem;
+using static UniSoundSystem;
 using WarningField;
 
 namespace PelnoTra.MonsterFSM

@@ -80,7 +80,7 @@ namespace PelnoTra.PlayerFSM
                     return;
                 }
 
-            m_runSpeed = m_host.props.GetBattleProp(Network.Messages.AllBattleProp.Movespeed);
+            m_runSpeed = m_host.props.GetBattleProp(AllBattleProp.Movespeed);
                 
             float runSpeed = m_runSpeed;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Common.SimpleLog;
 using UnityEngine;
 
 namespace PelroTo.VFX

@@ -1,5 +1,4 @@
 using System.IO;
-using Network.Serializer;
 
 namespace Network.Messages
 {

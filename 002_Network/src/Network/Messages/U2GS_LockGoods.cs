@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Network.Serializer;
 
 namespace Network.Messages
 {

@@ -7,6 +7,10 @@ namespace Common.Collections.Generic
 	{
 		Continue = 0,
 		Break = 1,
+		/// <summary>
+		/// Moves on to the next entry without taking the value the callback returned.
+		/// </summary>
+		Next = 2,
 	}
 
 	/// <summary>

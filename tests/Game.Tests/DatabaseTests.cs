@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Common.Collections.Generic;
+using Database;
+using UniLuax;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Datasets are read from the shipped data folder (PelnoTraData at the repo root) through
+    /// LuaDatabase, the way the game reads them.
+    /// </summary>
+    [Collection("Lua")]
+    public class DatabaseTests
+    {
+        static readonly object s_lock = new object();
+
+        static string FindDataRoot()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (dir != null)
+            {
+                string candidate = Path.Combine(dir, "PelnoTraData");
+                if (Directory.Exists(Path.Combine(candidate, "Persistent", "Assets", "DataBase")))
+                {
+                    return candidate;
+                }
+                dir = Path.GetDirectoryName(dir);
+            }
+            throw new DirectoryNotFoundException("PelnoTraData");
+        }
+
+        static LuaDatabase OpenDatabase()
+        {
+            lock (s_lock)
+            {
+                UnityEngine.Application.rootPath = FindDataRoot();
+                if (!LuaTasker.hasInitialized)
+                {
+                    LuaTasker.Initialize();
+                }
+                LuaDatabase.Open();
+                return LuaDatabase.sharedInstance;
+            }
+        }
+
+        [Fact]
+        public void MapsettingLoadsFromDataFileAndReadsRows()
+        {
+            OpenDatabase();
+            Assert.True(Mapsetting.Load());
+
+            Mapsetting village = Mapsetting.Get(1001);
+            Assert.NotNull(village);
+            Assert.Equal("Greenfield", village.show_name);
+            Assert.Equal("map_village", village.GetLevelName());
+            Assert.Equal(45f, village.cam_yaw);
+            Assert.Equal(new List<int> { 3001 }, village.GetAdditionalMonsterIds());
+
+            Mapsetting mine = Mapsetting.Get(1002);
+            Assert.Equal(Database.TMapType.Copy, mine.GetMapType());
+            Assert.Equal(new KeyValuePair<int, int>(1, 3001), mine.m_lstCopySubCondition[0]);
+            Assert.Equal(2, mine.m_lstCopySubCondition.Count);
+
+            Assert.Equal(new List<int> { 1001, 1002, 1003 }, Mapsetting.GetKeys(true));
+            Assert.Equal(3, Mapsetting.CacheAll());
+            Assert.Same(Mapsetting.idCacheData.Begin().Value, Mapsetting.Get(Mapsetting.idCacheData.Begin().Key));
+
+            List<Mapsetting> planes = village.GetBitPlanes();
+            Assert.Single(planes);
+            Assert.Equal(1003, planes[0].id);
+        }
+
+        [Fact]
+        public void MissingDatasetAndMissingIdAnswerFalseAndNull()
+        {
+            LuaDatabase db = OpenDatabase();
+            Assert.False(db.Load("no_such_dataset"));
+            Assert.False(db.IsLoaded("no_such_dataset"));
+
+            Assert.Null(Npc.Get(424242));
+            Assert.Null(Npc.Get(0));
+            Assert.Equal("Elder Rowan", Npc.Get(2001).name);
+        }
+
+        [Fact]
+        public void ArrayColumnsReadIntoDataTable()
+        {
+            OpenDatabase();
+            Common.DataTable drop = Mapsetting.Get(1001).drop_show;
+            Assert.Equal(1, drop.GetArrayCount());
+            Assert.Equal(2001, drop.GetTable(0).GetInteger(1));
+            Assert.Null(Mapsetting.Get(1002).drop_show);
+        }
+
+        [Fact]
+        public void LocalizedStringsComeFromStringsDataset()
+        {
+            OpenDatabase();
+            Assert.Equal("Cancel", Dataset.LocalizeString(2));
+            Assert.Equal(string.Empty, Dataset.LocalizeString(999));
+            Assert.Equal("100", Dataset.UnLocalize("Enter game"));
+        }
+
+        [Fact]
+        public void DoIterationBreakStopsContinueKeepsGoingNextSkips()
+        {
+            var dict = new Common.Collections.Generic.Lit.Dictionary<int, int>();
+            for (int i = 1; i <= 5; ++i)
+            {
+                dict.Add(i, i * 10);
+            }
+            int visited = 0;
+            int found = dict.DoIteration(30, (want, k, v) =>
+            {
+                visited++;
+                return v == want
+                    ? new KeyValuePair<CollectionsIterationOp, int>(CollectionsIterationOp.Break, k)
+                    : new KeyValuePair<CollectionsIterationOp, int>(CollectionsIterationOp.Next, -1);
+            }, 0);
+            Assert.Equal(3, found);
+            Assert.Equal(3, visited);
+
+            visited = 0;
+            int last = dict.DoIteration(0, (unused, k, v) =>
+            {
+                visited++;
+                return new KeyValuePair<CollectionsIterationOp, int>(k % 2 == 1 ? CollectionsIterationOp.Continue : CollectionsIterationOp.Next, k);
+            }, -1);
+            Assert.Equal(5, last);
+            Assert.Equal(5, visited);
+
+            Assert.Equal(-1, dict.DoIteration(0, (unused, k, v) => new KeyValuePair<CollectionsIterationOp, int>(CollectionsIterationOp.Next, k), -1));
+        }
+
+        [Fact]
+        public void RemovedEntriesAreSkippedAndTheirSlotsReused()
+        {
+            var dict = new Common.Collections.Generic.Dictionary<string, int>();
+            for (int i = 0; i < 20; ++i)
+            {
+                dict.Add("k" + i, i);
+            }
+            Assert.True(dict.Remove("k3"));
+            Assert.False(dict.Remove("k3"));
+            Assert.Throws<ArgumentException>(() => dict.Add("k4", 0));
+
+            var seen = new List<int>();
+            var it = dict.Begin();
+            while (it)
+            {
+                seen.Add(it.Value);
+                it.Next();
+            }
+            Assert.Equal(19, seen.Count);
+            Assert.DoesNotContain(3, seen);
+
+            dict.Add("new", 100);
+            int value;
+            Assert.True(dict.TryGetValue("new", out value));
+            Assert.Equal(100, value);
+            Assert.False(dict.TryGetValue("k3", out value));
+            Assert.Equal(20, dict.Count);
+        }
+
+        [Fact]
+        public void QueueWalksFromBothEnds()
+        {
+            var q = new Common.Collections.Generic.Queue<int>(2);
+            for (int i = 1; i <= 5; ++i)
+            {
+                q.Enqueue(i);
+            }
+            Assert.Equal(1, q.Dequeue());
+            q.Enqueue(6);
+
+            var forward = new List<int>();
+            var it = q.Begin();
+            while (it)
+            {
+                forward.Add(it.Value);
+                it.Next();
+            }
+            Assert.Equal(new List<int> { 2, 3, 4, 5, 6 }, forward);
+            Assert.Equal(3, q.Begin().Next().Value);
+
+            var backward = new List<int>();
+            var rit = q.RBegin();
+            while (rit)
+            {
+                backward.Add(rit.Value);
+                rit.Next();
+            }
+            Assert.Equal(new List<int> { 6, 5, 4, 3, 2 }, backward);
+            Assert.Equal(2, q.First);
+            Assert.Equal(6, q.Last);
+        }
+    }
+}
