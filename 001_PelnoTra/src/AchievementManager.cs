@@ -9,7 +9,6 @@ using Locale; //TextManager
 using Game;
 using Database;
 using PelnoTra;
-using Network.PluginMsgHandle;
 
 
 public class AchievementManager : Singleton<AchievementManager>

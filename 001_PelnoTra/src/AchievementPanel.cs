@@ -213,7 +213,7 @@ public class AchievementPanel : UIScene
 
     void IniAchieveInfo()
     {
-        PelnoTra.Scene scene = PelnoTra.WorldState.activeScene;
+        PelnoTra.Scene scene = WorldState.activeScene;
         if (null != scene)
         {
             PelnoTra.LocalPlayer player = scene.GetLocalPlayer();

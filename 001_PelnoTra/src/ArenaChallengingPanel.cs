@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Common.CommonHelper;
 using Game;
 using PelnoTra;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Network.Messages;
 
 /// <summary>

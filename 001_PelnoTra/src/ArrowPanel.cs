@@ -22,6 +22,14 @@ public class ArrowPanel : UIScene
     }
 
     /// <summary>
+    /// The look of the arrow's background; a guide passes it where AddArrow takes its time limit.
+    /// </summary>
+    public enum BgTexStyle
+    {
+        CircleStyle = 0,
+    }
+
+    /// <summary>
     /// One full bob cycle is changeTime seconds: the length travels 40 down to 0 and back.
     /// </summary>
     private const float changeTime = 0.50f;

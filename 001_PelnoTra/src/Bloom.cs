@@ -1,5 +1,6 @@
 using System;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using UnityEngine;
 
 [RequireComponent(typeof(Camera))]

@@ -34,7 +34,7 @@ public class BussyItem : MonoBehaviour
 			Database.Equipment equipment = Database.Equipment.Get((int)queryTradeList.m_itemID);
 			if (equipment != null)
 			{
-				UIResourPath.SetAllIcon(ResourceType.Equip, component, equipment.Icon);
+				UIResourPath.SetAllIcon(ResourceType.Equip, component, equipment.Icon.ToString());
 			}
 			else
 			{

@@ -3,6 +3,7 @@ using System;
 using PelnoTra;
 using Network;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Common.CommonHelper;
 
 /// <summary>

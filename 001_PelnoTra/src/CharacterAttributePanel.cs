@@ -639,7 +639,7 @@ public class CharacterAttributePanel : MonoBehaviour
 
 	private void ResetTotalForce()
 	{
-		PelnoTra.Scene scene = PelnoTra.WorldState.activeScene;
+		PelnoTra.Scene scene = WorldState.activeScene;
 		PelnoTra.LocalPlayer localPlayer = scene == null ? null : scene.GetLocalPlayer();
 		// The implicit bool test on the Unity object is false once the label has been destroyed.
 		// Role and pet force are summed as ulong.
@@ -872,7 +872,7 @@ public class CharacterAttributePanel : MonoBehaviour
 		else if (m_hp <= 0)
 		{
 			m_hp = 0;
-			PelnoTra.Scene scene = PelnoTra.WorldState.activeScene;
+			PelnoTra.Scene scene = WorldState.activeScene;
 			if (scene != null)
 			{
 				PelnoTra.LocalPlayer localPlayer = scene.GetLocalPlayer();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using PelnoTra;
 using Database;
 using Network;
@@ -911,7 +912,7 @@ public class CreatePlayerPanel : UIScene
                     ButtonInformation buttonInfo = new ButtonInformation();
                     buttonInfo.buttonName = TextManager.Instance.GetTextConfirm();
                     buttonInfo.buttonFunc = StartCard;
-                    SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(LocaleTextDefine.CreatePlayer_CareerNotOpen), buttonInfo);
+                    SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.CreatePlayer_CareerNotOpen), buttonInfo);
                     PlayCardBindVFX(m_selectCareerTran);
                 }
             }
@@ -1794,21 +1795,21 @@ public class CreatePlayerPanel : UIScene
                 ButtonInformation buttonInfo = new ButtonInformation();
                 buttonInfo.buttonName = TextManager.Instance.GetTextConfirm();
                 buttonInfo.buttonFunc = null;
-                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, string.Format(TextManager.GetText_S(LocaleTextDefine.CMSG_TOOLONG_NAME), nameMaxLength), buttonInfo);
+                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, string.Format(TextManager.GetText_S(TextDef.CMSG_TOOLONG_NAME), nameMaxLength), buttonInfo);
             }
             else if (nameLength < RoleDefine.nameMinNum)
             {
                 ButtonInformation buttonInfo = new ButtonInformation();
                 buttonInfo.buttonName = TextManager.Instance.GetTextConfirm();
                 buttonInfo.buttonFunc = null;
-                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(LocaleTextDefine.CTXT_PLAYERNAMENULLERR), buttonInfo);
+                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.CTXT_PLAYERNAMENULLERR), buttonInfo);
             }
             else if (!IsNameLegal(name))
             {
                 ButtonInformation buttonInfo = new ButtonInformation();
                 buttonInfo.buttonName = TextManager.Instance.GetTextConfirm();
                 buttonInfo.buttonFunc = null;
-                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(LocaleTextDefine.CTXT_PLAYERNAMEERR), buttonInfo);
+                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.CTXT_PLAYERNAMEERR), buttonInfo);
             }
             else
             {
@@ -1819,7 +1820,7 @@ public class CreatePlayerPanel : UIScene
                     ButtonInformation buttonInfo = new ButtonInformation();
                     buttonInfo.buttonName = TextManager.Instance.GetTextConfirm();
                     buttonInfo.buttonFunc = null;
-                    SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(LocaleTextDefine.CTXT_SENSITIVEWORD), buttonInfo);
+                    SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.CTXT_SENSITIVEWORD), buttonInfo);
                 }
                 else
                 {
@@ -1838,7 +1839,7 @@ public class CreatePlayerPanel : UIScene
             ButtonInformation buttonInfo = new ButtonInformation();
             buttonInfo.buttonName = TextManager.Instance.GetTextConfirm();
             buttonInfo.buttonFunc = null;
-            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(LocaleTextDefine.CTXT_PLAYERNAMENULLERR), buttonInfo);
+            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.CTXT_PLAYERNAMENULLERR), buttonInfo);
         }
         return result;
     }
@@ -1897,7 +1898,7 @@ public class CreatePlayerPanel : UIScene
                 }
                 else
                 {
-                    SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(LocaleTextDefine.CSTR_CREATEROLE_FAIL), buttonInfo);
+                    SinglePanelMgr.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.CSTR_CREATEROLE_FAIL), buttonInfo);
                 }
             }
         }
@@ -2297,12 +2298,12 @@ public class CreatePlayerPanel : UIScene
 
     private void FillString()
     {
-        m_describleTitle.transform.parent.Find("Desc").GetComponent<UILabel>().text = TextManager.GetText_S(LocaleTextDefine.CreatePlayer_Title_2);
-        m_radarPic.transform.Find("WordDesc/1").GetComponent<UILabel>().text = TextManager.GetText_S(LocaleTextDefine.CreatePlayer_Title_5);
-        m_radarPic.transform.Find("WordDesc/2").GetComponent<UILabel>().text = TextManager.GetText_S(LocaleTextDefine.CreatePlayer_Title_4);
-        m_radarPic.transform.Find("WordDesc/3").GetComponent<UILabel>().text = TextManager.GetText_S(LocaleTextDefine.CreatePlayer_Title_1);
-        m_radarPic.transform.Find("WordDesc/4").GetComponent<UILabel>().text = TextManager.GetText_S(LocaleTextDefine.CreatePlayer_Title_6);
-        m_radarPic.transform.Find("WordDesc/5").GetComponent<UILabel>().text = TextManager.GetText_S(LocaleTextDefine.CreatePlayer_Title_3);
+        m_describleTitle.transform.parent.Find("Desc").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.CreatePlayer_Title_2);
+        m_radarPic.transform.Find("WordDesc/1").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.CreatePlayer_Title_5);
+        m_radarPic.transform.Find("WordDesc/2").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.CreatePlayer_Title_4);
+        m_radarPic.transform.Find("WordDesc/3").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.CreatePlayer_Title_1);
+        m_radarPic.transform.Find("WordDesc/4").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.CreatePlayer_Title_6);
+        m_radarPic.transform.Find("WordDesc/5").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.CreatePlayer_Title_3);
     }
 
     private void AddPanelEventListener()
@@ -2649,7 +2650,7 @@ public class CreatePlayerPanel : UIScene
         PlayerDesc desc = PlayerDesc.Get(m_selectCareer);
         if (desc != null)
         {
-            m_describleLabel.text = string.Format(TextManager.GetText_S(LocaleTextDefine.CreatePlayer_Prompt_2), desc.jobdesc);
+            m_describleLabel.text = string.Format(TextManager.GetText_S(TextDef.CreatePlayer_Prompt_2), desc.jobdesc);
             m_describleTitle.text = desc.jobname;
             // Radar sprite name is "reda" plus the career number, for example "reda3".
             m_radarPic.spriteName = string.Format(m_radarNamePathStr, m_selectCareer);

@@ -5,6 +5,7 @@ using System;
 using Network;
 using Network.Messages;
 using Database;
+using Locale;
 
 /// <summary>
 /// Side panel for the zone: countdown, collected crystal count, collection pop-up text, waiting

@@ -3,6 +3,7 @@ using Common;
 using System;
 using PelnoTra;
 using Database;
+using Locale;
 using UICommon;
 using Goods;
 using System.Collections.Generic;

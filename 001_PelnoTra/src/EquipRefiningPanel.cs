@@ -222,7 +222,7 @@ public class EquipRefiningPanel : UIScene
         // shown beside it.
         if(itemObj != null)
         {
-            Object.DestroyImmediate(itemObj);
+            UnityEngine.Object.DestroyImmediate(itemObj);
         }
 
         currentLevel = Singleton<EquipRefiningManager>.Instance.GetLevelByType(currentType);
@@ -310,7 +310,7 @@ public class EquipRefiningPanel : UIScene
         for (int i = trans.childCount - 1; i >= 0; --i)
         {
             trans.GetChild(i).gameObject.SetActive(false);
-            Object.Destroy(trans.GetChild(i).gameObject);
+            UnityEngine.Object.Destroy(trans.GetChild(i).gameObject);
         }
     }
 

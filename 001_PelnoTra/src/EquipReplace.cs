@@ -464,7 +464,7 @@ public class EquipReplace : UIScene
         if (m_equipInfo != null)
         {
             m_replaceTimes.text = string.Format(TextManager.GetText_S(TextDef.EquipReplace_Info), info.replacetimes.ToString());
-            m_selectItem = ItemSet.SetEquip(m_itemParent, m_equipInfo, isBind:false, isLock:false);
+            m_selectItem = ItemSet.SetEquip(m_itemParent, m_equipInfo);
 
             Equipment equip = Equipment.Get(m_equipInfo.m_id);
             if (equip != null)

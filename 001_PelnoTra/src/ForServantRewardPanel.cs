@@ -10,7 +10,6 @@ using Xft;
 using PelroTo;
 using PelroTo.VFX;
 using System.Collections;
-using PelroTo.Character;
 using Item = Database.Item;
 
 public class ForServantRewardPanel : UIScene

@@ -284,7 +284,7 @@ public class GameScene : Common.GameManager.IGameScene
 			if (errParams != null && errParams.Count >= 3 && errParams.TryGet(out ulong value2, 0) && errParams.TryGet(out float value3, 1) && errParams.TryGet(out float value4, 2))
 			{
 				PelnoTra.Scene activeScene = WorldState.activeScene;
-				if (activeScene != null && activeScene.Find<Monster>(value2) != null)
+				if (activeScene != null && activeScene.Find<PelnoTra.Monster>(value2) != null)
 				{
 					activeScene.SetFarDisCode(value2, value3, value4);
 				}
@@ -356,11 +356,11 @@ public class GameScene : Common.GameManager.IGameScene
 		{
 			if (msg.m_code == 0)
 			{
-				LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)113289), null, showCancelBtn: true);
+				LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)113289), null, showBtn: true);
 			}
 			else
 			{
-				LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)123192) + "," + TextManager.GetText_S((TextDef)34944), null, showCancelBtn: true);
+				LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)123192) + "," + TextManager.GetText_S((TextDef)34944), null, showBtn: true);
 			}
 		}
 	}
@@ -454,7 +454,7 @@ public class GameScene : Common.GameManager.IGameScene
 	private void OnNetMessage(GS2U_ReconnectLoginRequestFail msg)
 	{
 		Singleton<LoginLogic>.Instance.StopLoginTicker();
-		LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)57559), null, showCancelBtn: true, TextManager.GetText_S((TextDef)347677));
+		LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)57559), null, showBtn: true, TextManager.GetText_S((TextDef)347677));
 	}
 
 	private void OnNetMessage(GS2U_Chatinfo msg)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using PelnoTra;
 using Locale;
 

@@ -7,7 +7,7 @@ using UnityEngine;
 using PelroTo;
 using PelroTo.VFX;
 using UObject = UnityEngine.Object;
-using GameLauncher;
+using static GameLauncher;
 using Locale;
 using UniLuax;
 using DayNightSwitch;
@@ -2069,7 +2069,7 @@ public class GameSettingData : Singleton<GameSettingData>
                     {
                         int level = lp.props.GetBaseProp<int>(RolebaseAttribute.Level);
                         if (level >= NoticePanel.autoShowLevel)
-                            NoticePanel.OpenPanel();
+                            NoticePanel.OpenPanel(1);
                     }
                     CareerBookPanel.needOpen = false;
                     if (lp.props.GetBaseProp<int>(RolebaseAttribute.Exp) == 0)

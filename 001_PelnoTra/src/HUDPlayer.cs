@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common.ResNew;
-using Common.ServerConfig;
 using Game;
 using PelnoTra;
 using HUD;
@@ -11,7 +9,6 @@ using Network.Messages;
 using Common.CommonHelper;
 using PelroTo;
 using static Common.CommonHelper.ContainerUtils;
-using Common.HelpFunction;
 
 public class HUDPlayer : MonoBehaviour 
 {
@@ -1385,13 +1382,13 @@ public class HUDPlayer : MonoBehaviour
             {
                 switch ((Database.TPlaySubType)map.subtype)
                 {
-                    case Database.TPlaySubType.DARK_LAND:
+                    case Database.TPlaySubType.DarkLand:
                         type = HUDShowType.DarkLand;
                         break;
-                    case Database.TPlaySubType.LP_DARK_LAND:
+                    case Database.TPlaySubType.DarkLandPrePare:
                         type = HUDShowType.DarkLand;
                         break;
-                    case Database.TPlaySubType.CROSS_SERVER_BATTLE:
+                    case Database.TPlaySubType.CrossServerBattle:
                         type = HUDShowType.CrossServerBattle;
                         break;
                     default:

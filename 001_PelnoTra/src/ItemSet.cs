@@ -37,7 +37,7 @@ public class ItemSet
     /// <param name="isBind">是否绑定</param>
     /// <param name="isNew">是否是道具栏新物品</param>
     /// <param name="useDefaultPic">是否使用默认物品</param>
-    public static GameObject SetItem(GameObject parent, Database.Item item, uint num, bool isBind, bool isNew = false, bool useDefaultPic = false)
+    public static GameObject SetItem(GameObject parent, Database.Item item, uint num, bool isBind = false, bool isNew = false, bool useDefaultPic = false)
     {
         if (item != null)
         {
@@ -58,7 +58,7 @@ public class ItemSet
     /// <param name="itemId">物品ID</param>
     /// <param name="isBind">是否绑定</param>
     /// <param name="isNew">是否是道具栏新物品</param>
-    public static GameObject SetItem(GameObject parent, int itemId, uint num, bool isBind, bool isNew = false)
+    public static GameObject SetItem(GameObject parent, int itemId, uint num, bool isBind = false, bool isNew = false)
     {
         // Ids of 30000 and above are not looked up as items; this overload then draws nothing.
         Database.Item item = (itemId >= 30000) ? null : Database.Item.Get(itemId);
@@ -80,7 +80,7 @@ public class ItemSet
     /// <summary>
     /// 设置奖励道具
     /// </summary>
-    public static GameObject SetTipsItem(GameObject parent, int itemId, uint num, bool isBind, bool needTips)
+    public static GameObject SetTipsItem(GameObject parent, int itemId, uint num, bool isBind = false, bool needTips = true)
     {
         Database.Item item = (itemId >= 30000) ? null : Database.Item.Get(itemId);
         GameObject obj = SetItem(parent, item, num, isBind, false, false);
@@ -127,7 +127,7 @@ public class ItemSet
     /// 设置装备
     /// </summary>
     /// <param name="equip">装备信息</param>
-    public static GameObject SetEquip(GameObject parent, int id, bool needTips,bool isBind, int quality = 0, bool isEquip = false)
+    public static GameObject SetEquip(GameObject parent, int id, bool needTips,bool isBind = false, int quality = 0, bool isEquip = false)
     {
         // Ids below 30000 are not looked up as equipment, the reverse of the item overloads.
         Database.Equipment equipInfo = (id < 30000) ? null : Database.Equipment.Get(id);

@@ -1,6 +1,3 @@
-using Common.ResNew;
-using Common.Structs;
-using Common.Structs.ProtoBuf;
 using PelnoTra;
 using Network.Messages;
 using System;
@@ -689,7 +686,7 @@ public class PropsCalc
             Database.Honor honor = Database.Honor.Get(baseProp);
             if (honor != null)
             {
-                Dictionary<int, Common.DataTable> bonusByCareerNew = HonorDresPanel.GetBonusByCareerNew(honor, (Common.Structs.ProtoBuf.Career)ItemCheck.GetCareer);
+                Dictionary<int, Common.DataTable> bonusByCareerNew = HonorDresPanel.GetBonusByCareerNew(honor, (Career)ItemCheck.GetCareer);
                 foreach (KeyValuePair<int, Common.DataTable> current in bonusByCareerNew)
                 {
                     Common.DataTable value = current.Value;
@@ -748,7 +745,7 @@ public class PropsCalc
     public static void GetGodWeaponProps(List<PropsDefine> propsList)
     {
         Dictionary<int, WeaponImproveManager.WeaponInfo> weaponInfo = Singleton<WeaponImproveManager>.Instance.m_weaponInfo;
-        Common.Structs.ProtoBuf.Career career = (Common.Structs.ProtoBuf.Career)ItemCheck.GetCareer;
+        Career career = (Career)ItemCheck.GetCareer;
         foreach (WeaponImproveManager.WeaponInfo current in weaponInfo.Values)
         {
             Database.TProperty[] attributeByCareer = WeaponImproveManager.GetAttributeByCareer(Database.ShenQi.GetByIdAndLevel(current.id, current.weaponLv), career);

@@ -92,7 +92,7 @@ public class ItemUse : UIScene
                     }
                     if (item != null)
                     {
-                        Goods.BackpackInfoManager.SendPlayerUseItem(item.m_uid, m_itemId, 1);
+                        Goods.BackpackInfoManager.SendPlayerUseItem(item.m_uid, m_itemId, 1, true);
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Common;
+using CommonHelper = Common.CommonHelper;
 
 public class LeveledMessageBox : UIScene
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Game;
 using PelnoTra;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Common.CommonHelper;
 using Database;
 using System;
@@ -619,7 +620,7 @@ public class LoadingPanel : UIScene
     /// </summary>
     void AdjustLPFoward()
     {
-        PelnoTra.Scene scene = PelnoTra.WorldState.activeScene;
+        PelnoTra.Scene scene = WorldState.activeScene;
         if (scene != null)
         {
             switch (scene.mapId)
@@ -640,13 +641,13 @@ public class LoadingPanel : UIScene
                                 target.y = lp.transform.position.y;
                                 lp.transform.LookAt(target, Vector3.up); // 主角朝向
 
-                                List<Pet> pets = lp.petList;
+                                List<PelnoTra.Pet> pets = lp.petList;
                                 if (pets != null && pets.Count > 0)
                                 {
                                     // 宠物
                                     for (int i = 0; i < pets.Count; i++)
                                     {
-                                        Pet p = pets[i] as Pet;
+                                        PelnoTra.Pet p = pets[i] as PelnoTra.Pet;
                                         if (p != null)
                                         {
                                             p.transform.LookAt(target, Vector3.up);

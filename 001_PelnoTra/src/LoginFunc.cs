@@ -54,17 +54,20 @@ public abstract class LoginFunc
 
 /// <summary>
 /// Sign-in on a device with no platform account service: the player signs in through the login
-/// panel by account name, and the address is used as configured.
+/// panel by account name, and the chosen login server's address is used as the list gives it.
 /// </summary>
 public class LoginFuncMobile : LoginFunc
 {
     public override void AdaptConnAddress()
     {
+        GameLauncher.ServerListLauncher.LSInfo ls = Singleton<LoginLogic>.Instance.loginInfo.selectedLSInfo;
+        Network.Networker.Instance.m_ip = ls.ip;
+        int.TryParse(ls.port, out Network.Networker.Instance.m_port);
     }
 
     public override void PlatformLogin()
     {
-        PlatformLoginPanel(null);
+        LoginModel.model.SendLoginLSRequest();
     }
 
     public override void PlatformLoginPanel(object arg)

@@ -1,4 +1,5 @@
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Common.GameManager;
 using Database;
 using PelnoTra;
@@ -736,7 +737,7 @@ public class LoginLogic : Singleton<LoginLogic>
                         // The default role's model is loaded with its equipment, the weapons are
                         // taken off, and the model is released right away. No reference to the
                         // transform is kept.
-                        transform = PelnoTra.EquipTool.LoadModelAccordingEquipList(userPlayerData.m_career, userPlayerData.m_visible_equips, userPlayerData.m_fashionList, userPlayerData.m_refine_levels, 0, 0, null, null, null);
+                        transform = PelnoTra.EquipTool.LoadModelAccordingEquipList(userPlayerData.m_career, userPlayerData.m_visible_equips, userPlayerData.m_fashionList, userPlayerData.m_refine_levels);
                         PelnoTra.EquipTool.UnloadWeapon(transform, EquipmentDefine.EquipmentType.Offhand, (Career)userPlayerData.m_career);
                         PelnoTra.EquipTool.UnloadWeapon(transform, EquipmentDefine.EquipmentType.Weapon, (Career)userPlayerData.m_career);
                         PelroTo.GameAssetsLoader.Unload(ref transform);

@@ -569,7 +569,7 @@ public class LoginModel
         return defaultValue;
     }
 
-    void SendLoginLSRequest()
+    public void SendLoginLSRequest()
     {
         if (m_interupted)
         {

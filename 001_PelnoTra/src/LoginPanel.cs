@@ -2,6 +2,7 @@ using UnityEngine;
 
 
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Locale;
 using Common.CommonHelper;
 

@@ -17,7 +17,7 @@ public class LoginState : GameStateBase
 		// is fading, so an already playing track is not restarted.
 		if (Singleton<GameSettingData>.Instance.GetMusicSwitchData() && (UniSoundSystem.sharedInstance.IsMusicFinished() || UniSoundSystem.sharedInstance.IsMusicFadeOut()))
 		{
-			UniSoundSystem.sharedInstance.CrossFadeMusic("logo", 1f, repeat: true);
+			UniSoundSystem.sharedInstance.CrossFadeMusic("logo", 1f, notify: true);
 		}
 		if (m_module != null)
 		{
@@ -33,7 +33,7 @@ public class LoginState : GameStateBase
 		ULogFile.sharedInstance.Log("OnAppResume");
 		if (Singleton<GameSettingData>.Instance.GetMusicSwitchData())
 		{
-			UniSoundSystem.sharedInstance.CrossFadeMusic("logo", 1f, repeat: true);
+			UniSoundSystem.sharedInstance.CrossFadeMusic("logo", 1f, notify: true);
 		}
 	}
 

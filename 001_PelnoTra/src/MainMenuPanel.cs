@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Locale;
 using Database;
 using Game;
@@ -204,7 +205,7 @@ public class MainMenuPanel : UIScene
                         var guildId = localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.GuildID);
                         if (guildId == 0)
                         {
-                            Guild.GuildListPanel.Open();
+                            Guild.GuildListPanel.Open(false);
                         }
                         else
                         {

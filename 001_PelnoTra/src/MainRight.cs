@@ -1,7 +1,6 @@
 using Common;
 using Game;
 using PelnoTra;
-using PelnoTra.LogicSystem.LogicTree;
 using UnityEngine;
 
 /// <summary>

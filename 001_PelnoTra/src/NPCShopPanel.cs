@@ -559,10 +559,10 @@ public class NPCShopPanel : UIScene
             // Code 0 means SetParameters has not run yet, so there is no NPC to look up.
             if (m_npcCode == 0)
                 return;
-            if (PelnoTra.WorldState.activeScene != null)
+            if (WorldState.activeScene != null)
             {
-                npc = PelnoTra.WorldState.activeScene.Find<Npc>(m_npcCode);
-                localPlayer = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+                npc = WorldState.activeScene.Find<Npc>(m_npcCode);
+                localPlayer = WorldState.activeScene.GetLocalPlayer();
             }
         }
     }

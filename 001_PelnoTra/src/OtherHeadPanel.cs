@@ -115,7 +115,7 @@ public class OtherHeadPanel : UIScene
             {
                 if (m_character is PelnoTra.RemotePlayer)
                 {
-                    var sce = PelnoTra.WorldState.activeScene;
+                    var sce = WorldState.activeScene;
                     var map = sce != null ? Database.Mapsetting.Get(sce.mapId) : null;
                     // The player info menu is suppressed on cross-server maps.
                     if (Database.MapUtil.MapIsInCross(map))

@@ -4,12 +4,6 @@ using UnityEngine;
 
 #endregion
 
-/// <summary>
-/// The preRender argument is true before the outline pass and false after it. withDepth reports
-/// whether the mask texture has a depth buffer.
-/// </summary>
-public delegate void OutlineEventHandler(bool preRender, bool withDepth);
-
 [RequireComponent(typeof (Camera))]
 public class OutlineEffect : MonoBehaviour {
     private GameObject m_go = null;

@@ -5,15 +5,11 @@ using Network;//添加引用.
 using Network.Messages;//网络协议命名空间.
 using PlatformHelper;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Locale;//本地化 语言表命名空间
 using System; //数学方法 
 using System.Text;
 
-public enum TagType
-{
-    Tag = 1,
-    Impression = 2,
-}
 /// <summary>
 /// 个性化名片
 /// </summary>

@@ -5,11 +5,6 @@ using Network.Messages;
 using Database;
 using Locale;
 
-public enum TagType
-{
-    Tag = 1,   //个性标签
-    Impression,    //印象标签
-}
 
 public class PersonalityPanelLogic
 {

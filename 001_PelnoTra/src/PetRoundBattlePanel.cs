@@ -915,7 +915,7 @@ public class PetRoundBattlePanel : UIScene
     int GetPetIcon( int ID )
     {
         // get pet mode from ID
-        Pet petMode = Pet.Get(ID);
+        Database.Pet petMode = Database.Pet.Get(ID);
         if ( petMode != null)
         {
             return petMode.PetHeadIco;
@@ -923,7 +923,7 @@ public class PetRoundBattlePanel : UIScene
         else // if monster, give default
         {
             int defaultIcon = 0;
-            Monster monsterMode = Monster.Get(ID);
+            Database.Monster monsterMode = Database.Monster.Get(ID);
             if ( monsterMode != null )
             {
                 // MonsterType 1 is treated as boss, 0 as normal and any other value as others. If

@@ -4,7 +4,6 @@ using Game;
 
 using UnityEngine;
 
-using Common.Dialogue;
 using Network.Messages;
 using Locale;
 using Network;

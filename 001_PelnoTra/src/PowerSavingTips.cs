@@ -18,7 +18,7 @@ class PowerSavingTips : UIScene
         PowerSavingTips instance = UIManager.Instance.FindUISceneByType<PowerSavingTips>();
         if (instance == null)
         {
-            instance = UIManager.Instance.OpenScene<PowerSavingTips>("UI/Panel/MainPanel/PowerSavingTips", isDestroyOnClose: true, forceLoadRes: true, isPrivateScenes: true);
+            instance = UIManager.Instance.OpenScene<PowerSavingTips>("UI/Panel/MainPanel/PowerSavingTips");
         }
         else
         {

@@ -88,7 +88,7 @@ public  static class PriceMath
     }
 
     /// 出售价格=(Eq_charge * part * Quality_charge* (Pow(2,  Intensify_Lv+1)-1) )* global_in*  selloff
-    public static float CalculateSellPrice(int id,int quality, int improLv)
+    public static float CalculateSellPrice(int id,int quality, int improLv = 0)
     {
         float ret = CalculateBasePrice(id, quality, improLv);
         float globalIn = GoodsValue.GlobalIn();

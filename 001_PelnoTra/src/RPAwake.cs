@@ -1,7 +1,6 @@
 using Locale;
 using System.Collections.Generic;
 using Fashion;
-using Transform;
 using UnityEngine;
 
 /// <summary>

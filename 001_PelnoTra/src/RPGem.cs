@@ -1,6 +1,4 @@
 using UnityEngine;
-using Common.CommonUnity;
-using Common.Structs.ProtoBuf;
 using Network;
 using Network.Messages;
 using Diamond;
@@ -31,7 +29,7 @@ public class RPGem : UIScene
         var tPanel = this;
         // Each callback clears its captured reference after one run, so a repeated callback
         // unloads the texture instead of adding it a second time.
-        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (UnityEngine.Object retObject) =>
         {
             var tex = retObject as Texture2D;
             if (tPanel != null)
@@ -52,7 +50,7 @@ public class RPGem : UIScene
         });
 
         var tPanel2 = this;
-        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (UnityEngine.Object retObject) =>
         {
             var tex = retObject as Texture2D;
             if (tPanel2 != null)

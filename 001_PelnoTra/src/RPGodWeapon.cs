@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Common.CommonUnity;
-using Common.Structs.ProtoBuf;
 using Network;
 using Network.Messages;
 using Diamond;
@@ -39,7 +37,7 @@ public class RPGodWeapon : UIScene
     void InitBgPic()
     {
         var tPanel = this;
-        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (UnityEngine.Object retObject) =>
         {
             var tex = retObject as Texture2D;
             if (tPanel != null)
@@ -58,7 +56,7 @@ public class RPGodWeapon : UIScene
         });
 
         var tPanel2 = this;
-        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (UnityEngine.Object retObject) =>
         {
             var tex = retObject as Texture2D;
             if (tPanel2 != null)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Common.CommonUnity;
 using Database;
 using PelnoTra;
 using Locale;

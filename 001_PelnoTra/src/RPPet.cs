@@ -1,8 +1,6 @@
 using PelnoTra;
 using UnityEngine;
 using System.Collections.Generic;
-using Common.CommonUnity;
-using Common.Structs.ProtoBuf;
 using Network;
 using Locale;
 using Database;
@@ -10,6 +8,7 @@ using Network.Messages;
 using PelroTo;
 using MountAndPet;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Common.CommonHelper;
 
 /// <summary>
@@ -63,7 +62,7 @@ public class RPPet : UIScene
     void InitBgPic()
     {
         var tPanel = this;
-        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, (UnityEngine.Object retObject) =>
         {
             var tex = retObject as Texture2D;
             if (tPanel != null)
@@ -220,7 +219,7 @@ public class RPPet : UIScene
             skills.Sort((LookPetSkill a, LookPetSkill b) => { return a.m_petSkillType - b.m_petSkillType; });
             for (int j = 0; j < skills.Count; j++)
             {
-                Skill SkillDb = Skill.Get(skills[j].m_petSkillId);
+                Database.Skill SkillDb = Database.Skill.Get(skills[j].m_petSkillId);
                 if (null != SkillDb)
                 {
                     UIResourPath.SetAllIcon(ResourceType.Skill, icon, SkillDb.SkillIcon.ToString());

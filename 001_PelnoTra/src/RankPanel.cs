@@ -762,7 +762,7 @@ class RankPanel : UIScene
     {
         UnloadModel();
         // For the Pet list, m_rankValue2 holds the pet id.
-        Pet pet = m_curRank == null ? null : Pet.Get((int)m_curRank.m_rankValue2);
+        Database.Pet pet = m_curRank == null ? null : Database.Pet.Get((int)m_curRank.m_rankValue2);
         if (pet != null)
         {
             string path = RoleLoader.EntityInfo.GetMountResourcePath(pet.PetModelID);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Common;
 using Database;
 using Game;
-using Game.Sig;
 using PelnoTra;
 using Locale;
 using Network;
@@ -158,7 +157,7 @@ public class RechargeActivityPanel : UIScene {
         rechargeActivityPanel.m_defaultType = pt;
         s_rechargeActLight = null;
 
-        OperatorActivity.emit_OnActStateChanged(0, false);
+        Sig.OperatorActivity.emit_OnActStateChanged(0, false);
 
         return rechargeActivityPanel;
     }
@@ -187,7 +186,7 @@ public class RechargeActivityPanel : UIScene {
 
     public static void OnRecv(GS2U_IconLight msg) {
         s_rechargeActLight = msg;
-        OperatorActivity.emit_OnActStateChanged(msg.m_id, msg.m_light);
+        Sig.OperatorActivity.emit_OnActStateChanged(msg.m_id, msg.m_light);
     }
 
     /// <summary>
@@ -207,7 +206,7 @@ public class RechargeActivityPanel : UIScene {
             msg.m_ruleInfoList = new List<ChargeOrUseRuleInfo>();
         }
         s_optActivity.Add(new TActivityData(Time.time, msg));
-        OperatorActivity.emit_OnRecvActivity(msg.m_type);
+        Sig.OperatorActivity.emit_OnRecvActivity(msg.m_type);
     }
 
     /// <summary>
@@ -224,7 +223,7 @@ public class RechargeActivityPanel : UIScene {
                 }
             }
 
-            OperatorActivity.emit_OnRecvGetRewardAck(msg.m_type, msg.m_ruleID);
+            Sig.OperatorActivity.emit_OnRecvGetRewardAck(msg.m_type, msg.m_ruleID);
         } else {
             SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.ActivityHasBeenOverDep), null, null, 0, MsgPriority.Low, true);
         }
@@ -281,8 +280,8 @@ public class RechargeActivityPanel : UIScene {
 
     private void Awake() {
         ClearActivityData();
-        OperatorActivity.slot_OnRecvActivity += OnRecvOperatorActivity;
-        OperatorActivity.slot_OnRecvGetRewardAck += OnGetRewardAck;
+        Sig.OperatorActivity.slot_OnRecvActivity += OnRecvOperatorActivity;
+        Sig.OperatorActivity.slot_OnRecvGetRewardAck += OnGetRewardAck;
         // Requests every event type from Start up to 4 once, when the panel is created. The
         // replies fill s_optActivity through OnRecv.
         for (var type = RechargeOpteratorActivity.TType.Start; (int)type < 5; type++) {
@@ -362,8 +361,8 @@ public class RechargeActivityPanel : UIScene {
     /// would keep calling into a destroyed panel.
     /// </summary>
     protected override void OnPreDestroy() {
-        OperatorActivity.slot_OnRecvActivity -= OnRecvOperatorActivity;
-        OperatorActivity.slot_OnRecvGetRewardAck -= OnGetRewardAck;
+        Sig.OperatorActivity.slot_OnRecvActivity -= OnRecvOperatorActivity;
+        Sig.OperatorActivity.slot_OnRecvGetRewardAck -= OnGetRewardAck;
 
         if (msgRegAngelInvestment != null) {
             msgRegAngelInvestment.Dispose();

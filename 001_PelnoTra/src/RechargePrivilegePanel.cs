@@ -383,7 +383,7 @@ public class RechargePrivilegePanel : UIScene
             }
             else if (equipment != null)
             {
-                component.text = equipment.name;
+                component.text = equipment.Name;
             }
             Transform obj = goodGrid.transform;
             obj.parent = goodContainer;

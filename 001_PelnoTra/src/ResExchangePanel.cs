@@ -717,7 +717,7 @@ public class ResExchangePanel : UIScene
 			if (equip != null)
 			{
 				name		= equip.Name;
-				type		= Singleton<Equipment.EquipRefiningManager>.Instance.GetNamebyType(equip.Type);
+				type		= Singleton<EquipRefiningManager>.Instance.GetNamebyType(equip.Type);
 				level		= equip.EquipLevel.ToString();
 				// For equipment, quality comes from the exchange entry rather than the equipment
 				// record.

@@ -1,5 +1,4 @@
 using Network.Messages;
-using Equipment;
 using UnityEngine;
 using UICommon;
 using Locale;

@@ -361,7 +361,7 @@ public class ResourcePatch : UpdateModel.IUpdateMode
         string assetFile = AssetsUtils.sceneAssetsRootPath + file + AssetsUtils.m_extUnity;
         bool bExistScene = false;
         // In LOCAL load mode scenes are assumed to be present, and no file is checked.
-        if (Common.Global.LoadMode == AresResources.GAMELOADMODE.LOCAL)
+        if (Common.Global.LoadMode == AresResources.GAMELOADMODE.RESOURCESLOAD)
         {
             bExistScene = true;
         }

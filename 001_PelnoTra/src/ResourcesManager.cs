@@ -43,7 +43,7 @@ public class ResourcesManager
         m_resClassesConfigPath = Common.FileUtils.ClassesResourcesFLSPath;
         Application.backgroundLoadingPriority = ThreadPriority.High;
         bool bRet = true;
-        if (Common.Global.LoadMode != LoadMode.Load_Resource)
+        if (Common.Global.LoadMode != GAMELOADMODE.RESOURCESLOAD)
         {
             bRet = ResourcesUtils.LoadResourcesConfiguration(m_resClassesConfigPath, out m_resClasses, out m_listFileClasses, m_dicFileClasses);
             if (bRet)
@@ -83,7 +83,7 @@ public class ResourcesManager
 
     public bool SyncLoadAsset(string file, string extension, Action<Object> action, ClassesType type = ClassesType.NONE)
     {
-        if (Common.Global.LoadMode == LoadMode.Load_Resource)
+        if (Common.Global.LoadMode == GAMELOADMODE.RESOURCESLOAD)
         {
             Object loadObj = AssetsUtils.ResourcesLoad(file, extension);
             if(action != null)

@@ -6,6 +6,7 @@ using UnityEngine;
 using PelnoTra;
 
 using Common;
+using AresResources;
 
 public class ResourcesUtils
 {

@@ -473,22 +473,22 @@ public class RoleAttributePanel : UIScene {
         if (m_maxHP == 0 || m_maxMP == 0)
         {
             m_maxHP = (int)prop.GetBattleProp(AllBattleProp.Maxhp);
-            PelnoTra.Career career = (PelnoTra.Career)prop.GetBaseProp<int>(RolebaseAttribute.Career);
+            Career career = (Career)prop.GetBaseProp<int>(RolebaseAttribute.Career);
             switch (career)
             {
-                case PelnoTra.Career.Knight:
+                case Career.Knight:
                     m_maxMP = (int)prop.GetBattleProp(AllBattleProp.Maxholypower);
                     break;
-                case PelnoTra.Career.Magician:
+                case Career.Magician:
                     m_maxMP = (int)prop.GetBattleProp(AllBattleProp.Maxmagicpower);
                     break;
-                case PelnoTra.Career.Bravo:
+                case Career.Bravo:
                     m_maxMP = (int)prop.GetBattleProp(AllBattleProp.Maxshadowpower);
                     break;
-                case PelnoTra.Career.SoulReaper:
+                case Career.SoulReaper:
                     m_maxMP = (int)prop.GetBattleProp(AllBattleProp.Maxragepower);
                     break;
-                case PelnoTra.Career.Mechanic:
+                case Career.Mechanic:
                     m_maxMP = (int)prop.GetBattleProp(AllBattleProp.MaxMechanicPower);
                     break;
                 default:
@@ -659,12 +659,12 @@ public class RoleAttributePanel : UIScene {
             LocalPlayer lp = scene.GetLocalPlayer();
             if (lp != null && lp.buffCache != null && lp.buffCache.BuffAry != null)
             {
-                List<Buff> buffary = lp.buffCache.BuffAry;
+                List<PelnoTra.Buff> buffary = lp.buffCache.BuffAry;
                 // Walks the cache backwards so the eviction in GetEmptyPlace drops the last
                 // entries.
                 for (int i = buffary.Count-1; i >=0; i--)
                 {
-                    Buff buff = buffary[i];
+                    PelnoTra.Buff buff = buffary[i];
                     if (buff.m_icon > 0)
                     {
                         // A very long duration with no rotation draws the icon with an empty front

@@ -219,7 +219,7 @@ public class RoleEquipmentPanel : UIScene
         // here, because no panel is left to release it.
         RoleEquipmentPanel This = this;
 
-        TextureLoader.AsyncLoadTexture(bgPath, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(bgPath, (UnityEngine.Object retObject) =>
         {
             //the panel has destroy before the texture load from ab
             Texture2D tex = retObject as Texture2D;
@@ -388,9 +388,9 @@ public class RoleEquipmentPanel : UIScene
     /// </summary>
     private void SetPrompt()
     {
-        m_propsNew.SetActive(Singleton<BackpackInfoManager>.Instance.GoodsIsNew(ContainerType.Item_Location_Bag));
-        m_equipNew.SetActive(Singleton<BackpackInfoManager>.Instance.GoodsIsNew(ContainerType.Item_Location_Equip_Bag));
-        m_gemNew.SetActive(Singleton<BackpackInfoManager>.Instance.GoodsIsNew(ContainerType.Item_Location_Gem_Bag));
+        m_propsNew.SetActive(Singleton<BackpackInfoManager>.Instance.GoodsIsNew(ContainerType.Item_Location_Bag, 0, true));
+        m_equipNew.SetActive(Singleton<BackpackInfoManager>.Instance.GoodsIsNew(ContainerType.Item_Location_Equip_Bag, 0, true));
+        m_gemNew.SetActive(Singleton<BackpackInfoManager>.Instance.GoodsIsNew(ContainerType.Item_Location_Gem_Bag, 0, true));
     }
 
     /// <summary>

@@ -146,10 +146,7 @@ public partial class SceneLoadingState : GameStateBase
     {
         UniSoundSystem.sharedInstance.FadeMusicTo(0, 1, true);
 
-        Singleton<UIManager>.Instance.CloseAllSceneButTypeOf(new Type[]
-                {
-                    LoginLogic.SelectMaskPanel()
-                });
+        Singleton<UIManager>.Instance.CloseAllSceneButTypeOf(LoginLogic.SelectMaskPanel());
 
         Game.Sig.scene.emit_ExitGame();
         ReleaseData();
@@ -172,6 +169,44 @@ public partial class SceneLoadingState : GameStateBase
                 }
             });
         }
+    }
+
+    /// <summary>
+    /// Loads the level, its lightmaps and the scene data, plays the map preview on a first visit
+    /// to a map that has one, and tells the server the map is loaded; the server's player info
+    /// then hands over to World (ChangeStateFromLoadingToWorld). A StopStep during the level load
+    /// ends it there.
+    /// </summary>
+    IEnumerator LoadWorldAsync(int mapId, string mapName, string levelName, string pathSuffix, string mapInfoSuffix)
+    {
+        m_loadingState = LoadingState.Loading;
+        LogToFile(string.Format("LoadWorldAsync [{0}] level {1}", mapId, levelName));
+
+        AsyncOperation levelLoad = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(levelName);
+        if (levelLoad != null)
+        {
+            yield return levelLoad;
+        }
+        if (!m_loadingCtrl)
+        {
+            yield break;
+        }
+
+        LoadLightMap(levelName);
+
+        m_scene = new PelnoTra.Scene();
+        m_scene.Load(mapId, mapName, levelName, pathSuffix, mapInfoSuffix);
+        FinishPreloadModel();
+        m_loadingState = LoadingState.EndLoading;
+
+        int pathCount;
+        if (m_firstTimeToMapInfo != null && m_firstTimeToMapInfo.firstTimeToMap && PreSceneViewSucc(mapId, out pathCount))
+        {
+            SceneView(Mapsetting.Get(mapId), pathCount);
+        }
+
+        Networker.Instance.SendMessage(new U2GS_LoadedMap());
+        LogToFile("LoadWorldAsync done, U2GS_LoadedMap sent");
     }
 
     /// <summary>
@@ -217,7 +252,7 @@ public partial class SceneLoadingState : GameStateBase
             }
 
             //清除Monster.materialPool
-            Monster.materialPool.Clear();
+            PelnoTra.Monster.materialPool.Clear();
 
             //避免地图中有一个需要很长时间创建的特效始终占用VFXRecord造成地图之前相同的特效不会初次在场景空时早创建
             Singleton<VFXManager>.Instance.Sweep(false);
@@ -298,7 +333,7 @@ public partial class SceneLoadingState : GameStateBase
             Singleton<DayNightManager>.Instance.IsDuringDay = isDay;
             // Records the opposite period as the last loaded one: EVENING for day and MIDNIGHT for
             // night.
-            Singleton<DayNightManager>.Instance.lastLoadingType = isDay ? DayNightSwitch.TimeType.EVENING : TimeType.MIDNIGHT;
+            Singleton<DayNightManager>.Instance.lastLoadingType = isDay ? DayNightSwitch.TimeType.Dusk : TimeType.Night;
             List<Texture2D> lightmaps;
             List<LightProbes> lightProbes;
             int time = 0;
@@ -638,8 +673,8 @@ public partial class SceneLoadingState : GameStateBase
     }
 
     /// <summary>
-    /// World receives the scene and this state stays pushed. Clearing m_scene keeps ReleaseData on
-    /// this state from unloading a scene it no longer owns.
+    /// World receives the scene and takes this state's place (PushSelf). Clearing m_scene keeps
+    /// ReleaseData on this state from unloading a scene it no longer owns.
     /// </summary>
     public void ChangeToWorld()
     {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PelroTo.VFX;
-using Common.Graphics;
 using PelroTo;
 using Common;
 using Database;

@@ -1,11 +1,10 @@
 using Common;
 using Common.CommonHelper;
-using Common.Tool;
 using Database;
-using GameLauncher;
+using static GameLauncher;
 using GameLogic;
 using Locale;
-using LoginModel;
+using static LoginModel;
 using Network;
 using Network.Messages;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using PelroTo;
 using UnityEngine;
 using Fashion;
 using PelnoTra;
-using ResourceType = UIResourPath.ResourceType;
 
 /// <summary>
 /// 选择/创建/删除角色面板。

@@ -12,13 +12,6 @@ using Locale;
 using PelroTo.VFX;
 using Game;
 
-enum skillicon
-{
-    Appear,
-    Disappear,
-    undefine
-}
-
 public class SkillPanel : UIScene
 {
     //__________private member___//

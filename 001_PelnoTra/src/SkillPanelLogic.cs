@@ -7,14 +7,10 @@ using Common;
 using Common.GameManager;
 
 using Game;
-using Game.Item;
-using Game.Role;
-using Game.Player;
 using UnityEngine;
 using UniLuax;
 using Locale;
 
-using PelnoTra = Game.Scene;
 using Texts = Locale.TextManager;
 using Manager = Singleton<SinglePanelMgr>;
 using Database;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Common.CommonHelper;
 
 /// <summary>

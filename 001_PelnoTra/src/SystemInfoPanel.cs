@@ -1,7 +1,6 @@
 using UnityEngine;
 using Common;
 using Locale;
-using Common.Tween;
 using Common.CommonHelper;
 using Database;
 using Goods;

@@ -322,7 +322,7 @@ public class TransformView : UIScene
 
         for (int i = 0; i < skillIds.Count; i++)
         {
-            Skill skill = Skill.Get(skillIds[i]);
+            Database.Skill skill = Database.Skill.Get(skillIds[i]);
             if (skill != null)
             {
                 // The template's icon is set before cloning so each clone carries its own skill's

@@ -943,7 +943,7 @@ public class UICanvas : MonoBehaviour
         ConfigFile cf = ConfigManager.global;
         // The flag defaults to false, and the Lua setup runs only when the setting exists and is
         // true.
-        if (cf != null && cf.TryGet_Bool("Root.Debug.LuaSceneCallbackEnable", ref needHandleByLua, false) && needHandleByLua)
+        if (cf != null && cf.TryGet_Bool("Root.Debug.LuaSceneCallbackEnable", out needHandleByLua, false) && needHandleByLua)
         {
             _luaBehavior = this.gameObject.RequireComponent<LuaBehaviour>();
             _luaBehavior.m_sourcePath = Common.StringUtils.MakeRelativePath(UniLuax.LuaTinker.ROOT, "Scene/UIScene.lua").Replace('\\', '/');

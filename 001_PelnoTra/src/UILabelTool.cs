@@ -30,7 +30,7 @@ public static class UILabelTool
         return owned < needNum;
     }
 
-    public static bool SetMaterial(UILabel label, Goods.WealthType type, long needNum)
+    public static bool SetMaterial(UILabel label, WealthType type, long needNum)
     {
         // The wealth type is negated to route it to the wallet branch above.
         return SetMaterial(label, -(int)type, needNum);

@@ -3,18 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-public enum ResourceType
-{
-    Item = 0,
-    Equip = 1,
-    Skill = 2,
-    Public = 3,
-    Expression = 4,
-    Login = 5,
-    MainMenu = 6,
-    Tittle = 7,
-}
-
 public class UIResourPath
 {
 

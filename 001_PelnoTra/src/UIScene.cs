@@ -39,11 +39,11 @@ public class UIScene : MonoBehaviour
     static uint s_sceneInstId = 0;
     uint m_sceneInstId = ++s_sceneInstId;
     TransType m_curTransType = TransType.None;
-    bool m_isMonopolize = false;
+    protected bool m_bIsMonopolize = false;
 
     public uint sceneInstId { get { return m_sceneInstId; } }
     public TransType curTransType { get { return m_curTransType; } }
-    public bool isMonopolize { get { return m_isMonopolize; } }
+    public bool isMonopolize { get { return m_bIsMonopolize; } }
 
     /// <summary>
     /// The chain holding this scene, found through the parent transform.
@@ -76,8 +76,8 @@ public class UIScene : MonoBehaviour
     /// </summary>
     public void SetMonopolize(bool isMonopolize)
     {
-        m_isMonopolize = isMonopolize;
-        if (m_isMonopolize)
+        m_bIsMonopolize = isMonopolize;
+        if (m_bIsMonopolize)
         {
             BoxCollider collider = GetComponent<BoxCollider>();
             if (collider == null)
@@ -87,6 +87,46 @@ public class UIScene : MonoBehaviour
             float pixelSize = UIRoot.GetPixelSizeAdjustment(gameObject);
             collider.size = new Vector3(Screen.width * pixelSize, Screen.height * pixelSize);
         }
+    }
+
+    /// <summary>
+    /// The child at a path under the scene root ("a/b"), or null.
+    /// </summary>
+    public GameObject GetChild(string path)
+    {
+        Transform child = transform.Find(path);
+        return child != null ? child.gameObject : null;
+    }
+
+    /// <summary>
+    /// The component T on the child at a path under the scene root, or null.
+    /// </summary>
+    public T GetChildComponent<T>(string path) where T : Component
+    {
+        Transform child = transform.Find(path);
+        return child != null ? child.GetComponent<T>() : null;
+    }
+
+    /// <summary>
+    /// Hands a texture loaded for this panel to the panel: it is released when the panel is
+    /// destroyed.
+    /// </summary>
+    public void AddDynaUsedTextures(Texture2D tex)
+    {
+        if (tex != null && !m_dynaUsedTextures.Contains(tex))
+        {
+            m_dynaUsedTextures.Add(tex);
+        }
+    }
+
+    /// <summary>
+    /// Shows a panel taken from the panel registry, which may have been hidden since it was
+    /// opened (as UICanvas.ShowAll shows a top scene).
+    /// </summary>
+    public void Touch()
+    {
+        enabled = true;
+        gameObject.SetActive(true);
     }
 
     protected void Start()

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Common;
+using CommonHelper = Common.CommonHelper;
 
 
 //管理是否正在更新相关的所有panel

@@ -110,7 +110,7 @@ public class VipPanel : UIScene
     private void InitBgPic()
     {
         VipPanel tPanel = this;
-        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, delegate(Object retObject)
+        TextureLoader.AsyncLoadTexture(msr_npcBGTexturePath, delegate(UnityEngine.Object retObject)
         {
             Texture2D retTexture = retObject as Texture2D;
             // tPanel is a Unity object, so this check is false once the panel has been destroyed
@@ -138,7 +138,7 @@ public class VipPanel : UIScene
     private void InitFirstPromptBg(Transform trs)
     {
         VipPanel tPanel = this;
-        TextureLoader.AsyncLoadTexture(none_npcBGTexturePath, delegate(Object retObject)
+        TextureLoader.AsyncLoadTexture(none_npcBGTexturePath, delegate(UnityEngine.Object retObject)
         {
             Texture2D retTexture = retObject as Texture2D;
             if (tPanel != null && trs != null)

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Common.CommonHelper;
 
 //转圈动画需求

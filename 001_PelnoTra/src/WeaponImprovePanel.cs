@@ -323,7 +323,7 @@ public class WeaponImprovePanel : UIScene
 
     void InitModelBg(string modelBg)
     {        
-        TextureLoader.AsyncLoadTexture(modelBg, (Object retObject) =>
+        TextureLoader.AsyncLoadTexture(modelBg, (UnityEngine.Object retObject) =>
         {
             Texture2D texture = retObject as Texture2D;
             // The callback can arrive after the panel is destroyed; in that case the texture is

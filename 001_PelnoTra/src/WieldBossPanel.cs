@@ -138,7 +138,7 @@ public class WieldBossPanel : UIScene {
         Mapsetting mapSetting = Mapsetting.Get(wildBoss.mapId);
         m_bossMapNameLab.text = mapSetting != null ? mapSetting.show_name : string.Empty;
 
-        Monster monsterDb = Monster.Get(wildBoss.wildBossDb.BossID);
+        Database.Monster monsterDb = Database.Monster.Get(wildBoss.wildBossDb.BossID);
         if (monsterDb != null) {
             m_bossNamaLab.text = monsterDb.ShowName;
             LoadModel(monsterDb.id);
@@ -202,7 +202,7 @@ public class WieldBossPanel : UIScene {
             if (bossDb == null) {
                 continue;
             }
-            Monster monster = Monster.Get(bossDb.BossID);
+            Database.Monster monster = Database.Monster.Get(bossDb.BossID);
             if (monster == null) {
                 continue;
             }

@@ -3,13 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Common;
+using CommonHelper = Common.CommonHelper;
 using System.Linq;
 using System;
 using PelnoTra;
 using MapElement;
 using Common.CommonHelper;
 using PelroTo;
-using NewMission.NewMissionBT;
 using NewMission;
 
 public partial class WorldMap : UIScene
@@ -2143,7 +2143,7 @@ public partial class WorldMap : UIScene
     /// <returns>The main scene.</returns>
     private Scene GetMainScene()
     {
-        Scene result = PelnoTra.WorldState.activeScene;
+        Scene result = WorldState.activeScene;
 
         if (result == null)
         {

@@ -199,11 +199,11 @@ public class WorldState : GameStateBase
     {
         if (m_scene.entities != null)
         {
-            bpu = bpu ?? ((ulong code, PelroTo.Entity o) =>
+            bpu = bpu ?? new System.Action<ulong, PelroTo.Entity>((ulong code, PelroTo.Entity o) =>
             {
                 if (o.IsLocal())
                 {
-                    Pet pet = o as Pet;
+                    PelnoTra.Pet pet = o as PelnoTra.Pet;
                     if (pet != null)
                         pet.CancelLocal();
                 }
@@ -248,7 +248,7 @@ public class WorldState : GameStateBase
         UIMenuMode();
         ModelPathMan.ResetPoolCullSettings(PelroTo.VFXManager.Instance.pool);
         ModelPathMan.ResetPoolCullSettings(PelroTo.GameAssetsLoader.pool);
-        Monster.materialPool.Clear();
+        PelnoTra.Monster.materialPool.Clear();
 
         // Sweep the pools before trimming prefab pools, and do both before
         // Resources.UnloadUnusedAssets, so the assets those pools held are unreferenced by the

@@ -290,14 +290,14 @@ public class WriteMailComponent : MonoBehaviour
             ButtonInformation _info = new ButtonInformation();
             _info.buttonName = TextManager.Instance.GetTextConfirm();
             _info.buttonFunc = null;
-            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.Instance.GetText(TextDefine.TEXT_MAIL_NONE_RECEIVENAME_PROMPT), _info);
+            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.Instance.GetText(TextDef.TEXT_MAIL_NONE_RECEIVENAME_PROMPT), _info);
         }
         else if (m_writeMailContent.value == string.Empty)
         {
             ButtonInformation _info = new ButtonInformation();
             _info.buttonName = TextManager.Instance.GetTextConfirm();
             _info.buttonFunc = null;
-            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.Instance.GetText(TextDefine.TEXT_MAIL_NONE_WRITE_PROMPT), _info);
+            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.Instance.GetText(TextDef.TEXT_MAIL_NONE_WRITE_PROMPT), _info);
         }
         else 
         {
@@ -339,7 +339,7 @@ public class WriteMailComponent : MonoBehaviour
         _info.buttonFunc = null;
         if (isSuceess)
         {
-            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.Instance.GetText(TextDefine.TEXT_MAIL_TOS_PROMPT), _info);
+            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.Instance.GetText(TextDef.TEXT_MAIL_TOS_PROMPT), _info);
             ClearContent();
         } 
     }

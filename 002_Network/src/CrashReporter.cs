@@ -7,11 +7,6 @@ using Common;
 
 public class CrashReporter
 {
-    /// <summary>
-    /// All reports are sent as form posts to this fixed endpoint.
-    /// </summary>
-    private const string KReportURL = "http://203.0.113.10/areas_log_report__.php";
-
     protected class ReportData
     {
         public DateTime m_time;
@@ -92,7 +87,7 @@ public class CrashReporter
         form.AddField("mem_used", MemoryInfoPlugin.GetAppUsedMemoryString());
         form.AddField("version", PlatformHelper.AppVersion.version + (rp.m_param != null ? "_" + rp.m_type : string.Empty));
 
-        using (WWW w = new WWW(KReportURL, form))
+        using (WWW w = new WWW(Singleton<LocalVersion>.Instance.reportURL, form))
         {
             yield return w;
             // This runs once the request completes, whatever its result. A failed upload is not

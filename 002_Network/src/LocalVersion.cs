@@ -23,7 +23,9 @@ public class LocalVersion:Singleton<LocalVersion>
         fgi,
         developer,
         hasCopy,
-        enableDownload
+        enableDownload,
+        reportURL,
+        mgrServerAddr
     }
     #endregion
 
@@ -32,6 +34,8 @@ public class LocalVersion:Singleton<LocalVersion>
     private string m_resVersion = null;
     private string m_remoteVersionURL = null;
     private string m_serverListURL = null;
+    private string m_reportURL = null;
+    private string m_mgrServerAddr = null;
     private string m_platformName = null;
     private string m_strPkgLevel = "1.0";
     private int m_pkgLevel = 0;
@@ -113,6 +117,37 @@ public class LocalVersion:Singleton<LocalVersion>
             return m_serverListURL;
         }
     }
+
+    /// <summary>
+    /// Where CrashReporter posts its reports; null when the file names none.
+    /// </summary>
+    public string reportURL
+    {
+        get
+        {
+            if (string.IsNullOrEmpty(m_reportURL))
+            {
+                this.LoadFile(string.Empty);
+            }
+            return m_reportURL;
+        }
+    }
+
+    /// <summary>
+    /// The manager server MobileBind posts to; null when the file names none.
+    /// </summary>
+    public string mgrServerAddr
+    {
+        get
+        {
+            if (string.IsNullOrEmpty(m_mgrServerAddr))
+            {
+                this.LoadFile(string.Empty);
+            }
+            return m_mgrServerAddr;
+        }
+    }
+
     public int pkgLevel
     {
         get
@@ -226,6 +261,14 @@ public class LocalVersion:Singleton<LocalVersion>
                     if (node.Tag == LocalVersionNodeNames.serverListURL.ToString())
                     {
                         m_serverListURL = node.Text;
+                    }
+                    else if (node.Tag == LocalVersionNodeNames.reportURL.ToString())
+                    {
+                        m_reportURL = node.Text;
+                    }
+                    else if (node.Tag == LocalVersionNodeNames.mgrServerAddr.ToString())
+                    {
+                        m_mgrServerAddr = node.Text;
                     }
                     else if (node.Tag == LocalVersionNodeNames.VersionInfoURL.ToString())
                     {
@@ -374,6 +417,12 @@ public class LocalVersion:Singleton<LocalVersion>
                 serverListURLNode.Text = m_serverListURL;
                 rootxsn.AddChild(serverListURLNode);
             }
+            SecurityElement reportURLNode = new SecurityElement(LocalVersionNodeNames.reportURL.ToString());
+            reportURLNode.Text = m_reportURL;
+            rootxsn.AddChild(reportURLNode);
+            SecurityElement mgrServerAddrNode = new SecurityElement(LocalVersionNodeNames.mgrServerAddr.ToString());
+            mgrServerAddrNode.Text = m_mgrServerAddr;
+            rootxsn.AddChild(mgrServerAddrNode);
             SecurityElement remoteVersionURLNode = new SecurityElement(LocalVersionNodeNames.VersionInfoURL.ToString());
             if( remoteVersionURLNode != null )
             {

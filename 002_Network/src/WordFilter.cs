@@ -4,28 +4,6 @@ using System.IO;
 using System.Collections.Generic;
 
 /// <summary>
-/// 敏感词过滤器树节点
-/// </summary>
-public class WordNode
-{
-    /// <summary>
-    /// level is the node's depth below the root, 1 for a word's first character, so it equals the
-    /// length of the prefix ending here; the roots use level 0.
-    /// </summary>
-    public char character;
-    public int level;
-    public List<WordNode> m_nextNodes = new List<WordNode>();       //子级树节点
-    public bool isWordEnd;    //是否敏感词
-
-    public WordNode(char c, int l)
-    {
-        character = c;
-        level = l;
-    }
-}
-
-
-/// <summary>
 /// 文字过滤<br/>
 /// 过滤某些关键词
 /// </summary>

@@ -66,7 +66,7 @@ public static class NGUITools
         return go != null ? FindChild(go.transform, path) : null;
     }
 
-    public static T FindChildComponent<T>(Transform t, string path) where T : Component
+    public static T FindChildComponent<T>(this Transform t, string path) where T : Component
     {
         Transform child = FindChild(t, path);
         return child != null ? child.GetComponent<T>() : null;

@@ -203,5 +203,25 @@ namespace Game.Tests
             scene._Update_Internal(0.02f);
             Assert.Null(scene.GetCurrentState());
         }
+        class ListFilter : WordFilter
+        {
+            public static string Mask(string text, params string[] words)
+            {
+                var root = new WordNode(' ', 0);
+                foreach (var w in words)
+                {
+                    AddWordToTree(root, w);
+                }
+                return ReplaceKeyWords(text, root);
+            }
+        }
+
+        [Fact]
+        public void WordFilterMasksTheLongestListedWordIgnoringCase()
+        {
+            Assert.Equal("x**y", ListFilter.Mask("xaby", "ab", "abd"));
+            Assert.Equal("***!", ListFilter.Mask("Abd!", "ab", "abd"));
+            Assert.Equal("a b", ListFilter.Mask("a b", "ab"));
+        }
     }
 }

@@ -105,6 +105,106 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QuestChainFollowsTaskAfterAndGroupsByGroupAndMap()
+        {
+            OpenDatabase();
+            TaskNew first = TaskNew.Get(TaskNew.beginMissId);
+            Assert.Equal("A Word with the Elder", first.task_name);
+            Assert.Equal(TaskNew.ShowType.NoneShow, first.GetShowType().m_showType);
+
+            Assert.Equal(10002, TaskNew.GetNextMainNewTask(10001).id);
+            Assert.Null(TaskNew.GetNextMainNewTask(10003));
+            Assert.Null(TaskNew.GetNextMainNewTask(424242));
+
+            TaskNew.CacheAllIdByGroupId();
+            TaskNew.CacheAllIdByMapId();
+            List<TaskNew> group = TaskNew.GetOrderedNewTaskByGroupId(1);
+            Assert.Equal(new List<int> { 10001, 10002, 10003 }, group.ConvertAll(t => t.id));
+            Assert.Null(TaskNew.GetOrderedNewTaskByGroupId(99));
+            Assert.Equal(4, TaskNew.GetTasksByMapId(1001).Count);
+            Assert.Null(TaskNew.GetTasksByMapId(1002));
+        }
+
+        [Fact]
+        public void QuestTargetsRewardsAndEpicLinkAreParsed()
+        {
+            OpenDatabase();
+            TaskNew kill = TaskNew.Get(10002);
+            Assert.Equal(new List<string> { "3001", "5" }, kill.m_lstTargetPara);
+            Assert.Equal(new List<int> { 120, 30 }, kill.m_lstRewardNum);
+            Assert.Equal(5002, kill.LstRewardItem[0].m_index);
+            Assert.Equal(2, kill.LstRewardEquip.Find(r => r.m_index == 30003).m_career);
+
+            int groupId = 0;
+            int missId = 0;
+            TaskNew.SplitEpicInfo(TaskNew.Get(10003).open_epic_group, ref groupId, ref missId);
+            Assert.Equal(7, groupId);
+            Assert.Equal(10101, missId);
+            Assert.Equal(10101, TaskNew.GetEpicByEpicGroup(groupId)[0].id);
+            Assert.Null(TaskNew.GetEpicByEpicGroup(8));
+
+            TaskNew.ShowTypeAndShowGroup show = TaskNew.Get(10003).GetShowType();
+            Assert.Equal(TaskNew.ShowType.NPCBoxPanel, show.m_showType);
+            List<ShowOne> lines = ShowOne.GetShowOneByGroupId(show.m_showGroupId);
+            Assert.Equal(new List<int> { 2002, 0 }, lines.ConvertAll(l => l.head));
+            Assert.Null(ShowTwo.GetShowTwoByGroupId(99));
+
+            missId = 5;
+            TaskNew.SplitEpicInfo("7", ref groupId, ref missId);
+            Assert.Equal(5, missId);
+        }
+
+        [Fact]
+        public void CopyRecordsOnlyCopyMapsAndKeepThemOverAScoreReset()
+        {
+            OpenDatabase();
+            Copy.ClearData();
+            Assert.Null(Copy.GetCopy(1001));
+            Assert.NotNull(Copy.GetCopy(1002));
+
+            Copy.SetCopyHightScore(1002, 300, 12f);
+            Assert.Equal(300, Copy.GetCopy(1002).m_highestScore);
+            Copy.ResetScore();
+            Assert.Equal(0, Copy.GetCopy(1002).m_highestScore);
+            Copy.ClearData();
+            Assert.Equal(0, Copy.GetCopy(1002).m_highestScore);
+        }
+
+        [Fact]
+        public void ChatSettingsAndSentencesLoadFromTheirDatasets()
+        {
+            OpenDatabase();
+            Assert.Equal(10, GlobalSetup.Get("chat_level").setpara.Get<int>(0));
+            Assert.Equal(1.5f, GlobalSetup.Get("trans_add").setpara.Get<float>(0));
+            Assert.Null(GlobalSetup.Get("no_such_setting"));
+            List<int> keys = ChatCommon.GetKeys(false, null);
+            Assert.Equal(3, keys.Count);
+            Assert.Equal("Hello!", ChatCommon.Get(1).sentence);
+        }
+
+        [Fact]
+        public void EquipmentJumpTableAndCareerStartingGear()
+        {
+            OpenDatabase();
+            Equipment sword = Equipment.Get(30001);
+            Assert.Equal(3, sword.ItemJump[0, 0]);
+            Assert.Null(Equipment.Get(30002).ItemJump);
+
+            Common.DataTable gear = PlayerDesc.Get((int)Career.Knight).Equip;
+            int breastplate = 0;
+            for (int i = 0; i < gear.GetArrayCount(); ++i)
+            {
+                Equipment e = Equipment.Get(gear.GetInteger(i));
+                if (e != null && e.Type == (int)EquipmentDefine.EquipmentType.Breastplate)
+                {
+                    breastplate = e.id;
+                }
+            }
+            Assert.Equal(30002, breastplate);
+            Assert.NotNull(PlayerDesc.Get((int)Career.Mechanic));
+        }
+
+        [Fact]
         public void DoIterationBreakStopsContinueKeepsGoingNextSkips()
         {
             var dict = new Common.Collections.Generic.Lit.Dictionary<int, int>();

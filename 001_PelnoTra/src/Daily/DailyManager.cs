@@ -166,10 +166,10 @@ namespace Daily
             {
                 switch (info.openconditions)
                 {
-                    case (int)Quatelix.Database.TFunctionOpenType.Level:
+                    case (int)Database.TFunctionOpenType.Level:
                         isInCondition = info.parameter <= ItemCheck.GetLevel;
                         break;
-                    case (int)Quatelix.Database.TFunctionOpenType.Group:
+                    case (int)Database.TFunctionOpenType.Group:
                         isInCondition = (NewMission.MissionManager.Instance.IsMissionAccepted(info.parameter) ||
                             NewMission.MissionManager.Instance.IsMissionCompleted(info.parameter));
                         break;
@@ -483,14 +483,14 @@ namespace Daily
             }
             switch (npcdb.type)
             {
-                case (byte)Database.NpcTypeMask.Coregression:
+                case (byte)Database.NPCType.SpaceTimeCracks:
                     {
                         U2GS_RequestRiftNpcInfo msg = new U2GS_RequestRiftNpcInfo();
                         msg.m_npcCode=(code);
                         Networker.Instance.SendMessage(msg);
                     }
                     break;
-                case (byte)Database.NpcTypeMask.BossBattle:
+                case (byte)Database.NPCType.WorldBoss:
                     // 告诉服务器，玩家屿城主NPC进行对话
                     // 问服务器bossbattle的情况，如果bossbattle有的话进入boss在本地有延迟，接收不到改变boss状态的广播，
                     // 导致面板屏蔽，而点击门口的NPC可以进入boss

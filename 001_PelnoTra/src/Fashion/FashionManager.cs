@@ -82,7 +82,7 @@ namespace Fashion
             {
                 return;
             }
-            GlobalSetup gl = GlobalSetup.Get("fashion_forever");
+            Database.GlobalSetup gl = Database.GlobalSetup.Get("fashion_forever");
             if (gl != null && gl.setpara != null)
             {
                 foreverDay = gl.setpara.Get<int>(0);

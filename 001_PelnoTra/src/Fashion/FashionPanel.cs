@@ -5,7 +5,6 @@ using Common;
 using Common.CommonHelper;
 using Database;
 using Game;
-using Game.UI;
 using Goods;
 using PelnoTra;
 using Locale;

@@ -461,7 +461,7 @@ namespace HUD {
 
 		public static string ColorStrForDarkLand(int resCount) {
 			Color tagColor = Color.green;
-			return CommonHelper.UIHelps.GetUILabelColorStr(resCount.ToString(), tagColor);
+			return Common.CommonHelper.UIHelps.GetUILabelColorStr(resCount.ToString(), tagColor);
 		}
 
 		public static void SetHeadTitle(string titleName, UILabel titleLab, string bgName, UISprite bgSpr, int bgPos, bool toShow) {

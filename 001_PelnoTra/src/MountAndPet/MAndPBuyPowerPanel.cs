@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Common;
 using Network;
-using Network.Handler;
 using Network.Messages;
 using Database;
 using Locale;

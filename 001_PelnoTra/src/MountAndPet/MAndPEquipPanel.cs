@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Common;
 using Network;
-using Network.Handler;
 using Network.Messages;
 using Database;
 using Locale;

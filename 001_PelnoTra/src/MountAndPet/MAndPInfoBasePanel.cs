@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Common;
 using Network;
-using Network.Handler;
 using Network.Messages;
 using Database;
 using Locale;

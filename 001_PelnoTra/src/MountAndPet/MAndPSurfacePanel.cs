@@ -376,7 +376,7 @@ namespace MountAndPet
             m_stuffNumber = 0;
             m_stuffNumberAll = 0;
 
-            Pet petRow = Pet.Get(info.ID);
+            Database.Pet petRow = Database.Pet.Get(info.ID);
             if (petRow != null && petRow.avatar != null)
             {
                 MAndPAttributePanel.GetStuffIDAndNumber(petRow.avatar, info.reBorn, ref m_stuffNumber, ref m_stuffID, 1);

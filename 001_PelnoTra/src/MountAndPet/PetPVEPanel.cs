@@ -1,15 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Network;
-using Network.Packets;
-using Network.ServerConfig;
 using Network.Messages;
 using Common;
 using Locale;
 using Game;
 using UICommon;
 using Database;
-using Network.Packets.GMPacket;
+using Object = UnityEngine.Object;
 
 namespace MountAndPet
 {

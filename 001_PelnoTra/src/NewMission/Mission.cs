@@ -97,31 +97,31 @@ namespace NewMission
 
             switch (taskNew.target_type)
             {
-                case (int)MissionTargetTypes.KillMonster:
+                case (int)EnumOfMissTargetType.KillMonster:
                     m_missTargetType = new BaseKillMonsterType(this);
                     break;
-                case (int)MissionTargetTypes.GetNpc:
+                case (int)EnumOfMissTargetType.TalkToNpc:
                     m_missTargetType = new BaseTalkToNpcType(this);
                     break;
-                case (int)MissionTargetTypes.PickUpObj:
+                case (int)EnumOfMissTargetType.Collect:
                     m_missTargetType = new BaseCollectType(this);
                     break;
-                case (int)MissionTargetTypes.KillMonsterAndPickUpObj:
+                case (int)EnumOfMissTargetType.KillAndCollect:
                     m_missTargetType = new BaseKillAndCollectType(this);
                     break;
-                case (int)MissionTargetTypes.UseObj:
+                case (int)EnumOfMissTargetType.UseableObj:
                     m_missTargetType = new BaseUseableObjType(this);
                     break;
-                case (int)MissionTargetTypes.PlanesOrInstance:
+                case (int)EnumOfMissTargetType.PlanesInstance:
                     m_missTargetType = new BasePlanesInstanceType(this);
                     break;
-                case (int)MissionTargetTypes.CompleteInstance:
+                case (int)EnumOfMissTargetType.Instance:
                     m_missTargetType = new BaseInstanceType(this);
                     break;
-                case (int)MissionTargetTypes.DailyActivity:
+                case (int)EnumOfMissTargetType.DailyMiss:
                     m_missTargetType = new BaseDailyType(this);
                     break;
-                case (int)MissionTargetTypes.LimitLv:
+                case (int)EnumOfMissTargetType.LevelLimit:
                     m_missTargetType = new BaseLevelLimitType(this);
                     break;
                 default:
@@ -506,7 +506,7 @@ namespace NewMission
             RquestFirstEpicMission();
 
             //设置场景npc方向回原来方向
-            Npc ownerNpc = WorldState.activeScene.entities.Find(m_missManager.NpcCode) as Npc;
+            PelnoTra.Npc ownerNpc = WorldState.activeScene.entities.Find(m_missManager.NpcCode) as PelnoTra.Npc;
             if (ownerNpc != null)
             {
                 ownerNpc.SetToOriginalDir();

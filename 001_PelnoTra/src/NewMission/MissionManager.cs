@@ -238,8 +238,8 @@ namespace NewMission
                 Mapsetting mapInfo = Mapsetting.Get(scene.mapId);
                 // Role and instance maps keep the player's running action; on other maps the spawn
                 // run, skill, combat and mission sub-goal queue are all cleared.
-                if (mapInfo != null && mapInfo.type != TMapType.MapType_Role 
-                                                    && mapInfo.type != TMapType.MapType_Instance)
+                if (mapInfo != null && mapInfo.GetMapType() != TMapType.MapType_Role 
+                                                    && mapInfo.GetMapType() != TMapType.MapType_Instance)
                 {
                     PelroTo.ActionCmdController ctrl = scene.GetLocalPlayerController();
                     if (ctrl != null)

@@ -29,12 +29,12 @@ namespace NewMission
                 return new NotAcceptedMission(missId);
             }
 
-            if (task.tasktype == (int)TaskType.circularTask)
+            if (task.tasktype == (int)MissionType.cycleMiss)
             {
                 return new CircularMission(missId);
             }
 
-            if (task.tasktype == (int)TaskType.newYearActivity)
+            if (task.tasktype == (int)MissionType.NewYearMiss)
             {
                 return new NewYearMission(missId);
             }
@@ -67,12 +67,12 @@ namespace NewMission
 
             if (task != null)
             {
-                if (task.tasktype == (int) TaskType.circularTask)
+                if (task.tasktype == (int)MissionType.cycleMiss)
                 {
                     return new CircularMission(missProgress);
                 }
 
-                if (task.tasktype == (int)TaskType.newYearActivity)
+                if (task.tasktype == (int)MissionType.NewYearMiss)
                 {
                     return new NewYearMission(missProgress);
                 }

@@ -246,7 +246,7 @@ namespace NewMission
 			for (int i = 0; i < list.Count; i++)
 			{
 				TaskNew taskInfo = TaskNew.Get(list[i]);
-				if (taskInfo != null && taskInfo.m_task_type == (int)TaskType.Main && taskInfo.epic_task_groupid == 0)
+				if (taskInfo != null && taskInfo.m_task_type == (int)MissionType.mainMiss && taskInfo.epic_task_groupid == 0)
 				{
 					int taskFind = list.Find(t => t == taskInfo.task_after);
 					if (taskFind == 0)

@@ -46,7 +46,7 @@ namespace NewMission
                 dataWriter.Write(m_uid);
             }
 
-            PelnoTra.Scene currScene = PelnoTra.WorldState.activeScene;
+            PelnoTra.Scene currScene = WorldState.activeScene;
             if (null != currScene)
             {
                 currScene.GetLocalPlayer().fsm.TryTransTo(PelroTo.EntityState.DigTreasure, ctrCmd);
@@ -206,7 +206,7 @@ namespace NewMission
 
         public override void DoExit()
         {
-            LocalPlayer localPlayer = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+            LocalPlayer localPlayer = WorldState.activeScene.GetLocalPlayer();
             localPlayer.ClearCurrentSelection();
         }
 
@@ -272,7 +272,7 @@ namespace NewMission
 
         public override void DoExit()
         {
-            LocalPlayer localPlayer = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+            LocalPlayer localPlayer = WorldState.activeScene.GetLocalPlayer();
             localPlayer.ClearCurrentSelection();
 
             if (null != m_msgReg)
@@ -782,7 +782,7 @@ namespace NewMission
         public bool AutoSelectEntityAround(TargetSubGole gole)
         {
             PelroTo.Entity findEntity = null;
-            PelnoTra.LocalPlayer locPlayer = PelnoTra.WorldState.activeScene.GetLocalPlayer();
+            PelnoTra.LocalPlayer locPlayer = WorldState.activeScene.GetLocalPlayer();
             PlayerController pc = null;
             if (null != locPlayer && null != locPlayer.actionCmdController)
             {
@@ -793,7 +793,7 @@ namespace NewMission
             {
                 case SubGoleState.TargetCollection:
                     {
-                        List<PelnoTra.Collection> lstEntity = PelnoTra.WorldState.activeScene.FindAll<PelnoTra.Collection>();
+                        List<PelnoTra.Collection> lstEntity = WorldState.activeScene.FindAll<PelnoTra.Collection>();
                         List<PelnoTra.Collection> matchedEntity = lstEntity.FindAll(t => t.id == gole.Id);
                         // When several entities share the id, the last chosen one is skipped so
                         // that repeated gathering moves on to another instance. pc is dereferenced
@@ -812,7 +812,7 @@ namespace NewMission
 
                 case SubGoleState.TargetUseableObj:
                     {
-                        List<PelnoTra.UseableObject> lstEntity = PelnoTra.WorldState.activeScene.FindAll<PelnoTra.UseableObject>();
+                        List<PelnoTra.UseableObject> lstEntity = WorldState.activeScene.FindAll<PelnoTra.UseableObject>();
                         List<PelnoTra.UseableObject> matchedEntity = lstEntity.FindAll(t => t.id == gole.Id);
                         if (matchedEntity.Count > 1)
                         {
@@ -856,7 +856,7 @@ namespace NewMission
                     break;
                 case SubGoleState.TargetNpc:
                     {
-                        List<Npc> lstEntity = PelnoTra.WorldState.activeScene.FindAll<PelnoTra.Npc>();
+                        List<Npc> lstEntity = WorldState.activeScene.FindAll<PelnoTra.Npc>();
                         // NPCs use the first entity with the matching id, not the nearest one.
                         findEntity = lstEntity.Find(t => t.id == gole.Id);
                     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using PelroTo;
 using UnityEngine;
 
@@ -236,7 +237,7 @@ namespace NewMission
 
 		public bool IsCopyOrPlaneMap()
 		{
-			Database.MapsettingStruct curMapInfo =  Database.Mapsetting.Get(WorldState.activeScene.mapId);
+			Database.Mapsetting curMapInfo =  Database.Mapsetting.Get(WorldState.activeScene.mapId);
 			// Map type 0 is the ordinary world; any non-zero type counts as an instance or plane
 			// map.
 			return curMapInfo.type != 0;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Network;
 using Network.Messages;
 using PelroTo;
 

@@ -306,9 +306,9 @@ namespace PelnoTra
                     if (stateMachine != null)
                     {
                         EntityFState state = stateMachine.GetCurrentState();
-                        if (state == null || state.GetId() != (uint)EntityState.Death)
+                        if (state == null || state.GetId() != (uint)EntityState.Dead)
                         {
-                            stateMachine.TransTo((uint)EntityState.Death);
+                            stateMachine.TransTo((uint)EntityState.Dead);
                             stateMachine.Update(0);
                         }
                     }

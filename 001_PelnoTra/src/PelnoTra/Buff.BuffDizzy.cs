@@ -55,7 +55,7 @@ namespace PelnoTra
 			if (LPersistentData.playerCode == this.Owner.code && null != this.Owner.pfsm)
 			{
 				//	check是否有冰冻状态
-				if (false == this.Owner.pfsm.IsExistState(PlayerFSM.PlayerStateId.Freeze))
+				if (false == this.Owner.pfsm.IsExistState((uint)RoleState.Freeze))
 				{
 					//	清，没有冰冻
 					if (null != this.Owner.fsm)

@@ -46,7 +46,7 @@ namespace PelnoTra
 			{
 				// If a Dizzy state still remains, the bans and the out-of-control state stay in
 				// place.
-				if (false == this.Owner.pfsm.IsExistState(PlayerFSM.PlayerStateId.Dizzy))
+				if (false == this.Owner.pfsm.IsExistState((uint)RoleState.Dizzy))
 				{
 					//	没有眩晕，清
 					if (null != this.Owner.fsm)

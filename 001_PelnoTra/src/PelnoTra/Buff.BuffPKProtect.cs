@@ -16,7 +16,7 @@ namespace PelnoTra
 			
 			if (null != this.Owner && null != this.Owner.pfsm)
 			{
-				this.Owner.pfsm.TryTransTo(PlayerFSM.PlayerStateId.PKProtection);
+				this.Owner.pfsm.TryTransTo((uint)RoleState.PKProtect);
 			}
 		}
 		/// <summary>
@@ -26,7 +26,7 @@ namespace PelnoTra
 		{
 			if (null != this.Owner && null != this.Owner.pfsm)
 			{
-				this.Owner.pfsm.DeleteState(PlayerFSM.PlayerStateId.PKProtection);
+				this.Owner.pfsm.DeleteState((uint)RoleState.PKProtect);
 			}
 			base.OnEnd(isNormalOver);
 		}

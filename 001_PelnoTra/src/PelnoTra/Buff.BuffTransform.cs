@@ -34,17 +34,17 @@ namespace PelnoTra
 
 				if (null != this.Owner.fsm)
 				{
-					this.Owner.fsm.TransTo(EntityState.Transform);
+					this.Owner.fsm.TransTo(EntityState.Wait);
 				}
 
 				if (null != this.Owner.pfsm)
 				{
 					// Both transform actions are cleared first so the new action can be entered
 					// even if one of them is still active.
-					this.Owner.pfsm.DeleteState(PlayerFSM.PlayerStateId.ToSubtitudeAction);
-					this.Owner.pfsm.DeleteState(PlayerFSM.PlayerStateId.ToBodyAction);
+					this.Owner.pfsm.DeleteState((uint)RoleState.TransformTo);
+					this.Owner.pfsm.DeleteState((uint)RoleState.TransformBack);
 					
-					this.Owner.pfsm.TryTransTo(PlayerFSM.PlayerStateId.ToSubtitudeAction, m_param[0]);
+					this.Owner.pfsm.TryTransTo((uint)RoleState.TransformTo, m_param[0]);
 				}
 			}
 		}
@@ -61,16 +61,16 @@ namespace PelnoTra
 				
 				if (null != this.Owner.fsm)
 				{
-					this.Owner.fsm.TransTo(EntityState.Transform, 0);
+					this.Owner.fsm.TransTo(EntityState.Wait, 0);
 				}
 				
 				if (null != this.Owner.pfsm)
 				{
-					this.Owner.pfsm.DeleteState(PlayerFSM.PlayerStateId.ToSubtitudeAction);
-					this.Owner.pfsm.DeleteState(PlayerFSM.PlayerStateId.ToBodyAction);
+					this.Owner.pfsm.DeleteState((uint)RoleState.TransformTo);
+					this.Owner.pfsm.DeleteState((uint)RoleState.TransformBack);
 					
 					// The extended transition is used here where OnBegin uses TryTransTo.
-					this.Owner.pfsm.TryTransToEx(PlayerFSM.PlayerStateId.ToBodyAction);
+					this.Owner.pfsm.TryTransToEx((uint)RoleState.TransformBack);
 				}
 			}
 		}

@@ -250,7 +250,7 @@ namespace PelnoTra
                                     //根据asyncGUID找不到，说明是旧的，取消
                                     if (vfx != null)
                                     {
-                                        vfx.Finish();
+                                        vfx.Finish(true);
                                     }
 
                                     if (m_vfxAsyncGUID == asyncGUID)

@@ -18,7 +18,7 @@ namespace PelnoTra
 
             if (Owner != null && Owner.pfsm != null)
             {
-                Owner.pfsm.TryTransTo((uint)UniFSM.AnimatorState.Blur, null);
+                Owner.pfsm.TryTransTo((uint)RoleState.Blur, null);
             }
         }
 
@@ -29,7 +29,7 @@ namespace PelnoTra
         {
             if (Owner != null && Owner.pfsm != null)
             {
-                Owner.pfsm.DeleteState((uint)UniFSM.AnimatorState.Blur);
+                Owner.pfsm.DeleteState((uint)RoleState.Blur);
             }
 
             base.OnEnd(isNormalOver);

@@ -32,7 +32,7 @@ namespace PelnoTra
 
             if (Owner != null && Owner.pfsm != null)
             {
-                Owner.pfsm.TryTransTo((uint)UniFSM.AnimatorState.Transform, null);
+                Owner.pfsm.TryTransTo((uint)RoleState.Deform, null);
             }
 
             if (LPersistentData.playerCode == Owner.code) 
@@ -52,7 +52,7 @@ namespace PelnoTra
 
             if (Owner != null && Owner.pfsm != null)
             {
-                Owner.pfsm.DeleteState((uint)UniFSM.AnimatorState.Transform);
+                Owner.pfsm.DeleteState((uint)RoleState.Deform);
             }
             
             // Uses Owner.code, so Owner must still be set here. The checks above do not protect

@@ -384,7 +384,7 @@ namespace PelnoTra
 		public override bool OnDeadResponse()
 		{
 			// Already dead: returns false, so death handling runs only once.
-			if (fsm.GetCurrentState().GetId() == EntityState.Dead)
+			if (fsm.GetCurrentState().GetId() == (uint)EntityState.Dead)
 			{
 				return false;
 			}

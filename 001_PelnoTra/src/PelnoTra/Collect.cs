@@ -96,7 +96,7 @@ namespace PelnoTra
             }
 
             // Keeps returning this state id until the read time reaches the maximum.
-            return (uint)EntityState.ExecuteBNTRankTask;
+            return (uint)EntityState.Collect;
         }
 
         Database.Object m_objInfo = null;

@@ -1558,7 +1558,7 @@ namespace PelnoTra
             if (entity != null && entity.IsLocal() && entity.fsm != null)
             {
                 EntityFState state = entity.fsm.GetCurrentState();
-                if (state != null && state.GetId() != (uint)EntityFSMState.EFI_DEAD)
+                if (state != null && state.GetId() != (uint)EntityState.Dead)
                 {
                     valid = true;
                 }
@@ -2003,7 +2003,7 @@ namespace PelnoTra
         public static bool CheckUseSkillFsm(Character entity)
         {
             return entity!=null 
-                && entity.IsTransAble((uint)CharacterState.EFI_USE_SKILL_STATE);
+                && entity.IsTransAble((uint)EntityState.UseSkill);
         }
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace PelnoTra
             m_isShowProgressBar = IsShowProgressBar();
             if (m_isShowProgressBar)
             {
-                GwUI.SinglePanelMgr.Instance.ProgressBarPanel.SetInfo(skill.skillDef.m_skillName,m_durationTime, false);
+                SinglePanelMgr.Instance.ProgressBarPanel.SetInfo(skill.skillDef.m_skillName,m_durationTime, false);
             }
             float seSpeedScale = skill.PlayAnimationWithCustomSpeedScale(this, skill.skillDef.m_prepareAction,WrapMode.Loop,0);
             skill.PlayPrepareSound(seSpeedScale);
@@ -220,7 +220,7 @@ namespace PelnoTra
 			WarningField.BossWarningField.DeleteWarningField (owner);
             if (m_isShowProgressBar)
             {
-                GwUI.SinglePanelMgr.Instance.ProgressBarPanel.Close();
+                SinglePanelMgr.Instance.ProgressBarPanel.Close();
                 m_isShowProgressBar = false;
             }
 
@@ -278,7 +278,7 @@ namespace PelnoTra
 				skill.ResetCurrFsmTime ();
                 m_isBegin = true;
                 m_guideLenth = GameTime.GetNowTimeMillisecond();
-                if (period > 0 && m_isShowProgressBar) GwUI.SinglePanelMgr.Instance.ProgressBarPanel.ChangeTime(m_durationTime);
+                if (period > 0 && m_isShowProgressBar) SinglePanelMgr.Instance.ProgressBarPanel.ChangeTime(m_durationTime);
 			}
 		}
 

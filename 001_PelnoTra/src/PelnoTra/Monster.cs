@@ -1042,11 +1042,11 @@ namespace PelnoTra
 
             PlayerController.selectedVfxId = vfxPlayer.Play("eternal/ef_selcet2", true, null, null, PelroTo.LayerUtils.SceneObject, 1f, this.m_skin.GetBodyRadius() * DefaultAttackDelay);
 
-            GwGame.MainPanel.SetTargetHead(this);
+            MainPanel.SetTargetHead(this);
 
-            HUDManager.AddHUD(this, GwGame.AddState.Select);
+            HUDManager.AddHUD(this, AddState.Select);
 
-            GwGame.HUDPlayer.SetHUD_MonsterSelect(this, true);
+            HUDPlayer.SetHUD_MonsterSelect(this, true);
 
             // send event : entity change
             Game.Sig.player.emit_PlayerTargetChanged.Invoke(code);
@@ -1068,11 +1068,11 @@ namespace PelnoTra
                 {
                     // close main panel block state
 
-                    GwGame.MainPanel.SetTargetHead(null);
+                    MainPanel.SetTargetHead(null);
 
-                    HUDManager.RemoveHUD(this.code, GwGame.AddState.Select);
+                    HUDManager.RemoveHUD(this.code, AddState.Select);
 
-                    GwGame.HUDPlayer.SetHUD_MonsterSelect(this, false);
+                    HUDPlayer.SetHUD_MonsterSelect(this, false);
 
                     // send event : entity change
                     Game.Sig.player.emit_PlayerTargetChanged.Invoke(0);

@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using PelroTo;
+using PelroTo.VFX;
 
 namespace PelnoTra
 {

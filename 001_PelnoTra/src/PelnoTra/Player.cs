@@ -298,8 +298,8 @@ namespace PelnoTra
 			ULogFile.sharedInstance.LogEx( "Awaken", this.GetType() + ":" + props.GetBaseProp<string>(RolebaseAttribute.Name) + "OnDeadResponse " );	
 
 			// The DieNoEffect and Revival states are removed before the base response runs.
-			pfsm.DeleteState( EntityState.DieNoEffect );
-            this.pfsm.DeleteState(EntityState.Revival);
+			pfsm.DeleteState( (uint)EntityState.DieNoEffect );
+            this.pfsm.DeleteState((uint)EntityState.Revival);
 
             return base.OnDeadResponse();
 		}

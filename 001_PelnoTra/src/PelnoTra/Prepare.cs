@@ -235,20 +235,20 @@ namespace PelnoTra
             {
                 if (m_skill.IsSpell() == false)
                 {
-                    ret = (uint)PelnoTra.EntityState.Idle;
+                    ret = (uint)PelroTo.EntityState.Idle;
                 }
                 else if (m_skill.currState == null || m_skill.IsSpellState() == true)
                 {
-                    ret = (uint)PelnoTra.EntityState.UseSkill;
+                    ret = (uint)PelroTo.EntityState.UseSkill;
                 }
                 else
                 {
-                    ret = (uint)PelnoTra.EntityState.Idle;
+                    ret = (uint)PelroTo.EntityState.Idle;
                 }
 
                 // On Idle the command goes to the parent through SetUserData and m_cmd is cleared
                 // here so it is not used twice.
-                if (ret == (uint)PelnoTra.EntityState.Idle)
+                if (ret == (uint)PelroTo.EntityState.Idle)
                 {
                     SKillCmdData challengeSkillCmd = new SKillCmdData();
                     challengeSkillCmd.m_skill = m_skill;

@@ -43,6 +43,8 @@ namespace PelnoTra
         /// go above it.
         /// </summary>
         Count,         //！< 角色状态数量
+        // The size of the state-pair table.
+        kMaxPriority = Count,
     }
 
     public enum SkillStateType
@@ -57,6 +59,17 @@ namespace PelnoTra
         /// COUNT is the number of skill state kinds and must stay last.
         /// </summary>
         COUNT,
+    }
+
+    /// <summary>
+    /// How one priority state stands to another: the second may join the first, may not, or
+    /// replaces it.
+    /// </summary>
+    public enum EStateTransAbleFlag : byte
+    {
+        TF_ENABLE = 0,
+        TF_NO_ENABLE,
+        TF_MUTEX,
     }
 
     internal enum StateTransType

@@ -702,7 +702,7 @@ namespace PelnoTra
 
 						if (player.fsm != null)
 						{
-							player.fsm.TransTo((uint)CharacterStateId.Rest);
+							player.fsm.TransTo((uint)EntityState.Idle);
 							// Update(0) applies the Rest transition immediately instead of waiting
 							// for the next frame.
 							player.fsm.Update(0);
@@ -749,7 +749,7 @@ namespace PelnoTra
 
 					if (player.fsm != null)
 					{
-						player.fsm.TransTo((uint)CharacterStateId.Rest);
+						player.fsm.TransTo((uint)EntityState.Idle);
 						player.fsm.Update(0);
 					}
 
@@ -1048,7 +1048,7 @@ namespace PelnoTra
 				// forcing Rest, then input is frozen and Update(0) applies the state this frame.
 				controller.blackboard.EraseAll();
 				controller.host.netMsgCache.ClearAll();
-				controller.host.fsm.TransTo((int)CharacterStateId.Rest);
+				controller.host.fsm.TransTo((int)EntityState.Idle);
 				controller.Clear();
 				controller.GetCmd().Reset();
 				controller.FreezeInput(period);
@@ -1069,7 +1069,7 @@ namespace PelnoTra
 					{
 						pet.blackboard.EraseAll();
 						pet.netMsgCache.ClearAll();
-						pet.fsm.TransTo((int)CharacterStateId.Rest);
+						pet.fsm.TransTo((int)EntityState.Idle);
 						controller.Clear();
 						controller.GetCmd().Reset();
 

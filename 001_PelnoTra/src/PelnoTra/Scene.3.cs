@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using PelroTo;
 using Common;
+using CommonHelper = Common.CommonHelper;
 using Network.Messages;
 using Database;
 using System.Collections.Generic;

@@ -317,7 +317,7 @@ namespace PelnoTra
         /// <returns></returns>
         public static bool SetCurrentSceneVFXLOD(int lod)
         {
-            Scene scene = PelnoTra.WorldState.activeScene;
+            Scene scene = WorldState.activeScene;
             if (scene != null)
             {
                 return scene.SetSceneVFXLOD(lod);

@@ -242,7 +242,7 @@ namespace PelnoTra
 			ActionCmdId  cmdid = (ActionCmdId)m_cmd.id;
             if (!m_canMove || cmdid != ActionCmdId.SimpleMove)
             {
-                return (uint)EntityState.SimpleStand;
+                return (uint)EntityState.Idle;
             }
 
             return m_id;            

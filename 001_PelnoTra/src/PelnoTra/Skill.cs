@@ -1288,7 +1288,7 @@ namespace PelnoTra
                 if (n < (uint)ESfxPlayTag.Charge || this.owner.IsLocal())
                 {
                     Vector3 v3Pos = this.owner.transform.position;
-                    if(this.owner.modelLOD == ModelLODEnum.Near)
+                    if(this.owner.modelLOD == ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(this.skillDef.m_sfxCfg.ChargeSound, ref v3Pos, SkillSfxCfg.SecTick * this.skillDef.m_sfxCfg.ChargeDelay, speedScale, (uint)ESfxPlayTag.Charge);
                 }
             }
@@ -1309,7 +1309,7 @@ namespace PelnoTra
                 if (n == (uint)ESfxPlayTag.Action || this.owner.IsLocal())
                 {
                     Vector3 v3Pos = this.owner.transform.position;
-                    if (this.owner.modelLOD == ModelLODEnum.Near)
+                    if (this.owner.modelLOD == ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(this.skillDef.m_sfxCfg.ActionSound, ref v3Pos, SkillSfxCfg.SecTick * this.skillDef.m_sfxCfg.ActionDelay, speedScale, (uint)ESfxPlayTag.Action);
                 }
             }
@@ -1326,7 +1326,7 @@ namespace PelnoTra
                 if (n < (uint)ESfxPlayTag.Prepare || this.owner.IsLocal())
                 {
                     Vector3 v3Pos = this.owner.transform.position;
-                    if (this.owner.modelLOD == ModelLODEnum.Near)
+                    if (this.owner.modelLOD == ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(this.skillDef.m_sfxCfg.PrepareSound, 
                             ref v3Pos, 
                             SkillSfxCfg.SecTick * this.skillDef.m_sfxCfg.PrepareDelay, 
@@ -1346,7 +1346,7 @@ namespace PelnoTra
                 if (n < (uint)ESfxPlayTag.Missile || this.owner.IsLocal())
                 {
                     Vector3 v3Pos = this.owner.transform.position;
-                    if (this.owner.modelLOD == ModelLODEnum.Near)
+                    if (this.owner.modelLOD == ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(this.skillDef.m_sfxCfg.MissileSound, ref v3Pos, SkillSfxCfg.SecTick * this.skillDef.m_sfxCfg.MissileDelay, speedScale, (uint)ESfxPlayTag.Missile);
                 }
             }
@@ -1362,7 +1362,7 @@ namespace PelnoTra
                 if (n < (uint)ESfxPlayTag.BeAtk || this.owner.IsLocal())
                 {
                     Vector3 v3Pos = this.owner.transform.position;
-                    if (this.owner.modelLOD == ModelLODEnum.Near)
+                    if (this.owner.modelLOD == ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(this.skillDef.m_sfxCfg.BeAtkSound, ref v3Pos, SkillSfxCfg.SecTick * this.skillDef.m_sfxCfg.BeAtkDelay, speedScale, (uint)ESfxPlayTag.BeAtk);
                 }
             }
@@ -1379,7 +1379,7 @@ namespace PelnoTra
                 if (n < (uint)ESfxPlayTag.Absorb || this.owner.IsLocal())
                 {
                     Vector3 v3Pos = this.owner.transform.position;
-                    if (this.owner.modelLOD == ModelLODEnum.Near)
+                    if (this.owner.modelLOD == ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(this.skillDef.m_sfxCfg.AbsorbSound, ref v3Pos, SkillSfxCfg.SecTick * this.skillDef.m_sfxCfg.AbsorbDelay, speedScale, (uint)ESfxPlayTag.Absorb);
                 }
             }

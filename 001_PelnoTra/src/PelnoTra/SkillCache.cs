@@ -694,10 +694,10 @@ namespace PelnoTra
             res.offsetEffect = msg;
             // The owner goes back to Idle only after the Repel transition is accepted and the
             // owner is neither dead nor asleep.
-            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)EntityEvent.Repel, res) &&
+            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)RoleState.Repel, res) &&
                 !m_owner.IsXState(EntityState.Dead) && !m_owner.IsXState(EntityState.Sleep))
             {
-                owner.fsm.TransTo((uint)EntityEvent.Idle, null);
+                owner.fsm.TransTo((uint)EntityState.Idle, null);
             }
         }
 
@@ -705,10 +705,10 @@ namespace PelnoTra
         {
             GS2U_AttackResultEx res = new GS2U_AttackResultEx();
             res.offsetEffect = msg;
-            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)EntityEvent.Catch, res) &&
+            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)RoleState.Catch, res) &&
                 !m_owner.IsXState(EntityState.Dead) && !m_owner.IsXState(EntityState.Sleep))
             {
-                owner.fsm.TransTo((uint)EntityEvent.Idle, null);
+                owner.fsm.TransTo((uint)EntityState.Idle, null);
             }
         }
 
@@ -797,10 +797,10 @@ namespace PelnoTra
         {
             GS2U_AttackResultEx res = new GS2U_AttackResultEx();
             res.offsetEffect = msg;
-            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)EntityEvent.Repel, res) &&
+            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)RoleState.Repel, res) &&
                 !m_owner.IsXState(EntityState.Dead) && !m_owner.IsXState(EntityState.Sleep))
             {
-                owner.fsm.TransTo((uint)EntityEvent.Idle, null);
+                owner.fsm.TransTo((uint)EntityState.Idle, null);
             }
         }
 
@@ -808,10 +808,10 @@ namespace PelnoTra
         {
             GS2U_AttackResultEx res = new GS2U_AttackResultEx();
             res.offsetEffect = msg;
-            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)EntityEvent.Catch, res) &&
+            if (owner != null && owner.pfsm != null && owner.fsm != null && owner.pfsm.TryTransTo((uint)RoleState.Catch, res) &&
                 !m_owner.IsXState(EntityState.Dead) && !m_owner.IsXState(EntityState.Sleep))
             {
-                owner.fsm.TransTo((uint)EntityEvent.Idle, null);
+                owner.fsm.TransTo((uint)EntityState.Idle, null);
             }
         }
     }

@@ -552,7 +552,7 @@ namespace PelnoTra
             double elapsedTime = m_comboskillTime.GetCD(comboSkillGroupId);
             if (elapsedTime < m_comboSkillInvalidTime)
             {                
-                if (m_comboskillNumber.Contains((int)comboSkillGroupId, DataTable.DataType.Int))
+                if (m_comboskillNumber.Contains((int)comboSkillGroupId, DataTable.DataType.Integer))
                 {
                     int lastComboNumber = m_comboskillNumber.Get<int>((int)comboSkillGroupId);
                     // Step numbers are 1-based, so list[last] is the next step. For the list [A,
@@ -596,7 +596,7 @@ namespace PelnoTra
         {
             if (m_comboskillNumber != null)
             {
-                if (m_comboskillNumber.Contains((int)comboSkillGroupId, DataTable.DataType.Int))
+                if (m_comboskillNumber.Contains((int)comboSkillGroupId, DataTable.DataType.Integer))
                 {
                     m_comboskillNumber.Set<int>((int)comboSkillGroupId, SkillIndexInComboGroup(skillId, comboSkillGroupId));
                 }
@@ -1038,7 +1038,7 @@ namespace PelnoTra
         private delegate bool ComboSkillDelegate(uint skillId, Character skillTarget = null);
         public void SetPassiveInfos(List<SkillSlotInfo> skillSlotInfos )
         {
-            const DataTable.DataType type = DataTable.DataType.PackData;
+            const DataTable.DataType type = DataTable.DataType.UserData;
             if (skillSlotInfos != null && m_passiveInfo != null)
             {
                 for (int i = 0; i < skillSlotInfos.Count; i++)
@@ -1055,7 +1055,7 @@ namespace PelnoTra
 
         public void SetInitiativeInfos(List<SkillSlotInfo> skillSlotInfos)
         {
-            const DataTable.DataType type = DataTable.DataType.PackData;
+            const DataTable.DataType type = DataTable.DataType.UserData;
             if (skillSlotInfos != null && m_initiativeInfo != null)
             {
                 for (int i = 0; i < skillSlotInfos.Count; i++)
@@ -1076,7 +1076,7 @@ namespace PelnoTra
         public uint GetTransformSkillBySlot(int slotId)
         {
             uint skillId = 0;
-            if (m_transformInfo.Contains(slotId, DataTable.DataType.PackData))
+            if (m_transformInfo.Contains(slotId, DataTable.DataType.UserData))
             {
                 SkillSlotInfo skillInfo = m_transformInfo.Get<SkillSlotInfo>(slotId);
                 if (skillInfo != null)
@@ -1097,7 +1097,7 @@ namespace PelnoTra
             int slotIndex = -1;
             for (int i = m_lpSkillSlotMin; i <= m_lpSkillSlotMax; i++)
             {
-                if (!m_initiativeInfo.Contains(i, DataTable.DataType.PackData)&& i > slotSpareCount && IsActiveSlotOpen((byte)i))
+                if (!m_initiativeInfo.Contains(i, DataTable.DataType.UserData)&& i > slotSpareCount && IsActiveSlotOpen((byte)i))
                 {
                     slotIndex = i;
                     slotSpareCount = slotIndex;
@@ -1111,7 +1111,7 @@ namespace PelnoTra
             int slotIndex = -1;
             for (int i = m_lpSkillSlotMin; i <= m_lpSkillSlotMax; i++)
             {
-                if (!m_transformInfo.Contains(i, DataTable.DataType.PackData) && i > transformSlotSpareCount && IsTransformSlotOpen((byte)i))
+                if (!m_transformInfo.Contains(i, DataTable.DataType.UserData) && i > transformSlotSpareCount && IsTransformSlotOpen((byte)i))
                 {
                     slotIndex = i;
                     transformSlotSpareCount = slotIndex;
@@ -1127,7 +1127,7 @@ namespace PelnoTra
         }
         public void SetTransformSkillInfo(List<SkillSlotInfo> skillSlotInfos)
         {
-            const DataTable.DataType type = DataTable.DataType.PackData;
+            const DataTable.DataType type = DataTable.DataType.UserData;
             if (skillSlotInfos != null && m_transformInfo != null)
             {
                 for (int i = 0; i < skillSlotInfos.Count; i++)
@@ -1222,7 +1222,7 @@ namespace PelnoTra
             bool result = false;
             if (table != null)
             {
-                result = table.Contains((int)index, DataTable.DataType.PackData);
+                result = table.Contains((int)index, DataTable.DataType.UserData);
             }
             return result;
         }
@@ -1236,7 +1236,7 @@ namespace PelnoTra
         {
             if (table != null && inf != null)
             {
-                if (table.Contains((int)inf.m_index, DataTable.DataType.PackData))
+                if (table.Contains((int)inf.m_index, DataTable.DataType.UserData))
                 {
                     table.Set((int)inf.m_index, inf);
                 }
@@ -1439,7 +1439,7 @@ namespace PelnoTra
             {
                 for (int i = 0; i < m_initiativeInfo.GetArrayCount(); i++)
                 {
-                    if (m_initiativeInfo.Contains(i, DataTable.DataType.PackData) && m_initiativeInfo.Get<SkillSlotInfo>(i).m_skillID == skillID)
+                    if (m_initiativeInfo.Contains(i, DataTable.DataType.UserData) && m_initiativeInfo.Get<SkillSlotInfo>(i).m_skillID == skillID)
                     {
                         slot = (int)(m_initiativeInfo.Get<SkillSlotInfo>(i).m_index);
                         break;
@@ -1456,7 +1456,7 @@ namespace PelnoTra
             {
                 for (int i = 0; i < m_initiativeInfo.GetArrayCount(); i++)
                 {
-                    if (m_initiativeInfo.Contains(i, DataTable.DataType.PackData) && m_initiativeInfo.Get<SkillSlotInfo>(i).m_skillID == skillID)
+                    if (m_initiativeInfo.Contains(i, DataTable.DataType.UserData) && m_initiativeInfo.Get<SkillSlotInfo>(i).m_skillID == skillID)
                     {
                         slot = i;
                         break;
@@ -1503,7 +1503,7 @@ namespace PelnoTra
             int preSubSlot = int.MaxValue;
             for (int i = 0; i < this.m_initiativeInfo.GetArrayCount(); i++)
             {
-                if (this.m_initiativeInfo.Contains(i, DataTable.DataType.PackData))
+                if (this.m_initiativeInfo.Contains(i, DataTable.DataType.UserData))
                 {
                     int subSlot = (int)((long)this.m_initiativeInfo.Get<SkillSlotInfo>(i).m_index - preSkillSlot);
                     if (IsFitNextSlotCondition(this.m_initiativeInfo.Get<SkillSlotInfo>(i), LowestPriority, skillTarget) && subSlot > 0 && subSlot < preSubSlot)
@@ -1626,7 +1626,7 @@ namespace PelnoTra
             int skillid = 0;
             for (int i = 0; i < this.m_initiativeInfo.GetArrayCount(); i++)
             {
-                if (this.m_initiativeInfo.Contains(i, DataTable.DataType.PackData))
+                if (this.m_initiativeInfo.Contains(i, DataTable.DataType.UserData))
                 {
                     int subSlot = (int)((long)this.m_initiativeInfo.Get<SkillSlotInfo>(i).m_index - preSkillSlot);
                     if (subSlot <= 0 && Math.Abs(subSlot) >= preSubSlot && this.IsFitNextSlotCondition(this.m_initiativeInfo.Get<SkillSlotInfo>(i), LowestPriority, skillTarget))
@@ -1645,7 +1645,7 @@ namespace PelnoTra
         /// </summary>
         public virtual void SetSkillInfo(uint skillId, bool isNew = true)
         {
-            if (skillId == 0 || m_baseInfos.Contains( (int)skillId , DataTable.DataType.PackData))
+            if (skillId == 0 || m_baseInfos.Contains( (int)skillId , DataTable.DataType.UserData))
             {
                 return;
             }
@@ -1719,7 +1719,7 @@ namespace PelnoTra
             {
                 for (int i = 0; i < slotSkill.GetArrayCount(); i++)
                 {
-                    if (slotSkill.Contains(i, DataTable.DataType.PackData))
+                    if (slotSkill.Contains(i, DataTable.DataType.UserData))
                     {
                         SkillProtoClient skillIn = Singleton<SkillManager>.Instance.GetSkillProto(slotSkill.Get<SkillSlotInfo>(i).m_skillID);
                         if (skillProto.m_confictGroup != 0 && skillIn.m_confictGroup == skillProto.m_confictGroup && skillIn != skillProto)
@@ -2003,7 +2003,7 @@ namespace PelnoTra
             {
                 for (int i = 0; i < m_initiativeInfo.GetArrayCount(); i++)
                 {
-                    if (m_initiativeInfo.Contains(i, DataTable.DataType.PackData))
+                    if (m_initiativeInfo.Contains(i, DataTable.DataType.UserData))
                     {
                         SkillSlotInfo skillInfo = m_initiativeInfo.Get<SkillSlotInfo>(i);
                         if (skillInfo != null)
@@ -2060,7 +2060,7 @@ namespace PelnoTra
             bool result = false;
             for (int i = 0; i < m_initiativeInfo.GetArrayCount(); i++)
             {
-                if (m_initiativeInfo.Contains(i, DataTable.DataType.PackData))
+                if (m_initiativeInfo.Contains(i, DataTable.DataType.UserData))
                 {
                     SkillSlotInfo skillInfo = m_initiativeInfo.Get<SkillSlotInfo>(i);
                     if (skillInfo != null && skillInfo.m_skillID == skillId)
@@ -2078,7 +2078,7 @@ namespace PelnoTra
             bool result = false;
             for (int i = 0; i < m_transformInfo.GetArrayCount(); i++)
             {
-                if (m_transformInfo.Contains(i, DataTable.DataType.PackData))
+                if (m_transformInfo.Contains(i, DataTable.DataType.UserData))
                 {
                     SkillSlotInfo skillInfo = m_transformInfo.Get<SkillSlotInfo>(i);
                     if (skillInfo != null && skillInfo.m_skillID == skillId)
@@ -2095,7 +2095,7 @@ namespace PelnoTra
             bool result = false;
             for (int i = 0; i < m_passiveInfo.GetArrayCount(); i++)
             {
-                if (m_passiveInfo.Contains(i, DataTable.DataType.PackData))
+                if (m_passiveInfo.Contains(i, DataTable.DataType.UserData))
                 {
                     SkillSlotInfo skillInfo = m_passiveInfo.Get<SkillSlotInfo>(i);
                     if (skillInfo != null && skillInfo.m_skillID == skillId)
@@ -2138,7 +2138,7 @@ namespace PelnoTra
         /// </summary>
         private void AddSkillSaveNumberItem(uint skillId)
         {
-            if (Singleton<SkillManager>.Instance.IsSkillNumberLimit(skillId) && m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int) == false)
+            if (Singleton<SkillManager>.Instance.IsSkillNumberLimit(skillId) && m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer) == false)
             {
                 m_skillSaveNumber.Add<int>((int)skillId, 0);
             }
@@ -2146,14 +2146,14 @@ namespace PelnoTra
 
         private void ClearSkillSaveNumber(uint skillId)
         {
-            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int) )
+            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer) )
             {
                 m_skillSaveNumber.Set<int>((int)skillId, 0);
             }
         }
         private void ReomveSkillSaveNumberItem(uint skillId)
         {
-            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int))
+            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer))
             {
                 m_skillSaveNumber.Remove((int)skillId);
             }
@@ -2161,7 +2161,7 @@ namespace PelnoTra
 
         private void ReduceSkillSaveNumber(uint skillId)
         {
-            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int))
+            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer))
             {
                 int saveNumber = m_skillSaveNumber.Get<int>((int)skillId);
                 if (saveNumber > 0)
@@ -2175,7 +2175,7 @@ namespace PelnoTra
         public int GetSkillSaveNumber(uint skillId)
         {
             int number = 0;
-            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int))
+            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer))
             {
                 number = m_skillSaveNumber.Get<int>((int)skillId);
             }
@@ -2184,7 +2184,7 @@ namespace PelnoTra
 
         private void IncreaseSkillSaveNumber(uint skillId)
         {
-            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int) && IsSkillSaveNumberMax(skillId) == false)
+            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer) && IsSkillSaveNumberMax(skillId) == false)
             { 
                 m_skillSaveNumber.Set<int>((int)skillId, m_skillSaveNumber.Get<int>((int)skillId) + 1);
                 Game.Sig.skill.emit_SkillSaveNumberChange(skillId, owner);
@@ -2271,7 +2271,7 @@ namespace PelnoTra
         private bool IsSkillHaveSaveNumber(uint skillId)
         {
             bool result = false;
-            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int))
+            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer))
             {
                 int nowNumber = m_skillSaveNumber.Get<int>((int)skillId);
                 if (nowNumber > 0)
@@ -2285,7 +2285,7 @@ namespace PelnoTra
         private bool IsSkillSaveNumberMax(uint skillId)
         {
             bool result = false;
-            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Int))
+            if (m_skillSaveNumber != null && m_skillSaveNumber.Contains((int)skillId, DataTable.DataType.Integer))
             {
                 int nowNumber = m_skillSaveNumber.Get<int>((int)skillId);
                 SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(skillId);

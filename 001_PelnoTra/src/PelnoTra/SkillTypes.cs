@@ -24,3 +24,41 @@ public enum ChangeType
     add,
     delete,
 }
+
+namespace PelnoTra
+{
+    /// <summary>
+    /// Skill effect table "EffectType" values that move the target: a dash by the user, a
+    /// knock-back and a pull.
+    /// </summary>
+    public static class SkillEffectType
+    {
+        public const int Sprint = 1;
+        public const int Repel = 2;
+        public const int Catch = 3;
+    }
+}
+
+namespace PelnoTra
+{
+    /// <summary>
+    /// Tags of the skill sounds. A tag's value is also how many sounds of that tag may play at
+    /// once for other players' skills.
+    /// </summary>
+    public enum ESfxPlayTag
+    {
+        UNORMAL = 1,
+        Charge = 2,
+        Action = 3,
+        Prepare = 4,
+        Missile = 5,
+        BeAtk = 6,
+        Absorb = 7,
+    }
+
+    public static class SkillSfxCfg
+    {
+        // The skill table gives sound delays in milliseconds.
+        public const float SecTick = 0.001f;
+    }
+}

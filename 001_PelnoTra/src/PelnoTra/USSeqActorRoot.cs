@@ -572,7 +572,7 @@ namespace PelnoTra
                                 PelnoTra.RoleSkin    replacement = null;
                                 try
                                 {
-                                    var activeScene = PelnoTra.WorldState.activeScene;
+                                    var activeScene = WorldState.activeScene;
                                     if (activeScene != null)
                                     {
                                         var localAgent = activeScene.GetLocalPlayer();

@@ -80,7 +80,7 @@ namespace PelnoTra
                     NewMission.MissionManager.Instance.MissNet.RequestUseableObj(m_code);
                     ChangeModelIfRefreshTimeIsZero(_id, m_code);
                 }
-                return (uint)EntityState.SimpleStand;
+                return (uint)EntityState.Idle;
             }
 
             return (uint)EntityState.UseableObj;

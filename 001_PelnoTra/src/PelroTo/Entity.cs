@@ -773,7 +773,7 @@ namespace PelroTo
             EntityState dest = ActionCmdIdToState.GetTargetState(id);
             // An action that maps to no state is always allowed. Otherwise the current state id
             // and the target id go to QueryTransAble, which allows everything by default.
-            return (dest == EntityState.Invalid) || IsTransAble((uint)fsm.GetCurrentState().GetId(), (uint)dest);
+            return (dest == EntityState.Undefined) || IsTransAble((uint)fsm.GetCurrentState().GetId(), (uint)dest);
         }
 
         protected virtual bool QueryTransAble(uint src, uint dest, ref bool value)

@@ -49,6 +49,11 @@ namespace PelroTo
             return TryTransTo((EntityState)id, arg as CtrCmd);
         }
 
+        public bool TransTo(EntityState id, object arg = null)
+        {
+            return TransTo((uint)id, arg);
+        }
+
         public bool TryTransTo(EntityState id, CtrCmd arg = null)
         {
             // Pending goal states are drained with zero-time updates first; this loop does not

@@ -55,6 +55,7 @@ namespace PelroTo
         }
 
         protected Entity m_entity = null;
+        protected Entity bww { get { return m_entity; } }
 
         protected override bool OnInit(object param)
         {
@@ -190,7 +191,7 @@ namespace PelroTo
         /// </summary>
         protected override System.UInt32 CheckTransImp(System.Single _dt)
         {
-            if (m_transTime <= 0f && (EntityState.Invalid != m_destState))
+            if (m_transTime <= 0f && (EntityState.Undefined != m_destState))
             {
                 return (uint)m_destState;
             }

@@ -32,6 +32,11 @@ namespace PelroTo
         SimpleMove,
         SimpleDead,
         SimpleBeAttacked,
+        // Ids the priority state checks and clean-ups name; no entity state is registered for them.
+        Action,
+        Defend,
+        DieNoEffect,
+        Revival,
         /// <summary>
         /// Num must stay last; adding states before it raises it.
         /// </summary>

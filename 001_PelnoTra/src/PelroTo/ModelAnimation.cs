@@ -25,6 +25,15 @@ namespace PelroTo
         /// All is 0x000F and leaves out Shadow and VFXPlayer.
         /// </summary>
         All = Collider | AnimEventDispatcher | SFXPlayer | LightProbeSampler,
+        Animator = 0x0040,
+        Skeleton = 0x0080,
+        ShadowCaster = 0x0100,
+        Light = 0x0200,
+        // Models shown in the UI only dispatch their animation events.
+        FakeUI = AnimEventDispatcher,
+        CommonController = Collider | AnimEventDispatcher,
+        Default_ModelComponent = Default | Shadow | VFXPlayer | Skeleton,
+        LocalPlayerOnCreate = All | Shadow | VFXPlayer | Skeleton | ShadowCaster,
 
     }
     

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Common;
+using BitMsger = Common.BitMsger;
 using Common.Collections.Generic;
 
 namespace PelroTo

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Shop.Channel;
 using UICommon;
 using UnityEngine;
 using Object = System.Object;

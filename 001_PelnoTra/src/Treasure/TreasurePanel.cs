@@ -145,7 +145,7 @@ namespace Treasure {
 
         private void DrawCurrentMap() {
             if(m_mapSlot != null) {
-                Common.CommonHelper.UIHelps.DrawTexture_Async(m_mapSlot, "Textures/map/" + WorldMap.GetMapResName(m_mapId), 1, (Object _texture) => {
+                Common.CommonHelper.UIHelps.DrawTexture_Async(m_mapSlot, "Textures/map/" + WorldMap.GetMapResName(m_mapId), 1, (UnityEngine.Object _texture) => {
                     ResetMap(_texture as UITexture);
                 }, true);
             }

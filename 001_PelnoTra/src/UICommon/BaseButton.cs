@@ -21,7 +21,7 @@ namespace UICommon
         /// <param name="useType">背包类型</param>
         /// <param name="info">数据</param>
         /// <returns>是否可用Button</returns>
-        public ButtonInformation GetUIButton(UIButtonType type, Goods.ContainerType useType, Goods.GoodsInfoBase info, bool isTips)
+        public ButtonInformation GetUIButton(UIButtonType type, Goods.ContainerType useType, Goods.GoodsInfoBase info, bool isTips = false)
         {
             // Both fields are assigned before the null check, so a null info still replaces the
             // previous item and container.

@@ -206,7 +206,7 @@ namespace UICommon
         /// <param name="buttonOne"></param>
         /// <param name="buttonTwo"></param>
         /// <param name="isMonopolize">独占不可点击</param>
-        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind, ButtonInformation buttonOne = null,
+        public void TipsPanelShow(int itemId, GameObject cliObj, bool isBind = false, ButtonInformation buttonOne = null,
             ButtonInformation buttonTwo = null, bool isMonopolize = true)
         {
             // An unknown id shows nothing.
@@ -217,7 +217,7 @@ namespace UICommon
             }
         }
 
-        public void TipsPanelShow(Item item, GameObject cliObj, bool isBind, ButtonInformation buttonOne = null,
+        public void TipsPanelShow(Item item, GameObject cliObj, bool isBind = false, ButtonInformation buttonOne = null,
             ButtonInformation buttonTwo = null, bool isMonopolize = true)
         {
             if (item == null)
@@ -347,7 +347,7 @@ namespace UICommon
         /// <param name="two">右侧按钮</param>
         /// <param name="isMonopolize">独占</param>
         public void EquipTipsPanelShow(EquipInfo equip, GameObject cliObj, ButtonInformation one, ButtonInformation two,
-            bool isMonopolize, EquipOtherInfo otherInfo, bool isCompare = false)
+            bool isMonopolize, EquipOtherInfo otherInfo = null, bool isCompare = false)
         {
             if (equip == null)
                 return;

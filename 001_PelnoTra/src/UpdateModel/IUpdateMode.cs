@@ -22,6 +22,17 @@ namespace UpdateModel
         public const int FLOW_UPDATE_BASE_RES = 6;
         /// 更新流程，更新Patch资源
         public const int FLOW_UPDATE_PATCH_RES = 7;
+        /// <summary>
+        /// The steps as UpdateManage names them: the remote version file (resource check), the app,
+        /// the patch version check, the map files alone (repair), the base resources and the
+        /// patch files.
+        /// </summary>
+        public const int FLOW_DOWNLOAD_RESOURCE_VERSION = FLOW_CHECK_RES;
+        public const int FLOW_DOWNLOAD_APP = FLOW_UPDATE_APP;
+        public const int FLOW_CHECK_PATCH_VERSION = FLOW_CHECK_UPDATE;
+        public const int FLOW_DOWNLOAD_PATCH = FLOW_REPAIR_RES;
+        public const int FLOW_DOWNLOAD_BASE_RESOURCE = FLOW_UPDATE_BASE_RES;
+        public const int FLOW_DOWNLOAD_RESOURCE = FLOW_UPDATE_PATCH_RES;
 
         /// <summary>
         /// Error codes are negative so they cannot clash with the non-negative flow and state

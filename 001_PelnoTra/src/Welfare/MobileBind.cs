@@ -410,9 +410,9 @@ namespace Welfare
             //测试
             if (GameCommon.s_defaultMgrServerAddr == null)
             {
-                // A fixed fallback address is used only when no manager server address has been
-                // set.
-                GameCommon.s_defaultMgrServerAddr = "http://203.0.113.74:1920";
+                // The local version file's address is used only when no manager server address
+                // has been set.
+                GameCommon.s_defaultMgrServerAddr = Singleton<LocalVersion>.Instance.mgrServerAddr;
             }
             address = GameCommon.s_defaultMgrServerAddr + GameCommon.BindMsgRequestUrl;
             WWWForm form = new WWWForm();

@@ -10,6 +10,13 @@ namespace Common
 		Yes = 2,
 		Collectable = 4,
 		Touching = 8,
+		/// <summary>
+		/// The names the sound buffer cache answers with: no data (no veto), held (veto) and
+		/// referenced (touched).
+		/// </summary>
+		NullData = None,
+		HoldOn = No,
+		ReferencedData = Touching,
 	}
 
 	/// <summary>

@@ -166,6 +166,16 @@ namespace Common
 		}
 
 		/// <summary>
+		/// dir turned by the angle whose cos and sin are given, both ways: plus (counterclockwise)
+		/// and minus (clockwise).
+		/// </summary>
+		static void RotateDir(Vector2 dir, float cos, float sin, out Vector2 plus, out Vector2 minus)
+		{
+			plus = new Vector2(dir.x * cos - dir.y * sin, dir.x * sin + dir.y * cos);
+			minus = new Vector2(dir.x * cos + dir.y * sin, -dir.x * sin + dir.y * cos);
+		}
+
+		/// <summary>
 		/// ベクトルの内積を求めます。
 		/// </summary>
 		/// <param name="a">ベクトルa</param>

@@ -5,8 +5,9 @@ namespace Common
 {
     /// <summary>
     /// One pool of reusable T objects per type. The type sets how an object is made
-    /// (CreateInstance), readied on Allocate (CtorFunc), cleaned on Free (DtorFunc) and dropped when
-    /// the pool is swept (ReleaseFunc); the pool registers its sweep with SimplePoolSweeper.
+    /// (CreateInstance), readied on Allocate (CtorFunc), cleaned on Free (DtorFunc), dropped when
+    /// the pool is swept (ReleaseFunc) and sized (ElementSizeFunc); the pool registers its sweep
+    /// with SimplePoolSweeper.
     /// </summary>
     public class SimplePool<T> where T : class
     {
@@ -14,6 +15,10 @@ namespace Common
         public static Action<T> CtorFunc;
         public static Action<T> DtorFunc;
         public static Action<T> ReleaseFunc;
+        /// <summary>
+        /// Bytes one object holds, for GetTotalSize.
+        /// </summary>
+        public static Func<T, int> ElementSizeFunc;
 
         static SimplePool<T> ms_sharedInstance;
 
@@ -71,6 +76,22 @@ namespace Common
             {
                 m_free.Push(_Create());
             }
+        }
+
+        /// <summary>
+        /// Bytes held by the free objects, as ElementSizeFunc counts them (0 without it).
+        /// </summary>
+        public int GetTotalSize()
+        {
+            int total = 0;
+            if (ElementSizeFunc != null)
+            {
+                foreach (T obj in m_free)
+                {
+                    total += ElementSizeFunc(obj);
+                }
+            }
+            return total;
         }
 
         /// <summary>

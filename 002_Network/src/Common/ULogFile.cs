@@ -117,6 +117,11 @@ namespace Common
             Log(format, (object)arg);
         }
 
+        public void Log(Exception ex)
+        {
+            _Write(Level.Log, LF_DEFAULT, ex == null ? "null" : ex.ToString());
+        }
+
         public void LogWarning(string format, params object[] args)
         {
             _Write(Level.Warning, LF_DEFAULT, _Format(format, args));

@@ -12,7 +12,7 @@ namespace Common
         /// <summary>
         /// The component of type T on the object, added when it has none.
         /// </summary>
-        public static T RequireComponent<T>(GameObject go) where T : Component
+        public static T RequireComponent<T>(this GameObject go) where T : Component
         {
             T comp = go.GetComponent<T>();
             if (comp == null)
@@ -127,7 +127,7 @@ namespace Common
             }
         }
 
-        public static void SetLayer(Transform t, int layer, bool recursive = false)
+        public static void SetLayer(this Transform t, int layer, bool recursive = false)
         {
             if (t == null)
             {

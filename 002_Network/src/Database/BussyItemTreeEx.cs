@@ -1,5 +1,6 @@
 using UnityEngine;
 using Common;
+using UniLuax;
 
 using Database;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Common;
 using UniLua;
 using UniLuax;
-using Common.DataAccess;
 
 namespace Database
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Common;
 using Common.Collections;
 using Common.Collections.Generic;
+using Lit = Common.Collections.Generic.Lit;
 using System.Collections.Generic;
 using UniLua;
 using UniLuax;

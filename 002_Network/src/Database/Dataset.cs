@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using Common;
 using UniLua;
@@ -94,18 +95,14 @@ namespace Database
             {
                 return text;
             }
-            if (strings.idCacheData.Count == 0)
+            List<string> keys = strings.GetKeys();
+            for (int i = 0; i < keys.Count; i++)
             {
-                strings.CacheAll();
-            }
-            var it = strings.idCacheData.Begin();
-            while (it)
-            {
-                if (it.Value != null && it.Value.text == text)
+                strings s = strings.Get(keys[i]);
+                if (s != null && s.text == text)
                 {
-                    return it.Key;
+                    return keys[i];
                 }
-                it.Next();
             }
             return text;
         }
@@ -244,6 +241,65 @@ namespace Database
             {
                 L.SetTop(top);
             }
+        }
+
+        /// <summary>
+        /// The numbers of an array column, e.g. a position {x, y, z}; null when the row has none.
+        /// </summary>
+        public static float[] ToFloatArray(DataTable table)
+        {
+            if (table == null)
+            {
+                return null;
+            }
+            float[] values = new float[table.GetArrayCount()];
+            for (int i = 0; i < values.Length; i++)
+            {
+                values[i] = (float)table.GetNumber(i);
+            }
+            return values;
+        }
+
+        /// <summary>
+        /// The integers of an array column, e.g. a list of item ids; null when the row has none.
+        /// </summary>
+        public static int[] ToIntArray(DataTable table)
+        {
+            if (table == null)
+            {
+                return null;
+            }
+            int[] values = new int[table.GetArrayCount()];
+            for (int i = 0; i < values.Length; i++)
+            {
+                values[i] = table.GetInteger(i);
+            }
+            return values;
+        }
+
+        /// <summary>
+        /// A property column { {id, value, calcType}, ... } as TProperty rows; a nonzero calcType
+        /// is true. Null when the row has none.
+        /// </summary>
+        public static TProperty[] ToProperties(DataTable table)
+        {
+            if (table == null)
+            {
+                return null;
+            }
+            TProperty[] props = new TProperty[table.GetArrayCount()];
+            for (int i = 0; i < props.Length; i++)
+            {
+                props[i] = new TProperty();
+                DataTable triple = table.GetTable(i);
+                if (triple != null)
+                {
+                    props[i].id = triple.GetInteger(0);
+                    props[i].value = (float)triple.GetNumber(1);
+                    props[i].calcType = triple.GetInteger(2) != 0;
+                }
+            }
+            return props;
         }
     }
 }

@@ -23,6 +23,18 @@ namespace Database
 			FlexibleNoHide = 20,
 			FlexibleHide =21,
 			MainSonType = 30,
+			/// <summary>
+			/// The unlock rules of the type column (as the daily and welfare entries number them):
+			/// at a player level, once a quest is accepted or done, once a quest is done.
+			/// </summary>
+			Normal = 1,
+			PickTask = 2,
+			FinishTask = 3,
+			/// <summary>
+			/// The kinds of the effect column: an entry of the main bar, or one of its sub-menu.
+			/// </summary>
+			ParentID = Main,
+			SonMenu = MainSonType,
 		}
 
 		private int m_id;

@@ -34,6 +34,7 @@ namespace Database
         public int Sparameter { get { return m_Sparameter; } }
         public int WorldMapx { get { return m_WorldMapx; } }
         public int WorldMapy { get { return m_WorldMapy; } }
+        public int daily_entercount { get { return m_daily_entercount; } }
 
         private int m_id = 0;
         private string m_name = string.Empty;
@@ -61,6 +62,7 @@ namespace Database
         private int m_Sparameter = 0;
         private int m_WorldMapx = 0;
         private int m_WorldMapy = 0;
+        private int m_daily_entercount = 0;
 
         #endregion
 
@@ -204,6 +206,7 @@ namespace Database
             item.m_Sparameter = q.RawGetInt("Sparameter");
             item.m_WorldMapx = q.RawGetInt("WorldMapx");
             item.m_WorldMapy = q.RawGetInt("WorldMapy");
+            item.m_daily_entercount = q.RawGetInt("daily_entercount");
             item.m_equipdropid = Database.Dataset.LoadArray("equipdropid", q);
             if (MapsettingEx.onLoadComplexField_drop_show != null)
                 MapsettingEx.onLoadComplexField_drop_show(item, q);
@@ -215,6 +218,23 @@ namespace Database
                 MapsettingEx.onLoadComplexField_monster_element(item, q);
 
             return item;
+        }
+
+        /// <summary>
+        /// The first map (by id) of the given type whose scene is levelName; null when none is.
+        /// </summary>
+        public static Mapsetting Get(string levelName, TMapType type)
+        {
+            if (string.IsNullOrEmpty(levelName))
+                return null;
+            List<int> keys = GetKeys(true);
+            for (int i = 0; i < keys.Count; i++)
+            {
+                Mapsetting map = Get(keys[i]);
+                if (map != null && map.GetMapType() == type && map.GetLevelName() == levelName)
+                    return map;
+            }
+            return null;
         }
 
         public static Mapsetting Get(int id)

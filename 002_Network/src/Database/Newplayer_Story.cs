@@ -4,6 +4,7 @@ using UniLua;
 using UniLuax;
 using Common;
 using Common.Collections.Generic;
+using Lit = Common.Collections.Generic.Lit;
 
 namespace Database
 {

@@ -5,7 +5,6 @@ namespace Database
 {
 	using System;
 	using System.Collections.Generic;
-	using Common.Utility;
 
     using UniLua;
     using UniLuax;

@@ -3,7 +3,7 @@ using GameLogic;
 
 namespace GameLogic
 {
-    public class ErrorDesc
+    public partial class ErrorDesc
     {
         public class Desc
         {
@@ -34,6 +34,18 @@ namespace GameLogic
             Chat		= 4,
             Msgbox		= 8,
             Fatal		= 16,
+            Normal      = 32,
+            Console     = 64,
+            Log         = 128,
+            Report      = 256,
+            BroadC      = 512,
+            Line        = 1024,
+            Msg         = 2048,
+            Will_All    = 4096,
+            // These three include Hide, so none of them shows anything.
+            HideOnlyNewLine = Hide | 8192,
+            Clear_All   = Hide | 16384,
+            All         = Tips | Hide | Chat | Msgbox | Fatal,
 
         }
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Database;
-using GameLogic.GameHellper;
 
 namespace Locale
 {
@@ -18,6 +17,47 @@ namespace Locale
 		public static string GetText_S(TextDef key)
 		{
 			return Instance.GetText(key);
+		}
+		
+		public static string GetText_S(LocaleTextDef_SideBarChat key)
+		{
+			return Instance.GetText((int)key);
+		}
+		
+		public static string GetText_S(uint id)
+		{
+			return Instance.GetText((int)id);
+		}
+		
+		/// <summary>
+		/// A TextForMatType member used on its own holds a text key, as TextDef members do.
+		/// </summary>
+		public static string GetText_S(TextForMatType key)
+		{
+			return Instance.GetText((int)key);
+		}
+		
+		public static string GetText_S(TextForMatType type, int id)
+		{
+			return GetText(type, id);
+		}
+		
+		/// <summary>
+		/// Text number id of the group type, held in the string table under the key
+		/// "&lt;type&gt;_&lt;id&gt;"; an empty string when the table has none.
+		/// </summary>
+		public static string GetText(TextForMatType type, int id)
+		{
+			strings s = strings.Get(type.ToString() + "_" + id);
+			return s != null ? s.text : string.Empty;
+		}
+		
+		/// <summary>
+		/// Text held in the string table under a named key; the key itself when it has none.
+		/// </summary>
+		public static string GetText(string key)
+		{
+			return Dataset.LocalizeChs(ref key);
 		}
 		
 		/// <summary>

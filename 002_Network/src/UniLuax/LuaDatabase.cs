@@ -165,7 +165,7 @@ namespace UniLuax {
             }
         }
 
-        public Query CreateQuery(int tableIndex) {
+        public Query CreateQuery(int tableIndex = -1) {
             return new Query(L, tableIndex);
         }
 

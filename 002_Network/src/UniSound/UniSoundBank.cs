@@ -36,7 +36,7 @@ namespace UniSound
             }
 
             UniSoundBuffer res = new UniSoundBuffer(type);
-            if (res.Load(purename, system, onlyInfo) != LoadResult.LR_Success)
+            if (res.Load(purename, system, onlyInfo) != HSndErr.OK)
             {
                 FreeMemory(res);
                 res = null;
@@ -64,7 +64,7 @@ namespace UniSound
                 return null;
             }
             UniSoundBuffer res = new UniSoundBuffer(type);
-            if (res.Load(purename, system, onlyInfo) != LoadResult.LR_Success)
+            if (res.Load(purename, system, onlyInfo) != HSndErr.OK)
             {
                 FreeMemory(res);
                 res = null;

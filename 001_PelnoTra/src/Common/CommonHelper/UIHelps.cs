@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Common.CommonHelper
 {
-    public class UIHelps
+    public static class UIHelps
     {
         public static readonly string[] defaultUIAtlasAssets = new string[] { "public_0", "public_1" };
         /// <summary>
@@ -86,7 +86,7 @@ namespace Common.CommonHelper
             no.buttonDelegate = noFunc;
         }
 
-        public static GameObject GetGameObject(Transform parentNode, string structPath)
+        public static GameObject GetGameObject(this Transform parentNode, string structPath)
         {
             if (parentNode != null)
             {
@@ -100,7 +100,7 @@ namespace Common.CommonHelper
         }
 
 
-        public static T GetComponentInChild<T>(GameObject parent, string path) where T : UnityEngine.Component
+        public static T GetComponentInChild<T>(this GameObject parent, string path) where T : UnityEngine.Component
         {
             if (parent != null)
             {
@@ -109,7 +109,7 @@ namespace Common.CommonHelper
             return default(T);
         }
 
-        public static T GetComponentInChild<T>(Transform parent, string path) where T : UnityEngine.Component
+        public static T GetComponentInChild<T>(this Transform parent, string path) where T : UnityEngine.Component
         {
             return NGUITools.FindChildComponent<T>(parent, path);
         }
@@ -162,7 +162,7 @@ namespace Common.CommonHelper
             }
         }
 
-        public static void SetUIEventVoidDelegate(GameObject go, UIEventListener.VoidDelegate func, bool reset = true)
+        public static void SetUIEventVoidDelegate(this GameObject go, UIEventListener.VoidDelegate func, bool reset = true)
         {
             if (go != null)
             {
@@ -257,7 +257,7 @@ namespace Common.CommonHelper
             }
         }
 
-        public static string GetUILabelColorStr(string str, Color color)
+        public static string GetUILabelColorStr(this string str, Color color)
         {
             // [3eb014]红ba
             string colorStr = NGUIText.EncodeColor(color);

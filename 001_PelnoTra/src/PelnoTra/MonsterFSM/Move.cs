@@ -20,7 +20,7 @@ namespace PelnoTra.MonsterFSM
             string animation = string.Empty;
             // Monsters with a Run state use run at their database speed. Others walk at half that
             // speed, so the animation rate scales against the matching base speed.
-            if (bww.pfsm.IsExistState((uint)EntityState.Run))
+            if (bww.pfsm.IsExistState((uint)RoleState.MonsterRun))
             {
                 animation = Anim_Run;
                 if (m_info != null)

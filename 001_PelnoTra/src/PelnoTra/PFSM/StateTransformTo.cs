@@ -72,12 +72,12 @@ namespace PelnoTra.PFSM
 					{
 						// Deleting this state from its own update calls OnExit while m_state is
 						// already ToSubtitude_Over, so OnExit skips the second ToSubtitude call.
-						m_player.fsm.TransTo((uint)EntityState.EntityStateType_Idle, null);
+						m_player.fsm.TransTo((uint)EntityState.Idle, null);
 					}
 
 					if (m_player.pfsm != null)
 					{
-						m_player.pfsm.DeleteState((uint)PetFsmStateType.TransformTo);
+						m_player.pfsm.DeleteState((uint)RoleState.TransformTo);
 					}
 				}
 			}
@@ -201,7 +201,7 @@ namespace PelnoTra.PFSM
 
 					if (m_player != null && m_player.fsm != null)
 					{
-						m_player.fsm.TransTo((uint)EntityState.EntityStateType_Idle, null);
+						m_player.fsm.TransTo((uint)EntityState.Idle, null);
 					}
 				}
 

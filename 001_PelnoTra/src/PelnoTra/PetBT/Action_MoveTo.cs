@@ -151,7 +151,7 @@ namespace PelnoTra.PetBT
                     //设置MOVE半径
                     o.Write_RadiusDistance(radiusDis);
                     //能否切换状态
-                    if (o.owner.IsTransAble((uint)EntityState.EntityStateType_Move))
+                    if (o.owner.IsTransAble((uint)EntityState.Move))
                     {
                         ret = true;
                     }
@@ -173,11 +173,11 @@ namespace PelnoTra.PetBT
 					EntityFState ownerFState = ownerFSM.GetCurrentState();
 					// Zero is returned in any other pet state, which makes
 					// CheckCharseAfterHostDisEnough give up.
-					if (ownerFState.GetId() == (uint)EntityState.EntityStateType_Idle)
+					if (ownerFState.GetId() == (uint)EntityState.Idle)
 					{
 						ret = o.MaxReplanDistance;
 					}
-					else if (ownerFState.GetId() == (uint)EntityState.EntityStateType_Move)
+					else if (ownerFState.GetId() == (uint)EntityState.Move)
 					{
 						ret = o.MinReplanDistance;
 					}
@@ -205,7 +205,7 @@ namespace PelnoTra.PetBT
 			{
                 o.Write_MoveMark();
                 //能否切换状态
-                if (o.owner.IsTransAble((uint)EntityState.EntityStateType_Move))
+                if (o.owner.IsTransAble((uint)EntityState.Move))
                 {
                     ret = true;
                 }
@@ -339,7 +339,7 @@ namespace PelnoTra.PetBT
 					PetReplanPath(owner, o.controller, m_curTargetPosition, MoveDistance(o, o.radiusDistance));
 				}
 			}
-			return (flag ? BehaviorTree.RunningStatus.Success : BehaviorTree.RunningStatus.Continue);
+			return (flag ? BehaviorTree.RunningStatus.Finish : BehaviorTree.RunningStatus.Executing);
 		}
 
 		protected override void DoExit(object input, BehaviorTree.RunningStatus exitId)

@@ -66,7 +66,7 @@ namespace PelnoTra.PetBT
 
 		protected override BehaviorTree.RunningStatus DoExecute(object input, object output)
 		{
-			return BehaviorTree.RunningStatus.Success;
+			return BehaviorTree.RunningStatus.Finish;
 		}
 	}
 }

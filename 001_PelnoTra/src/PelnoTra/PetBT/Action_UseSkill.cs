@@ -134,7 +134,7 @@ namespace PelnoTra.PetBT
 			{
 				o.Erase_AttackTarget();
 			}
-			return BehaviorTree.RunningStatus.Success;
+			return BehaviorTree.RunningStatus.Finish;
 		}
 	}
 }

@@ -108,7 +108,7 @@ namespace PelnoTra.PlayerBT {
                 bd.Erase_AttackTarget();
             }
 
-            return RunningStatus.Success;
+            return RunningStatus.Finish;
         }
     }
 }

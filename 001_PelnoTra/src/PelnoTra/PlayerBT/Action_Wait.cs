@@ -26,8 +26,8 @@ namespace PelnoTra.PlayerBT {
 
             m_currentTime += bd.DeltaTime;
             // A wait time of zero or less succeeds on the first tick.
-            if (m_currentTime < m_maxWaitTime) return RunningStatus.Ongoing;
-            return RunningStatus.Success;
+            if (m_currentTime < m_maxWaitTime) return RunningStatus.Executing;
+            return RunningStatus.Finish;
         }
     }
 }

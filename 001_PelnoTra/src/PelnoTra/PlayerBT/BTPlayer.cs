@@ -211,7 +211,7 @@ namespace PelnoTra.PlayerBT
                     }
                 }
             }
-            return RunningStatus.Finished;
+            return RunningStatus.Finish;
         }
 
         protected override void  DoExit(object input, RunningStatus exitId)
@@ -290,7 +290,7 @@ namespace PelnoTra.PlayerBT
             {
                 // Releasing the stick clears the joystick end command and finishes the node.
                 o.Erase_JoystickCmdEnd();
-                return RunningStatus.Finished;
+                return RunningStatus.Finish;
             }
         }
 
@@ -387,7 +387,7 @@ namespace PelnoTra.PlayerBT
             {
                 return RunningStatus.Executing;
             }
-            return RunningStatus.Finished;
+            return RunningStatus.Finish;
         }
 
         private bool ReplanPath(PlayerController ctrl, Vector3 target, float error)
@@ -537,7 +537,7 @@ namespace PelnoTra.PlayerBT
             {
                 return RunningStatus.Executing;
             }
-            return RunningStatus.Finished;
+            return RunningStatus.Finish;
         }
 
         private bool ReplanPath(PlayerController ctrl, Vector3 target, float error)
@@ -645,7 +645,7 @@ namespace PelnoTra.PlayerBT
 
         protected override RunningStatus DoExecute(object input, object output)
         {
-            return RunningStatus.Finished;
+            return RunningStatus.Finish;
         }
 
         protected override void  DoEnter(object input)
@@ -714,7 +714,7 @@ namespace PelnoTra.PlayerBT
             {
                 return RunningStatus.Executing;
             }
-            return RunningStatus.Finished;
+            return RunningStatus.Finish;
         }
 
         protected override void  DoExit(object input, RunningStatus exitId)
@@ -914,7 +914,7 @@ namespace PelnoTra.PlayerBT
             bool bExecute = o.controller.IsActionExecuting();
             if (!bExecute)
             {
-                return RunningStatus.Finished;
+                return RunningStatus.Finish;
             }
             return RunningStatus.Executing;
         }
@@ -1056,7 +1056,7 @@ namespace PelnoTra.PlayerBT
 
         protected override RunningStatus DoExecute(object input, object output)
         {
-            return RunningStatus.Finished;
+            return RunningStatus.Finish;
         }
     }
 

@@ -50,7 +50,7 @@ namespace PelnoTra.PlayerFSM
                 // Mounted players always go through MoveStop, whatever the move time.
                 if (m_moveTime > MaxStepTime && !m_host.mounted)
                 {
-                    return (uint)EntityState.MoveToIdle;
+                    return (uint)EntityState.Idle;
                 }
 
                 return (uint)EntityState.MoveStop;

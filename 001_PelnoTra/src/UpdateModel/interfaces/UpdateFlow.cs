@@ -72,6 +72,11 @@ namespace UpdateModel.interfaces
         public const int RET_SUCCESS = 1;
         public const int RET_SKIP_NORMAL = (RET_SUCCESS + 1);
         public const int RET_SKIP_BY_DOWNLOAD_APP = (RET_SKIP_NORMAL + 1);
+        /// <summary>
+        /// Step results as the downloader and UpdateManage name them.
+        /// </summary>
+        public const int FLOW_OK = RET_SUCCESS;
+        public const int FLOW_FAIL = RET_FAIL;
 
         private string _sdcardPath;
         private LocalVersionXml _localXml;

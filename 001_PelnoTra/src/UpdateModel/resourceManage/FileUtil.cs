@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Security.Cryptography;
+using ICSharpCode.SharpZipLib.Zip;
 using UpdateModel.updateLog;
 using UpdateModel.net;
 

@@ -127,9 +127,9 @@ namespace Common.CommonHelper
             }
 
             /// <summary>
-            /// Removes every pair the predicate returns true for.
+            /// Removes every pair the predicate returns true for; true if any was removed.
             /// </summary>
-            public int Remove(Func<K, V, bool> predicate)
+            public bool Remove(Func<K, V, bool> predicate)
             {
                 int count = 0;
                 for (int i = 0; i < m_keys.Count; ++i)
@@ -147,7 +147,7 @@ namespace Common.CommonHelper
                         ++count;
                     }
                 }
-                return count;
+                return count > 0;
             }
 
             /// <summary>

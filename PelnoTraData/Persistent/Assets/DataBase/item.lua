@@ -5,4 +5,5 @@ return {
 		useParam4 = 0, useMaxCount = 0, usePlayerClass = 0, usefulLife = 0, cdGroup = 1, operate = 1,
 		Selljudge = 1, UseJumpPage = 0, UseStraightway = 1, needwar = 0, baozhu = 0, usesound = "" },
 	[5002] = { name = "Iron Ore", desc = "Material.", itemType = 2, level = 1, quality = 1, price = 2, maxAmount = 999, iconPath = 5002 },
+	[5003] = { name = "Horn", desc = "Shout to the whole world.", itemType = 1, level = 1, quality = 2, price = 5, maxAmount = 99, iconPath = 5003 },
 }

@@ -1,4 +1,5 @@
 using Common;
+using PelroTo;
 using PelnoTra;
 using Network;
 using Network.Messages;

@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+
+namespace Database
+{
+    public class Changemaphelp
+    {
+        const string DBName = "changemaphelp";
+
+        #region properties
+
+        public int id { get { return m_id; } }
+        public int from_mapid { get { return m_from_mapid; } }
+        public int to_mapid { get { return m_to_mapid; } }
+        public int need_playermaxlevel { get { return m_need_playermaxlevel; } }
+        public int show_picid { get { return m_show_picid; } }
+
+        private int m_id = 0;
+        private int m_from_mapid = 0;
+        private int m_to_mapid = 0;
+        private int m_need_playermaxlevel = 0;
+        private int m_show_picid = 0;
+
+        #endregion
+
+        public static string DbName
+        {
+            get
+            {
+                return DBName;
+            }
+        }
+
+        static List<int> m_ids;
+        static Common.Collections.Generic.Lit.Dictionary<int, Changemaphelp> m_idCache;
+        public static Common.Collections.Generic.Lit.Dictionary<int, Changemaphelp> idCacheData
+        {
+            get { return m_idCache; }
+        }
+
+#region Load
+
+        public static void Touch() { }
+
+        public static bool EnsureLoaded()
+        {
+            return UniLuax.LuaDatabase.sharedInstance.Load(DBName);
+        }
+
+        public static bool Load()       { return UniLuax.LuaDatabase.sharedInstance.Load(DBName); }
+        public static bool IsLoaded()   { return UniLuax.LuaDatabase.sharedInstance.IsLoaded(DBName); }
+        public static bool Unload()     { return UniLuax.LuaDatabase.sharedInstance.Unload(DBName); }
+        public static bool Reload()
+        {
+            bool ret = UniLuax.LuaDatabase.sharedInstance.Reload(DBName);
+            ClearCache();
+            return ret;
+        }
+
+        static Changemaphelp()
+        {
+            m_ids = null;
+            m_idCache = new Common.Collections.Generic.Lit.Dictionary<int, Changemaphelp>();
+
+            if (UniLuax.LuaDatabase.sharedInstance.Load(DBName))
+                DBLoadedItems.MarkAutoLoaded(DBName, typeof(Changemaphelp));
+        }
+
+        public static int CacheAll()
+        {
+            ClearCache();
+
+            var db = UniLuax.LuaDatabase.sharedInstance;
+            var L = db.GetLuaState();
+            int saveTop = db.GetLuaTop();
+            try
+            {
+                db.PushDataset(DBName);
+                UniLuax.LuaDatabase.LuaTable_iForEach(L, (_L, id) =>
+                {
+                    using (var q = db.CreateQuery(-1))
+                    {
+                        var item = ReadOne(q, id);
+                        if (item != null)
+                        {
+                            m_idCache.Add(id, item);
+                        }
+                    }
+                });
+            }
+            finally
+            {
+                db.SetLuaTop(saveTop);
+            }
+
+            return m_idCache.Count;
+        }
+
+        public static void ClearCache()
+        {
+            m_idCache.Clear();
+            m_ids = null;
+        }
+
+        public static int Sweep(bool force = false)
+        {
+            return 0;
+        }
+
+        public static List<int> GetKeys(bool sort = false, System.Comparison<int> pred = null)
+        {
+            if (m_ids == null)
+                m_ids = UniLuax.LuaDatabase.sharedInstance.GetDatasetIKeys(DBName, sort, pred);
+
+            var keys = m_ids;
+            if (sort)
+            {
+                int m = m_ids.Count;
+                keys = new List<int>(m);
+                for (int i = 0; i < m; i++)
+                {
+                    keys.Add(m_ids[i]);
+                }
+
+                if (pred == null)
+                    keys.Sort();
+                else
+                    keys.Sort(pred);
+            }
+
+            return keys;
+        }
+
+        private static Changemaphelp ReadOne(UniLuax.LuaDatabase.Query q, int id)
+        {
+            if (!q.IsTable())
+                return null;
+
+            var item = new Changemaphelp();
+            item.m_id = id;
+            item.m_from_mapid = q.RawGetInt("from_mapid");
+            item.m_to_mapid = q.RawGetInt("to_mapid");
+            item.m_need_playermaxlevel = q.RawGetInt("need_playermaxlevel");
+            item.m_show_picid = q.RawGetInt("show_picid");
+
+            return item;
+        }
+
+        public static Changemaphelp Get(int id)
+        {
+            if (id == 0)
+                return null;
+
+            Changemaphelp item = null;
+            if (m_idCache.TryGetValue(id, out item))
+                return item;
+
+            var db = UniLuax.LuaDatabase.sharedInstance;
+            int idx = db.PushDatasetValue(DBName, id);
+
+            var L = db.GetLuaState();
+            if (!L.IsTable(idx))
+            {
+                L.Remove(idx);
+                return null;
+            }
+
+            using (var q = db.CreateQuery(idx))
+            {
+                item = ReadOne(q, id);
+                if (item != null)
+                {
+                    m_idCache.Add(id, item);
+                    return item;
+                }
+            }
+
+            return null;
+        }
+
+#endregion
+
+    }
+}

@@ -1,0 +1,23 @@
+-- Global settings, keyed by name; setpara holds the values. Made-up values.
+return {
+	["chat_level"] = { setpara = { 10 } },
+	["chatLimited_count"] = { setpara = { 3 } },
+	["chatLimited_time"] = { setpara = { 5 } },
+	["chatLimited_over"] = { setpara = { 60 } },
+	["chatLimited_words"] = { setpara = { 60 } },
+	["chatLimited_Reset"] = { setpara = { 300 } },
+	["horn_level"] = { setpara = { 20 } },
+	["horn_num"] = { setpara = { 10 } },
+	["horn_words"] = { setpara = { 80 } },
+	["horn_item"] = { setpara = { 5003 } },
+	["horn_diamond"] = { setpara = { 5 } },
+	["kmaxinsertitems"] = { setpara = { 3 } },
+	["kmaxchar"] = { setpara = { 100 } },
+	["kmaxchar_private"] = { setpara = { 200 } },
+	["kmaxmsg"] = { setpara = { 50 } },
+	["kmaxhistorymsg"] = { setpara = { 30 } },
+	["voicechat_cd"] = { setpara = { 10 } },
+	["turn_speed"] = { setpara = { 720 } },
+	["trans_add"] = { setpara = { 1.5 } },
+	["loading_image_x"] = { setpara = { 0 } },
+}
