@@ -597,6 +597,16 @@ public class AchievementManager : Singleton<AchievementManager>
     /// </summary>
     public class AchieveItem
     {
+        /// <summary>
+        /// Positions in a step's reward list (Achievement.GetReward): element 1 is the points,
+        /// element 2 the diamonds.
+        /// </summary>
+        enum RewardInfo
+        {
+            Exploit = 1,
+            Diamend = 2,
+        }
+
         public AchieveSchedule m_schedule;
         public string m_name;                       //名字
         public string m_description;                //描述

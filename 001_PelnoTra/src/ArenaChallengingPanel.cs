@@ -275,7 +275,7 @@ public class ArenaChallengingPanel : UIScene
             PlayerController player = activeWorld.GetLocalPlayerController() as PlayerController;
             if (player != null)
             {
-                PlayerBT.Blackboard blackboard = player.blackboard;
+                PelnoTra.PlayerBT.Blackboard blackboard = player.blackboard;
                 if (blackboard != null)
                 {
                     blackboard.Write_AutoAttack();

@@ -865,12 +865,12 @@ public class ArenaPanel : UIScene
     {
         if (ms_ticker == null)
         {
-            ms_ticker = new Clocks(delayInSec: 1f, ifRepeat: false, slot_DelayTimeUp: null, slot_DelayComplete: RefreshOpponentBtnCDShow);
+            ms_ticker = new Clocks(1f, false, null, RefreshOpponentBtnCDShow);
             ms_ticker.SetAlarm();
         }
         if (ms_refreshOpponentBtnCD == null)
         {
-            ms_refreshOpponentBtnCD = new Clocks(delayInSec: msr_timerInterval, ifRepeat: false, slot_DelayTimeUp: null, slot_DelayComplete: () =>
+            ms_refreshOpponentBtnCD = new Clocks(msr_timerInterval, false, null, () =>
             {
                 if (ms_refreshOpponentBtnCD != null)
                 {
@@ -1775,7 +1775,7 @@ public class ArenaPanel : UIScene
                     }
                 }
             }
-            DataLoader.Career career = (DataLoader.Career)playerArenaInfo.m_playerCommonBaseInfo.m_career;
+            Career career = (Career)playerArenaInfo.m_playerCommonBaseInfo.m_career;
             m_roleSkinUi = new RoleSkinUI(career, weaponID, coatID, weaponID2);
             m_roleSkinUi.SetEnhanceLevel(enhanceLevel);
             m_roleSkinUi.PostUIInfo(m_anchor, m_cardInnerSize, msr_modelIdle, WrapMode.Loop, true);

@@ -249,7 +249,7 @@ public class ArenaRewardSubPanel : MonoBehaviour {
 				{
 					if (goodGrid.item != null)
 					{
-						if (goodGrid.item.useType == GameCommon.ItemUseType.Pet)
+						if (goodGrid.item.useType == (int)ItemUseType.ItemUse_PetEgg)
 						{
 							RechargeShowPetPanel.Open(goodGrid.item);
 

@@ -18,7 +18,8 @@ public class ArrowPanel : UIScene
         Down = 90,
         Right = 180,
         Up = 270,
-        None = 271
+        None = 271,
+        NONE = None,
     }
 
     /// <summary>

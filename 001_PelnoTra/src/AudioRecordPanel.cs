@@ -29,6 +29,12 @@ internal class AudioRecordPanel : UIScene
         Option,
         Failed,
         End,
+        /// <summary>
+        /// The names ChatPanel sets while the finger is down: Normal while recording, Cancel once it
+        /// has moved far enough to cancel (the Option display).
+        /// </summary>
+        Normal = Recording,
+        Cancel = Option,
     }
 
     TState m_state = TState.None;

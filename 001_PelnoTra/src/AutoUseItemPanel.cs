@@ -93,7 +93,7 @@ public class AutoUseItemPanel : UIScene
     {
         int thisPer = (int)(curPercent * 100 + 0.5);
         uint setPer = 0;
-        gameSet.TryGetServerDataFromDict((ushort)35003, ref setPer);
+        gameSet.TryGetServerDataFromDict((ushort)35003, out setPer);
         if (thisPer != (int)setPer)
         {
             gameSet.SwitchServerData((ushort)35003, (uint)thisPer);
@@ -122,7 +122,7 @@ public class AutoUseItemPanel : UIScene
     private void SetPercent()
     {
         uint setPre = 0;
-        Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)35003, ref setPre);
+        Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)35003, out setPre);
         curPercent = (float)setPre / 100;
         SetSliderValue();
         SetShowItem();
@@ -178,9 +178,9 @@ public class AutoUseItemPanel : UIScene
     private void AddItems()
     {
         var items = Singleton<BackpackInfoManager>.Instance.GetItemList(
-            nBackpackType: (int)BackpackType.TYPE_USE,
-            nCategory: 1,
-            mode: ItemCheck.GetLevel
+            type: (int)BackpackType.TYPE_USE,
+            subType: 1,
+            level: ItemCheck.GetLevel
             );
         if (items == null || itemNum == null)
         {

@@ -38,7 +38,7 @@ public class BussyItem : MonoBehaviour
 			}
 			else
 			{
-				UIResourPath.SetAllIcon(ResourceType.Equip, component, ItemSet.defaultEquipPic);
+				UIResourPath.SetAllIcon(ResourceType.Equip, component, ItemSet.defaultEquipPic.ToString());
 			}
 		}
 		else
@@ -46,11 +46,11 @@ public class BussyItem : MonoBehaviour
 			Database.Item item = Database.Item.Get((int)queryTradeList.m_itemID);
 			if (item != null)
 			{
-				UIResourPath.SetAllIcon(ResourceType.Item, component, item.iconPath);
+				UIResourPath.SetAllIcon(ResourceType.Item, component, item.iconPath.ToString());
 			}
 			else
 			{
-				UIResourPath.SetAllIcon(ResourceType.Item, component, ItemSet.defaultItemPic);
+				UIResourPath.SetAllIcon(ResourceType.Item, component, ItemSet.defaultItemPic.ToString());
 			}
 		}
 	}

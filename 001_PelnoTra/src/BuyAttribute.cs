@@ -241,7 +241,7 @@ public class BuyAttribute : UIScene
 						}
 						if (cost.itemid < 30000 && item != null)
 						{
-							mItemGrid = GoodGrid.Create(item, (uint)1);
+							mItemGrid = GoodGrid.Create(item, 1);
 						}
 
 						mItemGrid.name = cost.itemid.ToString();

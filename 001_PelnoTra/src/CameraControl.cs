@@ -162,7 +162,7 @@ public class CameraControl : MonoBehaviour
 				}
 
 				Vector3 angle = Vector3.zero;
-				if(globalConfig.TryGet_Vector3("rotation", ref angle))
+				if(globalConfig.TryGet_Vector3("rotation", out angle))
 				{
 					gameObject.transform.rotation = Quaternion.Euler(angle);
 				}

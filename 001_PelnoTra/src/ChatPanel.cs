@@ -1330,7 +1330,7 @@ public class ChatPanel : UIScene
         if (m_msgReg == null)
         {
             m_msgReg = new Network.NetMessageReg(
-                new KeyValuePair<MessageType, Network.NetMessageHandler>[] {
+                new KeyValuePair<Network.MessageType, Network.NetMessageHandler>[] {
                 Network.NetMessageReg.Bind<GS2U_ChatErrorResult>(this.OnRecv_ChatError)
                 }
             );
@@ -3578,7 +3578,7 @@ public class ChatPanel : UIScene
                 ctrl.blackboard.Erase_JoystickCmd();
                 ctrl.blackboard.Erase_JoystickCmdEnd();
 
-                lp.fsm.TransTo((uint)PelnoTra.PlayerStateType.Idle, null);
+                lp.fsm.TransTo((uint)PelroTo.EntityState.Idle, null);
 
                 PelnoTra.Scene.Transfer2Pos((uint)map.id, pos.x, pos.y);
             };

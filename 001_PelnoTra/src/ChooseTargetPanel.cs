@@ -35,7 +35,7 @@ public class ChooseTargetPanel : UIScene {
                 //选择单个目标
                 if (code != 0ul)
                 {
-                    PlayerBT.Blackboard bb = LPersistentData.backboard;
+                    PelnoTra.PlayerBT.Blackboard bb = LPersistentData.backboard;
                     // The old target is erased before writing, so the blackboard only ever holds
                     // the row picked last.
                     bb.Erase_AttackTarget();

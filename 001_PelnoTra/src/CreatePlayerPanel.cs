@@ -624,7 +624,7 @@ public class CreatePlayerPanel : UIScene
             }
 
             // Synchronous load. The model is available when the call returns.
-            Transform t = EquipTool.CreatUIPlayerModelByName((Career)m_selectCareer, EquipTool.ResetLoginModelPath(playerDesc.model_1), EquipTool.ResetLoginModelPath(playerDesc.model_2), EquipTool.ResetLoginModelPath(playerDesc.model_3), autoNeedAddition: true);
+            Transform t = EquipTool.CreatUIPlayerModelByName((Career)m_selectCareer, EquipTool.ResetLoginModelPath(playerDesc.model_1), EquipTool.ResetLoginModelPath(playerDesc.model_2), EquipTool.ResetLoginModelPath(playerDesc.model_3), withPath: true);
 
             if (t != null)
             {

@@ -94,7 +94,7 @@ public class DarkLandSideTipPanel : UIScene
         if (infoDB != null)
         {
             // Stays 0 when the setup row is missing, so the label then shows a maximum of 0.
-            m_GetCountMaxDay = infoDB.setpara.Get<int>();
+            m_GetCountMaxDay = infoDB.setpara.Get<int>(0);
         }
         // Initial count comes from the daily manager; server count lists replace it later in
         // OnNetMessage.
@@ -126,7 +126,7 @@ public class DarkLandSideTipPanel : UIScene
     {
         int itemId = 0;
         //获取暗黑大陆积分的itemId
-        itemId = Database.ItemSet.GetWealthyItemId(Database.WealthType.MagicCrystal);
+        itemId = ItemSet.GetWealthyItemId(WealthType.MagicCrystal);
         Database.Item infoDB = Database.Item.Get(itemId);
         if (infoDB != null)
         {

@@ -44,6 +44,24 @@ public class EquipRefiningManager : Singleton<EquipRefiningManager>
     {
         m_equipRefines.Clear();
     }
+    /// <summary>
+    /// Entering the game, after Initialize: forgets the levels and the cached maximum level of the
+    /// last game (the tables may have been reloaded since).
+    /// </summary>
+    public void Initflag()
+    {
+        m_equipRefines.Clear();
+        m_maxLevel = 0;
+    }
+
+    /// <summary>
+    /// Quitting the game: the message handlers of Initialize are dropped.
+    /// </summary>
+    public void Destory()
+    {
+        Uninitialize();
+    }
+
     public override void Uninitialize()
     {
         if (m_msgReg != null)

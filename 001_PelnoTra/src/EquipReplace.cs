@@ -177,7 +177,7 @@ public class EquipReplace : UIScene
                     SendMsg((int)EquipRecastType.GetNewProp);
                 };
                 bi2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-                Equipment equipData = Equipment.Get(m_equipInfo.m_id);
+                Equipment equipData = Equipment.Get((int)m_equipInfo.m_id);
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, string.Format(TextManager.GetText_S(TextDef.Replace_MessageHint), GoodsValue.GetRGBColor(m_equipInfo.m_quality), (equipData != null ? equipData.Name : "XXX")), bi1, bi2);
             }
             else
@@ -329,7 +329,7 @@ public class EquipReplace : UIScene
         materialNoEnoughId = 0;
         if (m_equipInfo != null)
         {
-            Database.Equipment itemDB = Equipment.Get(m_equipInfo.m_id);
+            Database.Equipment itemDB = Equipment.Get((int)m_equipInfo.m_id);
             if (itemDB != null)
             {
                 SetMaterial(itemDB.enchantitem1, m_materialOneIcon, m_materialOneNum, m_materialOneObj);
@@ -466,7 +466,7 @@ public class EquipReplace : UIScene
             m_replaceTimes.text = string.Format(TextManager.GetText_S(TextDef.EquipReplace_Info), info.replacetimes.ToString());
             m_selectItem = ItemSet.SetEquip(m_itemParent, m_equipInfo);
 
-            Equipment equip = Equipment.Get(m_equipInfo.m_id);
+            Equipment equip = Equipment.Get((int)m_equipInfo.m_id);
             if (equip != null)
             {
                 m_itemName.text = equip.Name;

@@ -135,7 +135,7 @@ public static class EventSound
 		{
 			if (isLoginResetPath)
 			{
-				Game.Sig.UI.emit_PlaySound(PelnoTra.EquipTool.ResetLoginSyncPath(cfg.sound));
+				Game.Sig.UI.emit_PlaySound(PelnoTra.EquipTool.ResetLoginSyncPath(cfg.sound, false));
 			}
 			else
 			{
@@ -198,7 +198,7 @@ public static class EventSound
 			sb.Append(career.ToString());
 			if (isLoginResetPath)
 			{
-				Game.Sig.UI.emit_PlaySound(PelnoTra.EquipTool.ResetLoginSyncPath(sb.ToString()));
+				Game.Sig.UI.emit_PlaySound(PelnoTra.EquipTool.ResetLoginSyncPath(sb.ToString(), false));
 			}
 			else
 			{

@@ -23,6 +23,26 @@ public class FixedEquipExchangeLogic
 	List<EquipExChangeRemainTimes> m_remainTimesList = new List<EquipExChangeRemainTimes>();
 	List<EquipGroupExChangeNum> m_groupExChangeNumList = new List<EquipGroupExChangeNum>();
 
+	Network.NetMessageReg m_msgReg = null;
+
+	/// <summary>
+	/// Entering the game: exchange results reach OnRecv_ExchangeResult until DestroyMsg.
+	/// </summary>
+	public void CreateMsg()
+	{
+		m_msgReg = new Network.NetMessageReg(
+			Network.NetMessageReg.Bind<Network.Messages.GS2U_ExchangeResult>(OnRecv_ExchangeResult));
+	}
+
+	public void DestroyMsg()
+	{
+		if (m_msgReg != null)
+		{
+			m_msgReg.Dispose();
+			m_msgReg = null;
+		}
+	}
+
 	public void EnterToLoginInitData()
 	{
 		m_remainTimesList.Clear();

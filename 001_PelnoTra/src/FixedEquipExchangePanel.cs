@@ -87,7 +87,7 @@ public class FixedEquipExchangePanel : UIScene
             Career lpCareer = (Career)lpProps.GetBaseProp<int>(RolebaseAttribute.Career);
             int lpLevel = lpProps.GetBaseProp<int>(RolebaseAttribute.Level);
             int careerId = 0;
-            List<Database.sourceshop> shops = Database.sourceshop.GetCareerEquip((int)lpCareer, lpLevel, ref careerId);
+            List<Database.sourceshop> shops = Database.sourceshop.GetCareerEquip((int)lpCareer, lpLevel, out careerId);
             if (shops != null)
             {
                 // Iterates from the end so the row with index 0 is created last; that row selects

@@ -131,7 +131,7 @@ internal class ForceChangePanel : UIScene
             PelnoTra.LocalPlayer player = curScene.GetLocalPlayer();
 
             // With no local player the baseline is 0.
-            long force = (player != null) ? player.GetForce() : 0;
+            long force = (player != null) ? (long)player.GetForce() : 0;
             // A change of 0 only sets the label text and queues nothing.
             AddShowInfo(force, 0);
             m_script[(int)TValueType.Role].Init(force, Locale.TextManager.GetText_S(Locale.TextDef.ACHIEVE_Force));
@@ -269,7 +269,7 @@ internal class ForceChangePanel : UIScene
             PelnoTra.LocalPlayer player = owner as PelnoTra.LocalPlayer;
             if (player != null)
             {
-                long force = player.GetForce();
+                long force = (long)player.GetForce();
                 long oldForce = m_forceArr[(int)TValueType.Role];
                 // The delta is cast to int, so a jump beyond the int range wraps.
                 AddShowInfo(oldForce, (int)(force - oldForce));
@@ -297,7 +297,7 @@ internal class ForceChangePanel : UIScene
                     PelnoTra.LocalPlayer player = owner as PelnoTra.LocalPlayer;
                     if (player != null)
                     {
-                        AddShowInfo(player.GetForce(), 0);
+                        AddShowInfo((long)player.GetForce(), 0);
                     }
                 }
                 return;

@@ -477,9 +477,9 @@ public class GameSetting : UIScene
             AccessCheckBoxClickFunc(m_mainStyle_Component, (GameObject _go) =>
             {
                 int selected = GetCheckBoxState(m_mainStyle_Component);
-                // Main style is stored in a server-side bit variable under IndexGameSetting. The
+                // Main style is stored in a server-side variable under ClientVar__MainStyle. The
                 // change is also applied to the main panel at once, if that panel is open.
-                Singleton<GameSettingData>.Instance.SwitchServerData((ushort)PlayerBitVarIndex.IndexGameSetting, (uint)selected, true);
+                Singleton<GameSettingData>.Instance.SwitchServerData((ushort)GameSettingData.GameSettingType.ClientVar__MainStyle, (uint)selected, true);
                 MainPanel tMainPanel = Singleton<SinglePanelMgr>.Instance.TryGetMainPanel();
                 if (tMainPanel != null)
                 {
@@ -931,7 +931,7 @@ public class GameSetting : UIScene
         {
             // 新主界面面板 / New main interface panel
             uint selected = 1u; // 作為預設值 / As a default value
-            Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)PlayerBitVarIndex.IndexGameSetting, ref selected, 1u);
+            Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)GameSettingData.GameSettingType.ClientVar__MainStyle, ref selected, 1u);
             InitCheckBoxState(m_mainStyle_Component, (int)selected);
         }
     }
@@ -1242,7 +1242,7 @@ public class GameSetting : UIScene
         #region 主界面風格 / Main style
         if (m_mainStyle_Component != null)
         {
-            Singleton<GameSettingData>.Instance.SwitchServerData((ushort)PlayerBitVarIndex.IndexGameSetting, 1u, true);
+            Singleton<GameSettingData>.Instance.SwitchServerData((ushort)GameSettingData.GameSettingType.ClientVar__MainStyle, 1u, true);
             MainPanel tMainPanel = Singleton<SinglePanelMgr>.Instance.TryGetMainPanel();
             if (tMainPanel != null)
             {

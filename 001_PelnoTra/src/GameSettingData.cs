@@ -322,6 +322,15 @@ public class GameSettingData : Singleton<GameSettingData>
         PlayerBitVarReadOnly_GetVipRewardByLV16 = 1936111,
         PlayerBitVarReadOnly_EndBit = 2096000,
     }
+
+    /// <summary>
+    /// Server switches under the names other panels use, as GameSettingType bit indices; the
+    /// value is ours, the next free global read-only bit.
+    /// </summary>
+    public static class ServerDataType
+    {
+        public const uint EnableDynamicResource = 1673638;
+    }
     #endregion
 
     #region LocalSavedDatas
@@ -1490,6 +1499,14 @@ public class GameSettingData : Singleton<GameSettingData>
     public static bool GetBoolValue(uint value)
     {
         return value == ms_commonDefault;
+    }
+
+    /// <summary>
+    /// The stored number of a switch: 1 for on, 0 for off (the inverse of GetBoolValue).
+    /// </summary>
+    public static int GetNumValue(bool isOn)
+    {
+        return isOn ? ms_commonDefault : ms_commonZero;
     }
 
     /// <summary>

@@ -1,8 +1,10 @@
 using Common.GameManager;
 
 /// <summary>
-/// Module of the update state (GameStateId.Default): it checks and patches the resources, then
-/// makes the client (configuration, Lua, databases) and hands over to the login state.
+/// Module of the update state (GameStateId.Default), where the game starts and where a logout
+/// returns. It makes the client (configuration, Lua, databases) and hands over to the login
+/// state; when the state is entered with true (an update is needed, as StopStep and the scene
+/// asset check ask through QuitToStartGame), the resources are patched first.
 /// </summary>
 public class GameUpdateModule : LoginModule
 {
@@ -19,9 +21,16 @@ public class GameUpdateModule : LoginModule
         base.InitModule(gamescene, arg);
         m_entered = true;
 
-        m_patch = new ResourcePatch();
-        m_patch.SetUpdateOverHandler(OnUpdateOver);
-        m_patch.Do();
+        if (arg is bool && (bool)arg)
+        {
+            m_patch = new ResourcePatch();
+            m_patch.SetUpdateOverHandler(OnUpdateOver);
+            m_patch.Do();
+        }
+        else
+        {
+            OnUpdateOver();
+        }
     }
 
     public override void UnLoadModule()

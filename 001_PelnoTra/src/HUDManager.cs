@@ -316,7 +316,7 @@ public class HUDManager : Singleton<HUDManager>
         }
         if (pet != null)
         {
-            if (pet.petType == PetType.Durable && !pet.mounted && !pet.isSleep)
+            if (pet.petType == Pet.PetType.Durable && !pet.mounted && !pet.isSleep)
             {
                 AddHUD(pet, AddState.AddNameBySystem);
             }

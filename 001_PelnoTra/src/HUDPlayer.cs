@@ -575,7 +575,7 @@ public class HUDPlayer : MonoBehaviour
         if (targetEntity != null)
         {
             Pet pet = userEntity as Pet;
-            bool isMandP = (pet != null && pet.IsLocal() && pet.petType == PetType.SystemPet);
+            bool isMandP = (pet != null && pet.IsLocal() && pet.petType == Pet.PetType.SystemPet);
             List<CombatMsg> combatMsgPool = new List<CombatMsg>();
             if (damageHp != null)
             {

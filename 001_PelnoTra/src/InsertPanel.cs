@@ -394,7 +394,7 @@ public class InsertPanel : MonoBehaviour
         spriteIcon.width = w;
         spriteIcon.height = h;
         spriteIcon.color = color;
-        if (face.m_type != HTMLUtilities.TFace.ValueType.Static)
+        if (face.m_type != HTMLUtilities.TFaceType.Frame)
         {
             UISpriteAnimation spriteAni = child.AddComponent<UISpriteAnimation>();
             Dictionary<string, List<string>> dicSpr = HTMLUtilities.prefixSprs;

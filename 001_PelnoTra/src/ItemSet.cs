@@ -166,6 +166,8 @@ public class ItemSet
         CanOpenLock = 1, //已上锁(可开启)
 
         CanNotOpenLock = 2, //已上锁(不可开启)
+        LockOpen = CanOpenLock,
+        LockClose = CanNotOpenLock,
     }
 
     private class ItemBg

@@ -199,7 +199,7 @@ public class ItemTips : UIScene
     private void SetMoneyNum(Database.Item item, int num, ButtonInformation buttonOne, ButtonInformation buttonTwo)
     {
         UISprite component = this.m_money.FindChild("Icon").GetComponent<UISprite>();
-        UIResourPath.SetMoneyIcon(Network.Messages.WealthType.BindGold, component);
+        UIResourPath.SetMoneyIcon(WealthType.BindGold, component);
         float height = (float)this.m_money.FindChild("Bg").GetComponent<UISprite>().height;
         float height2 = (float)this.m_addBtn.GetComponent<UISprite>().height;
         // Anchored at its centre, so it is placed half its height below the cursor.

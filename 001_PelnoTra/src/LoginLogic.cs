@@ -842,7 +842,7 @@ public class LoginLogic : Singleton<LoginLogic>
 
     private void OnAny_ChangeMap(Any_ChangeMap msg)
     {
-        Database.Mapsetting mapsetting = Database.Mapsetting.Get(msg.m_mapId);
+        Database.Mapsetting mapsetting = Database.Mapsetting.Get((int)msg.m_mapId);
         // The player is only moved when a line change is in progress and the new map is the
         // current map. The scene is then reloaded at the given position.
         if (mapsetting != null && loginInfo.isChangeGSLine)

@@ -68,7 +68,7 @@ public class LoginResSyncLoadManager : Singleton<LoginResSyncLoadManager>
             {
                 // LoadResourcesStruction runs once per instance. loadedUIBundle is never reset.
                 loadedUIBundle = true;
-                ResourcesManager.sharedInstance.LoadResourcesStruction();
+                ResourcesManager.sharedInstance.LoadResourcesStruction(null);
             }
         }
     }

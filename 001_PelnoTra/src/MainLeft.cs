@@ -344,7 +344,7 @@ public class MainLeft : MonoBehaviour {
 				null, null, 0, MsgPriority.Low, true);
             return;
         }
-        else if (localplayer.pfsm.IsExistState((uint)ActionFSM.FSMActionID.State_Transform) || localplayer.awakenId > 0)
+        else if (localplayer.pfsm.IsExistState((uint)RoleState.TransformTo) || localplayer.awakenId > 0)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, 
 				TextManager.GetText_S(TextDef.Main_ClickMountTransform), 

@@ -89,7 +89,7 @@ public class MainMenuPanel : UIScene
                 scene = Singleton<SinglePanelMgr>.Instance.skillPanel;
                 break;
             case TMenuType.Storage:
-                Singleton<SinglePanelMgr>.Instance.StoragePanel();
+                Singleton<SinglePanelMgr>.Instance.StoragePanel(0);
                 break;
             case TMenuType.Equip:
                 scene = Singleton<SinglePanelMgr>.Instance.ImprovePanel(0);
@@ -343,7 +343,7 @@ public class MainMenuPanel : UIScene
                 panelName = Common.UIPanelName.FixedEquipExchangePanel;
                 break;
             case TMenuType.PetPVE:
-                panelName = Common.UIPanelName.MAndPPVEPanel;
+                panelName = Common.UIPanelName.PetActivityPanel;
                 break;
             case TMenuType.DailyActive:
                 panelName = Common.UIPanelName.DailyActivePanel;
@@ -878,7 +878,7 @@ public class MainMenuPanel : UIScene
         ButtonInformation cancelButton = new ButtonInformation();
         cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
 
-        Singleton<SinglePanelMgr>.Instance.MessagePanel(GRTools.MsgType.SystemMsg, promptStr, button,
+        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, promptStr, button,
             cancelButton);
     }
 

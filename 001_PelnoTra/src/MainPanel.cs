@@ -87,7 +87,7 @@ public class MainPanel : UIScene
         }
         // The server setting defaults to 1; only a value of exactly 1 gives the first main style.
         uint _iSwitch = 1;
-        Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)ELocalSetting.Down , ref _iSwitch, 1u );
+        Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)GameSettingData.GameSettingType.ClientVar__MainStyle , ref _iSwitch, 1u );
         isOne = _iSwitch == 1;
         SetMainStyle(isOne);
         SetPrompt(0);

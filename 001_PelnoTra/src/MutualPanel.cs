@@ -28,6 +28,9 @@ class MutualPanel : UIScene
         SendFlower = 512,
         ApplyInGuild = 1024,
         All = int.MaxValue,
+        Mail = SendMail,
+        SendGift = SendFlower,
+        InviteTeam = AddTeam,
     }
     private static Dictionary<TOption, OptConfig> s_opts;
     public OnOption onOption;

@@ -7,7 +7,7 @@ public class NGUIEventListener : MonoBehaviour
     {
         if (ms_muteEnable) return;
         //当s_audioPlayer为空时将会自动创建
-        Common.CommonLibrary.SFXPlayer s_audioPlayer = NGUITools.AddMissingComponent<Common.CommonLibrary.SFXPlayer>(this.gameObject);
+        SFXPlayer s_audioPlayer = NGUITools.AddMissingComponent<SFXPlayer>(this.gameObject);
         if (s_audioPlayer != null && !string.IsNullOrEmpty(sound))
         {
             s_audioPlayer.Play(sound, false);

@@ -41,13 +41,13 @@ public class NPCShop : Singleton<NPCShop>
     {
         switch (type)
         {
-            case (int)ItemPriceType.BindGold:
+            case (int)WealthType.BindGold:
                 return RolebaseAttribute.BindGold;
 
-            case (int)ItemPriceType.Gold:
+            case (int)WealthType.Gold:
                 return RolebaseAttribute.Gold;
 
-            case (int)ItemPriceType.Diamond:
+            case (int)WealthType.Diamond:
                 return RolebaseAttribute.Diamond;
 
             default:

@@ -277,7 +277,7 @@ public class NPCShopPanel : UIScene
             SetMaxNum(itemMaxCount,m_curItem.m_type,m_curItem.m_value);
 
             m_type.text = GoodsValue.GetItemType(itemObj.itemType);
-            if (itemObj.itemType == (int)ItemEffectType.ConGem)
+            if (itemObj.itemType == (int)ItemTypeDefine.Gem)
             {
                 Database.Gemproperty gempro = Database.Gemproperty.Get(itemObj.useParam1);
             }

@@ -24,6 +24,35 @@ public class OperateCD
         OpGuildPage,
         OPBackpackSort,
         OPDiamond,
+        /// <summary>
+        /// The names the trade panels use for the trade operations above.
+        /// </summary>
+        OC_Search = OpTradeSearch,
+        OC_ResultSort = OpTradeSearchOrder,
+        OC_NextPage = OpTradeSearchPage,
+        OC_QueryTradeByMoney = OpTradeFirstGold,
+        OC_QueryTradeByDiamond = OpTradeFirstDiamond,
+        OC_Buy = OpTradeBuy,
+    }
+
+    /// <summary>
+    /// Further operation codes under the names other panels use, numbered on after OperateCode
+    /// (whose codes run to OPDiamond, 12; the pet panels' OPtype and OpCdKeys take 13 and 14).
+    /// </summary>
+    public enum OpCdType
+    {
+        SIMPLE_WORK = 15,
+    }
+
+    public enum Index
+    {
+        SkillOpCd = 16,
+    }
+
+    public enum Type
+    {
+        DarkLandRank = 17,
+        DarkLandReward = 18,
     }
 
     /// <summary>
@@ -61,7 +90,7 @@ public class OperateCD
         {
             if (isTip)
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel((MsgType)MsgType.SystemPrompt, TextManager.GetText_S((TextDef)TextDef.OperateCD_TimeShort), (UIEventListener.VoidDelegate)null, null, 0, MsgPriority.Low, true);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel((MsgType)MsgType.SystemPrompt, TextManager.GetText_S((TextDef)TextDef.OperateCD_TimeShort), null, null, 0, MsgPriority.Low, true);
             }
             return false;
         }

@@ -317,7 +317,7 @@ public class OperatorActivity : MonoBehaviour
                 }
 
                 trans = money.FindChild("Num");
-                UILabel lab = trans != null ? trans.GetComponent<UILabel>() : null;
+                lab = trans != null ? trans.GetComponent<UILabel>() : null;
 
                 if(lab)
                 {

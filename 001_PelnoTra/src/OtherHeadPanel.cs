@@ -277,9 +277,9 @@ public class OtherHeadPanel : UIScene
             }
             tragetDefine = TragetDefine.Pet;
         }
-        else if (character is PelnoTra.Collection)
+        else if ((object)character is PelnoTra.Collection)
         {
-            PelnoTra.Collection co = character as PelnoTra.Collection;
+            PelnoTra.Collection co = (object)character as PelnoTra.Collection;
             // This assumes an Object row exists for the collection id. A missing row makes .name
             // throw.
             name = Database.Object.Get(co.id).name;

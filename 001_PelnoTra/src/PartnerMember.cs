@@ -546,7 +546,7 @@ public class PartnerMember : MonoBehaviour
         if (posIndex <= parentPoint.childCount)
         {
             Transform pointTrans = parentPoint.GetChild(posIndex - 1);
-            GameObject itemGO = Common.ItemSet.SetItem(pointTrans.gameObject, itemId, (uint)num, false, false);
+            GameObject itemGO = ItemSet.SetItem(pointTrans.gameObject, itemId, (uint)num, false, false);
             if (itemGO != null)
             {
                 itemGO.AddComponent<BoxCollider>().size = new Vector3(100, 100, 0);

@@ -342,7 +342,7 @@ class RankPanel : UIScene
                 // The PetPVPPoint tab is shown only while the GuildBattle server panel is active.
                 if (types[i] == (int)TRankType.PetPVPPoint)
                 {
-                    if (!MainMenuPanel.GetServerPanelActive(MainMenuPanel.TServerOpenType.GuildBattle))
+                    if (!MainMenuPanel.GetServerPanelActive((int)TMenuType.GuildGrab))
                         continue;
                 }
 
@@ -822,11 +822,11 @@ class RankPanel : UIScene
                     // slot type, the last one in the list wins.
                     if (equip != null && equip.Model.Length > 0)
                     {
-                        if (equip.Type == (byte)EquipmentType.Wing)
+                        if (equip.Type == (byte)EquipmentDefine.EquipmentType.Wing)
                             wingid = equip.id;
-                        if (equip.Type == (byte)EquipmentType.Weapon)
+                        if (equip.Type == (byte)EquipmentDefine.EquipmentType.Weapon)
                             weaponid = equip.id;
-                        if (equip.Type == (byte)EquipmentType.Armor)
+                        if (equip.Type == (byte)EquipmentDefine.EquipmentType.Breastplate)
                             coatid = equip.id;
                     }
                 }

@@ -68,7 +68,7 @@ public class RechargeActivityPanel : UIScene {
         /// both ends inclusive. This drives the badge effect on the event's tab.
         /// </summary>
         public bool IsLight() {
-            uint curTime = GameTime.GetCurTime;
+            uint curTime = (uint)GameTime.GetCurTime;
             var flag = false;
             if (m_info.m_ruleInfoList != null) {
                 for (var i = 0; i < m_info.m_ruleInfoList.Count; i++) {

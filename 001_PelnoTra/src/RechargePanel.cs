@@ -27,7 +27,7 @@ public class RechargeData
 
     public static void ReportEvent(TRechargeEvent evt, string param)
     {
-        int cur_time = GameTime.GetCurTime;
+        int cur_time = (int)GameTime.GetCurTime;
         U2GS_RecClientEvent msg = new U2GS_RecClientEvent();
         msg.m_eventID = (uint)evt;
         msg.m_eventTime = (uint)cur_time;
@@ -474,7 +474,7 @@ class RechargePanel : UIScene
     {
         // A true RechargeSwitch means recharge is shut. The panel then shows a notice and does not
         // open.
-        bool rechargeSwitch = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(GameSetting.RechargeSwitch);
+        bool rechargeSwitch = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_Hide_ChargeButton);
         if (rechargeSwitch)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(ProtoTable.SystemPromptText.ID_SHUT_DOWN_RECHARGE), null);
@@ -524,7 +524,7 @@ class RechargePanel : UIScene
         {
             minLevelMoe18 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level) >= 18;
         }
-        bool showThirdRecharge = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(GameSetting.RMB2Open);
+        bool showThirdRecharge = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)GameSettingData.GameSettingType.GGlobalBitVarReadOnly_RechargeThirdPartyTab);
 
         m_toggleGoogle.gameObject.SetActive(minLevelMoe18);
         if (minLevelMoe18)
@@ -682,7 +682,7 @@ class RechargePanel : UIScene
     {
         // The shutdown switch is checked again at buy time. It may have changed since the panel
         // opened.
-        bool rechargeSwitch = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(GameSetting.RechargeSwitch);
+        bool rechargeSwitch = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_Hide_ChargeButton);
         if (rechargeSwitch)
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(ProtoTable.SystemPromptText.ID_SHUT_DOWN_RECHARGE), null);
@@ -714,7 +714,7 @@ class RechargePanel : UIScene
             {
                 minLevelMoe18 = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level) >= 18;
             }
-            bool showThirdRecharge = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(GameSetting.RMB2Open);
+            bool showThirdRecharge = Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool((uint)GameSettingData.GameSettingType.GGlobalBitVarReadOnly_RechargeThirdPartyTab);
 
             // More is hidden by default. It is shown again only for the third-party tab when the
             // same conditions as Start allow it.

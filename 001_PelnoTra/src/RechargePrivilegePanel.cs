@@ -483,7 +483,7 @@ public class RechargePrivilegePanel : UIScene
         }
         Vector3 _resultWorldPos = Vector3.zero;
         Camera camera3D = Singleton<UIManager>.Instance.Camera3D;
-        Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_previewModel.gameObject, num, m_cardInnerSize, Singleton<UIManager>.Instance.camera, camera3D, out _resultWorldPos);
+        Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_previewModel.gameObject, num, m_cardInnerSize, Singleton<UIManager>.Instance.camera, camera3D, ref _resultWorldPos);
         Xft.XffectComponent[] componentsInChildren = trans.GetComponentsInChildren<Xft.XffectComponent>();
         for (int i = 0; i < componentsInChildren.Length; i++)
         {

@@ -61,9 +61,9 @@ public class RefindResPanel : UIScene
 				if( costDiamond > 0 )
 				{
 					// 发协议
-					U2GS_RefindResAll req = new U2GS_RefindResAll();
-					req.m_type = 0;
-				    Network.Networker.Instance.SendMessage(req);
+					U2GS_RefindResAll reqAll = new U2GS_RefindResAll();
+					reqAll.m_type = 0;
+				    Network.Networker.Instance.SendMessage(reqAll);
 				}
 				else
 				{

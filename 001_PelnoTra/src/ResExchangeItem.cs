@@ -177,7 +177,7 @@ public class ResExchangeItem : MonoBehaviour {
             }
             // A positive key is an item id; a negative key is a wealth type stored as its
             // negation, e.g. -3 means wealth type 3.
-            Item priceItem = Item.Get(key > 0 ? key : ItemSet.GetWealthyItemId((WealthType)-key));
+            Item priceItem = Item.Get(key > 0 ? key : ItemSet.GetWealthyItemId((WealthType)(-key)));
             if (priceItem != null) {
                 Common.UICustomDataHolder.Get(priceIcon.gameObject).data = priceItem;
                 UIResourPath.SetAllIcon(ResourceType.Item, priceIcon, priceItem.iconPath.ToString());

@@ -357,7 +357,7 @@ public class ResExchangePanel : UIScene
 			m_curNum = MaxNum;
 			if (m_maxNum < Singleton<EquipResolveManager>.Instance.GetRemainCount(m_curItem))
 			{
-				Singleton<Common.SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(TextDef.Common_MainAttributes_Attribute), null, null, 0, MsgPriority.Low);
+				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(TextDef.Common_MainAttributes_Attribute), null, null, 0, MsgPriority.Low);
 			}
 		}
 	}
@@ -405,7 +405,7 @@ public class ResExchangePanel : UIScene
 			if (!ItemJumpPanel.ItemJump(noEnoughItemId, new UIPanelName[] { UIPanelName.ResExchangePanel }))
 			{
 				Database.Item itemClone = Database.Item.Get(noEnoughItemId);
-				Singleton<Common.SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, itemClone!=null ? System.String.Format(TextManager.GetText_S(TextDef.ResMatNo_NotEnough), itemClone.name) : string.Empty, null, null, 0, MsgPriority.Low);
+				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, itemClone!=null ? System.String.Format(TextManager.GetText_S(TextDef.ResMatNo_NotEnough), itemClone.name) : string.Empty, null, null, 0, MsgPriority.Low);
 			}
 
 			return;
@@ -445,7 +445,7 @@ public class ResExchangePanel : UIScene
 		if (num1 != 0)
 			msgContent = StringUtils.CombineString(msgContent, String.Format("[99ff00]{0} * {1}[-]" + quanText, GetNameByID(payItemList[1].id), (payItemList[1].num * m_curNum).ToString()));
 
-		Singleton<Common.SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, msgContent, buttonInfo, cancelButtonInfo, 0, MsgPriority.Low);
+		Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, msgContent, buttonInfo, cancelButtonInfo, 0, MsgPriority.Low);
 	}
 
 	string GetNameByID(int id)

@@ -1,6 +1,7 @@
 using Network.Messages;
 using UnityEngine;
 using UICommon;
+using Common;
 using Locale;
 
 /// <summary>

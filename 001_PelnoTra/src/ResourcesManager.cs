@@ -445,6 +445,11 @@ public class ResourcesManager
         }
         m_listUnloadAsyncAction.UpdateAll(delta);
     }
+    /// <summary>
+    /// Number of loader coroutines that exist now; VFXPreLoader.loadVFX waits while it is 10 or
+    /// more. No code in this tree raises or lowers it, so it stays 0.
+    /// </summary>
+    public static int g_coroutineCnt = 0;
     public static void StartLoadingCoroutine(IEnumerator routine)
     {
         // Random.Range with int arguments excludes the upper bound, so the index is 0, 1 or 2; the

@@ -5,6 +5,7 @@ using System;
 using System.Threading;
 using System.Collections.Generic;
 using ICSharpCode.SharpZipLib.Zip;
+using SharpCompress.Compressors.LZMA;
 
 /// <summary>
 /// Copies the installed package's resources into writable storage once, with one reader thread and
@@ -154,7 +155,7 @@ class ResourcesTransition
 
 	public void Do()
 	{
-		if (Common.Global.LoadMode == Common.LoadModeType.STREAMINGASSETS_AS_ASSETBUNDLES)
+		if (Common.Global.LoadMode == AresResources.GAMELOADMODE.BUNDLELOAD)
 		{
 			DoFinish();//有些平台及不要转资源
 		}

@@ -31,6 +31,8 @@ public class RippleGen : MonoBehaviour {
     public enum Type
     {
         In,Out,
+        planesIn = In,
+        planesOut = Out,
     }
     public Type m_type = Type.In;
     /// drop in texture scale

@@ -60,7 +60,7 @@ public class RoleAttributePanel : UIScene {
     {
         get {
             uint hp = 0;
-            Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)SparInt.ServerCustomHpUsePccent, ref hp, 60);
+            Singleton<GameSettingData>.Instance.TryGetServerDataFromDict((ushort)GameSettingData.GameSettingType.ClientVar_AutoHeal_HP_PerSystemMsg, ref hp, 60);
             return hp / 100f; }
     }
     /// <summary>

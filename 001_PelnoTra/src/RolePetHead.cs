@@ -247,7 +247,7 @@ public class RolePetHead : UIScene
     private void OnRoleDead(PelnoTra.Character character, PelnoTra.Character.DeadInfo deadMsg)
     {
         Pet pet = character as Pet;
-        if (pet != null && pet.IsLocal() && pet.petType == Pet.Type.Battle)
+        if (pet != null && pet.IsLocal() && pet.petType == Pet.PetType.SystemPet)
         {
             SetHighLighting(false);
         }
@@ -259,7 +259,7 @@ public class RolePetHead : UIScene
 		
 		Pet pet = character as Pet;
 		if (pet != null && pet.IsLocal () && 
-			 pet.petType == Pet.Type.Battle &&
+			 pet.petType == Pet.PetType.SystemPet &&
 			 type == AllBattleProp.Maxhp )
 		{
             // A dead pet keeps the bar at 0 that SetHighLighting(false) left, instead of being
@@ -286,7 +286,7 @@ public class RolePetHead : UIScene
 			Pet pet = character as Pet;
 			if (pet != null && 
 			    pet.IsLocal () && 
-			   pet.petType == Pet.Type.Battle && 
+			   pet.petType == Pet.PetType.SystemPet && 
 			   pet.props != null)
 			{
                 if (pet.IsDead())
@@ -302,7 +302,7 @@ public class RolePetHead : UIScene
 	
     public void OnPetDormancy(Pet pet)
     {
-        if (pet != null && pet.IsLocal() && pet.petType == Pet.Type.Battle)
+        if (pet != null && pet.IsLocal() && pet.petType == Pet.PetType.SystemPet)
         {
             SetHighLighting(false);
 
@@ -314,7 +314,7 @@ public class RolePetHead : UIScene
 	
     public void SyncInfoPetInfo(Pet pet)
 	{
-        if (pet != null && pet.IsLocal() && pet.petType == Pet.Type.Battle && !pet.IsDead())
+        if (pet != null && pet.IsLocal() && pet.petType == Pet.PetType.SystemPet && !pet.IsDead())
         {
             SetHighLighting(true);
             if (pet.props != null)

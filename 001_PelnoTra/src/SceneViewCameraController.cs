@@ -198,7 +198,7 @@ public class SceneViewCameraController : MonoBehaviour
 				iTweenPathEX movePath = null;
 				// Same as InitSceneViewCameraController, but the paths are built through
 				// SceneViewPathInfoReader instead of prefabs.
-				if(Singleton<SceneViewPathInfoReader>.Instance.InitializeiTweenPathEX(movePathNames[i], out movePath))
+				if(Singleton<SceneViewPathInfoReader>.Instance.InitializeiTweenPathEX(movePathNames[i], ref movePath))
 				{
 					if (movePath != null)
 					{
@@ -211,7 +211,7 @@ public class SceneViewCameraController : MonoBehaviour
 						if (i < viewPathNames.Count)
 						{
 							iTweenPathEX viewPath = null;
-							if(Singleton<SceneViewPathInfoReader>.Instance.InitializeiTweenPathEX(viewPathNames[i], out viewPath))
+							if(Singleton<SceneViewPathInfoReader>.Instance.InitializeiTweenPathEX(viewPathNames[i], ref viewPath))
 							{
 								viewPaths.Add(viewPath);
 							}

@@ -5,6 +5,7 @@ using SimpleJSON;
 
 using System.Security;
 using System.Security.Permissions;
+using Mono.Xml;
 using System;
 using System.IO;
 using Common;

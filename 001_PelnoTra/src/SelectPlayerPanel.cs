@@ -408,7 +408,7 @@ class SelectPlayerPanel : UIScene
                 }
                 else
                 {
-                    ULogFile.sharedInstance.LogErrorEx("{0} is not exist in ErrorCode!", SelectPlayerResParameter.m_errorCode);
+                    ULogFile.sharedInstance.LogError("{0} is not exist in ErrorCode!", SelectPlayerResParameter.m_errorCode);
                 }
             }
         }

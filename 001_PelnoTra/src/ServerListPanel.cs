@@ -446,7 +446,7 @@ public class ServerListPanel : UIScene
                 if (stateObj != null)
                 {
                     UISprite compSprite = Common.UnityUtils.RequireComponent<UISprite>(stateObj);
-                    UIResourPath.SetAllSprite(Common.ResourceType.Login, compSprite, state);
+                    UIResourPath.SetAllSprite(ResourceType.Login, compSprite, state);
                 }
             }
         }

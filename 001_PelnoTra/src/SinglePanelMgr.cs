@@ -74,6 +74,22 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         }
     }
 
+    /// <summary>
+    /// Gets the panel and removes the collider on its root, as NewAchievementPanel does, so it does
+    /// not catch clicks meant for what lies under it.
+    /// </summary>
+    T DestoryBoxCollider<T>() where T : UIScene
+    {
+        T panel = Game.GlobalUI.sharedInstance.Get<T>(Game.GlobalUI.GroupId.Default);
+        if (panel != null)
+        {
+            BoxCollider component = panel.GetComponent<BoxCollider>();
+            if (component != null)
+                Object.Destroy(component);
+        }
+        return panel;
+    }
+
     public NewBadgeItemPanel NewBadgeItemPanel
     {
         get

@@ -2212,7 +2212,7 @@ public class SkillPanel : UIScene
             }
             if(isNotEmpty)
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.SkillPanel_Null_SKillSLot), null, null, 0, Common.MsgPriority.Low);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.SkillPanel_Null_SKillSLot), null, null, 0, MsgPriority.Low);
             }
         }
     }

@@ -333,7 +333,7 @@ class SkillPanelLogic
             PelnoTra.LocalPlayer lp = WorldState.activeScene.GetLocalPlayer();
             if (lp != null)
             {
-                string lpId = lp.props.GetBaseProp<ulong>(Game.Role.RolebaseAttribute.RoleID).ToString();
+                string lpId = lp.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID).ToString();
 
                 for (int i = 0; i < m_skillMark.Count; i++)
                 {
@@ -359,8 +359,8 @@ class SkillPanelLogic
     {
         if (localPlayer != null && localPlayer.props != null && skillMark != null)
         {
-            string lpId = localPlayer.props.GetBaseProp<ulong>(Game.Role.RolebaseAttribute.RoleID).ToString();
-            string lpName = localPlayer.props.GetBaseProp<string>(Game.Role.RolebaseAttribute.Name);
+            string lpId = localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID).ToString();
+            string lpName = localPlayer.props.GetBaseProp<string>(RolebaseAttribute.Name);
 
             string str = BuildString(skillMark);
             if (!string.IsNullOrEmpty(str))
@@ -444,8 +444,8 @@ class SkillPanelLogic
                         // and the props exist.
                         m_readSkillMark = true;
 
-                        string lpId = lp.props.GetBaseProp<ulong>(Game.Role.RolebaseAttribute.RoleID).ToString();
-                        string lpName = lp.props.GetBaseProp<string>(Game.Role.RolebaseAttribute.Name);
+                        string lpId = lp.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID).ToString();
+                        string lpName = lp.props.GetBaseProp<string>(RolebaseAttribute.Name);
 
                         for (int i = 0; i < dt.GetArrayCount(); i++)
                         {
@@ -635,12 +635,12 @@ class SkillPanelLogic
     {
         if (character != null && character.IsLocalPlayer())
         {
-            if (type == Game.Role.RolebaseAttribute.Level)
+            if (type == RolebaseAttribute.Level)
             {
                 Dictionary<uint, SkillProtoClient> skillProtos = Singleton<SkillManager>.Instance.skillProtos;
                 if (skillProtos != null)
                 {
-                    int characterCarrer = character.props.GetBaseProp<int>(Game.Role.RolebaseAttribute.Career);
+                    int characterCarrer = character.props.GetBaseProp<int>(RolebaseAttribute.Career);
                     // Career 5 is matched against skill class 16, the same mapping FindJobAndSkill
                     // uses; the two must stay in step.
                     if (characterCarrer == 5)
@@ -762,7 +762,7 @@ class SkillPanelLogic
             if (lp != null)
             {
                 Dictionary<uint, SkillProtoClient> protoList = Singleton<SkillManager>.Instance.skillProtos;
-                int career = lp.props.GetBaseProp<int>(Game.Role.RolebaseAttribute.Career);
+                int career = lp.props.GetBaseProp<int>(RolebaseAttribute.Career);
 
                 // Same career remap as AttributeChange.
                 if (career == 5)
@@ -887,7 +887,7 @@ class SkillPanelLogic
                         PelnoTra.LocalPlayer lp = WorldState.activeScene.GetLocalPlayer();
                         if (lp != null)
                         {
-                            int characterLevel = lp.props.GetBaseProp<int>(Game.Role.RolebaseAttribute.Level);
+                            int characterLevel = lp.props.GetBaseProp<int>(RolebaseAttribute.Level);
 
                             if (lv > 0)
                             {
@@ -1093,13 +1093,13 @@ class SkillPanelLogic
         {
             // Enum.Parse throws on a name that is not a RolebaseAttribute member. It never returns
             // null, so the check below always passes.
-            object temp = Enum.Parse(typeof(Game.Role.RolebaseAttribute), valueList[i]);
+            object temp = Enum.Parse(typeof(RolebaseAttribute), valueList[i]);
             if (temp != null)
             {
                 int characterAttribution = 0;
                 if (character != null)
                 {
-                    characterAttribution = character.props.GetBaseProp<int>((Game.Role.RolebaseAttribute)(int)temp);
+                    characterAttribution = character.props.GetBaseProp<int>((RolebaseAttribute)(int)temp);
                 }
                 stb.Append(string.Format("local {0} = {1}", valueList[i], characterAttribution) + " ");
             }

@@ -252,7 +252,7 @@ public class SpecifyPalyerPanel:UIScene {
             Locale.TextManager.GetText_S(Locale.TextDef.Bussiness_SpecifyComfirm),
             btnInfoL,
             btnInfoR,
-            msgPriority:MsgPriority.Low);
+            setPriority:MsgPriority.Low);
     }
 
     /// <summary>

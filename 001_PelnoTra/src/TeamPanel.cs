@@ -639,7 +639,7 @@ public class TeamPanel : UIScene
                 {
                     m_optEx.Add(Locale.TextManager.GetText_S((Locale.TextDef)466972));
                 }
-                MutualPanelFlag flag = (isFriend ? MutualPanelFlag.kNone : MutualPanelFlag.kAddFriend) | MutualPanelFlag.kInfo | MutualPanelFlag.kTalk | MutualPanelFlag.kSendMail;
+                MutualPanel.TOption flag = (isFriend ? MutualPanel.TOption.None : MutualPanel.TOption.AddFriend) | MutualPanel.TOption.CheckInfo | MutualPanel.TOption.Chat | MutualPanel.TOption.SendMail;
                 
                 MutualPanel panel = MutualPanel.Open(member.m_playerName, id, member.m_code, (UInt32)flag, go, m_optEx);
                 panel.onOption = OnMutualOption;

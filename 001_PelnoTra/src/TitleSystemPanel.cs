@@ -21,6 +21,8 @@ public class TitleSystemPanel : MonoBehaviour
 		Effect, // 效果
 		Limite, // 限时称号
 		End,
+		Text = Word,
+		Graphic = Effect,
 	};
 	public enum TSubType
 	{

@@ -703,7 +703,7 @@ public class TurnBasedMultiplayerController : MonoBehaviour
 
     public MonsterActor CreateMonster(uint monsterId, string name, float x, float z, Transform parent)
     {
-        Monster monsterProto = Monster.Get((int)monsterId);
+        Database.Monster monsterProto = Database.Monster.Get((int)monsterId);
         if (monsterProto == null)
         {
             return null;
@@ -752,7 +752,7 @@ public class TurnBasedMultiplayerController : MonoBehaviour
 
     public PetActor CreatePet(uint petId, string name, float x, float z, Transform parent)
     {
-        Pet petProto = Pet.Get((int)petId);
+        Database.Pet petProto = Database.Pet.Get((int)petId);
         if (petProto == null)
         {
             return null;

@@ -26,7 +26,7 @@ public class UIArrayTexture : UIWidget
         Radial360,
     }
 
-    public enum SpriteSetMethod {Add,Delete}
+    public enum SpriteSetMethod {Add,Delete,SetCurProgresser = Add,SetSpecial = Delete}
 
     //该文字类型的头格式固定，定义字典加习俗力度速度
     private static Dictionary<char, string> charSpellDictionary = new Dictionary<char, string>() { 

@@ -3,6 +3,16 @@ using Goods;
 using Locale;
 using Common;
 
+/// <summary>
+/// Where BackpackInfoManager.GetItemNum counts: type 1 is the wallet (role properties), any other
+/// type the backpack.
+/// </summary>
+public enum StoreType
+{
+    STORE_BACKPACK = 0,
+    STORE_WALLET = 1,
+}
+
 public static class UILabelTool
 {
     /// <summary>

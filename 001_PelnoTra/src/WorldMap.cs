@@ -110,7 +110,7 @@ public partial class WorldMap : UIScene
                 Database.GlobalSetup tmp = Database.GlobalSetup.Get("map_convey");
                 if (tmp != null)
                 {
-                    ms_map_convey = tmp.setpara.Get<float>();
+                    ms_map_convey = tmp.setpara.Get<float>(0);
                 }
             }
             return ms_map_convey.HasValue ? ms_map_convey.Value : 0f;
@@ -969,7 +969,7 @@ public partial class WorldMap : UIScene
                 Database.Object thisCollectionSetting = Database.Object.Get(thisCollection.m_id);
                 if (thisCollectionSetting != null)
                 {
-                    if (NewMission.MissionManager.Instance.IsEpicMissionObject(thisCollectionSetting.id, (int)MissionDataType.Task_MinimapCollectPoint))
+                    if (NewMission.MissionManager.Instance.IsEpicMissionObject(thisCollectionSetting.id, (int)NewMission.EnumOfMissTargetType.Collect))
                     {
                         m_collectionInfoList.Add(CreateModInfo((ulong)thisCollectionSetting.id, thisCollectionSetting.name, thisCollection.m_pos, ms_sceneResName));
                     }
@@ -989,7 +989,7 @@ public partial class WorldMap : UIScene
                 Database.Object thisUseobjSetting = Database.Object.Get(thisUseobj.m_id);
                 if (thisUseobjSetting != null)
                 {
-                    if (NewMission.MissionManager.Instance.IsEpicMissionObject(thisUseobj.m_id, (int)MissionDataType.SM_Position))
+                    if (NewMission.MissionManager.Instance.IsEpicMissionObject(thisUseobj.m_id, (int)NewMission.EnumOfMissTargetType.UseableObj))
                     {
                         m_useObjInfoList.Add(CreateModInfo((ulong)thisUseobjSetting.id, thisUseobjSetting.name, thisUseobj.m_pos, ms_sceneResName));
                     }
@@ -1023,7 +1023,7 @@ public partial class WorldMap : UIScene
 
         Database.Mapsetting thisMapSetting = Database.Mapsetting.Get(m_currentMapID);
         // A missing map setting passes an empty resource name.
-        return MapElement.MapInfoData.LoadSceneMsg_ForWorldMap(msr_mapInfoPath, thisMapSetting == null ? string.Empty : thisMapSetting.res2);
+        return MapElement.MapInfoData.LoadSceneMsg_ForWorldMap(msr_mapInfoPath, thisMapSetting == null ? string.Empty : thisMapSetting.res2, string.Empty);
     }
 
     /// <summary>
@@ -1886,7 +1886,7 @@ public partial class WorldMap : UIScene
                         PlayerController mainC = me.actionCmdController as PlayerController;
                         if (mainC != null)
                         {
-                            PlayerBT.Blackboard thisBlackboard = mainC.blackboard;
+                            PelnoTra.PlayerBT.Blackboard thisBlackboard = mainC.blackboard;
                             if (thisBlackboard != null)
                             {
                                 // The blackboard is erased before writing the move target, so any
@@ -2171,6 +2171,34 @@ public partial class WorldMap : UIScene
         }
 
         return string.Empty;
+    }
+
+    /// <summary>
+    /// Reads a map's entry of the map info file (WorldMapInfoReader): its scene size and camera
+    /// centre; the world map picture size and scale come from the world map's own entry, which
+    /// keeps its camera at 0 and carries the scale. Without that entry they stay 1024 by 1024 at
+    /// scale 1. False when the map has no entry.
+    /// </summary>
+    public static bool GetConfigMapSize(string mapResName, out float sizeX, out float sizeZ, out Vector3 center,
+        out int worldMapSizeX, out int worldMapSizeY, out float worldMapScale)
+    {
+        WorldMapInfoReader reader = WorldMapInfoReader.Instance;
+
+        worldMapSizeX = 1024;
+        worldMapSizeY = 1024;
+        worldMapScale = 1f;
+        if (reader.ReadMapData(msr_worldMapName, WorldMapInfoReader.MapCategory.WorldMap))
+        {
+            worldMapSizeX = (int)reader.size_x;
+            worldMapSizeY = (int)reader.size_z;
+            worldMapScale = reader.worldMap_scale;
+        }
+
+        bool found = reader.ReadMapData(mapResName, WorldMapInfoReader.MapCategory.MiniMap);
+        sizeX = found ? reader.size_x : 0f;
+        sizeZ = found ? reader.size_z : 0f;
+        center = found ? new Vector3(reader.camera_position_x, 0f, reader.camera_position_z) : Vector3.zero;
+        return found;
     }
 
     #endregion
@@ -3278,10 +3306,10 @@ public partial class WorldMap : UIScene
 
             if (scene != null)
             {
-                PlayerBT.Blackboard bb = (scene.GetLocalPlayerController() as PlayerController).blackboard;
+                PelnoTra.PlayerBT.Blackboard bb = (scene.GetLocalPlayerController() as PlayerController).blackboard;
 
                 bb.Clean_AllAutoMissFlag();
-                (bb as PlayerBT.Blackboard).IsAutoMiss = false;
+                (bb as PelnoTra.PlayerBT.Blackboard).IsAutoMiss = false;
             }
         }
     }

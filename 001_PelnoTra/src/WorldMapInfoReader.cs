@@ -6,6 +6,7 @@ using System.IO;
 using System.Security;
 using System.Collections.Generic;
 using SimpleJSON;
+using Mono.Xml;
 
 /// <summary>
 /// Holds each map's sizes and camera position read from the XML settings file, keyed by the node's

@@ -317,7 +317,7 @@ public class WriteMailComponent : MonoBehaviour
                 ButtonInformation _info = new ButtonInformation();
                 _info.buttonName = TextManager.Instance.GetTextConfirm();
                 _info.buttonFunc = null;
-                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(PromptString.Id.CANNOT_SEND_MAIL_FOR_BLOCK), _info);
+                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.CANNOT_SEND_MAIL_FOR_BLOCK), _info);
             }
         }
        
@@ -325,7 +325,7 @@ public class WriteMailComponent : MonoBehaviour
 
     private bool IsBlockFriend(string name)
     {
-        BlackList friend = FriendsManager.Instance.GetBlackInfo(name);
+        BlackOrNearbyinfo friend = FriendsManager.Instance.GetBlackInfo(name);
         return friend != null ? true : false;
     }
 

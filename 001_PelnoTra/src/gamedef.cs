@@ -15,7 +15,8 @@ public enum TBoldFontType
     /// <summary>
     /// Count is 6, the number of real font types.
     /// </summary>
-    Count
+    Count,
+    End = Count,
 }
 
 
@@ -48,6 +49,7 @@ public enum TargetSearchType
 	EnemyLineRectangleAOE = 10,
 	EnemyPosCircleAOE = 11,
 	EnemyPosLineSectorAOE = 12,
+	None = -1,
 }
 
 public enum TragetDefine
@@ -100,6 +102,7 @@ public enum ResExchangeType
 	Undefine = 0,
 	Normal,					// 普通类型请求
 	MagicCrystal,			// 魔晶石兑换 
+	None = Undefine,
 }
 
 /// <summary>
@@ -203,6 +206,8 @@ public enum ResourceType
 	MainMenu	= 6,
 	Tittle		= 7,
 	Count		= 8,
+	Pic = Item,
+	Icon = Equip,
 }
 
 public enum UObjectHandleState

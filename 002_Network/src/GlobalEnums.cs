@@ -72,4 +72,9 @@ public enum TFilterType
 {
 	GameString = 0,
 	RoleName = 1,
+	Normal = 2,
+	Chat = 3,
+	CHATMAIL = 4,
+	TFT_SHOW = 5,
+	WORD_TYPE_PERSONALTYPE = 6,
 }

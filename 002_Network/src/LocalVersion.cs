@@ -1,5 +1,6 @@
 using System;
 using Common;
+using Mono.Xml;
 using System.Xml;
 using System.Security;
 using UnityEngine;

@@ -358,6 +358,18 @@ namespace GameServerStandIn
                         map.m_mapId = p.m_mapID;
                         map.m_x = firstX;
                         map.m_y = firstY;
+                        log(string.Format("game: role {0} \"{1}\" enters map {2} at ({3}, {4})", p.m_roleID, p.m_name, p.m_mapID, firstX, firstY));
+                        c.Send(map);
+                        return;
+                    }
+                case U2GS_LoadedMap _:
+                    {
+                        // The client has loaded the map: now the player itself, then the end of its data.
+                        UserPlayerData p = c.player;
+                        if (p == null)
+                        {
+                            return;
+                        }
                         GS2U_PlayerBaseInfo info = new GS2U_PlayerBaseInfo();
                         info.m_baseInfo = new RoleBaseInfo();
                         info.m_baseInfo.m_code = p.m_roleID;
@@ -374,8 +386,7 @@ namespace GameServerStandIn
                         info.m_baseInfo.m_moneys = new List<MoneyInit>();
                         info.m_baseInfo.m_visible_equips = p.m_visible_equips;
                         info.m_baseInfo.m_refine_levels = p.m_refine_levels;
-                        log(string.Format("game: role {0} \"{1}\" enters map {2} at ({3}, {4})", p.m_roleID, p.m_name, p.m_mapID, firstX, firstY));
-                        c.Send(map);
+                        log(string.Format("game: role {0} loaded map {1}, in the world", p.m_roleID, p.m_mapID));
                         c.Send(info);
                         c.Send(new GS2U_PlayerInitEnd());
                         lock (m_lock)

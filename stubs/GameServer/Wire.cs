@@ -58,6 +58,8 @@ namespace GameServerStandIn
                         m.m_roleID = MessageSerializer.Read_UInt64(r);
                         return m;
                     }
+                case MessageType.MSG_U2GS_LoadedMap:
+                    return new U2GS_LoadedMap();
                 case MessageType.MSG_U2GS_ChatInfo:
                     {
                         U2GS_ChatInfo m = new U2GS_ChatInfo();

@@ -345,11 +345,11 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string m_Name;
+        internal int m_NameHash;
         internal float m_Length;
         internal float m_NormalizedTime;
 
-        public int nameHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
+        public int nameHash => m_NameHash;
         public float normalizedTime => m_NormalizedTime;
         public float length => m_Length;
         public bool loop => false;
@@ -358,7 +358,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
-        string m_State;
+        int m_StateHash;
         float m_StateStart;
 
         public float speed { get; set; } = 1f;
@@ -376,21 +376,24 @@ namespace UnityEngine
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime)
+        public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
+        public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
+        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
+        /// <summary>Enters the state with that name hash again from normalizedTime (the state's length is taken as 1 second).</summary>
+        public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            m_State = stateName;
-            m_StateStart = Time.time;
+            m_StateHash = stateNameHash;
+            m_StateStart = Time.time - normalizedTime / Math.Max(0.0001f, speed);
         }
         public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
         public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
         public void StopPlayback() { }
-        public void Rebind() { m_State = null; }
-        public void Update(float deltaTime) { }
+        public void Rebind() { m_StateHash = 0; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             float elapsed = (Time.time - m_StateStart) * speed;
-            return new AnimatorStateInfo { m_Name = m_State, m_Length = 1f, m_NormalizedTime = elapsed };
+            return new AnimatorStateInfo { m_NameHash = m_StateHash, m_Length = 1f, m_NormalizedTime = elapsed };
         }
 
         public bool GetBool(string name) => m_Params.TryGetValue(name, out object v) && v is bool b && b;

@@ -3,10 +3,43 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
+        float[] m_Data = new float[0];
+
         public float length { get; internal set; }
         public int samples { get; internal set; }
         public int channels { get; internal set; } = 1;
         public int frequency { get; internal set; } = 44100;
+
+        /// <summary>A clip of lengthSamples samples a channel, interleaved, all silent until SetData.</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
+        {
+            var clip = new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            clip.length = frequency > 0 ? lengthSamples / (float)frequency : 0f;
+            clip.m_Data = new float[System.Math.Max(0, lengthSamples * channels)];
+            return clip;
+        }
+
+        /// <summary>Copies interleaved samples from offsetSamples (a sample frame index) into data.</summary>
+        public bool GetData(float[] data, int offsetSamples)
+        {
+            if (data == null || offsetSamples < 0) return false;
+            int start = offsetSamples * channels;
+            int n = System.Math.Min(data.Length, m_Data.Length - start);
+            if (n <= 0) return false;
+            System.Array.Copy(m_Data, start, data, 0, n);
+            return true;
+        }
+
+        /// <summary>Writes interleaved samples from offsetSamples (a sample frame index) on.</summary>
+        public bool SetData(float[] data, int offsetSamples)
+        {
+            if (data == null || offsetSamples < 0) return false;
+            int start = offsetSamples * channels;
+            int n = System.Math.Min(data.Length, m_Data.Length - start);
+            if (n <= 0) return false;
+            System.Array.Copy(data, 0, m_Data, start, n);
+            return true;
+        }
     }
 }
 

@@ -127,7 +127,15 @@ namespace UnityEngine
             var list = new List<Component>();
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
+            return TypedComponents(list, type);
+        }
+
+        /// <summary>An array whose element type is the asked type, as in the engine (callers may cast it).</summary>
+        static Component[] TypedComponents(List<Component> list, Type type)
+        {
+            Array a = Array.CreateInstance(typeof(Component).IsAssignableFrom(type) ? type : typeof(Component), list.Count);
+            for (int i = 0; i < list.Count; i++) a.SetValue(list[i], i);
+            return (Component[])a;
         }
         public T[] GetComponents<T>()
         {
@@ -172,7 +180,7 @@ namespace UnityEngine
         {
             var list = new List<Component>();
             CollectInChildren(list, includeInactive, type);
-            return list.ToArray();
+            return TypedComponents(list, type);
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -227,7 +235,7 @@ namespace UnityEngine
                 if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
                 list.AddRange(t.gameObject.GetComponents(type));
             }
-            return list.ToArray();
+            return TypedComponents(list, type);
         }
 
         // ---- messages ----

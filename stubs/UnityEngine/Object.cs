@@ -106,8 +106,14 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => EngineLoop.LiveObjectsOfType(type, false).ToArray();
+        /// <summary>The live objects of that type, in an array whose element type is that type (as in the engine).</summary>
+        public static Object[] FindObjectsOfType(Type type) => TypedArray(EngineLoop.LiveObjectsOfType(type, false), type);
+        internal static Object[] TypedArray(List<Object> list, Type type)
+        {
+            Array a = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), list.Count);
+            for (int i = 0; i < list.Count; i++) a.SetValue(list[i], i);
+            return (Object[])a;
+        }
         public static T[] FindObjectsOfType<T>() where T : Object => EngineLoop.LiveObjectsOfType(typeof(T), false).ConvertAll(o => (T)o).ToArray();
-        public static Object[] FindObjectsOfTypeAll(Type type) => EngineLoop.LiveObjectsOfType(type, true).ToArray();
     }
 }

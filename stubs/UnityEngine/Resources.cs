@@ -30,12 +30,6 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public sealed class ResourceRequest : AsyncOperation
-    {
-        internal ResourceRequest(Object asset) : base(true) { this.asset = asset; }
-        public Object asset { get; }
-    }
-
     public sealed class Resources
     {
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
@@ -75,25 +69,6 @@ namespace UnityEngine
             if ((object)asset != null) s_Cache[key] = asset;
             return asset;
         }
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(Load(path));
-        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest(Load(path, type));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest(Load(path, typeof(T)));
-
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type type)
-        {
-            var list = new List<Object>();
-            string dir = Path.Combine(folder, path ?? string.Empty);
-            if (!Directory.Exists(dir)) return list.ToArray();
-            foreach (string file in Directory.GetFiles(dir))
-            {
-                string rel = Path.Combine(path ?? string.Empty, Path.GetFileNameWithoutExtension(file)).Replace('\\', '/');
-                Object o = Load(rel, type);
-                if ((object)o != null && type.IsInstanceOfType(o)) list.Add(o);
-            }
-            return list.ToArray();
-        }
-        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
 
         public static void UnloadAsset(Object assetToUnload)
         {
@@ -108,7 +83,7 @@ namespace UnityEngine
             var list = EngineLoop.LiveObjectsOfType(type, true);
             foreach (Object o in s_Cache.Values)
                 if (o && type.IsInstanceOfType(o) && !list.Contains(o)) list.Add(o);
-            return list.ToArray();
+            return Object.TypedArray(list, type);
         }
 
         internal static void Clear()

@@ -41,7 +41,7 @@ namespace Game.Tests
             {
                 dict.Add(i, i * 10);
             }
-            Assert.Equal(2, dict.Remove((k, v) => v >= 30));
+            Assert.True(dict.Remove((k, v) => v >= 30));
             Assert.Equal(3, dict.Count);
 
             int visited = 0;

@@ -71,6 +71,10 @@ namespace Game.Tests
             List<Mapsetting> planes = village.GetBitPlanes();
             Assert.Single(planes);
             Assert.Equal(1003, planes[0].id);
+
+            Assert.Equal(1001, Mapsetting.Get("map_village").id);
+            Assert.Equal(1003, Mapsetting.Get("map_village", TMapType.Planes).id);
+            Assert.Null(Mapsetting.Get("map_mine", TMapType.Map));
         }
 
         [Fact]
@@ -123,6 +127,10 @@ namespace Game.Tests
             Assert.Null(TaskNew.GetOrderedNewTaskByGroupId(99));
             Assert.Equal(4, TaskNew.GetTasksByMapId(1001).Count);
             Assert.Null(TaskNew.GetTasksByMapId(1002));
+
+            List<TaskGroup> groups = TaskGroup.GetOrderedTaskGroupById();
+            Assert.Equal(new List<int> { 1, 2, 7 }, groups.ConvertAll(g => g.id));
+            Assert.Equal(30005, TaskGroup.Get(first.groupid).LstRewardEquip[0].m_index);
         }
 
         [Fact]

@@ -48,18 +48,65 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void GridPlanGoesThroughTheGapAndListsGoalFirst()
+        /// <summary>
+        /// A path grid file as the map tools write it: header, then one byte per cell (1 =
+        /// walkable) for the merged and baked sections, a float height and a weight byte (all 0)
+        /// per cell; no user section. Row 0 is the first string; '#' is blocked.
+        /// </summary>
+        static byte[] PathGridFile(params string[] rows)
         {
-            var grid = new TextGrid(
+            int numRows = rows.Length, numCols = rows[0].Length, cells = numRows * numCols;
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            w.Write(PathGridData.TAG);
+            w.Write(PathGridData.Version);
+            w.Write(0);                     // header size
+            w.Write(0);                     // file size
+            w.Write(new byte[60]);          // level name
+            w.Write(0);                     // weight radius
+            w.Write(numCols);
+            w.Write(numRows);
+            w.Write(1f);                    // cell size
+            w.Write(0f); w.Write(0f); w.Write(0f);          // position
+            w.Write(-100f); w.Write(100f);  // height range
+            int header = (int)ms.Position + 40;
+            int[] offsets = { header, header + cells, header + cells * 5, -1, header + cells * 6 };
+            int[] lengths = { cells, cells * 4, cells, 0, cells };
+            foreach (int o in offsets) w.Write(o);
+            foreach (int l in lengths) w.Write(l);
+            for (int pass = 0; pass < 4; pass++)
+            {
+                foreach (string row in rows)
+                {
+                    foreach (char c in row)
+                    {
+                        if (pass == 1) w.Write(0f);
+                        else if (pass == 3) w.Write((byte)0);
+                        else w.Write((byte)(c == '#' ? 0 : 1));
+                    }
+                }
+            }
+            w.Flush();
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void PathOnALoadedMapGridGoesThroughTheGapAndListsGoalFirst()
+        {
+            var data = new PathGridData();
+            Assert.True(data.Load(new BinaryReader(new MemoryStream(PathGridFile(
                 ".....",
                 "####.",
-                ".....");
-            var planner = new PathPlanner();
-            planner.Awake(grid.GetNumNodes(), 400);
-            planner.Start(grid);
+                ".....")))));
+            var world = new PathWorld(data);
+            world.Awake();
 
-            int start = grid.Index(0, 0), goal = grid.Index(0, 2);
+            var planner = new PathPlanner();
+            planner.Awake(world.GetNumNodes(), 400);
+            planner.Start(world);
+            int start = world.GetPathNodeIndex(new Vector3(0.5f, 0f, 0.5f));
+            int goal = world.GetPathNodeIndex(new Vector3(0.5f, 0f, 2.5f));
+            Assert.True(world.IsNodeBlocked(world.GetPathNodeIndex(new Vector3(1.5f, 0f, 1.5f))));
             planner.StartANewPlan(start, goal, false);
             Run(planner);
 
@@ -68,12 +115,11 @@ namespace Game.Tests
             Assert.Equal(goal, route[0].Index);
             Assert.Equal(start, route[route.Count - 1].Index);
             Assert.Equal(11, route.Count);
-            Assert.Contains(route, n => n.Index == grid.Index(4, 1));
+            Assert.Contains(route, n => n.Index == world.GetPathNodeIndex(new Vector3(4.5f, 0f, 1.5f)));
             for (int i = 1; i < route.Count; i++)
             {
-                int a = route[i - 1].Index, b = route[i].Index;
-                Assert.Equal(1f, grid.GetHCost(a, b));
-                Assert.False(grid.IsNodeBlocked(b));
+                Assert.NotEqual(PathWorld.eNeighborDirection.kNoNeighbor, world.GetNeighborDirection(route[i - 1].Index, route[i].Index));
+                Assert.False(world.IsNodeBlocked(route[i].Index));
             }
         }
 

@@ -16,19 +16,19 @@ namespace Game.Tests
     {
         private Servers m_servers = new Servers();
         private List<string> m_serverLog = new List<string>();
+        private string m_root = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
 
         public StartTests()
         {
             EngineLoop.Reset();
-            string root = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
-            Copy(FindDataRoot(), root);
-            Application.rootPath = root;
+            Copy(FindDataRoot(), m_root);
+            Application.rootPath = m_root;
 
             m_servers.log = line => { lock (m_serverLog) m_serverLog.Add(line); };
             m_servers.Start(0, 0, 0);
 
             // The shipped setting with the stand-in's port: what LocalVersion reads the server list address from.
-            string setting = Path.Combine(root, "Persistent", "Assets", "LocalVersion.xml");
+            string setting = Path.Combine(m_root, "Persistent", "Assets", "LocalVersion.xml");
             File.WriteAllText(setting, File.ReadAllText(setting).Replace("http://127.0.0.1:18080", "http://127.0.0.1:" + m_servers.httpPort));
             Singleton<LocalVersion>.Instance.LoadFile(string.Empty);
         }
@@ -37,6 +37,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             m_servers.Dispose();
+            Directory.Delete(m_root, true);
         }
 
         private static string FindDataRoot()
@@ -86,7 +87,10 @@ namespace Game.Tests
 
             // The player: taps the start screen, signs in as "hero", and played on server 1 last time.
             GameLoginModule.DoPlatFormLogin();
-            EngineLoop.Step(0.05f);
+            for (int i = 0; i < 10; i++)
+            {
+                EngineLoop.Step(0.05f);
+            }
             LoginInfo info = Singleton<LoginLogic>.Instance.loginInfo;
             info.useDefaultServer = true;
             PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSID, "1");

@@ -36,8 +36,11 @@ namespace Game.Tests
             root.transform.Find("Canvas").gameObject.AddComponent<UICanvas>();
             Resources.Register("Default/UI/UIRoot", root);
 
+            // Initialize runs on every call: each test's engine world is new (EngineLoop.Reset), while
+            // the singleton lives on, so it must take up the new root.
             Type manager = typeof(UIScene).Assembly.GetType("Common.UIManager");
-            typeof(Singleton<>).MakeGenericType(manager).GetMethod("Create").Invoke(null, null);
+            object instance = typeof(Singleton<>).MakeGenericType(manager).GetProperty("Instance").GetValue(null);
+            manager.GetMethod("Initialize").Invoke(instance, null);
         }
 
         [Fact]
@@ -70,6 +73,49 @@ namespace Game.Tests
             Assert.True(bussy == null);
             EngineLoop.Step(0.02f);
             Assert.True(input == null);
+        }
+            [Fact]
+        public void MainMenuOpensResourceMakePanelWhoseTabsSwitchItsTwoCraftingPages()
+        {
+            EngineLoop.Reset();
+            var paths = new System.Collections.Generic.List<string> { "Anchor/Offset/ButtonItems", "Anchor/Offset/ButtonEquips", "Anchor/Offset/ButtonClose" };
+            foreach (var page in new[] { "Anchor/Offset/MakeItems/", "Anchor/Offset/MakeEquips/" })
+            {
+                foreach (var child in new[] { "Detail/TargetItem", "Detail/MakeButton", "Detail/BgTexture", "ItemList/Panel/List/Item/Name", "ItemList/Panel/List/Item/CanMake" })
+                    paths.Add(page + child);
+                for (int i = 0; i < 6; i++)
+                    paths.Add(page + "Detail/NeedMaterial/" + i + "/GetBtn/Name");
+                for (int i = 0; i < 2; i++)
+                {
+                    paths.Add(page + "Detail/NeedMoney/" + i + "/Num");
+                    paths.Add(page + "Detail/NeedMoney/" + i + "/Icon");
+                }
+            }
+            var tree = Tree("ResourceMakePanel", paths.ToArray());
+            Resources.Register("UI/Panel/ResourceMake/ResourceMakePanel", tree);
+            StartUIManager();
+
+            MainMenuPanel.MainMenuFunc(TMenuType.ResourceMake);
+            var panel = UnityEngine.Object.FindObjectOfType<ResourceMakePanel>();
+            Assert.True(panel != null);
+            Assert.Same(panel, ResourceMakePanel.Open());
+            Transform offset = panel.transform.Find("Anchor/Offset");
+            GameObject items = offset.Find("MakeItems").gameObject;
+            GameObject equips = offset.Find("MakeEquips").gameObject;
+            Assert.NotNull(items.GetComponent<MakeItemsPanel>());
+            Assert.NotNull(equips.GetComponent<MakeEquipsPanel>());
+            Assert.True(items.activeSelf);
+            Assert.False(equips.activeSelf);
+
+            GameObject equipsTab = offset.Find("ButtonEquips").gameObject;
+            UIEventListener.Get(equipsTab).onClick(equipsTab);
+            Assert.False(items.activeSelf);
+            Assert.True(equips.activeSelf);
+
+            GameObject close = offset.Find("ButtonClose").gameObject;
+            UIEventListener.Get(close).onClick(close);
+            EngineLoop.Step(0.02f);
+            Assert.True(panel == null);
         }
     }
 }

@@ -37,5 +37,7 @@ namespace Bussiness
         TradeTypeGold = 1,
         TradeTypeDiamond = 2,
         TradeTypeSpecify = 3,
+        TradeType_Gold = TradeTypeGold,
+        TradeType_Diam = TradeTypeDiamond,
     }
 }

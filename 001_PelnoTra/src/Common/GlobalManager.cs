@@ -72,7 +72,7 @@ namespace Common
         ImproveForcePanel = 49,
         VipPanel = 50,
         FixedEquipExchangePanel = 51,
-        MAndPPVEPanel = 52,
+        PetActivityPanel = 52,
         ItemShowPanel = 53,
         ItemJumpPanel = 54,
         WeaponUpPanel = 55,

@@ -1550,7 +1550,7 @@ namespace Daily
                         {
                             U2GS_RequestInActivity msg = new U2GS_RequestInActivity();
                             msg.m_mapID = (uint)mapId;
-                            msg.m_activityID = (Byte)Network.Messages.ActivityType.WorldWar;
+                            msg.m_activityID = (Byte)ActivityType.WorldWar;
                             Network.Networker.Instance.SendMessage(msg);
                         }
                         else if(Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(1673611))

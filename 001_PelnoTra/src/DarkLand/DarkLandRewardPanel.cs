@@ -62,7 +62,7 @@ namespace DarkLand
                 {
                     // Group entries are skipped and do not count as a match, so a run made only of
                     // group entries never triggers the early stop.
-                    if (currentDrop.dropType == (int)DropType.Group)
+                    if (currentDrop.dropType == (int)Database.TDropType.DropPackage)
                     {
                         continue;
                     }

@@ -294,7 +294,7 @@ namespace Diamond
 		/// Applies one socket level's bonuses with isAdd deciding add or subtract. A null props
 		/// gets a local list the caller never sees.
 		/// </summary>
-		public static void SetDiamondProperty(List<GemProperty> props, int slot, int level, int career,bool isAdd)
+		public static void SetDiamondProperty(List<GemProperty> props, int slot, int level, int career,bool isAdd = true)
 		{
             if (props == null)
             {

@@ -8,6 +8,7 @@ namespace Fashion
     {
         WeaponType = 6,
         OffhandType,
-        ClothesType
+        ClothesType,
+        OffHandType = OffhandType,
     }
 }

@@ -361,7 +361,7 @@ namespace Game
 
         private static void GetWeaponProps(Goods.EquipInfo replaceEquip, out double attackMs, out Dictionary<int, double> weaponProps)
         {
-            Goods.GoodsInfoBase weaponInfo = Singleton<Goods.BackpackInfoManager>.Instance.GetGoodsByIndex(Goods.ContainerType.Item_Location_Dress, (int)EquipType.WEAPON);
+            Goods.GoodsInfoBase weaponInfo = Singleton<Goods.BackpackInfoManager>.Instance.GetGoodsByIndex(Goods.ContainerType.Item_Location_Dress, (int)EquipmentDefine.EquipmentType.Weapon);
 
             if (replaceEquip != null)
             {
@@ -405,7 +405,7 @@ namespace Game
                 {
                     for (int i = 0; i < infos.Count; i++)
                     {
-                        if (infos[i].m_propType == (int)PropsDefine.CalcBasePropType.StaticData
+                        if (infos[i].m_propType == (int)Goods.GoodsValue.AttributeKind.Basic
                             && props.ContainsKey(infos[i].m_propKey))
                         {
                             props[infos[i].m_propKey] = infos[i].m_propValue;

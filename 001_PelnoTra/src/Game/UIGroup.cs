@@ -117,7 +117,7 @@ namespace Game
         public UIScene Get(string fullTypeName, int index = 0)
         {
             Type type = null;
-            Common.TypeHelper.TryFindType(fullTypeName, ref type);
+            Common.TypeHelper.TryFindType(fullTypeName, out type);
             if(type != null)
             {
                 List<UIScene> list = null;

@@ -20,6 +20,15 @@ namespace Goods
         Item_Location_Gem_Bag			= 7,  // 宝石
         Item_Location_Gem_Storage		= 8,  // 背包
 		Item_Location_Gem_Dress			= 9,  // 镶嵌
+		/// <summary>
+		/// Other names the panels use for the locations above; none adds a location.
+		/// </summary>
+		Item_Location_Backpack = Item_Location_Bag,
+		Item_Location_Equip_Backpack = Item_Location_Equip_Bag,
+		Item_Location_Gem_Backpack = Item_Location_Gem_Bag,
+		kBackpack = Item_Location_Bag,
+		kReChargeBackpack = Item_Location_Equip_Bag,
+		BAG_EQUIPMENT = Item_Location_Dress,
 		Item_Location_Count				= 10,
     }
 

@@ -5,6 +5,17 @@ namespace Goods
 {
     public class GoodsValue
     {
+        /// <summary>
+        /// Kinds of an item attribute (m_propType): the basic value from the item table, a special
+        /// (affix) value, or a skill.
+        /// </summary>
+        public enum AttributeKind
+        {
+            Basic = 1,
+            Special = 2,
+            Skill = 4,
+        }
+
         public const int purpleQuality = 3;         //紫装品质（打开装备界面）
         public const int orangeQuality = 4; //橙装品质（世界变量播放音效）
         public const int redQuality = 5;    //红装品质（弹出提示和播特效）

@@ -162,8 +162,8 @@ namespace Guide
                     {
                         Network.Messages.MoveGoods mg = new Network.Messages.MoveGoods();
                         mg.m_itemUID = curEquipInfo.m_uid;
-                        mg.m_source = (int)ItemSet.ItemIndex.TaskBag;
-                        mg.m_target = (int)ItemSet.ItemIndex.Equip;
+                        mg.m_source = (int)Goods.ContainerType.Item_Location_Equip_Bag;
+                        mg.m_target = (int)Goods.ContainerType.Item_Location_Dress;
                         Network.Networker.Instance.SendMessage(mg);
                     }
                     lastDressTime = Time.time + 0.5f;

@@ -196,7 +196,7 @@ namespace Guide
 
                     // For click-to-finish steps the click hook, not a timer, advances the chain; a
                     // BoxCollider without a listener gets one added.
-                    if (info.m_finishType == (int)eGuideFinishType.ClickBtn)
+                    if (info.m_finishType == (int)GuideUtils.GuideFinishType.ClickBtn)
                     {
                         UIEventListener touchListener = btn.GetComponentInChildren<UIEventListener>();
                         if (touchListener != null)
@@ -214,7 +214,7 @@ namespace Guide
                         }
                         arrow = GuideUtils.AddArrow(btn, info);
                     }
-                    else if (info.m_finishType == (int)eGuideFinishType.OverTime)
+                    else if (info.m_finishType == (int)GuideUtils.GuideFinishType.OverTime)
                     {
                         // Over-time steps pass finish_parameter as the arrow lifetime instead of
                         // the default 5.
@@ -392,18 +392,18 @@ namespace Guide
                 uint ifChecked = 0;
                 if (guideData.parameter_1 == Instance114)
                 {
-                    GameSettingData.Instance.TryGetServerDataFromDict((UInt16)eServerSettingType.Instance114, out ifChecked);
+                    GameSettingData.Instance.TryGetServerDataFromDict((UInt16)GameSettingData.GameSettingType.ClientVar_FirestEnterInstance114, out ifChecked);
                     if (ifChecked == 0)
                     {
-                        GameSettingData.Instance.SwitchServerData((UInt16)eServerSettingType.Instance114, 1, true); 
+                        GameSettingData.Instance.SwitchServerData((UInt16)GameSettingData.GameSettingType.ClientVar_FirestEnterInstance114, 1, true); 
                     }
                 }
                 else if (guideData.parameter_1 == Instance101)
                 {
-                    GameSettingData.Instance.TryGetServerDataFromDict((UInt16)eServerSettingType.Instance101, out ifChecked);
+                    GameSettingData.Instance.TryGetServerDataFromDict((UInt16)GameSettingData.GameSettingType.ClientVar_FirestEnterInstance101, out ifChecked);
                     if (ifChecked == 0)
                     {
-                        GameSettingData.Instance.SwitchServerData((UInt16)eServerSettingType.Instance101, 1, true);
+                        GameSettingData.Instance.SwitchServerData((UInt16)GameSettingData.GameSettingType.ClientVar_FirestEnterInstance101, 1, true);
                     }
                 }
 

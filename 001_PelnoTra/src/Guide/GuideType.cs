@@ -12,5 +12,13 @@ namespace Guide
         ConerMark = 3, //（固定死尺寸的）边角tips
         NewSystem = 4, //9宫格新功能开启
         MessageBox = 5,//弹窗
+        /// <summary>
+        /// The names GuideManager switches on for the kinds above.
+        /// </summary>
+        BlockedGuide = IsBlock,
+        Arrow = NotBlock,
+        TabEffect = ConerMark,
+        UnlockSystemMsg = NewSystem,
+        ExplainMsg = MessageBox,
     }
 }

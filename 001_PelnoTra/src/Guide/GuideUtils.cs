@@ -7,6 +7,15 @@ namespace Guide
 {
     public class GuideUtils
     {
+        // How a guide step ends (guide table finish type): a click on the button, a timeout or a
+        // flick on the skill button.
+        public enum GuideFinishType
+        {
+            ClickBtn = 1,
+            OverTime = 2,
+            SkillButtonFlick = 3,
+        }
+
         public interface IFindItem
         {
             GameObject FindItem(int id, params string[] paras);

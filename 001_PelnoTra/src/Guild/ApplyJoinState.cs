@@ -14,6 +14,7 @@ namespace Guild
 		JobTypeSubcaptain = 3,
 		JobTypeCaptain = 9,
 		JobTypeCount = 10,
+		JobLeader = JobTypeCaptain,
 	}
 
 	/// <summary>

@@ -276,7 +276,7 @@ namespace Guild
             uint page = m_guildList.m_nowPage - 1;
             // The shared cooldown check runs only after the range check, so clicks past either end
             // are ignored without using the cooldown.
-            if (page > 0 && OperateCD.OpCdHandle((byte)OpType.CYCLE_GUILD, true))
+            if (page > 0 && OperateCD.OpCdHandle((byte)OperateCD.OperateCode.OpGuildPage, true))
                 RequestGuildList(page);                           
         }
 
@@ -286,7 +286,7 @@ namespace Guild
                 return;
             
             uint page = m_guildList.m_nowPage + 1;
-            if (page <= m_guildList.m_maxPage && OperateCD.OpCdHandle((byte)OpType.CYCLE_GUILD, true))
+            if (page <= m_guildList.m_maxPage && OperateCD.OpCdHandle((byte)OperateCD.OperateCode.OpGuildPage, true))
                 RequestGuildList(page);        
         }
 

@@ -1126,7 +1126,7 @@ namespace HUD
 			if (_uiChanged && m_uiWidgetHierarchyDict != null)
 			{
 				_uiChanged = false;
-                m_uiWidgetHierarchyDict.ForEach_NewType(action_AutoSetUIHierarchy);
+                m_uiWidgetHierarchyDict.ForEach(action_AutoSetUIHierarchy);
 			}
 
             return changedDepth;

@@ -41,7 +41,8 @@ namespace HUD {
 			COLOR_RED,
 			COLOR_YELLOW,
 			COLOR_GREEN,
-			COLOR_ORANGE
+			COLOR_ORANGE,
+			COLOR_HELPSAY,
 		}
 
 		public static Color HUD_Color_Green = new Color((64f / 0xff), (240f / 0xff), (32f / 0xff), 1);
@@ -245,6 +246,8 @@ namespace HUD {
 			Resuscitate = 0x80,     // 复活
 		}
 
+		// An attack result with no flag set.
+		public const uint c_attackedResultDefault = (uint)CombatMsgType.Default;
 		private static BetterList<CombatMsgType> retTypes = new BetterList<CombatMsgType>();
 		private static readonly CombatMsgType[] ms_combatMsgType = { 
 			CombatMsgType.Invincible, 
@@ -360,7 +363,7 @@ namespace HUD {
 			if(null != scene) {
 				PlayerController controller = scene.GetLocalPlayerController() as PlayerController;
 				if(null != controller) {
-					PlayerBT.Blackboard bb = controller.blackboard;
+					PelnoTra.PlayerBT.Blackboard bb = controller.blackboard;
 					if(null != bb) {
 						return (uint)bb.displaySelectCode;
 					}
@@ -432,7 +435,7 @@ namespace HUD {
 			if(null != tagEntity) {
 				// Only pets and players are checked against the local player; every other
 				// character always gets false, and so gets white from CombatCanAttackColor.
-				if((tagEntity is Pet) || (tagEntity is Player)) {
+				if((tagEntity is PelnoTra.Pet) || (tagEntity is Player)) {
 					return CombatUtil.IsCanBeAttackMainTarget(GetLP(), tagEntity);
 				}
 			}

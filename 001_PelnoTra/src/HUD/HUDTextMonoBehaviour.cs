@@ -384,7 +384,7 @@ namespace HUD
                         // XXX is shown only when the pet row is missing and no host is available.
                         // A present host replaces the text with the host name and pet name.
                         _text = (md != null ? md.PetName : "XXX");
-                        if (pet.petType == PelnoTra.Pet.ePetType.System)
+                        if (pet.petType == PelnoTra.Pet.PetType.SystemPet)
                         {
                             _curNameBarTargetType = pet.IsLocal() ? HUDTargetType.SystemPetBar_Local : HUDTargetType.SystemPetBar_Remote;
                         }
@@ -1570,7 +1570,7 @@ namespace HUD
                     var pet = entity as PelnoTra.Pet;
                     // The PetBar value set above is always overwritten. Pets resolve to a system
                     // or summoned type, split by local or remote.
-                    tagType = (pet.petType == PelnoTra.Pet.ePetType.System)
+                    tagType = (pet.petType == PelnoTra.Pet.PetType.SystemPet)
                         ? (pet.IsLocal() ? HUDTargetType.SystemPetBar_Local : HUDTargetType.SystemPetBar_Remote) 
                         : (pet.IsLocal() ? HUDTargetType.SummPetBar_Local : HUDTargetType.SummPetBar_Remote)
                         ;

@@ -55,13 +55,13 @@ namespace JaltaVanEx
 					else
 					{
                         VFXManager.Instance.PlayAt(realPath, slot.position,
-                            layer: LayerUtils.CutsceneActor, speed: m_speed, autoRemove: true);
+                            layer: LayerUtils.CutsceneActor, speedScale: m_speed);
 					}
 				}
 				else
 				{
 					VFXManager.Instance.PlayAt(realPath, m_position,
-						layer: LayerUtils.CutsceneActor, speed: m_speed, autoRemove: true);
+						layer: LayerUtils.CutsceneActor, speedScale: m_speed);
 				}
 			}
 		}

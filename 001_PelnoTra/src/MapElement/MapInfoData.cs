@@ -23,7 +23,7 @@ namespace MapElement
             get { return GameFilePathDef.MapInfoData_MapInfoPathName; }
         }
 
-        static public MapBody LoadSceneMsg(string pathName,  string sceneName, string gameObjectName)
+        static public MapBody LoadSceneMsg(string pathName,  string sceneName, string gameObjectName = null)
         {
             string[] sceneNames = sceneName.Split('/');
             if (sceneNames.Length == 0)

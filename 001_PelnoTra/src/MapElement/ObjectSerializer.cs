@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
 using System.Security;
+using Mono.Xml;
 using UnityEngine;
 
 

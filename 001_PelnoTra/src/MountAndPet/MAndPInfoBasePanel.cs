@@ -52,7 +52,7 @@ namespace MountAndPet
                         // Fills stuffValue and stuffID for the current rebirth level. If no setup
                         // exists, both stay 0 and the flag check compares against the count for ID
                         // 0.
-                        MAndPAttributePanel .GetStuffIDAndNumber(setup.avatar, info.reBorn, ref stuffValue, ref stuffID);
+                        MAndPAttributePanel .GetStuffIDAndNumber(setup.avatar, info.reBorn, ref stuffValue, ref stuffID, 1);
                     }
                     int haveValue = Goods.BackpackInfoManager.Instance.GetItemCountInBag(stuffID);
                     // The up flag needs the pet to be lit, not at max rebirth, and enough material

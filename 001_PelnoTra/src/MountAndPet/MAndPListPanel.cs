@@ -216,7 +216,7 @@ namespace MountAndPet
 
             Transform battle = node.Find("Battle");
             // 是否在出战
-            battle.gameObject.SetActive(info.Status >= 2);
+            battle.gameObject.SetActive((int)info.Status >= 2);
 
 
             //  是否在选择中中

@@ -13,6 +13,13 @@ namespace MountAndPet
 {
 	public class MAndPManager : Singleton<MAndPManager>
 	{
+		// Display formats of an attribute value (UIData.GetAttributrInfo): as an integer or as a percent.
+		public enum PropsFormat
+		{
+			NORMAL = 0,
+			PERCENT = 2,
+		}
+
 		//补丁号1509 设置模型特殊的旋转角度
 		public const float MAPModelRotationY = -140f;
 

@@ -87,7 +87,7 @@ namespace MountAndPet
                 t.transform.Find("Lock").gameObject.SetActive( info.m_petSkillIsUnlock == 0 && info.m_petSkillIndex > 0);
                 lockDes.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.TEXT_MOUNT_UNLOCK), info.m_petSkillIndex);
                 int reLvl = 0;
-                if(MAndPInfoBasePanel.GetPetSkillReleaseLevel(data.ID, info.m_petSkillIndex, out reLvl))
+                if(MAndPInfoBasePanel.GetPetSkillReleaseLevel(data.ID, info.m_petSkillIndex, ref reLvl))
                 {
                     // The configured release level is halved for display, e.g. 40 shows as 20;
                     // otherwise the skill index is shown.

@@ -63,7 +63,7 @@ namespace MountAndPet
             {
                 // Remaining time is the expiry minus server time; a past expiry is clamped to zero
                 // so the cast to ulong cannot wrap into a huge duration.
-                long tick = info.Time - GameTime.GetCurServeTime;
+                long tick = (long)(info.Time - GameTime.GetCurServeTime);
                 if (tick < 0)
                 {
                     tick = 0;

@@ -15,6 +15,8 @@ namespace MountAndPet
         Assist,
         BattleIn,
         BattleOut,
+        Normal = Rest,
+        BattleNoIn = BattleIn,
     }
 
     public enum TTalentTarget

@@ -43,7 +43,7 @@ namespace NewMission
             PelnoTra.PlayerController player = WorldState.activeScene.GetLocalPlayerController() as PelnoTra.PlayerController;
             var bb = player.blackboard;
             PelnoTra.Monster monster = bb.displaySelected as PelnoTra.Monster;
-            if (monster != null && monster.props.id == m_ownerMiss.GetTargetId())
+            if (monster != null && monster.props.id == (ulong)m_ownerMiss.GetTargetId())
             {
                 subGoles.Add(new MoveToPoistionGole(monster.position));
                 subGoles.Add(new TargetMonster((int)monster.props.id, GetTargetAimCount(), GetTargetCurrentCount()));

@@ -31,7 +31,7 @@ namespace NewMission
                     TaskNew task = TaskNew.Get(GetMissionId());
                     if (task != null && task.is_pathfinding == 0)
                     {
-                        t.OnClickTrace();
+                        t.OnClickTrace(null);
                     }
                 }
             }

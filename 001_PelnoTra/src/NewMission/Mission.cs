@@ -300,7 +300,7 @@ namespace NewMission
             TaskNew nextMission = TaskNew.Get(GetTaskNewInfo().task_after);
             if (nextMission != null)
             {
-                m_missManager.MissNet.RequestAcceptMiss((uint)nextMission.id);
+                m_missManager.MissNet.RequestAcceptMiss(nextMission.id);
             }
             else if (this is MainMission)
             {
@@ -322,7 +322,7 @@ namespace NewMission
             var mission = MissionUtils.GetFirstEpicMiss(GetTaskNewInfo());
             if (mission != null)
             {
-                m_missManager.MissNet.RequestAcceptMiss((uint)mission.id);
+                m_missManager.MissNet.RequestAcceptMiss(mission.id);
             }
         }
 

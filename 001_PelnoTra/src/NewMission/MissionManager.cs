@@ -247,7 +247,7 @@ namespace NewMission
                         PlayerController playerCon = ctrl as PlayerController;
                         if (playerCon != null)
                         {
-                            PlayerBT.Blackboard localPlayerBlackboard = playerCon.blackboard;
+                            PelnoTra.PlayerBT.Blackboard localPlayerBlackboard = playerCon.blackboard;
 
                             if (localPlayerBlackboard != null)
                             {
@@ -489,7 +489,7 @@ namespace NewMission
                 mission.ActOnUpdateTask(missProcess);
                 // Assumes an active scene with a PlayerController for the local player; there is
                 // no null check, unlike CheckShouldGoOnMission.
-                PlayerBT.Blackboard localPlayerBlackboard = (WorldState.activeScene.GetLocalPlayerController() as PlayerController).blackboard;
+                PelnoTra.PlayerBT.Blackboard localPlayerBlackboard = (WorldState.activeScene.GetLocalPlayerController() as PlayerController).blackboard;
                 EnumOfMissTargetType type = mission.GetMissTargetType();
                 // For collect and usable-object targets the handling and waiting flags are reset
                 // on every progress update, which frees the player if another player took the

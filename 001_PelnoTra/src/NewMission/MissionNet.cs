@@ -106,7 +106,7 @@ namespace NewMission
                         if (model != null)
                         {
                             ShowEffectNeedInfo showeffectinfo = new ShowEffectNeedInfo();
-                            showeffectinfo.type = NPCPopupPanel.ShowType.NPCDialogBoxPanel;
+                            showeffectinfo.type = ShowType.NPCDialogBoxPanel;
                             showeffectinfo.m_model = model;
                             ShowEffectUIController.Instance.AddShowType(showeffectinfo);
                         }

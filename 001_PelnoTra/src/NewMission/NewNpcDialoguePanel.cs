@@ -216,7 +216,7 @@ namespace NewMission
             }
             m_currentImage = imageFilePath;
             NewNpcDialoguePanel tPanel = this;
-            TextureLoader.AsyncLoadTexture(imageFilePath, (Object retObject) =>
+            TextureLoader.AsyncLoadTexture(imageFilePath, (UnityEngine.Object retObject) =>
             {
                 Texture2D headImage = retObject as Texture2D;
                 // Checks whether the panel still exists when the load ends; if it does not, the

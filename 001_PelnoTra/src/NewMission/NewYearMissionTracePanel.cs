@@ -31,7 +31,7 @@ namespace NewMission
             if (scene == null) return;
             ActionCmdController acc = scene.GetLocalPlayerController();
             if (acc == null) return;
-            PlayerBT.Blackboard bb = (acc as PelnoTra.PlayerController).blackboard;
+            PelnoTra.PlayerBT.Blackboard bb = (acc as PelnoTra.PlayerController).blackboard;
             if (bb == null || bb.IsDuringAutoMiss(m_missId)) return;
 
             if (IsCopyOrPlaneMap())

@@ -29,28 +29,28 @@ namespace NewMission
             // stays as base.CreateMissTargetType left it.
             switch (GetTaskNewInfo().target_type)
             {
-                case (int)TargetType.KillMonster:
+                case (int)EnumOfMissTargetType.KillMonster:
                     m_missTargetType = new BaseKillMonsterType(this);
                     break;
-                case (int)TargetType.TalkWithNpc:
+                case (int)EnumOfMissTargetType.TalkToNpc:
                     m_missTargetType = new BaseTalkToNpcType(this);
                     break;
-                case (int)TargetType.CollectItem:
+                case (int)EnumOfMissTargetType.Collect:
                     m_missTargetType = new BaseCollectType(this);
                     break;
-                case (int)TargetType.KillMonsterAndCollectItem:
+                case (int)EnumOfMissTargetType.KillAndCollect:
                     m_missTargetType = new BaseKillAndCollectType(this);
                     break;
-                case (int)TargetType.useableObj:
+                case (int)EnumOfMissTargetType.UseableObj:
                     m_missTargetType = new BaseUseableObjType(this);
                     break;
-                case (int)TargetType.Instance:
+                case (int)EnumOfMissTargetType.Instance:
                     m_missTargetType = new BaseInstanceType(this);
                     break;
-                case (int)TargetType.PlanesInstance:
+                case (int)EnumOfMissTargetType.PlanesInstance:
                     m_missTargetType = new BasePlanesInstanceType(this);
                     break;
-                case (int)TargetType.LevelLimit:
+                case (int)EnumOfMissTargetType.LevelLimit:
                     m_missTargetType = new BaseLevelLimitType(this);
                     break;
                 default:

@@ -130,7 +130,7 @@ namespace PelnoTra
                 {
                     // Only commands still Idle in the controller are checked; stopping at the
                     // first started one keeps a running move's end point from being used.
-                    if (node.Value.state == ActionCmdInstance.State.Idle)
+                    if (node.Value.state == ActionCmdState.New)
                     {
                         if (NetCmd.GetFinalPosition(node.Value.m_cmd, ref finalPt))
                         {

@@ -297,7 +297,7 @@ namespace PelnoTra
                 // disHp is a signed change added to the current hp; at 0 or below the target moves
                 // to Death unless it is already dead.
                 int newHP = comp.GetBaseProp<int>(RolebaseAttribute.Hp) + disHp;
-                comp.SetBaseProp<int>(RolebaseAttribute.Hp, newHP);
+                comp.SetBaseProp(RolebaseAttribute.Hp, newHP);
                 // Uses int.MaxValue as the argument to EmitHpMesg.
                 comp.EmitHpMesg(int.MaxValue);
                 EntityFSM stateMachine = target.fsm;
@@ -347,7 +347,7 @@ namespace PelnoTra
                 if (count < Game.Sound.GlobalSoundSetup.missileSoundMaxNum || owner.IsLocal())
                 {
                     Vector3 myPos = owner.transform.position;
-                    if ((int)(owner.modelLOD) <= (int)ModelLODLevel.ModelHigh)
+                    if ((int)(owner.modelLOD) <= (int)ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(m_skillDef.m_sfxCfg.MissileSound, ref myPos, (float)m_skillDef.m_sfxCfg.MissileDelay * 0.001f, speedScale, (uint)Game.Sound.ChannelTag.Missile);
                 }
             }
@@ -364,7 +364,7 @@ namespace PelnoTra
                 if (count < Game.Sound.GlobalSoundSetup.missileSoundMaxNum || owner.IsLocal())
                 {
                     Vector3 myPos = owner.transform.position;
-                    if ((int)(owner.modelLOD) <= (int)ModelLODLevel.ModelHigh)
+                    if ((int)(owner.modelLOD) <= (int)ModelLODLevel.Default)
                         return UniSoundSystem.sharedInstance.PostSFX3d(m_skillDef.m_sfxCfg.BeAtkSound, ref myPos, (float)m_skillDef.m_sfxCfg.BeAtkDelay * 0.001f, speedScale, (uint)Game.Sound.ChannelTag.Beatk);
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 
+using JsonFx.Json;
 using UnityEngine;
 using PelroTo;
 using Locale;

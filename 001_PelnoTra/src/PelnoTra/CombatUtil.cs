@@ -534,7 +534,7 @@ namespace PelnoTra
                 {
                     for (int i = 0; i < user.petList.Count; ++i)
                     {
-                        if (user.petList[i].petType == PetType.SkillPet)
+                        if (user.petList[i].petType == Pet.PetType.SkillPet)
                         {
                             result = user.petList[i];
                             break;
@@ -790,7 +790,7 @@ namespace PelnoTra
                 else if (skillDef.m_targetSearchType == TargetSearchType.Pet && target.IsLocal())
                 {
                     Pet pet = target as Pet;
-                    if (pet != null && pet.petType == PetType.SkillPet)
+                    if (pet != null && pet.petType == Pet.PetType.SkillPet)
                     {
                         valid = true;
                     }
@@ -1889,7 +1889,7 @@ namespace PelnoTra
             {
                 if (skill.m_weaponNeed != 0)
                 {
-                    GoodsInfoBase headGoodsInfo = Singleton<BackpackInfoManager>.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, (int)Goods.Equipment.DressType.WeaponRHand);
+                    GoodsInfoBase headGoodsInfo = Singleton<BackpackInfoManager>.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, (int)EquipmentDefine.EquipmentType.Weapon);
                     if (headGoodsInfo != null)
                     {
                         Database.Equipment dbEquipment = Database.Equipment.Get((int)headGoodsInfo.m_id);
@@ -1899,7 +1899,7 @@ namespace PelnoTra
                         }
                     }
 
-                    headGoodsInfo = Singleton<BackpackInfoManager>.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, (int)Goods.Equipment.DressType.WeaponLHand);
+                    headGoodsInfo = Singleton<BackpackInfoManager>.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, (int)EquipmentDefine.EquipmentType.Offhand);
 
                     if (headGoodsInfo != null)
                     {

@@ -66,7 +66,7 @@ namespace PelnoTra
                 {
                     character.animation.cullingType = AnimationCullingType.AlwaysAnimate;
                 }
-                character.Play(EntityAnimation.run, WrapMode.Loop, true, 0.02f);
+                character.Play("run", WrapMode.Loop, true, 0.02f);
                 
                 // Play charge effect
                 if (VFXHelper.PlayEntitySlotVFX(character, ChargeEffectName, ChargeEffectSlot, out m_vfxIds, true, default(Vector3?), m_speedScale * 2.0f))

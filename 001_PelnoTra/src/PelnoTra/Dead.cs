@@ -68,7 +68,7 @@ namespace PelnoTra
                     var pet = bww as Pet;
 
                     // Pets belonging to other players skip the death animation.
-                    if (pet == null || pet.petType != Pet.TYPE_OTHER_PLAYER_PET)
+                    if (pet == null || pet.IsLocal())
                     {
                         bww.Play(AnimationName, WrapMode.Once, true, 0.2f, 1f, 0f);
 

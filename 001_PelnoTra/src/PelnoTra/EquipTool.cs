@@ -25,6 +25,11 @@ namespace PelnoTra {
 			Dress = 8,
 		}
 		
+		// Equipment slots of a skin besides its body (slot 0).
+		public enum Type {
+			RebornRing = 1,
+		}
+
 		public enum Usage {
 			Default = 0,
 			Player = 1,

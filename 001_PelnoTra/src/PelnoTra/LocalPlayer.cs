@@ -245,9 +245,9 @@ namespace PelnoTra
 				{
 					for (int i = 0; i < initInfo.m_refine_levels.Count; i++)
 					{
-						// Each refine type is an offset from Attack_Acupoint, so the attribute
+						// Each refine type is an offset from __EquipRefiningBegin, so the attribute
 						// enum must keep those entries in type order.
-						RolebaseAttribute type = RolebaseAttribute.Attack_Acupoint + (int)initInfo.m_refine_levels[i].m_type;
+						RolebaseAttribute type = RolebaseAttribute.__EquipRefiningBegin + (int)initInfo.m_refine_levels[i].m_type;
 						this.props.SetBaseProp(type, (int)initInfo.m_refine_levels[i].m_level);
 					}
 				}
@@ -520,7 +520,7 @@ namespace PelnoTra
 			}
 		}
 
-		public override ulong GetForce(bool isAll)
+		public override ulong GetForce(bool isAll = false)
 		{
 			ulong num = this.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce);
 			if (this.awakenId > 0U)

@@ -83,7 +83,7 @@ namespace PelnoTra
 			//第一级挂点pivot
 			if(model != null)
 			{
-				model.Reset();
+				UnityUtils.Reset(model);
 				GameAssetsLoader.InitCommonWithLayer(model, LayerUtils.UnselectableObj, ModelComponent.All);
 			}
 		}

@@ -523,7 +523,7 @@ namespace PelnoTra
                         lod = this.scene.GetNRPRoleInitLOD(initInfo.m_code, pos);
                     }
 
-                    var holder = this.Scene.LoadModelAsyncEx(initInfo, null, PostLoadModelInit, lod, AssetLoadOption.AsyncLoadPrefabOnly);
+                    var holder = Scene.LoadModelAsyncEx(initInfo, null, PostLoadModelInit, lod, AssetLoadOption.AsyncLoadPrefabOnly);
 
                     if (holder)
                     {
@@ -679,7 +679,7 @@ namespace PelnoTra
         }
 
         /// <summary>
-        /// Only MonsterType.Monster entries are preloaded. Each MonsterExSkill row uses its first
+        /// Only MonsterType.Normal entries are preloaded. Each MonsterExSkill row uses its first
         /// element as the skill id, and empty rows are skipped.
         /// </summary>
         private void StartAssociatedLoad()
@@ -691,7 +691,7 @@ namespace PelnoTra
                 return;
             }
 
-            if(monsterDb.MonsterType != (int)MonsterType.Monster)
+            if(monsterDb.MonsterType != (int)MonsterType.Normal)
             {
                 return;
             }

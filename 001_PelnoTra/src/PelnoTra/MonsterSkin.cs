@@ -42,7 +42,7 @@ namespace PelnoTra
                 default:
                     // Empty slots (id 0) of unsupported types are refused without a warning.
                     if (e.id != 0)
-                        Debugger.LogWarning("Unsupported monster skin " + e.type + "");
+                        UnityEngine.Debug.LogWarning("Unsupported monster skin " + e.type + "");
 
                     return false;
             }

@@ -10,7 +10,11 @@ namespace PelnoTra
         SoleMode,
         BeastMode,
         /// <summary>
-        /// EOF is pinned to 4, leaving 3 unassigned between BeastMode and this end marker.
+        /// None, a map that sets no mode, takes 3, the value between BeastMode and EOF.
+        /// </summary>
+        None = 3,
+        /// <summary>
+        /// EOF is pinned to 4, one past None.
         /// </summary>
         EOF = 4,
     };

@@ -17,6 +17,10 @@ namespace PelnoTra
                                    UnDefine    =-1,
             [Common.Label("0")]    SystemPet   = 0,
             [Common.Label("1")]    SkillPet    = 1,
+                                   /// <summary>
+                                   /// System pets are the lasting ones (skill pets are summoned for a while).
+                                   /// </summary>
+                                   Durable = SystemPet,
         }
 
 

@@ -27,6 +27,27 @@ namespace PelnoTra
         {
         }
 
+        // The pet entity states the skin switches to.
+        public enum PetSkinState
+        {
+            Sleep = PelroTo.EntityState.Sleep,
+            Mount = PelroTo.EntityState.Mount,
+        }
+
+        // Keys of the skin user data the pet keeps.
+        public enum UserDataKey
+        {
+            BodyColor = 1,
+        }
+
+        // Body tint: as loaded, selected by the local player, or selected while its host is.
+        public enum BodyColor
+        {
+            Original = 0,
+            LocalPlayerHasSelected,
+            SelectedHasHost,
+        }
+
         protected void _LoadRebornRing(EntitySkin.EquipInfo e)
         {
             // dirty counts pending refreshes; finally always takes one off, even on early return

@@ -93,7 +93,7 @@ namespace PelnoTra
 		/// Unlike the other getters this reads props without a null check. With isAll the pet force
 		/// is added to the player force as ulong.
 		/// </summary>
-		public virtual ulong GetForce(bool isAll)
+		public virtual ulong GetForce(bool isAll = false)
         {
             ulong force = props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce);
 

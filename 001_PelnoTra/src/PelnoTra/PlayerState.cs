@@ -32,6 +32,18 @@ namespace PelnoTra
     {
         NoAoe = 0,
     }
+
+    // Conditions no priority state stands for (trading, being up in the air), so they are never
+    // found set on the priority state machine.
+    public enum ActivityState
+    {
+        Transaction = 103,
+    }
+
+    public enum ECharMajorState
+    {
+        Altitude = 104,
+    }
 }
 
 /// <summary>
@@ -43,4 +55,25 @@ public enum Camp
     CampRedBattle = 1,
     CampBlueBattle = 2,
     CampMonsterEnemies = 3,
+}
+
+namespace PelnoTra
+{
+    /// <summary>
+    /// Scene object table "type" values whose collection does something else than a mission
+    /// collect: start a guild battle or call the guild phantasm.
+    /// </summary>
+    public enum EObjectType
+    {
+        GuildBattle = 10,
+        GuildPhantasm = 11,
+    }
+
+    /// <summary>
+    /// The Career value of roles that are no player career: a pet.
+    /// </summary>
+    public enum Morpho
+    {
+        Pet = 10,
+    }
 }

@@ -164,7 +164,7 @@ namespace PelnoTra
             {
                 PlayerController.selectedVfxId
                     = vfxPlayer.Play("eternal/ef_selcet2", true, null, null, LayerUtils.SceneObject,
-                                     height: m_skin.GetBodyRadius() * 1.5f);
+                                     scaleSize: m_skin.GetBodyRadius() * 1.5f);
             }
 
             if (m_buffCache != null)
@@ -194,7 +194,7 @@ namespace PelnoTra
             {
                 PlayerController.selectedVfxId
                     = vfxPlayer.Play("eternal/ef_selcet2", true, null, null, LayerUtils.SceneObject,
-                                     height: m_skin.GetBodyRadius() * 1.5f);
+                                     scaleSize: m_skin.GetBodyRadius() * 1.5f);
             }    
 			MainPanel.SetTargetHead(this);
 			HUDManager.AddHUD(this, AddState.Select);

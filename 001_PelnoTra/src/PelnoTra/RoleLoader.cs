@@ -991,7 +991,7 @@ namespace PelnoTra
                 m_quatW = baseInfo.m_rotW;
                 // Collection boxes and usable task items share the mission-object path and naming
                 // rules, and differ only in m_targetType.
-                m_targetType = (uint)ObjectType.OT_CollectionBox;
+                m_targetType = (uint)NewMission.EnumOfMissTargetType.Collect;
             }
         }
 
@@ -1004,7 +1004,7 @@ namespace PelnoTra
                 m_x = baseInfo.m_x;
                 m_z = baseInfo.m_y;
                 m_quatW = baseInfo.m_rotW;
-                m_targetType = (uint)ObjectType.OT_UseableObj;
+                m_targetType = (uint)NewMission.EnumOfMissTargetType.UseableObj;
             }
         }
     }

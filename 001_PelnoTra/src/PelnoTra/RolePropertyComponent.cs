@@ -783,7 +783,7 @@ namespace PelnoTra
                 m_minAttackIntervalTime =  1.0f;
                 if (typeof(Player).IsInstanceOfType(owner))
                 {
-                    GoodsInfoBase info = Singleton<BackpackInfoManager>.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, (int)EquipLocation.Goods_Instance_Dress_Weapon);
+                    GoodsInfoBase info = Singleton<BackpackInfoManager>.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, (int)EquipmentDefine.EquipmentType.Weapon);
                     if (info != null)
                     {
                         ChangeAtkIntervalByWeapon((int)info.m_id);
@@ -825,7 +825,7 @@ namespace PelnoTra
                 Database.Equipment equipment = Database.Equipment.Get(weaponId);
                 // Only weapon-type equipment changes the interval, so a non-weapon id keeps the
                 // previous value.
-                if (equipment != null && equipment.Type == EQUIPMENT_TYPE.WEAPON)
+                if (equipment != null && equipment.Type == (int)EquipmentDefine.EquipmentType.Weapon)
                 {
                     m_minAttackIntervalTime = equipment.AtkDelay / 1000.0f;
                 }

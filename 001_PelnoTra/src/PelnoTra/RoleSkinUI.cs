@@ -27,13 +27,13 @@ namespace PelnoTra
         private WrapMode m_playMode = WrapMode.Loop;
 
         public RoleSkinUI(Career career)
-            : base(career)
+            : base(career, null)
         {
             m_plugin = this;
         }
 
         public RoleSkinUI(Career career, int weaponId, int offhandId, int mainBodyId)
-            : base(career)
+            : base(career, null)
         {
             m_plugin = this;
             // Body first: the weapon and offhand are equipped onto the skin that Initialize
@@ -93,12 +93,12 @@ namespace PelnoTra
 
         bool Initialize(int mainBodyId)
         {
-            var mainBody = new ResHolder(ModelLODLevel.Hide);
+            var mainBody = new ResHolder(ModelLODLevel.Hide, null);
             // Reads the async flag from a placeholder holder at Hide LOD, before any real model
             // load replaces mainBody.
             isAsyncLoading = mainBody.@async;
             if (mainBodyId != 0)
-                mainBody = PelnoTra.EquipTool.LoadPlayerEquipModel(PelnoTra.EquipTool.GetEquipModel(mainBodyId));
+                mainBody = PelnoTra.EquipTool.LoadPlayerEquipModel(PelnoTra.EquipTool.GetEquipModel(mainBodyId), false, ModelLODLevel.Default);
             // Falls back to the career's default model when the id is zero or the loaded holder
             // tests false.
             if (!mainBody)
@@ -224,7 +224,7 @@ namespace PelnoTra
             modelTrans.transform.localScale = UIHelps.GetUIRootBaseScaleToOne();
             if (resetModelAttr)
             {
-                modelTrans.SetLookAtCamera(UIHelps.UICameraType.Camera3D);
+                UIHelps.SetLookAtCamera(modelTrans, UIHelps.UICameraType.Camera3D);
                 NGUITools.SetLayer(modelTrans.gameObject, LayerUtils.UIRole);//3D camera is used for UIModel
                 // Stays hidden until async loading finishes, and becomes visible on the refit from
                 // OnEquipVisualChangeJustDone.

@@ -10,10 +10,12 @@ namespace PelnoTra
 	using UpdateModel;
 	using PelnoTra.PlayerBT;
 	using Network;
+	using PelroTo;
 	using Network.Messages;
 	using Locale;
 	using NewMission;	
 	using Goods;
+	using JsonFx.Json;
 
 	public partial class Scene : PelroTo.BaseScene
 	{
@@ -468,7 +470,7 @@ namespace PelnoTra
 		private void OnNetMessage(GS2U_UpgradeSkill_Result msg)
 		{
 			PanelTool.UN_MaskPanel();
-			if (msg.m_resultCode == (uint)PromptCode.Success)
+			if (msg.m_resultCode == (uint)GameLogic.ErrorCode.OK)
 			{
 				if (this.entities != null)
 				{

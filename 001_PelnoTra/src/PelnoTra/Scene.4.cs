@@ -703,12 +703,12 @@ namespace PelnoTra
             {
                 // shakeParam is used without a null check, so an unknown id from CameraShake.Get
                 // reaches here.
-                AnimationCurve curve = UGameConfig.Instance.GetCurve(shakeParam.use_wave);
+                AnimationCurve curve = UniSingleton<UGameConfig>.Instance.GetCurve(shakeParam.use_wave);
                 if (curve != null)
                 {
                     VFXCameraShaker.ShakeTask task = new VFXCameraShaker.ShakeTask(m_cameraShaker);
                     task.curve = curve;
-                    task.curveTime = UGameConfig.Instance.GetCurveTime(shakeParam.use_wave);
+                    task.curveTime = UniSingleton<UGameConfig>.Instance.GetCurveTime(shakeParam.use_wave);
                     task.totalTime = shakeParam.shake_time;
                     task.type = (VFXCameraShaker.Type)shakeParam.shake_type;
                     task.time = 0f;

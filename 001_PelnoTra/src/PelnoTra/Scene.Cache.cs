@@ -596,7 +596,7 @@ namespace PelnoTra
         public static bool CheckMapCanTransfer(int mapid)
         {
             Database.Mapsetting mapsetting = Database.Mapsetting.Get(mapid);
-            if (mapsetting != null && mapsetting.type == (int)SceneType.COMON_SENCE)
+            if (mapsetting != null && mapsetting.type == (int)Database.TMapType.Map)
             {
                 return true;
             }
@@ -853,7 +853,7 @@ namespace PelnoTra
             // 例如正在召回 pet ，同时主人已经离开场景
             var ret = LoadEntity<Pet>(baseInfo, PelroTo.ModelLODLevel.Default, e =>
             {
-                if (e.petType == Constants.EPetType.ChengZhang && !e.isSleep) HUDManager.AddHUD(e, AddState.AddNameBySystem);
+                if (e.petType == Pet.PetType.SystemPet && !e.isSleep) HUDManager.AddHUD(e, AddState.AddNameBySystem);
             });
 
             return ret;
@@ -1060,7 +1060,7 @@ namespace PelnoTra
                     lookInfo.m_name = global::Database.ServerStrings.Localize(lookInfo.m_name);
                     m_defferRemoveCache.Remove(lookInfo.m_code);
                     // An existing entity is synced in place instead of being reloaded.
-                    if (lookInfo.m_type == (byte)Constant.EnumMonsterType.ENTITY_TYPE_MONSTER)
+                    if (lookInfo.m_type == (byte)RoleType.Monster)
                     {
                         RoleLoader.MonsterInitInfo info = new RoleLoader.MonsterInitInfo(lookInfo);
                         Monster ret = Find<Monster>(info.m_code);
@@ -1074,7 +1074,7 @@ namespace PelnoTra
                             ret.SyncInfo(info);
                         }
                     }
-                    else if (lookInfo.m_type == (byte)Constant.EnumMonsterType.ENTITY_TYPE_CARRIER)
+                    else if (lookInfo.m_type == (byte)RoleType.Carrier)
                     {
                         RoleLoader.CarrierInitInfo info = new RoleLoader.CarrierInitInfo(lookInfo);
                         Carrier ret = Find<Carrier>(info.m_code);

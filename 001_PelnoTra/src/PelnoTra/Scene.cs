@@ -6,7 +6,6 @@ using PelroTo;
 using System.Collections.Generic;
 using UnityEngine;
 
-using EquipmentDefine = global::EquipmentDefine;
 
 namespace PelnoTra
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using PelnoTra;
+using PelroTo;
 using System.Collections.Generic;
 
 namespace PelnoTra

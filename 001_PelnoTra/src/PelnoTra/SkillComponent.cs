@@ -1023,7 +1023,7 @@ namespace PelnoTra
             return result;
         }
 
-        public uint CheckComboSkill(uint skillId, bool isAuto, Character skillTarget = null)
+        public uint CheckComboSkill(uint skillId, bool isAuto = false, Character skillTarget = null)
         {
             if (isAuto)
             {

@@ -85,6 +85,7 @@ public enum SkillTypeMark
     GodWeapon = 3,
     Undefine = 4,
     Talent = 5,
+    InitiativeSkill = Active,
 }
 
 internal enum SkillNewMark
@@ -324,6 +325,9 @@ public enum TNodeType
 	ChannelEx	= 103,
 	TextColor   = 104,
 	Word=105,
+	Receiver = 106,
+	SenderColor = 107,
+	Refresh = 108,
 };
 
 public enum TFriendType
@@ -336,7 +340,8 @@ public enum TFriendType
     EFriendType_Temp = 1,  		    //临时好友 临时会话添加 范围内，限制50
     EFriendType_Black = 2, 		    //黑名单  范围内，限制50
     EFriendType_Nearby = 3, 	    //附近玩家 无限制。需排除 临时会话、好友、黑名单。
-    EFriendType_Count = 4
+    EFriendType_Count = 4,
+    GameFriend = EFriendType_Friend,
 };
 
 /// <summary>
@@ -591,6 +596,18 @@ public enum RolebaseAttribute
     /// </summary>
     Count = OldAttribute + 50,
 
+	/// <summary>
+	/// Other names callers use for the entries above: the end marker, the base of the refining
+	/// levels, the five title slots, the fashion range and the packed wing value.
+	/// </summary>
+	__Attribute_End = Count,
+	RefiningWeapon = WeaponRefining,
+	Title1 = TitleSlot1,
+	Title5 = TitleFloorSlot,
+	TitleSlot5 = TitleFloorSlot,
+	HairID = _FashionBegin,
+	SneakerID = _FashionEnd,
+	WingModelID = WingLevel,
 }
 
 public enum SelectType

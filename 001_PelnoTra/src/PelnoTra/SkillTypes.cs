@@ -62,3 +62,20 @@ namespace PelnoTra
         public const float SecTick = 0.001f;
     }
 }
+
+namespace PelnoTra
+{
+    // The change a skill-slot update request asks for.
+    public enum UpdateSkillSlotType
+    {
+        TT_UpdateSlotSkill = 1,
+    }
+
+    /// <summary>
+    /// Turn-based battle kinds; the value is the number of sides the battlefield is laid out for.
+    /// </summary>
+    public enum BattleLogicType
+    {
+        PetTurnBased = 2,
+    }
+}

@@ -1013,7 +1013,7 @@ namespace PelnoTra
                 if (pc != null)
                 {
                     bool isAuto = false;
-                    if (m_savedPlayerStatus.TryGet("autoAttack", ref isAuto))
+                    if (m_savedPlayerStatus.TryGet("autoAttack", out isAuto))
                     {
                         Database.Mapsetting mapInfo = _GetCurrentMapInfo();
                         if (isAuto || mapInfo.GetMapType() == Database.TMapType.EWar)
@@ -1027,7 +1027,7 @@ namespace PelnoTra
                     }
 
                     string bgm = string.Empty;
-                    if (m_savedPlayerStatus.TryGet("music", ref bgm) && !string.IsNullOrEmpty(bgm))
+                    if (m_savedPlayerStatus.TryGet("music", out bgm) && !string.IsNullOrEmpty(bgm))
                     {
                         UniSoundSystem uss = UniSoundSystem.sharedInstance;
                         if (uss != null)
@@ -1037,7 +1037,7 @@ namespace PelnoTra
                     }
 
                     string amb = string.Empty;
-                    if (m_savedPlayerStatus.TryGet("ambient", ref amb) && !string.IsNullOrEmpty(amb))
+                    if (m_savedPlayerStatus.TryGet("ambient", out amb) && !string.IsNullOrEmpty(amb))
                     {
                         UniSoundSystem uss = UniSoundSystem.sharedInstance;
                         if (uss != null)

@@ -80,7 +80,7 @@ public class BaseScene {
     if (player != null) {
       player.actionCmdController.StopAction();
       player.actionCmdController.Clear();
-      player.fsm.TransTo((uint)RoleStateDef.TypeDef.Idle, null);
+      player.fsm.TransTo((uint)EntityState.Idle, null);
       player.transform.position = position;
       SetCameraTarget(player);
       return true;

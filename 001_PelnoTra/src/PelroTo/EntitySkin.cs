@@ -165,6 +165,12 @@ namespace PelroTo
         protected IEntitySkinPlugin         m_plugin                = null;
         protected SkinInfo                  m_skinInfo              = new SkinInfo();
 
+        // Keys of the user data a skin keeps for its entity.
+        public enum DataType
+        {
+            IsSelected = 0,
+        }
+
         protected Common.DataTable          m_userDataDict          = null;
         protected ModelInfoCache            m_ownerModelInfoCache   = null;
 
@@ -266,7 +272,7 @@ namespace PelroTo
 
             if (e.unitedModel)
             {
-                return MathUtils.Max(m_userModelLOD, ModelLODLevel.Normal);
+                return (ModelLODLevel)Mathf.Max((int)m_userModelLOD, (int)ModelLODLevel.Normal);
             }
             return m_userModelLOD;
         }

@@ -49,6 +49,13 @@ namespace PelroTo
         InAir = 0,
         OnGround,
         /// <summary>
+        /// Land and Fly are OnGround and InAir; the moving pet states come next.
+        /// </summary>
+        Land = OnGround,
+        Fly = InAir,
+        PetMovingFly = 2,
+        PetMovingLand = 3,
+        /// <summary>
         /// Any is 255, far from the real states, so a range check cannot include it by accident.
         /// </summary>
         Any = 255,

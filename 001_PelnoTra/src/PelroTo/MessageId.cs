@@ -19,6 +19,7 @@ namespace PelroTo
         RequestRevive,
         ShowObject,
         HideObject,
+        Invalid = UnDefine,
     }
 
     public enum AssetLoadOption

@@ -47,5 +47,10 @@ namespace PelroTo
         UnitedModel,
         Placeholder,//占位符
         Hide,//隐藏
+        /// <summary>
+        /// Full, Normal and ModelHigh all name the full model, Default.
+        /// </summary>
+        Full = Default,
+        Normal = Default,
     }
 }

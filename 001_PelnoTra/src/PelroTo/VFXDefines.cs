@@ -28,6 +28,7 @@ namespace PelroTo
         Default = 0,
         ShowIfYouCan,
         Hide,
+        Normal = ShowIfYouCan,
     }
 
     public interface IVFXStateListener

@@ -13,6 +13,12 @@ namespace PelroTo
     {
         public const string Root = "VFX";
         public const string SecondaryRoot = "Prefab";
+
+        public static class Asset
+        {
+            // Folder under Root of the skill effects the skill table names.
+            public const string VFXResourcesPath = "skill/";
+        }
         public const string Empty_VFXEffectTraction = "Default/PlaceHolder/PlaceHolder_VFXEffectTraction";
         public const string Empty_VFXffect = "Default/PlaceHolder/PlaceHolder_VFXffect";
         public const string Empty_VFXMissile = "Default/PlaceHolder/PlaceHolder_VFXMissile";

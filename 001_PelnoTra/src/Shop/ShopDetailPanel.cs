@@ -161,7 +161,7 @@ namespace Shop
 
                 // Only pets and mounts get a preview model. useParam1 is read as a pet table id in
                 // PreviewModel.
-                if (result.itemType == (int)EBackPackType.EBackPackType_Pet || result.itemType == (int)EBackPackType.EBackPackType_Mount)
+                if (result.itemType == (int)ItemTypeDefine.PetEgg || result.itemType == (int)ItemTypeDefine.Mount)
                 {
                     m_modelID = result.useParam1;
                 }
@@ -408,13 +408,13 @@ namespace Shop
                 switch (m_moneyType)
                 {
                     case (byte)RechargeMoneyType.eDiamond:
-                        msg.m_moneytype = (byte)MoneyType.PT_Diamond;
+                        msg.m_moneytype = (sbyte)MoneyType.PT_Diamond;
                         break;
                     case (byte)RechargeMoneyType.eBindDiamond:
-                        msg.m_moneytype = (byte)MoneyType.PT_BindDiamond;
+                        msg.m_moneytype = (sbyte)MoneyType.PT_BindDiamond;
                         break;
                     case (byte)RechargeMoneyType.eAchievePoints:
-                        msg.m_moneytype = (byte)MoneyType.PT_IntegralMall;
+                        msg.m_moneytype = (sbyte)MoneyType.PT_IntegralMall;
                         break;
                     default:
                         break;

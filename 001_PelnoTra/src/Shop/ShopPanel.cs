@@ -361,7 +361,7 @@ namespace Shop
                     Database.Item itemObj = Database.Item.Get((int)info.m_itemid);
                     if (itemObj != null)
                     {
-                        Common.UIResourPath.SetAllIcon(Common.ResourceType.Item, t.Find("Item/Icon").GetComponent<UISprite>(), itemObj.iconPath.ToString());
+                        UIResourPath.SetAllIcon(ResourceType.Item, t.Find("Item/Icon").GetComponent<UISprite>(), itemObj.iconPath.ToString());
                         iconQuality.spriteName = "Gridbak_" + itemObj.quality;
                         name.text = itemObj.name;
                     }

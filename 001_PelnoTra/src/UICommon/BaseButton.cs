@@ -535,7 +535,7 @@ namespace UICommon
             // scene or player this check is skipped.
             if (scene != null&&scene.GetLocalPlayer()!=null)
             {
-                PelnoTra.GameObject obj = scene.GetLocalPlayer();
+                PelnoTra.LocalPlayer obj = scene.GetLocalPlayer();
                 if (obj.awakenId > 0)//觉醒不能换
                 {
                     Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)123317));//装备不可穿
@@ -634,7 +634,7 @@ namespace UICommon
             PelnoTra.Scene scene = WorldState.activeScene;
             if (scene != null && scene.GetLocalPlayer() != null)
             {
-                PelnoTra.GameObject obj = scene.GetLocalPlayer();
+                PelnoTra.LocalPlayer obj = scene.GetLocalPlayer();
                 if (obj.awakenId > 0)//觉醒不能换
                 {
                     Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)123317));//装备不可穿

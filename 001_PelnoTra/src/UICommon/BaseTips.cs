@@ -505,7 +505,7 @@ namespace UICommon
             if (time != 0)
             {
                 // If dbTime is 0, the result reads as no expiry.
-                time = time >= 0 ? (time - GameTime.GetCurTime) : dbTime;
+                time = time >= 0 ? (time - (long)GameTime.GetCurTime) : dbTime;
             }
             // Only exactly 0 counts as no expiry; an end time already passed gives a negative
             // value and falls into the minutes branch.

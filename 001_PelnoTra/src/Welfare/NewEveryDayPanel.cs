@@ -60,6 +60,7 @@ namespace Welfare
             CanSign,
             ReplenishSign,
             None,
+            SignToday = CanSign,
         }
         
         /// <summary>

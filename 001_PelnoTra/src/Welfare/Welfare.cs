@@ -43,6 +43,8 @@ namespace Welfare
         GrayShow = 1,   //ke jian jin bu ke ling
         ShowNoVfx = 2,  // xianshi jin mei vfx
         ShowAndVfx = 3, // xian shi you vfx
+        Normal = ShowNoVfx,
+        ShowIfOpenCondition = 4,
     };
     
 }

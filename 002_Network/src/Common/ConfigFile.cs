@@ -4,6 +4,7 @@ namespace Common
     using System.IO;
     using System.Linq;
     using System.Security;
+    using Mono.Xml;
     using UnityEngine;
     
     public class ConfigFile

@@ -21,6 +21,17 @@ namespace Common
     public class DataTable
     {
         /// <summary>
+        /// Array positions of the fields of a row-like table: an honor bonus is
+        /// {battlePropID, value, calcType}.
+        /// </summary>
+        public enum PropertyField
+        {
+            Honor_getPlayID = 0,
+            Honor_value = 1,
+            Honor_type = 2,
+        }
+
+        /// <summary>
         /// Type tag stored in each Value. Nil marks an empty slot: index lookups, Contains and the
         /// printer treat a Nil entry as absent.
         /// </summary>

@@ -193,7 +193,7 @@ namespace Common {
         /// <param name="name"></param>
         /// <param name="values"></param>
         /// <param name="index"></param>
-        public static void SetTableValues<T>(Table table, string name, T[] values, int index = -1) {
+        public static void SetTableValues<T>(this Table table, string name, T[] values, int index = -1) {
             // A null or empty input writes nothing, so the field stays absent rather than becoming
             // an empty table; readers then get null from ReadTableValues and an empty list from
             // ReadTableValueList.
@@ -243,7 +243,7 @@ namespace Common {
         /// <param name="table"></param>
         /// <param name="name"></param>
         /// <param name="values"></param>
-        public static void SetTableValues<T>(Table table, string name, List<T> values, int index = -1) {
+        public static void SetTableValues<T>(this Table table, string name, List<T> values, int index = -1) {
             if (values == null || values.Count == 0) { return; }
             Table arrayValues = new Table(table.L);
             Type t = typeof(T);
@@ -279,7 +279,7 @@ namespace Common {
         /// <param name="table"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        public static List<T> ReadTableValueList<T>(Table table, string name, int index = -1) {
+        public static List<T> ReadTableValueList<T>(this Table table, string name, int index = -1) {
             Type t = typeof(T);
             List<T> tempValueList = null;
             Table tempTable = null;
@@ -343,7 +343,7 @@ namespace Common {
         /// <param name="table"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        public static T[] ReadTableValues<T>(Table table, string name, int index = -1) {
+        public static T[] ReadTableValues<T>(this Table table, string name, int index = -1) {
             Type t = typeof(T);
             T[] tempValueArray = null;
             Table tempTable = null;
@@ -392,7 +392,7 @@ namespace Common {
             return null;
         }
 
-        public static T ReadTableValue<T>(Table table, string name, int index = -1) {
+        public static T ReadTableValue<T>(this Table table, string name, int index = -1) {
             Type t = typeof(T);
             if (m_buildInTypes.Contains(t)) {
                 if (!string.IsNullOrEmpty(name)) { return table.Get<T>(name, default(T)); }
@@ -430,7 +430,7 @@ namespace Common {
             return default(T);
         }
 
-        public static void SetTableValue<T>(Table table, string name, T value, int index = -1) {
+        public static void SetTableValue<T>(this Table table, string name, T value, int index = -1) {
             // A null value writes nothing, and for strings an empty string is skipped too, so the
             // key stays unset.
             if (value == null) { return; }

@@ -115,6 +115,38 @@ namespace Common
             }
         }
 
+        public static void RunAction<T>(Action<T> action, T arg)
+        {
+            if (action == null)
+            {
+                return;
+            }
+            try
+            {
+                action(arg);
+            }
+            catch (Exception ex)
+            {
+                ULogFile.sharedInstance.LogException(ex);
+            }
+        }
+
+        public static void RunAction<T1, T2, T3>(Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
+        {
+            if (action == null)
+            {
+                return;
+            }
+            try
+            {
+                action(arg1, arg2, arg3);
+            }
+            catch (Exception ex)
+            {
+                ULogFile.sharedInstance.LogException(ex);
+            }
+        }
+
         /// <summary>
         /// Calls the action after the given seconds on the root's coroutine host.
         /// </summary>

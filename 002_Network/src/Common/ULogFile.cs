@@ -127,6 +127,11 @@ namespace Common
             _Write(Level.Warning, LF_DEFAULT, _Format(format, args));
         }
 
+        public void LogWarning<T>(T obj)
+        {
+            _Write(Level.Warning, LF_DEFAULT, obj == null ? "null" : obj.ToString());
+        }
+
         public void LogError(string format, params object[] args)
         {
             _Write(Level.Error, LF_DEFAULT, _Format(format, args));
@@ -155,6 +160,11 @@ namespace Common
         public void LogEx(string category, string format, params object[] args)
         {
             _Write(Level.Log, category, _Format(format, args));
+        }
+
+        public void LogEx(string category, Exception ex)
+        {
+            _Write(Level.Log, category, ex == null ? "null" : ex.ToString());
         }
 
         public void LogWarningEx(string category, string format, params object[] args)

@@ -176,6 +176,14 @@ namespace Common
             }
         }
 
+        public static void SetGameObjectActive(Component c, bool active)
+        {
+            if (c != null)
+            {
+                SetGameObjectActive(c.gameObject, active);
+            }
+        }
+
         public static void SetGameObjectActive(GameObject go, bool active)
         {
             if (go != null && go.activeSelf != active)
@@ -209,9 +217,10 @@ namespace Common
             return t.GetComponentsInChildren<T>(true);
         }
 
-        public static T[] GetComponentsInChildren<T>(GameObject go) where T : Component
+        // The one caller with a GameObject (EntitySkin) keeps the result as a list.
+        public static List<T> GetComponentsInChildren<T>(GameObject go) where T : Component
         {
-            return go.GetComponentsInChildren<T>(true);
+            return new List<T>(go.GetComponentsInChildren<T>(true));
         }
 
         public static T GetComponentInChildren_IgnoreActiveStatus<T>(Transform t) where T : Component
@@ -384,7 +393,7 @@ namespace Common
             return null;
         }
 
-        public static void ParentTo<T>(IList<T> items, Transform parent) where T : Component
+        public static void ParentTo<T>(this IList<T> items, Transform parent) where T : Component
         {
             if (items == null)
             {

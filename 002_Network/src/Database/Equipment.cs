@@ -37,7 +37,7 @@ namespace Database
         public int AtkDelay { get { return m_AtkDelay; } }
         public int baozhu { get { return m_baozhu; } }
         public float battlepower_add { get { return m_battlepower_add; } }
-        public int propsCount { get { return m_propsCount; } }
+        public int[] propsCount { get { return m_propsCount; } }
         public int usefulLife { get { return m_usefulLife; } }
         public int need_equipit { get { return m_need_equipit; } }
         public Common.DataTable enchantitem1 { get { return m_enchantitem1; } }
@@ -72,7 +72,7 @@ namespace Database
         private int m_AtkDelay = 0;
         private int m_baozhu = 0;
         private float m_battlepower_add = 0f;
-        private int m_propsCount = 0;
+        private int[] m_propsCount = null;
         private int m_usefulLife = 0;
         private int m_need_equipit = 0;
         private Common.DataTable m_enchantitem1 = null;
@@ -223,7 +223,7 @@ namespace Database
             item.m_AtkDelay = q.RawGetInt("AtkDelay");
             item.m_baozhu = q.RawGetInt("baozhu");
             item.m_battlepower_add = q.RawGetFloat("battlepower_add");
-            item.m_propsCount = q.RawGetInt("propsCount");
+            item.m_propsCount = Database.Dataset.ToIntArray(Database.Dataset.LoadArray("propsCount", q));
             item.m_usefulLife = q.RawGetInt("usefulLife");
             item.m_need_equipit = q.RawGetInt("need_equipit");
             item.m_enchantitem1 = Database.Dataset.LoadArray("enchantitem1", q);

@@ -43,7 +43,14 @@ namespace Database
             LevelUpTo,
             AfterSomeGuide,
             ClearCornerMark,
-            EnterPlane
+            EnterPlane,
+            /// <summary>
+            /// The names GuideManager uses for the triggers above.
+            /// </summary>
+            LevelUp = LevelUpTo,
+            EnterPlaneOrInstance = EnterPlane,
+            CompleteMission = CompleteMiss,
+            AcceptMission = AcceptMiss,
         }
 
         /// <summary>

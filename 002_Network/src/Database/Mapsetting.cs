@@ -221,9 +221,22 @@ namespace Database
         }
 
         /// <summary>
+        /// The first map (by id) whose scene is levelName; null when none is.
+        /// </summary>
+        public static Mapsetting Get(string levelName)
+        {
+            return Find(levelName, null);
+        }
+
+        /// <summary>
         /// The first map (by id) of the given type whose scene is levelName; null when none is.
         /// </summary>
         public static Mapsetting Get(string levelName, TMapType type)
+        {
+            return Find(levelName, type);
+        }
+
+        static Mapsetting Find(string levelName, TMapType? type)
         {
             if (string.IsNullOrEmpty(levelName))
                 return null;
@@ -231,7 +244,7 @@ namespace Database
             for (int i = 0; i < keys.Count; i++)
             {
                 Mapsetting map = Get(keys[i]);
-                if (map != null && map.GetMapType() == type && map.GetLevelName() == levelName)
+                if (map != null && (type == null || map.GetMapType() == type.Value) && map.GetLevelName() == levelName)
                     return map;
             }
             return null;

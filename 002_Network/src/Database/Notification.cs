@@ -15,6 +15,18 @@ namespace Database
             Hour = 4,
             Weekday = 6,
             End,
+            /// <summary>
+            /// The names LocalNotification uses. At_Once (a single date) takes the free value 5; MIN and
+            /// MAX bound the valid types, MAX being End.
+            /// </summary>
+            At_Once = 5,
+            MIN = Year,
+            Every_Year = Year,
+            Every_Month = Month,
+            Every_Day = Day,
+            Every_Hour = Hour,
+            Every_Week = Weekday,
+            MAX = End,
         }
 
         #region properties

@@ -313,7 +313,7 @@ namespace Database
 		/// Scans every level of the card linearly and skips null slots. Returns null when no level
 		/// matches.
 		/// </summary>
-		public static TransformCard GetByIdAndLevel(int id,int level)
+		public static TransformCard GetByIdAndLevel(int id,int level = 0)
 		{
 			if (id==0){
 			

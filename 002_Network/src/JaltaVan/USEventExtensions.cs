@@ -628,7 +628,7 @@ namespace JaltaVan
         /// component's Awake inside AddComponent, so Awake sees default field values, not the ones
         /// from the table.
         /// </summary>
-        public static void ReadFromTable(Table table, out USEventBase value)
+        public static void ReadFromTable(this Table table, out USEventBase value)
         {
             value = null;
             Action<Table, USEventBase> m_function = null;

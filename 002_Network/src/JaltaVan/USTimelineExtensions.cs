@@ -163,7 +163,7 @@ namespace JaltaVan
 
 			return func(L, data);
 		}
-		public static void ReadFromTable(Table table, out USTimelineBase value)
+		public static void ReadFromTable(this Table table, out USTimelineBase value)
 		{
 			value = null;
 

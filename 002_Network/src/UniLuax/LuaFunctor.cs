@@ -163,7 +163,7 @@ namespace UniLuax
             get { return m_L != null && m_ref != Constant.LUA_NOREF; }
         }
 
-        public static explicit operator bool(LuaFunctor f)
+        public static implicit operator bool(LuaFunctor f)
         {
             return f != null && f.valid;
         }

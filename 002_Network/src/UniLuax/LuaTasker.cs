@@ -39,6 +39,7 @@ namespace UniLuax {
             OK = 0,
             CompileError,
             Failed,
+            NoError = OK,
         }
 
         /// <summary>

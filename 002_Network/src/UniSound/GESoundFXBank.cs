@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security;
 using Common;
+using Mono.Xml;
 
 namespace UniSound
 {

@@ -185,7 +185,7 @@ namespace Common.CommonHelper
             }
         }
 
-        public static BoxCollider CreateMaskCollider(GameObject go)
+        public static BoxCollider CreateMaskCollider(this GameObject go)
         {
             if (go != null)
             {

@@ -48,7 +48,7 @@ namespace PelnoTra.PetBT
 						// non-zero result.
 						if (o.owner.skillCache.EnCache(skill, targets) != 0)
 						{
-							skill.BindObject(o.owner, (IGameObject)o.owner, true);
+							skill.BindObject(o.owner, o.owner, true);
 							skill.OnCreate();
 							skill.SendRequest();
 						}						

@@ -31,7 +31,7 @@ namespace PelnoTra.PetFSM
             // neither runs.
             this.m_hostPet = bww as Pet;
             m_sleepTimeVFXTimeMark = m_sleepTimeVFXTime;
-            if (this.m_hostPet != null && this.m_hostPet.petType == PetType.Sleep)
+            if (this.m_hostPet != null && this.m_hostPet.isSleep)
             {
                 PlaySleepVfx();
             }
@@ -45,7 +45,7 @@ namespace PelnoTra.PetFSM
 
             // A non-sleep pet sinks at 0.5 units per second once 1 second has passed since
             // entering; for example, 2 seconds sink it 0.5 units.
-            if (this.m_hostPet != null && this.m_hostPet.petType != PetType.Sleep)
+            if (this.m_hostPet != null && !this.m_hostPet.isSleep)
             {
                 PlayDyingEffect(dt);
             }
@@ -64,7 +64,7 @@ namespace PelnoTra.PetFSM
         /// </summary>
         protected override uint CheckTransImp(float _dt)
         {
-            if (this.m_hostPet != null && this.m_hostPet.petType == PetType.Sleep)
+            if (this.m_hostPet != null && this.m_hostPet.isSleep)
             {
                 //睡眠死亡离场
                 if (m_sleepTimeVFXTimeMark <= 0)
@@ -141,7 +141,7 @@ namespace PelnoTra.PetFSM
         {
             this.m_hostPet = bww as Pet;
             // Only sleep-type pets can mount; returning false refuses the state for any other pet.
-            if (this.m_hostPet != null && this.m_hostPet.petType == PetType.Sleep)
+            if (this.m_hostPet != null && this.m_hostPet.isSleep)
             {
                 HandleBodyForMount(true);
                 outToMoutState = false;
@@ -237,7 +237,7 @@ namespace PelnoTra.PetFSM
             this.m_hostPet = bww as Pet;
 
             // m_hostPet is used without a null check, so only Pet entities may enter this state.
-            if (m_hostPet.petType == PetType.Sleep)
+            if (m_hostPet.isSleep)
             {
                 m_sleepTimeVFXTimeMark = m_sleepTimeVFXTime;
                 outToSleepState = false;
@@ -317,7 +317,7 @@ namespace PelnoTra.PetFSM
 
             // The model is hidden once the 1.2 second sleep effect window has run out, and is
             // hidden again on every later check.
-            if (this.m_hostPet.petType == PetType.Sleep)
+            if (this.m_hostPet.isSleep)
             {
                 if (m_sleepTimeVFXTimeMark <= 0)
                 {

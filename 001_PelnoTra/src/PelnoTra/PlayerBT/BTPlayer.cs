@@ -199,7 +199,7 @@ namespace PelnoTra.PlayerBT
                     // waypoint, and that waypoint still matches moveTarget. A zero moveTarget
                     // skips the match.
                     var bExe2 = last.HasValue && (host.position2d != last.Value
-                        && (o.moveTarget == Vector3.zero || last.Value == o.moveTarget.ToVector2_XOZ()));
+                        && (o.moveTarget == Vector3.zero || last.Value == MathLib.ToVector2_XOZ(o.moveTarget)));
                     if ( bExe1 || bExe2)
                     {
                         bool bExecute = host.actionCmdController.IsActionExecuting();

@@ -27,6 +27,12 @@ namespace PelnoTra.PlayerBT
 		Normal		= 1,
 		Move		= 2,
 		UseSkill	= 3,
+		/// <summary>
+		/// NULL and Empty name the empty slot (Undefine); MoveAndUseSkill is its own kind.
+		/// </summary>
+		NULL = Undefine,
+		Empty = Undefine,
+		MoveAndUseSkill = 4,
 	}
 
 	/// <summary>

@@ -512,11 +512,11 @@ namespace PelnoTra.Cutscene
             // updates the speed.
             if (flag == 0)
             {
-                pfsm.TryTransTo(PhysicsState.Land, speed);
+                m_physicsState.TransTo(PhysicsState.Land, speed);
             }
             else if (flag == 1)
             {
-                pfsm.TryTransTo(PhysicsState.Fly, speed);
+                m_physicsState.TransTo(PhysicsState.Fly, speed);
             }
             props.SetBattleProp(AllBattleProp.Movespeed, speed);
         }

@@ -106,11 +106,11 @@ namespace PelnoTra.TurnBasedActor
         {
             if (flag == 0)
             {
-                pfsm.TryTransTo(PhysicsState.PetMovingFly, speed);
+                m_physicsState.TransTo(PhysicsState.PetMovingFly, speed);
             }
             else if (flag == 1)
             {
-                pfsm.TryTransTo(PhysicsState.PetMovingLand, speed);
+                m_physicsState.TransTo(PhysicsState.PetMovingLand, speed);
             }
             props.SetBattleProp(AllBattleProp.Movespeed, speed);
         }

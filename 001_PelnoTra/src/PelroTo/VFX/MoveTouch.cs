@@ -23,7 +23,7 @@ namespace PelroTo.VFX
         public static void Play(Vector3 pos, bool yes = true, Quaternion? rot = null)
         {
             Singleton<VFXManager>.Instance.Remove(m_clickEffectIds[m_curIndex]);
-            m_clickEffectIds[m_curIndex] = Singleton<VFXManager>.Instance.PlayAt((yes ? VFX_TOUCH_YES : VFX_TOUCH_NO), pos, parent: null);
+            m_clickEffectIds[m_curIndex] = Singleton<VFXManager>.Instance.PlayAt((yes ? VFX_TOUCH_YES : VFX_TOUCH_NO), pos);
             m_curIndex++;
             if (m_curIndex == MAX_COUNT)
                 m_curIndex = 0;

@@ -83,6 +83,15 @@ namespace Common.CommonHelper
                 get { return m_values; }
             }
 
+            /// <summary>
+            /// Reads a present key; setting works as Add.
+            /// </summary>
+            public V this[K key]
+            {
+                get { return m_values[key]; }
+                set { Add(key, value); }
+            }
+
             public bool ContainsKey(K key)
             {
                 return m_values.ContainsKey(key);
@@ -257,6 +266,15 @@ namespace Common.CommonHelper
                         }
                     }
                 }
+            }
+
+            /// <summary>
+            /// Puts the pairs in the order of their keys as the comparison ranks them.
+            /// </summary>
+            public void Sort(Comparison<K> comparison)
+            {
+                Trim();
+                m_keys.Sort(comparison);
             }
 
             /// <summary>

@@ -3,7 +3,7 @@
 return {
 	[30001] = { Name = "Training Sword", Explain = "A blunt blade.", Description = "", Icon = 30001, Model = "e_sword_01",
 		Type = 0, SubType = 1, Class = 1, EquipLevel = 1, ItemLevel = 1, QualityType = 1, PropType1 = 1, Min1 = 12,
-		Skill1 = 0, Skill2 = 0, AtkDelay = 800, battlepower_add = 1, propsCount = 1, Relation_UI = { {3, 1} } },
+		Skill1 = 0, Skill2 = 0, AtkDelay = 800, battlepower_add = 1, propsCount = { 1 }, Relation_UI = { {3, 1} } },
 	[30002] = { Name = "Leather Vest", Explain = "Light armour.", Icon = 30002, Model = "e_vest_01",
 		Type = 2, SubType = 0, Class = 1, EquipLevel = 1, ItemLevel = 1, QualityType = 1, PropType1 = 2, Min1 = 8, battlepower_add = 1 },
 	[30003] = { Name = "Oak Wand", Explain = "Hums faintly.", Icon = 30003, Model = "e_wand_01",

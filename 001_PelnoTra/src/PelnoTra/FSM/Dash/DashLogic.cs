@@ -109,13 +109,13 @@ namespace PelnoTra.FSM.Dash
                         ms_intervalTimer = new Common.CommonHelper.Clocks(1f, false, null, null);
                         ms_intervalTimer.SetAlarm();
                         // The sound plays only for high-LOD models.
-                        if (player.modelLOD == ModelLODLevel.HIGH)
+                        if (player.modelLOD == ModelLODLevel.Default)
                             UniSoundSystem.sharedInstance.PostSFX3d(dashSound_needMana, ref player_position);
                     }
                     else if(ms_intervalTimer.OverTime())
                     {
                         ms_intervalTimer.SetAlarm();
-                        if (player.modelLOD == ModelLODLevel.HIGH)
+                        if (player.modelLOD == ModelLODLevel.Default)
                             UniSoundSystem.sharedInstance.PostSFX3d (dashSound_needMana,ref player_position);
                     }
                     

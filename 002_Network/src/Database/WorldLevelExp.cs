@@ -1,0 +1,174 @@
+using System.Collections.Generic;
+
+namespace Database
+{
+    public class WorldLevelExp
+    {
+        const string DBName = "worldLevelExp";
+
+        #region properties
+
+        public int id { get { return m_id; } }
+        public float exp { get { return m_exp; } }
+
+        private int m_id = 0;
+        private float m_exp = 0f;
+
+        #endregion
+
+        public static string DbName
+        {
+            get
+            {
+                return DBName;
+            }
+        }
+
+        static List<int> m_ids;
+        static Common.Collections.Generic.Lit.Dictionary<int, WorldLevelExp> m_idCache;
+        public static Common.Collections.Generic.Lit.Dictionary<int, WorldLevelExp> idCacheData
+        {
+            get { return m_idCache; }
+        }
+
+#region Load
+
+        public static void Touch() { }
+
+        public static bool EnsureLoaded()
+        {
+            return UniLuax.LuaDatabase.sharedInstance.Load(DBName);
+        }
+
+        public static bool Load()       { return UniLuax.LuaDatabase.sharedInstance.Load(DBName); }
+        public static bool IsLoaded()   { return UniLuax.LuaDatabase.sharedInstance.IsLoaded(DBName); }
+        public static bool Unload()     { return UniLuax.LuaDatabase.sharedInstance.Unload(DBName); }
+        public static bool Reload()
+        {
+            bool ret = UniLuax.LuaDatabase.sharedInstance.Reload(DBName);
+            ClearCache();
+            return ret;
+        }
+
+        static WorldLevelExp()
+        {
+            m_ids = null;
+            m_idCache = new Common.Collections.Generic.Lit.Dictionary<int, WorldLevelExp>();
+
+            if (UniLuax.LuaDatabase.sharedInstance.Load(DBName))
+                DBLoadedItems.MarkAutoLoaded(DBName, typeof(WorldLevelExp));
+        }
+
+        public static int CacheAll()
+        {
+            ClearCache();
+
+            var db = UniLuax.LuaDatabase.sharedInstance;
+            var L = db.GetLuaState();
+            int saveTop = db.GetLuaTop();
+            try
+            {
+                db.PushDataset(DBName);
+                UniLuax.LuaDatabase.LuaTable_iForEach(L, (_L, id) =>
+                {
+                    using (var q = db.CreateQuery(-1))
+                    {
+                        var item = ReadOne(q, id);
+                        if (item != null)
+                        {
+                            m_idCache.Add(id, item);
+                        }
+                    }
+                });
+            }
+            finally
+            {
+                db.SetLuaTop(saveTop);
+            }
+
+            return m_idCache.Count;
+        }
+
+        public static void ClearCache()
+        {
+            m_idCache.Clear();
+            m_ids = null;
+        }
+
+        public static int Sweep(bool force = false)
+        {
+            return 0;
+        }
+
+        public static List<int> GetKeys(bool sort = false, System.Comparison<int> pred = null)
+        {
+            if (m_ids == null)
+                m_ids = UniLuax.LuaDatabase.sharedInstance.GetDatasetIKeys(DBName, sort, pred);
+
+            var keys = m_ids;
+            if (sort)
+            {
+                int m = m_ids.Count;
+                keys = new List<int>(m);
+                for (int i = 0; i < m; i++)
+                {
+                    keys.Add(m_ids[i]);
+                }
+
+                if (pred == null)
+                    keys.Sort();
+                else
+                    keys.Sort(pred);
+            }
+
+            return keys;
+        }
+
+        private static WorldLevelExp ReadOne(UniLuax.LuaDatabase.Query q, int id)
+        {
+            if (!q.IsTable())
+                return null;
+
+            var item = new WorldLevelExp();
+            item.m_id = id;
+            item.m_exp = q.RawGetFloat("exp");
+
+            return item;
+        }
+
+        public static WorldLevelExp Get(int id)
+        {
+            if (id == 0)
+                return null;
+
+            WorldLevelExp item = null;
+            if (m_idCache.TryGetValue(id, out item))
+                return item;
+
+            var db = UniLuax.LuaDatabase.sharedInstance;
+            int idx = db.PushDatasetValue(DBName, id);
+
+            var L = db.GetLuaState();
+            if (!L.IsTable(idx))
+            {
+                L.Remove(idx);
+                return null;
+            }
+
+            using (var q = db.CreateQuery(idx))
+            {
+                item = ReadOne(q, id);
+                if (item != null)
+                {
+                    m_idCache.Add(id, item);
+                    return item;
+                }
+            }
+
+            return null;
+        }
+
+#endregion
+
+    }
+}
