@@ -4,8 +4,16 @@
 // at once, Start and Update in the frames), and runs the engine stand-in's frames until the
 // program is closed (Ctrl+C, or the client's own Application.Quit). What the client does it logs
 // through the engine log, which the stand-in prints.
+// Before ClientProxy the first scene's script starts UIManager (Start.TryChangeLanguage: ClientProxy
+// needs it), which instantiates the UIRoot prefab: StartPrefabs registers it and the login path's
+// panels as placeholders.
+// With an account (and a server id) the start option acts for the player at the start screen: it is
+// saved as the last account (and server) the player used, and the client's own auto-login is on;
+// with a player name, StartPlayer creates that player at character creation.
+//   dotnet run --project Start -- hero 1 Ayla
 //   dotnet run --project Start
 using System;
+using Common;
 using UnityEngine;
 
 public static class StartProgram
@@ -15,6 +23,11 @@ public static class StartProgram
     /// </summary>
     public static ClientProxy Launch()
     {
+        // The engine stand-in has no asset bundles, only its Resources: the client's own load mode for that.
+        Common.Global.LoadMode = AresResources.GAMELOADMODE.RESOURCESLOAD;
+        StartPrefabs.Register();
+        UIManager.Instance.Initialize();
+
         GameObject scene = new GameObject("Start");
         return scene.AddComponent<ClientProxy>();
     }
@@ -28,6 +41,21 @@ public static class StartProgram
             Application.Quit();
         };
         Launch();
+        if (args.Length > 0)
+        {
+            PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_Account, args[0]);
+            if (args.Length > 1)
+            {
+                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSID, args[1]);
+                Singleton<LoginLogic>.Instance.loginInfo.useDefaultServer = true;
+            }
+            Singleton<LoginLogic>.Instance.loginInfo.autoLogin = true;
+            Console.WriteLine("start: signing in as " + args[0] + (args.Length > 1 ? " on server " + args[1] : string.Empty) + " (auto-login)");
+            if (args.Length > 2)
+            {
+                new GameObject("StartPlayer").AddComponent<StartPlayer>().playerName = args[2];
+            }
+        }
         Console.WriteLine("start: ClientProxy added, running frames until closed");
         EngineLoop.Run();
         Console.WriteLine("start: closed");

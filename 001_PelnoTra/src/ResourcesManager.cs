@@ -441,7 +441,8 @@ public class ResourcesManager
             }
             // The first node is removed even when its value is null, so a null entry still uses up
             // that turn.
-            m_unLockedAction.RemoveFirst();
+            if (node != null)
+                m_unLockedAction.RemoveFirst();
         }
         m_listUnloadAsyncAction.UpdateAll(delta);
     }

@@ -205,6 +205,8 @@ public partial class SceneLoadingState : GameStateBase
             SceneView(Mapsetting.Get(mapId), pathCount);
         }
 
+        // The load is over: messages are handled again, so the server's answer (the player) arrives.
+        LoginLogic.ReHandleNetMsg();
         Networker.Instance.SendMessage(new U2GS_LoadedMap());
         LogToFile("LoadWorldAsync done, U2GS_LoadedMap sent");
     }

@@ -402,8 +402,4 @@ namespace UnityEngine
         public int GetInteger(string name) => m_Params.TryGetValue(name, out object v) && v is int i ? i : 0;
     }
 
-    public enum AnimatorCullingMode
-    {
-        AlwaysAnimate = 0,
-    }
 }

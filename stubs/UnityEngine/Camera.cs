@@ -16,7 +16,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in s_All)
-                    if (c && c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
+                    if (c && !c.gameObject.m_IsAsset && c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
@@ -26,7 +26,7 @@ namespace UnityEngine
             get
             {
                 s_All.RemoveAll(c => !c);
-                return s_All.FindAll(c => c.isActiveAndEnabled).ToArray();
+                return s_All.FindAll(c => !c.gameObject.m_IsAsset && c.isActiveAndEnabled).ToArray();
             }
         }
 
@@ -167,10 +167,4 @@ namespace UnityEngine
         Forward = 1,
     }
 
-    [Flags]
-    public enum DepthTextureMode
-    {
-        None = 0,
-        Depth = 1,
-    }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: coroutines and the things they wait on
-// (YieldInstruction, Coroutine, WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame,
-// WaitForFixedUpdate, CustomYieldInstruction, WaitUntil, WaitWhile, AsyncOperation).
+// (YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame, AsyncOperation).
 // EngineLoop resumes them each frame; a yielded IEnumerator runs nested, a yielded Coroutine is waited for.
 using System;
 using System.Collections;
@@ -20,39 +19,6 @@ namespace UnityEngine
 
     public class WaitForEndOfFrame : YieldInstruction
     {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_Until;
-        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 
     public class AsyncOperation : YieldInstruction
@@ -107,7 +73,6 @@ namespace UnityEngine
             if (w is Coroutine c) return c.m_Done;
             if (w is AsyncOperation op) return op.isDone;
             if (w is WWW www) return www.isDone;
-            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             return true;
         }
 
@@ -136,7 +101,7 @@ namespace UnityEngine
                     continue;
                 }
                 object cur = top.Current;
-                if (cur is IEnumerator nested && !(cur is CustomYieldInstruction))
+                if (cur is IEnumerator nested)
                 {
                     m_Stack.Push(nested);
                     continue;

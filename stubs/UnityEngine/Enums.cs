@@ -58,10 +58,6 @@ namespace UnityEngine
         High = 4,
     }
 
-    public enum SystemLanguage
-    {
-        English = 10,
-    }
 }
 
 namespace UnityEngine

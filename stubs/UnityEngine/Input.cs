@@ -19,7 +19,6 @@ namespace UnityEngine
         public static int width => s_Width;
         public static int height => s_Height;
         public static bool fullScreen { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { currentResolution };
 
@@ -30,11 +29,6 @@ namespace UnityEngine
             fullScreen = fullscreen;
         }
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
-    }
-
-    public enum ScreenOrientation
-    {
-        LandscapeLeft = 3,
     }
 
     public enum TouchPhase

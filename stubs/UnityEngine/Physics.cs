@@ -10,8 +10,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public PhysicMaterial material { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
@@ -53,14 +51,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-    }
-
     public class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
@@ -70,11 +60,6 @@ namespace UnityEngine
     {
         public Vector2 size { get; set; } = Vector2.one;
         public Vector2 offset { get; set; }
-    }
-
-    public sealed class MeshCollider : Collider
-    {
-        public Mesh sharedMesh { get; set; }
     }
 
     public sealed class CharacterController : Collider
@@ -110,10 +95,6 @@ namespace UnityEngine
         Sides = 1,
         Above = 2,
         Below = 4,
-    }
-
-    public sealed class PhysicMaterial : Object
-    {
     }
 
     public sealed class Rigidbody : Component

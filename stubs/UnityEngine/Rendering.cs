@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: rendering types (RenderTexture, Texture3D, Mesh, MeshFilter, Renderer and its kinds,
-// ParticleSystem, LightProbes, LightmapSettings, Graphics, GL, Gizmos, QualitySettings, SystemInfo, RenderSettings).
+// ParticleSystem, LightProbes, LightmapSettings, Graphics, GL, Gizmos, QualitySettings, SystemInfo).
 // They hold their state; nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -163,12 +163,6 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
         public Bounds localBounds { get; set; }
-        public SkinQuality quality { get; set; }
-    }
-
-    public enum SkinQuality
-    {
-        Auto = 0,
     }
 
     public sealed class TrailRenderer : Renderer
@@ -308,19 +302,6 @@ namespace UnityEngine
         Linear = 1,
     }
 
-    public enum BlendWeights
-    {
-        OneBone = 1,
-        TwoBones = 2,
-        FourBones = 4,
-    }
-
-    public enum AnisotropicFiltering
-    {
-        Disable = 0,
-        Enable = 1,
-    }
-
     public sealed class SystemInfo
     {
         public static bool supportsImageEffects => true;
@@ -332,13 +313,4 @@ namespace UnityEngine
         public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
     }
 
-    public sealed class RenderSettings : Object
-    {
-        public static Material skybox { get; set; }
-    }
-
-    public enum FogMode
-    {
-        Linear = 1,
-    }
 }

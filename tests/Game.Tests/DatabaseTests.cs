@@ -42,6 +42,8 @@ namespace Game.Tests
                     LuaTasker.Initialize();
                 }
                 LuaDatabase.Open();
+                // Tables whose static constructor loaded them into an earlier Lua state (a client that quit).
+                Database.DBLoadedItems.EnsureLoaded();
                 return LuaDatabase.sharedInstance;
             }
         }

@@ -35,7 +35,11 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            // The client quits as on the engine's quit (OnApplicationQuit closes its connections and
+            // states, its Lua database), and the load mode the start set goes with it.
+            EngineLoop.Shutdown();
             EngineLoop.Reset();
+            Common.Global.LoadMode = AresResources.GAMELOADMODE.BUNDLELOAD;
             m_servers.Dispose();
             Directory.Delete(m_root, true);
         }

@@ -27,9 +27,29 @@ namespace Game.Tests
             return root;
         }
 
+        // The client's teardown (ClientProxy, as a test of the start program runs it) destroys its
+        // singletons for good; a destroyed one is brought back to "never created" for these tests.
+        static void ReviveDestroyedSingletons()
+        {
+            foreach (Type type in typeof(UIScene).Assembly.GetTypes())
+            {
+                Type single = type.BaseType;
+                if (single == null || !single.IsGenericType || single.GetGenericTypeDefinition() != typeof(Singleton<>) || single.ContainsGenericParameters)
+                    continue;
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+                if ((bool)single.GetField("_destroied", flags).GetValue(null))
+                {
+                    single.GetField("_destroied", flags).SetValue(null, false);
+                    single.GetField("_created", flags).SetValue(null, false);
+                    single.GetField("_intialized", flags).SetValue(null, false);
+                }
+            }
+        }
+
         // UIManager.Initialize finds three cameras by child name and the canvas on the root.
         static void StartUIManager()
         {
+            ReviveDestroyedSingletons();
             var root = Tree("UIRoot", "Camera_UI", "Camera_UITop", "Camera_3D", "Canvas");
             foreach (var cam in new[] { "Camera_UI", "Camera_UITop", "Camera_3D" })
                 root.transform.Find(cam).gameObject.AddComponent<Camera>();

@@ -11,7 +11,7 @@ namespace Common
     /// It also tracks which panel types are open, to close exclusive ones, and counts users of each
     /// camera.
     /// </summary>
-    class UIManager : Singleton<UIManager>
+    public class UIManager : Singleton<UIManager>
     {
         public enum ChainId
         {
