@@ -4,9 +4,6 @@
 // other art (prefabs, textures, sounds, materials, fonts) loads as a blank placeholder object of the kind asked for
 // (asked for without a type: the kind its file extension or, when missing, its folders tell; see KindFromFolders).
 // Art that is missing is a blank placeholder too; a missing TextAsset is null.
-// A prefab can be given as a text file "a/b.tree": one line a node, "path/of/child[:Comp1,Comp2]" ("" or "." is the
-// root, parents are made as needed, components named by their short type name in the loaded assemblies); it loads as
-// a prefab (outside the scene, Instantiate gives a live copy). Empty lines and lines starting with '#' are skipped.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -113,13 +110,6 @@ namespace UnityEngine
 
         static Object LoadFromDisk(string path, Type type)
         {
-            string tree = Path.Combine(folder, path + ".tree");
-            if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(tree))
-            {
-                GameObject root = BuildTree(Path.GetFileNameWithoutExtension(path), File.ReadAllLines(tree));
-                s_Registered[path] = root;
-                return type == typeof(Object) || type == typeof(GameObject) ? (Object)root : root.GetComponent(type);
-            }
             string file = FindFile(path);
             string name = Path.GetFileNameWithoutExtension(path);
             string ext = file == null ? string.Empty : Path.GetExtension(file);
@@ -135,68 +125,6 @@ namespace UnityEngine
                 return null;
             }
             return Placeholder(path, name, type, ext);
-        }
-
-        static readonly Dictionary<string, Type> s_ComponentTypes = new Dictionary<string, Type>();
-
-        static Type ComponentType(string shortName)
-        {
-            Type found;
-            if (s_ComponentTypes.TryGetValue(shortName, out found)) return found;
-            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] types;
-                try { types = a.GetTypes(); }
-                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
-                foreach (Type t in types)
-                {
-                    if (t != null && t.Name == shortName && !t.IsAbstract && typeof(Component).IsAssignableFrom(t))
-                    {
-                        found = t;
-                        break;
-                    }
-                }
-                if (found != null) break;
-            }
-            s_ComponentTypes[shortName] = found;
-            return found;
-        }
-
-        /// <summary>Builds a prefab (outside the scene) from the lines of a .tree file.</summary>
-        static GameObject BuildTree(string name, string[] lines)
-        {
-            var root = new GameObject(name, true);
-            foreach (string raw in lines)
-            {
-                string line = raw.Trim();
-                if (line.Length == 0 || line[0] == '#') continue;
-                int colon = line.IndexOf(':');
-                string nodePath = (colon < 0 ? line : line.Substring(0, colon)).Trim().Trim('/');
-                Transform node = root.transform;
-                if (nodePath.Length > 0 && nodePath != ".")
-                {
-                    foreach (string part in nodePath.Split('/'))
-                    {
-                        Transform child = node.Find(part);
-                        if ((object)child == null)
-                        {
-                            child = new GameObject(part, true).transform;
-                            child.SetParent(node, false);
-                        }
-                        node = child;
-                    }
-                }
-                if (colon < 0) continue;
-                foreach (string comp in line.Substring(colon + 1).Split(','))
-                {
-                    string typeName = comp.Trim();
-                    if (typeName.Length == 0) continue;
-                    Type t = ComponentType(typeName);
-                    if (t == null) Debug.LogWarning("Resources: no component type " + typeName + " for " + name + ".tree");
-                    else if (node.gameObject.GetComponent(t) == null || t == typeof(Transform)) node.gameObject.AddComponent(t);
-                }
-            }
-            return root;
         }
 
         static Texture2D PngTexture(string name, string file)
