@@ -40,6 +40,7 @@ namespace Game.Tests
             EngineLoop.Shutdown();
             EngineLoop.Reset();
             Common.Global.LoadMode = AresResources.GAMELOADMODE.BUNDLELOAD;
+            UiSceneTests.ReviveDestroyedSingletons();
             m_servers.Dispose();
             Directory.Delete(m_root, true);
         }

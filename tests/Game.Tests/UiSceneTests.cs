@@ -28,8 +28,8 @@ namespace Game.Tests
         }
 
         // The client's teardown (ClientProxy, as a test of the start program runs it) destroys its
-        // singletons for good; a destroyed one is brought back to "never created" for these tests.
-        static void ReviveDestroyedSingletons()
+        // singletons for good; a destroyed one is brought back to "never created" for later tests.
+        internal static void ReviveDestroyedSingletons()
         {
             foreach (Type type in typeof(UIScene).Assembly.GetTypes())
             {
