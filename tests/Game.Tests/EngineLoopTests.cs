@@ -94,5 +94,30 @@ namespace Game.Tests
             Assert.True(val.gameObject.activeSelf);
             Assert.Equal("Power: 1025", val.text);
         }
+
+        // ScrollTween (ScrollTween.cs) forces its 0.2 s duration in Start: Start runs at the first frame,
+        // before that frame's Update, so the 5 s that Begin asked for never applies: the
+        // first 0.1 s frame already moves the bar half way.
+        [Fact]
+        public void StartRunsBeforeTheFirstUpdate()
+        {
+            EngineLoop.Reset();
+
+            var bar = new GameObject("Bar").AddComponent<UIScrollBar>();
+            bar.value = 1f;
+            var go = new GameObject("Tween");
+            go.AddComponent<ScrollTween>().scrollBar = bar;
+            ScrollTween tween = ScrollTween.Begin(go, 5f, 0f);
+            Assert.Equal(5f, tween.duration);
+
+            EngineLoop.Step(0.1f);
+            Assert.Equal(0.2f, tween.duration);
+            Assert.Equal(0.5, bar.value, 3);
+            for (int i = 0; i < 3; i++)
+            {
+                EngineLoop.Step(0.1f);
+            }
+            Assert.Equal(0f, bar.value);
+        }
     }
 }
