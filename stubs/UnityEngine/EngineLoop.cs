@@ -37,7 +37,7 @@ namespace UnityEngine
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo> s_MessageCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_MessageCache = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static double s_LastFrameReal;
         static string s_PendingScene;
@@ -367,7 +367,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
             {
                 if (b.m_Destroyed || !b.m_Started || !b.m_Live || !b.isActiveAndEnabled) continue;
-                if (FindMessage(b.GetType(), message, 0) == null) continue;
                 CallMessage(b, message);
             }
         }
@@ -378,7 +377,7 @@ namespace UnityEngine
         /// <summary>Finds an instance method by name on the class or its bases (private too) that takes paramCount arguments (or fewer).</summary>
         internal static MethodInfo FindMessage(Type type, string name, int paramCount)
         {
-            string key = type.AssemblyQualifiedName + "|" + name + "|" + paramCount;
+            var key = (type, name, paramCount);
             MethodInfo found;
             lock (s_MessageCache)
             {
