@@ -16,7 +16,7 @@ using Network.Messages;
 
 namespace GameServerStandIn
 {
-    public class Servers : IDisposable
+    public partial class Servers : IDisposable
     {
         public const string Host = "127.0.0.1";
 
@@ -48,6 +48,62 @@ namespace GameServerStandIn
         public Action<string> log = Console.WriteLine;
 
         public string serverListURL => string.Format("http://{0}:{1}/serverlist", Host, httpPort);
+
+        /// <summary>What the stand-in keeps for one player (each area's file adds its part).</summary>
+        public partial class PlayerState
+        {
+            public UserPlayerData data;
+        }
+
+        readonly Dictionary<ulong, PlayerState> m_states = new Dictionary<ulong, PlayerState>();
+        readonly Dictionary<Type, Action<Connection, BaseMessage>> m_handlers = new Dictionary<Type, Action<Connection, BaseMessage>>();
+        /// <summary>Run once for a new player's starting state, and each time a player has loaded a map (before GS2U_PlayerInitEnd).</summary>
+        readonly List<Action<PlayerState>> m_newPlayer = new List<Action<PlayerState>>();
+        readonly List<Action<Connection>> m_enterWorld = new List<Action<Connection>>();
+
+        public Servers()
+        {
+            RegisterItems();
+            RegisterMissions();
+            RegisterSocial();
+            RegisterShops();
+            RegisterFight();
+            RegisterCompanions();
+            RegisterSystem();
+        }
+
+        // Each area's file registers the requests it answers.
+        partial void RegisterItems();
+        partial void RegisterMissions();
+        partial void RegisterSocial();
+        partial void RegisterShops();
+        partial void RegisterFight();
+        partial void RegisterCompanions();
+        partial void RegisterSystem();
+
+        /// <summary>Answers the client's message T with handle (a player in the world is on the connection).</summary>
+        void Handle<T>(Action<Connection, T> handle) where T : BaseMessage
+        {
+            m_handlers[typeof(T)] = (c, m) => handle(c, (T)m);
+        }
+
+        /// <summary>The state kept for the connection's player.</summary>
+        PlayerState State(Connection c)
+        {
+            lock (m_lock)
+            {
+                return m_states[c.player.m_roleID];
+            }
+        }
+
+        /// <summary>The connections of the players in the world.</summary>
+        List<Connection> InWorld()
+        {
+            lock (m_lock)
+            {
+                return new List<Connection>(m_inWorld);
+            }
+        }
 
         /// <summary>
         /// Listens on the three ports (0: any free one; the game line's port travels as a 16-bit
@@ -328,6 +384,13 @@ namespace GameServerStandIn
                                 p.m_fashionList = new List<ushort>();
                                 p.m_refine_levels = new List<refineLevel>();
                                 m_accounts[c.account].players.Add(p);
+                                PlayerState state = new PlayerState();
+                                state.data = p;
+                                m_states[p.m_roleID] = state;
+                                foreach (Action<PlayerState> start in m_newPlayer)
+                                {
+                                    start(state);
+                                }
                                 result.m_errorCode = 1;
                                 result.m_roleID = p.m_roleID;
                                 c.camp = create.m_camp;
@@ -388,6 +451,10 @@ namespace GameServerStandIn
                         info.m_baseInfo.m_refine_levels = p.m_refine_levels;
                         log(string.Format("game: role {0} loaded map {1}, in the world", p.m_roleID, p.m_mapID));
                         c.Send(info);
+                        foreach (Action<Connection> enter in m_enterWorld)
+                        {
+                            enter(c);
+                        }
                         c.Send(new GS2U_PlayerInitEnd());
                         lock (m_lock)
                         {
@@ -429,6 +496,15 @@ namespace GameServerStandIn
                         }
                         return;
                     }
+            }
+            Action<Connection, BaseMessage> handler;
+            if (c.player != null && m_handlers.TryGetValue(msg.GetType(), out handler))
+            {
+                handler(c, msg);
+            }
+            else
+            {
+                log(string.Format("game: {0} not answered by the stand-in", msg.GetId()));
             }
         }
 

@@ -2,6 +2,8 @@
 // The client's classes read what the server sends (Deserialize) and write what the client sends
 // (Serialize); here each is mirrored field by field, so the server reads and writes the very same
 // bodies with the project's MessageSerializer.
+using System;
+using System.Collections.Generic;
 using System.IO;
 using Network;
 using Network.Messages;
@@ -10,6 +12,26 @@ namespace GameServerStandIn
 {
     public static class Wire
     {
+        /// <summary>Readers and writers that the areas' files add for the messages of their requests.</summary>
+        static readonly Dictionary<MessageType, Func<BinaryReader, BaseMessage>> s_readers = new Dictionary<MessageType, Func<BinaryReader, BaseMessage>>();
+        static readonly Dictionary<Type, Action<BinaryWriter, BaseMessage>> s_writers = new Dictionary<Type, Action<BinaryWriter, BaseMessage>>();
+
+        public static void Reader(MessageType id, Func<BinaryReader, BaseMessage> read)
+        {
+            lock (s_readers)
+            {
+                s_readers[id] = read;
+            }
+        }
+
+        public static void Writer<T>(Action<BinaryWriter, T> write) where T : BaseMessage
+        {
+            lock (s_writers)
+            {
+                s_writers[typeof(T)] = (w, m) => write(w, (T)m);
+            }
+        }
+
         /// <summary>The client's message with this id, filled from its body; null for ids the stand-in does not read.</summary>
         public static BaseMessage Read(MessageType id, BinaryReader r)
         {
@@ -83,12 +105,27 @@ namespace GameServerStandIn
                         return m;
                     }
             }
-            return null;
+            Func<BinaryReader, BaseMessage> reader;
+            lock (s_readers)
+            {
+                s_readers.TryGetValue(id, out reader);
+            }
+            return reader == null ? null : reader(r);
         }
 
         /// <summary>Writes the body of a message the server sends, as the client's Deserialize reads it.</summary>
         public static void Write(BinaryWriter w, BaseMessage msg)
         {
+            Action<BinaryWriter, BaseMessage> writer;
+            lock (s_writers)
+            {
+                s_writers.TryGetValue(msg.GetType(), out writer);
+            }
+            if (writer != null)
+            {
+                writer(w, msg);
+                return;
+            }
             switch (msg)
             {
                 case LS2U_LoginResult m:
