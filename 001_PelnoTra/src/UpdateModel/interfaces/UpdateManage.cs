@@ -247,7 +247,7 @@ namespace UpdateModel.interfaces {
 		}
 		
 		public bool canUpdateToNextRes() {
-			return _updateFlow.canUpdateToNextRes ();
+			return _updateFlow != null && _updateFlow.canUpdateToNextRes ();
 		}
 		
 		/// <summary>

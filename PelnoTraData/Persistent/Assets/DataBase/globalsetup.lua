@@ -19,5 +19,5 @@ return {
 	["voicechat_cd"] = { setpara = { 10 } },
 	["turn_speed"] = { setpara = { 720 } },
 	["trans_add"] = { setpara = { 1.5 } },
-	["loading_image_x"] = { setpara = { 0 } },
+	["loading_image_x"] = { setpara = { 3 } },
 }
