@@ -20,4 +20,5 @@ return {
 	["turn_speed"] = { setpara = { 720 } },
 	["trans_add"] = { setpara = { 1.5 } },
 	["loading_image_x"] = { setpara = { 3 } },
+	["coolspeedfactor"] = { setpara = { 0.01 } },
 }
