@@ -222,7 +222,7 @@ namespace GameServerStandIn
                 m.m_y = m.m_targetY = firstY + 3f;
                 m.m_move_speed = (float)Col(row.Value, "MoveSpeed");
                 m.m_hp_per = 100;
-                m.m_camp = -1;
+                m.m_camp = (sbyte)Camp.CampMonsterEnemies;
                 m.m_attack_speed = 1f;
                 m.m_level = (ushort)Col(row.Value, "Level");
                 m.m_buffs = new BuffBaseInfo_List();

@@ -21,4 +21,6 @@ return {
 	["trans_add"] = { setpara = { 1.5 } },
 	["loading_image_x"] = { setpara = { 3 } },
 	["coolspeedfactor"] = { setpara = { 0.01 } },
+	["engsavefactor"] = { setpara = { 0.01 } },
+	["search_radius"] = { setpara = { 15 } },
 }
