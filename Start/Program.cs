@@ -9,19 +9,23 @@
 // panels as placeholders.
 // With an account (and a server id) the start option acts for the player at the start screen: it is
 // saved as the last account (and server) the player used, and the client's own auto-login is on;
-// with a player name, StartPlayer creates that player at character creation.
+// with a player name, StartPlayer creates that player at character creation. StartCommands runs the
+// commands read from standard input (tap, type, screen, wait, quit).
 //   dotnet run --project Start -- hero 1 Ayla
+//   printf 'wait 5\nscreen\nquit\n' | dotnet run --project Start -- hero 1 Ayla
 //   dotnet run --project Start
 using System;
+using System.Threading;
 using Common;
 using UnityEngine;
 
 public static class StartProgram
 {
     /// <summary>
-    /// Loads the first scene as the engine would: its object, holding ClientProxy.
+    /// Loads the first scene as the engine would (its object, holding ClientProxy), takes the
+    /// arguments (account, server id, player name) and adds the commands' object.
     /// </summary>
-    public static ClientProxy Launch()
+    public static StartCommands Launch(params string[] args)
     {
         // The engine stand-in has no asset bundles, only its Resources: the client's own load mode for that.
         Common.Global.LoadMode = AresResources.GAMELOADMODE.RESOURCESLOAD;
@@ -29,18 +33,7 @@ public static class StartProgram
         UIManager.Instance.Initialize();
 
         GameObject scene = new GameObject("Start");
-        return scene.AddComponent<ClientProxy>();
-    }
-
-    public static int Main(string[] args)
-    {
-        Console.WriteLine("start: data folder " + Application.rootPath);
-        Console.CancelKeyPress += delegate(object sender, ConsoleCancelEventArgs e)
-        {
-            e.Cancel = true;
-            Application.Quit();
-        };
-        Launch();
+        scene.AddComponent<ClientProxy>();
         if (args.Length > 0)
         {
             PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_Account, args[0]);
@@ -56,6 +49,31 @@ public static class StartProgram
                 new GameObject("StartPlayer").AddComponent<StartPlayer>().playerName = args[2];
             }
         }
+        GameObject commands = new GameObject("StartCommands");
+        GameObject.DontDestroyOnLoad(commands);
+        return commands.AddComponent<StartCommands>();
+    }
+
+    public static int Main(string[] args)
+    {
+        Console.WriteLine("start: data folder " + Application.rootPath);
+        Console.CancelKeyPress += delegate(object sender, ConsoleCancelEventArgs e)
+        {
+            e.Cancel = true;
+            Application.Quit();
+        };
+        StartCommands commands = Launch(args);
+        // Commands from standard input; when it ends, the frames go on.
+        Thread reader = new Thread(delegate()
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                commands.Enqueue(line);
+            }
+        });
+        reader.IsBackground = true;
+        reader.Start();
         Console.WriteLine("start: ClientProxy added, running frames until closed");
         EngineLoop.Run();
         Console.WriteLine("start: closed");

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The client started as the start program starts it (StartProgram.Launch with the given
+    /// arguments: account, server id, player name), against the server stand-in on free loopback
+    /// ports, with a copy of the data folder pointing the server list at it. Commands run through
+    /// the start's StartCommands; a second player is a child start process on the same servers.
+    /// </summary>
+    public sealed class StartSession : IDisposable
+    {
+        public readonly Servers servers = new Servers();
+        public readonly List<string> serverLog = new List<string>();
+        public readonly StartCommands commands;
+
+        StringWriter m_output = new StringWriter();
+        List<string> m_folders = new List<string>();
+        List<Child> m_children = new List<Child>();
+
+        public StartSession(params string[] args)
+        {
+            EngineLoop.Reset();
+            servers.log = line => { lock (serverLog) serverLog.Add(line); };
+            servers.Start(0, 0, 0);
+            Application.rootPath = DataFolder();
+            Singleton<LocalVersion>.Instance.LoadFile(string.Empty);
+            commands = StartProgram.Launch(args);
+            commands.output = m_output;
+        }
+
+        /// <summary>True when the server stand-in has logged that line.</summary>
+        public bool ServerLogged(string line)
+        {
+            lock (serverLog)
+            {
+                return serverLog.Contains(line);
+            }
+        }
+
+        /// <summary>Runs frames (0.05 s each) until done, failing after 30 s of real time.</summary>
+        public void RunFramesUntil(Func<bool> done, string what)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(30);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out waiting for " + what);
+                EngineLoop.Step(0.05f);
+                Thread.Sleep(5);
+            }
+        }
+
+        /// <summary>Runs the command lines on the frame loop; returns what they printed.</summary>
+        public string Run(params string[] lines)
+        {
+            int from = m_output.GetStringBuilder().Length;
+            foreach (string line in lines)
+            {
+                commands.Enqueue(line);
+            }
+            RunFramesUntil(() => commands.idle, string.Join(", ", lines));
+            return m_output.GetStringBuilder().ToString(from, m_output.GetStringBuilder().Length - from);
+        }
+
+        /// <summary>
+        /// Starts a second client (dotnet Start.dll account 1 name, the start's build beside the
+        /// tests) on its own data folder copy, against the same servers; its commands go to its
+        /// standard input.
+        /// </summary>
+        public Child StartChild(string account, string name)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("dotnet");
+            info.ArgumentList.Add(typeof(StartProgram).Assembly.Location);
+            info.ArgumentList.Add(account);
+            info.ArgumentList.Add("1");
+            info.ArgumentList.Add(name);
+            info.Environment["PELNOTRA_DATA"] = DataFolder();
+            info.RedirectStandardInput = true;
+            info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
+            Child child = new Child(Process.Start(info));
+            m_children.Add(child);
+            return child;
+        }
+
+        /// <summary>A start process: its printed lines, and its standard input for commands.</summary>
+        public sealed class Child
+        {
+            public readonly Process process;
+            readonly List<string> m_lines = new List<string>();
+
+            internal Child(Process process)
+            {
+                this.process = process;
+                DataReceivedEventHandler add = (sender, e) => { if (e.Data != null) lock (m_lines) m_lines.Add(e.Data); };
+                process.OutputDataReceived += add;
+                process.ErrorDataReceived += add;
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+            }
+
+            public void Send(string line)
+            {
+                process.StandardInput.WriteLine(line);
+                process.StandardInput.Flush();
+            }
+
+            /// <summary>True when a printed line contains the text.</summary>
+            public bool Printed(string text)
+            {
+                lock (m_lines)
+                {
+                    return m_lines.Exists(line => line.Contains(text));
+                }
+            }
+
+            public string output
+            {
+                get
+                {
+                    lock (m_lines)
+                    {
+                        return string.Join("\n", m_lines);
+                    }
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (Child child in m_children)
+            {
+                if (!child.process.HasExited)
+                {
+                    child.Send("quit");
+                    if (!child.process.WaitForExit(10000))
+                    {
+                        child.process.Kill();
+                    }
+                }
+                child.process.Dispose();
+            }
+            // The client quits as on the engine's quit (OnApplicationQuit closes its connections and
+            // states, its Lua database), and the load mode the start set goes with it.
+            EngineLoop.Shutdown();
+            EngineLoop.Reset();
+            Common.Global.LoadMode = AresResources.GAMELOADMODE.BUNDLELOAD;
+            UiSceneTests.ReviveDestroyedSingletons();
+            servers.Dispose();
+            foreach (string folder in m_folders)
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>A copy of the data folder whose shipped setting points the server list at the stand-in.</summary>
+        string DataFolder()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
+            Copy(FindDataRoot(), root);
+            m_folders.Add(root);
+            string setting = Path.Combine(root, "Persistent", "Assets", "LocalVersion.xml");
+            File.WriteAllText(setting, File.ReadAllText(setting).Replace("http://127.0.0.1:18080", "http://127.0.0.1:" + servers.httpPort));
+            return root;
+        }
+
+        static string FindDataRoot()
+        {
+            for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
+            {
+                string candidate = Path.Combine(dir, "PelnoTraData");
+                if (Directory.Exists(candidate))
+                {
+                    return candidate;
+                }
+            }
+            throw new DirectoryNotFoundException("PelnoTraData");
+        }
+
+        static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string dir in Directory.GetDirectories(from))
+            {
+                Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+            }
+        }
+    }
+}
