@@ -446,7 +446,7 @@ namespace GameServerStandIn
                         info.m_baseInfo.m_hp_per = 100;
                         info.m_baseInfo.m_cur_hp = 100;
                         info.m_baseInfo.m_max_hp = 100;
-                        info.m_baseInfo.m_moneys = new List<MoneyInit>();
+                        info.m_baseInfo.m_moneys = State(c).MoneyList();
                         info.m_baseInfo.m_visible_equips = p.m_visible_equips;
                         info.m_baseInfo.m_refine_levels = p.m_refine_levels;
                         log(string.Format("game: role {0} loaded map {1}, in the world", p.m_roleID, p.m_mapID));
