@@ -77,16 +77,15 @@ public static class NGUITools
         return go != null ? FindChildComponent<T>(go.transform, path) : null;
     }
 
-    /// <summary>The first component of type T on the object or one of its parents.</summary>
+    /// <summary>The first component of type T on the object or one of its parents (a placeholder tree's root supplies it).</summary>
     public static T FindInParents<T>(GameObject go) where T : Component
     {
         if (go == null) return null;
         for (Transform t = go.transform; t != null; t = t.parent)
         {
-            T comp = t.GetComponent<T>();
-            if (comp != null) return comp;
+            if (t.gameObject.Existing(typeof(T)) is T comp) return comp;
         }
-        return null;
+        return go.SupplyInParents(typeof(T)) as T;
     }
 
     public static T FindInParents<T>(Transform trans) where T : Component

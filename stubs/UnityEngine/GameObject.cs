@@ -1,5 +1,8 @@
 // Stand-in for the Unity engine: GameObject, the node that holds a Transform and components.
 // Components get Awake/OnEnable when the object is (or becomes) active in the hierarchy; see EngineLoop.
+// A placeholder (a prefab or scene object that isn't shipped, its copies and the children made on it) answers
+// lookups as the real asset would: a missing child found by path, or a missing component of a concrete type
+// (asked of it, of its children or of its parents), is made on it once (see Transform.Find and Supply).
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +16,7 @@ namespace UnityEngine
         string m_Tag = "Untagged";
         internal bool m_DontDestroyOnLoad;
         internal bool m_IsAsset;
+        internal bool m_Placeholder;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -83,7 +87,8 @@ namespace UnityEngine
         public bool CompareTag(string tag) => m_Tag == tag;
 
         // ---- components ----
-        public Component AddComponent(Type componentType)
+        public Component AddComponent(Type componentType) => AddComponent(componentType, false);
+        Component AddComponent(Type componentType, bool serialized)
         {
             if (componentType == typeof(Transform)) return m_Transform;
             foreach (object a in componentType.GetCustomAttributes(typeof(RequireComponent), true))
@@ -93,6 +98,7 @@ namespace UnityEngine
                     if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
             }
             Component c = Component.Create(componentType, this);
+            if (serialized) ObjectCloner.FillSerializedFields(c);
             m_Components.Add(c);
             EngineLoop.OnComponentAdded(c);
             return c;
@@ -104,17 +110,50 @@ namespace UnityEngine
             return t == null ? null : AddComponent(t);
         }
 
-        public Component GetComponent(Type type)
+        public Component GetComponent(Type type) => Existing(type) ?? Supply(type);
+        public T GetComponent<T>()
+        {
+            object c = Existing(typeof(T)) ?? Supply(typeof(T));
+            return c is T t ? t : default(T);
+        }
+        /// <summary>The component of that type the object holds, never a supplied one.</summary>
+        internal Component Existing(Type type)
         {
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T GetComponent<T>()
+
+        /// <summary>
+        /// On a placeholder, the component a lookup misses is added as an asset's would be (its serialized arrays,
+        /// lists and strings empty, not null; a renderer has a blank material; its Awake runs as on an instantiated
+        /// prefab); an abstract engine type gets its plainest concrete kind. Elsewhere, and for abstract types, null.
+        /// </summary>
+        internal Component Supply(Type type)
         {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && c is T t) return t;
-            return default(T);
+            if (!m_Placeholder || !typeof(Component).IsAssignableFrom(type)) return null;
+            if (type == typeof(Renderer)) type = typeof(MeshRenderer);
+            else if (type == typeof(Collider)) type = typeof(BoxCollider);
+            if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
+            Component c = AddComponent(type, true);
+            if (c is Renderer r) r.sharedMaterial = new Material((Shader)null);
+            return c;
+        }
+
+        /// <summary>Where no parent holds a component of that type, the root of the placeholder tree the object lies in supplies it.</summary>
+        internal Component SupplyInParents(Type type)
+        {
+            Transform root = null;
+            for (Transform t = m_Transform; (object)t != null && t.gameObject.m_Placeholder; t = t.parent) root = t;
+            return (object)root == null ? null : root.gameObject.Supply(type);
+        }
+
+        /// <summary>The placeholder child that a lookup of a missing name under a placeholder makes.</summary>
+        internal static Transform PlaceholderChild(Transform parent, string name)
+        {
+            GameObject go = new GameObject(name, parent.gameObject.m_IsAsset) { m_Placeholder = true, layer = parent.gameObject.layer };
+            go.transform.SetParent(parent, false);
+            return go.transform;
         }
         public Component GetComponent(string type)
         {
@@ -166,14 +205,14 @@ namespace UnityEngine
         {
             var list = new List<Component>();
             CollectInChildren(list, includeInactive, type);
-            return list.Count > 0 ? list[0] : null;
+            return list.Count > 0 ? list[0] : Supply(type);
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
             CollectInChildren(list, includeInactive, null);
-            return list.Count > 0 ? list[0] : default(T);
+            return list.Count > 0 ? list[0] : Supply(typeof(T)) is T added ? added : default(T);
         }
         public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
@@ -201,20 +240,19 @@ namespace UnityEngine
             for (Transform t = m_Transform; (object)t != null; t = t.parent)
             {
                 if (!t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
+                Component c = t.gameObject.Existing(type);
                 if ((object)c != null) return c;
             }
-            return null;
+            return SupplyInParents(type);
         }
         public T GetComponentInParent<T>()
         {
             for (Transform t = m_Transform; (object)t != null; t = t.parent)
             {
                 if (!t.gameObject.activeInHierarchy) continue;
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
+                if (t.gameObject.Existing(typeof(T)) is T c) return c;
             }
-            return default(T);
+            return SupplyInParents(typeof(T)) is T added ? added : default(T);
         }
         public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
         public T[] GetComponentsInParent<T>(bool includeInactive)

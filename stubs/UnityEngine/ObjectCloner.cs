@@ -66,6 +66,7 @@ namespace UnityEngine
             map[source] = go;
             map[source.transform] = go.transform;
             go.SetActiveQuiet(source.activeSelf);
+            go.m_Placeholder = source.m_Placeholder;
             go.layer = source.layer;
             go.tag = source.tag;
             go.isStatic = source.isStatic;
@@ -133,6 +134,22 @@ namespace UnityEngine
             if (t.IsArray || t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>);
             return !typeof(IEnumerable).IsAssignableFrom(t);
+        }
+
+        /// <summary>The engine deserializes a component's arrays, lists, strings and [Serializable] objects as empty, never null.</summary>
+        internal static void FillSerializedFields(Component c)
+        {
+            for (Type t = c.GetType(); t != null && !IsCoreType(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (!IsSerializedField(f) || ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || f.GetValue(c) != null) continue;
+                    if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft == typeof(string)) f.SetValue(c, string.Empty);
+                    else if (ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
         }
 
         static bool IsSerializedField(FieldInfo f)

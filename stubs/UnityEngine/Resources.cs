@@ -3,7 +3,8 @@
 // Text files (and anything asked for as TextAsset) load as TextAsset; a .png gives a blank Texture2D of its size;
 // other art (prefabs, textures, sounds, materials, fonts) loads as a blank placeholder object of the kind asked for
 // (asked for without a type: the kind its file extension or, when missing, its folders tell; see KindFromFolders).
-// Art that is missing is a blank placeholder too; a missing TextAsset is null.
+// Art that is missing is a blank placeholder too; a missing TextAsset is null. A missing prefab is a placeholder
+// tree, which makes the children and components looked up on it (see GameObject).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,6 +92,7 @@ namespace UnityEngine
         {
             s_Registered.Clear();
             s_Cache.Clear();
+            s_MissingComponents.Clear();
         }
 
         /// <summary>True when path names a registered asset or a file in the Resources folder.</summary>
@@ -120,11 +122,26 @@ namespace UnityEngine
                 if (ext.Equals(".png", StringComparison.OrdinalIgnoreCase) && type.IsAssignableFrom(typeof(Texture2D)))
                     return PngTexture(name, file);
             }
-            else if (type == typeof(TextAsset))
+            else if (type == typeof(TextAsset) || MissingInSeries(path, type))
             {
                 return null;
             }
             return Placeholder(path, name, type, ext);
+        }
+
+        static readonly HashSet<string> s_MissingComponents = new HashSet<string>();
+
+        /// <summary>
+        /// Components of a numbered series (a/x_0, a/x_1, ..., loaded until one fails) that are missing hold one
+        /// placeholder: a/x_n is null once a/x_(n-1) was asked for and missing too.
+        /// </summary>
+        static bool MissingInSeries(string path, Type type)
+        {
+            if (!typeof(Component).IsAssignableFrom(type)) return false;
+            s_MissingComponents.Add(path);
+            int i = path.LastIndexOf('_');
+            int n;
+            return i >= 0 && int.TryParse(path.Substring(i + 1), out n) && n > 0 && s_MissingComponents.Contains(path.Substring(0, i + 1) + (n - 1));
         }
 
         static Texture2D PngTexture(string name, string file)
@@ -178,11 +195,11 @@ namespace UnityEngine
                 }
             }
             Object o;
-            if (type == typeof(GameObject)) o = new GameObject(name, true);
+            if (type == typeof(GameObject)) o = new GameObject(name, true) { m_Placeholder = true };
             else if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                GameObject go = new GameObject(name, true);
+                GameObject go = new GameObject(name, true) { m_Placeholder = true };
                 o = go.AddComponent(type);
             }
             else if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D(2, 2);

@@ -200,7 +200,10 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>Finds a child by name or by a path of names separated by '/', inactive children included.</summary>
+        /// <summary>
+        /// Finds a child by name or by a path of names separated by '/', inactive children included; under a
+        /// placeholder the missing ones are made.
+        /// </summary>
         public Transform Find(string n)
         {
             if (n == null) return null;
@@ -213,7 +216,11 @@ namespace UnityEngine
                 {
                     if (!c.m_Destroyed && c.name == part) { next = c; break; }
                 }
-                if ((object)next == null) return null;
+                if ((object)next == null)
+                {
+                    if (!cur.gameObject.m_Placeholder) return null;
+                    next = GameObject.PlaceholderChild(cur, part);
+                }
                 cur = next;
             }
             return cur;

@@ -255,13 +255,13 @@ namespace Common
         }
 
         /// <summary>
-        /// The nearest parent of that name.
+        /// The nearest parent of that name, or an instance of the prefab of that name ("MainPanel(Clone)").
         /// </summary>
         public static Transform GetParentTrans(Transform t, string name)
         {
             for (Transform p = t != null ? t.parent : null; p != null; p = p.parent)
             {
-                if (p.name == name)
+                if (p.name == name || p.name == name + "(Clone)")
                 {
                     return p;
                 }
