@@ -1204,7 +1204,7 @@ public class ControlPadPanel : UIScene {
                 Common.DataTable initiative = localPlayer.skills.initiative;
                 if (initiative != null && this.m_skillButtons != null) {
                     for (int i = 0; i < initiative.GetArrayCount(); i++) {
-                        if (initiative.Contains(i + 1, Common.DataTable.DataType.Integer) && localPlayer.skills.IsActiveSlotOpen((byte)(i + 1))) {
+                        if (initiative.Contains(i + 1, Common.DataTable.DataType.UserData) && localPlayer.skills.IsActiveSlotOpen((byte)(i + 1))) {
                             uint skillID = initiative.Get<Network.Messages.SkillSlotInfo>(i + 1).m_skillID;
                             if (localPlayer.skills.Contains(skillID)) {
                                 this.SetSkillBtnData(this.m_skillButtons[i], skillID, true);

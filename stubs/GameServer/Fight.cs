@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: skills and fighting. A player has the career's skills from the
 // skill table, the first ones on the control pad's slots; one monster from the monster table stands
 // near the player on the first map; a cast on it takes the skill's DamFactor from its HP, and at 0
-// it dies and the player gets its level as experience, ten times that in gold.
+// it dies and the player gets its level as experience, ten times that in gold, and a material.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,6 @@ namespace GameServerStandIn
             public Dictionary<uint, uint> skills = new Dictionary<uint, uint>();
             /// <summary>Active slot (1-5) to the skill on it.</summary>
             public Dictionary<uint, uint> activeSlots = new Dictionary<uint, uint>();
-            public uint gold = 1000;
             public uint exp;
             /// <summary>The monsters near the player: code to HP left.</summary>
             public Dictionary<ulong, int> monsters = new Dictionary<ulong, int>();
@@ -49,7 +48,7 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_SkillInfoList>((w, m) =>
             {
                 MessageSerializer.Write_UInt64(w, m.m_code);
-                WriteItems(w, m.m_skillInfoList);
+                Wire.WriteList(w, m.m_skillInfoList);
             });
             Wire.Writer<GS2U_SkillInfo>((w, m) =>
             {
@@ -61,8 +60,8 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt32(w, m.m_resultCode);
                 m.m_skillinfo.Serialize(w);
             });
-            Wire.Writer<GS2U_OpenSlotList>((w, m) => WriteItems(w, m.m_slotList));
-            Wire.Writer<GS2U_InitiativeSkillSlotInfoList>((w, m) => WriteItems(w, m.m_skillSlotList));
+            Wire.Writer<GS2U_OpenSlotList>((w, m) => Wire.WriteList(w, m.m_slotList));
+            Wire.Writer<GS2U_InitiativeSkillSlotInfoList>((w, m) => Wire.WriteList(w, m.m_skillSlotList));
             Wire.Writer<GS2U_ChangeSkillSlotResult>((w, m) =>
             {
                 MessageSerializer.Write_UInt32(w, m.m_changeType);
@@ -70,7 +69,7 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt32(w, m.m_oldIndex);
                 m.m_newSkillInfo.Serialize(w);
             });
-            Wire.Writer<GS2U_MonsterList>((w, m) => WriteItems(w, m.m_monster_list));
+            Wire.Writer<GS2U_MonsterList>((w, m) => Wire.WriteList(w, m.m_monster_list));
             Wire.Writer<GS2U_UseSkillToObject>((w, m) =>
             {
                 MessageSerializer.Write_UInt64(w, m.m_userCode);
@@ -90,7 +89,7 @@ namespace GameServerStandIn
                 MessageSerializer.Write_Byte(w, m.m_ahp_per);
                 MessageSerializer.Write_Int32(w, m.m_diffHp);
                 MessageSerializer.WriteList_Int32(w, m.m_damageHp);
-                WriteItems(w, m.m_arList);
+                Wire.WriteList(w, m.m_arList);
             });
             Wire.Writer<GS2U_Dead>((w, m) =>
             {
@@ -104,22 +103,12 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt32(w, m.m_curExp);
                 MessageSerializer.Write_Int32(w, m.m_addExp);
             });
-            Wire.Writer<GS2U_MoneyChanges>((w, m) => WriteItems(w, m.m_changes));
 
             m_newPlayer.Add(NewFighter);
             m_enterWorld.Add(SendFight);
             Handle<U2GS_UpSkill>(UpSkill);
             Handle<U2GS_ChangeSkillSlotRequest>(ChangeSkillSlot);
             Handle<C2S_PlayerUseSkill>(UseSkill);
-        }
-
-        static void WriteItems<T>(BinaryWriter w, List<T> list) where T : SerializeAble
-        {
-            MessageSerializer.Write_UInt16(w, (ushort)(list == null ? 0 : list.Count));
-            for (int i = 0; list != null && i < list.Count; ++i)
-            {
-                list[i].Serialize(w);
-            }
         }
 
         /// <summary>The number columns of a data table's rows (PelnoTraData/Persistent/Assets/DataBase/name.lua), by row id.</summary>
@@ -256,7 +245,7 @@ namespace GameServerStandIn
                     cost = L.GetField(-1, "currency") == LuaType.Table && L.RawGetInteger(-1, 1) == LuaType.Table && L.RawGetInteger(-1, 2) == LuaType.Number ? L.ToNumber(-1) : 0;
                 }
             }
-            if (cost < 0 || cost > s.gold)
+            if (cost < 0 || !ChangeMoney(c, (byte)WealthType.Gold, -(int)cost))
             {
                 result.m_resultCode = cost < 0 ? (uint)GameLogic.ErrorCode.SkillMaxLevelLimited : (uint)GameLogic.ErrorCode.SystemNotEnoughMoney;
                 result.m_skillinfo = new SkillInfo { m_id = m.m_id, m_level = level };
@@ -264,24 +253,12 @@ namespace GameServerStandIn
                 c.Send(result);
                 return;
             }
-            s.gold -= (uint)cost;
             s.skills[m.m_id] = level + 1;
-            log(string.Format("fight: role {0} skill {1} to level {2} for {3} gold, {4} left", c.player.m_roleID, m.m_id, level + 1, cost, s.gold));
-            c.Send(Gold(c, s));
+            log(string.Format("fight: role {0} skill {1} to level {2} for {3} gold", c.player.m_roleID, m.m_id, level + 1, cost));
             c.Send(new GS2U_SkillInfo { m_id = m.m_id, m_level = level + 1 });
             result.m_resultCode = (uint)GameLogic.ErrorCode.OK;
             result.m_skillinfo = new SkillInfo { m_id = m.m_id, m_level = level + 1 };
             c.Send(result);
-        }
-
-        static GS2U_MoneyChanges Gold(Connection c, PlayerState s)
-        {
-            GS2U_MoneyChanges money = new GS2U_MoneyChanges();
-            MoneyChanges change = new MoneyChanges();
-            change.m_code = c.player.m_roleID;
-            change.m_moneys = new List<MoneyInit> { new MoneyInit { m_moneyType = (byte)WealthType.Gold, m_value = s.gold } };
-            money.m_changes = new List<MoneyChanges> { change };
-            return money;
         }
 
         void ChangeSkillSlot(Connection c, U2GS_ChangeSkillSlotRequest m)
@@ -376,10 +353,18 @@ namespace GameServerStandIn
                 c.Send(dead);
                 int exp = (int)Col(monster, "Level");
                 s.exp += (uint)exp;
-                s.gold += (uint)exp * 10;
-                log(string.Format("fight: monster {0} dies; role {1} gets {2} exp ({3}) and {4} gold ({5})", target, c.player.m_roleID, exp, s.exp, exp * 10, s.gold));
+                log(string.Format("fight: monster {0} dies; role {1} gets {2} exp ({3})", target, c.player.m_roleID, exp, s.exp));
                 c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
-                c.Send(Gold(c, s));
+                ChangeMoney(c, (byte)WealthType.Gold, exp * 10);
+                // The drop: the item table's first material (item type 2).
+                foreach (KeyValuePair<int, Dictionary<string, double>> item in TableRows("item"))
+                {
+                    if (Col(item.Value, "itemType") == 2)
+                    {
+                        GiveGoods(c, (uint)item.Key, 1);
+                        break;
+                    }
+                }
             }
         }
     }

@@ -23,4 +23,6 @@ return {
 	["coolspeedfactor"] = { setpara = { 0.01 } },
 	["engsavefactor"] = { setpara = { 0.01 } },
 	["search_radius"] = { setpara = { 15 } },
+	["blood_colourSingle"] = { setpara = { 200, 40, 40 } },
+	["blood_colour"] = { setpara = { { 200, 40, 40 }, { 230, 140, 30 }, { 60, 160, 60 } } },
 }
