@@ -111,10 +111,10 @@ namespace GameServerStandIn
             Handle<C2S_PlayerUseSkill>(UseSkill);
         }
 
-        /// <summary>The number columns of a data table's rows (PelnoTraData/Persistent/Assets/DataBase/name.lua), by row id.</summary>
-        static SortedDictionary<int, Dictionary<string, double>> TableRows(string name)
+        /// <summary>The number and text columns of a data table's rows (PelnoTraData/Persistent/Assets/DataBase/name.lua), by row id.</summary>
+        static SortedDictionary<int, Dictionary<string, object>> TableRows(string name)
         {
-            SortedDictionary<int, Dictionary<string, double>> rows = new SortedDictionary<int, Dictionary<string, double>>();
+            SortedDictionary<int, Dictionary<string, object>> rows = new SortedDictionary<int, Dictionary<string, object>>();
             string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Assets", "DataBase", name + ".lua");
             using (Lua L = new Lua())
             {
@@ -125,7 +125,7 @@ namespace GameServerStandIn
                 L.PushNil();
                 while (L.Next(-2))
                 {
-                    Dictionary<string, double> row = new Dictionary<string, double>();
+                    Dictionary<string, object> row = new Dictionary<string, object>();
                     if (L.IsInteger(-2) && L.IsTable(-1))
                     {
                         rows[(int)L.ToInteger(-2)] = row;
@@ -135,6 +135,10 @@ namespace GameServerStandIn
                             if (L.Type(-2) == LuaType.String && L.Type(-1) == LuaType.Number)
                             {
                                 row[L.ToString(-2)] = L.ToNumber(-1);
+                            }
+                            else if (L.Type(-2) == LuaType.String && L.Type(-1) == LuaType.String)
+                            {
+                                row[L.ToString(-2)] = L.ToString(-1);
                             }
                             L.Pop(1);
                         }
@@ -148,10 +152,9 @@ namespace GameServerStandIn
         void NewFighter(PlayerState s)
         {
             // The career's active skills (types 1-3) the player's level has reached, at level 1, the first ones on the slots.
-            foreach (KeyValuePair<int, Dictionary<string, double>> row in TableRows("skill"))
+            foreach (KeyValuePair<int, Dictionary<string, object>> row in TableRows("skill"))
             {
-                double type;
-                row.Value.TryGetValue("SkillType", out type);
+                double type = Col(row.Value, "SkillType");
                 if (Col(row.Value, "SkillClass") == s.data.m_career && type >= 1 && type <= 3 && Col(row.Value, "BaseLevel") <= s.data.m_level)
                 {
                     s.skills[(uint)row.Key] = 1;
@@ -163,10 +166,10 @@ namespace GameServerStandIn
             }
         }
 
-        static double Col(Dictionary<string, double> row, string name)
+        static double Col(Dictionary<string, object> row, string name)
         {
-            double v;
-            return row != null && row.TryGetValue(name, out v) ? v : 0;
+            object v;
+            return row != null && row.TryGetValue(name, out v) && v is double ? (double)v : 0;
         }
 
         void SendFight(Connection c)
@@ -201,12 +204,14 @@ namespace GameServerStandIn
                 return;
             }
             // One monster, the monster table's first row, a few steps from the player.
-            foreach (KeyValuePair<int, Dictionary<string, double>> row in TableRows("monster"))
+            foreach (KeyValuePair<int, Dictionary<string, object>> row in TableRows("monster"))
             {
                 LookInfoMonster m = new LookInfoMonster();
                 m.m_code = FirstMonsterCode;
                 m.m_id = (uint)row.Key;
                 m.m_type = (byte)RoleType.Monster;
+                object showName;
+                m.m_name = row.Value.TryGetValue("ShowName", out showName) ? showName as string : string.Empty;
                 m.m_x = m.m_targetX = firstX + 3f;
                 m.m_y = m.m_targetY = firstY + 3f;
                 m.m_move_speed = (float)Col(row.Value, "MoveSpeed");
@@ -306,7 +311,7 @@ namespace GameServerStandIn
                 log(string.Format("fight: role {0} cast skill {1} it has not, ignored", c.player.m_roleID, id));
                 return;
             }
-            Dictionary<string, double> skill;
+            Dictionary<string, object> skill;
             TableRows("skill").TryGetValue((int)id, out skill);
             int damage = (int)(Col(skill, "DamFactor") * (1 + (level - 1) * 0.5));
             GS2U_UseSkillToObject use = new GS2U_UseSkillToObject();
@@ -327,7 +332,7 @@ namespace GameServerStandIn
                     s.monsters[target] = Math.Max(0, hp - damage);
                 }
                 int left = Math.Max(0, hp - damage);
-                Dictionary<string, double> monster;
+                Dictionary<string, object> monster;
                 TableRows("monster").TryGetValue(s.monsterRows[target], out monster);
                 GS2U_AttackResult hit = new GS2U_AttackResult();
                 hit.m_userCode = use.m_userCode;
@@ -357,7 +362,7 @@ namespace GameServerStandIn
                 c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
                 ChangeMoney(c, (byte)WealthType.Gold, exp * 10);
                 // The drop: the item table's first material (item type 2).
-                foreach (KeyValuePair<int, Dictionary<string, double>> item in TableRows("item"))
+                foreach (KeyValuePair<int, Dictionary<string, object>> item in TableRows("item"))
                 {
                     if (Col(item.Value, "itemType") == 2)
                     {

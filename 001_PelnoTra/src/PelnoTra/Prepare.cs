@@ -246,9 +246,9 @@ namespace PelnoTra
                     ret = (uint)PelroTo.EntityState.Idle;
                 }
 
-                // On Idle the command goes to the parent through SetUserData and m_cmd is cleared
-                // here so it is not used twice.
-                if (ret == (uint)PelroTo.EntityState.Idle)
+                // For UseSkill the command goes to the parent through SetUserData (UseSkill reads
+                // it) and m_cmd is cleared here so it is not used twice.
+                if (ret == (uint)PelroTo.EntityState.UseSkill)
                 {
                     SKillCmdData challengeSkillCmd = new SKillCmdData();
                     challengeSkillCmd.m_skill = m_skill;

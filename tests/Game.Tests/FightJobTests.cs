@@ -1,0 +1,73 @@
+using System;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Skills and the fight on map 1001 (jobs 24-27), from the start through typed commands,
+    /// against the server stand-in; one client for the class.
+    /// </summary>
+    public class FightJobTests : IClassFixture<FightJobTests.World>
+    {
+        public sealed class World : IDisposable
+        {
+            public readonly StartSession session = new StartSession("hero", "1", "Ayla");
+
+            public World()
+            {
+                session.RunFramesUntil(() => session.ServerLogged("fight: monster 900001 (3001) at (3, 3) near role 10001"), "the monster");
+                session.Run("wait 2");
+            }
+
+            public void Dispose()
+            {
+                session.Dispose();
+            }
+        }
+
+        readonly StartSession m_session;
+
+        public FightJobTests(World world)
+        {
+            m_session = world.session;
+        }
+
+        [Fact]
+        public void SkillPanelListsTheCareersSkillsAndAnUpgradeTakesTheGold()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/7", "wait 2", "screen SkillPanel(Clone)");
+            Assert.Contains("/Name/Label  label \"Slash\"", screen);
+            Assert.Contains("/Name/Label  label \"Shield Bash\"", screen);
+            Assert.Contains("DetailInfo/Next/Content  label \"Deals 75 damage.\"", screen);
+
+            screen = m_session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen SkillPanel(Clone)/Anchor/Offset/DetailInfo", "tap Close_Button");
+            Assert.True(m_session.ServerLogged("fight: role 10001 skill 1101 to level 2 for 100 gold"));
+            Assert.Contains("DetailInfo/Cur/Content  label \"Deals 75 damage.\"", screen);
+            Assert.Contains("DetailInfo/Next/Content  label \"Deals 100 damage.\"", screen);
+        }
+
+        [Fact]
+        public void PadSkillHitsTheMonsterUntilItDiesAndTheRewardComes()
+        {
+            PelnoTra.Monster monster = WorldState.activeScene.Find<PelnoTra.Monster>(900001);
+            string screen = m_session.Run("tap AllSkill/Skill_1/Button", "wait 1", "screen MainPanel(Clone)/TopLeft/OtherHeadOffset");
+            Assert.True(m_session.ServerLogged("fight: role 10001 skill 1102 (level 1) hits 900001 for 80, 40 HP left"));
+            Assert.Contains("OtherHeadOffset/Name  label \"Mine Rat\"", screen);
+
+            m_session.Run("tap AllSkill/Skill_1/Button", "wait 1");
+            Assert.True(m_session.ServerLogged("fight: monster 900001 dies; role 10001 gets 2 exp (2)"));
+            Assert.True(m_session.ServerLogged("items: role 10001 gets 5002 x1"));
+            Assert.Equal(0, monster.props.GetBaseProp<int>(RolebaseAttribute.Hp));
+            Assert.Equal(2, WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp));
+
+            // The mistake: the pad's skill with no monster left to hit; the client's own target
+            // check keeps the cast from being sent.
+            int logged = m_session.serverLog.Count;
+            m_session.Run("tap AllSkill/Skill_0/Button", "wait 1");
+            lock (m_session.serverLog)
+            {
+                Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.StartsWith("fight:"));
+            }
+        }
+    }
+}
