@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Skills and the fight on map 1001 (jobs 24-27), from the start through typed commands,
+    /// Skills, the fight on map 1001 and the companions (jobs 24-27), from the start through typed commands,
     /// against the server stand-in; one client for the class.
     /// </summary>
     public class FightJobTests : IClassFixture<FightJobTests.World>
@@ -68,6 +68,23 @@ namespace Game.Tests
             {
                 Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.StartsWith("fight:"));
             }
+        }
+
+        [Fact]
+        public void PartnerPanelOpensOnTheServersReplyAndATeamIsMade()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/28", "wait 2", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team");
+            Assert.True(m_session.ServerLogged("companions: role 10001 partner team of 0 member(s)"));
+            Assert.Contains("My_Team/Information/Num  label \"0/5\"", screen);
+
+            // The mistake: leaving a team the player is not in; the client offers to make one.
+            screen = m_session.Run("tap Information/Button/Quit", "wait 1", "screen My_Team/ToMakeTeam");
+            Assert.StartsWith("My_Team/ToMakeTeam  ", screen);
+
+            screen = m_session.Run("tap ToMakeTeam/BuildTeam", "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information", "tap PartnerPanel(Clone)/Anchor/Offset/Close_Button");
+            Assert.True(m_session.ServerLogged("companions: role 10001 creates a partner team"));
+            Assert.Contains("Information/List/10001/Name  label \"Ayla\"", screen);
+            Assert.Contains("Information/Num  label \"1/5\"", screen);
         }
     }
 }
