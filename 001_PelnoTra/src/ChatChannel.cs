@@ -1,6 +1,6 @@
 /// <summary>
-/// Chat channels. The first seven index the per-channel settings; CONSOLE marks lines the
-/// client writes itself.
+/// Chat channels. The first seven index the per-channel settings (in the order of ChatPanel's
+/// channel labels); CONSOLE marks lines the client writes itself.
 /// </summary>
 public enum ChatChannel
 {
@@ -9,8 +9,8 @@ public enum ChatChannel
     PRIVATE = 2,
     TEAM = 3,
     CLIQUE = 4,
-    SYSTEM = 5,
-    LABA = 6,
+    LABA = 5,
+    SYSTEM = 6,
     GUILD = 7,
     MAP = 8,
     GM = 9,

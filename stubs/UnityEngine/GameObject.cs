@@ -17,6 +17,7 @@ namespace UnityEngine
         internal bool m_DontDestroyOnLoad;
         internal bool m_IsAsset;
         internal bool m_Placeholder;
+        internal HashSet<string> m_Made;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -148,10 +149,13 @@ namespace UnityEngine
             return (object)root == null ? null : root.gameObject.Supply(type);
         }
 
-        /// <summary>The placeholder child that a lookup of a missing name under a placeholder makes.</summary>
+        /// <summary>The placeholder child that a lookup of a missing name under a placeholder makes, once a name.</summary>
         internal static Transform PlaceholderChild(Transform parent, string name)
         {
-            GameObject go = new GameObject(name, parent.gameObject.m_IsAsset) { m_Placeholder = true, layer = parent.gameObject.layer };
+            GameObject p = parent.gameObject;
+            if (p.m_Made == null) p.m_Made = new HashSet<string>();
+            if (!p.m_Made.Add(name)) return null;
+            GameObject go = new GameObject(name, p.m_IsAsset) { m_Placeholder = true, layer = p.layer };
             go.transform.SetParent(parent, false);
             return go.transform;
         }

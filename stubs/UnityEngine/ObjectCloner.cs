@@ -67,6 +67,7 @@ namespace UnityEngine
             map[source.transform] = go.transform;
             go.SetActiveQuiet(source.activeSelf);
             go.m_Placeholder = source.m_Placeholder;
+            if (source.m_Made != null) go.m_Made = new HashSet<string>(source.m_Made);
             go.layer = source.layer;
             go.tag = source.tag;
             go.isStatic = source.isStatic;

@@ -202,7 +202,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Finds a child by name or by a path of names separated by '/', inactive children included; under a
-        /// placeholder the missing ones are made.
+        /// placeholder the missing ones are made (once a name: one renamed or destroyed is not made again).
         /// </summary>
         public Transform Find(string n)
         {
@@ -218,8 +218,8 @@ namespace UnityEngine
                 }
                 if ((object)next == null)
                 {
-                    if (!cur.gameObject.m_Placeholder) return null;
-                    next = GameObject.PlaceholderChild(cur, part);
+                    next = cur.gameObject.m_Placeholder ? GameObject.PlaceholderChild(cur, part) : null;
+                    if ((object)next == null) return null;
                 }
                 cur = next;
             }

@@ -108,6 +108,11 @@ namespace PelroTo
             {
                 return parent;
             }
+            Transform child = parent.Find(name);
+            if (child != null)
+            {
+                return child;
+            }
             for (int i = 0; i < parent.childCount; i++)
             {
                 Transform found = FindChildDeep(parent.GetChild(i), name);
