@@ -260,37 +260,44 @@ public class StartCommands : MonoBehaviour
         return nth > 1 ? name + "#" + nth : name;
     }
 
+    /// <summary>The component the object holds; a look makes none (a placeholder would make what it is asked for).</summary>
+    static T Held<T>(GameObject go) where T : Component
+    {
+        T[] held = go.GetComponents<T>();
+        return held.Length > 0 ? held[0] : null;
+    }
+
     /// <summary>What a player sees of the object: its label's text, input's value, toggle's state, sprite, bar's value; "button" when it listens for taps.</summary>
     static string Seen(GameObject go)
     {
         string seen = string.Empty;
-        UILabel label = go.GetComponent<UILabel>();
+        UILabel label = Held<UILabel>(go);
         if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
         {
             seen += "  label \"" + NGUIText.StripSymbols(label.text).Replace("\n", "\\n") + "\"";
         }
-        UIInput input = go.GetComponent<UIInput>();
+        UIInput input = Held<UIInput>(go);
         if (input != null && input.enabled)
         {
             seen += "  input \"" + input.value + "\"";
         }
-        UIToggle toggle = go.GetComponent<UIToggle>();
+        UIToggle toggle = Held<UIToggle>(go);
         if (toggle != null && toggle.enabled)
         {
             seen += toggle.value ? "  toggle on" : "  toggle off";
         }
-        UISprite sprite = go.GetComponent<UISprite>();
+        UISprite sprite = Held<UISprite>(go);
         if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
         {
             seen += "  sprite " + sprite.spriteName;
         }
-        UIProgressBar bar = go.GetComponent<UIProgressBar>();
+        UIProgressBar bar = Held<UIProgressBar>(go);
         if (bar != null && bar.enabled)
         {
             seen += (bar is UISlider ? "  slider " : "  progress ") + bar.value.ToString("0.##", CultureInfo.InvariantCulture);
         }
-        UIEventListener listener = go.GetComponent<UIEventListener>();
-        if (go.GetComponent<UIButton>() != null || go.GetComponent<UIImageButton>() != null
+        UIEventListener listener = Held<UIEventListener>(go);
+        if (Held<UIButton>(go) != null || Held<UIImageButton>(go) != null
             || (listener != null && (listener.onClick != null || listener.onPress != null)))
         {
             seen += "  button";
