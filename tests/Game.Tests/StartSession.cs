@@ -30,7 +30,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             servers.log = line => { lock (serverLog) serverLog.Add(line); };
             servers.Start(0, 0, 0);
-            Application.rootPath = DataFolder();
+            Application.rootPath = DataFolder(s_clientFolder);
             Singleton<LocalVersion>.Instance.LoadFile(string.Empty);
             commands = StartProgram.Launch(args);
             commands.output = m_output;
@@ -81,7 +81,7 @@ namespace Game.Tests
             info.ArgumentList.Add(account);
             info.ArgumentList.Add("1");
             info.ArgumentList.Add(name);
-            info.Environment["PELNOTRA_DATA"] = DataFolder();
+            info.Environment["PELNOTRA_DATA"] = DataFolder(Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N")));
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
@@ -160,10 +160,15 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>A copy of the data folder whose shipped setting points the server list at the stand-in.</summary>
-        string DataFolder()
+        /// <summary>
+        /// The in-process client's data folder: one path for the test process, since the client keeps
+        /// the paths it makes from it in statics (GameFilePathDef).
+        /// </summary>
+        static readonly string s_clientFolder = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>A fresh copy of the data folder at root whose shipped setting points the server list at the stand-in.</summary>
+        string DataFolder(string root)
         {
-            string root = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
             Copy(FindDataRoot(), root);
             m_folders.Add(root);
             string setting = Path.Combine(root, "Persistent", "Assets", "LocalVersion.xml");

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Common;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +41,47 @@ namespace Game.Tests
 
                 // No player yet: the client goes on to character creation.
                 session.RunFramesUntil(() => GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is CreatePlayerState, "character creation");
+            }
+        }
+
+        [Fact]
+        public void StartWithANameEntersMap1001WithTheMainPanelAndFramesGoOnWithoutAThrow()
+        {
+            List<string> thrown = new List<string>();
+            int entered = 0;
+            Game.SigDef.EnterScene onEnter = mapId => entered = mapId;
+            Application.LogCallback onLog = (text, stack, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    thrown.Add(text + "\n" + stack);
+                }
+            };
+            Application.logMessageReceived += onLog;
+            try
+            {
+                using (StartSession session = new StartSession("hero", "1", "Ayla"))
+                {
+                    Game.Sig.scene.slot_EnterScene += onEnter;
+                    session.RunFramesUntil(() => WorldState.activeScene != null && WorldState.activeScene.GetLocalPlayer() != null
+                        && Singleton<UIManager>.Instance.FindUISceneByType<MainPanel>() != null, "the world with the local player and the main panel");
+                    // The world runs on: about 5 s of frames.
+                    for (int i = 0; i < 100; i++)
+                    {
+                        EngineLoop.Step(0.05f);
+                    }
+                    Assert.Equal(1001, entered);
+                    Assert.Equal(1001, WorldState.activeScene.mapId);
+                    Assert.Equal(10001UL, WorldState.activeScene.GetLocalPlayer().code);
+                    Assert.True(Singleton<UIManager>.Instance.FindUISceneByType<MainPanel>().gameObject.activeInHierarchy);
+                    Assert.True(session.ServerLogged("game: role 10001 loaded map 1001, in the world"));
+                    Assert.Equal(string.Empty, string.Join("\n", thrown));
+                }
+            }
+            finally
+            {
+                Game.Sig.scene.slot_EnterScene -= onEnter;
+                Application.logMessageReceived -= onLog;
             }
         }
 
