@@ -100,7 +100,7 @@ public class StartCommands : MonoBehaviour
             space = rest.IndexOf(' ');
             string path = space < 0 ? rest : rest.Substring(0, space);
             GameObject go = Find(command, path);
-            UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+            UIInput input = go != null && go.GetComponents<UIInput>().Length > 0 ? go.GetComponents<UIInput>()[0] : null;
             if (input != null)
             {
                 input.value = space < 0 ? string.Empty : rest.Substring(space + 1);
@@ -260,41 +260,46 @@ public class StartCommands : MonoBehaviour
         return nth > 1 ? name + "#" + nth : name;
     }
 
-    /// <summary>What a player sees of the object: its label's text, input's value, toggle's state, sprite, bar's value; "button" when it listens for taps.</summary>
+    /// <summary>
+    /// What a player sees of the object: its label's text, input's value, toggle's state, sprite, bar's value;
+    /// "button" when it listens for taps. Only the components it holds (GetComponent would make them on a placeholder).
+    /// </summary>
     static string Seen(GameObject go)
     {
         string seen = string.Empty;
-        UILabel label = go.GetComponent<UILabel>();
-        if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
+        bool button = false;
+        foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
         {
-            seen += "  label \"" + NGUIText.StripSymbols(label.text).Replace("\n", "\\n") + "\"";
+            UILabel label = c as UILabel;
+            UISprite sprite = c as UISprite;
+            UIProgressBar bar = c as UIProgressBar;
+            UIEventListener listener = c as UIEventListener;
+            if (!c.enabled)
+            {
+                continue;
+            }
+            else if (label != null && !string.IsNullOrEmpty(NGUIText.StripSymbols(label.text)))
+            {
+                seen += "  label \"" + NGUIText.StripSymbols(label.text).Replace("\n", "\\n") + "\"";
+            }
+            else if (c is UIInput)
+            {
+                seen += "  input \"" + ((UIInput)c).value + "\"";
+            }
+            else if (c is UIToggle)
+            {
+                seen += ((UIToggle)c).value ? "  toggle on" : "  toggle off";
+            }
+            else if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+            {
+                seen += "  sprite " + sprite.spriteName;
+            }
+            else if (bar != null)
+            {
+                seen += (bar is UISlider ? "  slider " : "  progress ") + bar.value.ToString("0.##", CultureInfo.InvariantCulture);
+            }
+            button |= c is UIButton || c is UIImageButton || (listener != null && (listener.onClick != null || listener.onPress != null));
         }
-        UIInput input = go.GetComponent<UIInput>();
-        if (input != null && input.enabled)
-        {
-            seen += "  input \"" + input.value + "\"";
-        }
-        UIToggle toggle = go.GetComponent<UIToggle>();
-        if (toggle != null && toggle.enabled)
-        {
-            seen += toggle.value ? "  toggle on" : "  toggle off";
-        }
-        UISprite sprite = go.GetComponent<UISprite>();
-        if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
-        {
-            seen += "  sprite " + sprite.spriteName;
-        }
-        UIProgressBar bar = go.GetComponent<UIProgressBar>();
-        if (bar != null && bar.enabled)
-        {
-            seen += (bar is UISlider ? "  slider " : "  progress ") + bar.value.ToString("0.##", CultureInfo.InvariantCulture);
-        }
-        UIEventListener listener = go.GetComponent<UIEventListener>();
-        if (go.GetComponent<UIButton>() != null || go.GetComponent<UIImageButton>() != null
-            || (listener != null && (listener.onClick != null || listener.onPress != null)))
-        {
-            seen += "  button";
-        }
-        return seen;
+        return button ? seen + "  button" : seen;
     }
 }

@@ -43,16 +43,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TypedNameAndTappedCreateEnterTheMapAndTheScreenShowsTheLoading()
+        public void ScreenShowsTheMainPanelAndATapOnTheHeadOpensTheMenu()
         {
-            using (StartSession session = new StartSession("hero", "1"))
+            using (StartSession session = new StartSession("hero", "1", "Ayla"))
             {
-                session.RunFramesUntil(() => session.Run("screen").Contains("/Create_Player  button"), "the create button on the screen");
-                Assert.Equal(string.Empty, session.Run("type Player_Name/Input Bryn", "tap Create_Player"));
-                session.RunFramesUntil(() => session.ServerLogged("game: role 10001 loaded map 1001, in the world"), "the map");
-                string screen = session.Run("screen");
-                Assert.Contains("/LoadingPanel(Clone)/ProgressInfo  label", screen);
-                Assert.DoesNotContain("Create_Player", screen);
+                string screen = null;
+                session.RunFramesUntil(() => (screen = session.Run("screen")).Contains("/MainPanel(Clone)/TopLeft/MyHeadOffset/Name  label \"Ayla\""), "the main panel");
+                Assert.Contains("/MainPanel(Clone)/TopLeft/MyHeadOffset/Level  label \"1\"", screen);
+                Assert.Contains("/MainPanel(Clone)/TopRight/ActivityOffset/MapName/BackPanel/Name  label \"Greenfield\"", screen);
+                Assert.DoesNotContain("MainMenuPanel", screen);
+
+                // The player's head opens the main menu.
+                session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5");
+                Assert.Contains("/MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/1/Label  label \"Bag\"", session.Run("screen"));
                 Assert.Equal("tap: no active object at Create_Player\nunknown command: jump\n", session.Run("tap Create_Player", "jump").Replace("\r", ""));
             }
         }
