@@ -28,6 +28,8 @@ namespace Game.Tests
         public StartSession(params string[] args)
         {
             EngineLoop.Reset();
+            // A new start, as a new process: the client's first entry into the world runs again.
+            WorldState.firstEnterGame = true;
             servers.log = line => { lock (serverLog) serverLog.Add(line); };
             servers.Start(0, 0, 0);
             Application.rootPath = DataFolder(s_clientFolder);
