@@ -5,8 +5,8 @@
 // program is closed (Ctrl+C, or the client's own Application.Quit). What the client does it logs
 // through the engine log, which the stand-in prints.
 // Before ClientProxy the first scene's script starts UIManager (Start.TryChangeLanguage: ClientProxy
-// needs it), which instantiates the UIRoot prefab: StartPrefabs registers it and the login path's
-// panels as placeholders.
+// needs it), which instantiates the UIRoot prefab: StartPrefabs puts its canvas into it (the
+// prefab itself, as every prefab, loads as a placeholder).
 // With an account (and a server id) the start option acts for the player at the start screen: it is
 // saved as the last account (and server) the player used, and the client's own auto-login is on;
 // with a player name, StartPlayer creates that player at character creation. StartCommands runs the
