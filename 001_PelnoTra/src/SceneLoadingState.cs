@@ -173,7 +173,7 @@ public partial class SceneLoadingState : GameStateBase
 
     /// <summary>
     /// Loads the level, its lightmaps and the scene data, plays the map preview on a first visit
-    /// to a map that has one, and tells the server the map is loaded; the server's player info
+    /// to a map that has one (else fills the loading bar), and tells the server the map is loaded; the server's player info
     /// then hands over to World (ChangeStateFromLoadingToWorld). A StopStep during the level load
     /// ends it there.
     /// </summary>
@@ -203,6 +203,14 @@ public partial class SceneLoadingState : GameStateBase
         if (m_firstTimeToMapInfo != null && m_firstTimeToMapInfo.firstTimeToMap && PreSceneViewSucc(mapId, out pathCount))
         {
             SceneView(Mapsetting.Get(mapId), pathCount);
+        }
+        else if (m_loadingPanel != null)
+        {
+            // No preview: the bar runs to its end, and the panel closes on entering the world.
+            float needTime;
+            m_loadingPanel.SetProgressStepToPercentage(LoadingPanel.StepSpeed.HighSpeed, out needTime);
+            m_loadingPanel.SetClosePanelByEnterWorld();
+            yield return new WaitForSeconds(needTime);
         }
 
         // The load is over: messages are handled again, so the server's answer (the player) arrives.

@@ -5,7 +5,8 @@
 //   UnityEngine.EngineLoop.RunFrame()             - runs one frame with the real time elapsed since the last one.
 //   UnityEngine.EngineLoop.Run()                  - runs frames at Application.targetFrameRate (30 when unset) until
 //                                                   Application.Quit() is called, then Shutdown().
-//   UnityEngine.EngineLoop.Shutdown()             - OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved.
+//   UnityEngine.EngineLoop.Shutdown()             - OnApplicationQuit to every behaviour, the objects it gave to Destroy
+//                                                   destroyed, then every object destroyed, PlayerPrefs saved.
 //   UnityEngine.EngineLoop.Reset()                - destroys every object, forgets Resources assets, restarts the clock (for tests).
 //
 // One frame, in the engine's order:
@@ -75,11 +76,12 @@ namespace UnityEngine
             Shutdown();
         }
 
-        /// <summary>Ends the run as the engine does on quit: OnApplicationQuit to every behaviour, then every object destroyed.</summary>
+        /// <summary>Ends the run as the engine does on quit: OnApplicationQuit to every behaviour, the destroys it asked for carried out, then every object destroyed.</summary>
         public static void Shutdown()
         {
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
                 if (!b.m_Destroyed) CallMessage(b, "OnApplicationQuit");
+            RunPendingDestroys();
             foreach (GameObject go in s_Objects.ToArray())
                 if ((object)go.transform.parent == null) DestroyNow(go);
             PlayerPrefs.Save();

@@ -75,6 +75,7 @@ namespace Game.Tests
                     Assert.Equal(1001, WorldState.activeScene.mapId);
                     Assert.Equal(10001UL, WorldState.activeScene.GetLocalPlayer().code);
                     Assert.True(Singleton<UIManager>.Instance.FindUISceneByType<MainPanel>().gameObject.activeInHierarchy);
+                    Assert.Null(Singleton<UIManager>.Instance.FindUISceneByType<LoadingPanel>());
                     Assert.True(session.ServerLogged("game: role 10001 loaded map 1001, in the world"));
                 }
             }
