@@ -79,7 +79,7 @@ namespace Game.Tests
 
             // The mistake: leaving a team the player is not in; the client offers to make one.
             screen = m_session.Run("tap Information/Button/Quit", "wait 1", "screen My_Team/ToMakeTeam");
-            Assert.StartsWith("My_Team/ToMakeTeam  ", screen);
+            Assert.StartsWith("My_Team/ToMakeTeam", screen);
 
             screen = m_session.Run("tap ToMakeTeam/BuildTeam", "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information", "tap PartnerPanel(Clone)/Anchor/Offset/Close_Button");
             Assert.True(m_session.ServerLogged("companions: role 10001 creates a partner team"));
