@@ -1,5 +1,7 @@
 // Stand-in for the game's servers: companions. The partner team a player belongs to (none for a
-// new player), sent when the client asks for it; creating one makes the player its leader.
+// new player), sent when the client asks for it; creating one makes the player its leader. The
+// wing: a new player's is at level 1; each feather used on it (the level's gold cast_money from the
+// wing table, one item from the bag) gives WingItemExp, and the level's exp takes it a level up.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -12,10 +14,14 @@ namespace GameServerStandIn
         {
             /// <summary>The members of the player's partner team; empty while the player has none.</summary>
             public List<CompanionMember> partners = new List<CompanionMember>();
+            public int wingLevel = 1;
+            public int wingExp;
         }
 
         /// <summary>How many members a partner team takes.</summary>
         const ushort PartnerTeamSize = 5;
+        /// <summary>The wing experience one feather gives.</summary>
+        const int WingItemExp = 50;
 
         partial void RegisterCompanions()
         {
@@ -27,6 +33,22 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt16(w, m.m_profileLevel);
             });
             Wire.Reader(MessageType.MSG_U2GS_CreateCompanion, r => new U2GS_CreateCompanion());
+            Wire.Reader(MessageType.MSG_U2GS_WingRise, r => new U2GS_WingRise { m_itemID = MessageSerializer.Read_UInt32(r), m_useAll = MessageSerializer.Read_Boolean(r) });
+            Wire.Writer<GS2U_PropSync>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                Wire.WriteList(w, m.m_ints);
+                Wire.WriteList(w, m.m_int64s);
+                Wire.WriteList(w, m.m_floats);
+                Wire.WriteList(w, m.m_strs);
+            });
+            Wire.Writer<GS2U_WingRise>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_itemID);
+                MessageSerializer.Write_Int32(w, m.m_expChange);
+            });
+            m_enterWorld.Add(SendWing);
+            Handle<U2GS_WingRise>(WingRise);
             Handle<U2GS_RequestCompanion>((c, m) => SendPartners(c));
             Handle<U2GS_CreateCompanion>((c, m) =>
             {
@@ -55,6 +77,55 @@ namespace GameServerStandIn
             team.m_max_member = PartnerTeamSize;
             log(string.Format("companions: role {0} partner team of {1} member(s)", c.player.m_roleID, team.m_members.Count));
             c.Send(team);
+        }
+
+        /// <summary>The wing's level (as the packed wing model value, shown) and experience.</summary>
+        void SendWing(Connection c)
+        {
+            PlayerState s = State(c);
+            GS2U_PropSync sync = new GS2U_PropSync();
+            sync.m_code = c.player.m_roleID;
+            sync.m_ints = new PropInt_List();
+            sync.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.WingModelID, m_value = s.wingLevel });
+            sync.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_WingExp, m_value = s.wingExp });
+            sync.m_int64s = new PropInt64_List();
+            sync.m_floats = new PropFloat_List();
+            sync.m_strs = new List<PropString>();
+            c.Send(sync);
+        }
+
+        void WingRise(Connection c, U2GS_WingRise m)
+        {
+            PlayerState s = State(c);
+            Dictionary<string, object> wing;
+            TableRows("wing").TryGetValue(s.wingLevel, out wing);
+            int need = (int)Col(wing, "exp");
+            GS2U_WingRise result = new GS2U_WingRise();
+            result.m_itemID = m.m_itemID;
+            // At the top level (exp -1), without the item or without the gold nothing is used.
+            if (wing == null || need < 0 || !TakeGoods(c, m.m_itemID, 1))
+            {
+                log(string.Format("companions: role {0} wing level {1} feather {2} refused", c.player.m_roleID, s.wingLevel, m.m_itemID));
+                c.Send(result);
+                return;
+            }
+            if (!ChangeMoney(c, (byte)WealthType.Gold, -(int)Col(wing, "cast_money")))
+            {
+                GiveGoods(c, m.m_itemID, 1);
+                log(string.Format("companions: role {0} wing feather without the gold, refused", c.player.m_roleID));
+                c.Send(result);
+                return;
+            }
+            s.wingExp += WingItemExp;
+            if (s.wingExp >= need)
+            {
+                s.wingExp -= need;
+                s.wingLevel++;
+            }
+            result.m_expChange = WingItemExp;
+            log(string.Format("companions: role {0} wing feather {1}: level {2}, exp {3}", c.player.m_roleID, m.m_itemID, s.wingLevel, s.wingExp));
+            SendWing(c);
+            c.Send(result);
         }
     }
 }

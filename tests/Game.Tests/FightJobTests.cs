@@ -86,5 +86,25 @@ namespace Game.Tests
             Assert.Contains("Information/List/10001/Name  label \"Ayla\"", screen);
             Assert.Contains("Information/Num  label \"1/5\"", screen);
         }
+
+        [Fact]
+        public void WingPanelShowsTheWingAndFeathersTakeItALevelUp()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/42", "wait 2", "screen wing(Clone)");
+            Assert.Contains("Left/Exp/ExpDislay/ExpDesc  label \"0/100\"", screen);
+
+            // The mistake: adding experience with no feather chosen; the client asks for one first.
+            int logged = m_session.serverLog.Count;
+            m_session.Run("tap ExpAdd/Button", "wait 1");
+            lock (m_session.serverLog)
+            {
+                Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.Contains(" wing "));
+            }
+
+            screen = m_session.Run("tap ItemAdd/Button", "wait 1", "tap ItemSelectPanel(Clone)/Panel/5002/Item", "wait 1", "tap ExpAdd/Button", "wait 1",
+                "screen wing(Clone)/Anchor/Offset/Left", "tap wing(Clone)/Anchor/Offset/Close_Button");
+            Assert.True(m_session.ServerLogged("companions: role 10001 wing feather 5002: level 2, exp 0"));
+            Assert.Contains("ExpDesc  label \"0/200\"", screen);
+        }
     }
 }
