@@ -15,6 +15,9 @@ namespace GameServerStandIn
         public const byte Bag = 1, Storage = 2, EquipBag = 3, EquipStorage = 4, Dress = 6;
         /// <summary>Item ids from this one up are equipment (equipment.lua), below it normal items (item.lua).</summary>
         public const uint FirstEquipID = 30000;
+        /// <summary>Improvement costs (as equipIntensify.lua and equipstar.lua say): a refine level takes 10 iron ore; up-star from level L takes L star stones x5 and L x100 bound gold.</summary>
+        public const uint IronOre = 5002, StarStone = 5005;
+        const int RefineOre = 10, StarStones = 5, StarGold = 100;
 
         public partial class PlayerState
         {
@@ -23,6 +26,8 @@ namespace GameServerStandIn
             public Dictionary<byte, List<EquipItemInfo>> equips = new Dictionary<byte, List<EquipItemInfo>>();
             public Dictionary<byte, uint> money = new Dictionary<byte, uint>();
             public ulong nextUID = 1;
+            /// <summary>Star level and progress of each equipment slot (up-star); refine levels are the player's m_refine_levels.</summary>
+            public EquipUpStarInfo[] stars = new EquipUpStarInfo[8];
 
             public List<NormalItemInfo> Items(byte container)
             {
@@ -74,14 +79,17 @@ namespace GameServerStandIn
 
             Handle<U2GS_UseItem>(UseItem);
             Handle<MoveGoods>(Move);
+            Handle<U2GS_EquipRefine>(Refine);
+            Handle<U2GS_EquipUpStar>(UpStar);
         }
 
-        /// <summary>A new player: potions, ore and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
+        /// <summary>A new player: potions, ore, star stones and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
         void StartingGoods(PlayerState s)
         {
             AddGoods(s, Bag, 5001, 5);
             AddGoods(s, Bag, 5002, 20);
             AddGoods(s, Bag, 5004, 2);
+            AddGoods(s, Bag, StarStone, StarStones);
             AddGoods(s, EquipBag, 30001, 1);
             AddGoods(s, EquipBag, 30002, 1);
             AddGoods(s, EquipBag, 30005, 1);
@@ -118,6 +126,16 @@ namespace GameServerStandIn
                 equips.m_items = s.Equips(type);
                 c.Send(equips);
             }
+            GS2U_EquipRefineLevel refines = new GS2U_EquipRefineLevel();
+            refines.m_equipRefines = c.player.m_refine_levels.ConvertAll(x => new EquipRefineLevel { m_type = x.m_type, m_level = x.m_level });
+            c.Send(refines);
+            GS2U_EquipUpStarInfoList stars = new GS2U_EquipUpStarInfoList();
+            stars.m_equipUpStars = new List<EquipUpStarInfo>();
+            for (byte pos = 0; pos < s.stars.Length; ++pos)
+            {
+                stars.m_equipUpStars.Add(Star(s, pos));
+            }
+            c.Send(stars);
             log(string.Format("items: role {0} bag {1}, equipment bag {2}, worn {3}, money {4}", c.player.m_roleID,
                 s.Items(Bag).Count, s.Equips(EquipBag).Count, s.Equips(Dress).Count, s.money.Count));
         }
@@ -287,6 +305,69 @@ namespace GameServerStandIn
                 item != null ? item.m_itemID : equip.m_itemID, m.m_source, m.m_target));
         }
 
+        /// <summary>Refining a slot: one level up for its ore.</summary>
+        void Refine(Connection c, U2GS_EquipRefine m)
+        {
+            refineLevel level = c.player.m_refine_levels.Find(x => x.m_type == m.m_type);
+            if (!TakeGoods(c, IronOre, RefineOre))
+            {
+                log(string.Format("items: role {0} refines slot {1}, not enough ore", c.player.m_roleID, m.m_type));
+                return;
+            }
+            if (level == null)
+            {
+                level = new refineLevel();
+                level.m_type = m.m_type;
+                c.player.m_refine_levels.Add(level);
+            }
+            ++level.m_level;
+            GS2U_EquipRefineResult result = new GS2U_EquipRefineResult();
+            result.m_code = c.player.m_roleID;
+            result.m_type = level.m_type;
+            result.m_level = level.m_level;
+            c.Send(result);
+            log(string.Format("items: role {0} refines slot {1} to level {2}", c.player.m_roleID, m.m_type, level.m_level));
+        }
+
+        static EquipUpStarInfo Star(PlayerState s, byte pos)
+        {
+            if (s.stars[pos] == null)
+            {
+                s.stars[pos] = new EquipUpStarInfo { m_pos = pos };
+            }
+            return s.stars[pos];
+        }
+
+        /// <summary>Up-star of a slot: one star level for its stones and bound gold (result 3), or result 1 when they are short.</summary>
+        void UpStar(Connection c, U2GS_EquipUpStar m)
+        {
+            PlayerState s = State(c);
+            EquipUpStarInfo star = Star(s, (byte)(m.m_pos % s.stars.Length));
+            int stones = star.m_level * StarStones;
+            int gold = star.m_level * StarGold;
+            GS2U_EquipUpStarRes result = new GS2U_EquipUpStarRes();
+            result.m_type = m.m_type;
+            result.m_equipUpStarInfo = star;
+            result.m_res = 1;
+            NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == StarStone);
+            if ((stones == 0 || (have != null && have.m_itemSum >= stones)) && s.Money(2) >= gold)
+            {
+                if (stones > 0)
+                {
+                    TakeGoods(c, StarStone, stones);
+                    ChangeMoney(c, 2, -gold);
+                }
+                ++star.m_level;
+                result.m_res = 3;
+                result.m_itemID = (ushort)StarStone;
+                result.m_itemNum = (ushort)stones;
+                result.m_coin = (uint)gold;
+            }
+            c.Send(result);
+            log(string.Format("items: role {0} up-star slot {1}: {2}, star level {3}", c.player.m_roleID, star.m_pos,
+                result.m_res == 3 ? "done" : "not enough stones or gold", star.m_level));
+        }
+
         void RegisterItemWire()
         {
             Wire.Reader(MessageType.MSG_U2GS_UseItem, r =>
@@ -301,6 +382,26 @@ namespace GameServerStandIn
                 MoveGoods m = new MoveGoods();
                 m.Deserialize(r);
                 return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_EquipRefine, r => new U2GS_EquipRefine { m_type = MessageSerializer.Read_Byte(r) });
+            Wire.Reader(MessageType.MSG_U2GS_EquipUpStar, r => new U2GS_EquipUpStar { m_pos = MessageSerializer.Read_Byte(r), m_type = MessageSerializer.Read_Byte(r) });
+            Wire.Writer<GS2U_EquipRefineLevel>((w, m) => Wire.WriteList(w, m.m_equipRefines));
+            Wire.Writer<GS2U_EquipRefineResult>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_Byte(w, m.m_level);
+            });
+            Wire.Writer<GS2U_EquipUpStarInfoList>((w, m) => Wire.WriteList(w, m.m_equipUpStars));
+            Wire.Writer<GS2U_EquipUpStarRes>((w, m) =>
+            {
+                m.m_equipUpStarInfo.Serialize(w);
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_UInt16(w, m.m_index);
+                MessageSerializer.Write_UInt16(w, m.m_itemID);
+                MessageSerializer.Write_UInt16(w, m.m_itemNum);
+                MessageSerializer.Write_UInt32(w, m.m_coin);
+                MessageSerializer.Write_Byte(w, m.m_res);
             });
             Wire.Writer<GS2U_InitSlot>((w, m) => Wire.WriteList(w, m.m_slots));
             Wire.Writer<GS2U_InitItem>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); Wire.WriteList(w, m.m_items); });
