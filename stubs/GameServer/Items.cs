@@ -16,7 +16,7 @@ namespace GameServerStandIn
         /// <summary>Item ids from this one up are equipment (equipment.lua), below it normal items (item.lua).</summary>
         public const uint FirstEquipID = 30000;
         /// <summary>Improvement costs (as equipIntensify.lua and equipstar.lua say): a refine level takes 10 iron ore; up-star from level L takes L star stones x5 and L x100 bound gold.</summary>
-        public const uint IronOre = 5002, StarStone = 5005;
+        public const uint IronOre = 5002, StarStone = 5005, GodShard = 5006;
         const int RefineOre = 10, StarStones = 5, StarGold = 100;
 
         public partial class PlayerState
@@ -28,6 +28,8 @@ namespace GameServerStandIn
             public ulong nextUID = 1;
             /// <summary>Star level and progress of each equipment slot (up-star); refine levels are the player's m_refine_levels.</summary>
             public EquipUpStarInfo[] stars = new EquipUpStarInfo[8];
+            /// <summary>God weapons' levels by weapon id (0: not yet activated).</summary>
+            public Dictionary<byte, GodWeaponInfo> weapons = new Dictionary<byte, GodWeaponInfo>();
 
             public List<NormalItemInfo> Items(byte container)
             {
@@ -81,6 +83,7 @@ namespace GameServerStandIn
             Handle<MoveGoods>(Move);
             Handle<U2GS_EquipRefine>(Refine);
             Handle<U2GS_EquipUpStar>(UpStar);
+            Handle<U2GS_LevelUpGodWeapon>(LevelUpWeapon);
         }
 
         /// <summary>A new player: potions, ore, star stones and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
@@ -90,6 +93,7 @@ namespace GameServerStandIn
             AddGoods(s, Bag, 5002, 20);
             AddGoods(s, Bag, 5004, 2);
             AddGoods(s, Bag, StarStone, StarStones);
+            AddGoods(s, Bag, GodShard, 1);
             AddGoods(s, EquipBag, 30001, 1);
             AddGoods(s, EquipBag, 30002, 1);
             AddGoods(s, EquipBag, 30005, 1);
@@ -136,6 +140,9 @@ namespace GameServerStandIn
                 stars.m_equipUpStars.Add(Star(s, pos));
             }
             c.Send(stars);
+            GS2U_InitGodWeapon weapons = new GS2U_InitGodWeapon();
+            weapons.m_infos = new List<GodWeaponInfo>(s.weapons.Values);
+            c.Send(weapons);
             log(string.Format("items: role {0} bag {1}, equipment bag {2}, worn {3}, money {4}", c.player.m_roleID,
                 s.Items(Bag).Count, s.Equips(EquipBag).Count, s.Equips(Dress).Count, s.money.Count));
         }
@@ -368,6 +375,28 @@ namespace GameServerStandIn
                 result.m_res == 3 ? "done" : "not enough stones or gold", star.m_level));
         }
 
+        /// <summary>Activating or raising a god weapon: one level for a god shard.</summary>
+        void LevelUpWeapon(Connection c, U2GS_LevelUpGodWeapon m)
+        {
+            PlayerState s = State(c);
+            if (!TakeGoods(c, GodShard, 1))
+            {
+                log(string.Format("items: role {0} raises god weapon {1}, no god shard", c.player.m_roleID, m.m_weaponID));
+                return;
+            }
+            GodWeaponInfo weapon;
+            if (!s.weapons.TryGetValue(m.m_weaponID, out weapon))
+            {
+                weapon = s.weapons[m.m_weaponID] = new GodWeaponInfo { m_weaponID = m.m_weaponID };
+            }
+            ++weapon.m_weaponLevel;
+            GS2U_LevelUpGodWeaponResult result = new GS2U_LevelUpGodWeaponResult();
+            result.m_weaponID = weapon.m_weaponID;
+            result.m_weaponLevel = weapon.m_weaponLevel;
+            c.Send(result);
+            log(string.Format("items: role {0} god weapon {1} to level {2}", c.player.m_roleID, m.m_weaponID, weapon.m_weaponLevel));
+        }
+
         void RegisterItemWire()
         {
             Wire.Reader(MessageType.MSG_U2GS_UseItem, r =>
@@ -402,6 +431,13 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt16(w, m.m_itemNum);
                 MessageSerializer.Write_UInt32(w, m.m_coin);
                 MessageSerializer.Write_Byte(w, m.m_res);
+            });
+            Wire.Reader(MessageType.MSG_U2GS_LevelUpGodWeapon, r => new U2GS_LevelUpGodWeapon { m_weaponID = MessageSerializer.Read_Byte(r) });
+            Wire.Writer<GS2U_InitGodWeapon>((w, m) => Wire.WriteList(w, m.m_infos));
+            Wire.Writer<GS2U_LevelUpGodWeaponResult>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_weaponID);
+                MessageSerializer.Write_UInt16(w, m.m_weaponLevel);
             });
             Wire.Writer<GS2U_InitSlot>((w, m) => Wire.WriteList(w, m.m_slots));
             Wire.Writer<GS2U_InitItem>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); Wire.WriteList(w, m.m_items); });
