@@ -30,6 +30,9 @@ namespace GameServerStandIn
             public EquipUpStarInfo[] stars = new EquipUpStarInfo[8];
             /// <summary>God weapons' levels by weapon id (0: not yet activated).</summary>
             public Dictionary<byte, GodWeaponInfo> weapons = new Dictionary<byte, GodWeaponInfo>();
+            /// <summary>Resource exchange offers (sourceshop.lua's rows: group 0 in the exchange list, group 3 the fixed equipment exchange), m_limit what is left; and the ids exchanged for ever.</summary>
+            public List<ExchangeResource> exchanges = new List<ExchangeResource>();
+            public List<ushort> exchanged = new List<ushort>();
 
             public List<NormalItemInfo> Items(byte container)
             {
@@ -84,6 +87,21 @@ namespace GameServerStandIn
             Handle<U2GS_EquipRefine>(Refine);
             Handle<U2GS_EquipUpStar>(UpStar);
             Handle<U2GS_LevelUpGodWeapon>(LevelUpWeapon);
+            Handle<U2GS_RequestExchangeResource>((c, m) =>
+            {
+                GS2U_ResourceExchangeList list = new GS2U_ResourceExchangeList();
+                list.m_resources = State(c).exchanges.FindAll(x => x.m_groupID == 0);
+                c.Send(list);
+                log(string.Format("items: role {0} exchange list, {1} offer(s)", c.player.m_roleID, list.m_resources.Count));
+            });
+            Handle<U2GS_RequestExchangeResourceForeverLimitID>((c, m) =>
+            {
+                GS2U_RequestExchangeResourceForeverLimitIDAck ack = new GS2U_RequestExchangeResourceForeverLimitIDAck();
+                ack.m_iDList = State(c).exchanged;
+                c.Send(ack);
+                log(string.Format("items: role {0} fixed exchanges done: {1}", c.player.m_roleID, ack.m_iDList.Count));
+            });
+            Handle<U2GS_ResourceExchange>(Exchange);
         }
 
         /// <summary>A new player: potions, ore, star stones and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
@@ -94,6 +112,8 @@ namespace GameServerStandIn
             AddGoods(s, Bag, 5004, 2);
             AddGoods(s, Bag, StarStone, StarStones);
             AddGoods(s, Bag, GodShard, 1);
+            s.exchanges.Add(Offer(1, 0, StarStone, IronOre, 5, 5));
+            s.exchanges.Add(Offer(2, 3, 30003, StarStone, 1, 1));
             AddGoods(s, EquipBag, 30001, 1);
             AddGoods(s, EquipBag, 30002, 1);
             AddGoods(s, EquipBag, 30005, 1);
@@ -157,7 +177,7 @@ namespace GameServerStandIn
                 e.m_itemUID = s.nextUID++;
                 e.m_quality = 1;
                 e.m_equipProps = new List<EquipPropInfo>();
-                s.Equips(container == Bag ? EquipBag : container).Add(e);
+                s.Equips(container).Add(e);
                 return e;
             }
             NormalItemInfo item = s.Items(container).Find(x => x.m_itemID == id);
@@ -172,16 +192,19 @@ namespace GameServerStandIn
             return item;
         }
 
-        /// <summary>Gives count of an item to the player's bag (equipment to its bag, one piece) and tells the client.</summary>
+        /// <summary>Gives count of an item to the player's bag (equipment to its bag, count pieces) and tells the client.</summary>
         public void GiveGoods(Connection c, uint id, int count)
         {
-            SerializeAble added = AddGoods(State(c), Bag, id, count);
-            EquipItemInfo e = added as EquipItemInfo;
-            if (e != null)
+            PlayerState s = State(c);
+            if (id >= FirstEquipID)
             {
                 GS2U_AddEquipItemToBag msg = new GS2U_AddEquipItemToBag();
                 msg.m_type = EquipBag;
-                msg.m_items = new List<EquipItemInfo> { e };
+                msg.m_items = new List<EquipItemInfo>();
+                for (int i = 0; i < count; ++i)
+                {
+                    msg.m_items.Add((EquipItemInfo)AddGoods(s, EquipBag, id, 1));
+                }
                 c.Send(msg);
             }
             else
@@ -189,7 +212,7 @@ namespace GameServerStandIn
                 GS2U_AddNormalItemToBag msg = new GS2U_AddNormalItemToBag();
                 msg.m_type = Bag;
                 msg.m_addNum = (uint)count;
-                msg.m_items = new List<NormalItemInfo> { (NormalItemInfo)added };
+                msg.m_items = new List<NormalItemInfo> { (NormalItemInfo)AddGoods(s, Bag, id, count) };
                 c.Send(msg);
             }
             log(string.Format("items: role {0} gets {1} x{2}", c.player.m_roleID, id, count));
@@ -397,6 +420,60 @@ namespace GameServerStandIn
             log(string.Format("items: role {0} god weapon {1} to level {2}", c.player.m_roleID, m.m_weaponID, weapon.m_weaponLevel));
         }
 
+        static ExchangeResource Offer(uint id, byte group, uint item, uint pay, ushort count, ushort limit)
+        {
+            PayItemOfExchange p = new PayItemOfExchange { m_item = (int)pay, m_number = count };
+            return new ExchangeResource { m_id = id, m_groupID = group, m_itemID = item, m_payItem = new List<PayItemOfExchange> { p }, m_playerLevel = 1, m_limit = limit };
+        }
+
+        /// <summary>
+        /// An exchange: the offer's pay (items; money where the id is 0 or below, as -WealthType)
+        /// times the count is taken, the item given, the offer's limit goes down; the answer carries
+        /// what is left.
+        /// </summary>
+        void Exchange(Connection c, U2GS_ResourceExchange m)
+        {
+            PlayerState s = State(c);
+            ExchangeResource offer = s.exchanges.Find(x => x.m_id == m.m_id);
+            GS2U_ExchangeResult result = new GS2U_ExchangeResult();
+            result.m_id = m.m_id;
+            bool enough = offer != null && m.m_itemCount > 0 && m.m_itemCount <= offer.m_limit;
+            foreach (PayItemOfExchange p in enough ? offer.m_payItem : new List<PayItemOfExchange>())
+            {
+                NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == p.m_item);
+                long need = (long)p.m_number * m.m_itemCount;
+                enough = enough && (p.m_item > 0 ? have != null && have.m_itemSum >= need : s.Money((byte)-p.m_item) >= need);
+            }
+            if (!enough)
+            {
+                result.m_itemCount = offer != null ? offer.m_limit : (ushort)0;
+                c.Send(result);
+                log(string.Format("items: role {0} exchange {1} x{2}, refused", c.player.m_roleID, m.m_id, m.m_itemCount));
+                return;
+            }
+            foreach (PayItemOfExchange p in offer.m_payItem)
+            {
+                int need = p.m_number * m.m_itemCount;
+                if (p.m_item > 0)
+                {
+                    TakeGoods(c, (uint)p.m_item, need);
+                }
+                else
+                {
+                    ChangeMoney(c, (byte)-p.m_item, -need);
+                }
+            }
+            GiveGoods(c, offer.m_itemID, m.m_itemCount);
+            offer.m_limit -= m.m_itemCount;
+            for (int i = 0; i < m.m_itemCount; ++i)
+            {
+                s.exchanged.Add((ushort)offer.m_id);
+            }
+            result.m_itemCount = offer.m_limit;
+            c.Send(result);
+            log(string.Format("items: role {0} exchange {1} x{2} -> item {3}, {4} left", c.player.m_roleID, m.m_id, m.m_itemCount, offer.m_itemID, offer.m_limit));
+        }
+
         void RegisterItemWire()
         {
             Wire.Reader(MessageType.MSG_U2GS_UseItem, r =>
@@ -438,6 +515,16 @@ namespace GameServerStandIn
             {
                 MessageSerializer.Write_Byte(w, m.m_weaponID);
                 MessageSerializer.Write_UInt16(w, m.m_weaponLevel);
+            });
+            Wire.Reader(MessageType.MSG_U2GS_RequestExchangeResource, r => new U2GS_RequestExchangeResource());
+            Wire.Reader(MessageType.MSG_U2GS_RequestExchangeResourceForeverLimitID, r => new U2GS_RequestExchangeResourceForeverLimitID());
+            Wire.Reader(MessageType.MSG_U2GS_ResourceExchange, r => new U2GS_ResourceExchange { m_id = MessageSerializer.Read_UInt32(r), m_itemCount = MessageSerializer.Read_UInt16(r) });
+            Wire.Writer<GS2U_ResourceExchangeList>((w, m) => Wire.WriteList(w, m.m_resources));
+            Wire.Writer<GS2U_RequestExchangeResourceForeverLimitIDAck>((w, m) => MessageSerializer.WriteList_UInt16(w, m.m_iDList));
+            Wire.Writer<GS2U_ExchangeResult>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_id);
+                MessageSerializer.Write_UInt16(w, m.m_itemCount);
             });
             Wire.Writer<GS2U_InitSlot>((w, m) => Wire.WriteList(w, m.m_slots));
             Wire.Writer<GS2U_InitItem>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); Wire.WriteList(w, m.m_items); });
