@@ -102,13 +102,14 @@ namespace GameServerStandIn
                 log(string.Format("items: role {0} fixed exchanges done: {1}", c.player.m_roleID, ack.m_iDList.Count));
             });
             Handle<U2GS_ResourceExchange>(Exchange);
+            Handle<U2GS_EqupmentCombin>(Make);
         }
 
         /// <summary>A new player: potions, ore, star stones and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
         void StartingGoods(PlayerState s)
         {
             AddGoods(s, Bag, 5001, 5);
-            AddGoods(s, Bag, 5002, 20);
+            AddGoods(s, Bag, IronOre, 40);
             AddGoods(s, Bag, 5004, 2);
             AddGoods(s, Bag, StarStone, StarStones);
             AddGoods(s, Bag, GodShard, 1);
@@ -420,10 +421,55 @@ namespace GameServerStandIn
             log(string.Format("items: role {0} god weapon {1} to level {2}", c.player.m_roleID, m.m_weaponID, weapon.m_weaponLevel));
         }
 
+        /// <summary>Recipes of resource make, as ItemTinker.lua: a small potion from 5 iron ore.</summary>
+        static readonly List<ExchangeResource> s_recipes = new List<ExchangeResource> { Offer(1, 0, 5001, IronOre, 5, 0) };
+
         static ExchangeResource Offer(uint id, byte group, uint item, uint pay, ushort count, ushort limit)
         {
             PayItemOfExchange p = new PayItemOfExchange { m_item = (int)pay, m_number = count };
             return new ExchangeResource { m_id = id, m_groupID = group, m_itemID = item, m_payItem = new List<PayItemOfExchange> { p }, m_playerLevel = 1, m_limit = limit };
+        }
+
+        /// <summary>Takes an offer's or recipe's pay times count (items; money where the id is 0 or below, as -WealthType) if the player has it all.</summary>
+        bool Pay(Connection c, ExchangeResource offer, int count)
+        {
+            PlayerState s = State(c);
+            foreach (PayItemOfExchange p in offer.m_payItem)
+            {
+                NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == p.m_item);
+                long need = (long)p.m_number * count;
+                if (p.m_item > 0 ? have == null || have.m_itemSum < need : s.Money((byte)-p.m_item) < need)
+                {
+                    return false;
+                }
+            }
+            foreach (PayItemOfExchange p in offer.m_payItem)
+            {
+                if (p.m_item > 0)
+                {
+                    TakeGoods(c, (uint)p.m_item, p.m_number * count);
+                }
+                else
+                {
+                    ChangeMoney(c, (byte)-p.m_item, -p.m_number * count);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Making a thing from resources (ItemTinker.lua's recipes): the recipe's pay taken, one made.</summary>
+        void Make(Connection c, U2GS_EqupmentCombin m)
+        {
+            ExchangeResource recipe = s_recipes.Find(x => x.m_id == m.m_combinID);
+            GS2U_EqupmentCombinAck ack = new GS2U_EqupmentCombinAck();
+            ack.m_combinID = m.m_combinID;
+            ack.m_success = recipe != null && Pay(c, recipe, 1);
+            if (ack.m_success)
+            {
+                GiveGoods(c, recipe.m_itemID, 1);
+            }
+            c.Send(ack);
+            log(string.Format("items: role {0} makes recipe {1}: {2}", c.player.m_roleID, m.m_combinID, ack.m_success ? "made" : "not enough"));
         }
 
         /// <summary>
@@ -437,31 +483,12 @@ namespace GameServerStandIn
             ExchangeResource offer = s.exchanges.Find(x => x.m_id == m.m_id);
             GS2U_ExchangeResult result = new GS2U_ExchangeResult();
             result.m_id = m.m_id;
-            bool enough = offer != null && m.m_itemCount > 0 && m.m_itemCount <= offer.m_limit;
-            foreach (PayItemOfExchange p in enough ? offer.m_payItem : new List<PayItemOfExchange>())
-            {
-                NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == p.m_item);
-                long need = (long)p.m_number * m.m_itemCount;
-                enough = enough && (p.m_item > 0 ? have != null && have.m_itemSum >= need : s.Money((byte)-p.m_item) >= need);
-            }
-            if (!enough)
+            if (offer == null || m.m_itemCount == 0 || m.m_itemCount > offer.m_limit || !Pay(c, offer, m.m_itemCount))
             {
                 result.m_itemCount = offer != null ? offer.m_limit : (ushort)0;
                 c.Send(result);
                 log(string.Format("items: role {0} exchange {1} x{2}, refused", c.player.m_roleID, m.m_id, m.m_itemCount));
                 return;
-            }
-            foreach (PayItemOfExchange p in offer.m_payItem)
-            {
-                int need = p.m_number * m.m_itemCount;
-                if (p.m_item > 0)
-                {
-                    TakeGoods(c, (uint)p.m_item, need);
-                }
-                else
-                {
-                    ChangeMoney(c, (byte)-p.m_item, -need);
-                }
             }
             GiveGoods(c, offer.m_itemID, m.m_itemCount);
             offer.m_limit -= m.m_itemCount;
@@ -519,6 +546,12 @@ namespace GameServerStandIn
             Wire.Reader(MessageType.MSG_U2GS_RequestExchangeResource, r => new U2GS_RequestExchangeResource());
             Wire.Reader(MessageType.MSG_U2GS_RequestExchangeResourceForeverLimitID, r => new U2GS_RequestExchangeResourceForeverLimitID());
             Wire.Reader(MessageType.MSG_U2GS_ResourceExchange, r => new U2GS_ResourceExchange { m_id = MessageSerializer.Read_UInt32(r), m_itemCount = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_EqupmentCombin, r => new U2GS_EqupmentCombin { m_combinID = MessageSerializer.Read_UInt32(r), m_equpmentUIDList = MessageSerializer.ReadList_UInt64(r) });
+            Wire.Writer<GS2U_EqupmentCombinAck>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_combinID);
+                MessageSerializer.Write_Boolean(w, m.m_success);
+            });
             Wire.Writer<GS2U_ResourceExchangeList>((w, m) => Wire.WriteList(w, m.m_resources));
             Wire.Writer<GS2U_RequestExchangeResourceForeverLimitIDAck>((w, m) => MessageSerializer.WriteList_UInt16(w, m.m_iDList));
             Wire.Writer<GS2U_ExchangeResult>((w, m) =>
