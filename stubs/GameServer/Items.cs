@@ -80,6 +80,7 @@ namespace GameServerStandIn
         {
             m_newPlayer.Add(StartingGoods);
             m_enterWorld.Add(SendGoods);
+            m_enterWorld.Add(SendAttributes);
             RegisterItemWire();
 
             Handle<U2GS_UseItem>(UseItem);
@@ -166,6 +167,17 @@ namespace GameServerStandIn
             c.Send(weapons);
             log(string.Format("items: role {0} bag {1}, equipment bag {2}, worn {3}, money {4}", c.player.m_roleID,
                 s.Items(Bag).Count, s.Equips(EquipBag).Count, s.Equips(Dress).Count, s.money.Count));
+        }
+
+        /// <summary>The player's battle attributes by AllBattleProp index (0 unused): max HP as GS2U_PlayerBaseInfo's, mana, attack and magic growing with the level.</summary>
+        void SendAttributes(Connection c)
+        {
+            GS2U_AllBattleProp props = new GS2U_AllBattleProp();
+            props.m_code = c.player.m_roleID;
+            props.m_battlePropInfo = new List<float> { 0f, 100f, 50f, 10f + 2 * c.player.m_level, 8f + 2 * c.player.m_level };
+            c.Send(props);
+            log(string.Format("items: role {0} attributes: max HP {1}, mana {2}, attack {3}, magic {4}", c.player.m_roleID,
+                props.m_battlePropInfo[1], props.m_battlePropInfo[2], props.m_battlePropInfo[3], props.m_battlePropInfo[4]));
         }
 
         /// <summary>Adds count of an item to a container of the kept state (a stack of the same id grows); returns the stack or piece.</summary>
@@ -558,6 +570,11 @@ namespace GameServerStandIn
             {
                 MessageSerializer.Write_UInt32(w, m.m_id);
                 MessageSerializer.Write_UInt16(w, m.m_itemCount);
+            });
+            Wire.Writer<GS2U_AllBattleProp>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.WriteList_Single(w, m.m_battlePropInfo);
             });
             Wire.Writer<GS2U_InitSlot>((w, m) => Wire.WriteList(w, m.m_slots));
             Wire.Writer<GS2U_InitItem>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); Wire.WriteList(w, m.m_items); });
