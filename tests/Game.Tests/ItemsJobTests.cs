@@ -83,10 +83,13 @@ namespace Game.Tests
             Until(() => BackpackInfoManager.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, 0) != null, "the sword worn");
             Assert.Equal(30001u, BackpackInfoManager.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, 0).m_id);
             Assert.Null(Goods(ContainerType.Item_Location_Equip_Bag, 30001));
+            PelnoTra.LocalPlayer player = WorldState.activeScene.GetLocalPlayer();
+            Assert.Equal(30001, player.roleSkin.Get(PelnoTra.RoleSkin.EquipType.Weapon).id);
 
             BaseButton.Instance.GetUIButton(UIButtonType.Discharge, ContainerType.Item_Location_Dress, sword).buttonFunc();
             Until(() => Goods(ContainerType.Item_Location_Equip_Bag, 30001) != null, "the sword back in the bag");
             Assert.Null(BackpackInfoManager.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, 0));
+            Assert.Equal(0, player.roleSkin.Get(PelnoTra.RoleSkin.EquipType.Weapon).id);
 
             // The ring is for level 5: refused by the client.
             m_session.Run("wait 1");

@@ -106,6 +106,7 @@ namespace PelnoTra
         {
             m_defferRemoveCache.m_scene = this;
             RegisterNetMessageHandler();
+            RegisterGameEventHandler();
             LoadCutscene();
             LoadTurnBasedMultiplayer();
             if (camera != null)
@@ -125,6 +126,7 @@ namespace PelnoTra
         protected override void OnDestroy()
         {
             CloseAllNetMessageHandlers();
+            UnregisterGameEventHandler();
             if (m_turnbasedmultiplayerController != null && m_turnbasedmultiplayerController.initialized)
             {
                 m_turnbasedmultiplayerController.Uninitialize();
