@@ -1,8 +1,11 @@
 // Part of the start program (the engine's part): the prefabs the client loads are engine assets that
 // are not shipped, so each loads as a placeholder that makes the children and components looked up
 // on it. One lookup is not made on a prefab: UIManager.Initialize finds the UI root's canvas with
-// FindObjectsOfType, so the canvas is put into the UIRoot prefab here.
+// FindObjectsOfType, so the canvas is put into the UIRoot prefab here. The item panels' grids hold
+// fields set on their prefabs: the container each ItemStorage shows, and the exchange grid's cell;
+// and their cells' template holds its item as "Item", whose copies they look up as "Item(Clone)".
 using Common;
+using Goods;
 using UnityEngine;
 
 public static class StartPrefabs
@@ -11,5 +14,37 @@ public static class StartPrefabs
     {
         GameObject root = (GameObject)Resources.Load(UIManager.PrefabPath);
         root.transform.Find("UICanvas").gameObject.AddComponent<UICanvas>();
+
+        const string character = "UI/Panel/CharacterAttributePanel/CharacterAttribute";
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RoleEquipment/Equipment", ContainerType.Item_Location_Dress, false);
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RolePackage/EquipPackage/Panel/Sprite", ContainerType.Item_Location_Equip_Bag, false);
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RolePackage/PropsPackage/Panel/Sprite", ContainerType.Item_Location_Bag, false);
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RolePackage/GemPackage/Panel/Sprite", ContainerType.Item_Location_Gem_Bag, false);
+        const string storage = "UI/Panel/StoragePanel/StoragePanel";
+        Grid(storage, "Anchor/Offset/SwitchPackage/Props/Package/Panel/Items", ContainerType.Item_Location_Bag, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Props/Storage/Panel/Items", ContainerType.Item_Location_Storage, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Equipment/Package/Panel/Items", ContainerType.Item_Location_Equip_Bag, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Equipment/Storage/Panel/Items", ContainerType.Item_Location_Equip_Storage, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Gem/Package/Panel/Items", ContainerType.Item_Location_Gem_Bag, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Gem/Storage/Panel/Items", ContainerType.Item_Location_Gem_Storage, true);
+        Transform exchange = ((GameObject)Resources.Load("UI/Panel/ResExchangePanel/ResExchangePanel")).transform.Find("Anchor/Offset/Package/Sprite");
+        exchange.gameObject.AddComponent<ResExchangeItem>().targetItem = exchange.Find("Item").gameObject;
+        GameObject box = new GameObject("BoxForClone");
+        box.SetActive(false);
+        Object.DontDestroyOnLoad(box);
+        foreach (string child in new string[] { "Item", "ItemBG" })
+        {
+            GameObject part = Object.Instantiate(Resources.Load<GameObject>("UI/Panel/RolePackagePanel/" + child));
+            part.name = child;
+            part.transform.parent = box.transform;
+        }
+        Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
+    }
+
+    static void Grid(string prefab, string path, ContainerType type, bool isStorage)
+    {
+        ItemStorage grid = ((GameObject)Resources.Load(prefab)).transform.Find(path).gameObject.AddComponent<ItemStorage>();
+        grid.m_type = type;
+        grid.isStorage = isStorage;
     }
 }

@@ -133,8 +133,8 @@ namespace GameServerStandIn
             for (byte type = 1; type < 10; ++type)
             {
                 BagSlot slot = new BagSlot();
-                slot.m_max = type == Dress ? (byte)8 : (byte)100;
-                slot.m_used = type == Dress ? (byte)8 : (byte)40;
+                slot.m_max = type == Dress ? (byte)8 : (byte)30;
+                slot.m_used = type == Dress ? (byte)8 : (byte)20;
                 slots.m_slots.Add(slot);
             }
             c.Send(slots);
