@@ -3,7 +3,8 @@
 // on it. One lookup is not made on a prefab: UIManager.Initialize finds the UI root's canvas with
 // FindObjectsOfType, so the canvas is put into the UIRoot prefab here. The item panels' grids hold
 // fields set on their prefabs: the container each ItemStorage shows, and the exchange grid's cell;
-// and their cells' template holds its item as "Item", whose copies they look up as "Item(Clone)".
+// and their cells' template holds its item as "Item", whose copies they look up as "Item(Clone)";
+// a numbered series of children that the code reads until one is missing holds a fixed number.
 using Common;
 using Goods;
 using UnityEngine;
@@ -39,6 +40,21 @@ public static class StartPrefabs
             part.transform.parent = box.transform;
         }
         Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
+        Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
+    }
+
+    /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>
+    static void Series(string prefab, string path, int count)
+    {
+        Transform parent = ((GameObject)Resources.Load(prefab)).transform.Find(System.IO.Path.GetDirectoryName(path));
+        GameObject series = new GameObject(System.IO.Path.GetFileName(path));
+        series.transform.parent = parent;
+        for (int i = 0; i < count; i++)
+        {
+            GameObject child = Object.Instantiate(Resources.Load<GameObject>(prefab + "/" + i));
+            child.name = i.ToString();
+            child.transform.parent = series.transform;
+        }
     }
 
     static void Grid(string prefab, string path, ContainerType type, bool isStorage)
