@@ -1,8 +1,5 @@
 using System;
 using Goods;
-using Network;
-using Network.Messages;
-using UICommon;
 using Xunit;
 
 namespace Game.Tests
@@ -14,8 +11,7 @@ namespace Game.Tests
 
         public ItemsSession()
         {
-            session.RunFramesUntil(() => BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30001) != null
-                && PelnoTra.LPersistentData.props != null, "the bag in the world");
+            session.RunFramesUntil(() => session.serverLog.Exists(l => l.Contains("attributes: max HP")) && session.Run("screen").Contains("MyHeadOffset"), "the world");
         }
 
         public void Dispose()
@@ -25,11 +21,13 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// Jobs 7-12 (role info, bag, wearing, improving, storage, resolve and make) through the
-    /// client's own handlers and buttons, against the server stand-in's kept state.
+    /// Jobs 7-12 from the start: the main panel's head opens the menu, its entries open the item
+    /// panels, and taps on what the screen shows act against the server stand-in's kept state.
     /// </summary>
     public class ItemsJobTests : IClassFixture<ItemsSession>
     {
+        const string Bag = "CharacterAttribute(Clone)/Anchor/Offset/Package/Pack_Content/";
+        const string Improve = "ImproveEquipPanel(Clone)/Anchor/Offset/";
         readonly StartSession m_session;
 
         public ItemsJobTests(ItemsSession fixture)
@@ -37,124 +35,161 @@ namespace Game.Tests
             m_session = fixture.session;
         }
 
-        static GoodsInfoBase Goods(ContainerType type, uint id)
+        /// <summary>Taps the head, then the menu entry of that TMenuType.</summary>
+        void Open(TMenuType entry)
         {
-            return BackpackInfoManager.Instance.GetGoodsByID(type, id);
+            m_session.Run("tap MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/" + (int)entry, "wait 0.5");
         }
 
-        void Until(Func<bool> done, string what)
+        void Until(string path, string text)
         {
-            m_session.RunFramesUntil(done, what);
+            m_session.RunFramesUntil(() => m_session.Run("screen " + path).Contains(text), text + " at " + path);
+        }
+
+        /// <summary>The count a bag cell shows.</summary>
+        int Count(string cell)
+        {
+            string screen = m_session.Run("screen " + cell);
+            int at = screen.LastIndexOf("label \"") + 7;
+            return int.Parse(screen.Substring(at, screen.IndexOf('"', at) - at));
         }
 
         [Fact]
-        public void RoleInfoHasTheServersAttributesAndMoney()
+        public void RoleInfoShowsTheServersAttributesAndMoney()
         {
-            PelnoTra.RolePropertyComponent props = PelnoTra.LPersistentData.props;
-            Until(() => props.GetBattleProp(AllBattleProp.Atk) > 0, "the attributes");
-            Assert.Equal(12f, props.GetBattleProp(AllBattleProp.Atk));
-            Assert.Equal(10f, props.GetBattleProp(AllBattleProp.Mag));
-            Assert.Equal(5000, BackpackInfoManager.GetItemNum(1, (int)WealthType.Gold));
+            Open(TMenuType.RoleInfo);
+            string attributes = "CharacterAttribute(Clone)/Anchor/Offset/Attribute/Attribute_Content/";
+            Until(attributes + "Extend_Attribute_Panel/Extend_Attribute/3", "label \"12\"");
+            Assert.Contains("label \"Attack\"", m_session.Run("screen " + attributes + "Extend_Attribute_Panel/Extend_Attribute/3"));
+            Assert.Contains("label \"5000\"", m_session.Run("screen " + attributes + "Wealth/Coin"));
+            m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
         [Fact]
-        public void UsingAPotionLeavesOneFewerAndOneAboveTheLevelIsRefused()
+        public void UsedPotionLeavesOneFewerAndOneAboveTheLevelIsRefused()
         {
-            ItemInfo potion = (ItemInfo)Goods(ContainerType.Item_Location_Bag, 5001);
-            uint before = potion.m_count;
-            BaseButton.Instance.GetUIButton(UIButtonType.Use, ContainerType.Item_Location_Bag, potion).buttonFunc();
-            Until(() => ((ItemInfo)Goods(ContainerType.Item_Location_Bag, 5001)).m_count == before - 1, "one potion fewer");
+            Open(TMenuType.Bag);
+            string potions = Bag + "RolePackage/PropsPackage/Panel/Sprite/0";
+            Until(potions, "label");
+            int before = Count(potions);
+            m_session.Run("tap " + potions, "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            m_session.RunFramesUntil(() => Count(potions) == before - 1, "one potion fewer");
 
-            // The great potion is for level 10: the client's check refuses it, nothing is sent.
-            m_session.Run("wait 1");
-            ItemInfo great = (ItemInfo)Goods(ContainerType.Item_Location_Bag, 5004);
-            BaseButton.Instance.GetUIButton(UIButtonType.Use, ContainerType.Item_Location_Bag, great).buttonFunc();
-            m_session.Run("wait 0.5");
+            // The great potion is for level 10: the client's own check answers, nothing is sent.
+            m_session.Run("wait 0.6", "tap " + Bag + "RolePackage/PropsPackage/Panel/Sprite/2", "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            Until("SystemInfoPanel(Clone)", "Your level is too low to use this.");
             Assert.False(m_session.serverLog.Exists(l => l.Contains("uses 5004")));
-            Assert.Equal(2u, ((ItemInfo)Goods(ContainerType.Item_Location_Bag, 5004)).m_count);
+            m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
         [Fact]
-        public void WornSwordFillsTheWeaponSlotAndGoesBackWhenTakenOff()
+        public void WornSwordTakesTheWeaponSlotAndShowsOnTheRoleUntilTakenOff()
         {
-            GoodsInfoBase sword = Goods(ContainerType.Item_Location_Equip_Bag, 30001);
-            m_session.Run("wait 1");
-            BaseButton.Instance.GetUIButton(UIButtonType.Dress, ContainerType.Item_Location_Equip_Bag, sword).buttonFunc();
-            Until(() => BackpackInfoManager.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, 0) != null, "the sword worn");
-            Assert.Equal(30001u, BackpackInfoManager.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, 0).m_id);
-            Assert.Null(Goods(ContainerType.Item_Location_Equip_Bag, 30001));
+            Open(TMenuType.Bag);
+            string worn = Bag + "RoleEquipment/Equipment/0";
+            Until(Bag + "RolePackage/EquipPackage/Panel/Sprite", "Sprite/2");
+            m_session.Run("tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/0", "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            m_session.RunFramesUntil(() => m_session.serverLog.Exists(l => l.Contains("(30001) from 3 to 6")), "the sword worn");
+            m_session.Run("wait 0.3", "tap " + worn);
+            Until(Bag + "RolePackage/ButtonTwo", "label \"Take off\"");
             PelnoTra.LocalPlayer player = WorldState.activeScene.GetLocalPlayer();
             Assert.Equal(30001, player.roleSkin.Get(PelnoTra.RoleSkin.EquipType.Weapon).id);
 
-            BaseButton.Instance.GetUIButton(UIButtonType.Discharge, ContainerType.Item_Location_Dress, sword).buttonFunc();
-            Until(() => Goods(ContainerType.Item_Location_Equip_Bag, 30001) != null, "the sword back in the bag");
-            Assert.Null(BackpackInfoManager.Instance.GetGoodsByIndex(ContainerType.Item_Location_Dress, 0));
-            Assert.Equal(0, player.roleSkin.Get(PelnoTra.RoleSkin.EquipType.Weapon).id);
+            m_session.Run("tap " + Bag + "RolePackage/ButtonTwo/Use");
+            m_session.RunFramesUntil(() => player.roleSkin.Get(PelnoTra.RoleSkin.EquipType.Weapon).id == 0, "the sword taken off");
+            Assert.NotNull(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30001));
 
             // The ring is for level 5: refused by the client.
-            m_session.Run("wait 1");
-            GoodsInfoBase ring = Goods(ContainerType.Item_Location_Equip_Bag, 30005);
-            BaseButton.Instance.GetUIButton(UIButtonType.Dress, ContainerType.Item_Location_Equip_Bag, ring).buttonFunc();
-            m_session.Run("wait 0.5");
-            Assert.NotNull(Goods(ContainerType.Item_Location_Equip_Bag, 30005));
-            Assert.False(m_session.serverLog.Exists(l => l.Contains("(30005) from 3 to 6")));
+            m_session.Run("wait 0.6", "tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/2", "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            Until("SystemInfoPanel(Clone)", "Your level is too low to wear this.");
+            m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
         [Fact]
         public void OreGoesIntoStorageAndBack()
         {
-            GoodsInfoBase ore = Goods(ContainerType.Item_Location_Bag, 5002);
-            BaseButton.Instance.GetUIButton(UIButtonType.MoveIn, ContainerType.Item_Location_Bag, ore).buttonFunc();
-            Until(() => Goods(ContainerType.Item_Location_Storage, 5002) != null, "the ore in storage");
-            Assert.Null(Goods(ContainerType.Item_Location_Bag, 5002));
+            Open(TMenuType.Storage);
+            string props = "StoragePanel(Clone)/Anchor/Offset/SwitchPackage/Props/";
+            Until(props + "Package/Panel/Items/1", "label");
+            int ore = Count(props + "Package/Panel/Items/1");
+            m_session.Run("tap " + props + "Package/Panel/Items/1", "tap StoragePanel(Clone)/Anchor/Offset/Button/One");
+            Until(props + "Storage/Panel/Items/0", "label \"" + ore + "\"");
+            Assert.DoesNotContain("label", m_session.Run("screen " + props + "Package/Panel/Items/1"));
 
-            GoodsInfoBase stored = Goods(ContainerType.Item_Location_Storage, 5002);
-            BaseButton.Instance.GetUIButton(UIButtonType.MoveOut, ContainerType.Item_Location_Storage, stored).buttonFunc();
-            Until(() => Goods(ContainerType.Item_Location_Bag, 5002) != null, "the ore back in the bag");
-            Assert.Null(Goods(ContainerType.Item_Location_Storage, 5002));
+            m_session.Run("tap " + props + "Storage/Panel/Items/0", "tap StoragePanel(Clone)/Anchor/Offset/Button/One");
+            Until(props + "Package/Panel/Items/1", "label \"" + ore + "\"");
+            Assert.DoesNotContain("label", m_session.Run("screen " + props + "Storage/Panel/Items/0"));
+            m_session.Run("tap StoragePanel(Clone)/Anchor/Offset/CloseButton");
         }
 
         [Fact]
-        public void RefineAndUpStarRaiseTheLevelAndTakeTheirCost()
+        public void RefineAndUpStarRaiseTheSlotAndShortStonesAreRefused()
         {
-            int ore = BackpackInfoManager.Instance.GetItemCountInBag(5002);
-            int level = EquipRefiningManager.Instance.GetLevelByType(1);
-            Networker.Instance.SendMessage(new U2GS_EquipRefine { m_type = 1 });
-            Until(() => EquipRefiningManager.Instance.GetLevelByType(1) == level + 1, "the refine level");
-            Until(() => BackpackInfoManager.Instance.GetItemCountInBag(5002) == ore - 10, "the ore taken");
+            Open(TMenuType.Equip);
+            string refine = Improve + "SwitchPackage/EquipmentRefining/";
+            Until(refine + "ImproveInfo/Top/CurrentLevel", "Level 0");
+            int ore = int.Parse(m_session.Run("screen " + refine + "Cost/MaterialOne/Num").Split('"')[1].Split('/')[0]);
+            m_session.Run("tap " + refine + "ImproveBtn");
+            Until(refine + "ImproveInfo/Top/CurrentLevel", "Level 1");
+            Assert.Contains("label \"" + (ore - 10) + "/10\"", m_session.Run("screen " + refine + "Cost/MaterialOne/Num"));
+            m_session.Run("tap " + Improve + "CloseButton");
 
-            // From star level 0 the first star is free; from 1 the next takes 5 star stones and 100 bound gold.
-            int gold = BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold);
-            Networker.Instance.SendMessage(new U2GS_EquipUpStar { m_pos = 1 });
-            Networker.Instance.SendMessage(new U2GS_EquipUpStar { m_pos = 1 });
-            Until(() => EquipStartManager.Instance.GetStarLvByType(1) == 2, "two stars");
-            Until(() => BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold) == gold - 100, "the gold taken");
+            // From no star the first is free; the second takes the 5 star stones; the third's 10 are short.
+            Open(TMenuType.EquipUpStar);
+            string star = Improve + "SwitchPackage/ImproveEquip/";
+            m_session.Run("tap " + star + "Buttons/ImproveBtn", "wait 0.5", "tap " + star + "Buttons/ImproveBtn");
+            Until(star + "ImproveInfo/Top/CurrentLevel", "2 Stars");
+            Assert.Equal(900, BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold));
+            m_session.Run("tap " + star + "Buttons/ImproveBtn");
+            Until("SystemInfoPanel(Clone)", "Not enough material.");
+            m_session.Run("tap " + Improve + "CloseButton");
         }
 
         [Fact]
-        public void GodWeaponActivatesForItsShard()
+        public void GodWeaponActivatesForItsShardAndForcePanelLeadsToRefining()
         {
-            Networker.Instance.SendMessage(new U2GS_LevelUpGodWeapon { m_weaponID = 1 });
-            Until(() => WeaponImproveManager.Instance.GetWeaponInfoById(1).weaponLv == 1, "the weapon active");
-            Until(() => BackpackInfoManager.Instance.GetItemCountInBag(5006) == 0, "the shard taken");
+            Open(TMenuType.WeaponImprove);
+            m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/Content/BaseDesc/ActiveBtn", "wait 0.2");
+            Until("SysTemMessagePanel(Clone)", "Activating takes 1 x God Shard.");
+            m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
+            Until("WeaponImprovePanel(Clone)/Anchor/Offset/Content/BaseInfo/Name", "LV 1");
+            Assert.Equal(0, BackpackInfoManager.Instance.GetItemCountInBag(5006));
+            m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/CloseButton");
+
+            Open(TMenuType.ImproveForcePanel);
+            string line = "ImprovForcePanel(Clone)/Anchor/Offset/Content/BeStrong/List/Grid/Clone(Clone)";
+            Until(line, "label \"Refine\"");
+            m_session.Run("tap " + line + "/Btn", "wait 0.3");
+            Until(Improve + "SwitchPackage/EquipmentRefining/ImproveBtn", "label \"Refine\"");
+            m_session.Run("tap " + Improve + "CloseButton");
         }
 
         [Fact]
-        public void ExchangeAndMakeTurnOreIntoStonesAndPotions()
+        public void ExchangeAndFixedExchangeAndMakeTurnResourcesIntoThings()
         {
-            Networker.Instance.SendMessage(new U2GS_RequestExchangeResource());
-            Until(() => EquipResolveManager.Instance.GetRemainCount(Database.sourceshop.Get(1)) == 5, "the exchange list");
+            Open(TMenuType.Resolve);
+            string exchange = "ResExchangePanel(Clone)/Anchor/Offset/";
+            Until(exchange + "BuyInfo/Remain/RemainNum", "label \"5\"");
             int stones = BackpackInfoManager.Instance.GetItemCountInBag(5005);
-            int ore = BackpackInfoManager.Instance.GetItemCountInBag(5002);
-            Networker.Instance.SendMessage(new U2GS_ResourceExchange { m_id = 1, m_itemCount = 1 });
-            Until(() => BackpackInfoManager.Instance.GetItemCountInBag(5005) == stones + 1, "a star stone");
-            Assert.Equal(ore - 5, BackpackInfoManager.Instance.GetItemCountInBag(5002));
-            Assert.Equal(4, EquipResolveManager.Instance.GetRemainCount(Database.sourceshop.Get(1)));
+            m_session.Run("tap " + exchange + "BuyInfo/BuyButton", "wait 0.2", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
+            Until(exchange + "BuyInfo/Remain/RemainNum", "label \"4\"");
+            Assert.Equal(stones + 1, BackpackInfoManager.Instance.GetItemCountInBag(5005));
+            m_session.Run("tap " + exchange + "CloseButton");
 
+            Open(TMenuType.FixedEquipExchange);
+            string wand = "FixedEquipExchangePanel(Clone)/Anchor/Offset/EquipItem/Panel/List/2/";
+            Until(wand + "Info/Name", "Oak Wand");
+            m_session.Run("tap " + wand + "BtnPoint/Button", "wait 0.2", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
+            m_session.RunFramesUntil(() => BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003) != null, "the wand");
+            m_session.Run("tap FixedEquipExchangePanel(Clone)/Anchor/Offset/Close_Button");
+
+            Open(TMenuType.ResourceMake);
+            string need = "ResourceMakePanel(Clone)/Anchor/Offset/MakeItems/Detail/";
+            Until(need + "NeedMaterial/0", "/5\"");
             int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);
-            Networker.Instance.SendMessage(new U2GS_EqupmentCombin { m_combinID = 1, m_equpmentUIDList = new System.Collections.Generic.List<ulong>() });
-            Until(() => BackpackInfoManager.Instance.GetItemCountInBag(5001) == potions + 1, "a potion made");
-            Assert.Equal(ore - 10, BackpackInfoManager.Instance.GetItemCountInBag(5002));
+            m_session.Run("tap " + need + "MakeButton");
+            m_session.RunFramesUntil(() => BackpackInfoManager.Instance.GetItemCountInBag(5001) == potions + 1, "a potion made");
+            m_session.Run("tap ResourceMakePanel(Clone)/Anchor/Offset/ButtonClose");
         }
     }
 }
