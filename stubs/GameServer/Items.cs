@@ -15,6 +15,9 @@ namespace GameServerStandIn
         public const byte Bag = 1, Storage = 2, EquipBag = 3, EquipStorage = 4, Dress = 6;
         /// <summary>Item ids from this one up are equipment (equipment.lua), below it normal items (item.lua).</summary>
         public const uint FirstEquipID = 30000;
+        /// <summary>Improvement costs (as equipIntensify.lua and equipstar.lua say): a refine level takes 10 iron ore; up-star from level L takes L star stones x5 and L x100 bound gold.</summary>
+        public const uint IronOre = 5002, StarStone = 5005, GodShard = 5006;
+        const int RefineOre = 10, StarStones = 5, StarGold = 100;
 
         public partial class PlayerState
         {
@@ -23,6 +26,13 @@ namespace GameServerStandIn
             public Dictionary<byte, List<EquipItemInfo>> equips = new Dictionary<byte, List<EquipItemInfo>>();
             public Dictionary<byte, uint> money = new Dictionary<byte, uint>();
             public ulong nextUID = 1;
+            /// <summary>Star level and progress of each equipment slot (up-star); refine levels are the player's m_refine_levels.</summary>
+            public EquipUpStarInfo[] stars = new EquipUpStarInfo[8];
+            /// <summary>God weapons' levels by weapon id (0: not yet activated).</summary>
+            public Dictionary<byte, GodWeaponInfo> weapons = new Dictionary<byte, GodWeaponInfo>();
+            /// <summary>Resource exchange offers (sourceshop.lua's rows: group 0 in the exchange list, group 3 the fixed equipment exchange), m_limit what is left; and the ids exchanged for ever.</summary>
+            public List<ExchangeResource> exchanges = new List<ExchangeResource>();
+            public List<ushort> exchanged = new List<ushort>();
 
             public List<NormalItemInfo> Items(byte container)
             {
@@ -70,18 +80,42 @@ namespace GameServerStandIn
         {
             m_newPlayer.Add(StartingGoods);
             m_enterWorld.Add(SendGoods);
+            m_enterWorld.Add(SendAttributes);
             RegisterItemWire();
 
             Handle<U2GS_UseItem>(UseItem);
             Handle<MoveGoods>(Move);
+            Handle<U2GS_EquipRefine>(Refine);
+            Handle<U2GS_EquipUpStar>(UpStar);
+            Handle<U2GS_LevelUpGodWeapon>(LevelUpWeapon);
+            Handle<U2GS_RequestExchangeResource>((c, m) =>
+            {
+                GS2U_ResourceExchangeList list = new GS2U_ResourceExchangeList();
+                list.m_resources = State(c).exchanges.FindAll(x => x.m_groupID == 0);
+                c.Send(list);
+                log(string.Format("items: role {0} exchange list, {1} offer(s)", c.player.m_roleID, list.m_resources.Count));
+            });
+            Handle<U2GS_RequestExchangeResourceForeverLimitID>((c, m) =>
+            {
+                GS2U_RequestExchangeResourceForeverLimitIDAck ack = new GS2U_RequestExchangeResourceForeverLimitIDAck();
+                ack.m_iDList = State(c).exchanged;
+                c.Send(ack);
+                log(string.Format("items: role {0} fixed exchanges done: {1}", c.player.m_roleID, ack.m_iDList.Count));
+            });
+            Handle<U2GS_ResourceExchange>(Exchange);
+            Handle<U2GS_EqupmentCombin>(Make);
         }
 
-        /// <summary>A new player: potions, ore and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
+        /// <summary>A new player: potions, ore, star stones and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
         void StartingGoods(PlayerState s)
         {
             AddGoods(s, Bag, 5001, 5);
-            AddGoods(s, Bag, 5002, 20);
+            AddGoods(s, Bag, IronOre, 40);
             AddGoods(s, Bag, 5004, 2);
+            AddGoods(s, Bag, StarStone, StarStones);
+            AddGoods(s, Bag, GodShard, 1);
+            s.exchanges.Add(Offer(1, 0, StarStone, IronOre, 5, 5));
+            s.exchanges.Add(Offer(2, 3, 30003, StarStone, 1, 1));
             AddGoods(s, EquipBag, 30001, 1);
             AddGoods(s, EquipBag, 30002, 1);
             AddGoods(s, EquipBag, 30005, 1);
@@ -99,8 +133,8 @@ namespace GameServerStandIn
             for (byte type = 1; type < 10; ++type)
             {
                 BagSlot slot = new BagSlot();
-                slot.m_max = type == Dress ? (byte)8 : (byte)100;
-                slot.m_used = type == Dress ? (byte)8 : (byte)40;
+                slot.m_max = type == Dress ? (byte)8 : (byte)30;
+                slot.m_used = type == Dress ? (byte)8 : (byte)20;
                 slots.m_slots.Add(slot);
             }
             c.Send(slots);
@@ -118,8 +152,32 @@ namespace GameServerStandIn
                 equips.m_items = s.Equips(type);
                 c.Send(equips);
             }
+            GS2U_EquipRefineLevel refines = new GS2U_EquipRefineLevel();
+            refines.m_equipRefines = c.player.m_refine_levels.ConvertAll(x => new EquipRefineLevel { m_type = x.m_type, m_level = x.m_level });
+            c.Send(refines);
+            GS2U_EquipUpStarInfoList stars = new GS2U_EquipUpStarInfoList();
+            stars.m_equipUpStars = new List<EquipUpStarInfo>();
+            for (byte pos = 0; pos < s.stars.Length; ++pos)
+            {
+                stars.m_equipUpStars.Add(Star(s, pos));
+            }
+            c.Send(stars);
+            GS2U_InitGodWeapon weapons = new GS2U_InitGodWeapon();
+            weapons.m_infos = new List<GodWeaponInfo>(s.weapons.Values);
+            c.Send(weapons);
             log(string.Format("items: role {0} bag {1}, equipment bag {2}, worn {3}, money {4}", c.player.m_roleID,
                 s.Items(Bag).Count, s.Equips(EquipBag).Count, s.Equips(Dress).Count, s.money.Count));
+        }
+
+        /// <summary>The player's battle attributes by AllBattleProp index (0 unused): max HP as GS2U_PlayerBaseInfo's, mana, attack and magic growing with the level.</summary>
+        void SendAttributes(Connection c)
+        {
+            GS2U_AllBattleProp props = new GS2U_AllBattleProp();
+            props.m_code = c.player.m_roleID;
+            props.m_battlePropInfo = new List<float> { 0f, 100f, 50f, 10f + 2 * c.player.m_level, 8f + 2 * c.player.m_level };
+            c.Send(props);
+            log(string.Format("items: role {0} attributes: max HP {1}, mana {2}, attack {3}, magic {4}", c.player.m_roleID,
+                props.m_battlePropInfo[1], props.m_battlePropInfo[2], props.m_battlePropInfo[3], props.m_battlePropInfo[4]));
         }
 
         /// <summary>Adds count of an item to a container of the kept state (a stack of the same id grows); returns the stack or piece.</summary>
@@ -132,7 +190,7 @@ namespace GameServerStandIn
                 e.m_itemUID = s.nextUID++;
                 e.m_quality = 1;
                 e.m_equipProps = new List<EquipPropInfo>();
-                s.Equips(container == Bag ? EquipBag : container).Add(e);
+                s.Equips(container).Add(e);
                 return e;
             }
             NormalItemInfo item = s.Items(container).Find(x => x.m_itemID == id);
@@ -147,16 +205,19 @@ namespace GameServerStandIn
             return item;
         }
 
-        /// <summary>Gives count of an item to the player's bag (equipment to its bag, one piece) and tells the client.</summary>
+        /// <summary>Gives count of an item to the player's bag (equipment to its bag, count pieces) and tells the client.</summary>
         public void GiveGoods(Connection c, uint id, int count)
         {
-            SerializeAble added = AddGoods(State(c), Bag, id, count);
-            EquipItemInfo e = added as EquipItemInfo;
-            if (e != null)
+            PlayerState s = State(c);
+            if (id >= FirstEquipID)
             {
                 GS2U_AddEquipItemToBag msg = new GS2U_AddEquipItemToBag();
                 msg.m_type = EquipBag;
-                msg.m_items = new List<EquipItemInfo> { e };
+                msg.m_items = new List<EquipItemInfo>();
+                for (int i = 0; i < count; ++i)
+                {
+                    msg.m_items.Add((EquipItemInfo)AddGoods(s, EquipBag, id, 1));
+                }
                 c.Send(msg);
             }
             else
@@ -164,7 +225,7 @@ namespace GameServerStandIn
                 GS2U_AddNormalItemToBag msg = new GS2U_AddNormalItemToBag();
                 msg.m_type = Bag;
                 msg.m_addNum = (uint)count;
-                msg.m_items = new List<NormalItemInfo> { (NormalItemInfo)added };
+                msg.m_items = new List<NormalItemInfo> { (NormalItemInfo)AddGoods(s, Bag, id, count) };
                 c.Send(msg);
             }
             log(string.Format("items: role {0} gets {1} x{2}", c.player.m_roleID, id, count));
@@ -287,6 +348,171 @@ namespace GameServerStandIn
                 item != null ? item.m_itemID : equip.m_itemID, m.m_source, m.m_target));
         }
 
+        /// <summary>Refining a slot: one level up for its ore.</summary>
+        void Refine(Connection c, U2GS_EquipRefine m)
+        {
+            refineLevel level = c.player.m_refine_levels.Find(x => x.m_type == m.m_type);
+            if (!TakeGoods(c, IronOre, RefineOre))
+            {
+                log(string.Format("items: role {0} refines slot {1}, not enough ore", c.player.m_roleID, m.m_type));
+                return;
+            }
+            if (level == null)
+            {
+                level = new refineLevel();
+                level.m_type = m.m_type;
+                c.player.m_refine_levels.Add(level);
+            }
+            ++level.m_level;
+            GS2U_EquipRefineResult result = new GS2U_EquipRefineResult();
+            result.m_code = c.player.m_roleID;
+            result.m_type = level.m_type;
+            result.m_level = level.m_level;
+            c.Send(result);
+            log(string.Format("items: role {0} refines slot {1} to level {2}", c.player.m_roleID, m.m_type, level.m_level));
+        }
+
+        static EquipUpStarInfo Star(PlayerState s, byte pos)
+        {
+            if (s.stars[pos] == null)
+            {
+                s.stars[pos] = new EquipUpStarInfo { m_pos = pos };
+            }
+            return s.stars[pos];
+        }
+
+        /// <summary>Up-star of a slot: one star level for its stones and bound gold (result 3), or result 1 when they are short.</summary>
+        void UpStar(Connection c, U2GS_EquipUpStar m)
+        {
+            PlayerState s = State(c);
+            EquipUpStarInfo star = Star(s, (byte)(m.m_pos % s.stars.Length));
+            int stones = star.m_level * StarStones;
+            int gold = star.m_level * StarGold;
+            GS2U_EquipUpStarRes result = new GS2U_EquipUpStarRes();
+            result.m_type = m.m_type;
+            result.m_equipUpStarInfo = star;
+            result.m_res = 1;
+            NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == StarStone);
+            if ((stones == 0 || (have != null && have.m_itemSum >= stones)) && s.Money(2) >= gold)
+            {
+                if (stones > 0)
+                {
+                    TakeGoods(c, StarStone, stones);
+                    ChangeMoney(c, 2, -gold);
+                }
+                ++star.m_level;
+                result.m_res = 3;
+                result.m_itemID = (ushort)StarStone;
+                result.m_itemNum = (ushort)stones;
+                result.m_coin = (uint)gold;
+            }
+            c.Send(result);
+            log(string.Format("items: role {0} up-star slot {1}: {2}, star level {3}", c.player.m_roleID, star.m_pos,
+                result.m_res == 3 ? "done" : "not enough stones or gold", star.m_level));
+        }
+
+        /// <summary>Activating or raising a god weapon: one level for a god shard.</summary>
+        void LevelUpWeapon(Connection c, U2GS_LevelUpGodWeapon m)
+        {
+            PlayerState s = State(c);
+            if (!TakeGoods(c, GodShard, 1))
+            {
+                log(string.Format("items: role {0} raises god weapon {1}, no god shard", c.player.m_roleID, m.m_weaponID));
+                return;
+            }
+            GodWeaponInfo weapon;
+            if (!s.weapons.TryGetValue(m.m_weaponID, out weapon))
+            {
+                weapon = s.weapons[m.m_weaponID] = new GodWeaponInfo { m_weaponID = m.m_weaponID };
+            }
+            ++weapon.m_weaponLevel;
+            GS2U_LevelUpGodWeaponResult result = new GS2U_LevelUpGodWeaponResult();
+            result.m_weaponID = weapon.m_weaponID;
+            result.m_weaponLevel = weapon.m_weaponLevel;
+            c.Send(result);
+            log(string.Format("items: role {0} god weapon {1} to level {2}", c.player.m_roleID, m.m_weaponID, weapon.m_weaponLevel));
+        }
+
+        /// <summary>Recipes of resource make, as ItemTinker.lua: a small potion from 5 iron ore.</summary>
+        static readonly List<ExchangeResource> s_recipes = new List<ExchangeResource> { Offer(1, 0, 5001, IronOre, 5, 0) };
+
+        static ExchangeResource Offer(uint id, byte group, uint item, uint pay, ushort count, ushort limit)
+        {
+            PayItemOfExchange p = new PayItemOfExchange { m_item = (int)pay, m_number = count };
+            return new ExchangeResource { m_id = id, m_groupID = group, m_itemID = item, m_payItem = new List<PayItemOfExchange> { p }, m_playerLevel = 1, m_limit = limit };
+        }
+
+        /// <summary>Takes an offer's or recipe's pay times count (items; money where the id is 0 or below, as -WealthType) if the player has it all.</summary>
+        bool Pay(Connection c, ExchangeResource offer, int count)
+        {
+            PlayerState s = State(c);
+            foreach (PayItemOfExchange p in offer.m_payItem)
+            {
+                NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == p.m_item);
+                long need = (long)p.m_number * count;
+                if (p.m_item > 0 ? have == null || have.m_itemSum < need : s.Money((byte)-p.m_item) < need)
+                {
+                    return false;
+                }
+            }
+            foreach (PayItemOfExchange p in offer.m_payItem)
+            {
+                if (p.m_item > 0)
+                {
+                    TakeGoods(c, (uint)p.m_item, p.m_number * count);
+                }
+                else
+                {
+                    ChangeMoney(c, (byte)-p.m_item, -p.m_number * count);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Making a thing from resources (ItemTinker.lua's recipes): the recipe's pay taken, one made.</summary>
+        void Make(Connection c, U2GS_EqupmentCombin m)
+        {
+            ExchangeResource recipe = s_recipes.Find(x => x.m_id == m.m_combinID);
+            GS2U_EqupmentCombinAck ack = new GS2U_EqupmentCombinAck();
+            ack.m_combinID = m.m_combinID;
+            ack.m_success = recipe != null && Pay(c, recipe, 1);
+            if (ack.m_success)
+            {
+                GiveGoods(c, recipe.m_itemID, 1);
+            }
+            c.Send(ack);
+            log(string.Format("items: role {0} makes recipe {1}: {2}", c.player.m_roleID, m.m_combinID, ack.m_success ? "made" : "not enough"));
+        }
+
+        /// <summary>
+        /// An exchange: the offer's pay (items; money where the id is 0 or below, as -WealthType)
+        /// times the count is taken, the item given, the offer's limit goes down; the answer carries
+        /// what is left.
+        /// </summary>
+        void Exchange(Connection c, U2GS_ResourceExchange m)
+        {
+            PlayerState s = State(c);
+            ExchangeResource offer = s.exchanges.Find(x => x.m_id == m.m_id);
+            GS2U_ExchangeResult result = new GS2U_ExchangeResult();
+            result.m_id = m.m_id;
+            if (offer == null || m.m_itemCount == 0 || m.m_itemCount > offer.m_limit || !Pay(c, offer, m.m_itemCount))
+            {
+                result.m_itemCount = offer != null ? offer.m_limit : (ushort)0;
+                c.Send(result);
+                log(string.Format("items: role {0} exchange {1} x{2}, refused", c.player.m_roleID, m.m_id, m.m_itemCount));
+                return;
+            }
+            GiveGoods(c, offer.m_itemID, m.m_itemCount);
+            offer.m_limit -= m.m_itemCount;
+            for (int i = 0; i < m.m_itemCount; ++i)
+            {
+                s.exchanged.Add((ushort)offer.m_id);
+            }
+            result.m_itemCount = offer.m_limit;
+            c.Send(result);
+            log(string.Format("items: role {0} exchange {1} x{2} -> item {3}, {4} left", c.player.m_roleID, m.m_id, m.m_itemCount, offer.m_itemID, offer.m_limit));
+        }
+
         void RegisterItemWire()
         {
             Wire.Reader(MessageType.MSG_U2GS_UseItem, r =>
@@ -301,6 +527,54 @@ namespace GameServerStandIn
                 MoveGoods m = new MoveGoods();
                 m.Deserialize(r);
                 return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_EquipRefine, r => new U2GS_EquipRefine { m_type = MessageSerializer.Read_Byte(r) });
+            Wire.Reader(MessageType.MSG_U2GS_EquipUpStar, r => new U2GS_EquipUpStar { m_pos = MessageSerializer.Read_Byte(r), m_type = MessageSerializer.Read_Byte(r) });
+            Wire.Writer<GS2U_EquipRefineLevel>((w, m) => Wire.WriteList(w, m.m_equipRefines));
+            Wire.Writer<GS2U_EquipRefineResult>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_Byte(w, m.m_level);
+            });
+            Wire.Writer<GS2U_EquipUpStarInfoList>((w, m) => Wire.WriteList(w, m.m_equipUpStars));
+            Wire.Writer<GS2U_EquipUpStarRes>((w, m) =>
+            {
+                m.m_equipUpStarInfo.Serialize(w);
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_UInt16(w, m.m_index);
+                MessageSerializer.Write_UInt16(w, m.m_itemID);
+                MessageSerializer.Write_UInt16(w, m.m_itemNum);
+                MessageSerializer.Write_UInt32(w, m.m_coin);
+                MessageSerializer.Write_Byte(w, m.m_res);
+            });
+            Wire.Reader(MessageType.MSG_U2GS_LevelUpGodWeapon, r => new U2GS_LevelUpGodWeapon { m_weaponID = MessageSerializer.Read_Byte(r) });
+            Wire.Writer<GS2U_InitGodWeapon>((w, m) => Wire.WriteList(w, m.m_infos));
+            Wire.Writer<GS2U_LevelUpGodWeaponResult>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_weaponID);
+                MessageSerializer.Write_UInt16(w, m.m_weaponLevel);
+            });
+            Wire.Reader(MessageType.MSG_U2GS_RequestExchangeResource, r => new U2GS_RequestExchangeResource());
+            Wire.Reader(MessageType.MSG_U2GS_RequestExchangeResourceForeverLimitID, r => new U2GS_RequestExchangeResourceForeverLimitID());
+            Wire.Reader(MessageType.MSG_U2GS_ResourceExchange, r => new U2GS_ResourceExchange { m_id = MessageSerializer.Read_UInt32(r), m_itemCount = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_EqupmentCombin, r => new U2GS_EqupmentCombin { m_combinID = MessageSerializer.Read_UInt32(r), m_equpmentUIDList = MessageSerializer.ReadList_UInt64(r) });
+            Wire.Writer<GS2U_EqupmentCombinAck>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_combinID);
+                MessageSerializer.Write_Boolean(w, m.m_success);
+            });
+            Wire.Writer<GS2U_ResourceExchangeList>((w, m) => Wire.WriteList(w, m.m_resources));
+            Wire.Writer<GS2U_RequestExchangeResourceForeverLimitIDAck>((w, m) => MessageSerializer.WriteList_UInt16(w, m.m_iDList));
+            Wire.Writer<GS2U_ExchangeResult>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_id);
+                MessageSerializer.Write_UInt16(w, m.m_itemCount);
+            });
+            Wire.Writer<GS2U_AllBattleProp>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.WriteList_Single(w, m.m_battlePropInfo);
             });
             Wire.Writer<GS2U_InitSlot>((w, m) => Wire.WriteList(w, m.m_slots));
             Wire.Writer<GS2U_InitItem>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); Wire.WriteList(w, m.m_items); });
