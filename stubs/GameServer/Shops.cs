@@ -1,0 +1,860 @@
+// Stand-in for the game's servers: shops and money. The mall (ShopPanel), the secret shop, an NPC
+// store, the trade market (Bussiness), the lottery and the recharge requests, each answered from
+// what the client sent and the player's kept money and bag.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Network;
+using Network.Messages;
+
+namespace GameServerStandIn
+{
+    public partial class Servers
+    {
+        public partial class PlayerState
+        {
+            /// <summary>The secret shop's stock for this player, made at its first request.</summary>
+            public List<MysteriousShopItem> secretShop;
+        }
+
+        /// <summary>One item put up on the trade market.</summary>
+        class TradeOrder
+        {
+            public QueryTradeList info;
+            public ulong seller;
+            public NormalItemInfo item;
+        }
+
+        readonly List<TradeOrder> m_trades = new List<TradeOrder>();
+        ulong m_nextOrderID = 1;
+
+        /// <summary>The mall's goods (U2GS_MallInfo): item, menu tab, price in diamonds, in bound diamonds.</summary>
+        static readonly int[,] s_mall =
+        {
+            { 5001, 1, 10, 8 },
+            { 5003, 1, 50, 0 },
+            { 5002, 2, 2, 0 },
+        };
+
+        /// <summary>The NPC store's goods: item, price in gold.</summary>
+        static readonly int[,] s_npcStore =
+        {
+            { 5001, 20 },
+            { 5002, 5 },
+        };
+
+        partial void RegisterShops()
+        {
+            RegisterShopWire();
+            RegisterShopWallet();
+            RegisterLotteryAndRecharge();
+
+            // The mall: the list, then a buy that takes the price in the chosen money.
+            Handle<U2GS_MallInfo>((c, m) =>
+            {
+                GS2U_MallInfoList list = new GS2U_MallInfoList();
+                list.m_seed = 1;
+                list.m_mallinfolist = new List<MallInfo>();
+                for (int i = 0; i < s_mall.GetLength(0); ++i)
+                {
+                    list.m_mallinfolist.Add(MallGoods(i));
+                }
+                log(string.Format("shops: mall list to role {0}, {1} goods", c.player.m_roleID, list.m_mallinfolist.Count));
+                c.Send(list);
+            });
+            Handle<U2GS_ItemBuyRequest>((c, m) =>
+            {
+                int i = (int)m.m_db_id - 1;
+                GS2U_MallBuyResult result = new GS2U_MallBuyResult();
+                result.m_db_id = m.m_db_id;
+                if (i >= 0 && i < s_mall.GetLength(0) && s_mall[i, 0] == m.m_itemid && m.m_itemnum > 0)
+                {
+                    int price = m.m_moneytype == (sbyte)WealthType.BindDiamond ? s_mall[i, 3] : s_mall[i, 2];
+                    if (price > 0 && Pay(c, (WealthType)m.m_moneytype, (uint)(price * m.m_itemnum)))
+                    {
+                        GiveItem(c, m.m_itemid, (ushort)m.m_itemnum);
+                        result.m_buyCount = (uint)m.m_itemnum;
+                    }
+                }
+                // A buy count of 0 tells the client nothing was bought.
+                log(string.Format("shops: role {0} buys {1} x item {2} in the mall ({3}) -> {4}", c.player.m_roleID, m.m_itemnum, m.m_itemid,
+                    (WealthType)m.m_moneytype, result.m_buyCount != 0 ? "bought" : "refused"));
+                c.Send(result);
+            });
+
+            // The secret shop: the player's stock; a buy takes the whole stack and sells it out.
+            Handle<U2GS_RequestMysteriousShop>((c, m) =>
+            {
+                log(string.Format("shops: secret shop to role {0}", c.player.m_roleID));
+                c.Send(SecretShop(c));
+            });
+            Handle<U2GS_BuyMysteriousShopItem>((c, m) =>
+            {
+                MysteriousShopItem item = SecretShop(c).m_items.Find(x => x.m_only_id == m.m_only_id && x.m_itemid == m.m_itemid);
+                bool bought = item != null && item.m_number > 0 && m.m_buynumber == item.m_number
+                    && Pay(c, (WealthType)item.m_money_type, item.m_money * (uint)item.m_number);
+                if (bought)
+                {
+                    GiveItem(c, item.m_itemid, (ushort)item.m_number);
+                    item.m_number = 0;
+                }
+                log(string.Format("shops: role {0} buys item {1} in the secret shop -> {2}", c.player.m_roleID, m.m_itemid, bought ? "bought" : "refused"));
+                c.Send(SecretShop(c));
+            });
+
+            // An NPC store: its goods, then a buy in gold.
+            Handle<U2GS_LookInfoItemListAtNpcStore>((c, m) =>
+            {
+                GS2U_LookInfoItemListAtNpcStore list = new GS2U_LookInfoItemListAtNpcStore();
+                list.m_storeType = 1;
+                list.m_item_list = new List<LookInfoItem>();
+                for (int i = 0; i < s_npcStore.GetLength(0); ++i)
+                {
+                    LookInfoItem item = new LookInfoItem();
+                    item.m_itemid = (ushort)s_npcStore[i, 0];
+                    item.m_sortid = (uint)i + 1;
+                    item.m_type = (byte)WealthType.Gold;
+                    item.m_value = (uint)s_npcStore[i, 1];
+                    item.m_quotaNumber = -1;
+                    list.m_item_list.Add(item);
+                }
+                log(string.Format("shops: NPC {0}'s store to role {1}, {2} goods", m.m_npccode, c.player.m_roleID, list.m_item_list.Count));
+                c.Send(list);
+            });
+            Handle<U2GS_BuyItemAtNpcStoreRequest>((c, m) =>
+            {
+                int i = 0;
+                while (i < s_npcStore.GetLength(0) && s_npcStore[i, 0] != m.m_itemid)
+                {
+                    ++i;
+                }
+                bool bought = i < s_npcStore.GetLength(0) && m.m_number > 0 && Pay(c, WealthType.Gold, (uint)(s_npcStore[i, 1] * m.m_number));
+                if (bought)
+                {
+                    GiveItem(c, m.m_itemid, m.m_number);
+                }
+                log(string.Format("shops: role {0} buys {1} x item {2} at NPC {3} -> {4}", c.player.m_roleID, m.m_number, m.m_itemid, m.m_npccode,
+                    bought ? "bought" : "refused, not enough gold"));
+            });
+
+            // The trade market: the seller's own orders, putting one up, the newest orders, buying one.
+            Handle<U2GS_QuerySelfTrade>((c, m) =>
+            {
+                log(string.Format("shops: role {0}'s own trade orders", c.player.m_roleID));
+                c.Send(TradeList(m.m_opCode, o => o.seller == c.player.m_roleID));
+            });
+            Handle<U2GS_PutTrade>((c, m) =>
+            {
+                NormalItemInfo item = TakeItem(c, m.m_itemUID, m.m_sellNumber);
+                GS2U_OpTradeResult result = new GS2U_OpTradeResult();
+                result.m_tradeClass = m.m_tradeClass;
+                result.m_opCode = m.m_opCode;
+                if (item != null)
+                {
+                    TradeOrder order = new TradeOrder();
+                    order.seller = c.player.m_roleID;
+                    order.item = item;
+                    order.info = new QueryTradeList();
+                    lock (m_lock)
+                    {
+                        order.info.m_orderID = m_nextOrderID++;
+                        m_trades.Add(order);
+                    }
+                    order.info.m_itemUID = item.m_itemUID;
+                    order.info.m_itemID = m.m_itemID;
+                    order.info.m_roleName = c.player.m_name;
+                    order.info.m_sellType = m.m_tradeClass;
+                    order.info.m_putTime = Now();
+                    order.info.m_downTime = order.info.m_putTime + (ulong)m.m_sellTime * 3600;
+                    order.info.m_silver = m.m_silver;
+                    order.info.m_gold = m.m_gold;
+                    order.info.m_destRoleName = m.m_destRoleName;
+                    order.info.m_pileCount = m.m_sellNumber;
+                    result.m_orderID = order.info.m_orderID;
+                    result.m_result = 1;
+                }
+                log(string.Format("shops: role {0} puts {1} x item {2} up for {3} -> {4}", c.player.m_roleID, m.m_sellNumber, m.m_itemID,
+                    m.m_silver > 0 ? m.m_silver + " gold" : m.m_gold + " diamonds", item != null ? "order " + result.m_orderID : "not in the bag"));
+                c.Send(result);
+                c.Send(TradeList((byte)Bussiness.TradeOpType.TradeOp_queryList, o => o.seller == c.player.m_roleID));
+            });
+            Handle<U2GS_QueryNewestTrade>((c, m) =>
+            {
+                GS2U_QueryTrade list = TradeList(m.m_opCode, o => o.info.m_sellType == m.m_tradeClass);
+                GS2U_QueryTradeInfo info = new GS2U_QueryTradeInfo();
+                info.m_opCode = m.m_opCode;
+                info.m_tradeClass = m.m_tradeClass;
+                info.m_itemTypeList = new List<sbyte>();
+                info.m_allNumber = list.m_queryTradeList.Count;
+                if (list.m_queryTradeList.Count > m.m_oneNumber)
+                {
+                    list.m_queryTradeList.RemoveRange(m.m_oneNumber, list.m_queryTradeList.Count - m.m_oneNumber);
+                }
+                log(string.Format("shops: newest trade orders (class {0}) to role {1}: {2}", m.m_tradeClass, c.player.m_roleID, info.m_allNumber));
+                c.Send(info);
+                c.Send(list);
+            });
+            Handle<U2GS_TradeBuy>((c, m) =>
+            {
+                TradeOrder order;
+                lock (m_lock)
+                {
+                    order = m_trades.Find(o => o.info.m_orderID == m.m_orderID);
+                }
+                WealthType money = order != null && order.info.m_silver > 0 ? WealthType.Gold : WealthType.Diamond;
+                uint price = order == null ? 0 : money == WealthType.Gold ? order.info.m_silver : order.info.m_gold;
+                bool bought = order != null && order.seller != c.player.m_roleID && Pay(c, money, price);
+                if (bought)
+                {
+                    lock (m_lock)
+                    {
+                        bought = m_trades.Remove(order);
+                    }
+                }
+                log(string.Format("shops: role {0} buys trade order {1} -> {2}", c.player.m_roleID, m.m_orderID,
+                    bought ? string.Format("bought for {0} {1}", price, money) : "refused"));
+                if (!bought)
+                {
+                    return;
+                }
+                GiveItem(c, (ushort)order.item.m_itemID, order.item.m_itemSum);
+                GS2U_OpTradeResult result = new GS2U_OpTradeResult();
+                result.m_tradeClass = m.m_tradeClass;
+                result.m_orderID = m.m_orderID;
+                result.m_result = 1;
+                result.m_opCode = m.m_opCode;
+                c.Send(result);
+                // The seller gets the price, and its list of orders without this one.
+                Connection seller = InWorld().Find(x => x.player.m_roleID == order.seller);
+                PlayerState sellerState;
+                lock (m_lock)
+                {
+                    sellerState = m_states[order.seller];
+                }
+                Earn(sellerState, seller, money, price);
+                if (seller != null)
+                {
+                    seller.Send(TradeList((byte)Bussiness.TradeOpType.TradeOp_queryList, o => o.seller == order.seller));
+                }
+            });
+        }
+
+        /// <summary>
+        /// The lottery's draws (U2GS_RequestLottery), as globalsetup's divine_cost row prices them:
+        /// money type, one draw, ten draws; the gold draw first, then the diamond draw.
+        /// </summary>
+        static readonly uint[,] s_lotteryCost =
+        {
+            { (uint)WealthType.Gold, 100, 900 },
+            { (uint)WealthType.Diamond, 20, 180 },
+        };
+
+        /// <summary>The prizes of both lotteries, drawn in turn: item, count.</summary>
+        static readonly uint[,] s_prizes =
+        {
+            { 5001, 2 },
+            { 5003, 1 },
+            { 5002, 5 },
+        };
+
+        /// <summary>The treasure tower's draw prices in diamonds: one, ten, fifty draws.</summary>
+        static readonly uint[] s_towerCost = { 10, 90, 400 };
+
+        /// <summary>The recharge events' tiers (U2GS_RequestOPActivityConfList): diamonds recharged to reach each.</summary>
+        static readonly uint[] s_rechargeTiers = { 60, 300 };
+
+        public partial class PlayerState
+        {
+            public int draws;
+            /// <summary>Diamonds recharged and paid; the billing stand-in never pays, so it stays 0.</summary>
+            public uint recharged;
+        }
+
+        void RegisterLotteryAndRecharge()
+        {
+            // The lottery form: its pools, then a draw that takes its price and gives the prizes.
+            Handle<U2GS_OpenLotteryForm>((c, m) =>
+            {
+                GS2U_LotteryMoney pools = new GS2U_LotteryMoney();
+                pools.m_pondGold = (uint)State(c).draws;
+                pools.m_pondDiamond = (uint)State(c).draws;
+                log(string.Format("shops: lottery form to role {0}", c.player.m_roleID));
+                c.Send(pools);
+            });
+            Handle<U2GS_RequestLotteryResetTime>((c, m) =>
+            {
+                // The free draws come back at the next midnight (UTC).
+                GS2U_LotteryResetTime reset = new GS2U_LotteryResetTime();
+                reset.m_goldFreeRstTime = (uint)(86400 - Now() % 86400);
+                reset.m_diamondFreeRstTime = reset.m_goldFreeRstTime;
+                c.Send(reset);
+            });
+            Handle<U2GS_RequestLottery>((c, m) =>
+            {
+                int kind = m.m_isGold ? 0 : 1;
+                uint price = m.m_number == 10 ? s_lotteryCost[kind, 2] : s_lotteryCost[kind, 1];
+                bool paid = (m.m_number == 1 || m.m_number == 10) && Pay(c, (WealthType)s_lotteryCost[kind, 0], price);
+                log(string.Format("shops: role {0} draws the {1} lottery {2} time(s) -> {3}", c.player.m_roleID, m.m_isGold ? "gold" : "diamond",
+                    m.m_number, paid ? "paid " + price : "refused"));
+                if (!paid)
+                {
+                    return;
+                }
+                GS2U_LotteryResult result = new GS2U_LotteryResult();
+                result.m_item = new List<LotteryItem>();
+                for (int i = 0; i < m.m_number; ++i)
+                {
+                    int prize = NextPrize(c);
+                    LotteryItem item = new LotteryItem();
+                    item.m_pondID = (byte)(kind + 1);
+                    item.m_onlyID = (ushort)(prize + 1);
+                    item.m_itemId = s_prizes[prize, 0];
+                    item.m_itemNumber = s_prizes[prize, 1];
+                    result.m_item.Add(item);
+                    GiveItem(c, item.m_itemId, (ushort)item.m_itemNumber);
+                }
+                c.Send(result);
+            });
+
+            // The treasure tower's lottery: its floors and prices, then draws for diamonds.
+            Handle<U2GS_LotteryForTowerInfo>((c, m) =>
+            {
+                GS2U_LotteryForTowerInfo info = new GS2U_LotteryForTowerInfo();
+                info.m_current_cfg_id = (short)(State(c).draws % s_prizes.GetLength(0) + 1);
+                info.m_endTime = (uint)(86400 - Now() % 86400);
+                info.m_oneTimeCost = s_towerCost[0];
+                info.m_tenTimeCost = s_towerCost[1];
+                info.m_fiftyTimeCost = s_towerCost[2];
+                info.m_itemList = new List<lotteryForToweItem>();
+                for (int i = 0; i < s_prizes.GetLength(0); ++i)
+                {
+                    lotteryForToweItem item = new lotteryForToweItem();
+                    item.m_pool_id = (uint)i + 1;
+                    item.m_cfg_id = (uint)i + 1;
+                    item.m_itemID = s_prizes[i, 0];
+                    item.m_itemNumber = s_prizes[i, 1];
+                    info.m_itemList.Add(item);
+                }
+                info.m_noticeList = new List<lotteryForTowerNotice>();
+                log(string.Format("shops: treasure tower lottery to role {0}", c.player.m_roleID));
+                c.Send(info);
+            });
+            Handle<U2GS_LotteryForTowerRandonAward>((c, m) =>
+            {
+                int n = Array.IndexOf(new uint[] { 1, 10, 50 }, m.m_randomNumber);
+                bool paid = n >= 0 && Pay(c, WealthType.Diamond, s_towerCost[n]);
+                log(string.Format("shops: role {0} draws the treasure tower {1} time(s) -> {2}", c.player.m_roleID, m.m_randomNumber,
+                    paid ? "paid " + s_towerCost[n] : "refused"));
+                if (!paid)
+                {
+                    return;
+                }
+                GS2U_LotteryForTowerRandonAward award = new GS2U_LotteryForTowerRandonAward();
+                award.m_reward_cfg_id_list = new List<short>();
+                award.m_noticeList = new List<lotteryForTowerNotice>();
+                for (int i = 0; i < m.m_randomNumber; ++i)
+                {
+                    int prize = NextPrize(c);
+                    award.m_reward_cfg_id_list.Add((short)(prize + 1));
+                    GiveItem(c, s_prizes[prize, 0], (ushort)s_prizes[prize, 1]);
+                    lotteryForTowerNotice notice = new lotteryForTowerNotice();
+                    notice.m_roleName = c.player.m_name;
+                    notice.m_itemID = s_prizes[prize, 0];
+                    notice.m_itemNumber = s_prizes[prize, 1];
+                    award.m_noticeList.Add(notice);
+                    award.m_current_cfg_id = (short)(prize + 1);
+                }
+                c.Send(award);
+            });
+
+            // Recharge events: each type's tiers against what the player has recharged and paid.
+            Handle<U2GS_RequestOPActivityConfList>((c, m) =>
+            {
+                GS2U_RequestChargeOrUseListAck ack = new GS2U_RequestChargeOrUseListAck();
+                ack.m_type = m.m_type;
+                ack.m_activityName = "Recharge event " + m.m_type;
+                ack.m_activityDesc = "Recharge diamonds to reach a tier.";
+                ack.m_beginTime = (uint)(Now() - Now() % 86400);
+                ack.m_endTime = ack.m_beginTime + 7 * 86400;
+                ack.m_amountInTime = State(c).recharged;
+                ack.m_ruleInfoList = new List<ChargeOrUseRuleInfo>();
+                for (int i = 0; i < s_rechargeTiers.Length; ++i)
+                {
+                    ChargeOrUseRuleInfo rule = new ChargeOrUseRuleInfo();
+                    rule.m_ruleID = (byte)(i + 1);
+                    rule.m_diamon = s_rechargeTiers[i];
+                    rule.m_itemJson = "[{\"id\":5001,\"num\":" + (i + 1) * 5 + "}]";
+                    ack.m_ruleInfoList.Add(rule);
+                }
+                log(string.Format("shops: recharge event {0} to role {1}, {2} recharged", m.m_type, c.player.m_roleID, ack.m_amountInTime));
+                c.Send(ack);
+            });
+            Handle<U2GS_GetChargeOrUseGift>((c, m) =>
+            {
+                GS2U_GetChargeOrUseGiftAck ack = new GS2U_GetChargeOrUseGiftAck();
+                ack.m_type = m.m_type;
+                ack.m_ruleID = m.m_ruleID;
+                int i = m.m_ruleID - 1;
+                ack.m_success = i >= 0 && i < s_rechargeTiers.Length && State(c).recharged >= s_rechargeTiers[i];
+                if (ack.m_success)
+                {
+                    GiveItem(c, 5001, (ushort)((i + 1) * 5));
+                }
+                log(string.Format("shops: role {0} takes recharge event {1} tier {2} -> {3}", c.player.m_roleID, m.m_type, m.m_ruleID,
+                    ack.m_success ? "given" : "refused, tier not reached"));
+                c.Send(ack);
+            });
+            Handle<U2GS_QueryAngelInvestment>((c, m) =>
+            {
+                GS2U_AngelInvestmentList list = new GS2U_AngelInvestmentList();
+                list.m_lists = new List<AngelInvestmentData>();
+                c.Send(list);
+            });
+            Handle<U2GS_RequestRecharge>((c, m) =>
+            {
+                // The billing stand-in answers every order unpaid: nothing is credited, no ack.
+                log(string.Format("shops: role {0} recharge order \"{1}\" -> unpaid at billing, nothing credited", c.player.m_roleID, m.m_selrifenOrderID));
+            });
+            Handle<U2GS_RechargeGettingEvent>((c, m) =>
+            {
+                // The pre-recharge return gives back what was paid before; nothing was.
+                log(string.Format("shops: role {0} claims recharge return {1}/{2} -> nothing paid before, nothing given", c.player.m_roleID, m.m_type, m.m_grade));
+            });
+
+            Wire.Reader(MessageType.MSG_U2GS_OpenLotteryForm, r => new U2GS_OpenLotteryForm());
+            Wire.Reader(MessageType.MSG_U2GS_RequestLotteryResetTime, r => new U2GS_RequestLotteryResetTime());
+            Wire.Reader(MessageType.MSG_U2GS_RequestLottery, r => ReadShopMessage(new U2GS_RequestLottery(), r));
+            Wire.Reader(MessageType.MSG_U2GS_LotteryForTowerInfo, r => new U2GS_LotteryForTowerInfo());
+            Wire.Reader(MessageType.MSG_U2GS_LotteryForTowerRandonAward, r =>
+            {
+                U2GS_LotteryForTowerRandonAward m = new U2GS_LotteryForTowerRandonAward();
+                m.m_randomNumber = MessageSerializer.Read_UInt32(r);
+                m.m_isShowPanel = MessageSerializer.Read_Boolean(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_RequestOPActivityConfList, r => ReadShopMessage(new U2GS_RequestOPActivityConfList(), r));
+            Wire.Reader(MessageType.MSG_U2GS_GetChargeOrUseGift, r => ReadShopMessage(new U2GS_GetChargeOrUseGift(), r));
+            Wire.Reader(MessageType.MSG_U2GS_QueryAngelInvestment, r => new U2GS_QueryAngelInvestment());
+            Wire.Reader(MessageType.MSG_U2GS_RequestRecharge, r =>
+            {
+                U2GS_RequestRecharge m = new U2GS_RequestRecharge();
+                m.m_selrifenAccessToken = MessageSerializer.Read_String(r);
+                m.m_selrifenCilentID = MessageSerializer.Read_String(r);
+                m.m_selrifenOrderID = MessageSerializer.Read_String(r);
+                m.m_extArgs = MessageSerializer.Read_String(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_RechargeGettingEvent, r =>
+            {
+                U2GS_RechargeGettingEvent m = new U2GS_RechargeGettingEvent();
+                m.m_type = MessageSerializer.Read_UInt32(r);
+                m.m_grade = MessageSerializer.Read_UInt32(r);
+                return m;
+            });
+            Wire.Writer<GS2U_LotteryForTowerInfo>((w, m) =>
+            {
+                MessageSerializer.Write_Int16(w, m.m_current_cfg_id);
+                MessageSerializer.Write_UInt32(w, m.m_endTime);
+                MessageSerializer.Write_UInt32(w, m.m_oneTimeCost);
+                MessageSerializer.Write_UInt32(w, m.m_tenTimeCost);
+                MessageSerializer.Write_UInt32(w, m.m_fiftyTimeCost);
+                WriteShopList(w, m.m_itemList);
+                WriteShopList(w, m.m_noticeList);
+            });
+            Wire.Writer<GS2U_LotteryForTowerRandonAward>((w, m) =>
+            {
+                MessageSerializer.Write_Int16(w, m.m_current_cfg_id);
+                WriteShopList(w, m.m_noticeList);
+                MessageSerializer.Write_UInt16(w, (ushort)m.m_reward_cfg_id_list.Count);
+                foreach (short id in m.m_reward_cfg_id_list)
+                {
+                    MessageSerializer.Write_Int16(w, id);
+                }
+            });
+        }
+
+        int NextPrize(Connection c)
+        {
+            lock (m_lock)
+            {
+                return State(c).draws++ % s_prizes.GetLength(0);
+            }
+        }
+
+        static BaseMessage ReadShopMessage(BaseMessage m, BinaryReader r)
+        {
+            m.Deserialize(r);
+            return m;
+        }
+
+        static MallInfo MallGoods(int i)
+        {
+            MallInfo info = new MallInfo();
+            info.m_db_id = (uint)i + 1;
+            info.m_itemid = (uint)s_mall[i, 0];
+            info.m_buyNumDefalut = 1;
+            info.m_mainmenu = (sbyte)s_mall[i, 1];
+            info.m_gold = s_mall[i, 2];
+            info.m_bind_gold = s_mall[i, 3];
+            info.m_sortNumber = i;
+            info.m_rebate = 100;
+            return info;
+        }
+
+        GS2U_MysteriousShop SecretShop(Connection c)
+        {
+            PlayerState state = State(c);
+            if (state.secretShop == null)
+            {
+                // A made-up stock: two stacks of the mall's goods, one for diamonds, one for gold.
+                state.secretShop = new List<MysteriousShopItem>();
+                for (int i = 0; i < 2; ++i)
+                {
+                    MysteriousShopItem item = new MysteriousShopItem();
+                    item.m_only_id = (uint)i + 1;
+                    item.m_itemid = (ushort)s_mall[i, 0];
+                    item.m_money_type = (byte)(i == 0 ? WealthType.Diamond : WealthType.Gold);
+                    item.m_money = (uint)s_mall[i, 2];
+                    item.m_number = 2;
+                    state.secretShop.Add(item);
+                }
+            }
+            GS2U_MysteriousShop shop = new GS2U_MysteriousShop();
+            shop.m_lvlPhase = 1;
+            shop.m_residueTime = 3600;
+            shop.m_items = state.secretShop;
+            shop.m_freshMSShopDaimond = 10;
+            return shop;
+        }
+
+        GS2U_QueryTrade TradeList(byte opCode, Predicate<TradeOrder> which)
+        {
+            GS2U_QueryTrade list = new GS2U_QueryTrade();
+            list.m_opCode = opCode;
+            list.m_pageNumber = 1;
+            list.m_nowTime = Now();
+            list.m_queryTradeList = new List<QueryTradeList>();
+            lock (m_lock)
+            {
+                foreach (TradeOrder o in m_trades)
+                {
+                    if (which(o))
+                    {
+                        list.m_queryTradeList.Add(o.info);
+                    }
+                }
+            }
+            return list;
+        }
+
+        static ulong Now()
+        {
+            return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        static void RegisterShopWire()
+        {
+            Wire.Reader(MessageType.MSG_U2GS_MallInfo, r =>
+            {
+                U2GS_MallInfo m = new U2GS_MallInfo();
+                m.m_seed = MessageSerializer.Read_Int32(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_ItemBuyRequest, r =>
+            {
+                U2GS_ItemBuyRequest m = new U2GS_ItemBuyRequest();
+                m.m_db_id = MessageSerializer.Read_UInt32(r);
+                m.m_itemid = MessageSerializer.Read_UInt32(r);
+                m.m_itemnum = MessageSerializer.Read_Int32(r);
+                m.m_moneytype = MessageSerializer.Read_SByte(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_RequestMysteriousShop, r => new U2GS_RequestMysteriousShop());
+            Wire.Reader(MessageType.MSG_U2GS_BuyMysteriousShopItem, r =>
+            {
+                U2GS_BuyMysteriousShopItem m = new U2GS_BuyMysteriousShopItem();
+                m.m_lvlPhase = MessageSerializer.Read_UInt32(r);
+                m.m_buynumber = MessageSerializer.Read_UInt32(r);
+                m.m_only_id = MessageSerializer.Read_UInt32(r);
+                m.m_itemid = MessageSerializer.Read_UInt16(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_LookInfoItemListAtNpcStore, r =>
+            {
+                U2GS_LookInfoItemListAtNpcStore m = new U2GS_LookInfoItemListAtNpcStore();
+                m.m_npccode = MessageSerializer.Read_UInt64(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_BuyItemAtNpcStoreRequest, r =>
+            {
+                U2GS_BuyItemAtNpcStoreRequest m = new U2GS_BuyItemAtNpcStoreRequest();
+                m.m_npccode = MessageSerializer.Read_UInt64(r);
+                m.m_itemid = MessageSerializer.Read_UInt16(r);
+                m.m_number = MessageSerializer.Read_UInt16(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_QuerySelfTrade, r =>
+            {
+                U2GS_QuerySelfTrade m = new U2GS_QuerySelfTrade();
+                m.m_tradeClass = MessageSerializer.Read_Byte(r);
+                m.m_opCode = MessageSerializer.Read_Byte(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_PutTrade, r =>
+            {
+                U2GS_PutTrade m = new U2GS_PutTrade();
+                m.m_tradeClass = MessageSerializer.Read_Byte(r);
+                m.m_itemUID = MessageSerializer.Read_UInt64(r);
+                m.m_itemID = MessageSerializer.Read_UInt32(r);
+                m.m_sellNumber = MessageSerializer.Read_UInt16(r);
+                m.m_sellTime = MessageSerializer.Read_Byte(r);
+                m.m_silver = MessageSerializer.Read_UInt32(r);
+                m.m_gold = MessageSerializer.Read_UInt32(r);
+                m.m_destRoleName = MessageSerializer.Read_String(r);
+                m.m_opCode = MessageSerializer.Read_Byte(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_QueryNewestTrade, r =>
+            {
+                U2GS_QueryNewestTrade m = new U2GS_QueryNewestTrade();
+                m.m_tradeClass = MessageSerializer.Read_Byte(r);
+                m.m_getNumber = MessageSerializer.Read_Byte(r);
+                m.m_oneNumber = MessageSerializer.Read_Byte(r);
+                m.m_opCode = MessageSerializer.Read_Byte(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_TradeBuy, r =>
+            {
+                U2GS_TradeBuy m = new U2GS_TradeBuy();
+                m.m_tradeClass = MessageSerializer.Read_Byte(r);
+                m.m_orderID = MessageSerializer.Read_UInt64(r);
+                m.m_opCode = MessageSerializer.Read_Byte(r);
+                return m;
+            });
+
+            Wire.Writer<GS2U_MallInfoList>((w, m) =>
+            {
+                MessageSerializer.Write_Int32(w, m.m_seed);
+                WriteShopList(w, m.m_mallinfolist);
+            });
+            Wire.Writer<GS2U_MallBuyResult>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_db_id);
+                MessageSerializer.Write_UInt32(w, m.m_buyCount);
+            });
+            Wire.Writer<GS2U_MysteriousShop>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_lvlPhase);
+                MessageSerializer.Write_UInt32(w, m.m_residueTime);
+                WriteShopList(w, m.m_items);
+                MessageSerializer.Write_Int32(w, m.m_freshMSShopDaimond);
+            });
+            Wire.Writer<GS2U_LookInfoItemListAtNpcStore>((w, m) =>
+            {
+                MessageSerializer.Write_UInt16(w, m.m_storeType);
+                WriteShopList(w, m.m_item_list);
+            });
+            Wire.Writer<GS2U_OpTradeResult>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_tradeClass);
+                MessageSerializer.Write_UInt64(w, m.m_orderID);
+                MessageSerializer.Write_Byte(w, m.m_result);
+                MessageSerializer.Write_Byte(w, m.m_opCode);
+            });
+            Wire.Writer<GS2U_QueryTrade>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_opCode);
+                MessageSerializer.Write_Byte(w, m.m_sortType);
+                MessageSerializer.Write_Byte(w, m.m_sortIndex);
+                MessageSerializer.Write_UInt32(w, m.m_pageNumber);
+                MessageSerializer.Write_UInt64(w, m.m_nowTime);
+                WriteShopList(w, m.m_queryTradeList);
+            });
+            Wire.Writer<GS2U_QueryTradeInfo>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_opCode);
+                MessageSerializer.Write_Byte(w, m.m_tradeClass);
+                MessageSerializer.Write_Byte(w, m.m_itemClass);
+                MessageSerializer.WriteList_SByte(w, m.m_itemTypeList);
+                MessageSerializer.Write_SByte(w, m.m_itemSubType);
+                MessageSerializer.Write_Int32(w, m.m_allNumber);
+            });
+        }
+
+        static void WriteShopList<T>(BinaryWriter w, List<T> list) where T : SerializeAble
+        {
+            int count = list == null ? 0 : list.Count;
+            MessageSerializer.Write_UInt16(w, (ushort)count);
+            for (int i = 0; i < count; ++i)
+            {
+                list[i].Serialize(w);
+            }
+        }
+        // ---- money and bag: a minimal one of the shops' own, until the items area's lands ----
+
+        public partial class PlayerState
+        {
+            public Dictionary<WealthType, uint> shopMoney = new Dictionary<WealthType, uint>();
+            public List<NormalItemInfo> shopBag = new List<NormalItemInfo>();
+        }
+
+        ulong m_nextItemUID = 1;
+
+        void RegisterShopWallet()
+        {
+            // A new player's money, and a stack of ore to sell.
+            m_newPlayer.Add(s =>
+            {
+                s.shopMoney[WealthType.Gold] = 1000;
+                s.shopMoney[WealthType.Diamond] = 100;
+                s.shopMoney[WealthType.BindDiamond] = 20;
+                s.shopBag.Add(NewItem(5002, 10));
+            });
+            // On a loaded map: the bag's slots and items, then the money.
+            m_enterWorld.Add(c =>
+            {
+                PlayerState s = State(c);
+                GS2U_InitSlot slots = new GS2U_InitSlot();
+                slots.m_slots = new List<BagSlot>();
+                for (int i = 1; i < (int)Goods.ContainerType.Item_Location_Count; ++i)
+                {
+                    BagSlot slot = new BagSlot();
+                    slot.m_max = 40;
+                    slot.m_used = 40;
+                    slots.m_slots.Add(slot);
+                }
+                c.Send(slots);
+                GS2U_InitItem items = new GS2U_InitItem();
+                items.m_type = (byte)Goods.ContainerType.Item_Location_Bag;
+                items.m_items = s.shopBag;
+                c.Send(items);
+                c.Send(MoneyOf(c.player.m_roleID, s));
+            });
+            Wire.Writer<GS2U_InitSlot>((w, m) => WriteShopList(w, m.m_slots));
+            Wire.Writer<GS2U_InitItem>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_type);
+                WriteShopList(w, m.m_items);
+            });
+            Wire.Writer<GS2U_AddNormalItemToBag>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.Write_UInt32(w, m.m_addNum);
+                WriteShopList(w, m.m_items);
+            });
+            Wire.Writer<GS2U_DeleteGoods>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_UInt16(w, (ushort)m.m_goodsUIDs.Count);
+                foreach (ulong uid in m.m_goodsUIDs)
+                {
+                    MessageSerializer.Write_UInt64(w, uid);
+                }
+            });
+            Wire.Writer<GS2U_MoneyChanges>((w, m) => WriteShopList(w, m.m_changes));
+        }
+
+        NormalItemInfo NewItem(uint itemID, ushort count)
+        {
+            NormalItemInfo item = new NormalItemInfo();
+            lock (m_lock)
+            {
+                item.m_itemUID = m_nextItemUID++;
+            }
+            item.m_itemID = itemID;
+            item.m_itemSum = count;
+            return item;
+        }
+
+        static GS2U_MoneyChanges MoneyOf(ulong roleID, PlayerState s)
+        {
+            MoneyChanges change = new MoneyChanges();
+            change.m_code = roleID;
+            change.m_moneys = new List<MoneyInit>();
+            foreach (KeyValuePair<WealthType, uint> money in s.shopMoney)
+            {
+                MoneyInit m = new MoneyInit();
+                m.m_moneyType = (byte)money.Key;
+                m.m_value = money.Value;
+                change.m_moneys.Add(m);
+            }
+            GS2U_MoneyChanges changes = new GS2U_MoneyChanges();
+            changes.m_changes = new List<MoneyChanges> { change };
+            return changes;
+        }
+
+        /// <summary>Takes amount of the money from the player; false, and nothing taken, when it has less.</summary>
+        bool Pay(Connection c, WealthType type, uint amount)
+        {
+            PlayerState s = State(c);
+            uint has;
+            lock (m_lock)
+            {
+                s.shopMoney.TryGetValue(type, out has);
+                if (has < amount)
+                {
+                    log(string.Format("shops: role {0} has {1} {2}, {3} asked", c.player.m_roleID, has, type, amount));
+                    return false;
+                }
+                s.shopMoney[type] = has - amount;
+            }
+            log(string.Format("shops: role {0} pays {1} {2}, {3} left", c.player.m_roleID, amount, type, has - amount));
+            c.Send(MoneyOf(c.player.m_roleID, s));
+            return true;
+        }
+
+        /// <summary>Gives the player amount of the money (c: its connection, null when it is not in the world).</summary>
+        void Earn(PlayerState s, Connection c, WealthType type, uint amount)
+        {
+            uint has;
+            lock (m_lock)
+            {
+                s.shopMoney.TryGetValue(type, out has);
+                s.shopMoney[type] = has + amount;
+            }
+            log(string.Format("shops: role {0} gets {1} {2}, has {3}", s.data.m_roleID, amount, type, has + amount));
+            if (c != null)
+            {
+                c.Send(MoneyOf(s.data.m_roleID, s));
+            }
+        }
+
+        /// <summary>Puts a new stack into the player's bag.</summary>
+        void GiveItem(Connection c, uint itemID, ushort count)
+        {
+            NormalItemInfo item = NewItem(itemID, count);
+            lock (m_lock)
+            {
+                State(c).shopBag.Add(item);
+            }
+            GS2U_AddNormalItemToBag add = new GS2U_AddNormalItemToBag();
+            add.m_type = (byte)Goods.ContainerType.Item_Location_Bag;
+            add.m_addNum = count;
+            add.m_items = new List<NormalItemInfo> { item };
+            log(string.Format("shops: role {0} gets {1} x item {2} (uid {3}) in the bag", c.player.m_roleID, count, itemID, item.m_itemUID));
+            c.Send(add);
+        }
+
+        /// <summary>Takes a whole stack out of the player's bag; null when it has no such stack of that count.</summary>
+        NormalItemInfo TakeItem(Connection c, ulong uid, ushort count)
+        {
+            NormalItemInfo item;
+            lock (m_lock)
+            {
+                List<NormalItemInfo> bag = State(c).shopBag;
+                item = bag.Find(x => x.m_itemUID == uid && x.m_itemSum == count);
+                if (item == null)
+                {
+                    return null;
+                }
+                bag.Remove(item);
+            }
+            GS2U_DeleteGoods delete = new GS2U_DeleteGoods();
+            delete.m_type = (byte)Goods.ContainerType.Item_Location_Bag;
+            delete.m_goodsUIDs = new List<ulong> { uid };
+            c.Send(delete);
+            return item;
+        }
+    }
+}
