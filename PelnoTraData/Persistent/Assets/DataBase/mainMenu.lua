@@ -4,4 +4,12 @@ return {
 	[1] = { Name = "Bag", PanelType = "BackpackPanel", type = 1, Parameters = 1, effect = 1, icon = 1, sort = 1 },
 	[2] = { Name = "Quests", PanelType = "MissionLogPanel", type = 1, Parameters = 1, effect = 1, icon = 2, sort = 2 },
 	[3] = { Name = "Shop", PanelType = "NPCShopPanel", type = 2, Parameters = 10003, effect = 30, icon = 3, sort = 3 },
+	[11] = { Name = "Trade", PanelType = "BussyPanel", type = 1, Parameters = 1, effect = 1, icon = 11, sort = 11 },
+	[13] = { Name = "Gems", PanelType = "DiamondPanel", type = 1, Parameters = 1, effect = 1, icon = 13, sort = 13 },
+	[24] = { Name = "Mall", PanelType = "ShopPanel", type = 1, Parameters = 1, effect = 1, icon = 24, sort = 24 },
+	[30] = { Name = "Recharge Events", PanelType = "RechargeActivityPanel", type = 1, Parameters = 1, effect = 1, icon = 30, sort = 30 },
+	[31] = { Name = "Recharge Return", PanelType = "RechargeReturnPanel", type = 1, Parameters = 1, effect = 1, icon = 31, sort = 31 },
+	[33] = { Name = "Secret Shop", PanelType = "SecretShop", type = 1, Parameters = 1, effect = 1, icon = 33, sort = 33 },
+	[40] = { Name = "Lottery", PanelType = "ForServantsPanel", type = 1, Parameters = 1, effect = 1, icon = 40, sort = 40 },
+	[46] = { Name = "Treasure Tower", PanelType = "LotterydrawPanel", type = 1, Parameters = 1, effect = 1, icon = 46, sort = 46 },
 }
