@@ -19,7 +19,7 @@ return {
 	["voicechat_cd"] = { setpara = { 10 } },
 	["turn_speed"] = { setpara = { 720 } },
 	["trans_add"] = { setpara = { 1.5 } },
-	["loading_image_x"] = { setpara = { 0 } },
+	["loading_image_x"] = { setpara = { 3 } },
 	["sellcost12"] = { setpara = { 0.01 } },
 	["sellcost24"] = { setpara = { 0.02 } },
 	["sellcost48"] = { setpara = { 0.04 } },
