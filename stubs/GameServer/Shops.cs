@@ -22,7 +22,7 @@ namespace GameServerStandIn
         {
             public QueryTradeList info;
             public ulong seller;
-            public NormalItemInfo item;
+            public uint itemID;
         }
 
         readonly List<TradeOrder> m_trades = new List<TradeOrder>();
@@ -32,7 +32,7 @@ namespace GameServerStandIn
         static readonly int[,] s_mall =
         {
             { 5001, 1, 10, 8 },
-            { 5003, 1, 50, 0 },
+            { 5003, 1, 150, 0 },
             { 5002, 2, 2, 0 },
         };
 
@@ -46,7 +46,6 @@ namespace GameServerStandIn
         partial void RegisterShops()
         {
             RegisterShopWire();
-            RegisterShopWallet();
             RegisterLotteryAndRecharge();
 
             // The mall: the list, then a buy that takes the price in the chosen money.
@@ -72,7 +71,7 @@ namespace GameServerStandIn
                     int price = m.m_moneytype == (sbyte)WealthType.BindDiamond ? s_mall[i, 3] : s_mall[i, 2];
                     if (price > 0 && Pay(c, (WealthType)m.m_moneytype, (uint)(price * m.m_itemnum)))
                     {
-                        GiveItem(c, m.m_itemid, (ushort)m.m_itemnum);
+                        GiveGoods(c, m.m_itemid, (ushort)m.m_itemnum);
                         result.m_buyCount = (uint)m.m_itemnum;
                     }
                 }
@@ -95,7 +94,7 @@ namespace GameServerStandIn
                     && Pay(c, (WealthType)item.m_money_type, item.m_money * (uint)item.m_number);
                 if (bought)
                 {
-                    GiveItem(c, item.m_itemid, (ushort)item.m_number);
+                    GiveGoods(c, item.m_itemid, (ushort)item.m_number);
                     item.m_number = 0;
                 }
                 log(string.Format("shops: role {0} buys item {1} in the secret shop -> {2}", c.player.m_roleID, m.m_itemid, bought ? "bought" : "refused"));
@@ -131,7 +130,7 @@ namespace GameServerStandIn
                 bool bought = i < s_npcStore.GetLength(0) && m.m_number > 0 && Pay(c, WealthType.Gold, (uint)(s_npcStore[i, 1] * m.m_number));
                 if (bought)
                 {
-                    GiveItem(c, m.m_itemid, m.m_number);
+                    GiveGoods(c, m.m_itemid, m.m_number);
                 }
                 log(string.Format("shops: role {0} buys {1} x item {2} at NPC {3} -> {4}", c.player.m_roleID, m.m_number, m.m_itemid, m.m_npccode,
                     bought ? "bought" : "refused, not enough gold"));
@@ -145,7 +144,8 @@ namespace GameServerStandIn
             });
             Handle<U2GS_PutTrade>((c, m) =>
             {
-                NormalItemInfo item = TakeItem(c, m.m_itemUID, m.m_sellNumber);
+                NormalItemInfo item = State(c).Items(Bag).Find(x => x.m_itemUID == m.m_itemUID);
+                item = item != null && m.m_sellNumber > 0 && TakeGoods(c, item.m_itemID, m.m_sellNumber) ? item : null;
                 GS2U_OpTradeResult result = new GS2U_OpTradeResult();
                 result.m_tradeClass = m.m_tradeClass;
                 result.m_opCode = m.m_opCode;
@@ -153,14 +153,14 @@ namespace GameServerStandIn
                 {
                     TradeOrder order = new TradeOrder();
                     order.seller = c.player.m_roleID;
-                    order.item = item;
+                    order.itemID = item.m_itemID;
                     order.info = new QueryTradeList();
                     lock (m_lock)
                     {
                         order.info.m_orderID = m_nextOrderID++;
                         m_trades.Add(order);
                     }
-                    order.info.m_itemUID = item.m_itemUID;
+                    order.info.m_itemUID = m.m_itemUID;
                     order.info.m_itemID = m.m_itemID;
                     order.info.m_roleName = c.player.m_name;
                     order.info.m_sellType = m.m_tradeClass;
@@ -217,24 +217,27 @@ namespace GameServerStandIn
                 {
                     return;
                 }
-                GiveItem(c, (ushort)order.item.m_itemID, order.item.m_itemSum);
+                GiveGoods(c, order.itemID, (int)order.info.m_pileCount);
                 GS2U_OpTradeResult result = new GS2U_OpTradeResult();
                 result.m_tradeClass = m.m_tradeClass;
                 result.m_orderID = m.m_orderID;
                 result.m_result = 1;
                 result.m_opCode = m.m_opCode;
                 c.Send(result);
-                // The seller gets the price, and its list of orders without this one.
+                // The seller gets the price (kept for it while it is away), and its list of orders without this one.
                 Connection seller = InWorld().Find(x => x.player.m_roleID == order.seller);
-                PlayerState sellerState;
-                lock (m_lock)
-                {
-                    sellerState = m_states[order.seller];
-                }
-                Earn(sellerState, seller, money, price);
                 if (seller != null)
                 {
+                    ChangeMoney(seller, (byte)money, (int)price);
                     seller.Send(TradeList((byte)Bussiness.TradeOpType.TradeOp_queryList, o => o.seller == order.seller));
+                }
+                else
+                {
+                    lock (m_lock)
+                    {
+                        m_states[order.seller].money[(byte)money] = m_states[order.seller].Money((byte)money) + price;
+                    }
+                    log(string.Format("shops: role {0} gets {1} {2} while away", order.seller, price, money));
                 }
             });
         }
@@ -311,7 +314,7 @@ namespace GameServerStandIn
                     item.m_itemId = s_prizes[prize, 0];
                     item.m_itemNumber = s_prizes[prize, 1];
                     result.m_item.Add(item);
-                    GiveItem(c, item.m_itemId, (ushort)item.m_itemNumber);
+                    GiveGoods(c, item.m_itemId, (ushort)item.m_itemNumber);
                 }
                 c.Send(result);
             });
@@ -356,7 +359,7 @@ namespace GameServerStandIn
                 {
                     int prize = NextPrize(c);
                     award.m_reward_cfg_id_list.Add((short)(prize + 1));
-                    GiveItem(c, s_prizes[prize, 0], (ushort)s_prizes[prize, 1]);
+                    GiveGoods(c, s_prizes[prize, 0], (ushort)s_prizes[prize, 1]);
                     lotteryForTowerNotice notice = new lotteryForTowerNotice();
                     notice.m_roleName = c.player.m_name;
                     notice.m_itemID = s_prizes[prize, 0];
@@ -398,7 +401,7 @@ namespace GameServerStandIn
                 ack.m_success = i >= 0 && i < s_rechargeTiers.Length && State(c).recharged >= s_rechargeTiers[i];
                 if (ack.m_success)
                 {
-                    GiveItem(c, 5001, (ushort)((i + 1) * 5));
+                    GiveGoods(c, 5001, (ushort)((i + 1) * 5));
                 }
                 log(string.Format("shops: role {0} takes recharge event {1} tier {2} -> {3}", c.player.m_roleID, m.m_type, m.m_ruleID,
                     ack.m_success ? "given" : "refused, tier not reached"));
@@ -458,13 +461,13 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt32(w, m.m_oneTimeCost);
                 MessageSerializer.Write_UInt32(w, m.m_tenTimeCost);
                 MessageSerializer.Write_UInt32(w, m.m_fiftyTimeCost);
-                WriteShopList(w, m.m_itemList);
-                WriteShopList(w, m.m_noticeList);
+                Wire.WriteList(w, m.m_itemList);
+                Wire.WriteList(w, m.m_noticeList);
             });
             Wire.Writer<GS2U_LotteryForTowerRandonAward>((w, m) =>
             {
                 MessageSerializer.Write_Int16(w, m.m_current_cfg_id);
-                WriteShopList(w, m.m_noticeList);
+                Wire.WriteList(w, m.m_noticeList);
                 MessageSerializer.Write_UInt16(w, (ushort)m.m_reward_cfg_id_list.Count);
                 foreach (short id in m.m_reward_cfg_id_list)
                 {
@@ -635,7 +638,7 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_MallInfoList>((w, m) =>
             {
                 MessageSerializer.Write_Int32(w, m.m_seed);
-                WriteShopList(w, m.m_mallinfolist);
+                Wire.WriteList(w, m.m_mallinfolist);
             });
             Wire.Writer<GS2U_MallBuyResult>((w, m) =>
             {
@@ -646,13 +649,13 @@ namespace GameServerStandIn
             {
                 MessageSerializer.Write_UInt32(w, m.m_lvlPhase);
                 MessageSerializer.Write_UInt32(w, m.m_residueTime);
-                WriteShopList(w, m.m_items);
+                Wire.WriteList(w, m.m_items);
                 MessageSerializer.Write_Int32(w, m.m_freshMSShopDaimond);
             });
             Wire.Writer<GS2U_LookInfoItemListAtNpcStore>((w, m) =>
             {
                 MessageSerializer.Write_UInt16(w, m.m_storeType);
-                WriteShopList(w, m.m_item_list);
+                Wire.WriteList(w, m.m_item_list);
             });
             Wire.Writer<GS2U_OpTradeResult>((w, m) =>
             {
@@ -668,7 +671,7 @@ namespace GameServerStandIn
                 MessageSerializer.Write_Byte(w, m.m_sortIndex);
                 MessageSerializer.Write_UInt32(w, m.m_pageNumber);
                 MessageSerializer.Write_UInt64(w, m.m_nowTime);
-                WriteShopList(w, m.m_queryTradeList);
+                Wire.WriteList(w, m.m_queryTradeList);
             });
             Wire.Writer<GS2U_QueryTradeInfo>((w, m) =>
             {
@@ -681,180 +684,25 @@ namespace GameServerStandIn
             });
         }
 
-        static void WriteShopList<T>(BinaryWriter w, List<T> list) where T : SerializeAble
-        {
-            int count = list == null ? 0 : list.Count;
-            MessageSerializer.Write_UInt16(w, (ushort)count);
-            for (int i = 0; i < count; ++i)
-            {
-                list[i].Serialize(w);
-            }
-        }
-        // ---- money and bag: a minimal one of the shops' own, until the items area's lands ----
-
-        public partial class PlayerState
-        {
-            public Dictionary<WealthType, uint> shopMoney = new Dictionary<WealthType, uint>();
-            public List<NormalItemInfo> shopBag = new List<NormalItemInfo>();
-        }
-
-        ulong m_nextItemUID = 1;
-
-        void RegisterShopWallet()
-        {
-            // A new player's money, and a stack of ore to sell.
-            m_newPlayer.Add(s =>
-            {
-                s.shopMoney[WealthType.Gold] = 1000;
-                s.shopMoney[WealthType.Diamond] = 100;
-                s.shopMoney[WealthType.BindDiamond] = 20;
-                s.shopBag.Add(NewItem(5002, 10));
-            });
-            // On a loaded map: the bag's slots and items, then the money.
-            m_enterWorld.Add(c =>
-            {
-                PlayerState s = State(c);
-                GS2U_InitSlot slots = new GS2U_InitSlot();
-                slots.m_slots = new List<BagSlot>();
-                for (int i = 1; i < (int)Goods.ContainerType.Item_Location_Count; ++i)
-                {
-                    BagSlot slot = new BagSlot();
-                    slot.m_max = 40;
-                    slot.m_used = 40;
-                    slots.m_slots.Add(slot);
-                }
-                c.Send(slots);
-                GS2U_InitItem items = new GS2U_InitItem();
-                items.m_type = (byte)Goods.ContainerType.Item_Location_Bag;
-                items.m_items = s.shopBag;
-                c.Send(items);
-                c.Send(MoneyOf(c.player.m_roleID, s));
-            });
-            Wire.Writer<GS2U_InitSlot>((w, m) => WriteShopList(w, m.m_slots));
-            Wire.Writer<GS2U_InitItem>((w, m) =>
-            {
-                MessageSerializer.Write_Byte(w, m.m_type);
-                WriteShopList(w, m.m_items);
-            });
-            Wire.Writer<GS2U_AddNormalItemToBag>((w, m) =>
-            {
-                MessageSerializer.Write_Byte(w, m.m_type);
-                MessageSerializer.Write_UInt64(w, m.m_code);
-                MessageSerializer.Write_UInt32(w, m.m_addNum);
-                WriteShopList(w, m.m_items);
-            });
-            Wire.Writer<GS2U_DeleteGoods>((w, m) =>
-            {
-                MessageSerializer.Write_Byte(w, m.m_type);
-                MessageSerializer.Write_UInt16(w, (ushort)m.m_goodsUIDs.Count);
-                foreach (ulong uid in m.m_goodsUIDs)
-                {
-                    MessageSerializer.Write_UInt64(w, uid);
-                }
-            });
-            Wire.Writer<GS2U_MoneyChanges>((w, m) => WriteShopList(w, m.m_changes));
-        }
-
-        NormalItemInfo NewItem(uint itemID, ushort count)
-        {
-            NormalItemInfo item = new NormalItemInfo();
-            lock (m_lock)
-            {
-                item.m_itemUID = m_nextItemUID++;
-            }
-            item.m_itemID = itemID;
-            item.m_itemSum = count;
-            return item;
-        }
-
-        static GS2U_MoneyChanges MoneyOf(ulong roleID, PlayerState s)
-        {
-            MoneyChanges change = new MoneyChanges();
-            change.m_code = roleID;
-            change.m_moneys = new List<MoneyInit>();
-            foreach (KeyValuePair<WealthType, uint> money in s.shopMoney)
-            {
-                MoneyInit m = new MoneyInit();
-                m.m_moneyType = (byte)money.Key;
-                m.m_value = money.Value;
-                change.m_moneys.Add(m);
-            }
-            GS2U_MoneyChanges changes = new GS2U_MoneyChanges();
-            changes.m_changes = new List<MoneyChanges> { change };
-            return changes;
-        }
-
-        /// <summary>Takes amount of the money from the player; false, and nothing taken, when it has less.</summary>
+        /// <summary>
+        /// Takes amount of the money from the player (bound diamonds first, then diamonds, as the
+        /// mall's own check counts them); false, and nothing taken, when it has less.
+        /// </summary>
         bool Pay(Connection c, WealthType type, uint amount)
         {
             PlayerState s = State(c);
-            uint has;
-            lock (m_lock)
+            uint bound = type == WealthType.BindDiamond ? Math.Min(s.Money((byte)WealthType.BindDiamond), amount) : 0;
+            WealthType rest = type == WealthType.BindDiamond ? WealthType.Diamond : type;
+            if (s.Money((byte)rest) < amount - bound)
             {
-                s.shopMoney.TryGetValue(type, out has);
-                if (has < amount)
-                {
-                    log(string.Format("shops: role {0} has {1} {2}, {3} asked", c.player.m_roleID, has, type, amount));
-                    return false;
-                }
-                s.shopMoney[type] = has - amount;
+                log(string.Format("shops: role {0} has {1} {2}, {3} asked", c.player.m_roleID, s.Money((byte)rest) + bound, type, amount));
+                return false;
             }
-            log(string.Format("shops: role {0} pays {1} {2}, {3} left", c.player.m_roleID, amount, type, has - amount));
-            c.Send(MoneyOf(c.player.m_roleID, s));
-            return true;
-        }
-
-        /// <summary>Gives the player amount of the money (c: its connection, null when it is not in the world).</summary>
-        void Earn(PlayerState s, Connection c, WealthType type, uint amount)
-        {
-            uint has;
-            lock (m_lock)
+            if (bound > 0)
             {
-                s.shopMoney.TryGetValue(type, out has);
-                s.shopMoney[type] = has + amount;
+                ChangeMoney(c, (byte)WealthType.BindDiamond, -(int)bound);
             }
-            log(string.Format("shops: role {0} gets {1} {2}, has {3}", s.data.m_roleID, amount, type, has + amount));
-            if (c != null)
-            {
-                c.Send(MoneyOf(s.data.m_roleID, s));
-            }
-        }
-
-        /// <summary>Puts a new stack into the player's bag.</summary>
-        void GiveItem(Connection c, uint itemID, ushort count)
-        {
-            NormalItemInfo item = NewItem(itemID, count);
-            lock (m_lock)
-            {
-                State(c).shopBag.Add(item);
-            }
-            GS2U_AddNormalItemToBag add = new GS2U_AddNormalItemToBag();
-            add.m_type = (byte)Goods.ContainerType.Item_Location_Bag;
-            add.m_addNum = count;
-            add.m_items = new List<NormalItemInfo> { item };
-            log(string.Format("shops: role {0} gets {1} x item {2} (uid {3}) in the bag", c.player.m_roleID, count, itemID, item.m_itemUID));
-            c.Send(add);
-        }
-
-        /// <summary>Takes a whole stack out of the player's bag; null when it has no such stack of that count.</summary>
-        NormalItemInfo TakeItem(Connection c, ulong uid, ushort count)
-        {
-            NormalItemInfo item;
-            lock (m_lock)
-            {
-                List<NormalItemInfo> bag = State(c).shopBag;
-                item = bag.Find(x => x.m_itemUID == uid && x.m_itemSum == count);
-                if (item == null)
-                {
-                    return null;
-                }
-                bag.Remove(item);
-            }
-            GS2U_DeleteGoods delete = new GS2U_DeleteGoods();
-            delete.m_type = (byte)Goods.ContainerType.Item_Location_Bag;
-            delete.m_goodsUIDs = new List<ulong> { uid };
-            c.Send(delete);
-            return item;
+            return amount == bound || ChangeMoney(c, (byte)rest, -(int)(amount - bound));
         }
     }
 }
