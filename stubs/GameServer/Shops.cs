@@ -386,7 +386,7 @@ namespace GameServerStandIn
                     ChargeOrUseRuleInfo rule = new ChargeOrUseRuleInfo();
                     rule.m_ruleID = (byte)(i + 1);
                     rule.m_diamon = s_rechargeTiers[i];
-                    rule.m_itemJson = "[{\"id\":5001,\"num\":" + (i + 1) * 5 + "}]";
+                    rule.m_itemJson = "[{\"item_id\":5001,\"item_num\":" + (i + 1) * 5 + ",\"item_bind\":false}]";
                     ack.m_ruleInfoList.Add(rule);
                 }
                 log(string.Format("shops: recharge event {0} to role {1}, {2} recharged", m.m_type, c.player.m_roleID, ack.m_amountInTime));
