@@ -370,6 +370,17 @@ namespace GameServerStandIn
                 c.Send(award);
             });
 
+            // On a loaded map: the server's 32-switch word that holds the recharge switch, recharge open.
+            m_enterWorld.Add(c =>
+            {
+                VariantInfo word = new VariantInfo();
+                word.m_index = (ushort)((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_Hide_ChargeButton / 32);
+                GS2U_VariantInfo switches = new GS2U_VariantInfo();
+                switches.m_variantList = new List<VariantInfo> { word };
+                log(string.Format("shops: role {0} switch word {1}: recharge open", c.player.m_roleID, word.m_index));
+                c.Send(switches);
+            });
+
             // Recharge events: each type's tiers against what the player has recharged and paid.
             Handle<U2GS_RequestOPActivityConfList>((c, m) =>
             {
@@ -454,6 +465,7 @@ namespace GameServerStandIn
                 m.m_grade = MessageSerializer.Read_UInt32(r);
                 return m;
             });
+            Wire.Writer<GS2U_VariantInfo>((w, m) => Wire.WriteList(w, m.m_variantList));
             Wire.Writer<GS2U_LotteryForTowerInfo>((w, m) =>
             {
                 MessageSerializer.Write_Int16(w, m.m_current_cfg_id);
