@@ -11,5 +11,6 @@ public static class StartPrefabs
     {
         GameObject root = (GameObject)Resources.Load(UIManager.PrefabPath);
         root.transform.Find("UICanvas").gameObject.AddComponent<UICanvas>();
+        ShopsPrefabs.Register();
     }
 }
