@@ -3,4 +3,6 @@ return {
 	["1"] = { text = "OK" },
 	["2"] = { text = "Cancel" },
 	["100"] = { text = "Enter game" },
+	["88712"] = { text = "Not enough diamonds. Recharge now?" },
+	["122491"] = { text = "Buy {0} x{1}?" },
 }

@@ -1,0 +1,98 @@
+using System;
+using System.Text.RegularExpressions;
+using Goods;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>One started client in the world (account "shops", player Sally) for the shop jobs.</summary>
+    public sealed class ShopsSession : IDisposable
+    {
+        public readonly StartSession session = new StartSession("shops", "1", "Sally");
+
+        public ShopsSession()
+        {
+            session.RunFramesUntil(() => session.Run("screen MainPanel(Clone)/TopLeft/MyHeadOffset").Contains("Sally")
+                && BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Bag, 5002) != null, "the main panel and the bag");
+        }
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Jobs 21-23 (shops, trade, lottery and recharge) from the main menu, by taps on what the
+    /// screen shows, against the server stand-in's kept money and bag.
+    /// </summary>
+    public class ShopsJobTests : IClassFixture<ShopsSession>
+    {
+        const string Menu = "MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/";
+        const string Confirm = "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne";
+        readonly StartSession m_session;
+
+        public ShopsJobTests(ShopsSession fixture)
+        {
+            m_session = fixture.session;
+        }
+
+        /// <summary>Taps the head (the main menu), then the menu's entry, and lets the panel load.</summary>
+        string Open(int entry, params string[] then)
+        {
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "tap " + Menu + entry, "wait 1");
+            return m_session.Run(then);
+        }
+
+        /// <summary>The label at path as screen prints it.</summary>
+        string Label(string path)
+        {
+            Match m = Regex.Match(m_session.Run("screen " + path), Regex.Escape(path) + "  label \"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        static uint Count(uint id)
+        {
+            ItemInfo goods = BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Bag, id) as ItemInfo;
+            return goods == null ? 0 : goods.m_count;
+        }
+
+        bool Logged(string text)
+        {
+            lock (m_session.serverLog)
+            {
+                return m_session.serverLog.Exists(l => l.Contains(text));
+            }
+        }
+
+        [Fact]
+        public void MallBuyTakesTheDiamondsAndPutsThePotionsInTheBag()
+        {
+            const string shop = "ShopPanel(Clone)/Anchor/Offset/";
+            Open(24, "tap " + shop + "Option/1");
+            Assert.Equal("Small Potion", Label(shop + "List/0/Name"));
+            Assert.Equal("10", Label(shop + "List/0/Money1"));
+            int diamonds = int.Parse(Label(shop + "Money/rmb"));
+            uint potions = Count(5001);
+
+            m_session.Run("tap " + shop + "List/0", "wait 0.5");
+            Assert.Equal("8", Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
+            m_session.Run("tap ShopDetailPanel(Clone)/Anchor/Offset/Buy/ButtonBuy", Confirm, "wait 1");
+            Assert.Equal((diamonds - 8).ToString(), Label(shop + "Money/rmb"));
+            Assert.Equal(potions + 1, Count(5001));
+            m_session.Run("tap " + shop + "ButtonClose");
+        }
+
+        [Fact]
+        public void MallBuyBeyondTheDiamondsAsksForARechargeAndSendsNothing()
+        {
+            const string shop = "ShopPanel(Clone)/Anchor/Offset/";
+            Open(24, "tap " + shop + "Option/1", "tap " + shop + "List/1", "wait 0.5");
+            Assert.Equal("150", Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
+            m_session.Run("tap ShopDetailPanel(Clone)/Anchor/Offset/Buy/ButtonBuy");
+            Assert.Equal("Not enough diamonds. Recharge now?", Label("SysTemMessagePanel(Clone)/Anchor/Offset/InformationText/Text"));
+            m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonTwo", "tap " + shop + "ButtonClose", "wait 0.5");
+            Assert.False(Logged("x item 5003 in the mall"));
+        }
+    }
+}
