@@ -94,5 +94,71 @@ namespace Game.Tests
             m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonTwo", "tap " + shop + "ButtonClose", "wait 0.5");
             Assert.False(Logged("x item 5003 in the mall"));
         }
+        [Fact]
+        public void SecretShopBuyTakesTheStacksPriceAndSellsItOut()
+        {
+            const string shop = "SecretShop(Clone)/Anchor/Offset/";
+            const string slot = shop + "ListPanel/itemPanel_0/Atrribute/";
+            Open(33, "wait 0.5");
+            Assert.Equal("Small Potion", Label(slot + "itemName"));
+            Assert.Equal("20", Label(slot + "tittle/num"));
+            int diamonds = int.Parse(Label(shop + "InfoPanel/DiamondsNum"));
+            uint potions = Count(5001);
+
+            m_session.Run("tap " + shop + "ListPanel/itemPanel_0/BuyButton", Confirm, "wait 1");
+            Assert.Equal((diamonds - 20).ToString(), Label(shop + "InfoPanel/DiamondsNum"));
+            Assert.Equal("0", Label(slot + "tittle/num"));
+            Assert.Equal(potions + 2, Count(5001));
+            m_session.Run("tap " + shop + "ButtonClose");
+        }
+
+        [Fact]
+        public void LotteryGoldDrawTakesItsPriceAndShowsThePrizeThatGoesInTheBag()
+        {
+            const string draw = "ForServantRewardPanel(Clone)/Offset/";
+            Open(40, "tap ForServantsPanel(Clone)/Offset/InnerPanelBg/Preview_0/Drag", "wait 0.5");
+            Assert.Equal("100", Label(draw + "Btns/needMoney_1"));
+            int gold = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold);
+            m_session.Run("tap " + draw + "Btns/onceLetteryBtn/Bg", Confirm, "wait 4");
+            Assert.Equal(gold - 100, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold));
+            Match prize = Regex.Match(m_session.Run("screen " + draw + "Progressive/itemOneList"), @"itemOneList/item_0/(\d+)/Num  label ""(\d+)""");
+            Assert.True(prize.Success);
+            Assert.True(Count(uint.Parse(prize.Groups[1].Value)) >= uint.Parse(prize.Groups[2].Value));
+            m_session.Run("tap " + draw + "Btns/CloseBtn", "tap ForServantsPanel(Clone)/Offset/Btns/CloseBtn");
+        }
+
+        [Fact]
+        public void TreasureTowerDrawTakesTenDiamondsAndListsTheWin()
+        {
+            const string tower = "LotterydrawPanel(Clone)/Offset/";
+            Open(46);
+            Assert.Equal("10", Label(tower + "Btns/oncePrice"));
+            int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
+            m_session.Run("tap " + tower + "Btns/btnletteryonce", Confirm, "wait 3");
+            Assert.Equal(diamonds - 10, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
+            Assert.Equal("Sally", Label(tower + "letteryInfo/List/Grid/RankItemClone(Clone)/0"));
+            m_session.Run("tap " + tower + "Btns/CloseBtn");
+        }
+
+        [Fact]
+        public void RechargeEventTierNotReachedOffersARechargeThatTheBillingLeavesUnpaid()
+        {
+            const string page = "RechargeActivityPanel(Clone)/Anchor/Pages/OptActivity(Clone)/";
+            Open(30, "tap RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Bg", "wait 0.5");
+            Assert.Equal("Recharge event 3", Label("RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Val"));
+            Assert.Equal("0/60", Label(page + "Rewards/List/Grid/0/Amount"));
+            Assert.Equal("5", Label(page + "Rewards/List/Grid/0/List/Grid/5001/Num"));
+            int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
+
+            // Tier not reached: the client offers a recharge instead of asking for the reward.
+            m_session.Run("tap " + page + "Rewards/List/Grid/0/Get", Confirm, "wait 1");
+            Assert.Contains("Recharge(Clone)/Anchor/buy", m_session.Run("screen Recharge(Clone)"));
+            Assert.False(Logged("takes recharge event"));
+            // The pay list goes to the billing stand-in, which answers nothing: no pack, no diamonds.
+            Assert.DoesNotContain("Recharge(Clone)/Anchor/List/Grid/", m_session.Run("screen Recharge(Clone)"));
+            m_session.Run("tap Recharge(Clone)/Anchor/buy", "wait 1");
+            Assert.Equal(diamonds, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
+            m_session.Run("tap Recharge(Clone)/Anchor/close", "tap RechargeActivityPanel(Clone)/Anchor/Close");
+        }
     }
 }
