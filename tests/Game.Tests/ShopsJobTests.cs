@@ -160,5 +160,43 @@ namespace Game.Tests
             Assert.Equal(diamonds, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
             m_session.Run("tap Recharge(Clone)/Anchor/close", "tap RechargeActivityPanel(Clone)/Anchor/Close");
         }
+        [Fact]
+        public void TradeOrderPutUpForGoldIsBoughtByTheOtherPlayerAndTheSellerGetsTheGold()
+        {
+            const string sell = "BussyPanel(Clone)/Anchor/Offset/ContentSell/Sell/";
+            const string number = "tap NumberInputPanel(Clone)/Anchor/Offset/";
+            Open(11);
+            // Nothing chosen yet: the client's own prompt, nothing sent.
+            m_session.Run("tap " + sell + "panelL/sell");
+            Assert.Equal("Choose an item to sell first.", Label("SystemInfoPanel(Clone)/Anchor/Offset/Describe(Clone)"));
+            Assert.False(Logged("puts"));
+
+            // One ore (the picker's fifth cell: three pieces of equipment, potions, then ore) for 50 gold.
+            uint ore = Count(5002);
+            m_session.Run("tap " + sell + "panelL/tradeType/1", "tap " + sell + "panelL/item/add", "wait 0.5",
+                "tap BussySelectItemPanel(Clone)/Anchor/Offset/content/4", "tap BussySelectItemPanel(Clone)/Anchor/Offset/buttonPut",
+                "tap " + sell + "panelL/price/back", number + "5", number + "0", number + "11", "tap " + sell + "panelL/sell", Confirm, "wait 1");
+            Assert.True(Logged("puts 1 x item 5002 up for 50 gold -> order"));
+            Assert.Equal("50", Label(sell + "panelR/content/0/price"));
+            Assert.Equal(ore - 1, Count(5002));
+            int gold = int.Parse(Label(sell + "Money/money"));
+
+            // The other player finds it among the newest gold orders and buys it.
+            StartSession.Child buyer = m_session.StartChild("buyer", "Bob");
+            m_session.RunFramesUntil(() => Logged("\"Bob\" enters map"), "the buyer in the world");
+            const string buy = "BussyPanel(Clone)/Anchor/Offset/ContentGold/Buy/";
+            foreach (string line in new string[] { "wait 2", "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "tap " + Menu + "11", "wait 1",
+                "screen " + buy + "ContentBar/List", "tap " + buy + "ContentBar/List/0", "tap " + buy + "ButtonBuy", Confirm })
+            {
+                buyer.Send(line);
+            }
+            m_session.RunFramesUntil(() => Logged("buys trade order"), "the buyer's order");
+            Assert.True(buyer.Printed(buy + "ContentBar/List/0/Seller  label \"Sally\""), buyer.output);
+            Assert.True(Logged("bought for 50 Gold"));
+            m_session.Run("wait 1");
+            Assert.Equal((gold + 50).ToString(), Label(sell + "Money/money"));
+            Assert.DoesNotContain(sell + "panelR/content/0/price", m_session.Run("screen " + sell + "panelR"));
+            m_session.Run("tap BussyPanel(Clone)/Anchor/Offset/ButtonClose");
+        }
     }
 }

@@ -5,4 +5,6 @@ return {
 	["100"] = { text = "Enter game" },
 	["88712"] = { text = "Not enough diamonds. Recharge now?" },
 	["122491"] = { text = "Buy {0} x{1}?" },
+	["531022"] = { text = "Choose an item to sell first." },
+	["531023"] = { text = "Enter a price first." },
 }
