@@ -100,7 +100,7 @@ public class StartCommands : MonoBehaviour
             space = rest.IndexOf(' ');
             string path = space < 0 ? rest : rest.Substring(0, space);
             GameObject go = Find(command, path);
-            UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+            UIInput input = go != null ? Held<UIInput>(go) : null;
             if (input != null)
             {
                 input.value = space < 0 ? string.Empty : rest.Substring(space + 1);
@@ -272,7 +272,7 @@ public class StartCommands : MonoBehaviour
     {
         string seen = string.Empty;
         UILabel label = Held<UILabel>(go);
-        if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
+        if (label != null && label.enabled && !string.IsNullOrEmpty(NGUIText.StripSymbols(label.text)))
         {
             seen += "  label \"" + NGUIText.StripSymbols(label.text).Replace("\n", "\\n") + "\"";
         }
