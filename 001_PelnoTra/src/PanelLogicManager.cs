@@ -101,6 +101,10 @@ internal class PanelLogicManager : Singleton<PanelLogicManager>
         DailyActiveManager.Instance.Initialize();
         CrossServerArenaManager.Instance.Initialize();
 		ResourceMakeManager.Instance.Initialize();
+        Diamond.DiamondManager.Instance.Initialize();
+        Guild.GuildManager.Instance.Initialize();
+        Shop.ShopManager.Instance.Initialize();
+        Fashion.FashionManager.Instance.Initialize();
         wingPanelLogic.EnterGameCreateMsg();
     }
 
@@ -143,6 +147,10 @@ internal class PanelLogicManager : Singleton<PanelLogicManager>
         DailyActiveManager.Instance.Uninitialize();
         CrossServerArenaManager.Instance.Uninitialize();
 		ResourceMakeManager.Instance.Uninitialize();
+        Diamond.DiamondManager.Instance.Uninitialize();
+        Guild.GuildManager.Instance.Uninitialize();
+        Shop.ShopManager.Instance.Uninitialize();
+        Fashion.FashionManager.Instance.Uninitialize();
         wingPanelLogic.QuitGameDestoryMsg();
     }
 

@@ -80,11 +80,6 @@ public class WorldState : GameStateBase
             ResourcesUtils.PrintMemoryCache("InitScriptSystemExternalModule", string.Empty, null);
 
             MissionManager.Create();
-            // The managers that a logout uninitializes (Leave) start here too.
-            Diamond.DiamondManager.Create();
-            Guild.GuildManager.Create();
-            Shop.ShopManager.Create();
-            Fashion.FashionManager.Create();
 
             ResourcesUtils.PrintMemoryCache("NewMission.MissionManager.Instance.Initialize", string.Empty, null);
 
