@@ -146,12 +146,15 @@ namespace Game.Tests
             const string page = "RechargeActivityPanel(Clone)/Anchor/Pages/OptActivity(Clone)/";
             Open(30, "tap RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Bg", "wait 0.5");
             Assert.Equal("Recharge event 3", Label("RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Val"));
+            Assert.Equal("Recharge 60 diamonds", Label(page + "Rewards/List/Grid/0/Condition"));
             Assert.Equal("0/60", Label(page + "Rewards/List/Grid/0/Amount"));
             Assert.Equal("5", Label(page + "Rewards/List/Grid/0/List/Grid/5001/Num"));
             int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
 
             // Tier not reached: the client offers a recharge instead of asking for the reward.
-            m_session.Run("tap " + page + "Rewards/List/Grid/0/Get", Confirm, "wait 1");
+            m_session.Run("tap " + page + "Rewards/List/Grid/0/Get");
+            Assert.StartsWith("This tier needs more recharged diamonds.", Label("SysTemMessagePanel(Clone)/Anchor/Offset/InformationText/Text"));
+            m_session.Run(Confirm, "wait 1");
             Assert.Contains("Recharge(Clone)/Anchor/buy", m_session.Run("screen Recharge(Clone)"));
             Assert.False(Logged("takes recharge event"));
             // The pay list goes to the billing stand-in, which answers nothing: no pack, no diamonds.
@@ -197,6 +200,17 @@ namespace Game.Tests
             Assert.Equal((gold + 50).ToString(), Label(sell + "Money/money"));
             Assert.DoesNotContain(sell + "panelR/content/0/price", m_session.Run("screen " + sell + "panelR"));
             m_session.Run("tap BussyPanel(Clone)/Anchor/Offset/ButtonClose");
+        }
+        [Fact]
+        public void RechargeReturnShowsNothingPaidBeforeAndItsClaimGivesNothing()
+        {
+            Open(31);
+            Assert.Equal("Sally, you recharged 0 diamonds before the launch: take them back now.", Label("RechargeReturn(Clone)/Anchor/Text"));
+            int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
+            m_session.Run("tap RechargeReturn(Clone)/Anchor/Return", "wait 1");
+            Assert.True(Logged("claims recharge return 10/10 -> nothing paid before, nothing given"));
+            Assert.Equal(diamonds, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
+            Assert.DoesNotContain("RechargeReturn(Clone)", m_session.Run("screen"));
         }
     }
 }

@@ -7,4 +7,7 @@ return {
 	["122491"] = { text = "Buy {0} x{1}?" },
 	["531022"] = { text = "Choose an item to sell first." },
 	["531023"] = { text = "Enter a price first." },
+	["531102"] = { text = "Recharge {0} diamonds" },
+	["531105"] = { text = "This tier needs more recharged diamonds. Recharge now?" },
+	["531304"] = { text = "{1}, you recharged {0} diamonds before the launch: take them back now." },
 }
