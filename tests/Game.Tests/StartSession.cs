@@ -36,6 +36,12 @@ namespace Game.Tests
             Singleton<LocalVersion>.Instance.LoadFile(string.Empty);
             commands = StartProgram.Launch(args);
             commands.output = m_output;
+            // The new client's Lua state has none of the tables an earlier start loaded (each table
+            // loads once per process): once it is up, they load again, as the client's own Lua reset does.
+            RunFramesUntil(() => UniLuax.LuaDatabase.sharedInstance != null, "the client's Lua state");
+            Database.DBLoadedItems.ClearCache();
+            Database.DBLoadedItems.ClearCacheEx();
+            Database.DBLoadedItems.EnsureLoaded();
         }
 
         /// <summary>True when the server stand-in has logged that line.</summary>
