@@ -212,5 +212,15 @@ namespace Game.Tests
             Assert.Equal(diamonds, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
             Assert.DoesNotContain("RechargeReturn(Clone)", m_session.Run("screen"));
         }
+        [Fact]
+        public void VipPageShowsTheLevelsFromTheTableAndThePlayersProgress()
+        {
+            const string vip = "VipPanel(Clone)/Anchor/Offset/";
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/VIPIcon", "wait 1");
+            Assert.Equal("No VIP", Label(vip + "TopInfo/CurName"));
+            Assert.Equal("0/60", Label(vip + "TopInfo/Bar/Value"));
+            Assert.Equal("VIP 1", Label(vip + "VIPInfo/InfoList/Infos/Info(Clone)#2/Name"));
+            m_session.Run("tap " + vip + "Close_Button");
+        }
     }
 }

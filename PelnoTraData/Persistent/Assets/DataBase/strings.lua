@@ -10,4 +10,6 @@ return {
 	["531102"] = { text = "Recharge {0} diamonds" },
 	["531105"] = { text = "This tier needs more recharged diamonds. Recharge now?" },
 	["531304"] = { text = "{1}, you recharged {0} diamonds before the launch: take them back now." },
+	["531061"] = { text = "Recharge {0} more diamonds for the next VIP level" },
+	["531062"] = { text = "Privileges:" },
 }
