@@ -161,6 +161,15 @@ namespace Game.Tests
             EngineLoop.Reset();
             Common.Global.LoadMode = AresResources.GAMELOADMODE.BUNDLELOAD;
             UiSceneTests.ReviveDestroyedSingletons();
+            // A later start is a new client: the managers it creates initialize again.
+            foreach (Type type in typeof(UIScene).Assembly.GetTypes())
+            {
+                Type single = type.BaseType;
+                if (single != null && single.IsGenericType && single.GetGenericTypeDefinition() == typeof(Singleton<>) && !single.ContainsGenericParameters)
+                {
+                    single.GetField("_intialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+                }
+            }
             servers.Dispose();
             foreach (string folder in m_folders)
             {
