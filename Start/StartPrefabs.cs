@@ -41,6 +41,7 @@ public static class StartPrefabs
         }
         Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
         Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
+        ShopsPrefabs.Register();
     }
 
     /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>
