@@ -2,6 +2,8 @@
 // new player), sent when the client asks for it; creating one makes the player its leader. The
 // wing: a new player's is at level 1; each feather used on it (the level's gold cast_money from the
 // wing table, one item from the bag) gives WingItemExp, and the level's exp takes it a level up.
+// Transform cards: the fragments a card's next level asks for (transform table) are taken from
+// the bag, then the card goes up that level.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -16,6 +18,8 @@ namespace GameServerStandIn
             public List<CompanionMember> partners = new List<CompanionMember>();
             public int wingLevel = 1;
             public int wingExp;
+            /// <summary>The player's transform cards by card id (none lit for a new player).</summary>
+            public Dictionary<byte, WakeInfo> cards = new Dictionary<byte, WakeInfo>();
         }
 
         /// <summary>How many members a partner team takes.</summary>
@@ -48,6 +52,18 @@ namespace GameServerStandIn
                 MessageSerializer.Write_Int32(w, m.m_expChange);
             });
             m_enterWorld.Add(SendWing);
+            Wire.Reader(MessageType.MSG_U2GS_UpWakeInfo, r => new U2GS_UpWakeInfo { m_cardID = MessageSerializer.Read_Byte(r), m_num = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_UpGradeWakeInfo, r => new U2GS_UpGradeWakeInfo { m_cardID = MessageSerializer.Read_Byte(r) });
+            Wire.Writer<GS2U_WakeInfoList>((w, m) => Wire.WriteList(w, m.m_wakeInfoList));
+            Wire.Writer<GS2U_WakeInfo>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_cardID);
+                MessageSerializer.Write_Byte(w, m.m_level);
+                MessageSerializer.Write_UInt16(w, m.m_curNum);
+            });
+            m_enterWorld.Add(c => c.Send(new GS2U_WakeInfoList { m_wakeInfoList = new List<WakeInfo>(State(c).cards.Values) }));
+            Handle<U2GS_UpWakeInfo>(UpWakeInfo);
+            Handle<U2GS_UpGradeWakeInfo>(UpGradeWakeInfo);
             Handle<U2GS_WingRise>(WingRise);
             Handle<U2GS_RequestCompanion>((c, m) => SendPartners(c));
             Handle<U2GS_CreateCompanion>((c, m) =>
@@ -126,6 +142,47 @@ namespace GameServerStandIn
             log(string.Format("companions: role {0} wing feather {1}: level {2}, exp {3}", c.player.m_roleID, m.m_itemID, s.wingLevel, s.wingExp));
             SendWing(c);
             c.Send(result);
+        }
+
+        WakeInfo Card(PlayerState s, byte id)
+        {
+            WakeInfo card;
+            if (!s.cards.TryGetValue(id, out card))
+            {
+                card = s.cards[id] = new WakeInfo { m_cardID = id };
+            }
+            return card;
+        }
+
+        /// <summary>Hands in fragments of a card: those of its next level (transform table), taken from the bag.</summary>
+        void UpWakeInfo(Connection c, U2GS_UpWakeInfo m)
+        {
+            WakeInfo card = Card(State(c), m.m_cardID);
+            object item = TableValue("transform", (int)m.m_cardID, card.m_level + 1, "Fragment", 1);
+            object num = TableValue("transform", (int)m.m_cardID, card.m_level + 1, "Fragment", 2);
+            if (item == null || num == null || card.m_curNum >= (double)num || !TakeGoods(c, (uint)(double)item, (int)(double)num - card.m_curNum))
+            {
+                log(string.Format("companions: role {0} card {1} fragments refused", c.player.m_roleID, m.m_cardID));
+                return;
+            }
+            card.m_curNum = (ushort)(double)num;
+            log(string.Format("companions: role {0} card {1} gets {2} fragment(s) {3}", c.player.m_roleID, m.m_cardID, num, item));
+        }
+
+        /// <summary>A card with its next level's fragments handed in goes up that level.</summary>
+        void UpGradeWakeInfo(Connection c, U2GS_UpGradeWakeInfo m)
+        {
+            WakeInfo card = Card(State(c), m.m_cardID);
+            object num = TableValue("transform", (int)m.m_cardID, card.m_level + 1, "Fragment", 2);
+            if (num == null || card.m_curNum < (double)num)
+            {
+                log(string.Format("companions: role {0} card {1} level up refused", c.player.m_roleID, m.m_cardID));
+                return;
+            }
+            card.m_level++;
+            card.m_curNum = 0;
+            log(string.Format("companions: role {0} card {1} to level {2}", c.player.m_roleID, m.m_cardID, card.m_level));
+            c.Send(new GS2U_WakeInfo { m_cardID = card.m_cardID, m_level = card.m_level, m_curNum = card.m_curNum });
         }
     }
 }

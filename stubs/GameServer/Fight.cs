@@ -149,6 +149,38 @@ namespace GameServerStandIn
             return rows;
         }
 
+        /// <summary>
+        /// The value at keys (row ids and column names) in a data table: a number, a string, or
+        /// true for a table; null where nothing is.
+        /// </summary>
+        static object TableValue(string name, params object[] keys)
+        {
+            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Assets", "DataBase", name + ".lua");
+            using (Lua L = new Lua())
+            {
+                if (!File.Exists(path) || L.DoFile(path))
+                {
+                    return null;
+                }
+                foreach (object key in keys)
+                {
+                    if (!L.IsTable(-1))
+                    {
+                        return null;
+                    }
+                    if (key is int)
+                    {
+                        L.RawGetInteger(-1, (int)key);
+                    }
+                    else
+                    {
+                        L.GetField(-1, (string)key);
+                    }
+                }
+                return L.Type(-1) == LuaType.Number ? L.ToNumber(-1) : L.Type(-1) == LuaType.String ? L.ToString(-1) : L.IsTable(-1) ? (object)true : null;
+            }
+        }
+
         void NewFighter(PlayerState s)
         {
             // The career's active skills (types 1-3) the player's level has reached, at level 1, the first ones on the slots.
@@ -240,16 +272,8 @@ namespace GameServerStandIn
             uint level;
             s.skills.TryGetValue(m.m_id, out level);
             // The next level's gold from player_skills_upgrading; no next level or too little gold: refused.
-            double cost = -1;
-            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Assets", "DataBase", "player_skills_upgrading.lua");
-            using (Lua L = new Lua())
-            {
-                if (level > 0 && File.Exists(path) && !L.DoFile(path) && L.IsTable(-1) && L.RawGetInteger(-1, m.m_id) == LuaType.Table
-                    && L.RawGetInteger(-1, level + 1) == LuaType.Table)
-                {
-                    cost = L.GetField(-1, "currency") == LuaType.Table && L.RawGetInteger(-1, 1) == LuaType.Table && L.RawGetInteger(-1, 2) == LuaType.Number ? L.ToNumber(-1) : 0;
-                }
-            }
+            double cost = level == 0 || TableValue("player_skills_upgrading", (int)m.m_id, (int)level + 1) == null ? -1
+                : Convert.ToDouble(TableValue("player_skills_upgrading", (int)m.m_id, (int)level + 1, "currency", 1, 2) ?? 0.0);
             if (cost < 0 || !ChangeMoney(c, (byte)WealthType.Gold, -(int)cost))
             {
                 result.m_resultCode = cost < 0 ? (uint)GameLogic.ErrorCode.SkillMaxLevelLimited : (uint)GameLogic.ErrorCode.SystemNotEnoughMoney;

@@ -106,5 +106,19 @@ namespace Game.Tests
             Assert.True(m_session.ServerLogged("companions: role 10001 wing feather 5002: level 2, exp 0"));
             Assert.Contains("ExpDesc  label \"0/200\"", screen);
         }
+
+        [Fact]
+        public void TransformPanelShowsTheCareersCardsAndOneIsLit()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/18", "wait 2", "screen TransformCard/List/Offset/1");
+            Assert.Contains("Offset/1/Name  label \"Stone Guard\"", screen);
+            Assert.Contains("Offset/1/Lv  label \"0\"", screen);
+
+            screen = m_session.Run("tap TransformCard/List/Offset/1", "wait 1", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne", "wait 1",
+                "screen TransformCard/List/Offset/1", "tap TransformNewPanel(Clone)/Anchor/Offset/Close");
+            Assert.True(m_session.ServerLogged("companions: role 10001 card 1 gets 5 fragment(s) 5002"));
+            Assert.True(m_session.ServerLogged("companions: role 10001 card 1 to level 1"));
+            Assert.Contains("Offset/1/Lv  label \"1\"", screen);
+        }
     }
 }
