@@ -1,7 +1,9 @@
 // Stand-in for the game's servers: skills and fighting. A player has the career's skills from the
 // skill table, the first ones on the control pad's slots; one monster from the monster table stands
-// near the player on the first map; a cast on it takes the skill's DamFactor from its HP, and at 0
-// it dies and the player gets its level as experience, ten times that in gold, and a material.
+// near the player on each map it enters; a cast on it takes the skill's DamFactor from its HP, and
+// at 0 it dies and the player gets its level as experience, ten times that in gold, and a material
+// (in a copy, the copy's result with them). A copy (mapsetting type 1) is entered by a map change
+// and left back to the map the player came from.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -109,6 +111,32 @@ namespace GameServerStandIn
             Handle<U2GS_UpSkill>(UpSkill);
             Handle<U2GS_ChangeSkillSlotRequest>(ChangeSkillSlot);
             Handle<C2S_PlayerUseSkill>(UseSkill);
+            Wire.Reader(MessageType.MSG_U2GS_EnterCopyMap, r => new U2GS_EnterCopyMap { m_copyMapID = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_LeaveCopyMap, r => new U2GS_LeaveCopyMap());
+            Wire.Writer<GS2U_CopyMapResult>((w, m) =>
+            {
+                MessageSerializer.Write_UInt16(w, m.m_copyMapID);
+                MessageSerializer.Write_UInt16(w, m.m_second);
+                MessageSerializer.Write_UInt32(w, m.m_goldReward);
+                MessageSerializer.Write_UInt32(w, m.m_expReward);
+                Wire.WriteList(w, m.m_dropItems);
+            });
+            Handle<U2GS_EnterCopyMap>((c, m) =>
+            {
+                if (Convert.ToDouble(TableValue("mapsetting", (int)m.m_copyMapID, "type") ?? 0.0) != (double)Database.TMapType.Copy || c.player.m_mapID == m.m_copyMapID)
+                {
+                    log(string.Format("fight: role {0} enter copy {1} refused", c.player.m_roleID, m.m_copyMapID));
+                    return;
+                }
+                ChangeMap(c, m.m_copyMapID, c.player.m_mapID);
+            });
+            Handle<U2GS_LeaveCopyMap>((c, m) =>
+            {
+                if (c.player.m_mapID != c.player.m_oldMapID)
+                {
+                    ChangeMap(c, c.player.m_oldMapID, c.player.m_oldMapID);
+                }
+            });
         }
 
         /// <summary>The number and text columns of a data table's rows (PelnoTraData/Persistent/Assets/DataBase/name.lua), by row id.</summary>
@@ -231,10 +259,6 @@ namespace GameServerStandIn
             c.Send(skills);
             c.Send(open);
             c.Send(slots);
-            if (c.player.m_mapID != firstMapID)
-            {
-                return;
-            }
             // One monster, the monster table's first row, a few steps from the player.
             foreach (KeyValuePair<int, Dictionary<string, object>> row in TableRows("monster"))
             {
@@ -265,6 +289,17 @@ namespace GameServerStandIn
             }
         }
 
+        void ChangeMap(Connection c, uint map, uint from)
+        {
+            lock (m_lock)
+            {
+                c.player.m_oldMapID = from;
+                c.player.m_mapID = map;
+            }
+            log(string.Format("fight: role {0} goes to map {1}", c.player.m_roleID, map));
+            c.Send(new Any_ChangeMap { m_mapId = map, m_x = firstX, m_y = firstY });
+        }
+
         void UpSkill(Connection c, U2GS_UpSkill m)
         {
             PlayerState s = State(c);
@@ -274,6 +309,17 @@ namespace GameServerStandIn
             // The next level's gold from player_skills_upgrading; no next level or too little gold: refused.
             double cost = level == 0 || TableValue("player_skills_upgrading", (int)m.m_id, (int)level + 1) == null ? -1
                 : Convert.ToDouble(TableValue("player_skills_upgrading", (int)m.m_id, (int)level + 1, "currency", 1, 2) ?? 0.0);
+            // The level's material (its item row's first entry) is taken with the gold.
+            object item = level == 0 ? null : TableValue("player_skills_upgrading", (int)m.m_id, (int)level + 1, "item", 1, 1);
+            object count = level == 0 ? null : TableValue("player_skills_upgrading", (int)m.m_id, (int)level + 1, "item", 1, 2);
+            if (cost >= 0 && item != null && !TakeGoods(c, (uint)(double)item, (int)(double)count))
+            {
+                result.m_resultCode = (uint)GameLogic.ErrorCode.SkillLevelNotEnough;
+                result.m_skillinfo = new SkillInfo { m_id = m.m_id, m_level = level };
+                log(string.Format("fight: role {0} upgrade skill {1} without its material {2}, refused", c.player.m_roleID, m.m_id, item));
+                c.Send(result);
+                return;
+            }
             if (cost < 0 || !ChangeMoney(c, (byte)WealthType.Gold, -(int)cost))
             {
                 result.m_resultCode = cost < 0 ? (uint)GameLogic.ErrorCode.SkillMaxLevelLimited : (uint)GameLogic.ErrorCode.SystemNotEnoughMoney;
@@ -385,6 +431,16 @@ namespace GameServerStandIn
                 log(string.Format("fight: monster {0} dies; role {1} gets {2} exp ({3})", target, c.player.m_roleID, exp, s.exp));
                 c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
                 ChangeMoney(c, (byte)WealthType.Gold, exp * 10);
+                if (c.player.m_mapID != c.player.m_oldMapID)
+                {
+                    GS2U_CopyMapResult result = new GS2U_CopyMapResult();
+                    result.m_copyMapID = (ushort)c.player.m_mapID;
+                    result.m_goldReward = (uint)exp * 10;
+                    result.m_expReward = (uint)exp;
+                    result.m_dropItems = new List<CopyMapDropItem>();
+                    log(string.Format("fight: role {0} clears copy {1}", c.player.m_roleID, c.player.m_mapID));
+                    c.Send(result);
+                }
                 // The drop: the item table's first material (item type 2).
                 foreach (KeyValuePair<int, Dictionary<string, object>> item in TableRows("item"))
                 {

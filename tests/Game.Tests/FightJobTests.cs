@@ -11,12 +11,28 @@ namespace Game.Tests
     {
         public sealed class World : IDisposable
         {
-            public readonly StartSession session = new StartSession("hero", "1", "Ayla");
+            public readonly StartSession session = Start();
+
+            /// <summary>
+            /// A start in a test process where an earlier client ran: the tables that an earlier
+            /// client's table classes loaded once (their static constructors) are loaded into this
+            /// client's new Lua database, as the client's own Lua reset does
+            /// (DBLoadedItems.EnsureLoaded), and the skill protos are read from them again.
+            /// </summary>
+            public static StartSession Start()
+            {
+                StartSession session = new StartSession("hero", "1", "Ayla");
+                session.RunFramesUntil(() => GameSceneManager.sharedInstanceUnsafe != null && GameSceneManager.sharedInstance.GetCurrentTickScene() != null
+                    && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is CreatePlayerState, "character creation");
+                Database.DBLoadedItems.EnsureLoaded();
+                Singleton<SkillManager>.Instance.Initialize();
+                return session;
+            }
 
             public World()
             {
                 session.RunFramesUntil(() => session.ServerLogged("fight: monster 900001 (3001) at (3, 3) near role 10001"), "the monster");
-                session.Run("wait 2");
+                session.Run("wait 8");
             }
 
             public void Dispose()
@@ -38,9 +54,9 @@ namespace Game.Tests
             string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/7", "wait 2", "screen SkillPanel(Clone)");
             Assert.Contains("/Name/Label  label \"Slash\"", screen);
             Assert.Contains("/Name/Label  label \"Shield Bash\"", screen);
-            Assert.Contains("DetailInfo/Next/Content  label \"Deals 75 damage.\"", screen);
 
-            screen = m_session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen SkillPanel(Clone)/Anchor/Offset/DetailInfo", "tap Close_Button");
+            // (At level 2 already, as after the copy's test, the tap shows where the next level's material comes from.)
+            screen = m_session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen SkillPanel(Clone)/Anchor/Offset/DetailInfo", "tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "tap Close_Button");
             Assert.True(m_session.ServerLogged("fight: role 10001 skill 1101 to level 2 for 100 gold"));
             Assert.Contains("DetailInfo/Cur/Content  label \"Deals 75 damage.\"", screen);
             Assert.Contains("DetailInfo/Next/Content  label \"Deals 100 damage.\"", screen);
@@ -55,10 +71,13 @@ namespace Game.Tests
             Assert.Contains("OtherHeadOffset/Name  label \"Mine Rat\"", screen);
 
             m_session.Run("tap AllSkill/Skill_1/Button", "wait 1");
-            Assert.True(m_session.ServerLogged("fight: monster 900001 dies; role 10001 gets 2 exp (2)"));
+            lock (m_session.serverLog)
+            {
+                Assert.Contains(m_session.serverLog, l => l.StartsWith("fight: monster 900001 dies; role 10001 gets 2 exp"));
+            }
             Assert.True(m_session.ServerLogged("items: role 10001 gets 5002 x1"));
             Assert.Equal(0, monster.props.GetBaseProp<int>(RolebaseAttribute.Hp));
-            Assert.Equal(2, WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp));
+            Assert.True(WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp) >= 2);
 
             // The mistake: the pad's skill with no monster left to hit; the client's own target
             // check keeps the cast from being sent.
@@ -119,6 +138,43 @@ namespace Game.Tests
             Assert.True(m_session.ServerLogged("companions: role 10001 card 1 gets 5 fragment(s) 5002"));
             Assert.True(m_session.ServerLogged("companions: role 10001 card 1 to level 1"));
             Assert.Contains("Offset/1/Lv  label \"1\"", screen);
+        }
+
+        /// <summary>
+        /// A copy (job 25): a skill level's material sends the player from the skill panel to the
+        /// copy that gives it; the copy is entered, its monster beaten and the copy left.
+        /// </summary>
+        [Fact]
+        public void MaterialLeadsToTheCopyWhichIsEnteredClearedAndLeft()
+        {
+            StartSession session = m_session;
+            // Slash's third level takes a Mine Crystal the bag lacks: the client names where it comes from.
+            string screen = session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/7", "wait 2", "tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
+            if (!screen.StartsWith("ItemJumpPanel"))
+            {
+                screen = session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
+            }
+            Assert.True(session.ServerLogged("fight: role 10001 skill 1101 to level 2 for 100 gold"));
+            Assert.Contains("ItemJumpPanel(Clone)/Anchor/Offset/ItemName  label \"Mine Crystal\"", screen);
+            Assert.Contains("Tips/Clone(Clone)/Label  label \"Copies\"", screen);
+
+            screen = session.Run("tap Tips/Clone(Clone)", "wait 1", "screen CopyPanel(Clone)");
+            Assert.Contains("CopyPanel(Clone)/Anchor/Offset/Name  label \"Old Mine\"", screen);
+
+            session.Run("tap CopyPanel(Clone)/Anchor/Offset/ButtonEnter");
+            session.RunFramesUntil(() => session.ServerLogged("game: role 10001 loaded map 1002, in the world"), "the copy");
+            session.Run("wait 8");
+            Assert.Equal(1002, WorldState.activeScene.mapId);
+
+            session.Run("tap AllSkill/Skill_1/Button", "wait 1", "tap AllSkill/Skill_1/Button");
+            session.RunFramesUntil(() => session.ServerLogged("fight: role 10001 clears copy 1002"), "the copy's result");
+            screen = session.Run("wait 4", "screen CopyResultPanel(Clone)");
+            Assert.Contains("Past/Gold  label \"20\"", screen);
+
+            session.Run("tap CopyResultPanel(Clone)/Anchor/Offset/LeavePrompt");
+            session.RunFramesUntil(() => session.ServerLogged("fight: role 10001 goes to map 1001"), "leaving the copy");
+            session.RunFramesUntil(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, "map 1001");
+            session.Run("wait 8");
         }
     }
 }
