@@ -17,7 +17,24 @@ namespace GameServerStandIn
             public List<int> doneTasks = new List<int>();
             public float x;
             public float y;
+            // Activities: daily activity counts and the points rewards taken, the sign-in flags,
+            // level and online rewards taken, seven-day goals and achievement steps.
+            public Dictionary<byte, byte> daily = new Dictionary<byte, byte>();
+            public List<ushort> dailyAwards = new List<ushort>();
+            public int signIn;
+            public int signInReward;
+            public List<byte> levelRewards = new List<byte>();
+            public ulong onlineRewards;
+            public List<SevenDayMissionData> sevenDay = new List<SevenDayMissionData>();
+            public List<AchieveSchedule> achieves = new List<AchieveSchedule>();
         }
+
+        /// <summary>The notices the game server hands out, by type (1 new features, 2 events), in the JSON the notice panel reads.</summary>
+        public readonly Dictionary<byte, string> notices = new Dictionary<byte, string>
+        {
+            { 1, "{\"text\":\"Quests now walk you to the NPC.\",\"color\":\"16777215\"}" },
+            { 2, "[{\"active_name\":\"Harvest Week\",\"desc\":\"Double rewards from daily activities.\"}]" },
+        };
 
         /// <summary>The NPCs standing on the first map: code, NPC table id, position.</summary>
         public readonly List<LookInfoNpc> npcs = new List<LookInfoNpc>
@@ -100,6 +117,7 @@ namespace GameServerStandIn
                 if (ok)
                 {
                     s.doneTasks.Add(m.m_taskID);
+                    DailyDone(c, QuestActivity);
                 }
                 log(string.Format("game: role {0} hands in quest {1} -> {2}", c.player.m_roleID, m.m_taskID, ok ? "done" : "not accepted, refused"));
                 c.Send(new GS2U_AddNewCompleteTask { m_taskID = m.m_taskID, m_result = ok ? 1 : 0 });
@@ -111,6 +129,7 @@ namespace GameServerStandIn
                 log(string.Format("game: role {0} drops quest {1} -> {2}", c.player.m_roleID, m.m_taskID, ok ? "dropped" : "not accepted"));
                 c.Send(new GS2U_DeleteAcceptTask { m_taskID = m.m_taskID, m_result = ok ? 1 : 0 });
             });
+            RegisterActivities();
 
             // Talk: answered 1 for an NPC standing on the map, else 0.
             Handle<U2GS_TalkToNpc>((c, m) =>
@@ -135,6 +154,233 @@ namespace GameServerStandIn
                 s.y = m.m_posY;
                 log(string.Format("game: role {0} stops at ({1:0.#}, {2:0.#})", c.player.m_roleID, m.m_posX, m.m_posY));
             });
+        }
+
+        /// <summary>The daily activity a handed-in quest counts for.</summary>
+        const byte QuestActivity = 1;
+
+        void RegisterActivities()
+        {
+            Wire.Reader(MessageType.MSG_U2GS_ReceiveDailyActiveAward, r => new U2GS_ReceiveDailyActiveAward { m_dailyActivityValue = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_SignIn, r => new U2GS_SignIn());
+            Wire.Reader(MessageType.MSG_U2GS_AccuReward, r => new U2GS_AccuReward { m_id = MessageSerializer.Read_Byte(r) });
+            Wire.Reader(MessageType.MSG_PlayerLevelReward, r => new PlayerLevelReward { m_receiveRewardLevel = MessageSerializer.ReadList_Byte(r) });
+            Wire.Reader(MessageType.MSG_U2GS_ReceivePlayerLevelReward, r => new U2GS_ReceivePlayerLevelReward { m_level = MessageSerializer.Read_Byte(r) });
+            Wire.Reader(MessageType.MSG_GetPlayerOnlineReward, r => new GetPlayerOnlineReward { m_timeID = MessageSerializer.Read_UInt32(r) });
+            Wire.Reader(MessageType.MSG_U2GS_QuerySevenMissionData, r => new U2GS_QuerySevenMissionData());
+            Wire.Reader(MessageType.MSG_U2GS_SevenMissionCompletion, r => new U2GS_SevenMissionCompletion { m_missionid = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_ReceiveAchieveValue, r => new U2GS_ReceiveAchieveValue { m_achieveID = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_XmlNoticeRequest, r => new U2GS_XmlNoticeRequest { m_type = MessageSerializer.Read_Byte(r), m_sign = MessageSerializer.Read_String(r) });
+            Wire.Writer<GS2U_InitDailyActiveInfo>((w, m) =>
+            {
+                WriteTaskList(w, m.m_dailyActiveInfoList);
+                MessageSerializer.WriteList_UInt16(w, m.m_receivedAwardList);
+            });
+            Wire.Writer<GS2U_UpdateDailyActiveInfo>((w, m) => m.m_dailyActiveInfo.Serialize(w));
+            Wire.Writer<GS2U_ReceiveDailyActiveAwardResult>((w, m) => MessageSerializer.Write_UInt16(w, m.m_dailyActivityValue));
+            Wire.Writer<GS2U_SignIn>((w, m) =>
+            {
+                WriteTaskList(w, m.m_info_list);
+                MessageSerializer.Write_UInt64(w, m.m_time);
+            });
+            Wire.Writer<GS2U_PropSync>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                WriteTaskList(w, m.m_ints);
+                WriteTaskList(w, m.m_int64s);
+                WriteTaskList(w, m.m_floats);
+                WriteTaskList(w, m.m_strs);
+            });
+            Wire.Writer<GS2U_ReceivePlayerLevelRewardResult>((w, m) => MessageSerializer.Write_Byte(w, m.m_level));
+            Wire.Writer<GS2U_AchieveScheduleList>((w, m) => WriteTaskList(w, m.m_scheduleList));
+            Wire.Writer<GS2U_AchieveSchedule>((w, m) =>
+            {
+                MessageSerializer.Write_UInt16(w, m.m_achieveID);
+                MessageSerializer.Write_Byte(w, m.m_scheduleRewardID);
+                MessageSerializer.Write_UInt32(w, m.m_scheduleCompleteNum);
+                MessageSerializer.Write_Byte(w, m.m_scheduleCompleteID);
+            });
+            Wire.Writer<GS2U_XmlNoticeResponse>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_Byte(w, m.m_ret);
+                MessageSerializer.Write_String(w, m.m_content);
+                MessageSerializer.Write_String(w, m.m_sign);
+            });
+
+            // A new player has entered the world once (activity 2), has one seven-day goal met
+            // (reach level 1) and the first step of achievement 1 (first login) done.
+            m_newPlayer.Add(s =>
+            {
+                s.daily[2] = 1;
+                s.sevenDay.Add(new SevenDayMissionData { m_missionid = 1, m_number = 1, m_max = 1 });
+                s.sevenDay.Add(new SevenDayMissionData { m_missionid = 2, m_number = 0, m_max = 3 });
+                s.achieves.Add(new AchieveSchedule { m_achieveID = 1, m_scheduleCompleteNum = 1, m_scheduleCompleteID = 1 });
+            });
+
+            m_enterWorld.Add(c =>
+            {
+                PlayerState s = State(c);
+                GS2U_InitDailyActiveInfo daily = new GS2U_InitDailyActiveInfo { m_dailyActiveInfoList = new List<DailyActiveInfo>(), m_receivedAwardList = new List<ushort>(s.dailyAwards) };
+                foreach (KeyValuePair<byte, byte> d in s.daily)
+                {
+                    daily.m_dailyActiveInfoList.Add(new DailyActiveInfo { m_dailyID = d.Key, m_curTimes = d.Value });
+                }
+                c.Send(daily);
+                // The day's sign-in (type 0) can be taken while today's bits are clear.
+                SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = new List<SignItem> { new SignItem { m_itemID = 5001, m_itemNumber = 1 } } };
+                today.m_signState = (byte)((s.signIn & 0x3F) == 0 ? 0 : 1);
+                c.Send(new GS2U_SignIn { m_info_list = new List<SignInInfo> { today }, m_time = (ulong)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                c.Send(Props(c, s));
+                c.Send(new GS2U_AchieveScheduleList { m_scheduleList = new List<AchieveSchedule>(s.achieves) });
+                log(string.Format("game: role {0}: {1} daily activity(ies), sign-in flags {2}, {3} achievement(s)", c.player.m_roleID, s.daily.Count, s.signIn, s.achieves.Count));
+            });
+
+            // Points reward: taken once, when the player's points reach its value (10 points an activity done).
+            Handle<U2GS_ReceiveDailyActiveAward>((c, m) =>
+            {
+                PlayerState s = State(c);
+                int points = 0;
+                foreach (byte times in s.daily.Values)
+                {
+                    points += times * 10;
+                }
+                bool ok = m.m_dailyActivityValue <= points && !s.dailyAwards.Contains(m.m_dailyActivityValue);
+                log(string.Format("game: role {0} takes the {1}-point reward with {2} points -> {3}", c.player.m_roleID, m.m_dailyActivityValue, points, ok ? "given" : "refused"));
+                if (ok)
+                {
+                    s.dailyAwards.Add(m.m_dailyActivityValue);
+                    c.Send(new GS2U_ReceiveDailyActiveAwardResult { m_dailyActivityValue = m.m_dailyActivityValue });
+                }
+            });
+
+            // Sign-in: bits 0-5 today, 6-11 days signed this month, 12-17 the first day signed.
+            Handle<U2GS_SignIn>((c, m) =>
+            {
+                PlayerState s = State(c);
+                bool ok = (s.signIn & 0x3F) == 0;
+                if (ok)
+                {
+                    int days = ((s.signIn >> 6) & 0x3F) + 1;
+                    int first = (s.signIn >> 12) & 0x3F;
+                    s.signIn = 1 | (days << 6) | ((first == 0 ? System.DateTime.Now.Day : first) << 12);
+                    DailyDone(c, 3);
+                    c.Send(Props(c, s));
+                }
+                log(string.Format("game: role {0} signs in -> {1}", c.player.m_roleID, ok ? "signed, day " + ((s.signIn >> 6) & 0x3F) : "already signed today, refused"));
+            });
+
+            // Sign-in day-count reward: bit (days - 1), once the player has signed that many days.
+            Handle<U2GS_AccuReward>((c, m) =>
+            {
+                PlayerState s = State(c);
+                int bit = 1 << (m.m_id - 1);
+                bool ok = m.m_id > 0 && m.m_id <= ((s.signIn >> 6) & 0x3F) && (s.signInReward & bit) == 0;
+                if (ok)
+                {
+                    s.signInReward |= bit;
+                    c.Send(Props(c, s));
+                }
+                log(string.Format("game: role {0} takes the {1}-day sign-in reward -> {2}", c.player.m_roleID, m.m_id, ok ? "given" : "refused"));
+            });
+
+            Handle<PlayerLevelReward>((c, m) =>
+            {
+                PlayerState s = State(c);
+                log(string.Format("game: role {0} level rewards taken: {1}", c.player.m_roleID, s.levelRewards.Count));
+                c.Send(new PlayerLevelReward { m_receiveRewardLevel = new List<byte>(s.levelRewards) });
+            });
+
+            // Level reward: once, at or above its level.
+            Handle<U2GS_ReceivePlayerLevelReward>((c, m) =>
+            {
+                PlayerState s = State(c);
+                bool ok = m.m_level <= c.player.m_level && !s.levelRewards.Contains(m.m_level);
+                log(string.Format("game: role {0} (level {1}) takes the level {2} reward -> {3}", c.player.m_roleID, c.player.m_level, m.m_level, ok ? "given" : "refused"));
+                if (ok)
+                {
+                    s.levelRewards.Add(m.m_level);
+                    c.Send(new GS2U_ReceivePlayerLevelRewardResult { m_level = m.m_level });
+                }
+            });
+
+            // Online reward: bit (id - 1) of the player's online-reward flags, once.
+            Handle<GetPlayerOnlineReward>((c, m) =>
+            {
+                PlayerState s = State(c);
+                ulong bit = 1ul << (int)(m.m_timeID - 1);
+                bool ok = m.m_timeID > 0 && (s.onlineRewards & bit) == 0;
+                if (ok)
+                {
+                    s.onlineRewards |= bit;
+                    c.Send(Props(c, s));
+                }
+                log(string.Format("game: role {0} takes online reward {1} -> {2}", c.player.m_roleID, m.m_timeID, ok ? "given" : "refused"));
+            });
+
+            Handle<U2GS_QuerySevenMissionData>((c, m) =>
+            {
+                PlayerState s = State(c);
+                log(string.Format("game: role {0} seven-day goals: {1}", c.player.m_roleID, s.sevenDay.Count));
+                c.Send(new GS2U_SevenMissionDataList { m_days = 1, m_timeoutSeconds = 7 * 24 * 3600, m_lists = new List<SevenDayMissionData>(s.sevenDay) });
+            });
+
+            // Seven-day goal reward: once, when the goal is met.
+            Handle<U2GS_SevenMissionCompletion>((c, m) =>
+            {
+                SevenDayMissionData goal = State(c).sevenDay.Find(d => d.m_missionid == m.m_missionid);
+                bool ok = goal != null && !goal.m_isFinish && goal.m_number >= goal.m_max;
+                log(string.Format("game: role {0} takes seven-day goal {1} -> {2}", c.player.m_roleID, m.m_missionid, ok ? "given" : "refused"));
+                if (ok)
+                {
+                    goal.m_isFinish = true;
+                    c.Send(new GS2U_SevenMissionDataUpdate { m_missionid = goal.m_missionid, m_isFinish = true, m_number = goal.m_number, m_max = goal.m_max });
+                }
+            });
+
+            // Achievement reward: the next step, while more steps are done than rewarded.
+            Handle<U2GS_ReceiveAchieveValue>((c, m) =>
+            {
+                AchieveSchedule a = State(c).achieves.Find(x => x.m_achieveID == m.m_achieveID);
+                bool ok = a != null && a.m_scheduleCompleteID > a.m_scheduleRewardID;
+                log(string.Format("game: role {0} takes achievement {1} -> {2}", c.player.m_roleID, m.m_achieveID, ok ? "step " + (a.m_scheduleRewardID + 1) + " given" : "nothing to take"));
+                if (ok)
+                {
+                    a.m_scheduleRewardID++;
+                    c.Send(new GS2U_AchieveSchedule { m_achieveID = a.m_achieveID, m_scheduleRewardID = a.m_scheduleRewardID, m_scheduleCompleteNum = a.m_scheduleCompleteNum, m_scheduleCompleteID = a.m_scheduleCompleteID });
+                }
+            });
+
+            // Notice: the text of the type asked for, signed with its hash; 0 for an unknown type.
+            Handle<U2GS_XmlNoticeRequest>((c, m) =>
+            {
+                string text;
+                bool ok = notices.TryGetValue(m.m_type, out text);
+                GS2U_XmlNoticeResponse res = new GS2U_XmlNoticeResponse { m_type = m.m_type, m_ret = (byte)(ok ? 1 : 0), m_content = ok ? text : string.Empty };
+                res.m_sign = ok ? text.GetHashCode().ToString("x8") : string.Empty;
+                log(string.Format("game: role {0} asks for notice {1} -> {2}", c.player.m_roleID, m.m_type, ok ? text.Length + " characters" : "none"));
+                c.Send(res);
+            });
+        }
+
+        /// <summary>Counts one more of a daily activity, and tells the client.</summary>
+        void DailyDone(Connection c, byte id)
+        {
+            PlayerState s = State(c);
+            byte times;
+            s.daily.TryGetValue(id, out times);
+            s.daily[id] = ++times;
+            c.Send(new GS2U_UpdateDailyActiveInfo { m_dailyActiveInfo = new DailyActiveInfo { m_dailyID = id, m_curTimes = times } });
+        }
+
+        /// <summary>The player's sign-in and online-reward properties.</summary>
+        static GS2U_PropSync Props(Connection c, PlayerState s)
+        {
+            GS2U_PropSync p = new GS2U_PropSync { m_code = c.player.m_roleID, m_ints = new PropInt_List(), m_int64s = new PropInt64_List(), m_floats = new PropFloat_List(), m_strs = new List<PropString>() };
+            p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_DailySignIn, m_value = s.signIn });
+            p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_DailySignInReward, m_value = s.signInReward });
+            p.m_int64s.Add(new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_OnLineReward, m_value = s.onlineRewards });
+            return p;
         }
 
         static void WriteTaskList<T>(BinaryWriter w, List<T> list) where T : SerializeAble

@@ -20,4 +20,7 @@ return {
 	["turn_speed"] = { setpara = { 720 } },
 	["trans_add"] = { setpara = { 1.5 } },
 	["loading_image_x"] = { setpara = { 3 } },
+	["activereward"] = { setpara = { {10, 5001}, {30, 5002}, {50, 5003} } },
+	["achievement_level"] = { setpara = { 1 } },
+	["badge_level"] = { setpara = { 1 } },
 }
