@@ -3,7 +3,6 @@
 // sends both lists when the player has loaded a map, and accepts, hands in and drops quests as
 // the client asks. Nothing here is the real servers' logic.
 using System.Collections.Generic;
-using System.IO;
 using Network;
 using Network.Messages;
 
@@ -51,9 +50,9 @@ namespace GameServerStandIn
             Wire.Reader(MessageType.MSG_U2GS_TalkToNpc, r => new U2GS_TalkToNpc { m_code = MessageSerializer.Read_UInt64(r) });
             Wire.Reader(MessageType.MSG_U2GS_MoveTo, r => new U2GS_MoveTo { m_code = MessageSerializer.Read_UInt64(r), m_posX = MessageSerializer.Read_Single(r), m_posY = MessageSerializer.Read_Single(r), m_posInfos = MessageSerializer.ReadList_PosInfo(r) });
             Wire.Reader(MessageType.MSG_U2GS_StopMove, r => new U2GS_StopMove { m_code = MessageSerializer.Read_UInt64(r), m_posX = MessageSerializer.Read_Single(r), m_posY = MessageSerializer.Read_Single(r) });
-            Wire.Writer<GS2U_CompleteTaskList>((w, m) => WriteTaskList(w, m.m_list));
-            Wire.Writer<GS2U_AcceptTaskList>((w, m) => WriteTaskList(w, m.m_list));
-            Wire.Writer<GS2U_NpcList>((w, m) => WriteTaskList(w, m.m_npc_list));
+            Wire.Writer<GS2U_CompleteTaskList>((w, m) => Wire.WriteList(w, m.m_list));
+            Wire.Writer<GS2U_AcceptTaskList>((w, m) => Wire.WriteList(w, m.m_list));
+            Wire.Writer<GS2U_NpcList>((w, m) => Wire.WriteList(w, m.m_npc_list));
             Wire.Writer<GS2U_AddNewAcceptTask>((w, m) =>
             {
                 MessageSerializer.Write_Int32(w, m.m_taskID);
@@ -75,8 +74,11 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt64(w, m.m_code);
             });
 
-            // On the map: the NPCs, the completed quests (64 ids a slot, bit j of slot s is id s*64+j) and the accepted ones.
-            m_enterWorld.Add(c =>
+            // On the map: the NPCs, then, half a second later (the client makes its quest manager
+            // once it has entered the world), the completed quests (64 ids a slot, bit j of slot s
+            // is id s*64+j) and the accepted ones.
+            m_enterWorld.Add(c => c.Send(new GS2U_NpcList { m_npc_list = npcs }));
+            m_enterWorld.Add(c => System.Threading.Tasks.Task.Delay(500).ContinueWith(_ =>
             {
                 PlayerState s = State(c);
                 GS2U_CompleteTaskList done = new GS2U_CompleteTaskList { m_list = new List<SubmittedTaskInfo>() };
@@ -90,11 +92,10 @@ namespace GameServerStandIn
                     }
                     slot.m_value |= 1ul << (id % 64);
                 }
-                c.Send(new GS2U_NpcList { m_npc_list = npcs });
                 c.Send(done);
                 c.Send(new GS2U_AcceptTaskList { m_list = new List<acceptedBaseTask>(s.tasks) });
                 log(string.Format("game: role {0}: {1} NPC(s), {2} quest(s) done, {3} accepted", c.player.m_roleID, npcs.Count, s.doneTasks.Count, s.tasks.Count));
-            });
+            }));
 
             // Accept: a quest neither accepted nor done is added with one aim at count 0.
             Handle<U2GS_RequestAcceptTask>((c, m) =>
@@ -173,26 +174,26 @@ namespace GameServerStandIn
             Wire.Reader(MessageType.MSG_U2GS_XmlNoticeRequest, r => new U2GS_XmlNoticeRequest { m_type = MessageSerializer.Read_Byte(r), m_sign = MessageSerializer.Read_String(r) });
             Wire.Writer<GS2U_InitDailyActiveInfo>((w, m) =>
             {
-                WriteTaskList(w, m.m_dailyActiveInfoList);
+                Wire.WriteList(w, m.m_dailyActiveInfoList);
                 MessageSerializer.WriteList_UInt16(w, m.m_receivedAwardList);
             });
             Wire.Writer<GS2U_UpdateDailyActiveInfo>((w, m) => m.m_dailyActiveInfo.Serialize(w));
             Wire.Writer<GS2U_ReceiveDailyActiveAwardResult>((w, m) => MessageSerializer.Write_UInt16(w, m.m_dailyActivityValue));
             Wire.Writer<GS2U_SignIn>((w, m) =>
             {
-                WriteTaskList(w, m.m_info_list);
+                Wire.WriteList(w, m.m_info_list);
                 MessageSerializer.Write_UInt64(w, m.m_time);
             });
             Wire.Writer<GS2U_PropSync>((w, m) =>
             {
                 MessageSerializer.Write_UInt64(w, m.m_code);
-                WriteTaskList(w, m.m_ints);
-                WriteTaskList(w, m.m_int64s);
-                WriteTaskList(w, m.m_floats);
-                WriteTaskList(w, m.m_strs);
+                Wire.WriteList(w, m.m_ints);
+                Wire.WriteList(w, m.m_int64s);
+                Wire.WriteList(w, m.m_floats);
+                Wire.WriteList(w, m.m_strs);
             });
             Wire.Writer<GS2U_ReceivePlayerLevelRewardResult>((w, m) => MessageSerializer.Write_Byte(w, m.m_level));
-            Wire.Writer<GS2U_AchieveScheduleList>((w, m) => WriteTaskList(w, m.m_scheduleList));
+            Wire.Writer<GS2U_AchieveScheduleList>((w, m) => Wire.WriteList(w, m.m_scheduleList));
             Wire.Writer<GS2U_AchieveSchedule>((w, m) =>
             {
                 MessageSerializer.Write_UInt16(w, m.m_achieveID);
@@ -381,15 +382,6 @@ namespace GameServerStandIn
             p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_DailySignInReward, m_value = s.signInReward });
             p.m_int64s.Add(new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_OnLineReward, m_value = s.onlineRewards });
             return p;
-        }
-
-        static void WriteTaskList<T>(BinaryWriter w, List<T> list) where T : SerializeAble
-        {
-            MessageSerializer.Write_UInt16(w, (ushort)(list == null ? 0 : list.Count));
-            for (int i = 0; list != null && i < list.Count; ++i)
-            {
-                list[i].Serialize(w);
-            }
         }
     }
 }
