@@ -35,6 +35,9 @@ namespace GameServerStandIn
             { 2, "[{\"active_name\":\"Harvest Week\",\"desc\":\"Double rewards from daily activities.\"}]" },
         };
 
+        /// <summary>How fast a player walks (metres a second).</summary>
+        public const float MoveSpeed = 5f;
+
         /// <summary>The NPCs standing on the first map: code, NPC table id, position.</summary>
         public readonly List<LookInfoNpc> npcs = new List<LookInfoNpc>
         {
@@ -74,10 +77,23 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt64(w, m.m_code);
             });
 
-            // On the map: the NPCs, then, half a second later (the client makes its quest manager
-            // once it has entered the world), the completed quests (64 ids a slot, bit j of slot s
-            // is id s*64+j) and the accepted ones.
-            m_enterWorld.Add(c => c.Send(new GS2U_NpcList { m_npc_list = npcs }));
+            Wire.Writer<GS2U_BattlePropList>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.Write_UInt16(w, m.m_id);
+                Wire.WriteList(w, m.m_battleProp);
+            });
+
+            // On the map: the player's move speed and the NPCs, then, half a second later (the
+            // client makes its quest manager once it has entered the world), the completed quests
+            // (64 ids a slot, bit j of slot s is id s*64+j) and the accepted ones.
+            m_enterWorld.Add(c =>
+            {
+                GS2U_BattlePropList speed = new GS2U_BattlePropList { m_code = c.player.m_roleID, m_battleProp = new BattleProp_List() };
+                speed.m_battleProp.Add(new BattleProp { m_index = (byte)AllBattleProp.Movespeed, m_value = MoveSpeed });
+                c.Send(speed);
+                c.Send(new GS2U_NpcList { m_npc_list = npcs });
+            });
             m_enterWorld.Add(c => System.Threading.Tasks.Task.Delay(500).ContinueWith(_ =>
             {
                 PlayerState s = State(c);

@@ -229,8 +229,7 @@ namespace Common
             {
                 return null;
             }
-            T[] all = t.GetComponentsInChildren<T>(true);
-            return all.Length > 0 ? all[0] : null;
+            return t.GetComponentInChildren<T>(true);
         }
 
         public static T GetComponentInChildren_IgnoreActiveStatus<T>(GameObject go) where T : Component

@@ -1,6 +1,6 @@
 -- NPCs. Made-up values.
 return {
-	[2001] = { name = "Elder Rowan", title = "Village Elder", refname = "elder", type = 1, mo_type = 10,
+	[2001] = { name = "Elder Rowan", title = "Village Elder", refname = "elder", type = 0, mo_type = 10,
 		npc_level = 30, npc_head = 1, npcface = 1, ndirection = 180, button_type = 1, button_para1 = 0,
 		enter_map = 1001, npc_talk1 = "Welcome, traveller.", npc_talk2 = "", commonTalk = "Safe roads.",
 		multiple = 1, ncp_miniicon = 1, npc_minimap = 1, param = "" },

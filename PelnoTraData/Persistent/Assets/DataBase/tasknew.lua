@@ -4,7 +4,7 @@
 return {
 	[10001] = { task_name = "A Word with the Elder", task_content = "Speak to Elder Rowan.", task_type = 0, tasktype = 0,
 		groupid = 1, maps = 1001, target_type = 12, target_para = { 2001 }, task_before = 0, task_after = 10002,
-		is_pathfinding = 0, show_type1 = 0, show_type2 = 0, reward_num = { 50, 10 }, reward_item = { {5001, 2} } },
+		is_pathfinding = 0, show_type1 = 2, show_type2 = 0, reward_num = { 50, 10 }, reward_item = { {5001, 2} } },
 	[10002] = { task_name = "Pests in the Mine", task_content = "Defeat 5 mine rats.", task_type = 0, tasktype = 0,
 		groupid = 1, maps = 1001, target_type = 11, target_para = { 3001, 5 }, task_before = 10001, task_after = 10003,
 		is_pathfinding = 1, reward_num = { 120, 30 }, reward_item = { {5002, 5} }, reward_equip = { {30001, 1}, {30003, 2} } },
