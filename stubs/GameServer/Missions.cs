@@ -195,6 +195,7 @@ namespace GameServerStandIn
             });
             Wire.Writer<GS2U_UpdateDailyActiveInfo>((w, m) => m.m_dailyActiveInfo.Serialize(w));
             Wire.Writer<GS2U_ReceiveDailyActiveAwardResult>((w, m) => MessageSerializer.Write_UInt16(w, m.m_dailyActivityValue));
+            Wire.Writer<GS2U_SyncServerTime>((w, m) => MessageSerializer.Write_UInt32(w, m.m_time));
             Wire.Writer<GS2U_SignIn>((w, m) =>
             {
                 Wire.WriteList(w, m.m_info_list);
@@ -244,7 +245,9 @@ namespace GameServerStandIn
                     daily.m_dailyActiveInfoList.Add(new DailyActiveInfo { m_dailyID = d.Key, m_curTimes = d.Value });
                 }
                 c.Send(daily);
-                // The day's sign-in (type 0) can be taken while today's bits are clear.
+                // The server's clock (the client's day for sign-in), then the day's sign-in (type
+                // 0), which can be taken while today's bits are clear.
+                c.Send(new GS2U_SyncServerTime { m_time = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
                 SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = new List<SignItem> { new SignItem { m_itemID = 5001, m_itemNumber = 1 } } };
                 today.m_signState = (byte)((s.signIn & 0x3F) == 0 ? 0 : 1);
                 c.Send(new GS2U_SignIn { m_info_list = new List<SignInInfo> { today }, m_time = (ulong)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
@@ -280,7 +283,7 @@ namespace GameServerStandIn
                 {
                     int days = ((s.signIn >> 6) & 0x3F) + 1;
                     int first = (s.signIn >> 12) & 0x3F;
-                    s.signIn = 1 | (days << 6) | ((first == 0 ? System.DateTime.Now.Day : first) << 12);
+                    s.signIn = 1 | (days << 6) | ((first == 0 ? System.DateTime.UtcNow.Day : first) << 12);
                     DailyDone(c, 3);
                     c.Send(Props(c, s));
                 }
