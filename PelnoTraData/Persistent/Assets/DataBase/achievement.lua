@@ -1,8 +1,8 @@
--- Achievements; goal_kill and reward hold one entry a step (reward: kind, item, diamonds).
--- Made-up values.
+-- Achievements (open 0: enabled); one entry a step in goal_kill and reward (reward: kind,
+-- points, diamonds); show is the step's text. Made-up values.
 return {
-	[1] = { type = 1, subtype = 1, name = "First Steps", describe = "Enter the world.", open = 1, show = "",
-		titleid = { 0 }, goal_kill = { {1, 1, 1} }, reward = { {1, 5001, 5} } },
-	[2] = { type = 1, subtype = 2, name = "Quest Runner", describe = "Hand in 3 quests.", open = 1, show = "",
-		titleid = { 0 }, goal_kill = { {2, 1, 3} }, reward = { {1, 5002, 10} } },
+	[1] = { type = 1, subtype = 1, name = "First Steps", describe = "Enter the world.", open = 0, show = "Enter the world once.",
+		titleid = { 0 }, goal_kill = { {1, 1, 1} }, reward = { {1, 10, 5} } },
+	[2] = { type = 1, subtype = 2, name = "Quest Runner", describe = "Hand in 3 quests.", open = 0, show = "Hand in 3 quests.",
+		titleid = { 0 }, goal_kill = { {2, 1, 3} }, reward = { {1, 20, 10} } },
 }
