@@ -222,5 +222,15 @@ namespace Game.Tests
             Assert.Equal("VIP 1", Label(vip + "VIPInfo/InfoList/Infos/Info(Clone)#2/Name"));
             m_session.Run("tap " + vip + "Close_Button");
         }
+        [Fact]
+        public void FashionPageFromTheBagListsTheTablesClothesAsNotOwned()
+        {
+            const string fashion = "FashionPanel(Clone)/Anchor/Offset/";
+            Open(2, "tap CharacterAttribute(Clone)/Anchor/Offset/Package/Pack_Content/RoleEquipment/BagTag/FashionDres", "wait 0.5",
+                "tap " + fashion + "Package/Option/8");
+            Assert.Equal("Festival Robe<not owned>", Label(fashion + "Package/List/0/Name"));
+            Assert.Equal("Sold in the mall.", Label(fashion + "Package/List/0/Des"));
+            m_session.Run("tap " + fashion + "ButtonClose", "tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
+        }
     }
 }

@@ -38,4 +38,5 @@ return {
 	["530885"] = { text = "None left to exchange." },
 	["530360"] = { text = "Exchange {0} x {1} for {2}?" },
 	["530977"] = { text = "Not enough material to make this." },
+	["530368"] = { text = "not owned" },
 }
