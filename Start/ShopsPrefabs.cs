@@ -22,6 +22,8 @@ public static class ShopsPrefabs
         Tree("UI/Panel/RechargeActivity/OptActivity", recharge.transform.Find("Anchor/Prefab"), "Time:UILabel", "Content:UILabel",
             "Recharge", "Rewards/List/Grid:UIGrid", "Rewards/List/Grid/0/Condition:UILabel", "Rewards/List/Grid/0/Amount:UILabel",
             "Rewards/List/Grid/0/Get", "Rewards/List/Grid/0/List/Grid");
+        // The gem window's inlay page.
+        Prefab("UI/Panel/Diamond/DiamondPanel", "Anchor/Offset/Inlay").transform.Find("Anchor/Offset/Inlay").gameObject.AddComponent<Diamond.DiamondInlayPanel>();
         // The trade window's pages: buying for gold, for diamonds (told by its parent's name), and selling.
         GameObject bussy = Prefab("UI/Panel/Bussiness/BussyPanel", "Anchor/Offset/ContentGold/Buy", "Anchor/Offset/ContentDiamond/Buy",
             "Anchor/Offset/ContentSell/Sell");

@@ -232,5 +232,16 @@ namespace Game.Tests
             Assert.Equal("Sold in the mall.", Label(fashion + "Package/List/0/Des"));
             m_session.Run("tap " + fashion + "ButtonClose", "tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
+        [Fact]
+        public void GemPageShowsTheSocketsOfTheGemboxTable()
+        {
+            const string inlay = "DiamondPanel(Clone)/Anchor/Offset/Inlay/";
+            string screen = Open(13, "screen " + inlay.TrimEnd('/'));
+            Assert.Contains(inlay + "List/0/b0  button", screen);
+            Assert.Contains(inlay + "List/0/b1  button", screen);
+            Assert.DoesNotContain(inlay + "List/0/b2", screen);
+            Assert.Equal("1/1", Label(inlay + "Page/Value"));
+            m_session.Run("tap DiamondPanel(Clone)/Anchor/Offset/ButtonClose");
+        }
     }
 }
