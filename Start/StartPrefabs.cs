@@ -1,10 +1,12 @@
 // Part of the start program (the engine's part): the prefabs the client loads are engine assets that
 // are not shipped, so each loads as a placeholder that makes the children and components looked up
 // on it. One lookup is not made on a prefab: UIManager.Initialize finds the UI root's canvas with
-// FindObjectsOfType, so the canvas is put into the UIRoot prefab here. The welfare panel's list of
-// entries copies the first child it holds (GetChild(0)), so it holds one; the daily panel's
-// button template shows its page through its toggled objects' first slot, so it holds one.
+// FindObjectsOfType, so the canvas is put into the UIRoot prefab here. The item panels' grids hold
+// fields set on their prefabs: the container each ItemStorage shows, and the exchange grid's cell;
+// and their cells' template holds its item as "Item", whose copies they look up as "Item(Clone)";
+// a numbered series of children that the code reads until one is missing holds a fixed number.
 using Common;
+using Goods;
 using UnityEngine;
 
 public static class StartPrefabs
@@ -13,8 +15,54 @@ public static class StartPrefabs
     {
         GameObject root = (GameObject)Resources.Load(UIManager.PrefabPath);
         root.transform.Find("UICanvas").gameObject.AddComponent<UICanvas>();
-        ((GameObject)Resources.Load("UI/Panel/WelfarePanel/WelfarePanel")).transform.Find("Anchor/Offset/ChangeButton/Button");
-        GameObject daily = ((GameObject)Resources.Load("UI/Panel/CheckInPanel/CheckInPanel")).transform.Find("Anchor/Offset/ScrollView/Template").gameObject;
-        daily.AddComponent<UIToggledObjects>().activate.Add(null);
+
+        const string character = "UI/Panel/CharacterAttributePanel/CharacterAttribute";
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RoleEquipment/Equipment", ContainerType.Item_Location_Dress, false);
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RolePackage/EquipPackage/Panel/Sprite", ContainerType.Item_Location_Equip_Bag, false);
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RolePackage/PropsPackage/Panel/Sprite", ContainerType.Item_Location_Bag, false);
+        Grid(character, "Anchor/Offset/Package/Pack_Content/RolePackage/GemPackage/Panel/Sprite", ContainerType.Item_Location_Gem_Bag, false);
+        const string storage = "UI/Panel/StoragePanel/StoragePanel";
+        Grid(storage, "Anchor/Offset/SwitchPackage/Props/Package/Panel/Items", ContainerType.Item_Location_Bag, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Props/Storage/Panel/Items", ContainerType.Item_Location_Storage, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Equipment/Package/Panel/Items", ContainerType.Item_Location_Equip_Bag, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Equipment/Storage/Panel/Items", ContainerType.Item_Location_Equip_Storage, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Gem/Package/Panel/Items", ContainerType.Item_Location_Gem_Bag, true);
+        Grid(storage, "Anchor/Offset/SwitchPackage/Gem/Storage/Panel/Items", ContainerType.Item_Location_Gem_Storage, true);
+        Transform exchange = ((GameObject)Resources.Load("UI/Panel/ResExchangePanel/ResExchangePanel")).transform.Find("Anchor/Offset/Package/Sprite");
+        exchange.gameObject.AddComponent<ResExchangeItem>().targetItem = exchange.Find("Item").gameObject;
+        GameObject box = new GameObject("BoxForClone");
+        box.SetActive(false);
+        Object.DontDestroyOnLoad(box);
+        foreach (string child in new string[] { "Item", "ItemBG" })
+        {
+            GameObject part = Object.Instantiate(Resources.Load<GameObject>("UI/Panel/RolePackagePanel/" + child));
+            part.name = child;
+            part.transform.parent = box.transform;
+        }
+        Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
+        Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
+        ShopsPrefabs.Register();
+        MissionsPrefabs.Register();
+    }
+
+    /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>
+    static void Series(string prefab, string path, int count)
+    {
+        Transform parent = ((GameObject)Resources.Load(prefab)).transform.Find(System.IO.Path.GetDirectoryName(path));
+        GameObject series = new GameObject(System.IO.Path.GetFileName(path));
+        series.transform.parent = parent;
+        for (int i = 0; i < count; i++)
+        {
+            GameObject child = Object.Instantiate(Resources.Load<GameObject>(prefab + "/" + i));
+            child.name = i.ToString();
+            child.transform.parent = series.transform;
+        }
+    }
+
+    static void Grid(string prefab, string path, ContainerType type, bool isStorage)
+    {
+        ItemStorage grid = ((GameObject)Resources.Load(prefab)).transform.Find(path).gameObject.AddComponent<ItemStorage>();
+        grid.m_type = type;
+        grid.isStorage = isStorage;
     }
 }

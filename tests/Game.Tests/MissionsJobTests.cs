@@ -54,7 +54,7 @@ namespace Game.Tests
         {
             string log = m_start.Open(4, "MissionLogPanel(Clone)");
             Assert.Contains("/misssion_10001/MissName  label \"A Word with the Elder\"", log);
-            Assert.Contains("/misssion_10001/Item(Clone)(Clone)/Item(Clone)/Num  label \"2\"", log);
+            Assert.Contains("/misssion_10001/Item(Clone)/Item(Clone)/Num  label \"2\"", log);
             Assert.Contains("/misssion_10002/MissName  label \"Pests in the Mine\"", log);
 
             // The traced quest: the player walks to the elder, talks, hands the quest in.

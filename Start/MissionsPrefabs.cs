@@ -1,0 +1,15 @@
+// Part of the start program (the engine's part): the prefabs of the missions and activities panels
+// that a placeholder cannot stand for alone. The welfare panel's list of entries copies the first
+// child it holds (GetChild(0)), so it holds one; the daily panel's button template shows its page
+// through its toggled objects' first slot, so it holds one.
+using UnityEngine;
+
+public static class MissionsPrefabs
+{
+    public static void Register()
+    {
+        ((GameObject)Resources.Load("UI/Panel/WelfarePanel/WelfarePanel")).transform.Find("Anchor/Offset/ChangeButton/Button");
+        GameObject daily = ((GameObject)Resources.Load("UI/Panel/CheckInPanel/CheckInPanel")).transform.Find("Anchor/Offset/ScrollView/Template").gameObject;
+        daily.AddComponent<UIToggledObjects>().activate.Add(null);
+    }
+}
