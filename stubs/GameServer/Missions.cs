@@ -16,6 +16,7 @@ namespace GameServerStandIn
             public List<int> doneTasks = new List<int>();
             public float x;
             public float y;
+            public ulong selectedCode;
             // Activities: daily activity counts and the points rewards taken, the sign-in flags,
             // level and online rewards taken, seven-day goals and achievement steps.
             public Dictionary<byte, byte> daily = new Dictionary<byte, byte>();
@@ -154,6 +155,14 @@ namespace GameServerStandIn
                 LookInfoNpc npc = npcs.Find(n => n.m_code == m.m_code);
                 log(string.Format("game: role {0} talks to NPC code {1} -> {2}", c.player.m_roleID, m.m_code, npc != null ? "NPC " + npc.m_id : "no such NPC"));
                 c.Send(new GS2U_TalkToNpcResult { m_result = npc != null ? 1 : 0, m_code = m.m_code });
+            });
+
+            // Selecting an NPC (or any entity) as the target: kept, nothing to answer.
+            Wire.Reader(MessageType.MSG_U2GS_SelectTarget, r => new U2GS_SelectTarget { m_code = MessageSerializer.Read_UInt64(r) });
+            Handle<U2GS_SelectTarget>((c, m) =>
+            {
+                State(c).selectedCode = m.m_code;
+                log(string.Format("game: role {0} selects code {1}", c.player.m_roleID, m.m_code));
             });
 
             // Moves: the player's position is kept where it heads for, and where it stops.

@@ -116,7 +116,8 @@ namespace Game.Tests
             OpenDatabase();
             TaskNew first = TaskNew.Get(TaskNew.beginMissId);
             Assert.Equal("A Word with the Elder", first.task_name);
-            Assert.Equal(TaskNew.ShowType.NoneShow, first.GetShowType().m_showType);
+            Assert.Equal(TaskNew.ShowType.ShowOne, first.GetShowType().m_showType);
+            Assert.Equal(2, first.GetShowType().m_showGroupId);
 
             Assert.Equal(10002, TaskNew.GetNextMainNewTask(10001).id);
             Assert.Null(TaskNew.GetNextMainNewTask(10003));
