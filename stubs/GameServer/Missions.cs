@@ -380,6 +380,34 @@ namespace GameServerStandIn
                 }
             });
 
+            // The daily panel asks for the battle queue and the attack/defence quotas: nobody has
+            // applied to either (the stand-in keeps no applications).
+            Wire.Reader(MessageType.MSG_U2GS_RequestQueueNumber, r => new U2GS_RequestQueueNumber());
+            Wire.Reader(MessageType.MSG_U2GS_AttackDefenderQuotaNumber, r => new U2GS_AttackDefenderQuotaNumber { m_activityID = MessageSerializer.Read_UInt16(r), m_mapID = MessageSerializer.Read_UInt32(r) });
+            Wire.Writer<GS2U_QueueNumber>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_queueNumber);
+                MessageSerializer.Write_Boolean(w, m.m_isStart);
+                MessageSerializer.Write_Boolean(w, m.m_isIMApply);
+            });
+            Wire.Writer<GS2U_AttackerDefenderQuotaNumberAck>((w, m) =>
+            {
+                MessageSerializer.Write_UInt16(w, m.m_activityID);
+                MessageSerializer.Write_UInt32(w, m.m_mapID);
+                MessageSerializer.Write_UInt16(w, m.m_acctackerQuotaNum);
+                MessageSerializer.Write_UInt16(w, m.m_defenderQuotaNum);
+            });
+            Handle<U2GS_RequestQueueNumber>((c, m) =>
+            {
+                log(string.Format("game: role {0} asks for the battle queue -> 0 queued", c.player.m_roleID));
+                c.Send(new GS2U_QueueNumber());
+            });
+            Handle<U2GS_AttackDefenderQuotaNumber>((c, m) =>
+            {
+                log(string.Format("game: role {0} asks for the quotas of activity {1} on map {2} -> 0 attackers, 0 defenders", c.player.m_roleID, m.m_activityID, m.m_mapID));
+                c.Send(new GS2U_AttackerDefenderQuotaNumberAck { m_activityID = m.m_activityID, m_mapID = m.m_mapID });
+            });
+
             // Notice: the text of the type asked for, signed with its hash; 0 for an unknown type.
             Handle<U2GS_XmlNoticeRequest>((c, m) =>
             {
