@@ -57,33 +57,12 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_CompleteTaskList>((w, m) => Wire.WriteList(w, m.m_list));
             Wire.Writer<GS2U_AcceptTaskList>((w, m) => Wire.WriteList(w, m.m_list));
             Wire.Writer<GS2U_NpcList>((w, m) => Wire.WriteList(w, m.m_npc_list));
-            Wire.Writer<GS2U_AddNewAcceptTask>((w, m) =>
-            {
-                MessageSerializer.Write_Int32(w, m.m_taskID);
-                MessageSerializer.Write_Int32(w, m.m_result);
-            });
-            Wire.Writer<GS2U_AddNewCompleteTask>((w, m) =>
-            {
-                MessageSerializer.Write_Int32(w, m.m_result);
-                MessageSerializer.Write_Int32(w, m.m_taskID);
-            });
-            Wire.Writer<GS2U_DeleteAcceptTask>((w, m) =>
-            {
-                MessageSerializer.Write_Int32(w, m.m_taskID);
-                MessageSerializer.Write_Int32(w, m.m_result);
-            });
-            Wire.Writer<GS2U_TalkToNpcResult>((w, m) =>
-            {
-                MessageSerializer.Write_Int32(w, m.m_result);
-                MessageSerializer.Write_UInt64(w, m.m_code);
-            });
+            Wire.Writer<GS2U_AddNewAcceptTask>((w, m) => { MessageSerializer.Write_Int32(w, m.m_taskID); MessageSerializer.Write_Int32(w, m.m_result); });
+            Wire.Writer<GS2U_AddNewCompleteTask>((w, m) => { MessageSerializer.Write_Int32(w, m.m_result); MessageSerializer.Write_Int32(w, m.m_taskID); });
+            Wire.Writer<GS2U_DeleteAcceptTask>((w, m) => { MessageSerializer.Write_Int32(w, m.m_taskID); MessageSerializer.Write_Int32(w, m.m_result); });
+            Wire.Writer<GS2U_TalkToNpcResult>((w, m) => { MessageSerializer.Write_Int32(w, m.m_result); MessageSerializer.Write_UInt64(w, m.m_code); });
 
-            Wire.Writer<GS2U_BattlePropList>((w, m) =>
-            {
-                MessageSerializer.Write_UInt64(w, m.m_code);
-                MessageSerializer.Write_UInt16(w, m.m_id);
-                Wire.WriteList(w, m.m_battleProp);
-            });
+            Wire.Writer<GS2U_BattlePropList>((w, m) => { MessageSerializer.Write_UInt64(w, m.m_code); MessageSerializer.Write_UInt16(w, m.m_id); Wire.WriteList(w, m.m_battleProp); });
 
             // On the map: the player's move speed and the NPCs, then, half a second later (the
             // client makes its quest manager once it has entered the world), the completed quests
@@ -197,43 +176,16 @@ namespace GameServerStandIn
             Wire.Reader(MessageType.MSG_U2GS_SevenMissionCompletion, r => new U2GS_SevenMissionCompletion { m_missionid = MessageSerializer.Read_UInt16(r) });
             Wire.Reader(MessageType.MSG_U2GS_ReceiveAchieveValue, r => new U2GS_ReceiveAchieveValue { m_achieveID = MessageSerializer.Read_UInt16(r) });
             Wire.Reader(MessageType.MSG_U2GS_XmlNoticeRequest, r => new U2GS_XmlNoticeRequest { m_type = MessageSerializer.Read_Byte(r), m_sign = MessageSerializer.Read_String(r) });
-            Wire.Writer<GS2U_InitDailyActiveInfo>((w, m) =>
-            {
-                Wire.WriteList(w, m.m_dailyActiveInfoList);
-                MessageSerializer.WriteList_UInt16(w, m.m_receivedAwardList);
-            });
+            Wire.Writer<GS2U_InitDailyActiveInfo>((w, m) => { Wire.WriteList(w, m.m_dailyActiveInfoList); MessageSerializer.WriteList_UInt16(w, m.m_receivedAwardList); });
             Wire.Writer<GS2U_UpdateDailyActiveInfo>((w, m) => m.m_dailyActiveInfo.Serialize(w));
             Wire.Writer<GS2U_ReceiveDailyActiveAwardResult>((w, m) => MessageSerializer.Write_UInt16(w, m.m_dailyActivityValue));
             Wire.Writer<GS2U_SyncServerTime>((w, m) => MessageSerializer.Write_UInt32(w, m.m_time));
-            Wire.Writer<GS2U_SignIn>((w, m) =>
-            {
-                Wire.WriteList(w, m.m_info_list);
-                MessageSerializer.Write_UInt64(w, m.m_time);
-            });
-            Wire.Writer<GS2U_PropSync>((w, m) =>
-            {
-                MessageSerializer.Write_UInt64(w, m.m_code);
-                Wire.WriteList(w, m.m_ints);
-                Wire.WriteList(w, m.m_int64s);
-                Wire.WriteList(w, m.m_floats);
-                Wire.WriteList(w, m.m_strs);
-            });
+            Wire.Writer<GS2U_SignIn>((w, m) => { Wire.WriteList(w, m.m_info_list); MessageSerializer.Write_UInt64(w, m.m_time); });
+            Wire.Writer<GS2U_PropSync>((w, m) => { MessageSerializer.Write_UInt64(w, m.m_code); Wire.WriteList(w, m.m_ints); Wire.WriteList(w, m.m_int64s); Wire.WriteList(w, m.m_floats); Wire.WriteList(w, m.m_strs); });
             Wire.Writer<GS2U_ReceivePlayerLevelRewardResult>((w, m) => MessageSerializer.Write_Byte(w, m.m_level));
             Wire.Writer<GS2U_AchieveScheduleList>((w, m) => Wire.WriteList(w, m.m_scheduleList));
-            Wire.Writer<GS2U_AchieveSchedule>((w, m) =>
-            {
-                MessageSerializer.Write_UInt16(w, m.m_achieveID);
-                MessageSerializer.Write_Byte(w, m.m_scheduleRewardID);
-                MessageSerializer.Write_UInt32(w, m.m_scheduleCompleteNum);
-                MessageSerializer.Write_Byte(w, m.m_scheduleCompleteID);
-            });
-            Wire.Writer<GS2U_XmlNoticeResponse>((w, m) =>
-            {
-                MessageSerializer.Write_Byte(w, m.m_type);
-                MessageSerializer.Write_Byte(w, m.m_ret);
-                MessageSerializer.Write_String(w, m.m_content);
-                MessageSerializer.Write_String(w, m.m_sign);
-            });
+            Wire.Writer<GS2U_AchieveSchedule>((w, m) => { MessageSerializer.Write_UInt16(w, m.m_achieveID); MessageSerializer.Write_Byte(w, m.m_scheduleRewardID); MessageSerializer.Write_UInt32(w, m.m_scheduleCompleteNum); MessageSerializer.Write_Byte(w, m.m_scheduleCompleteID); });
+            Wire.Writer<GS2U_XmlNoticeResponse>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); MessageSerializer.Write_Byte(w, m.m_ret); MessageSerializer.Write_String(w, m.m_content); MessageSerializer.Write_String(w, m.m_sign); });
 
             // A new player has entered the world once (activity 2), has one seven-day goal met
             // (reach level 1) and the first step of achievement 1 (first login) done.
@@ -384,19 +336,8 @@ namespace GameServerStandIn
             // applied to either (the stand-in keeps no applications).
             Wire.Reader(MessageType.MSG_U2GS_RequestQueueNumber, r => new U2GS_RequestQueueNumber());
             Wire.Reader(MessageType.MSG_U2GS_AttackDefenderQuotaNumber, r => new U2GS_AttackDefenderQuotaNumber { m_activityID = MessageSerializer.Read_UInt16(r), m_mapID = MessageSerializer.Read_UInt32(r) });
-            Wire.Writer<GS2U_QueueNumber>((w, m) =>
-            {
-                MessageSerializer.Write_UInt32(w, m.m_queueNumber);
-                MessageSerializer.Write_Boolean(w, m.m_isStart);
-                MessageSerializer.Write_Boolean(w, m.m_isIMApply);
-            });
-            Wire.Writer<GS2U_AttackerDefenderQuotaNumberAck>((w, m) =>
-            {
-                MessageSerializer.Write_UInt16(w, m.m_activityID);
-                MessageSerializer.Write_UInt32(w, m.m_mapID);
-                MessageSerializer.Write_UInt16(w, m.m_acctackerQuotaNum);
-                MessageSerializer.Write_UInt16(w, m.m_defenderQuotaNum);
-            });
+            Wire.Writer<GS2U_QueueNumber>((w, m) => { MessageSerializer.Write_UInt32(w, m.m_queueNumber); MessageSerializer.Write_Boolean(w, m.m_isStart); MessageSerializer.Write_Boolean(w, m.m_isIMApply); });
+            Wire.Writer<GS2U_AttackerDefenderQuotaNumberAck>((w, m) => { MessageSerializer.Write_UInt16(w, m.m_activityID); MessageSerializer.Write_UInt32(w, m.m_mapID); MessageSerializer.Write_UInt16(w, m.m_acctackerQuotaNum); MessageSerializer.Write_UInt16(w, m.m_defenderQuotaNum); });
             Handle<U2GS_RequestQueueNumber>((c, m) =>
             {
                 log(string.Format("game: role {0} asks for the battle queue -> 0 queued", c.player.m_roleID));
