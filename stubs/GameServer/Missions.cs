@@ -1,7 +1,8 @@
-// Stand-in for the game's servers: quests, the map's NPCs and the player's moves (jobs 6, 13).
-// The server keeps each player's accepted quests (with their aim counts) and the completed ids,
-// sends both lists when the player has loaded a map, and accepts, hands in and drops quests as
-// the client asks. Nothing here is the real servers' logic.
+// Stand-in for the game's servers: quests, the map's NPCs and the player's moves (jobs 6, 13), and
+// the activities (job 14: daily activity points, welfare, achievements, notices). The server keeps
+// each player's accepted quests (with their aim counts), the completed ids and what the player has
+// taken, sends them when the player has loaded a map, and answers each request from them. Nothing
+// here is the real servers' logic.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -61,7 +62,6 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_AddNewCompleteTask>((w, m) => { MessageSerializer.Write_Int32(w, m.m_result); MessageSerializer.Write_Int32(w, m.m_taskID); });
             Wire.Writer<GS2U_DeleteAcceptTask>((w, m) => { MessageSerializer.Write_Int32(w, m.m_taskID); MessageSerializer.Write_Int32(w, m.m_result); });
             Wire.Writer<GS2U_TalkToNpcResult>((w, m) => { MessageSerializer.Write_Int32(w, m.m_result); MessageSerializer.Write_UInt64(w, m.m_code); });
-
             Wire.Writer<GS2U_BattlePropList>((w, m) => { MessageSerializer.Write_UInt64(w, m.m_code); MessageSerializer.Write_UInt16(w, m.m_id); Wire.WriteList(w, m.m_battleProp); });
 
             // On the map: the player's move speed and the NPCs, then, half a second later (the
@@ -126,7 +126,6 @@ namespace GameServerStandIn
                 log(string.Format("game: role {0} drops quest {1} -> {2}", c.player.m_roleID, m.m_taskID, ok ? "dropped" : "not accepted"));
                 c.Send(new GS2U_DeleteAcceptTask { m_taskID = m.m_taskID, m_result = ok ? 1 : 0 });
             });
-            RegisterActivities();
 
             // Talk: answered 1 for an NPC standing on the map, else 0.
             Handle<U2GS_TalkToNpc>((c, m) =>
@@ -159,6 +158,7 @@ namespace GameServerStandIn
                 s.y = m.m_posY;
                 log(string.Format("game: role {0} stops at ({1:0.#}, {2:0.#})", c.player.m_roleID, m.m_posX, m.m_posY));
             });
+            RegisterActivities();
         }
 
         /// <summary>The daily activity a handed-in quest counts for.</summary>
