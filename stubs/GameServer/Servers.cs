@@ -80,6 +80,7 @@ namespace GameServerStandIn
         partial void RegisterFight();
         partial void RegisterCompanions();
         partial void RegisterSystem();
+        partial void ServeFile(string method, string path, string range, ref byte[] body, ref string status);
 
         /// <summary>Answers the client's message T with handle (a player in the world is on the connection).</summary>
         void Handle<T>(Action<Connection, T> handle) where T : BaseMessage
@@ -215,11 +216,16 @@ namespace GameServerStandIn
             string requestLine = reader.ReadLine();
             string line;
             int length = 0;
+            string range = null;
             while (!string.IsNullOrEmpty(line = reader.ReadLine()))
             {
                 if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                 {
                     int.TryParse(line.Substring(15).Trim(), out length);
+                }
+                else if (line.StartsWith("Range:", StringComparison.OrdinalIgnoreCase))
+                {
+                    range = line.Substring(6).Trim();
                 }
             }
             string[] parts = (requestLine ?? string.Empty).Split(' ');
@@ -242,13 +248,19 @@ namespace GameServerStandIn
             }
             bool found = list || report;
             byte[] body = Encoding.UTF8.GetBytes(list ? ServerListJson() : found ? "ok" : "not found");
+            string status = found ? "200 OK" : "404 Not Found";
+            if (!found)
+            {
+                // The resource update's files (System.cs).
+                ServeFile(parts[0], path, range, ref body, ref status);
+            }
             string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: {1}\r\nContent-Length: {2}\r\nConnection: close\r\n\r\n",
-                found ? "200 OK" : "404 Not Found", list ? "application/json; charset=utf-8" : "text/plain", body.Length);
+                status, list ? "application/json; charset=utf-8" : "text/plain", body.Length);
             byte[] headBytes = Encoding.ASCII.GetBytes(head);
             c.stream.Write(headBytes, 0, headBytes.Length);
             c.stream.Write(body, 0, body.Length);
             c.stream.Flush();
-            log(string.Format("http: {0} -> {1}", requestLine, found ? 200 : 404));
+            log(string.Format("http: {0} -> {1}", requestLine, status.Substring(0, 3)));
         }
 
         // ---- login server ----
