@@ -1591,9 +1591,9 @@ public class UniSoundSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades the current music to zero, waits fadeTime, and then stops it. The name is not used
-    /// here, so nothing new starts. A new CrossFadeMusic call stops this coroutine by name first,
-    /// and the finally block clears the flag even then.
+    /// Fades the current music to zero, waits fadeTime, stops it and then plays name. A new
+    /// CrossFadeMusic call stops this coroutine by name first, and the finally block clears the
+    /// flag even then.
     /// </summary>
     IEnumerator _CrossFadeMusic(string name, float fadeTime, bool notify)
     {
@@ -1606,6 +1606,7 @@ public class UniSoundSystem : MonoBehaviour
             }
             
             {
+                PlayMusic(name);
                 yield break;
             }
         }
@@ -1629,6 +1630,7 @@ public class UniSoundSystem : MonoBehaviour
             }
             
             {
+                PlayAmbient(name);
                 yield break;
             }
         }
