@@ -7,7 +7,7 @@ namespace Game.Tests
     public class UiSceneTests
     {
         // Prefabs are engine assets: each test tree holds only the children the code looks up.
-        static GameObject Tree(string name, params string[] paths)
+        internal static GameObject Tree(string name, params string[] paths)
         {
             var root = new GameObject(name);
             foreach (var path in paths)

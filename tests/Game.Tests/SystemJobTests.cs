@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 28-33 (settings and power saving, quit, console, sound, resource update) through the
+    /// client's own code as the start joins it, against the server stand-in (StartSession).
+    /// </summary>
+    public class SystemJobTests
+    {
+        /// <summary>A session whose new player has entered map 1001.</summary>
+        static StartSession InWorld(string account, string name)
+        {
+            StartSession session = new StartSession(account, "1", name);
+            session.RunFramesUntil(() => session.ServerLogged("game: role 10001 loaded map 1001, in the world")
+                && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is WorldState, "the world");
+            return session;
+        }
+
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Step(0.05f);
+            }
+        }
+
+        /// <summary>The channel playing the music, or null.</summary>
+        static AudioSource MusicChannel()
+        {
+            UniSoundSystem sound = UniSoundSystem.sharedInstance;
+            string name = sound.GetCurrentPlayingSFXName(sound.GetMusicHandle());
+            foreach (AudioSource source in sound.GetComponentsInChildren<AudioSource>(true))
+            {
+                if (source.clip != null && source.isPlaying && source.clip.name == name)
+                {
+                    return source;
+                }
+            }
+            return null;
+        }
+
+        static void UntilMusic(StartSession session, string name)
+        {
+            session.RunFramesUntil(() => MusicChannel() != null && MusicChannel().clip.name == name, "the music " + name);
+        }
+
+        /// <summary>
+        /// One boot for the jobs in the world (a client session leaves process-wide state behind):
+        /// the map's music, the console, the music setting kept, the power saver, then the quit.
+        /// </summary>
+        [Fact]
+        public void InTheWorldMusicConsoleSettingsPowerSaverThenQuitToTheStart()
+        {
+            using (StartSession session = InWorld("system", "Syla"))
+            {
+                // Sound: the start screen's music, then on entering the map the map's own.
+                UntilMusic(session, "bgm_village");
+                AudioSource music = MusicChannel();
+
+                // Console: what the chat panel does with "$cmd umsg this OnApplicationPause b-false"
+                // (the resume it starts plays the map's music again after it was stopped); a
+                // command nobody registered runs nothing.
+                UniSoundSystem.sharedInstance.StopMusic(false);
+                Frames(2);
+                Assert.Null(MusicChannel());
+                Game.Sig.Cmd.emit_Command("umsg this OnApplicationPause b-false");
+                Assert.Equal("umsg this OnApplicationPause b-false", ScriptManager.sharedInstance.m_currentText);
+                UntilMusic(session, "bgm_village");
+                Assert.Equal(XPL.Status.kNone, ScriptManager.sharedInstance.OnConsoleCommand("nobody registered this"));
+                // The data tables are Lua run through UniLuax.
+                Assert.Equal("bgm_village", Database.Mapsetting.Get(1001).music);
+
+                // Settings: the music switch turned off, then saved, is kept in PlayerPrefs.
+                music = MusicChannel();
+                Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_Music, 0);
+                Frames(60);
+                Assert.False(music.isPlaying);
+                Assert.True(UniSoundSystem.sharedInstance.IsMusicFinished());
+                Singleton<GameSettingData>.Instance.SaveData();
+                Assert.Equal(0, PlayerPrefs.GetInt("Player_Music", 1));
+                Assert.Contains("Player_Music", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
+
+                // The power saver: three idle minutes (one-second frames) lower the frame rate and
+                // show its tip; its setting turned off closes the tip.
+                int fps = Application.targetFrameRate;
+                for (int i = 0; i < 185; i++)
+                {
+                    EngineLoop.Step(1f);
+                }
+                Assert.True(Application.targetFrameRate < fps);
+                Assert.NotNull(GameObject.Find("PowerSavingTips(Clone)"));
+                Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_PowerSavingMode, 0);
+                Frames(2);
+                Assert.Null(GameObject.Find("PowerSavingTips(Clone)"));
+                Assert.Equal(ClientProxy.normalMaxTargetFrame, Application.targetFrameRate);
+
+                // Quit: cancel keeps the player in the world; yes logs out to the start, where the
+                // saved account signs in again and is offered its player.
+                string box = "SysTemMessagePanel(Clone)/Anchor/Offset/";
+                MainMenuPanel.MainMenuFunc(TMenuType.Quit);
+                Frames(2);
+                Assert.Contains(box + "ButtonOne", session.Run("screen"));
+                session.Run("tap " + box + "ButtonTwo");
+                Frames(120);
+                Assert.IsType<WorldState>(GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState());
+                Assert.DoesNotContain(box + "ButtonOne", session.Run("screen"));
+                MainMenuPanel.MainMenuFunc(TMenuType.Quit);
+                Frames(2);
+                session.Run("tap " + box + "ButtonOne");
+                session.RunFramesUntil(() => session.ServerLogged("game: role 10001 logs out (reason 1), 0 other(s) told"), "the logout");
+                session.RunFramesUntil(() => GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is SelectPlayerState, "the player choice");
+                Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
+            }
+        }
+
+        [Fact]
+        public void ResourceUpdateDownloadsThePatchIntoPersistentThenFindsNothingNew()
+        {
+            using (StartSession session = new StartSession())
+            {
+                string patch = Path.Combine(Application.rootPath, "patch");
+                Directory.CreateDirectory(Path.Combine(patch, "Notes"));
+                File.WriteAllText(Path.Combine(patch, "Notes", "patch.txt"), "patch one");
+                session.servers.patchFolder = patch;
+                RegisterUpdatingPanel();
+                session.RunFramesUntil(() => GameSceneManager.sharedInstanceUnsafe != null
+                    && GameSceneManager.sharedInstance.GetCurrentTickScene() != null
+                    && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is LoginState, "the login state");
+
+                // As the first start patches (Start.PrepareImplementClientProxy).
+                Patch(session);
+                string assets = FileUtils.WritableAssetsPath;
+                Assert.Equal("patch one", File.ReadAllText(Path.Combine(assets, "Notes", "patch.txt")));
+                Assert.Contains("<local_patch_res_version>1.0.1</local_patch_res_version>", File.ReadAllText(Path.Combine(assets, "LocalVersion.xml")));
+                Assert.True(session.ServerLogged("http: version list, patch 1.0.0 -> 1.0.1"));
+                Assert.True(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
+
+                // Again: at 1.0.1 nothing is fetched, and the panel says the update is done.
+                session.serverLog.Clear();
+                Patch(session);
+                Assert.False(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
+                Assert.Equal(UpdateText.STATE_UPDATE_FINISH, Singleton<SinglePanelMgr>.Instance.updatingPanel.GetChild("Title").GetComponent<UILabel>().text);
+            }
+        }
+
+        static void Patch(StartSession session)
+        {
+            bool over = false;
+            ResourcePatch patch = new ResourcePatch();
+            patch.bFirstDontNeedRestart = true;
+            patch.AddUpdateOverHandler(() => over = true);
+            patch.Do();
+            session.RunFramesUntil(() => over || patch.HasError, "the patch");
+            Assert.False(patch.HasError);
+        }
+
+        /// <summary>The update panel's prefab with the children its code looks up.</summary>
+        static void RegisterUpdatingPanel()
+        {
+            string[] labels = { "DownloadInfo/CurrentSize", "VersionInfo/CurrentVersion", "VersionInfo/ServerVersion",
+                "VersionInfo/CurrentVersionTitle", "VersionInfo/ServerVersionTitle", "Title", "Prompt" };
+            GameObject root = UiSceneTests.Tree("UpdatingPanel", labels);
+            UiSceneTests.Tree("ProgressBarAnchor").transform.parent = root.transform;
+            foreach (string path in labels)
+            {
+                root.transform.Find(path).gameObject.AddComponent<UILabel>();
+            }
+            Resources.Register("Default/UI/LoadingPage/UpdatingPanel", root);
+        }
+    }
+}
