@@ -1,7 +1,8 @@
 // Part of the start program (the engine's part): the prefabs the client loads are engine assets that
 // are not shipped, so each loads as a placeholder that makes the children and components looked up
 // on it. One lookup is not made on a prefab: UIManager.Initialize finds the UI root's canvas with
-// FindObjectsOfType, so the canvas is put into the UIRoot prefab here.
+// FindObjectsOfType, so the canvas is put into the UIRoot prefab here; and nothing looks up the UI's
+// sound player (NGUIEventListener, which plays the sounds the UI asks for), so it goes there too.
 using Common;
 using UnityEngine;
 
@@ -11,5 +12,6 @@ public static class StartPrefabs
     {
         GameObject root = (GameObject)Resources.Load(UIManager.PrefabPath);
         root.transform.Find("UICanvas").gameObject.AddComponent<UICanvas>();
+        root.AddComponent<NGUIEventListener>();
     }
 }

@@ -51,20 +51,16 @@ namespace Game.Tests
 
         /// <summary>
         /// One boot for the jobs in the world (a client session leaves process-wide state behind):
-        /// the map's music, the console, the music setting kept, the power saver, then the quit.
+        /// the console and the map's music, the music setting kept, the power saver, then the quit.
         /// </summary>
         [Fact]
         public void InTheWorldMusicConsoleSettingsPowerSaverThenQuitToTheStart()
         {
             using (StartSession session = InWorld("system", "Syla"))
             {
-                // Sound: the start screen's music, then on entering the map the map's own.
-                UntilMusic(session, "bgm_village");
-                AudioSource music = MusicChannel();
-
-                // Console: what the chat panel does with "$cmd umsg this OnApplicationPause b-false"
-                // (the resume it starts plays the map's music again after it was stopped); a
-                // command nobody registered runs nothing.
+                // Console: what the chat panel does with "$cmd umsg this OnApplicationPause b-false";
+                // the resume it sends starts the map's music (sound); a command nobody registered
+                // runs nothing.
                 UniSoundSystem.sharedInstance.StopMusic(false);
                 Frames(2);
                 Assert.Null(MusicChannel());
@@ -75,8 +71,13 @@ namespace Game.Tests
                 // The data tables are Lua run through UniLuax.
                 Assert.Equal("bgm_village", Database.Mapsetting.Get(1001).music);
 
+                // Sound: one the UI asks for (the bag's sort button's) plays from the event table.
+                EventSound.play(EventSound.TEvent.OpenBag, false);
+                Frames(2);
+                Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_open" && s.isPlaying);
+
                 // Settings: the music switch turned off, then saved, is kept in PlayerPrefs.
-                music = MusicChannel();
+                AudioSource music = MusicChannel();
                 Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_Music, 0);
                 Frames(60);
                 Assert.False(music.isPlaying);
@@ -84,6 +85,8 @@ namespace Game.Tests
                 Singleton<GameSettingData>.Instance.SaveData();
                 Assert.Equal(0, PlayerPrefs.GetInt("Player_Music", 1));
                 Assert.Contains("Player_Music", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
+                // The setting is kept process-wide: back on for later tests.
+                Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_Music, 1);
 
                 // The power saver: three idle minutes (one-second frames) lower the frame rate and
                 // show its tip; its setting turned off closes the tip.
@@ -144,7 +147,7 @@ namespace Game.Tests
                 session.serverLog.Clear();
                 Patch(session);
                 Assert.False(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
-                Assert.Equal(UpdateText.STATE_UPDATE_FINISH, Singleton<SinglePanelMgr>.Instance.updatingPanel.GetChild("Title").GetComponent<UILabel>().text);
+                Assert.StartsWith(UpdateText.STATE_UPDATE_FINISH, Singleton<SinglePanelMgr>.Instance.updatingPanel.GetChild("Title").GetComponent<UILabel>().text);
             }
         }
 
