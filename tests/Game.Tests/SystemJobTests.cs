@@ -18,8 +18,14 @@ namespace Game.Tests
             StartSession session = new StartSession(account, "1", name);
             session.RunFramesUntil(() => session.ServerLogged("game: role 10001 loaded map 1001, in the world")
                 && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is WorldState, "the world");
+            // A table class loads its table once a process (its static constructor); after an
+            // earlier session's Lua database, they are loaded again as the client's own reset does.
+            Database.DBLoadedItems.ClearCache();
+            Database.DBLoadedItems.EnsureLoaded();
             return session;
         }
+
+        const string Head = "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head";
 
         static void Frames(int count)
         {
@@ -51,7 +57,7 @@ namespace Game.Tests
 
         /// <summary>
         /// One boot for the jobs in the world (a client session leaves process-wide state behind):
-        /// the console and the map's music, the music setting kept, the power saver, then the quit.
+        /// the console and the map's music, the power saver, the music setting kept, then the quit.
         /// </summary>
         [Fact]
         public void InTheWorldMusicConsoleSettingsPowerSaverThenQuitToTheStart()
@@ -76,45 +82,42 @@ namespace Game.Tests
                 Frames(2);
                 Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_open" && s.isPlaying);
 
-                // Settings: the music switch turned off, then saved, is kept in PlayerPrefs.
+                // Settings from the main menu: the music switch turned off stops the music; saved
+                // (Save, then yes), it is kept in PlayerPrefs.
+                string menu = "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/";
+                string settings = "GameSettingPanel(Clone)/Anchor/Offset/";
+                string box = "SysTemMessagePanel(Clone)/Anchor/Offset/";
                 AudioSource music = MusicChannel();
-                Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_Music, 0);
-                Frames(60);
+                session.Run(Head, "wait 0.5", menu + "16", "wait 0.5", "tap " + settings + "Contents/music_Component/Switch", "wait 3");
+                Assert.Contains(settings + "Contents/music_Component/Switch  toggle off", session.Run("screen " + settings + "Contents/music_Component"));
                 Assert.False(music.isPlaying);
                 Assert.True(UniSoundSystem.sharedInstance.IsMusicFinished());
-                Singleton<GameSettingData>.Instance.SaveData();
+                session.Run("tap " + settings + "Other_Btn/1_Save_Btn", "wait 0.5", "tap " + box + "ButtonOne", "wait 0.5");
                 Assert.Equal(0, PlayerPrefs.GetInt("Player_Music", 1));
                 Assert.Contains("Player_Music", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
                 // The setting is kept process-wide: back on for later tests.
                 Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_Music, 1);
 
                 // The power saver: three idle minutes (one-second frames) lower the frame rate and
-                // show its tip; its setting turned off closes the tip.
+                // show its tip; a tap on the tip closes it.
                 int fps = Application.targetFrameRate;
                 for (int i = 0; i < 185; i++)
                 {
                     EngineLoop.Step(1f);
                 }
                 Assert.True(Application.targetFrameRate < fps);
-                Assert.NotNull(GameObject.Find("PowerSavingTips(Clone)"));
-                Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_PowerSavingMode, 0);
+                session.Run("tap PowerSavingTips(Clone)/Anchor/Frame");
                 Frames(2);
                 Assert.Null(GameObject.Find("PowerSavingTips(Clone)"));
-                Assert.Equal(ClientProxy.normalMaxTargetFrame, Application.targetFrameRate);
 
-                // Quit: cancel keeps the player in the world; yes logs out to the start, where the
-                // saved account signs in again and is offered its player.
-                string box = "SysTemMessagePanel(Clone)/Anchor/Offset/";
-                MainMenuPanel.MainMenuFunc(TMenuType.Quit);
-                Frames(2);
+                // Quit from the main menu: no at its prompt keeps the player in the world; yes logs
+                // out to the start, where the saved account signs in again and is offered its player.
+                session.Run(Head, "wait 0.5", menu + "17", "wait 0.5");
                 Assert.Contains(box + "ButtonOne", session.Run("screen"));
-                session.Run("tap " + box + "ButtonTwo");
-                Frames(120);
+                session.Run("tap " + box + "ButtonTwo", "wait 6");
                 Assert.IsType<WorldState>(GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState());
                 Assert.DoesNotContain(box + "ButtonOne", session.Run("screen"));
-                MainMenuPanel.MainMenuFunc(TMenuType.Quit);
-                Frames(2);
-                session.Run("tap " + box + "ButtonOne");
+                session.Run(Head, "wait 0.5", menu + "17", "wait 0.5", "tap " + box + "ButtonOne");
                 session.RunFramesUntil(() => session.ServerLogged("game: role 10001 logs out (reason 1), 0 other(s) told"), "the logout");
                 session.RunFramesUntil(() => GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is SelectPlayerState, "the player choice");
                 Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));

@@ -4,10 +4,6 @@ return {
 	[1] = { Name = "Role", PanelType = "CharacterPanel", type = 1, Parameters = 1, effect = 1, icon = 1, sort = 1 },
 	[2] = { Name = "Bag", PanelType = "CharacterPanel", type = 1, Parameters = 1, effect = 1, icon = 2, sort = 2 },
 	[3] = { Name = "Shop", PanelType = "NPCShopPanel", type = 2, Parameters = 10003, effect = 30, icon = 3, sort = 3 },
-<<<<<<< HEAD
-	[16] = { Name = "Settings", PanelType = "GameSettingPanel", type = 1, Parameters = 1, effect = 1, icon = 16, sort = 16 },
-	[17] = { Name = "Quit", PanelType = "", type = 1, Parameters = 1, effect = 1, icon = 17, sort = 17 },
-=======
 	[8] = { Name = "Storage", PanelType = "StoragePanel", type = 1, Parameters = 1, effect = 1, icon = 8, sort = 8 },
 	[9] = { Name = "Refine", PanelType = "ImprovePanel", type = 1, Parameters = 1, effect = 1, icon = 9, sort = 9 },
 	[12] = { Name = "Resolve", PanelType = "ResExchangePanel", type = 1, Parameters = 1, effect = 1, icon = 12, sort = 12 },
@@ -17,5 +13,6 @@ return {
 	[38] = { Name = "Up Star", PanelType = "ImprovePanel", type = 1, Parameters = 1, effect = 1, icon = 38, sort = 38 },
 	[39] = { Name = "Replace", PanelType = "ImprovePanel", type = 1, Parameters = 1, effect = 1, icon = 39, sort = 39 },
 	[43] = { Name = "Make", PanelType = "ResourceMakePanel", type = 1, Parameters = 1, effect = 1, icon = 43, sort = 43 },
->>>>>>> main
+	[16] = { Name = "Settings", PanelType = "GameSettingPanel", type = 1, Parameters = 1, effect = 1, icon = 16, sort = 16 },
+	[17] = { Name = "Quit", PanelType = "", type = 1, Parameters = 1, effect = 1, icon = 17, sort = 17 },
 }
