@@ -18,10 +18,6 @@ namespace Game.Tests
             StartSession session = new StartSession(account, "1", name);
             session.RunFramesUntil(() => session.ServerLogged("game: role 10001 loaded map 1001, in the world")
                 && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is WorldState, "the world");
-            // A table class loads its table once a process (its static constructor); after an
-            // earlier session's Lua database, they are loaded again as the client's own reset does.
-            Database.DBLoadedItems.ClearCache();
-            Database.DBLoadedItems.EnsureLoaded();
             return session;
         }
 
@@ -123,7 +119,13 @@ namespace Game.Tests
                 Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
             }
         }
+    }
 
+    /// <summary>
+    /// Job 32, the resource update, in a process of its own (a client starts once a process).
+    /// </summary>
+    public class SystemUpdateJobTests
+    {
         [Fact]
         public void ResourceUpdateDownloadsThePatchIntoPersistentThenFindsNothingNew()
         {
