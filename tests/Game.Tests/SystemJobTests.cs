@@ -60,15 +60,18 @@ namespace Game.Tests
         {
             using (StartSession session = InWorld("system", "Syla"))
             {
-                // Console: what the chat panel does with "$cmd umsg this OnApplicationPause b-false";
-                // the resume it sends starts the map's music (sound); a command nobody registered
-                // runs nothing.
+                // Console: "$cmd umsg this OnApplicationPause b-false" typed in the chat panel and
+                // sent runs through ScriptManager and XPL; the resume it sends the client starts the
+                // map's music (sound). A command nobody registered runs nothing.
+                string chat = "MainPanel(Clone)/Bottom/Chat/Window-S/Window-S/";
                 UniSoundSystem.sharedInstance.StopMusic(false);
                 Frames(2);
                 Assert.Null(MusicChannel());
-                Game.Sig.Cmd.emit_Command("umsg this OnApplicationPause b-false");
+                session.Run("tap " + chat + "Options/More", "wait 0.5", "type " + chat + "Input/Input $cmd umsg this OnApplicationPause b-false", "tap " + chat + "Input/Send");
                 Assert.Equal("umsg this OnApplicationPause b-false", ScriptManager.sharedInstance.m_currentText);
                 UntilMusic(session, "bgm_village");
+                session.Run("type " + chat + "Input/Input $cmd nobody registered this", "tap " + chat + "Input/Send");
+                Assert.Equal("nobody registered this", ScriptManager.sharedInstance.m_currentText);
                 Assert.Equal(XPL.Status.kNone, ScriptManager.sharedInstance.OnConsoleCommand("nobody registered this"));
                 // The data tables are Lua run through UniLuax.
                 Assert.Equal("bgm_village", Database.Mapsetting.Get(1001).music);
