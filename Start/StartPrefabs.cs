@@ -17,6 +17,9 @@ public static class StartPrefabs
         GameObject root = (GameObject)Resources.Load(UIManager.PrefabPath);
         root.transform.Find("UICanvas").gameObject.AddComponent<UICanvas>();
         root.AddComponent<NGUIEventListener>();
+        // The settings panel's close button is of the close kind, whose click sound UiSoundCfg names.
+        ((GameObject)Resources.Load("UI/Panel/GameSettingPanel/GameSettingPanel")).transform.Find("Anchor/Offset/Close_Button").gameObject
+            .AddComponent<UIButtonDefine>().type = UIButtonDefine.TBtnType.Close;
 
         const string character = "UI/Panel/CharacterAttributePanel/CharacterAttribute";
         Grid(character, "Anchor/Offset/Package/Pack_Content/RoleEquipment/Equipment", ContainerType.Item_Location_Dress, false);

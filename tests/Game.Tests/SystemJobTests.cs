@@ -94,8 +94,10 @@ namespace Game.Tests
                 session.Run("tap " + settings + "Other_Btn/1_Save_Btn", "wait 0.5", "tap " + box + "ButtonOne", "wait 0.5");
                 Assert.Equal(0, PlayerPrefs.GetInt("Player_Music", 1));
                 Assert.Contains("Player_Music", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
-                // The setting is kept process-wide: back on for later tests.
-                Singleton<GameSettingData>.Instance.ImplementLocalDataFunc(GameSettingData.GameSettingLocalSave.Player_Music, 1);
+                // Sound: the settings panel's close button plays its kind's click sound (UiSoundCfg).
+                session.Run(Head, "wait 0.5", menu + "16", "wait 0.5", "tap " + settings + "Close_Button", "wait 0.5");
+                Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_close" && s.isPlaying);
+                Assert.Null(GameObject.Find("GameSettingPanel(Clone)"));
 
                 // The power saver: three idle minutes (one-second frames) lower the frame rate and
                 // show its tip; a tap on the tip closes it.
