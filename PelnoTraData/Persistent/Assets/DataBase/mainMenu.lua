@@ -28,4 +28,6 @@ return {
 	[26] = { Name = "Welfare", PanelType = "WelfarePanel", type = 1, Parameters = 1, effect = 1, icon = 26, sort = 26 },
 	[29] = { Name = "Achievement", PanelType = "AchievementPanel", type = 1, Parameters = 1, effect = 1, icon = 29, sort = 29 },
 	[41] = { Name = "DailyActive", PanelType = "DailyActivePanel", type = 1, Parameters = 1, effect = 1, icon = 41, sort = 41 },
+	[16] = { Name = "Settings", PanelType = "GameSettingPanel", type = 1, Parameters = 1, effect = 1, icon = 16, sort = 16 },
+	[17] = { Name = "Quit", PanelType = "", type = 1, Parameters = 1, effect = 1, icon = 17, sort = 17 },
 }

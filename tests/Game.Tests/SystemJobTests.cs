@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 28-33 (settings and power saving, quit, console, sound, resource update) through the
+    /// client's own code as the start joins it, against the server stand-in (StartSession).
+    /// </summary>
+    public class SystemJobTests
+    {
+        /// <summary>A session whose new player has entered map 1001.</summary>
+        static StartSession InWorld(string account, string name)
+        {
+            StartSession session = new StartSession(account, "1", name);
+            session.RunFramesUntil(() => session.ServerLogged("game: role 10001 loaded map 1001, in the world")
+                && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is WorldState, "the world");
+            return session;
+        }
+
+        const string Head = "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head";
+
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Step(0.05f);
+            }
+        }
+
+        /// <summary>The channel playing the music, or null.</summary>
+        static AudioSource MusicChannel()
+        {
+            UniSoundSystem sound = UniSoundSystem.sharedInstance;
+            string name = sound.GetCurrentPlayingSFXName(sound.GetMusicHandle());
+            foreach (AudioSource source in sound.GetComponentsInChildren<AudioSource>(true))
+            {
+                if (source.clip != null && source.isPlaying && source.clip.name == name)
+                {
+                    return source;
+                }
+            }
+            return null;
+        }
+
+        static void UntilMusic(StartSession session, string name)
+        {
+            session.RunFramesUntil(() => MusicChannel() != null && MusicChannel().clip.name == name, "the music " + name);
+        }
+
+        /// <summary>
+        /// One boot for the jobs in the world (a client session leaves process-wide state behind):
+        /// the console and the map's music, the power saver, the music setting kept, then the quit.
+        /// </summary>
+        [Fact]
+        public void InTheWorldMusicConsoleSettingsPowerSaverThenQuitToTheStart()
+        {
+            using (StartSession session = InWorld("system", "Syla"))
+            {
+                // Console: "$cmd umsg this OnApplicationPause b-false" typed in the chat panel and
+                // sent runs through ScriptManager and XPL; the resume it sends the client starts the
+                // map's music (sound). A command nobody registered runs nothing.
+                string chat = "MainPanel(Clone)/Bottom/Chat/Window-S/Window-S/";
+                UniSoundSystem.sharedInstance.StopMusic(false);
+                Frames(2);
+                Assert.Null(MusicChannel());
+                session.Run("tap " + chat + "Options/More", "wait 0.5", "type " + chat + "Input/Input $cmd umsg this OnApplicationPause b-false", "tap " + chat + "Input/Send");
+                Assert.Equal("umsg this OnApplicationPause b-false", ScriptManager.sharedInstance.m_currentText);
+                UntilMusic(session, "bgm_village");
+                session.Run("type " + chat + "Input/Input $cmd nobody registered this", "tap " + chat + "Input/Send");
+                Assert.Equal("nobody registered this", ScriptManager.sharedInstance.m_currentText);
+                Assert.Equal(XPL.Status.kNone, ScriptManager.sharedInstance.OnConsoleCommand("nobody registered this"));
+                // The data tables are Lua run through UniLuax.
+                Assert.Equal("bgm_village", Database.Mapsetting.Get(1001).music);
+
+                // Sound: one the UI asks for (the bag's sort button's) plays from the event table.
+                EventSound.play(EventSound.TEvent.OpenBag, false);
+                Frames(2);
+                Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_open" && s.isPlaying);
+
+                // Settings from the main menu: the music switch turned off stops the music; saved
+                // (Save, then yes), it is kept in PlayerPrefs.
+                string menu = "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/";
+                string settings = "GameSettingPanel(Clone)/Anchor/Offset/";
+                string box = "SysTemMessagePanel(Clone)/Anchor/Offset/";
+                AudioSource music = MusicChannel();
+                session.Run(Head, "wait 0.5", menu + "16", "wait 0.5", "tap " + settings + "Contents/music_Component/Switch", "wait 3");
+                Assert.Contains(settings + "Contents/music_Component/Switch  toggle off", session.Run("screen " + settings + "Contents/music_Component"));
+                Assert.False(music.isPlaying);
+                Assert.True(UniSoundSystem.sharedInstance.IsMusicFinished());
+                session.Run("tap " + settings + "Other_Btn/1_Save_Btn", "wait 0.5", "tap " + box + "ButtonOne", "wait 0.5");
+                Assert.Equal(0, PlayerPrefs.GetInt("Player_Music", 1));
+                Assert.Contains("Player_Music", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
+                // Sound: the settings panel's close button plays its kind's click sound (UiSoundCfg).
+                session.Run(Head, "wait 0.5", menu + "16", "wait 0.5", "tap " + settings + "Close_Button", "wait 0.5");
+                Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_close" && s.isPlaying);
+                Assert.Null(GameObject.Find("GameSettingPanel(Clone)"));
+
+                // The power saver: three idle minutes (one-second frames) lower the frame rate and
+                // show its tip; a tap on the tip closes it.
+                int fps = Application.targetFrameRate;
+                for (int i = 0; i < 185; i++)
+                {
+                    EngineLoop.Step(1f);
+                }
+                Assert.True(Application.targetFrameRate < fps);
+                session.Run("tap PowerSavingTips(Clone)/Anchor/Frame");
+                Frames(2);
+                Assert.Null(GameObject.Find("PowerSavingTips(Clone)"));
+
+                // Quit from the main menu: no at its prompt keeps the player in the world; yes logs
+                // out to the start, where the saved account signs in again and is offered its player.
+                session.Run(Head, "wait 0.5", menu + "17", "wait 0.5");
+                Assert.Contains(box + "ButtonOne", session.Run("screen"));
+                session.Run("tap " + box + "ButtonTwo", "wait 6");
+                Assert.IsType<WorldState>(GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState());
+                Assert.DoesNotContain(box + "ButtonOne", session.Run("screen"));
+                session.Run(Head, "wait 0.5", menu + "17", "wait 0.5", "tap " + box + "ButtonOne");
+                session.RunFramesUntil(() => session.ServerLogged("game: role 10001 logs out (reason 1), 0 other(s) told"), "the logout");
+                session.RunFramesUntil(() => GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is SelectPlayerState, "the player choice");
+                Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Job 32, the resource update, in a process of its own (a client starts once a process).
+    /// </summary>
+    public class SystemUpdateJobTests
+    {
+        [Fact]
+        public void ResourceUpdateDownloadsThePatchIntoPersistentThenFindsNothingNew()
+        {
+            using (StartSession session = new StartSession())
+            {
+                string patch = Path.Combine(Application.rootPath, "patch");
+                Directory.CreateDirectory(Path.Combine(patch, "Notes"));
+                File.WriteAllText(Path.Combine(patch, "Notes", "patch.txt"), "patch one");
+                session.servers.patchFolder = patch;
+                RegisterUpdatingPanel();
+                session.RunFramesUntil(() => GameSceneManager.sharedInstanceUnsafe != null
+                    && GameSceneManager.sharedInstance.GetCurrentTickScene() != null
+                    && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is LoginState, "the login state");
+
+                // As the first start patches (Start.PrepareImplementClientProxy).
+                Patch(session);
+                string assets = FileUtils.WritableAssetsPath;
+                Assert.Equal("patch one", File.ReadAllText(Path.Combine(assets, "Notes", "patch.txt")));
+                Assert.Contains("<local_patch_res_version>1.0.1</local_patch_res_version>", File.ReadAllText(Path.Combine(assets, "LocalVersion.xml")));
+                Assert.True(session.ServerLogged("http: version list, patch 1.0.0 -> 1.0.1"));
+                Assert.True(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
+
+                // Again: at 1.0.1 nothing is fetched, and the panel says the update is done.
+                session.serverLog.Clear();
+                Patch(session);
+                Assert.False(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
+                Assert.StartsWith(UpdateText.STATE_UPDATE_FINISH, Singleton<SinglePanelMgr>.Instance.updatingPanel.GetChild("Title").GetComponent<UILabel>().text);
+            }
+        }
+
+        static void Patch(StartSession session)
+        {
+            bool over = false;
+            ResourcePatch patch = new ResourcePatch();
+            patch.bFirstDontNeedRestart = true;
+            patch.AddUpdateOverHandler(() => over = true);
+            patch.Do();
+            session.RunFramesUntil(() => over || patch.HasError, "the patch");
+            Assert.False(patch.HasError);
+        }
+
+        /// <summary>The update panel's prefab with the children its code looks up.</summary>
+        static void RegisterUpdatingPanel()
+        {
+            string[] labels = { "DownloadInfo/CurrentSize", "VersionInfo/CurrentVersion", "VersionInfo/ServerVersion",
+                "VersionInfo/CurrentVersionTitle", "VersionInfo/ServerVersionTitle", "Title", "Prompt" };
+            GameObject root = UiSceneTests.Tree("UpdatingPanel", labels);
+            UiSceneTests.Tree("ProgressBarAnchor").transform.parent = root.transform;
+            foreach (string path in labels)
+            {
+                root.transform.Find(path).gameObject.AddComponent<UILabel>();
+            }
+            Resources.Register("Default/UI/LoadingPage/UpdatingPanel", root);
+        }
+    }
+}
