@@ -175,7 +175,7 @@ namespace GameServerStandIn
             }
         }
 
-        static void WriteList<T>(BinaryWriter w, System.Collections.Generic.List<T> list) where T : SerializeAble
+        public static void WriteList<T>(BinaryWriter w, System.Collections.Generic.List<T> list) where T : SerializeAble
         {
             int count = list == null ? 0 : list.Count;
             MessageSerializer.Write_UInt16(w, (ushort)count);

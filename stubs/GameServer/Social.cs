@@ -1,0 +1,632 @@
+// Stand-in for the game's servers: the social requests (friends, mail, team, ranks). Each answers
+// from what the client sent and from the players' states kept in memory; nothing here is the real
+// servers' logic.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameLogic;
+using Network;
+using Network.Messages;
+
+namespace GameServerStandIn
+{
+    public partial class Servers
+    {
+        public partial class PlayerState
+        {
+            /// <summary>Role ids of this player's friends, and of the players who asked to be its friend.</summary>
+            public List<ulong> friends = new List<ulong>();
+            public List<ulong> friendAsks = new List<ulong>();
+            public List<MailDetail> mails = new List<MailDetail>();
+            public Dictionary<ulong, ulong> mailRead = new Dictionary<ulong, ulong>();
+            /// <summary>The team the player is in (null: none), and who invited it last.</summary>
+            public Team team;
+            public ulong teamInviter;
+        }
+
+        public class Team
+        {
+            public long id;
+            public ulong leader;
+            public List<PlayerState> members = new List<PlayerState>();
+        }
+
+        ulong m_nextMailID = 1;
+        ulong m_nextMailItemUID = 900001;
+        long m_nextTeamID = 1;
+
+        /// <summary>The mail item a new player's one mail carries (the item table's Iron Ore).</summary>
+        public uint firstMailItemID = 5002;
+
+        partial void RegisterSocial()
+        {
+            RegisterSocialWire();
+            m_newPlayer.Add(s =>
+            {
+                MailDetail mail = new MailDetail();
+                mail.m_mailID = m_nextMailID++;
+                mail.m_remainDay = 30;
+                mail.m_sendPlayerName = "System";
+                mail.m_mailTitle = "Welcome";
+                mail.m_mailContent = "Welcome, " + s.data.m_name + ". A gift for the road.";
+                MailItem item = new MailItem();
+                item.m_itemUID = m_nextMailItemUID++;
+                item.m_itemID = firstMailItemID;
+                item.m_itemNumber = 1;
+                item.m_quality = 1;
+                mail.m_itemList = new List<MailItem> { item };
+                mail.m_coinList = new List<MailCoin>();
+                s.mails.Add(mail);
+            });
+            m_enterWorld.Add(c =>
+            {
+                PlayerState s = State(c);
+                GS2U_LoadFriendInfoList friends = new GS2U_LoadFriendInfoList();
+                friends.m_friendInfoList = new List<FriendInfo>();
+                GS2U_MailInfo mails = new GS2U_MailInfo();
+                mails.m_mailInfoList = new List<MailInfo>();
+                lock (m_lock)
+                {
+                    foreach (ulong id in s.friends)
+                    {
+                        friends.m_friendInfoList.Add(FriendOf(m_states[id]));
+                    }
+                    foreach (MailDetail mail in s.mails)
+                    {
+                        mails.m_mailInfoList.Add(HeaderOf(s, mail));
+                    }
+                }
+                log(string.Format("social: role {0} has {1} friend(s), {2} mail(s)", s.data.m_roleID, friends.m_friendInfoList.Count, mails.m_mailInfoList.Count));
+                c.Send(friends);
+                c.Send(mails);
+            });
+
+            // ---- friends ----
+            // A search finds the other player of that name; no such player: the "offline or no such player" error.
+            Handle<U2GS_SearchFriend>((c, m) =>
+            {
+                PlayerState other = Named(m.m_friendName);
+                if (other == null || other.data == c.player)
+                {
+                    log(string.Format("social: \"{0}\" searched for \"{1}\": nobody", c.player.m_name, m.m_friendName));
+                    SendError(c, ErrorCode.FriendAddOffline);
+                    return;
+                }
+                GS2U_SearchFriendAck ack = new GS2U_SearchFriendAck();
+                ack.m_friendInfo = new BlackOrNearbyinfo();
+                ack.m_friendInfo.m_friendID = other.data.m_roleID;
+                ack.m_friendInfo.m_friendName = other.data.m_name;
+                ack.m_friendInfo.m_friendCareer = (byte)other.data.m_career;
+                ack.m_friendInfo.m_friendLevel = (ushort)other.data.m_level;
+                log(string.Format("social: \"{0}\" searched for \"{1}\": role {2}", c.player.m_name, m.m_friendName, other.data.m_roleID));
+                c.Send(ack);
+            });
+            // Asking: the other player (online) is asked by name; the asker is told it waits.
+            Handle<AddFriendRequest>((c, m) =>
+            {
+                PlayerState self = State(c);
+                PlayerState other = Named(m.m_friendName);
+                Connection to = other == null ? null : Online(other.data.m_roleID);
+                if (to == null || other == self)
+                {
+                    log(string.Format("social: \"{0}\" asks \"{1}\" to be friends: not online", c.player.m_name, m.m_friendName));
+                    SendError(c, other == self ? ErrorCode.FriendAddNoSelf : ErrorCode.FriendAddOffline);
+                    return;
+                }
+                GS2U_AddFriendResult result = new GS2U_AddFriendResult();
+                lock (m_lock)
+                {
+                    // 2: already friends, 1: waiting for the other's answer (GS2U_AddFriendResult's codes).
+                    result.m_resultcode = (byte)(self.friends.Contains(other.data.m_roleID) ? 2 : 1);
+                    if (result.m_resultcode == 1 && !other.friendAsks.Contains(self.data.m_roleID))
+                    {
+                        other.friendAsks.Add(self.data.m_roleID);
+                    }
+                }
+                log(string.Format("social: \"{0}\" asks \"{1}\" to be friends -> {2}", c.player.m_name, m.m_friendName, result.m_resultcode));
+                c.Send(result);
+                if (result.m_resultcode == 1)
+                {
+                    AddFriendRequest ask = new AddFriendRequest();
+                    ask.m_friendName = c.player.m_name;
+                    to.Send(ask);
+                }
+            });
+            // Agreeing to an ask makes both friends; each gets the other's info.
+            Handle<U2GS_AddPeerFriendRequest>((c, m) =>
+            {
+                PlayerState self = State(c);
+                PlayerState other = Named(m.m_friendName);
+                bool asked;
+                lock (m_lock)
+                {
+                    asked = other != null && self.friendAsks.Remove(other.data.m_roleID);
+                    if (asked && !self.friends.Contains(other.data.m_roleID))
+                    {
+                        self.friends.Add(other.data.m_roleID);
+                        other.friends.Add(self.data.m_roleID);
+                    }
+                }
+                log(string.Format("social: \"{0}\" agrees to be friends with \"{1}\": {2}", c.player.m_name, m.m_friendName, asked ? "friends" : "no ask"));
+                if (!asked)
+                {
+                    GS2U_AddFriendResult result = new GS2U_AddFriendResult();
+                    result.m_resultcode = 5;
+                    c.Send(result);
+                    return;
+                }
+                SendFriend(c, other);
+                Connection to = Online(other.data.m_roleID);
+                if (to != null)
+                {
+                    SendFriend(to, self);
+                }
+            });
+            // Deleting a friend (type 1) drops it from the player's list.
+            Handle<U2GS_DelSomeoneRequest>((c, m) =>
+            {
+                PlayerState self = State(c);
+                GS2U_DelSomeoneResult result = new GS2U_DelSomeoneResult();
+                result.m_friendType = m.m_friendType;
+                result.m_playerID = m.m_playerID;
+                lock (m_lock)
+                {
+                    result.m_resultcode = (byte)(m.m_friendType == 1 && self.friends.Remove(m.m_playerID) ? 1 : 0);
+                }
+                log(string.Format("social: \"{0}\" deletes friend {1} -> {2}", c.player.m_name, m.m_playerID, result.m_resultcode));
+                c.Send(result);
+            });
+
+            // ---- mail ----
+            // Reading marks the mail read and sends its body.
+            Handle<U2GS_ReadMail>((c, m) =>
+            {
+                PlayerState s = State(c);
+                MailDetail mail;
+                lock (m_lock)
+                {
+                    mail = s.mails.Find(x => x.m_mailID == m.m_mailID);
+                    if (mail != null)
+                    {
+                        s.mailRead[mail.m_mailID] = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    }
+                }
+                log(string.Format("social: role {0} reads mail {1}: {2}", s.data.m_roleID, m.m_mailID, mail != null ? mail.m_mailTitle : "no such mail"));
+                if (mail != null)
+                {
+                    GS2U_Mail body = new GS2U_Mail();
+                    body.m_detail = mail;
+                    c.Send(body);
+                }
+            });
+            // Taking an attachment moves it from the mail into the bag.
+            Handle<U2GS_GetMailItem>((c, m) =>
+            {
+                PlayerState s = State(c);
+                MailItem item = null;
+                lock (m_lock)
+                {
+                    MailDetail mail = s.mails.Find(x => x.m_mailID == m.m_mailID);
+                    item = mail == null ? null : mail.m_itemList.Find(x => x.m_itemUID == m.m_itemUID);
+                    if (item != null)
+                    {
+                        mail.m_itemList.Remove(item);
+                    }
+                }
+                log(string.Format("social: role {0} takes item {1} from mail {2}: {3}", s.data.m_roleID, m.m_itemUID, m.m_mailID,
+                    item != null ? item.m_itemNumber + " x item " + item.m_itemID + " into the bag" : "no such item"));
+                if (item == null)
+                {
+                    SendError(c, ErrorCode.GetMailAttachmentFailed);
+                    return;
+                }
+                GS2U_DelMailItem taken = new GS2U_DelMailItem();
+                taken.m_mailID = m.m_mailID;
+                taken.m_itemUID = m.m_itemUID;
+                c.Send(taken);
+                GS2U_AddNormalItemToBag bag = new GS2U_AddNormalItemToBag();
+                bag.m_code = c.player.m_roleID;
+                bag.m_addNum = item.m_itemNumber;
+                NormalItemInfo info = new NormalItemInfo();
+                info.m_itemID = item.m_itemID;
+                info.m_itemUID = item.m_itemUID;
+                info.m_itemSum = (ushort)item.m_itemNumber;
+                info.m_isBind = item.m_isBind;
+                bag.m_items = new List<NormalItemInfo> { info };
+                c.Send(bag);
+            });
+            Handle<U2GS_DeleteMail>((c, m) =>
+            {
+                PlayerState s = State(c);
+                int removed;
+                lock (m_lock)
+                {
+                    removed = s.mails.RemoveAll(x => x.m_mailID == m.m_mailID);
+                }
+                log(string.Format("social: role {0} deletes mail {1}: {2}", s.data.m_roleID, m.m_mailID, removed > 0 ? "deleted" : "no such mail"));
+                GS2U_DeleteMail deleted = new GS2U_DeleteMail();
+                deleted.m_mailID = removed > 0 ? m.m_mailID : 0;
+                c.Send(deleted);
+            });
+
+            // ---- team ----
+            // Inviting asks the other player (online, in no team).
+            Handle<U2GS_OperateTeam>((c, m) =>
+            {
+                PlayerState other;
+                lock (m_lock)
+                {
+                    m_states.TryGetValue(m.m_operatedID, out other);
+                }
+                Connection to = other == null ? null : Online(m.m_operatedID);
+                if (m.m_operateType != 1 || to == null || other.team != null)
+                {
+                    log(string.Format("social: \"{0}\" team operation {1} on {2}: refused", c.player.m_name, m.m_operateType, m.m_operatedID));
+                    SendError(c, to == null ? ErrorCode.TeamInvitorOffline : ErrorCode.TeamErrorOperate);
+                    return;
+                }
+                other.teamInviter = c.player.m_roleID;
+                GS2U_BeenInviteTeam invite = new GS2U_BeenInviteTeam();
+                invite.m_inviteType = 1;
+                invite.m_inviterPlayerID = c.player.m_roleID;
+                invite.m_inviterPlayerName = c.player.m_name;
+                log(string.Format("social: \"{0}\" invites \"{1}\" to a team", c.player.m_name, other.data.m_name));
+                to.Send(invite);
+            });
+            // Agreeing joins the inviter's team, which is made if the inviter has none.
+            Handle<U2GS_AckInviteTeam>((c, m) =>
+            {
+                PlayerState self = State(c);
+                PlayerState inviter;
+                Team team = null;
+                lock (m_lock)
+                {
+                    m_states.TryGetValue(m.m_inviterPlayerID, out inviter);
+                    if (m.m_isAgree == 1 && inviter != null && self.teamInviter == m.m_inviterPlayerID && self.team == null)
+                    {
+                        team = inviter.team;
+                        if (team == null)
+                        {
+                            team = new Team();
+                            team.id = m_nextTeamID++;
+                            team.leader = inviter.data.m_roleID;
+                            team.members.Add(inviter);
+                            inviter.team = team;
+                        }
+                        team.members.Add(self);
+                        self.team = team;
+                    }
+                    self.teamInviter = 0;
+                }
+                log(string.Format("social: \"{0}\" answers the team invite of {1}: {2}", c.player.m_name, m.m_inviterPlayerID,
+                    team != null ? "joins team " + team.id : "no team"));
+                if (team == null)
+                {
+                    Connection to = Online(m.m_inviterPlayerID);
+                    if (to != null)
+                    {
+                        SendError(to, ErrorCode.TeamDisagreeInvitation);
+                    }
+                    return;
+                }
+                SendTeam(team);
+            });
+            // Leaving: the leaver's team is gone for it; the others see it leave, or the team ends with one left.
+            Handle<U2GS_LeaveAwayTeam>((c, m) =>
+            {
+                PlayerState self = State(c);
+                Team team;
+                List<PlayerState> rest;
+                lock (m_lock)
+                {
+                    team = self.team;
+                    if (team == null)
+                    {
+                        rest = null;
+                    }
+                    else
+                    {
+                        team.members.Remove(self);
+                        self.team = null;
+                        if (team.leader == self.data.m_roleID && team.members.Count > 0)
+                        {
+                            team.leader = team.members[0].data.m_roleID;
+                        }
+                        rest = new List<PlayerState>(team.members);
+                        if (rest.Count < 2)
+                        {
+                            team.members.Clear();
+                            foreach (PlayerState p in rest)
+                            {
+                                p.team = null;
+                            }
+                        }
+                    }
+                }
+                log(string.Format("social: \"{0}\" leaves {1}", c.player.m_name, team == null ? "no team" : "team " + team.id));
+                if (team == null)
+                {
+                    SendError(c, ErrorCode.TeamNotJoin);
+                    return;
+                }
+                c.Send(new GS2U_TeamDisbanded());
+                foreach (PlayerState p in rest)
+                {
+                    Connection to = Online(p.data.m_roleID);
+                    if (to == null)
+                    {
+                        continue;
+                    }
+                    if (rest.Count < 2)
+                    {
+                        to.Send(new GS2U_TeamDisbanded());
+                    }
+                    else
+                    {
+                        GS2U_TeammateLeaveAwayTeam left = new GS2U_TeammateLeaveAwayTeam();
+                        left.m_teammateID = self.data.m_roleID;
+                        to.Send(left);
+                    }
+                }
+            });
+
+            // ---- ranks ----
+            // A rank list of every player the stand-in has, by level (highest first).
+            Handle<U2GS_RequestRank>((c, m) =>
+            {
+                GS2U_SendRank rank = new GS2U_SendRank();
+                rank.m_type = m.m_type;
+                rank.m_datas = new List<RankInfo>();
+                List<UserPlayerData> players = new List<UserPlayerData>();
+                lock (m_lock)
+                {
+                    foreach (PlayerState s in m_states.Values)
+                    {
+                        players.Add(s.data);
+                    }
+                }
+                players.Sort((a, b) => a.m_level != b.m_level ? b.m_level.CompareTo(a.m_level) : a.m_roleID.CompareTo(b.m_roleID));
+                for (int i = 0; i < players.Count; ++i)
+                {
+                    RankInfo info = new RankInfo();
+                    info.m_rankSort = (byte)(i + 1);
+                    info.m_roleID = players[i].m_roleID;
+                    info.m_name = players[i].m_name;
+                    info.m_rankValue1 = players[i].m_level;
+                    info.m_title = new TitleData();
+                    rank.m_datas.Add(info);
+                }
+                log(string.Format("social: rank list {0} for \"{1}\": {2} player(s)", m.m_type, c.player.m_name, players.Count));
+                c.Send(rank);
+            });
+            // A ranked player's looks: its career, and the equipment the stand-in keeps (none here).
+            Handle<U2GS_RequestPropList>((c, m) =>
+            {
+                PlayerState s;
+                lock (m_lock)
+                {
+                    m_states.TryGetValue(m.m_roleID, out s);
+                }
+                if (s == null)
+                {
+                    log(string.Format("social: looks of role {0}: no such player", m.m_roleID));
+                    return;
+                }
+                GS2U_SendPropList props = new GS2U_SendPropList();
+                props.m_roleID = m.m_roleID;
+                props.m_playerCode = m.m_roleID;
+                props.m_career = s.data.m_career;
+                props.m_equipIDList = new List<PlayerEquip>();
+                props.m_equipLevelList = new List<PlayerEquipLevel>();
+                log(string.Format("social: looks of role {0} for \"{1}\"", m.m_roleID, c.player.m_name));
+                c.Send(props);
+            });
+        }
+
+        /// <summary>The player of that name, or null.</summary>
+        PlayerState Named(string name)
+        {
+            lock (m_lock)
+            {
+                foreach (PlayerState s in m_states.Values)
+                {
+                    if (s.data.m_name == name)
+                    {
+                        return s;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The connection of the role when it is in the world, or null.</summary>
+        Connection Online(ulong roleID)
+        {
+            return InWorld().Find(x => x.player.m_roleID == roleID);
+        }
+
+        FriendInfo FriendOf(PlayerState s)
+        {
+            FriendInfo info = new FriendInfo();
+            info.m_friendID = s.data.m_roleID;
+            info.m_friendName = s.data.m_name;
+            info.m_friendCareer = (byte)s.data.m_career;
+            info.m_friendLevel = (ushort)s.data.m_level;
+            bool online = Online(s.data.m_roleID) != null;
+            info.m_friendCode = online ? s.data.m_roleID : 0;
+            info.m_friendOnline = (byte)(online ? 1 : 0);
+            return info;
+        }
+
+        void SendFriend(Connection c, PlayerState friend)
+        {
+            GS2U_FriendInfo msg = new GS2U_FriendInfo();
+            msg.m_friendInfo = FriendOf(friend);
+            c.Send(msg);
+        }
+
+        MailInfo HeaderOf(PlayerState s, MailDetail mail)
+        {
+            MailInfo info = new MailInfo();
+            info.m_mailID = mail.m_mailID;
+            info.m_mailTitle = mail.m_mailTitle;
+            info.m_senderName = mail.m_sendPlayerName;
+            info.m_ishaveAttach = mail.m_itemList.Count > 0 || mail.m_coinList.Count > 0;
+            s.mailRead.TryGetValue(mail.m_mailID, out info.m_mailReadTime);
+            info.m_mailSendTime = 1;
+            return info;
+        }
+
+        /// <summary>The whole team to each of its members in the world.</summary>
+        void SendTeam(Team team)
+        {
+            GS2U_TeamInfo info = new GS2U_TeamInfo();
+            info.m_teamID = team.id;
+            info.m_info_list = new List<TeamMemberInfo>();
+            List<PlayerState> members;
+            lock (m_lock)
+            {
+                info.m_leaderID = team.leader;
+                members = new List<PlayerState>(team.members);
+            }
+            foreach (PlayerState p in members)
+            {
+                TeamMemberInfo member = new TeamMemberInfo();
+                member.m_playerID = p.data.m_roleID;
+                member.m_code = p.data.m_roleID;
+                member.m_playerName = p.data.m_name;
+                member.m_level = (ushort)p.data.m_level;
+                member.m_career = (byte)p.data.m_career;
+                member.m_hpPercent = 100;
+                member.m_mapID = (ushort)p.data.m_mapID;
+                info.m_info_list.Add(member);
+            }
+            log(string.Format("social: team {0}: {1} member(s), leader {2}", team.id, members.Count, info.m_leaderID));
+            foreach (PlayerState p in members)
+            {
+                Connection to = Online(p.data.m_roleID);
+                if (to != null)
+                {
+                    to.Send(info);
+                }
+            }
+        }
+
+        /// <summary>A refused request: the result code that GS2U_Error carries.</summary>
+        static void SendError(Connection c, ErrorCode code)
+        {
+            GS2U_Error error = new GS2U_Error();
+            error.m_errorCode = (uint)code;
+            error.m_params = new List<string>();
+            c.Send(error);
+        }
+
+        static void RegisterSocialWire()
+        {
+            Wire.Reader(MessageType.MSG_U2GS_SearchFriend, r => new U2GS_SearchFriend { m_friendName = MessageSerializer.Read_String(r) });
+            Wire.Reader(MessageType.MSG_AddFriendRequest, r => new AddFriendRequest { m_friendName = MessageSerializer.Read_String(r) });
+            Wire.Reader(MessageType.MSG_U2GS_AddPeerFriendRequest, r => new U2GS_AddPeerFriendRequest { m_friendName = MessageSerializer.Read_String(r) });
+            Wire.Reader(MessageType.MSG_U2GS_DelSomeoneRequest, r => new U2GS_DelSomeoneRequest
+            {
+                m_friendType = MessageSerializer.Read_Byte(r),
+                m_playerID = MessageSerializer.Read_UInt64(r)
+            });
+            Wire.Reader(MessageType.MSG_U2GS_ReadMail, r => new U2GS_ReadMail { m_mailID = MessageSerializer.Read_UInt64(r) });
+            Wire.Reader(MessageType.MSG_U2GS_GetMailItem, r => new U2GS_GetMailItem
+            {
+                m_mailID = MessageSerializer.Read_UInt64(r),
+                m_itemUID = MessageSerializer.Read_UInt64(r)
+            });
+            Wire.Reader(MessageType.MSG_U2GS_DeleteMail, r => new U2GS_DeleteMail { m_mailID = MessageSerializer.Read_UInt64(r) });
+            Wire.Reader(MessageType.MSG_U2GS_OperateTeam, r => new U2GS_OperateTeam
+            {
+                m_teamType = MessageSerializer.Read_Byte(r),
+                m_operateType = MessageSerializer.Read_Byte(r),
+                m_operatedID = MessageSerializer.Read_UInt64(r)
+            });
+            Wire.Reader(MessageType.MSG_U2GS_AckInviteTeam, r => new U2GS_AckInviteTeam
+            {
+                m_teamType = MessageSerializer.Read_Byte(r),
+                m_isAgree = MessageSerializer.Read_Byte(r),
+                m_inviteType = MessageSerializer.Read_Byte(r),
+                m_inviterPlayerID = MessageSerializer.Read_UInt64(r)
+            });
+            Wire.Reader(MessageType.MSG_U2GS_LeaveAwayTeam, r => new U2GS_LeaveAwayTeam
+            {
+                m_teamType = MessageSerializer.Read_Byte(r),
+                m_id = MessageSerializer.Read_Byte(r)
+            });
+            Wire.Reader(MessageType.MSG_U2GS_RequestRank, r => new U2GS_RequestRank { m_type = MessageSerializer.Read_Byte(r) });
+            Wire.Reader(MessageType.MSG_U2GS_RequestPropList, r => new U2GS_RequestPropList
+            {
+                m_type = MessageSerializer.Read_Byte(r),
+                m_roleID = MessageSerializer.Read_UInt64(r)
+            });
+
+            Wire.Writer<GS2U_Error>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_errorCode);
+                MessageSerializer.WriteList_String(w, m.m_params);
+            });
+            Wire.Writer<GS2U_LoadFriendInfoList>((w, m) => Wire.WriteList(w, m.m_friendInfoList));
+            Wire.Writer<GS2U_FriendInfo>((w, m) => m.m_friendInfo.Serialize(w));
+            Wire.Writer<GS2U_SearchFriendAck>((w, m) => m.m_friendInfo.Serialize(w));
+            Wire.Writer<GS2U_AddFriendResult>((w, m) => MessageSerializer.Write_Byte(w, m.m_resultcode));
+            Wire.Writer<GS2U_DelSomeoneResult>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_resultcode);
+                MessageSerializer.Write_Byte(w, m.m_friendType);
+                MessageSerializer.Write_UInt64(w, m.m_playerID);
+            });
+            Wire.Writer<GS2U_MailInfo>((w, m) => Wire.WriteList(w, m.m_mailInfoList));
+            Wire.Writer<GS2U_Mail>((w, m) => m.m_detail.Serialize(w));
+            Wire.Writer<GS2U_DelMailItem>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_mailID);
+                MessageSerializer.Write_UInt64(w, m.m_itemUID);
+            });
+            Wire.Writer<GS2U_DeleteMail>((w, m) => MessageSerializer.Write_UInt64(w, m.m_mailID));
+            Wire.Writer<GS2U_AddNormalItemToBag>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_type);
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.Write_UInt32(w, m.m_addNum);
+                Wire.WriteList(w, m.m_items);
+            });
+            Wire.Writer<GS2U_BeenInviteTeam>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_teamType);
+                MessageSerializer.Write_Byte(w, m.m_inviteType);
+                MessageSerializer.Write_UInt64(w, m.m_inviterPlayerID);
+                MessageSerializer.Write_String(w, m.m_inviterPlayerName);
+            });
+            Wire.Writer<GS2U_TeamInfo>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_teamType);
+                MessageSerializer.Write_Int64(w, m.m_teamID);
+                MessageSerializer.Write_UInt64(w, m.m_leaderID);
+                Wire.WriteList(w, m.m_info_list);
+                MessageSerializer.Write_String(w, m.m_customProp);
+            });
+            Wire.Writer<GS2U_TeamDisbanded>((w, m) => MessageSerializer.Write_Byte(w, m.m_teamType));
+            Wire.Writer<GS2U_TeammateLeaveAwayTeam>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_teamType);
+                MessageSerializer.Write_UInt64(w, m.m_teammateID);
+            });
+            Wire.Writer<GS2U_SendRank>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_type);
+                Wire.WriteList(w, m.m_datas);
+            });
+            Wire.Writer<GS2U_SendPropList>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_roleID);
+                MessageSerializer.Write_UInt64(w, m.m_playerCode);
+                MessageSerializer.Write_SByte(w, m.m_career);
+                Wire.WriteList(w, m.m_equipIDList);
+                Wire.WriteList(w, m.m_equipLevelList);
+            });
+        }
+    }
+}
