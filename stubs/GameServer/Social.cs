@@ -22,6 +22,17 @@ namespace GameServerStandIn
             /// <summary>The team the player is in (null: none), and who invited it last.</summary>
             public Team team;
             public ulong teamInviter;
+            /// <summary>The guild the player is in (null: none).</summary>
+            public Guild guild;
+        }
+
+        public class Guild
+        {
+            public ulong id;
+            public string name;
+            public PlayerState leader;
+            public List<PlayerState> members = new List<PlayerState>();
+            public List<PlayerState> asks = new List<PlayerState>();
         }
 
         public class Team
@@ -34,6 +45,8 @@ namespace GameServerStandIn
         ulong m_nextMailID = 1;
         ulong m_nextMailItemUID = 900001;
         long m_nextTeamID = 1;
+        ulong m_nextGuildID = 1;
+        readonly List<Guild> m_guilds = new List<Guild>();
 
         /// <summary>The mail item a new player's one mail carries (the item table's Iron Ore).</summary>
         public uint firstMailItemID = 5002;
@@ -370,6 +383,216 @@ namespace GameServerStandIn
                 }
             });
 
+            // ---- guild ----
+            Handle<U2GS_GuildList>((c, m) =>
+            {
+                PlayerState self = State(c);
+                GS2U_GuildList list = new GS2U_GuildList();
+                list.m_nowPage = 1;
+                list.m_maxPage = 1;
+                list.m_guildInfoList = new List<GuildInfo>();
+                lock (m_lock)
+                {
+                    foreach (Guild g in m_guilds)
+                    {
+                        GuildInfo info = new GuildInfo();
+                        info.m_guildID = g.id;
+                        info.m_guildName = g.name;
+                        info.m_guildLevel = 1;
+                        info.m_memberNumber = (uint)g.members.Count;
+                        info.m_maxMemberNumber = GuildMaxMembers;
+                        info.m_leaderName = g.leader.data.m_name;
+                        info.m_leaderRoleID = g.leader.data.m_roleID;
+                        info.m_isRequest = (byte)(g.asks.Contains(self) ? 1 : 0);
+                        list.m_guildInfoList.Add(info);
+                    }
+                }
+                log(string.Format("social: guild list for \"{0}\": {1} guild(s)", c.player.m_name, list.m_guildInfoList.Count));
+                c.Send(list);
+            });
+            // Making a guild: a name no guild has, by a player in none; the maker leads it.
+            Handle<U2GS_CreateGuild>((c, m) =>
+            {
+                PlayerState self = State(c);
+                string name = (m.m_guildName ?? string.Empty).Trim();
+                ErrorCode refused = ErrorCode.OK;
+                Guild guild = null;
+                lock (m_lock)
+                {
+                    if (name.Length == 0)
+                    {
+                        refused = ErrorCode.GuildCreateFailedName;
+                    }
+                    else if (m_guilds.Exists(g => g.name == name))
+                    {
+                        refused = ErrorCode.GuildCreateFailedRepeatName;
+                    }
+                    else if (self.guild != null)
+                    {
+                        refused = ErrorCode.GuildCreateFailed;
+                    }
+                    else
+                    {
+                        guild = new Guild();
+                        guild.id = m_nextGuildID++;
+                        guild.name = name;
+                        guild.leader = self;
+                        guild.members.Add(self);
+                        self.guild = guild;
+                        m_guilds.Add(guild);
+                    }
+                }
+                log(string.Format("social: \"{0}\" makes guild \"{1}\" -> {2}", c.player.m_name, name, guild != null ? "guild " + guild.id : refused.ToString()));
+                GS2U_GuildOpResult result = new GS2U_GuildOpResult();
+                result.m_roleCode = c.player.m_roleID;
+                result.m_opResult = guild != null;
+                if (guild == null)
+                {
+                    SendError(c, refused);
+                }
+                else
+                {
+                    SendGuildProps(c, guild.id, GuildLeaderLevel);
+                }
+                c.Send(result);
+            });
+            // Applying puts the player on the guild's ask list.
+            Handle<U2GS_RequestJoinGuild>((c, m) =>
+            {
+                PlayerState self = State(c);
+                Guild guild;
+                lock (m_lock)
+                {
+                    guild = self.guild == null ? m_guilds.Find(g => g.id == m.m_guildID) : null;
+                    if (guild != null && !guild.asks.Contains(self))
+                    {
+                        guild.asks.Add(self);
+                    }
+                }
+                log(string.Format("social: \"{0}\" applies to guild {1}: {2}", c.player.m_name, m.m_guildID, guild != null ? "asked" : "refused"));
+                SendError(c, guild != null ? ErrorCode.GUILD_REQUEST_SEND : ErrorCode.GUILD_ADD_FAIL);
+            });
+            Handle<U2GS_RequestJoinGuildList>((c, m) =>
+            {
+                PlayerState self = State(c);
+                GS2U_RequestJoinGuildList list = new GS2U_RequestJoinGuildList();
+                list.m_requestList = new List<GuildMemberInfo>();
+                lock (m_lock)
+                {
+                    if (self.guild != null && self.guild.leader == self)
+                    {
+                        foreach (PlayerState p in self.guild.asks)
+                        {
+                            list.m_requestList.Add(GuildMemberOf(self.guild, p));
+                        }
+                    }
+                }
+                log(string.Format("social: guild asks for \"{0}\": {1}", c.player.m_name, list.m_requestList.Count));
+                c.Send(list);
+            });
+            // The leader's answer: each agreed asker (in no guild) joins.
+            Handle<U2GS_DealRequestJoin>((c, m) =>
+            {
+                PlayerState self = State(c);
+                List<PlayerState> joined = new List<PlayerState>();
+                lock (m_lock)
+                {
+                    Guild guild = self.guild;
+                    if (guild != null && guild.leader == self && guild.id == m.m_guildID)
+                    {
+                        foreach (PlayerState p in guild.asks.FindAll(x => m.m_roleIDs.Contains(x.data.m_roleID)))
+                        {
+                            guild.asks.Remove(p);
+                            if (m.m_agree == 1 && p.guild == null && guild.members.Count < GuildMaxMembers)
+                            {
+                                guild.members.Add(p);
+                                p.guild = guild;
+                                joined.Add(p);
+                            }
+                        }
+                    }
+                }
+                log(string.Format("social: \"{0}\" answers {1} guild ask(s) with {2}: {3} joined", c.player.m_name, m.m_roleIDs.Count, m.m_agree, joined.Count));
+                foreach (PlayerState p in joined)
+                {
+                    Connection to = Online(p.data.m_roleID);
+                    if (to != null)
+                    {
+                        SendGuildProps(to, m.m_guildID, GuildMemberLevel);
+                    }
+                }
+            });
+            Handle<U2GS_OpenGuildForm>((c, m) =>
+            {
+                PlayerState self = State(c);
+                GS2U_OpenGuildForm form = new GS2U_OpenGuildForm();
+                lock (m_lock)
+                {
+                    Guild guild = self.guild;
+                    if (guild != null)
+                    {
+                        form.m_guildID = guild.id;
+                        form.m_guildName = guild.name;
+                        form.m_guildLevel = 1;
+                        form.m_memberNumber = (uint)guild.members.Count;
+                        form.m_maxMemberNumber = GuildMaxMembers;
+                        form.m_requestJoinNum = (uint)guild.asks.Count;
+                        form.m_onlineMemberNum = (uint)guild.members.FindAll(p => Online(p.data.m_roleID) != null).Count;
+                        form.m_selfGuildLevel = guild.leader == self ? GuildLeaderLevel : GuildMemberLevel;
+                    }
+                }
+                log(string.Format("social: guild form for \"{0}\": {1}", c.player.m_name, form.m_guildID != 0 ? form.m_guildName : "no guild"));
+                c.Send(form);
+            });
+            Handle<U2GS_RequestLookMemberList>((c, m) =>
+            {
+                PlayerState self = State(c);
+                GS2U_RequestLookMemberList list = new GS2U_RequestLookMemberList();
+                list.m_nowPage = 1;
+                list.m_maxPage = 1;
+                list.m_memberList = new List<GuildMemberInfo>();
+                lock (m_lock)
+                {
+                    if (self.guild != null)
+                    {
+                        foreach (PlayerState p in self.guild.members)
+                        {
+                            list.m_memberList.Add(GuildMemberOf(self.guild, p));
+                        }
+                    }
+                }
+                log(string.Format("social: guild members for \"{0}\": {1}", c.player.m_name, list.m_memberList.Count));
+                c.Send(list);
+            });
+            // Leaving: a leader's guild passes to the next member, or ends with none left.
+            Handle<U2GS_ExitGuild>((c, m) =>
+            {
+                PlayerState self = State(c);
+                Guild guild;
+                lock (m_lock)
+                {
+                    guild = self.guild;
+                    if (guild != null)
+                    {
+                        guild.members.Remove(self);
+                        self.guild = null;
+                        if (guild.members.Count == 0)
+                        {
+                            m_guilds.Remove(guild);
+                        }
+                        else if (guild.leader == self)
+                        {
+                            guild.leader = guild.members[0];
+                        }
+                    }
+                }
+                log(string.Format("social: \"{0}\" leaves {1}", c.player.m_name, guild == null ? "no guild" : "guild " + guild.id));
+                if (guild != null)
+                {
+                    SendGuildProps(c, 0, 0);
+                }
+            });
+
             // ---- ranks ----
             // A rank list of every player the stand-in has, by level (highest first).
             Handle<U2GS_RequestRank>((c, m) =>
@@ -512,6 +735,36 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>The guild level (rank in it) of a leader and of a member (GuildManager.GetGuildLvName).</summary>
+        const byte GuildLeaderLevel = 9;
+        const byte GuildMemberLevel = 1;
+        const uint GuildMaxMembers = 50;
+
+        GuildMemberInfo GuildMemberOf(Guild guild, PlayerState p)
+        {
+            GuildMemberInfo info = new GuildMemberInfo();
+            info.m_guildID = guild.id;
+            info.m_roleID = p.data.m_roleID;
+            info.m_roleCode = p.data.m_roleID;
+            info.m_roleName = p.data.m_name;
+            info.m_level = (ushort)p.data.m_level;
+            info.m_career = (byte)p.data.m_career;
+            info.m_roleGuildLevel = guild.leader == p ? GuildLeaderLevel : GuildMemberLevel;
+            return info;
+        }
+
+        /// <summary>The player's guild id and its level in the guild, as its properties.</summary>
+        static void SendGuildProps(Connection c, ulong guildID, byte level)
+        {
+            GS2U_PropSync sync = new GS2U_PropSync();
+            sync.m_code = c.player.m_roleID;
+            sync.m_ints = new PropInt_List(1);
+            sync.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.GuildLevel, m_value = level });
+            sync.m_int64s = new PropInt64_List(1);
+            sync.m_int64s.Add(new PropInt64 { m_index = (ushort)RolebaseAttribute.GuildID, m_value = guildID });
+            c.Send(sync);
+        }
+
         /// <summary>A refused request: the result code that GS2U_Error carries.</summary>
         static void SendError(Connection c, ErrorCode code)
         {
@@ -556,6 +809,19 @@ namespace GameServerStandIn
                 m_teamType = MessageSerializer.Read_Byte(r),
                 m_id = MessageSerializer.Read_Byte(r)
             });
+            Wire.Reader(MessageType.MSG_U2GS_GuildList, r => new U2GS_GuildList { m_requestPageNumber = MessageSerializer.Read_UInt32(r) });
+            Wire.Reader(MessageType.MSG_U2GS_CreateGuild, r => new U2GS_CreateGuild { m_guildName = MessageSerializer.Read_String(r) });
+            Wire.Reader(MessageType.MSG_U2GS_RequestJoinGuild, r => new U2GS_RequestJoinGuild { m_guildID = MessageSerializer.Read_UInt64(r) });
+            Wire.Reader(MessageType.MSG_U2GS_RequestJoinGuildList, r => new U2GS_RequestJoinGuildList());
+            Wire.Reader(MessageType.MSG_U2GS_DealRequestJoin, r => new U2GS_DealRequestJoin
+            {
+                m_guildID = MessageSerializer.Read_UInt64(r),
+                m_roleIDs = MessageSerializer.ReadList_UInt64(r),
+                m_agree = MessageSerializer.Read_Byte(r)
+            });
+            Wire.Reader(MessageType.MSG_U2GS_OpenGuildForm, r => new U2GS_OpenGuildForm());
+            Wire.Reader(MessageType.MSG_U2GS_RequestLookMemberList, r => new U2GS_RequestLookMemberList { m_requestPageNumber = MessageSerializer.Read_UInt32(r) });
+            Wire.Reader(MessageType.MSG_U2GS_ExitGuild, r => new U2GS_ExitGuild());
             Wire.Reader(MessageType.MSG_U2GS_RequestRank, r => new U2GS_RequestRank { m_type = MessageSerializer.Read_Byte(r) });
             Wire.Reader(MessageType.MSG_U2GS_RequestPropList, r => new U2GS_RequestPropList
             {
@@ -613,6 +879,51 @@ namespace GameServerStandIn
             {
                 MessageSerializer.Write_Byte(w, m.m_teamType);
                 MessageSerializer.Write_UInt64(w, m.m_teammateID);
+            });
+            Wire.Writer<GS2U_GuildList>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_nowPage);
+                MessageSerializer.Write_UInt32(w, m.m_maxPage);
+                Wire.WriteList(w, m.m_guildInfoList);
+            });
+            Wire.Writer<GS2U_GuildOpResult>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_roleCode);
+                MessageSerializer.Write_Byte(w, m.m_opType);
+                MessageSerializer.Write_Boolean(w, m.m_opResult);
+            });
+            Wire.Writer<GS2U_RequestJoinGuildList>((w, m) => Wire.WriteList(w, m.m_requestList));
+            Wire.Writer<GS2U_RequestLookMemberList>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_nowPage);
+                MessageSerializer.Write_UInt32(w, m.m_maxPage);
+                Wire.WriteList(w, m.m_memberList);
+            });
+            Wire.Writer<GS2U_OpenGuildForm>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_guildID);
+                MessageSerializer.Write_String(w, m.m_guildName);
+                MessageSerializer.Write_Byte(w, m.m_guildLevel);
+                MessageSerializer.Write_UInt32(w, m.m_memberNumber);
+                MessageSerializer.Write_UInt32(w, m.m_maxMemberNumber);
+                MessageSerializer.Write_UInt32(w, m.m_resource);
+                MessageSerializer.Write_String(w, m.m_notice);
+                MessageSerializer.Write_UInt32(w, m.m_nowExp);
+                MessageSerializer.Write_UInt32(w, m.m_maxExp);
+                MessageSerializer.Write_UInt32(w, m.m_requestJoinNum);
+                MessageSerializer.Write_UInt32(w, m.m_onlineMemberNum);
+                MessageSerializer.Write_UInt32(w, m.m_homeid);
+                MessageSerializer.Write_UInt32(w, m.m_homeLevel);
+                MessageSerializer.Write_UInt32(w, m.m_selfContribute);
+                MessageSerializer.Write_Byte(w, m.m_selfGuildLevel);
+            });
+            Wire.Writer<GS2U_PropSync>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                Wire.WriteList(w, m.m_ints);
+                Wire.WriteList(w, m.m_int64s);
+                Wire.WriteList(w, m.m_floats);
+                Wire.WriteList(w, m.m_strs);
             });
             Wire.Writer<GS2U_SendRank>((w, m) =>
             {
