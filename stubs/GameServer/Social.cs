@@ -48,6 +48,9 @@ namespace GameServerStandIn
         ulong m_nextGuildID = 1;
         readonly List<Guild> m_guilds = new List<Guild>();
 
+        /// <summary>The gold a guild costs to make (globalsetup's guild_createCost, which the client shows).</summary>
+        public int guildCreateCost = 1000;
+
         /// <summary>The mail item a new player's one mail carries (the item table's Iron Ore).</summary>
         public uint firstMailItemID = 5002;
 
@@ -237,16 +240,7 @@ namespace GameServerStandIn
                 taken.m_mailID = m.m_mailID;
                 taken.m_itemUID = m.m_itemUID;
                 c.Send(taken);
-                GS2U_AddNormalItemToBag bag = new GS2U_AddNormalItemToBag();
-                bag.m_code = c.player.m_roleID;
-                bag.m_addNum = item.m_itemNumber;
-                NormalItemInfo info = new NormalItemInfo();
-                info.m_itemID = item.m_itemID;
-                info.m_itemUID = item.m_itemUID;
-                info.m_itemSum = (ushort)item.m_itemNumber;
-                info.m_isBind = item.m_isBind;
-                bag.m_items = new List<NormalItemInfo> { info };
-                c.Send(bag);
+                GiveGoods(c, item.m_itemID, (int)item.m_itemNumber);
             });
             Handle<U2GS_DeleteMail>((c, m) =>
             {
@@ -410,7 +404,7 @@ namespace GameServerStandIn
                 log(string.Format("social: guild list for \"{0}\": {1} guild(s)", c.player.m_name, list.m_guildInfoList.Count));
                 c.Send(list);
             });
-            // Making a guild: a name no guild has, by a player in none; the maker leads it.
+            // Making a guild: a name no guild has, by a player in none who pays its cost; the maker leads it.
             Handle<U2GS_CreateGuild>((c, m) =>
             {
                 PlayerState self = State(c);
@@ -430,6 +424,10 @@ namespace GameServerStandIn
                     else if (self.guild != null)
                     {
                         refused = ErrorCode.GuildCreateFailed;
+                    }
+                    else if (!ChangeMoney(c, 1, -guildCreateCost))
+                    {
+                        refused = ErrorCode.GuildCreateFailedGold;
                     }
                     else
                     {
@@ -852,13 +850,6 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt64(w, m.m_itemUID);
             });
             Wire.Writer<GS2U_DeleteMail>((w, m) => MessageSerializer.Write_UInt64(w, m.m_mailID));
-            Wire.Writer<GS2U_AddNormalItemToBag>((w, m) =>
-            {
-                MessageSerializer.Write_Byte(w, m.m_type);
-                MessageSerializer.Write_UInt64(w, m.m_code);
-                MessageSerializer.Write_UInt32(w, m.m_addNum);
-                Wire.WriteList(w, m.m_items);
-            });
             Wire.Writer<GS2U_BeenInviteTeam>((w, m) =>
             {
                 MessageSerializer.Write_Byte(w, m.m_teamType);

@@ -1,6 +1,6 @@
 -- Global settings, keyed by name; setpara holds the values. Made-up values.
 return {
-	["chat_level"] = { setpara = { 10 } },
+	["chat_level"] = { setpara = { 1 } },
 	["chatLimited_count"] = { setpara = { 3 } },
 	["chatLimited_time"] = { setpara = { 5 } },
 	["chatLimited_over"] = { setpara = { 60 } },
@@ -17,6 +17,7 @@ return {
 	["kmaxmsg"] = { setpara = { 50 } },
 	["kmaxhistorymsg"] = { setpara = { 30 } },
 	["voicechat_cd"] = { setpara = { 10 } },
+	["guild_createCost"] = { setpara = { 1000 } },
 	["turn_speed"] = { setpara = { 720 } },
 	["trans_add"] = { setpara = { 1.5 } },
 	["loading_image_x"] = { setpara = { 3 } },
