@@ -18,7 +18,9 @@ namespace GameServerStandIn
             public List<ulong> friends = new List<ulong>();
             public List<ulong> friendAsks = new List<ulong>();
             public List<MailDetail> mails = new List<MailDetail>();
+            /// <summary>A mail's send and read times by its id (server time; read 0: unread).</summary>
             public Dictionary<ulong, ulong> mailRead = new Dictionary<ulong, ulong>();
+            public Dictionary<ulong, ulong> mailSent = new Dictionary<ulong, ulong>();
             /// <summary>The team the player is in (null: none), and who invited it last.</summary>
             public Team team;
             public ulong teamInviter;
@@ -62,6 +64,8 @@ namespace GameServerStandIn
                 MailDetail mail = new MailDetail();
                 mail.m_mailID = m_nextMailID++;
                 mail.m_remainDay = 30;
+                s.mailRead[mail.m_mailID] = 0;
+                s.mailSent[mail.m_mailID] = ServerNow();
                 mail.m_sendPlayerName = "System";
                 mail.m_mailTitle = "Welcome";
                 mail.m_mailContent = "Welcome, " + s.data.m_name + ". A gift for the road.";
@@ -204,7 +208,7 @@ namespace GameServerStandIn
                     mail = s.mails.Find(x => x.m_mailID == m.m_mailID);
                     if (mail != null)
                     {
-                        s.mailRead[mail.m_mailID] = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                        s.mailRead[mail.m_mailID] = ServerNow();
                     }
                 }
                 log(string.Format("social: role {0} reads mail {1}: {2}", s.data.m_roleID, m.m_mailID, mail != null ? mail.m_mailTitle : "no such mail"));
@@ -686,6 +690,12 @@ namespace GameServerStandIn
             c.Send(msg);
         }
 
+        /// <summary>Server time: seconds from the year 0, as GameTime reads it (its daysFrom before 1970).</summary>
+        static ulong ServerNow()
+        {
+            return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 62167219200UL;
+        }
+
         MailInfo HeaderOf(PlayerState s, MailDetail mail)
         {
             MailInfo info = new MailInfo();
@@ -693,8 +703,8 @@ namespace GameServerStandIn
             info.m_mailTitle = mail.m_mailTitle;
             info.m_senderName = mail.m_sendPlayerName;
             info.m_ishaveAttach = mail.m_itemList.Count > 0 || mail.m_coinList.Count > 0;
-            s.mailRead.TryGetValue(mail.m_mailID, out info.m_mailReadTime);
-            info.m_mailSendTime = 1;
+            info.m_mailReadTime = s.mailRead[mail.m_mailID];
+            info.m_mailSendTime = s.mailSent[mail.m_mailID];
             return info;
         }
 
