@@ -343,6 +343,7 @@ public class WordFilter
         switch (ft)
         {
             case TFilterType.GameString:
+            case TFilterType.Chat:
                 rootNode = m_rootBlockInGameNode;
                 break;
             case TFilterType.RoleName:

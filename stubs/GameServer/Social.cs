@@ -26,6 +26,8 @@ namespace GameServerStandIn
             public ulong teamInviter;
             /// <summary>The guild the player is in (null: none).</summary>
             public Guild guild;
+            /// <summary>The player's chat switches (GameSettingData's bits): which channels it hears.</summary>
+            public List<SwitchVariantInfo> chatSwitches = new List<SwitchVariantInfo>();
         }
 
         public class Guild
@@ -61,6 +63,11 @@ namespace GameServerStandIn
             RegisterSocialWire();
             m_newPlayer.Add(s =>
             {
+                // World, private, team, guild and system lines are heard (PlayerBitVar_WorldChatMsg to _SystemMsg).
+                for (uint bit = 1769603; bit <= 1769607; ++bit)
+                {
+                    s.chatSwitches.Add(new SwitchVariantInfo { m_bitIndex = bit, m_bitValue = true });
+                }
                 MailDetail mail = new MailDetail();
                 mail.m_mailID = m_nextMailID++;
                 mail.m_remainDay = 30;
@@ -96,7 +103,11 @@ namespace GameServerStandIn
                         mails.m_mailInfoList.Add(HeaderOf(s, mail));
                     }
                 }
-                log(string.Format("social: role {0} has {1} friend(s), {2} mail(s)", s.data.m_roleID, friends.m_friendInfoList.Count, mails.m_mailInfoList.Count));
+                Any_UpdateBitVariant switches = new Any_UpdateBitVariant();
+                switches.m_updateVariantList = s.chatSwitches;
+                log(string.Format("social: role {0} has {1} friend(s), {2} mail(s), {3} chat switch(es)", s.data.m_roleID,
+                    friends.m_friendInfoList.Count, mails.m_mailInfoList.Count, switches.m_updateVariantList.Count));
+                c.Send(switches);
                 c.Send(friends);
                 c.Send(mails);
             });

@@ -3,7 +3,16 @@ return {
 	["1"] = { text = "OK" },
 	["2"] = { text = "Cancel" },
 	["100"] = { text = "Enter game" },
-	-- Social: mail, friends, team, guild.
+	-- Social: chat channels, mail, friends, team, guild.
+	["530172"] = { text = "All" },
+	["530179"] = { text = "World" },
+	["530173"] = { text = "Private" },
+	["530178"] = { text = "Team" },
+	["530174"] = { text = "Guild" },
+	["530175"] = { text = "Horn" },
+	["530177"] = { text = "System" },
+	["530802"] = { text = "To {0}: " },
+	["530801"] = { text = "{0} to you: " },
 	["530594"] = { text = "Delete this mail?" },
 	["530596"] = { text = "Take the attachment first." },
 	["530599"] = { text = "You have new mail." },
