@@ -824,7 +824,7 @@ public class TeamPanel : UIScene
             }
             if (isLpLeader && m_RemoveOptions != null)
             {
-                m_RemoveOptions.SetOptions(memberNames, PopupList.Expanding.Up);
+                m_RemoveOptions.SetOptions(memberNames, PopupList.Expanding.Up, null, -1);
             }
             if (m_giveTeamOptions != null)
             {
@@ -834,7 +834,7 @@ public class TeamPanel : UIScene
             }
             if (isLpLeader && m_giveTeamOptions != null)
             {
-                m_giveTeamOptions.SetOptions(memberNames, PopupList.Expanding.Up);
+                m_giveTeamOptions.SetOptions(memberNames, PopupList.Expanding.Up, null, -1);
             }
         }
     }

@@ -392,6 +392,34 @@ namespace GameServerStandIn
                 }
             });
 
+            // The teams there are, by their leaders.
+            Handle<U2GS_RequestNearByTeamInfo>((c, m) =>
+            {
+                GS2U_NearTeamInfo near = new GS2U_NearTeamInfo();
+                near.m_teamInfoList = new List<NearTeamInfo>();
+                lock (m_lock)
+                {
+                    List<Team> teams = new List<Team>();
+                    foreach (PlayerState p in m_states.Values)
+                    {
+                        if (p.team != null && !teams.Contains(p.team))
+                        {
+                            teams.Add(p.team);
+                            PlayerState leader = m_states[p.team.leader];
+                            NearTeamInfo info = new NearTeamInfo();
+                            info.m_teamID = p.team.id;
+                            info.m_leaderID = leader.data.m_roleID;
+                            info.m_leaderName = leader.data.m_name;
+                            info.m_leaderLevel = (short)leader.data.m_level;
+                            info.m_numberOfTeam = (byte)p.team.members.Count;
+                            near.m_teamInfoList.Add(info);
+                        }
+                    }
+                }
+                log(string.Format("social: teams for \"{0}\": {1}", c.player.m_name, near.m_teamInfoList.Count));
+                c.Send(near);
+            });
+
             // ---- guild ----
             Handle<U2GS_GuildList>((c, m) =>
             {
@@ -828,6 +856,7 @@ namespace GameServerStandIn
                 m_teamType = MessageSerializer.Read_Byte(r),
                 m_id = MessageSerializer.Read_Byte(r)
             });
+            Wire.Reader(MessageType.MSG_U2GS_RequestNearByTeamInfo, r => new U2GS_RequestNearByTeamInfo { m_teamType = MessageSerializer.Read_Byte(r) });
             Wire.Reader(MessageType.MSG_U2GS_GuildList, r => new U2GS_GuildList { m_requestPageNumber = MessageSerializer.Read_UInt32(r) });
             Wire.Reader(MessageType.MSG_U2GS_CreateGuild, r => new U2GS_CreateGuild { m_guildName = MessageSerializer.Read_String(r) });
             Wire.Reader(MessageType.MSG_U2GS_RequestJoinGuild, r => new U2GS_RequestJoinGuild { m_guildID = MessageSerializer.Read_UInt64(r) });
@@ -891,6 +920,11 @@ namespace GameServerStandIn
             {
                 MessageSerializer.Write_Byte(w, m.m_teamType);
                 MessageSerializer.Write_UInt64(w, m.m_teammateID);
+            });
+            Wire.Writer<GS2U_NearTeamInfo>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_teamType);
+                Wire.WriteList(w, m.m_teamInfoList);
             });
             Wire.Writer<GS2U_GuildList>((w, m) =>
             {
