@@ -605,7 +605,7 @@ namespace GameServerStandIn
                 log(string.Format("social: guild members for \"{0}\": {1}", c.player.m_name, list.m_memberList.Count));
                 c.Send(list);
             });
-            // Leaving: a leader's guild passes to the next member, or ends with none left.
+            // Leaving (a member; the leader ends its guild instead): the guild ends with none left.
             Handle<U2GS_ExitGuild>((c, m) =>
             {
                 PlayerState self = State(c);
@@ -621,16 +621,44 @@ namespace GameServerStandIn
                         {
                             m_guilds.Remove(guild);
                         }
-                        else if (guild.leader == self)
-                        {
-                            guild.leader = guild.members[0];
-                        }
                     }
                 }
                 log(string.Format("social: \"{0}\" leaves {1}", c.player.m_name, guild == null ? "no guild" : "guild " + guild.id));
                 if (guild != null)
                 {
                     SendGuildProps(c, 0, 0);
+                }
+            });
+
+            // The leader ends its guild: each member is in none.
+            Handle<U2GS_DeleteGuild>((c, m) =>
+            {
+                PlayerState self = State(c);
+                List<PlayerState> members = new List<PlayerState>();
+                lock (m_lock)
+                {
+                    if (self.guild != null && self.guild.leader == self)
+                    {
+                        members.AddRange(self.guild.members);
+                        m_guilds.Remove(self.guild);
+                        foreach (PlayerState p in members)
+                        {
+                            p.guild = null;
+                        }
+                    }
+                }
+                log(string.Format("social: \"{0}\" ends its guild: {1} member(s) left", c.player.m_name, members.Count));
+                if (members.Count == 0)
+                {
+                    SendError(c, ErrorCode.GuildDeleteFailed);
+                }
+                foreach (PlayerState p in members)
+                {
+                    Connection to = Online(p.data.m_roleID);
+                    if (to != null)
+                    {
+                        SendGuildProps(to, 0, 0);
+                    }
                 }
             });
 
@@ -870,6 +898,7 @@ namespace GameServerStandIn
             Wire.Reader(MessageType.MSG_U2GS_OpenGuildForm, r => new U2GS_OpenGuildForm());
             Wire.Reader(MessageType.MSG_U2GS_RequestLookMemberList, r => new U2GS_RequestLookMemberList { m_requestPageNumber = MessageSerializer.Read_UInt32(r) });
             Wire.Reader(MessageType.MSG_U2GS_ExitGuild, r => new U2GS_ExitGuild());
+            Wire.Reader(MessageType.MSG_U2GS_DeleteGuild, r => new U2GS_DeleteGuild());
             Wire.Reader(MessageType.MSG_U2GS_RequestRank, r => new U2GS_RequestRank { m_type = MessageSerializer.Read_Byte(r) });
             Wire.Reader(MessageType.MSG_U2GS_RequestPropList, r => new U2GS_RequestPropList
             {
