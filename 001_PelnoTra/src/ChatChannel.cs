@@ -1,6 +1,6 @@
 /// <summary>
-/// Chat channels. The first seven index the per-channel settings; CONSOLE marks lines the
-/// client writes itself.
+/// Chat channels. The first seven index the per-channel settings (in the order of ChatPanel's
+/// channel labels); CONSOLE marks lines the client writes itself.
 /// </summary>
 public enum ChatChannel
 {

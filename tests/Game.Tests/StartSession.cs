@@ -28,12 +28,20 @@ namespace Game.Tests
         public StartSession(params string[] args)
         {
             EngineLoop.Reset();
+            // A new start, as a new process: the client's first entry into the world runs again.
+            WorldState.firstEnterGame = true;
             servers.log = line => { lock (serverLog) serverLog.Add(line); };
             servers.Start(0, 0, 0);
-            Application.rootPath = DataFolder();
+            Application.rootPath = DataFolder(s_clientFolder);
             Singleton<LocalVersion>.Instance.LoadFile(string.Empty);
             commands = StartProgram.Launch(args);
             commands.output = m_output;
+            // The new client's Lua state has none of the tables an earlier start loaded (each table
+            // loads once per process): once it is up, they load again, as the client's own Lua reset does.
+            RunFramesUntil(() => UniLuax.LuaDatabase.sharedInstance != null, "the client's Lua state");
+            Database.DBLoadedItems.ClearCache();
+            Database.DBLoadedItems.ClearCacheEx();
+            Database.DBLoadedItems.EnsureLoaded();
         }
 
         /// <summary>True when the server stand-in has logged that line.</summary>
@@ -81,7 +89,7 @@ namespace Game.Tests
             info.ArgumentList.Add(account);
             info.ArgumentList.Add("1");
             info.ArgumentList.Add(name);
-            info.Environment["PELNOTRA_DATA"] = DataFolder();
+            info.Environment["PELNOTRA_DATA"] = DataFolder(Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N")));
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
@@ -153,6 +161,15 @@ namespace Game.Tests
             EngineLoop.Reset();
             Common.Global.LoadMode = AresResources.GAMELOADMODE.BUNDLELOAD;
             UiSceneTests.ReviveDestroyedSingletons();
+            // A later start is a new client: the managers it creates initialize again.
+            foreach (Type type in typeof(UIScene).Assembly.GetTypes())
+            {
+                Type single = type.BaseType;
+                if (single != null && single.IsGenericType && single.GetGenericTypeDefinition() == typeof(Singleton<>) && !single.ContainsGenericParameters)
+                {
+                    single.GetField("_intialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+                }
+            }
             servers.Dispose();
             foreach (string folder in m_folders)
             {
@@ -160,10 +177,15 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>A copy of the data folder whose shipped setting points the server list at the stand-in.</summary>
-        string DataFolder()
+        /// <summary>
+        /// The in-process client's data folder: one path for the test process, since the client keeps
+        /// the paths it makes from it in statics (GameFilePathDef).
+        /// </summary>
+        static readonly string s_clientFolder = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>A fresh copy of the data folder at root whose shipped setting points the server list at the stand-in.</summary>
+        string DataFolder(string root)
         {
-            string root = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
             Copy(FindDataRoot(), root);
             m_folders.Add(root);
             string setting = Path.Combine(root, "Persistent", "Assets", "LocalVersion.xml");

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Common;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +45,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StartWithANameEntersMap1001WithTheMainPanelAndFramesGoOnWithoutAThrow()
+        {
+            List<string> thrown = new List<string>();
+            int entered = 0;
+            Game.SigDef.EnterScene onEnter = mapId => entered = mapId;
+            Application.LogCallback onLog = (text, stack, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    thrown.Add(text + "\n" + stack);
+                }
+            };
+            Application.logMessageReceived += onLog;
+            try
+            {
+                using (StartSession session = new StartSession("hero", "1", "Ayla"))
+                {
+                    Game.Sig.scene.slot_EnterScene += onEnter;
+                    session.RunFramesUntil(() => WorldState.activeScene != null && WorldState.activeScene.GetLocalPlayer() != null
+                        && Singleton<UIManager>.Instance.FindUISceneByType<MainPanel>() != null, "the world with the local player and the main panel");
+                    // The world runs on: about 5 s of frames.
+                    for (int i = 0; i < 100; i++)
+                    {
+                        EngineLoop.Step(0.05f);
+                    }
+                    Assert.Equal(string.Empty, string.Join("\n", thrown));
+                    Assert.Equal(1001, entered);
+                    Assert.Equal(1001, WorldState.activeScene.mapId);
+                    Assert.Equal(10001UL, WorldState.activeScene.GetLocalPlayer().code);
+                    Assert.True(Singleton<UIManager>.Instance.FindUISceneByType<MainPanel>().gameObject.activeInHierarchy);
+                    Assert.Null(Singleton<UIManager>.Instance.FindUISceneByType<LoadingPanel>());
+                    Assert.True(session.ServerLogged("game: role 10001 loaded map 1001, in the world"));
+                }
+            }
+            finally
+            {
+                Game.Sig.scene.slot_EnterScene -= onEnter;
+                Application.logMessageReceived -= onLog;
+            }
+        }
+
+        [Fact]
         public void ScreenShowsTheMainPanelAndATapOnTheHeadOpensTheMenu()
         {
             using (StartSession session = new StartSession("hero", "1", "Ayla"))
@@ -55,7 +99,7 @@ namespace Game.Tests
 
                 // The player's head opens the main menu.
                 session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5");
-                Assert.Contains("/MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/1/Label  label \"Bag\"", session.Run("screen"));
+                Assert.Contains("/MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/1/Label  label \"Role\"", session.Run("screen"));
                 Assert.Equal("tap: no active object at Create_Player\nunknown command: jump\n", session.Run("tap Create_Player", "jump").Replace("\r", ""));
             }
         }
