@@ -175,6 +175,9 @@ namespace GameServerStandIn
                     if (asked && !self.friends.Contains(other.data.m_roleID))
                     {
                         self.friends.Add(other.data.m_roleID);
+                    }
+                    if (asked && !other.friends.Contains(self.data.m_roleID))
+                    {
                         other.friends.Add(self.data.m_roleID);
                     }
                 }
