@@ -248,6 +248,8 @@ namespace Game.Tests
             m_session.Run("wait 0.5");
             Assert.Equal("Ayla", Label(team + "Members/Grid/0/name"));
             Assert.Equal("Bryn", Label(team + "Members/Grid/1/name"));
+            // The leader's member popups start with nothing chosen: no removal or hand-over is asked.
+            Assert.False(Logged("team operation"));
             string theirs = OtherOpen(10, "screen " + team + "Members");
             Assert.Contains("Members/Grid/1/name  label \"Bryn\"", theirs);
 
