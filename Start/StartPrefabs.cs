@@ -48,6 +48,7 @@ public static class StartPrefabs
         Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
         ShopsPrefabs.Register();
         MissionsPrefabs.Register();
+        SocialPrefabs.Register();
     }
 
     /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>
