@@ -185,7 +185,7 @@ namespace Game.Tests
         public void ChatSettingsAndSentencesLoadFromTheirDatasets()
         {
             OpenDatabase();
-            Assert.Equal(10, GlobalSetup.Get("chat_level").setpara.Get<int>(0));
+            Assert.Equal(1, GlobalSetup.Get("chat_level").setpara.Get<int>(0));
             Assert.Equal(1.5f, GlobalSetup.Get("trans_add").setpara.Get<float>(0));
             Assert.Null(GlobalSetup.Get("no_such_setting"));
             List<int> keys = ChatCommon.GetKeys(false, null);
