@@ -2,7 +2,8 @@
 // are not shipped, so each loads as a placeholder that makes the children and components looked up
 // on it. One lookup is not made on a prefab: UIManager.Initialize finds the UI root's canvas with
 // FindObjectsOfType, so the canvas is put into the UIRoot prefab here; and nothing looks up the UI's
-// sound player (NGUIEventListener, which plays the sounds the UI asks for), so it goes there too.
+// sound player (NGUIEventListener, which plays the sounds the UI asks for), so it goes there too,
+// nor the UI camera's NGUI event camera (UICamera, the camera a delivered touch is seen through).
 // The item panels' grids hold fields set on their prefabs: the container each ItemStorage shows, and the exchange grid's cell;
 // and their cells' template holds its item as "Item", whose copies they look up as "Item(Clone)";
 // a numbered series of children that the code reads until one is missing holds a fixed number.
@@ -17,6 +18,7 @@ public static class StartPrefabs
         GameObject root = (GameObject)Resources.Load(UIManager.PrefabPath);
         root.transform.Find("UICanvas").gameObject.AddComponent<UICanvas>();
         root.AddComponent<NGUIEventListener>();
+        root.transform.Find("Camera_UI").gameObject.AddComponent<UICamera>();
         // The settings panel's close button is of the close kind, whose click sound UiSoundCfg names.
         ((GameObject)Resources.Load("UI/Panel/GameSettingPanel/GameSettingPanel")).transform.Find("Anchor/Offset/Close_Button").gameObject
             .AddComponent<UIButtonDefine>().type = UIButtonDefine.TBtnType.Close;
