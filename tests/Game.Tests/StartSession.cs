@@ -36,6 +36,10 @@ namespace Game.Tests
             Singleton<LocalVersion>.Instance.LoadFile(string.Empty);
             commands = StartProgram.Launch(args);
             commands.output = m_output;
+            // Tables an earlier start loaded (their static constructors ran in this process) go into
+            // the new Lua state too, as the client's own Lua reset does.
+            RunFramesUntil(() => UniLuax.LuaTasker.hasInitialized, "the Lua state");
+            Database.DBLoadedItems.EnsureLoaded();
         }
 
         /// <summary>True when the server stand-in has logged that line.</summary>
