@@ -15,7 +15,7 @@ namespace GameServerStandIn
         public const byte Bag = 1, Storage = 2, EquipBag = 3, EquipStorage = 4, Dress = 6;
         /// <summary>Item ids from this one up are equipment (equipment.lua), below it normal items (item.lua).</summary>
         public const uint FirstEquipID = 30000;
-        /// <summary>Improvement costs (as equipIntensify.lua and equipstar.lua say): a refine level takes 10 iron ore; up-star from level L takes L star stones x5 and L x100 bound gold.</summary>
+        /// <summary>Improvement costs (as equipIntensify.lua and equipstar.lua say): a refine level takes 10 iron ore; up-star from level L takes L x5 star stones and L x100 bound gold; a god weapon level takes a god shard (shenqi.lua).</summary>
         public const uint IronOre = 5002, StarStone = 5005, GodShard = 5006;
         const int RefineOre = 10, StarStones = 5, StarGold = 100;
 
