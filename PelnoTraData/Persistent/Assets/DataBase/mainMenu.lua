@@ -3,7 +3,7 @@
 return {
 	[1] = { Name = "Role", PanelType = "CharacterPanel", type = 1, Parameters = 1, effect = 1, icon = 1, sort = 1 },
 	[2] = { Name = "Bag", PanelType = "CharacterPanel", type = 1, Parameters = 1, effect = 1, icon = 2, sort = 2 },
-	[3] = { Name = "Shop", PanelType = "NPCShopPanel", type = 2, Parameters = 10003, effect = 30, icon = 3, sort = 3 },
+	[3] = { Name = "Friends", PanelType = "FriendsPanel", type = 1, Parameters = 1, effect = 1, icon = 3, sort = 3 },
 	[11] = { Name = "Trade", PanelType = "BussyPanel", type = 1, Parameters = 1, effect = 1, icon = 11, sort = 11 },
 	[13] = { Name = "Gems", PanelType = "DiamondPanel", type = 1, Parameters = 1, effect = 1, icon = 13, sort = 13 },
 	[24] = { Name = "Mall", PanelType = "ShopPanel", type = 1, Parameters = 1, effect = 1, icon = 24, sort = 24 },
@@ -30,4 +30,8 @@ return {
 	[41] = { Name = "DailyActive", PanelType = "DailyActivePanel", type = 1, Parameters = 1, effect = 1, icon = 41, sort = 41 },
 	[16] = { Name = "Settings", PanelType = "GameSettingPanel", type = 1, Parameters = 1, effect = 1, icon = 16, sort = 16 },
 	[17] = { Name = "Quit", PanelType = "", type = 1, Parameters = 1, effect = 1, icon = 17, sort = 17 },
+	[6] = { Name = "Mail", PanelType = "MailPanel", type = 1, Parameters = 1, effect = 1, icon = 6, sort = 6 },
+	[10] = { Name = "Team", PanelType = "TeamPanel", type = 1, Parameters = 1, effect = 1, icon = 10, sort = 10 },
+	[15] = { Name = "Guild", PanelType = "GuildListPanel", type = 1, Parameters = 1, effect = 1, icon = 15, sort = 15 },
+	[23] = { Name = "Ranks", PanelType = "RankPanel", type = 1, Parameters = 1, effect = 1, icon = 23, sort = 23 },
 }
