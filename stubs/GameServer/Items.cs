@@ -16,8 +16,11 @@ namespace GameServerStandIn
         /// <summary>Item ids from this one up are equipment (equipment.lua), below it normal items (item.lua).</summary>
         public const uint FirstEquipID = 30000;
         /// <summary>Improvement costs (as equipIntensify.lua and equipstar.lua say): a refine level takes 10 iron ore; up-star from level L takes L x5 star stones and L x100 bound gold; a god weapon level takes a god shard (shenqi.lua).</summary>
-        public const uint IronOre = 5002, StarStone = 5005, GodShard = 5006;
+        public const uint IronOre = 5002, StarStone = 5005, GodShard = 5006, RecastScroll = 5007;
         const int RefineOre = 10, StarStones = 5, StarGold = 100;
+        /// <summary>An affix replacement (equipment.lua's enchantitem1, eq_charge.lua with the default settings): a recast scroll and 20 bound gold; the new affix is the other of EquipAffixes.lua's two.</summary>
+        const int RecastGold = 20;
+        const ushort VigourAffix = 101, MightAffix = 102;
 
         public partial class PlayerState
         {
@@ -33,6 +36,8 @@ namespace GameServerStandIn
             /// <summary>Resource exchange offers (sourceshop.lua's rows: group 0 in the exchange list, group 3 the fixed equipment exchange), m_limit what is left; and the ids exchanged for ever.</summary>
             public List<ExchangeResource> exchanges = new List<ExchangeResource>();
             public List<ushort> exchanged = new List<ushort>();
+            /// <summary>The affix a recast offered and not yet confirmed, by equipment uid.</summary>
+            public Dictionary<ulong, GS2U_EquipRecastProp> recasts = new Dictionary<ulong, GS2U_EquipRecastProp>();
 
             public List<NormalItemInfo> Items(byte container)
             {
@@ -104,9 +109,10 @@ namespace GameServerStandIn
             });
             Handle<U2GS_ResourceExchange>(Exchange);
             Handle<U2GS_EqupmentCombin>(Make);
+            Handle<U2GS_EquipRecast>(Recast);
         }
 
-        /// <summary>A new player: potions, ore, star stones and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
+        /// <summary>A new player: potions, ore, star stones, a god shard, a recast scroll and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
         void StartingGoods(PlayerState s)
         {
             AddGoods(s, Bag, 5001, 5);
@@ -117,7 +123,10 @@ namespace GameServerStandIn
             s.exchanges.Add(Offer(1, 0, StarStone, IronOre, 5, 5));
             s.exchanges.Add(Offer(2, 3, 30003, StarStone, 1, 1));
             AddGoods(s, EquipBag, 30001, 1);
-            AddGoods(s, EquipBag, 30002, 1);
+            EquipItemInfo vest = (EquipItemInfo)AddGoods(s, EquipBag, 30002, 1);
+            // Its replaceable affix (PropType.SpecAttr): max HP.
+            vest.m_equipProps.Add(new EquipPropInfo { m_propType = 2, m_propKey = 1, m_propAffix = VigourAffix, m_propValue = 12 });
+            AddGoods(s, Bag, RecastScroll, 1);
             AddGoods(s, EquipBag, 30005, 1);
             s.money[1] = 5000;
             s.money[2] = 1000;
@@ -513,6 +522,63 @@ namespace GameServerStandIn
             log(string.Format("items: role {0} exchange {1} x{2} -> item {3}, {4} left", c.player.m_roleID, m.m_id, m.m_itemCount, offer.m_itemID, offer.m_limit));
         }
 
+        /// <summary>
+        /// Replacing an affix (EquipRecastType): 1 offers the other affix for its scroll and gold;
+        /// 2 puts the offered affix in place of the old one and sends the piece again.
+        /// </summary>
+        void Recast(Connection c, U2GS_EquipRecast m)
+        {
+            PlayerState s = State(c);
+            byte container = EquipBag;
+            EquipItemInfo equip = s.Equips(EquipBag).Find(x => x.m_itemUID == m.m_equipUID);
+            if (equip == null)
+            {
+                container = Dress;
+                equip = s.Equips(Dress).Find(x => x.m_itemUID == m.m_equipUID);
+            }
+            GS2U_EquipRecastProp offer;
+            if (equip == null)
+            {
+                log(string.Format("items: role {0} recast of {1}, not theirs", c.player.m_roleID, m.m_equipUID));
+            }
+            else if (m.m_type == 1)
+            {
+                NormalItemInfo scroll = s.Items(Bag).Find(x => x.m_itemID == RecastScroll);
+                if (scroll == null || s.Money(2) < RecastGold)
+                {
+                    log(string.Format("items: role {0} recast of {1}, no scroll or gold", c.player.m_roleID, equip.m_itemID));
+                    return;
+                }
+                TakeGoods(c, RecastScroll, 1);
+                ChangeMoney(c, 2, -RecastGold);
+                offer = new GS2U_EquipRecastProp();
+                offer.m_equipUID = equip.m_itemUID;
+                offer.m_beforeAffiexID = m.m_affiexID;
+                offer.m_affiexID = m.m_affiexID == VigourAffix ? MightAffix : VigourAffix;
+                offer.m_propValue = offer.m_affiexID == VigourAffix ? 20 : 10;
+                offer.m_recastCount = ++equip.m_recastNum;
+                s.recasts[equip.m_itemUID] = offer;
+                c.Send(offer);
+                log(string.Format("items: role {0} recast of {1} offers affix {2} for {3}", c.player.m_roleID, equip.m_itemID, offer.m_affiexID, m.m_affiexID));
+            }
+            else if (s.recasts.TryGetValue(equip.m_itemUID, out offer))
+            {
+                s.recasts.Remove(equip.m_itemUID);
+                EquipPropInfo prop = equip.m_equipProps.Find(x => x.m_propAffix == offer.m_beforeAffiexID);
+                if (prop != null)
+                {
+                    prop.m_propAffix = offer.m_affiexID;
+                    prop.m_propKey = (byte)(offer.m_affiexID == VigourAffix ? 1 : 3);
+                    prop.m_propValue = offer.m_propValue;
+                }
+                GS2U_UpdateEquipItem update = new GS2U_UpdateEquipItem();
+                update.m_type = container;
+                update.m_items = new List<EquipItemInfo> { equip };
+                c.Send(update);
+                log(string.Format("items: role {0} recast of {1} takes affix {2}", c.player.m_roleID, equip.m_itemID, offer.m_affiexID));
+            }
+        }
+
         void RegisterItemWire()
         {
             Wire.Reader(MessageType.MSG_U2GS_UseItem, r =>
@@ -575,6 +641,20 @@ namespace GameServerStandIn
             {
                 MessageSerializer.Write_UInt64(w, m.m_code);
                 MessageSerializer.WriteList_Single(w, m.m_battlePropInfo);
+            });
+            Wire.Reader(MessageType.MSG_U2GS_EquipRecast, r => new U2GS_EquipRecast
+            {
+                m_type = MessageSerializer.Read_Byte(r),
+                m_affiexID = MessageSerializer.Read_UInt16(r),
+                m_equipUID = MessageSerializer.Read_UInt64(r),
+            });
+            Wire.Writer<GS2U_EquipRecastProp>((w, m) =>
+            {
+                MessageSerializer.Write_UInt16(w, m.m_affiexID);
+                MessageSerializer.Write_UInt16(w, m.m_beforeAffiexID);
+                MessageSerializer.Write_UInt16(w, m.m_recastCount);
+                MessageSerializer.Write_Single(w, m.m_propValue);
+                MessageSerializer.Write_UInt64(w, m.m_equipUID);
             });
             Wire.Writer<GS2U_InitSlot>((w, m) => Wire.WriteList(w, m.m_slots));
             Wire.Writer<GS2U_InitItem>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); Wire.WriteList(w, m.m_items); });

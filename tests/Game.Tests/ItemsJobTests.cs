@@ -137,11 +137,31 @@ namespace Game.Tests
             // From no star the first is free; the second takes the 5 star stones; the third's 10 are short.
             Open(TMenuType.EquipUpStar);
             string star = Improve + "SwitchPackage/ImproveEquip/";
+            int gold = BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold);
             m_session.Run("tap " + star + "Buttons/ImproveBtn", "wait 0.5", "tap " + star + "Buttons/ImproveBtn");
             Until(star + "ImproveInfo/Top/CurrentLevel", "2 Stars");
-            Assert.Equal(900, BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold));
+            m_session.RunFramesUntil(() => BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold) == gold - 100, "the gold taken");
             m_session.Run("tap " + star + "Buttons/ImproveBtn");
             Until("SystemInfoPanel(Clone)", "Not enough material.");
+            m_session.Run("tap " + Improve + "CloseButton");
+        }
+
+        [Fact]
+        public void ReplacedAffixOfTheVestIsTheOfferedOneAndWithoutAScrollItIsRefused()
+        {
+            Open(TMenuType.EquipReplace);
+            string replace = Improve + "SwitchPackage/ReplaceAttribute/";
+            m_session.Run("tap " + replace + "LeftInfo/Top/BG", "wait 0.3", "tap EquipSelectPanel(Clone)/Anchor/Offset/Panel/Item/0",
+                "tap EquipSelectPanel(Clone)/Anchor/Offset/SelectBtn");
+            Until(replace + "LeftInfo/AddAttribute/Panel/InfoParent/0", "label \"Max HP\"");
+            m_session.Run("tap " + replace + "Button/WashBtn");
+            Until(replace + "ReplaceAttribute/Info", "Attack      10");
+            m_session.Run("tap " + replace + "Button/ReplaceBtn");
+            Until(replace + "LeftInfo/AddAttribute/Panel/InfoParent/0", "label \"Attack\"");
+            Assert.Contains("label \"0/1\"", m_session.Run("screen " + replace + "NeedMaterial/MaterialOne/Num"));
+
+            m_session.Run("tap " + replace + "Button/WashBtn");
+            Until("SystemInfoPanel(Clone)", "Not enough material to replace the affix.");
             m_session.Run("tap " + Improve + "CloseButton");
         }
 

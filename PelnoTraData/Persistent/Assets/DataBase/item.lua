@@ -9,5 +9,6 @@ return {
 		price = 50, maxAmount = 99, iconPath = 5001, useType = 3, useParam1 = 1000, cdGroup = 1, operate = 1 },
 	[5005] = { name = "Star Stone", desc = "Raises an equipment slot's stars.", itemType = 2, level = 1, quality = 2, price = 20, maxAmount = 999, iconPath = 5002 },
 	[5006] = { name = "God Shard", desc = "Wakes a god weapon.", itemType = 2, level = 1, quality = 3, price = 100, maxAmount = 99, iconPath = 5002 },
+	[5007] = { name = "Recast Scroll", desc = "Replaces an equipment affix.", itemType = 2, level = 1, quality = 2, price = 30, maxAmount = 99, iconPath = 5002 },
 	[5003] = { name = "Horn", desc = "Shout to the whole world.", itemType = 1, level = 1, quality = 2, price = 5, maxAmount = 99, iconPath = 5003 },
 }

@@ -28,6 +28,7 @@ return {
 	["530509"] = { text = " equipment" },
 	["530514"] = { text = "Raised to {0}." },
 	["530517"] = { text = "Not enough material." },
+	["530210"] = { text = "Not enough material to replace the affix." },
 	["530518"] = { text = "Power" },
 	["530519"] = { text = "Activate" },
 	["530520"] = { text = "Activating takes {0} x [{1}]{2}[-]." },
