@@ -29,7 +29,7 @@ namespace GameServerStandIn
         }
 
         const uint ActiveSlots = 4;
-        const ulong FirstMonsterCode = 900001;
+        const ulong FirstMonsterCode = 800001;
 
         partial void RegisterFight()
         {

@@ -31,7 +31,7 @@ namespace Game.Tests
 
             public World()
             {
-                session.RunFramesUntil(() => session.ServerLogged("fight: monster 900001 (3001) at (3, 3) near role 10001"), "the monster");
+                session.RunFramesUntil(() => session.ServerLogged("fight: monster 800001 (3001) at (3, 3) near role 10001"), "the monster");
                 session.Run("wait 8");
             }
 
@@ -65,15 +65,15 @@ namespace Game.Tests
         [Fact]
         public void PadSkillHitsTheMonsterUntilItDiesAndTheRewardComes()
         {
-            PelnoTra.Monster monster = WorldState.activeScene.Find<PelnoTra.Monster>(900001);
+            PelnoTra.Monster monster = WorldState.activeScene.Find<PelnoTra.Monster>(800001);
             string screen = m_session.Run("tap AllSkill/Skill_1/Button", "wait 1", "screen MainPanel(Clone)/TopLeft/OtherHeadOffset");
-            Assert.True(m_session.ServerLogged("fight: role 10001 skill 1102 (level 1) hits 900001 for 80, 40 HP left"));
+            Assert.True(m_session.ServerLogged("fight: role 10001 skill 1102 (level 1) hits 800001 for 80, 40 HP left"));
             Assert.Contains("OtherHeadOffset/Name  label \"Mine Rat\"", screen);
 
             m_session.Run("tap AllSkill/Skill_1/Button", "wait 1");
             lock (m_session.serverLog)
             {
-                Assert.Contains(m_session.serverLog, l => l.StartsWith("fight: monster 900001 dies; role 10001 gets 2 exp"));
+                Assert.Contains(m_session.serverLog, l => l.StartsWith("fight: monster 800001 dies; role 10001 gets 2 exp"));
             }
             Assert.True(m_session.ServerLogged("items: role 10001 gets 5002 x1"));
             Assert.Equal(0, monster.props.GetBaseProp<int>(RolebaseAttribute.Hp));

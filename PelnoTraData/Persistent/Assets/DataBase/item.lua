@@ -11,6 +11,6 @@ return {
 	[5006] = { name = "God Shard", desc = "Wakes a god weapon.", itemType = 2, level = 1, quality = 3, price = 100, maxAmount = 99, iconPath = 5002 },
 	[5007] = { name = "Recast Scroll", desc = "Replaces an equipment affix.", itemType = 2, level = 1, quality = 2, price = 30, maxAmount = 99, iconPath = 5002 },
 	[5003] = { name = "Horn", desc = "Shout to the whole world.", itemType = 1, level = 1, quality = 2, price = 5, maxAmount = 99, iconPath = 5003 },
-	[5007] = { name = "Mine Crystal", desc = "Found in the Old Mine.", itemType = 2, level = 1, quality = 2, price = 10, maxAmount = 99, iconPath = 5002,
+	[5008] = { name = "Mine Crystal", desc = "Found in the Old Mine.", itemType = 2, level = 1, quality = 2, price = 10, maxAmount = 99, iconPath = 5002,
 		Relation_UI = { { 20, 1002 } } },
 }

@@ -4,7 +4,7 @@ return {
 	[1101] = {
 		[1] = { player_level = 1, describe = "Deals 50 damage.", currency = {}, item = {} },
 		[2] = { player_level = 1, describe = "Deals 75 damage.", currency = { { 1, 100 } }, item = {} },
-		[3] = { player_level = 1, describe = "Deals 100 damage.", currency = { { 1, 200 } }, item = { { 5007, 1 } } },
+		[3] = { player_level = 1, describe = "Deals 100 damage.", currency = { { 1, 200 } }, item = { { 5008, 1 } } },
 	},
 	[1102] = {
 		[1] = { player_level = 1, describe = "Deals 80 damage.", currency = {}, item = {} },
