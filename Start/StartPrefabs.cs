@@ -51,6 +51,7 @@ public static class StartPrefabs
         ShopsPrefabs.Register();
         MissionsPrefabs.Register();
         SocialPrefabs.Register();
+        CompanionsPrefabs.Register();
     }
 
     /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>

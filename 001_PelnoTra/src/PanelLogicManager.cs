@@ -105,6 +105,7 @@ internal class PanelLogicManager : Singleton<PanelLogicManager>
         Guild.GuildManager.Instance.Initialize();
         Shop.ShopManager.Instance.Initialize();
         Fashion.FashionManager.Instance.Initialize();
+        MountAndPet.MAndPManager.Instance.Initialize();
         wingPanelLogic.EnterGameCreateMsg();
     }
 

@@ -4,6 +4,8 @@
 // wing table, one item from the bag) gives WingItemExp, and the level's exp takes it a level up.
 // Transform cards: the fragments a card's next level asks for (transform table) are taken from
 // the bag, then the card goes up that level.
+// Mounts and pets: a new player has the pet table's first two, the first one out; the list is sent
+// on entering the world, and a switch calls the asked-for pet out and sends the one out to rest.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -20,6 +22,8 @@ namespace GameServerStandIn
             public int wingExp;
             /// <summary>The player's transform cards by card id (none lit for a new player).</summary>
             public Dictionary<byte, WakeInfo> cards = new Dictionary<byte, WakeInfo>();
+            /// <summary>The player's pets by pet id, with their status (0 resting, 2 out).</summary>
+            public SortedDictionary<ushort, byte> pets = new SortedDictionary<ushort, byte>();
         }
 
         /// <summary>How many members a partner team takes.</summary>
@@ -27,8 +31,12 @@ namespace GameServerStandIn
         /// <summary>The wing experience one feather gives.</summary>
         const int WingItemExp = 50;
 
+        /// <summary>The status of the pet that is out (MountAndPet.TState.BattleIn).</summary>
+        const byte PetOut = 2;
+
         partial void RegisterCompanions()
         {
+            RegisterPets();
             Wire.Reader(MessageType.MSG_U2GS_RequestCompanion, r => new U2GS_RequestCompanion());
             Wire.Writer<GS2U_RequestCompanion>((w, m) =>
             {
@@ -183,6 +191,62 @@ namespace GameServerStandIn
             card.m_curNum = 0;
             log(string.Format("companions: role {0} card {1} to level {2}", c.player.m_roleID, m.m_cardID, card.m_level));
             c.Send(new GS2U_WakeInfo { m_cardID = card.m_cardID, m_level = card.m_level, m_curNum = card.m_curNum });
+        }
+    
+        void RegisterPets()
+        {
+            Wire.Reader(MessageType.MSG_PetSwitch, r => new PetSwitch { m_petId = MessageSerializer.Read_UInt16(r) });
+            Wire.Writer<GS2U_PetInfoList>((w, m) => Wire.WriteList(w, m.m_petInfoList));
+            Wire.Writer<GS2U_UpdatePetStatus>((w, m) =>
+            {
+                MessageSerializer.Write_UInt16(w, m.m_petID);
+                MessageSerializer.Write_Byte(w, m.m_status);
+            });
+            m_newPlayer.Add(s =>
+            {
+                foreach (int id in TableRows("pet").Keys)
+                {
+                    if (s.pets.Count < 2)
+                    {
+                        s.pets[(ushort)id] = s.pets.Count == 0 ? PetOut : (byte)0;
+                    }
+                }
+            });
+            m_enterWorld.Add(c =>
+            {
+                GS2U_PetInfoList list = new GS2U_PetInfoList();
+                list.m_petInfoList = new List<PetBaseInfo>();
+                foreach (KeyValuePair<ushort, byte> pet in State(c).pets)
+                {
+                    list.m_petInfoList.Add(new PetBaseInfo { m_petID = pet.Key, m_status = pet.Value, m_petName = (string)TableValue("pet", (int)pet.Key, "PetName"), m_skillList = new List<PetSkillBaseInfo>(), m_petProps = new List<AddProp>() });
+                }
+                log(string.Format("companions: role {0} has {1} pet(s)", c.player.m_roleID, list.m_petInfoList.Count));
+                c.Send(list);
+            });
+            Handle<PetSwitch>(SwitchPet);
+        }
+
+        /// <summary>A pet of the player's that is resting goes out; the one out goes to rest.</summary>
+        void SwitchPet(Connection c, PetSwitch m)
+        {
+            SortedDictionary<ushort, byte> pets = State(c).pets;
+            byte status;
+            if (!pets.TryGetValue(m.m_petId, out status) || status == PetOut)
+            {
+                log(string.Format("companions: role {0} pet {1} switch refused", c.player.m_roleID, m.m_petId));
+                return;
+            }
+            foreach (ushort id in new List<ushort>(pets.Keys))
+            {
+                if (pets[id] == PetOut)
+                {
+                    pets[id] = 0;
+                    c.Send(new GS2U_UpdatePetStatus { m_petID = id, m_status = 0 });
+                }
+            }
+            pets[m.m_petId] = PetOut;
+            log(string.Format("companions: role {0} calls out pet {1}", c.player.m_roleID, m.m_petId));
+            c.Send(new GS2U_UpdatePetStatus { m_petID = m.m_petId, m_status = PetOut });
         }
     }
 }

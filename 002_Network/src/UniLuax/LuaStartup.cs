@@ -52,13 +52,12 @@ namespace UniLuax
             var db = LuaDatabase.sharedInstance;
             try {
                 bool isResource = false;
-                // The file name is normalised first; the existence check uses it under the Lua
-                // root, but L_DoFile receives only the normalised name.
+                // The file name is normalised first, then run from under the Lua root.
                 string startupFile = LuaTinker.FixSourceFileName(StartupFile, out isResource);
                 string startupFilePath = Path.Combine(FileUtils.LUAFILE_LUA_ROOT, startupFile);
                 if (File.Exists(startupFilePath))
                 {
-                    L.L_DoFile(startupFile);
+                    L.L_DoFile(startupFilePath);
                 }
             }  
             catch (Exception) { }
