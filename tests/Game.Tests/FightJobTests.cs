@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -87,6 +88,27 @@ namespace Game.Tests
             {
                 Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.StartsWith("fight:"));
             }
+        }
+
+        [Fact]
+        public void MountPanelListsThePetsAndOneIsCalledOut()
+        {
+            const string list = "MAndPPanel(Clone)/Anchor/Offset/ListPanel/";
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/5", "wait 2", "screen " + list + "Content");
+            Assert.True(m_session.ServerLogged("companions: role 10001 has 2 pet(s)"));
+            Assert.Contains("Content/List/1/Item/Quality  sprite Gridbak_1", screen);
+            Transform panel = GameObject.Find("MAndPPanel(Clone)").transform;
+            Assert.True(panel.Find("Anchor/Offset/ListPanel/Content/List/0/Battle").gameObject.activeSelf);
+            Assert.False(panel.Find("Anchor/Offset/ListPanel/Content/List/1/Battle").gameObject.activeSelf);
+
+            screen = m_session.Run("tap " + list + "Content/List/1", "wait 1", "tap ButtonChange", "wait 1", "screen " + list + "MAndPInfoBasePanel/Content/Surface");
+            Assert.True(m_session.ServerLogged("companions: role 10001 calls out pet 2"));
+            Assert.Contains("Surface/Name  label \"Grey Wolf\"", screen);
+            Assert.False(panel.Find("Anchor/Offset/ListPanel/Content/List/0/Battle").gameObject.activeSelf);
+            Assert.True(panel.Find("Anchor/Offset/ListPanel/Content/List/1/Battle").gameObject.activeSelf);
+            // The mistake: calling out the pet that is out; the client takes the button's collider away.
+            Assert.False(panel.Find("Anchor/Offset/ListPanel/MAndPInfoBasePanel/Content/Attribute/Up/ButtonChange").GetComponent<BoxCollider>().enabled);
+            m_session.Run("tap MAndPPanel(Clone)/Anchor/Offset/ButtonClose", "wait 1");
         }
 
         [Fact]
