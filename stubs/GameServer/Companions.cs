@@ -6,6 +6,8 @@
 // the bag, then the card goes up that level.
 // Mounts and pets: a new player has the pet table's first two, the first one out; the list is sent
 // on entering the world, and a switch calls the asked-for pet out and sends the one out to rest.
+// Pet equipment: each piece of the petEquipment table at level 1; a piece goes a level up for the
+// material its next level asks for (petEquipmentLevel table), taken from the bag.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -24,6 +26,8 @@ namespace GameServerStandIn
             public Dictionary<byte, WakeInfo> cards = new Dictionary<byte, WakeInfo>();
             /// <summary>The player's pets by pet id, with their status (0 resting, 2 out).</summary>
             public SortedDictionary<ushort, byte> pets = new SortedDictionary<ushort, byte>();
+            /// <summary>The pet's equipment pieces by id, with their level.</summary>
+            public SortedDictionary<byte, byte> petEquips = new SortedDictionary<byte, byte>();
         }
 
         /// <summary>How many members a partner team takes.</summary>
@@ -224,6 +228,47 @@ namespace GameServerStandIn
                 c.Send(list);
             });
             Handle<PetSwitch>(SwitchPet);
+            Wire.Reader(MessageType.MSG_U2GS_PetStr, r => new U2GS_PetStr { m_equipID = MessageSerializer.Read_Byte(r), m_type = MessageSerializer.Read_Byte(r) });
+            Wire.Writer<GS2U_PetEquipInfoList>((w, m) => Wire.WriteList(w, m.m_petEquipInfoList));
+            Wire.Writer<GS2U_PetStrAck>((w, m) => m.m_petEquipInfo.Serialize(w));
+            m_newPlayer.Add(s =>
+            {
+                foreach (int id in TableRows("petEquipment").Keys)
+                {
+                    s.petEquips[(byte)id] = 1;
+                }
+            });
+            m_enterWorld.Add(c =>
+            {
+                GS2U_PetEquipInfoList list = new GS2U_PetEquipInfoList { m_petEquipInfoList = new List<PetEquipInfo>() };
+                foreach (KeyValuePair<byte, byte> piece in State(c).petEquips)
+                {
+                    list.m_petEquipInfoList.Add(new PetEquipInfo { m_equipID = piece.Key, m_equipLv = piece.Value });
+                }
+                c.Send(list);
+            });
+            Handle<U2GS_PetStr>(PetEquipUp);
+        }
+
+        /// <summary>A piece goes a level up for its next level's material (petEquipmentLevel table), taken from the bag.</summary>
+        void PetEquipUp(Connection c, U2GS_PetStr m)
+        {
+            SortedDictionary<byte, byte> pieces = State(c).petEquips;
+            byte level;
+            object item = null, num = null;
+            if (pieces.TryGetValue(m.m_equipID, out level))
+            {
+                item = TableValue("petEquipmentLevel", level + 1, "item", 1, 1);
+                num = TableValue("petEquipmentLevel", level + 1, "item", 1, 2);
+            }
+            if (item == null || num == null || !TakeGoods(c, (uint)(double)item, (int)(double)num))
+            {
+                log(string.Format("companions: role {0} pet equipment {1} level up refused", c.player.m_roleID, m.m_equipID));
+                return;
+            }
+            pieces[m.m_equipID] = ++level;
+            log(string.Format("companions: role {0} pet equipment {1} to level {2} for {3} of item {4}", c.player.m_roleID, m.m_equipID, level, num, item));
+            c.Send(new GS2U_PetStrAck { m_petEquipInfo = new PetEquipInfo { m_equipID = m.m_equipID, m_equipLv = level } });
         }
 
         /// <summary>A pet of the player's that is resting goes out; the one out goes to rest.</summary>

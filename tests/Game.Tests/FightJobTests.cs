@@ -112,6 +112,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PetEquipmentPieceGoesALevelUpForItsMaterial()
+        {
+            const string equip = "MAndPPanel(Clone)/Anchor/Offset/EquipPanel/";
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/32", "wait 2", "screen " + equip + "Equip");
+            Assert.Contains("Equip/0/Right/Name/Label  label \"Pet Collar\"", screen);
+            Assert.Contains("Equip/0/Level/Label  label \"1\"", screen);
+
+            screen = m_session.Run("tap " + equip + "Content/Attribute/ButtonUpdate", "wait 1", "screen " + equip + "Equip");
+            Assert.True(m_session.ServerLogged("companions: role 10001 pet equipment 1 to level 2 for 10 of item 5002"));
+            Assert.Contains("Equip/0/Level/Label  label \"2\"", screen);
+
+            // The mistake: the next level without its material; the client shows where the material comes from.
+            screen = m_session.Run("tap " + equip + "Content/Attribute/ButtonUpdate", "wait 1", "screen ItemJumpPanel(Clone)",
+                "tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "wait 0.5", "tap MAndPPanel(Clone)/Anchor/Offset/ButtonClose", "wait 1");
+            Assert.StartsWith("ItemJumpPanel(Clone)", screen);
+            Assert.False(m_session.ServerLogged("companions: role 10001 pet equipment 1 level up refused"));
+        }
+
+        [Fact]
         public void PartnerPanelOpensOnTheServersReplyAndATeamIsMade()
         {
             string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/28", "wait 2", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team");
