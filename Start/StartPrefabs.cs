@@ -47,6 +47,11 @@ public static class StartPrefabs
             part.transform.parent = box.transform;
         }
         Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
+        // The server list shows each server on a copy of its container's first child.
+        const string servers = "Default/UI/LoginProccessPanel/LoginServerListPanel";
+        GameObject serverList = Resources.Load<GameObject>(servers);
+        serverList.transform.Find("Anchor/Offset/Contents/ServerListScrollViewNode/Panel/Container/Server");
+        Resources.Register(servers, serverList);
         Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
         ShopsPrefabs.Register();
         MissionsPrefabs.Register();

@@ -67,6 +67,9 @@ public class LoginFuncMobile : LoginFunc
 
     public override void PlatformLogin()
     {
+        // Listens again for the answers: the start screen's tap releases the login data, and with
+        // it the listeners PlatformLoginPanel set, after opening the sign-in.
+        Singleton<LoginLogic>.Instance.IntiPlatformLoginPanelInvolveFuncs();
         LoginModel.model.SendLoginLSRequest();
     }
 

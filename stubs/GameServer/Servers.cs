@@ -380,8 +380,8 @@ namespace GameServerStandIn
                         {
                             if (name.Length == 0 || NameTaken(name))
                             {
-                                // 4: the name is taken (GS2U_CreatePlayerResult's codes).
-                                result.m_errorCode = 4;
+                                // The handler shows the ErrorCode's text: the name exists.
+                                result.m_errorCode = (int)GameLogic.ErrorCode.RoleCreateNameExist;
                             }
                             else
                             {

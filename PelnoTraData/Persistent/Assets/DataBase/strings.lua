@@ -3,6 +3,10 @@ return {
 	["1"] = { text = "OK" },
 	["2"] = { text = "Cancel" },
 	["100"] = { text = "Enter game" },
+	-- Start: the login panel's empty account message, its button, and a message box's confirm.
+	["GameMsg_712"] = { text = "Enter an account name." },
+	["ManyLanguageTitle_230"] = { text = "OK" },
+	["347677"] = { text = "OK" },
 	["88712"] = { text = "Not enough diamonds. Recharge now?" },
 	["122491"] = { text = "Buy {0} x{1}?" },
 	["531022"] = { text = "Choose an item to sell first." },
