@@ -79,8 +79,8 @@ namespace Game.Tests
 
         /// <summary>
         /// Starts a second client (dotnet Start.dll account 1 name, the start's build beside the
-        /// tests) on its own data folder copy, against the same servers; its commands go to its
-        /// standard input.
+        /// tests; a null name is left out) on its own data folder copy, against the same servers;
+        /// its commands go to its standard input.
         /// </summary>
         public Child StartChild(string account, string name)
         {
@@ -88,7 +88,10 @@ namespace Game.Tests
             info.ArgumentList.Add(typeof(StartProgram).Assembly.Location);
             info.ArgumentList.Add(account);
             info.ArgumentList.Add("1");
-            info.ArgumentList.Add(name);
+            if (name != null)
+            {
+                info.ArgumentList.Add(name);
+            }
             info.Environment["PELNOTRA_DATA"] = DataFolder(Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N")));
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;

@@ -103,5 +103,54 @@ namespace Game.Tests
                 Assert.Equal("tap: no active object at Create_Player\nunknown command: jump\n", session.Run("tap Create_Player", "jump").Replace("\r", ""));
             }
         }
+
+        [Fact]
+        public void TheStartScreensTapAndTypedAccountRefuseAnEmptyNameThenLogInFromTheServerList()
+        {
+            using (StartSession session = new StartSession())
+            {
+                session.RunFramesUntil(() => session.Run("screen").Contains("StartGamePanel(Clone)/BottomAnchor/StartGameBtn  button"), "the start screen");
+                const string Login = "LoginPanel(Clone)/Anchor/";
+                string box = session.Run("tap StartGamePanel(Clone)/BottomAnchor/StartGameBtn", "wait 1", "type " + Login + "Input_UserName",
+                    "tap " + Login + "Button_Login", "wait 0.5", "screen SysTemMessagePanel(Clone)");
+                Assert.Contains("InformationText/Text  label \"Enter an account name.\"", box);
+                Assert.DoesNotContain(session.serverLog, line => line.StartsWith("login: account"));
+
+                session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne", "type " + Login + "Input_UserName kim", "tap " + Login + "Button_Login");
+                const string List = "LoginServerListPanel(Clone)/Anchor/Offset/";
+                session.RunFramesUntil(() => session.Run("screen " + List + "Contents/ServerListScrollViewNode").Contains("/serverName_Label  label \"127.0.0.1\""), "the server list");
+                session.Run("tap " + List + "Other_Btn/Login_Btn");
+                session.RunFramesUntil(() => session.Run("screen").Contains("CreatePlayerPanel(Clone)/Bottom/Options/Create_Player  button"), "character creation");
+                Assert.Contains(session.serverLog, line => line.StartsWith("login: account \"kim\"") && line.EndsWith("LoginResultSucc, account id 1"));
+            }
+        }
+
+        [Fact]
+        public void ATakenNameIsRefusedAndTheCreatedPlayerIsChosenOnALaterStart()
+        {
+            using (StartSession session = new StartSession("hero", "1", "Ayla"))
+            {
+                session.RunFramesUntil(() => session.Run("screen MainPanel(Clone)/TopLeft/MyHeadOffset").Contains("Ayla"), "the main panel");
+                StartSession.Child taken = session.StartChild("zed", "Ayla");
+                StartSession.Child later = session.StartChild("hero", null);
+                Until(taken, "screen SysTemMessagePanel(Clone)", "InformationText/Text  label \"" + GameLogic.ErrorDesc.GetErrorCodeDesc(GameLogic.ErrorCode.RoleCreateNameExist).text + "\"");
+                Until(later, "screen SelectPlayerPanel(Clone)/TopRight/RoleList", "/UIGrid/0/Panel/Hidden/Describel/Name  label \"Ayla\"");
+                later.Send("tap SelectPlayerPanel(Clone)/BottomRight/Enter_Button");
+                Until(later, "screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Ayla\"");
+                Assert.True(session.ServerLogged("game: create player \"Ayla\" career 1 -> name taken"));
+                Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
+            }
+        }
+
+        /// <summary>Sends the command to the child start every half second until it prints the text.</summary>
+        static void Until(StartSession.Child child, string command, string text)
+        {
+            for (int i = 0; !child.Printed(text); i++)
+            {
+                Assert.True(i < 60, "waiting for " + text + "\n" + child.output);
+                child.Send(command);
+                System.Threading.Thread.Sleep(500);
+            }
+        }
     }
 }
