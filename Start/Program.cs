@@ -29,6 +29,8 @@ public static class StartProgram
     {
         // The engine stand-in has no asset bundles, only its Resources: the client's own load mode for that.
         Common.Global.LoadMode = AresResources.GAMELOADMODE.RESOURCESLOAD;
+        // The Lua library's file root: the client's Lua folder, where LuaStartup finds Startup.lua.
+        UniLua.LuaFile.Root = FileUtils.LUAFILE_LUA_ROOT;
         StartPrefabs.Register();
         UIManager.Instance.Initialize();
 

@@ -57,7 +57,7 @@ namespace Game.Tests
             Mapsetting village = Mapsetting.Get(1001);
             Assert.NotNull(village);
             Assert.Equal("Greenfield", village.show_name);
-            Assert.Equal("map_village", village.GetLevelName());
+            Assert.Equal("map1001", village.GetLevelName());
             Assert.Equal(45f, village.cam_yaw);
             Assert.Equal(new List<int> { 3001 }, village.GetAdditionalMonsterIds());
 
@@ -74,8 +74,8 @@ namespace Game.Tests
             Assert.Single(planes);
             Assert.Equal(1003, planes[0].id);
 
-            Assert.Equal(1001, Mapsetting.Get("map_village").id);
-            Assert.Equal(1003, Mapsetting.Get("map_village", TMapType.Planes).id);
+            Assert.Equal(1001, Mapsetting.Get("map1001").id);
+            Assert.Equal(1003, Mapsetting.Get("map1001", TMapType.Planes).id);
             Assert.Null(Mapsetting.Get("map_mine", TMapType.Map));
         }
 

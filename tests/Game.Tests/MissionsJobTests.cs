@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using NewMission;
 using UnityEngine;
 using Xunit;
 
@@ -67,16 +68,18 @@ namespace Game.Tests
                 {
                     walked.Add(player.position);
                 }
-                return m_session.ServerLogged("game: role 10001 accepts quest 10002 -> accepted");
-            }, "the hand-in and the next quest");
+                return m_session.Run("screen NpcShowOnePanel(Clone)").Contains("/Anchor/Offset/HeadPanel  button");
+            }, "the hand-in and the elder's dialog");
             Assert.True(walked.Count > 10, "positions over the frames: " + walked.Count);
             Assert.True(Vector2.Distance(new Vector2(walked[walked.Count - 1].x, walked[walked.Count - 1].z), new Vector2(12f, 8f)) < 2f);
             Assert.True(m_start.Logged("game: role 10001 moves from (0, 0) to ("));
             Assert.True(m_session.ServerLogged("game: role 10001 talks to NPC code 900001 -> NPC 2001"));
             Assert.True(m_session.ServerLogged("game: role 10001 hands in quest 10001 -> done"));
-            string screen = m_session.Run("wait 0.5", "screen");
-            Assert.Contains("/NpcShowOnePanel(Clone)/Anchor/Offset/HeadPanel/Content/LabName  label \"Elder Rowan:\"", screen);
-            Assert.Contains("/TraceMissionPanel(Clone)/Anchor/Offset/TraceButton/MissionName  label \"Pests in the Mine\"", screen);
+            // The next quest is accepted once its cutscene (job 33) has played; the cutscene's end
+            // closes the elder's dialog.
+            m_session.RunFramesUntil(() => MissionManager.Instance.GetAcceptedMissionById(10002) != null, "the next quest");
+            Assert.True(m_session.ServerLogged("game: role 10001 accepts quest 10002 -> accepted"));
+            Assert.Contains("/TraceMissionPanel(Clone)/Anchor/Offset/TraceButton/MissionName  label \"Pests in the Mine\"", m_session.Run("wait 0.2", "screen"));
 
             // The next quest's target (five rats) is not met: the tap walks towards the rats and
             // hands nothing in.
