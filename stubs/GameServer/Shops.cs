@@ -41,6 +41,7 @@ namespace GameServerStandIn
         {
             { 5001, 20 },
             { 5002, 5 },
+            { 5004, 10000 },
         };
 
         partial void RegisterShops()
@@ -134,6 +135,10 @@ namespace GameServerStandIn
                 }
                 log(string.Format("shops: role {0} buys {1} x item {2} at NPC {3} -> {4}", c.player.m_roleID, m.m_number, m.m_itemid, m.m_npccode,
                     bought ? "bought" : "refused, not enough gold"));
+                if (!bought)
+                {
+                    SendError(c, GameLogic.ErrorCode.SystemNotEnoughMoney);
+                }
             });
 
             // The trade market: the seller's own orders, putting one up, the newest orders, buying one.
@@ -370,14 +375,16 @@ namespace GameServerStandIn
                 c.Send(award);
             });
 
-            // On a loaded map: the server's 32-switch word that holds the recharge switch, recharge open.
+            // On a loaded map: the server's 32-switch word that holds the recharge switch, recharge open,
+            // and the rift switch, on (it shows the daily Village Patrol that walks to the elder's shop).
             m_enterWorld.Add(c =>
             {
                 VariantInfo word = new VariantInfo();
                 word.m_index = (ushort)((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_Hide_ChargeButton / 32);
+                word.m_value = 1u << (int)((uint)GameSettingData.GameSettingType.GlobalBitVarReadOnly_RiftBtn % 32);
                 GS2U_VariantInfo switches = new GS2U_VariantInfo();
                 switches.m_variantList = new List<VariantInfo> { word };
-                log(string.Format("shops: role {0} switch word {1}: recharge open", c.player.m_roleID, word.m_index));
+                log(string.Format("shops: role {0} switch word {1}: recharge open, rift on", c.player.m_roleID, word.m_index));
                 c.Send(switches);
             });
 

@@ -74,9 +74,9 @@ namespace Game.Tests
             Assert.Single(planes);
             Assert.Equal(1003, planes[0].id);
 
-            Assert.Equal(1001, Mapsetting.Get("map_village").id);
-            Assert.Equal(1003, Mapsetting.Get("map_village", TMapType.Planes).id);
-            Assert.Null(Mapsetting.Get("map_mine", TMapType.Map));
+            Assert.Equal(1001, Mapsetting.Get("Greenfield Village").id);
+            Assert.Equal(1003, Mapsetting.Get("Village Plane", TMapType.Planes).id);
+            Assert.Null(Mapsetting.Get("Old Mine", TMapType.Map));
         }
 
         [Fact]

@@ -171,7 +171,7 @@ namespace Game.Tests
             Open(11);
             // Nothing chosen yet: the client's own prompt, nothing sent.
             m_session.Run("tap " + sell + "panelL/sell");
-            Assert.Equal("Choose an item to sell first.", Label("SystemInfoPanel(Clone)/Anchor/Offset/Describe(Clone)"));
+            Assert.Contains("label \"Choose an item to sell first.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
             Assert.False(Logged("puts"));
 
             // One ore (the picker's fifth cell: three pieces of equipment, potions, then ore) for 50 gold.
@@ -242,6 +242,37 @@ namespace Game.Tests
             Assert.DoesNotContain(inlay + "List/0/b2", screen);
             Assert.Equal("1/1", Label(inlay + "Page/Value"));
             m_session.Run("tap DiamondPanel(Clone)/Anchor/Offset/ButtonClose");
+        }
+
+        [Fact]
+        public void ElderShopFromTheDailyPatrolSellsForGoldAndRefusesABuyBeyondIt()
+        {
+            const string shop = "NPCShopPanel(Clone)/Anchor/Offset/";
+            const string dialogue = "NewNpcDialoguePanel(Clone)/Anchor/Offset/NewNpcPanel/";
+            // The traced first quest is handed in at the elder; then the daily patrol walks back to
+            // him, and the talk opens his dialogue.
+            m_session.RunFramesUntil(() => NewMission.MissionManager.Instance.GetAcceptedMissionById(10001) != null, "the first quest");
+            m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
+            m_session.RunFramesUntil(() => Logged("hands in quest 10001 -> done"), "the quest hand-in");
+            Open(22, "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PveButton/3", "tap CheckInPanel(Clone)/Anchor/Offset/Content/3/ButtonChallenge");
+            m_session.RunFramesUntil(() => Label(dialogue + "Btn1") == "Shop", "the elder's dialogue");
+
+            m_session.Run("tap " + dialogue + "Btn1", "wait 1");
+            Assert.Equal("Small Potion", Label(shop + "Package/Panel/Sprite/1/Name"));
+            Assert.Equal("20", Label(shop + "BuyInfo/NeedMoney"));
+            int gold = int.Parse(Label(shop + "Money/Coin"));
+            uint potions = Count(5001), great = Count(5004);
+            m_session.Run("tap " + shop + "BuyInfo/BuyButton", Confirm, "wait 1");
+            Assert.Equal((gold - 20).ToString(), Label(shop + "Money/Coin"));
+            Assert.Equal(potions + 1, Count(5001));
+
+            // 10000 gold is more than the player has: the server's refusal, the client's tip.
+            m_session.Run("tap " + shop + "Package/Panel/Sprite/3", "tap " + shop + "BuyInfo/BuyButton", Confirm, "wait 1");
+            Assert.Contains("label \"" + GameLogic.ErrorDesc.GetErrorCodeDesc(GameLogic.ErrorCode.SystemNotEnoughMoney).text + "\"",
+                m_session.Run("screen SystemInfoPanel(Clone)"));
+            Assert.Equal((gold - 20).ToString(), Label(shop + "Money/Coin"));
+            Assert.Equal(great, Count(5004));
+            m_session.Run("tap " + shop + "CloseButton");
         }
     }
 }

@@ -221,7 +221,7 @@ namespace Database
         }
 
         /// <summary>
-        /// The first map (by id) whose scene is levelName; null when none is.
+        /// The first map (by id) named levelName (the map name its minimap file carries); null when none is.
         /// </summary>
         public static Mapsetting Get(string levelName)
         {
@@ -229,7 +229,7 @@ namespace Database
         }
 
         /// <summary>
-        /// The first map (by id) of the given type whose scene is levelName; null when none is.
+        /// The first map (by id) of the given type named levelName (the map name its minimap file carries); null when none is.
         /// </summary>
         public static Mapsetting Get(string levelName, TMapType type)
         {
@@ -244,7 +244,7 @@ namespace Database
             for (int i = 0; i < keys.Count; i++)
             {
                 Mapsetting map = Get(keys[i]);
-                if (map != null && (type == null || map.GetMapType() == type.Value) && map.GetLevelName() == levelName)
+                if (map != null && (type == null || map.GetMapType() == type.Value) && map.name == levelName)
                     return map;
             }
             return null;

@@ -68,4 +68,6 @@ return {
 	["531046"] = { text = "{0} invites you to a team." },
 	["530489"] = { text = "Enter a guild name." },
 	["530446"] = { text = "Making a guild costs {0} gold." },
+	["530654"] = { text = "Shop" },
+	["530054"] = { text = "Buy {0} x {1} for {2} gold?" },
 }
