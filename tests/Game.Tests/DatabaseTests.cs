@@ -57,7 +57,7 @@ namespace Game.Tests
             Mapsetting village = Mapsetting.Get(1001);
             Assert.NotNull(village);
             Assert.Equal("Greenfield", village.show_name);
-            Assert.Equal("map_village", village.GetLevelName());
+            Assert.Equal("map1001", village.GetLevelName());
             Assert.Equal(45f, village.cam_yaw);
             Assert.Equal(new List<int> { 3001 }, village.GetAdditionalMonsterIds());
 

@@ -253,7 +253,8 @@ namespace Game.Tests
             // him, and the talk opens his dialogue.
             m_session.RunFramesUntil(() => NewMission.MissionManager.Instance.GetAcceptedMissionById(10001) != null, "the first quest");
             m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
-            m_session.RunFramesUntil(() => Logged("hands in quest 10001 -> done"), "the quest hand-in");
+            // The next quest is taken once its cutscene has played.
+            m_session.RunFramesUntil(() => NewMission.MissionManager.Instance.GetAcceptedMissionById(10002) != null, "the hand-in and the next quest");
             Open(22, "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PveButton/3", "tap CheckInPanel(Clone)/Anchor/Offset/Content/3/ButtonChallenge");
             m_session.RunFramesUntil(() => Label(dialogue + "Btn1") == "Shop", "the elder's dialogue");
 

@@ -1,0 +1,180 @@
+using System;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Skills, the fight on map 1001 and the companions (jobs 24-27), from the start through typed commands,
+    /// against the server stand-in; one client for the class.
+    /// </summary>
+    public class FightJobTests : IClassFixture<FightJobTests.World>
+    {
+        public sealed class World : IDisposable
+        {
+            public readonly StartSession session = Start();
+
+            /// <summary>
+            /// A start in a test process where an earlier client ran: the tables that an earlier
+            /// client's table classes loaded once (their static constructors) are loaded into this
+            /// client's new Lua database, as the client's own Lua reset does
+            /// (DBLoadedItems.EnsureLoaded), and the skill protos are read from them again.
+            /// </summary>
+            public static StartSession Start()
+            {
+                StartSession session = new StartSession("hero", "1", "Ayla");
+                session.RunFramesUntil(() => GameSceneManager.sharedInstanceUnsafe != null && GameSceneManager.sharedInstance.GetCurrentTickScene() != null
+                    && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is CreatePlayerState, "character creation");
+                Database.DBLoadedItems.EnsureLoaded();
+                Singleton<SkillManager>.Instance.Initialize();
+                return session;
+            }
+
+            public World()
+            {
+                session.RunFramesUntil(() => session.ServerLogged("fight: monster 800001 (3001) at (3, 3) near role 10001"), "the monster");
+                session.Run("wait 8");
+            }
+
+            public void Dispose()
+            {
+                session.Dispose();
+            }
+        }
+
+        readonly StartSession m_session;
+
+        public FightJobTests(World world)
+        {
+            m_session = world.session;
+        }
+
+        [Fact]
+        public void SkillPanelListsTheCareersSkillsAndAnUpgradeTakesTheGold()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/7", "wait 2", "screen SkillPanel(Clone)");
+            Assert.Contains("/Name/Label  label \"Slash\"", screen);
+            Assert.Contains("/Name/Label  label \"Shield Bash\"", screen);
+
+            // (At level 2 already, as after the copy's test, the tap shows where the next level's material comes from.)
+            screen = m_session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen SkillPanel(Clone)/Anchor/Offset/DetailInfo", "tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "tap Close_Button");
+            Assert.True(m_session.ServerLogged("fight: role 10001 skill 1101 to level 2 for 100 gold"));
+            Assert.Contains("DetailInfo/Cur/Content  label \"Deals 75 damage.\"", screen);
+            Assert.Contains("DetailInfo/Next/Content  label \"Deals 100 damage.\"", screen);
+        }
+
+        [Fact]
+        public void PadSkillHitsTheMonsterUntilItDiesAndTheRewardComes()
+        {
+            PelnoTra.Monster monster = WorldState.activeScene.Find<PelnoTra.Monster>(800001);
+            string screen = m_session.Run("tap AllSkill/Skill_1/Button", "wait 1", "screen MainPanel(Clone)/TopLeft/OtherHeadOffset");
+            Assert.True(m_session.ServerLogged("fight: role 10001 skill 1102 (level 1) hits 800001 for 80, 40 HP left"));
+            Assert.Contains("OtherHeadOffset/Name  label \"Mine Rat\"", screen);
+
+            m_session.Run("tap AllSkill/Skill_1/Button", "wait 1");
+            lock (m_session.serverLog)
+            {
+                Assert.Contains(m_session.serverLog, l => l.StartsWith("fight: monster 800001 dies; role 10001 gets 2 exp"));
+            }
+            Assert.True(m_session.ServerLogged("items: role 10001 gets 5002 x1"));
+            Assert.Equal(0, monster.props.GetBaseProp<int>(RolebaseAttribute.Hp));
+            Assert.True(WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp) >= 2);
+
+            // The mistake: the pad's skill with no monster left to hit; the client's own target
+            // check keeps the cast from being sent.
+            int logged = m_session.serverLog.Count;
+            m_session.Run("tap AllSkill/Skill_0/Button", "wait 1");
+            lock (m_session.serverLog)
+            {
+                Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.StartsWith("fight:"));
+            }
+        }
+
+        [Fact]
+        public void PartnerPanelOpensOnTheServersReplyAndATeamIsMade()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/28", "wait 2", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team");
+            Assert.True(m_session.ServerLogged("companions: role 10001 partner team of 0 member(s)"));
+            Assert.Contains("My_Team/Information/Num  label \"0/5\"", screen);
+
+            // The mistake: leaving a team the player is not in; the client offers to make one.
+            screen = m_session.Run("tap Information/Button/Quit", "wait 1", "screen My_Team/ToMakeTeam");
+            Assert.StartsWith("My_Team/ToMakeTeam", screen);
+
+            screen = m_session.Run("tap ToMakeTeam/BuildTeam", "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information", "tap PartnerPanel(Clone)/Anchor/Offset/Close_Button");
+            Assert.True(m_session.ServerLogged("companions: role 10001 creates a partner team"));
+            Assert.Contains("Information/List/10001/Name  label \"Ayla\"", screen);
+            Assert.Contains("Information/Num  label \"1/5\"", screen);
+        }
+
+        [Fact]
+        public void WingPanelShowsTheWingAndFeathersTakeItALevelUp()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/42", "wait 2", "screen wing(Clone)");
+            Assert.Contains("Left/Exp/ExpDislay/ExpDesc  label \"0/100\"", screen);
+
+            // The mistake: adding experience with no feather chosen; the client asks for one first.
+            int logged = m_session.serverLog.Count;
+            m_session.Run("tap ExpAdd/Button", "wait 1");
+            lock (m_session.serverLog)
+            {
+                Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.Contains(" wing "));
+            }
+
+            screen = m_session.Run("tap ItemAdd/Button", "wait 1", "tap ItemSelectPanel(Clone)/Panel/5002/Item", "wait 1", "tap ExpAdd/Button", "wait 1",
+                "screen wing(Clone)/Anchor/Offset/Left", "tap wing(Clone)/Anchor/Offset/Close_Button");
+            Assert.True(m_session.ServerLogged("companions: role 10001 wing feather 5002: level 2, exp 0"));
+            Assert.Contains("ExpDesc  label \"0/200\"", screen);
+        }
+
+        [Fact]
+        public void TransformPanelShowsTheCareersCardsAndOneIsLit()
+        {
+            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/18", "wait 2", "screen TransformCard/List/Offset/1");
+            Assert.Contains("Offset/1/Name  label \"Stone Guard\"", screen);
+            Assert.Contains("Offset/1/Lv  label \"0\"", screen);
+
+            screen = m_session.Run("tap TransformCard/List/Offset/1", "wait 1", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne", "wait 1",
+                "screen TransformCard/List/Offset/1", "tap TransformNewPanel(Clone)/Anchor/Offset/Close");
+            Assert.True(m_session.ServerLogged("companions: role 10001 card 1 gets 5 fragment(s) 5002"));
+            Assert.True(m_session.ServerLogged("companions: role 10001 card 1 to level 1"));
+            Assert.Contains("Offset/1/Lv  label \"1\"", screen);
+        }
+
+        /// <summary>
+        /// A copy (job 25): a skill level's material sends the player from the skill panel to the
+        /// copy that gives it; the copy is entered, its monster beaten and the copy left.
+        /// </summary>
+        [Fact]
+        public void MaterialLeadsToTheCopyWhichIsEnteredClearedAndLeft()
+        {
+            StartSession session = m_session;
+            // Slash's third level takes a Mine Crystal the bag lacks: the client names where it comes from.
+            string screen = session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/7", "wait 2", "tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
+            if (!screen.StartsWith("ItemJumpPanel"))
+            {
+                screen = session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
+            }
+            Assert.True(session.ServerLogged("fight: role 10001 skill 1101 to level 2 for 100 gold"));
+            Assert.Contains("ItemJumpPanel(Clone)/Anchor/Offset/ItemName  label \"Mine Crystal\"", screen);
+            Assert.Contains("Tips/Clone(Clone)/Label  label \"Copies\"", screen);
+
+            screen = session.Run("tap Tips/Clone(Clone)", "wait 1", "screen CopyPanel(Clone)");
+            Assert.Contains("CopyPanel(Clone)/Anchor/Offset/Name  label \"Old Mine\"", screen);
+
+            session.Run("tap CopyPanel(Clone)/Anchor/Offset/ButtonEnter");
+            session.RunFramesUntil(() => session.ServerLogged("game: role 10001 loaded map 1002, in the world"), "the copy");
+            session.Run("wait 8");
+            Assert.Equal(1002, WorldState.activeScene.mapId);
+
+            session.Run("tap AllSkill/Skill_1/Button", "wait 1", "tap AllSkill/Skill_1/Button");
+            session.RunFramesUntil(() => session.ServerLogged("fight: role 10001 clears copy 1002"), "the copy's result");
+            screen = session.Run("wait 4", "screen CopyResultPanel(Clone)");
+            Assert.Contains("Past/Gold  label \"20\"", screen);
+
+            session.Run("tap CopyResultPanel(Clone)/Anchor/Offset/LeavePrompt");
+            session.RunFramesUntil(() => session.ServerLogged("fight: role 10001 goes to map 1001"), "leaving the copy");
+            session.RunFramesUntil(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1001, "map 1001");
+            session.Run("wait 8");
+        }
+    }
+}
