@@ -52,12 +52,13 @@ namespace UniLuax
             var db = LuaDatabase.sharedInstance;
             try {
                 bool isResource = false;
-                // The file name is normalised first, then run from under the Lua root.
+                // The file name is normalised first; the existence check uses it under the Lua
+                // root, but L_DoFile receives only the normalised name.
                 string startupFile = LuaTinker.FixSourceFileName(StartupFile, out isResource);
                 string startupFilePath = Path.Combine(FileUtils.LUAFILE_LUA_ROOT, startupFile);
                 if (File.Exists(startupFilePath))
                 {
-                    L.L_DoFile(startupFilePath);
+                    L.L_DoFile(startupFile);
                 }
             }  
             catch (Exception) { }

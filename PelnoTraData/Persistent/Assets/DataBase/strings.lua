@@ -3,6 +3,10 @@ return {
 	["1"] = { text = "OK" },
 	["2"] = { text = "Cancel" },
 	["100"] = { text = "Enter game" },
+	-- Start: the login panel's empty account message, its button, and a message box's confirm.
+	["GameMsg_712"] = { text = "Enter an account name." },
+	["ManyLanguageTitle_230"] = { text = "OK" },
+	["347677"] = { text = "OK" },
 	["88712"] = { text = "Not enough diamonds. Recharge now?" },
 	["122491"] = { text = "Buy {0} x{1}?" },
 	["531022"] = { text = "Choose an item to sell first." },
@@ -68,4 +72,6 @@ return {
 	["531046"] = { text = "{0} invites you to a team." },
 	["530489"] = { text = "Enter a guild name." },
 	["530446"] = { text = "Making a guild costs {0} gold." },
+	["530654"] = { text = "Shop" },
+	["530054"] = { text = "Buy {0} x {1} for {2} gold?" },
 }

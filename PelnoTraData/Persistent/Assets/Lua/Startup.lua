@@ -1,8 +1,15 @@
--- Run once when the client's Lua starts (UniLuax.LuaStartup).
-BattlePropCalculator = BattlePropCalculator or {}
+-- Run by UniLuax.LuaStartup at boot. DatabaseTool: the Lua side UniLuax.LuaDatabase calls.
+DatabaseTool = {}
 
--- A pet's base properties by property id (AllBattleProp) at its level, star and rebirth: the
--- pets carry no base properties of their own, so the table is empty (each reads 0).
+-- The table that a serialized table's text (a table constructor) makes.
+function DatabaseTool.DeserializeTable(text)
+	return load("return " .. text)()
+end
+
+-- BattlePropCalculator (Game.RolePropCalculator): a pet's base properties by property id
+-- (AllBattleProp) at its level, star and rebirth; the pets carry none of their own, so each reads 0.
+BattlePropCalculator = {}
+
 function BattlePropCalculator.CalcPetBaseProp(calc, petID, level, star, raw)
 	return {}
 end
