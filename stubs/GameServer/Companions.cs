@@ -5,7 +5,8 @@
 // Transform cards: the fragments a card's next level asks for (transform table) are taken from
 // the bag, then the card goes up that level.
 // Mounts and pets: a new player has the pet table's first two, the first one out; the list is sent
-// on entering the world, and a switch calls the asked-for pet out and sends the one out to rest.
+// on entering the world, and a switch calls the asked-for pet out and sends the one out to rest;
+// the pet out is called back (it stays the current pet, away) and out again.
 // Pet equipment: each piece of the petEquipment table at level 1; a piece goes a level up for the
 // material its next level asks for (petEquipmentLevel table), taken from the bag.
 using System.Collections.Generic;
@@ -35,8 +36,8 @@ namespace GameServerStandIn
         /// <summary>The wing experience one feather gives.</summary>
         const int WingItemExp = 50;
 
-        /// <summary>The status of the pet that is out (MountAndPet.TState.BattleIn).</summary>
-        const byte PetOut = 2;
+        /// <summary>The status of the pet that is out (MountAndPet.TState.BattleIn), and of it called back (BattleOut).</summary>
+        const byte PetOut = 2, PetBack = 3;
 
         partial void RegisterCompanions()
         {
@@ -228,6 +229,10 @@ namespace GameServerStandIn
                 c.Send(list);
             });
             Handle<PetSwitch>(SwitchPet);
+            Wire.Reader(MessageType.MSG_U2GS_HideMountPet, r => new U2GS_HideMountPet());
+            Wire.Reader(MessageType.MSG_U2GS_ShowMountPet, r => new U2GS_ShowMountPet());
+            Handle<U2GS_HideMountPet>((c, m) => RecallPet(c, PetOut, PetBack));
+            Handle<U2GS_ShowMountPet>((c, m) => RecallPet(c, PetBack, PetOut));
             Wire.Reader(MessageType.MSG_U2GS_PetStr, r => new U2GS_PetStr { m_equipID = MessageSerializer.Read_Byte(r), m_type = MessageSerializer.Read_Byte(r) });
             Wire.Writer<GS2U_PetEquipInfoList>((w, m) => Wire.WriteList(w, m.m_petEquipInfoList));
             Wire.Writer<GS2U_PetStrAck>((w, m) => m.m_petEquipInfo.Serialize(w));
@@ -248,6 +253,23 @@ namespace GameServerStandIn
                 c.Send(list);
             });
             Handle<U2GS_PetStr>(PetEquipUp);
+        }
+
+        /// <summary>The current pet in status from goes to status to (called back, or out again).</summary>
+        void RecallPet(Connection c, byte from, byte to)
+        {
+            SortedDictionary<ushort, byte> pets = State(c).pets;
+            foreach (ushort id in new List<ushort>(pets.Keys))
+            {
+                if (pets[id] == from)
+                {
+                    pets[id] = to;
+                    log(string.Format("companions: role {0} pet {1} {2}", c.player.m_roleID, id, to == PetOut ? "out again" : "called back"));
+                    c.Send(new GS2U_UpdatePetStatus { m_petID = id, m_status = to });
+                    return;
+                }
+            }
+            log(string.Format("companions: role {0} has no pet to call {1}", c.player.m_roleID, to == PetOut ? "out" : "back"));
         }
 
         /// <summary>A piece goes a level up for its next level's material (petEquipmentLevel table), taken from the bag.</summary>
@@ -276,14 +298,14 @@ namespace GameServerStandIn
         {
             SortedDictionary<ushort, byte> pets = State(c).pets;
             byte status;
-            if (!pets.TryGetValue(m.m_petId, out status) || status == PetOut)
+            if (!pets.TryGetValue(m.m_petId, out status) || status >= PetOut)
             {
                 log(string.Format("companions: role {0} pet {1} switch refused", c.player.m_roleID, m.m_petId));
                 return;
             }
             foreach (ushort id in new List<ushort>(pets.Keys))
             {
-                if (pets[id] == PetOut)
+                if (pets[id] >= PetOut)
                 {
                     pets[id] = 0;
                     c.Send(new GS2U_UpdatePetStatus { m_petID = id, m_status = 0 });

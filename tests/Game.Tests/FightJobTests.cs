@@ -109,6 +109,15 @@ namespace Game.Tests
             // The mistake: calling out the pet that is out; the client takes the button's collider away.
             Assert.False(panel.Find("Anchor/Offset/ListPanel/MAndPInfoBasePanel/Content/Attribute/Up/ButtonChange").GetComponent<BoxCollider>().enabled);
             m_session.Run("tap MAndPPanel(Clone)/Anchor/Offset/ButtonClose", "wait 1");
+
+            // The main panel's pet head calls the pet back and out again.
+            screen = m_session.Run("tap PetHeadOffset/RecallBtn", "wait 1", "screen PetHeadOffset");
+            Assert.True(m_session.ServerLogged("companions: role 10001 pet 2 called back"));
+            Assert.Contains("PetHeadOffset/Name  label \"Grey Wolf\"", screen);
+            Assert.Contains("PetHeadOffset/RecallBtn  label \"Call out\"", screen);
+            screen = m_session.Run("tap PetHeadOffset/RecallBtn", "wait 1", "screen PetHeadOffset");
+            Assert.True(m_session.ServerLogged("companions: role 10001 pet 2 out again"));
+            Assert.Contains("PetHeadOffset/RecallBtn  label \"Call back\"", screen);
         }
 
         [Fact]

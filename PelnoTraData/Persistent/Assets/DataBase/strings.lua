@@ -74,4 +74,6 @@ return {
 	["530446"] = { text = "Making a guild costs {0} gold." },
 	["530654"] = { text = "Shop" },
 	["530054"] = { text = "Buy {0} x {1} for {2} gold?" },
+	["139368"] = { text = "Call back" },
+	["154064"] = { text = "Call out" },
 }
