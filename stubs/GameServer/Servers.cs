@@ -70,6 +70,7 @@ namespace GameServerStandIn
             RegisterFight();
             RegisterCompanions();
             RegisterSystem();
+            RegisterArena();
         }
 
         // Each area's file registers the requests it answers.
@@ -80,6 +81,7 @@ namespace GameServerStandIn
         partial void RegisterFight();
         partial void RegisterCompanions();
         partial void RegisterSystem();
+        partial void RegisterArena();
         partial void ServeFile(string method, string path, string range, ref byte[] body, ref string status);
 
         /// <summary>Answers the client's message T with handle (a player in the world is on the connection).</summary>
