@@ -1,6 +1,10 @@
 // Stand-in for the game's servers: the arena (the one-on-one ladder of the daily panel's arena
 // page). The ladder is a list of rank holders: five guards, then each player in the order they
-// first opened it; a challenge is won by the higher fighting capacity and swaps the two ranks.
+// first opened it; a challenge is won by the higher fighting capacity and swaps the two ranks, its
+// result shown on the arena map 184.
+// The cross-server arena: a player who readies leads a team of one; its start takes the team to
+// the arena map 6018, where it meets another server's team and the higher force wins; leaving
+// goes back (the fight area's U2GS_LeaveCopyMap).
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -13,6 +17,11 @@ namespace GameServerStandIn
         {
             /// <summary>The player's ladder record, made when the ladder is first opened.</summary>
             public SelfBattleInfo arena;
+            /// <summary>The ladder challenge's result, sent once the player has loaded the arena map 184.</summary>
+            public GS2U_Ladder1v1BattleEnd ladderEnd;
+            /// <summary>The cross-server arena's result, sent once the player has loaded its map.</summary>
+            public GS2U_ArenaBattleList crossArena;
+            public uint crossArenaValue;
         }
 
         /// <summary>Ladder holders by rank (index 0 is rank 1).</summary>
@@ -43,6 +52,38 @@ namespace GameServerStandIn
             Handle<U2GS_OpenLadder1v1>((c, m) => SendLadder(c));
             Handle<U2GS_FreshLadderTargetList>((c, m) => SendLadder(c));
             Handle<U2GS_ChallengeTargetByRank>(Challenge);
+
+            Wire.Reader(MessageType.MSG_U2GS_ReadyArena, r => new U2GS_ReadyArena());
+            Wire.Reader(MessageType.MSG_U2GS_StartArena, r => new U2GS_StartArena());
+            Wire.Writer<GS2U_UpdateArenaTeamMember>((w, m) => m.Serialize(w));
+            Wire.Writer<CrosArenaMatch>((w, m) => m.Serialize(w));
+            Wire.Writer<GS2U_ArenaBattleList>((w, m) => m.Serialize(w));
+            Handle<U2GS_ReadyArena>((c, m) =>
+            {
+                log(string.Format("arena: role {0} readies for the cross-server arena, leading a team of 1", c.player.m_roleID));
+                c.Send(new GS2U_UpdateArenaTeamMember { m_teamMemberInfos = new List<ArenaTeamMemberInfo> { new ArenaTeamMemberInfo { m_id = c.player.m_roleID,
+                    m_name = c.player.m_name, m_isLeader = true, m_level = (byte)c.player.m_level, m_career = (byte)c.player.m_career,
+                    m_force = 100u * c.player.m_level, m_arenaVal = State(c).crossArenaValue, m_isPrepare = true } } });
+            });
+            Handle<U2GS_StartArena>(StartCrossArena);
+            // The fight lasts a second on the loaded arena map (184 for the ladder, 6018 cross-server).
+            m_enterWorld.Add(c => System.Threading.Tasks.Task.Delay(1000).ContinueWith(_ =>
+            {
+                PlayerState state = State(c);
+                if (state.ladderEnd != null && c.player.m_mapID == 184)
+                {
+                    log(string.Format("arena: ladder result to role {0}", c.player.m_roleID));
+                    c.Send(new GS2U_PrepareSec { m_second = 3 });
+                    c.Send(state.ladderEnd);
+                    state.ladderEnd = null;
+                }
+                if (state.crossArena != null && c.player.m_mapID == 6018)
+                {
+                    log(string.Format("arena: cross-server result to role {0}: camp {1} won", c.player.m_roleID, state.crossArena.m_res));
+                    c.Send(state.crossArena);
+                    state.crossArena = null;
+                }
+            }));
         }
 
         /// <summary>The player's record and the three holders ranked just above the player.</summary>
@@ -80,7 +121,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// A challenge of a higher rank while challenges are left: the higher capacity wins (ties to
-        /// the challenger), a win swaps the ranks; the result, then the changed ladder.
+        /// the challenger), a win swaps the ranks; the result waits for the arena map.
         /// </summary>
         void Challenge(Connection c, U2GS_ChallengeTargetByRank m)
         {
@@ -107,9 +148,31 @@ namespace GameServerStandIn
             end.m_rank = LadderSelf(c).m_ranksort;
             log(string.Format("arena: role {0} challenges rank {1} ({2}, capacity {3} vs {4}) -> {5}, now rank {6}", c.player.m_roleID, m.m_ranksort, target.m_name,
                 self.m_fightingCapacity, target.m_fightingCapacity, win ? "won" : "lost", end.m_rank));
-            c.Send(new GS2U_PrepareSec { m_second = 3 });
-            c.Send(end);
-            SendLadder(c);
+            State(c).ladderEnd = end;
+            ChangeMap(c, 184, c.player.m_mapID);
+        }
+
+        /// <summary>
+        /// The team (camp 1) meets the rival server's (camp 2, force 80): the higher force wins and
+        /// gains 10 arena points; the result waits for the arena map to be loaded.
+        /// </summary>
+        void StartCrossArena(Connection c, U2GS_StartArena m)
+        {
+            PlayerState state = State(c);
+            ArenaBattle self = new ArenaBattle { m_id = c.player.m_roleID, m_camp = 1, m_name = c.player.m_name, m_servername = "Server 1", m_force = 100u * c.player.m_level };
+            ArenaBattle rival = new ArenaBattle { m_id = 3001, m_camp = 2, m_name = "Rival Knight", m_servername = "Server 2", m_force = 80 };
+            ArenaBattle winner = self.m_force >= rival.m_force ? self : rival;
+            winner.m_killnum = 1;
+            winner.m_hurt = (uint)(self.m_force + rival.m_force - winner.m_force);
+            if (winner == self)
+            {
+                state.crossArenaValue += 10;
+            }
+            self.m_arenaVal = state.crossArenaValue;
+            state.crossArena = new GS2U_ArenaBattleList { m_res = winner.m_camp, m_bList = new List<ArenaBattle> { self, rival } };
+            log(string.Format("arena: role {0} starts the cross-server arena, force {1} vs {2}", c.player.m_roleID, self.m_force, rival.m_force));
+            c.Send(new CrosArenaMatch { m_isMatch = true });
+            ChangeMap(c, 6018, c.player.m_mapID);
         }
     }
 }

@@ -47,12 +47,37 @@ namespace Game.Tests
             Assert.Single(m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")));
 
             m_session.Run("tap " + Frame + "PlayerCardsShow/PlayerCardsGrid/Container/ChallengeCard_Component3/Contents/Challenge_Btn", "wait 0.5",
-                "tap LeveledMessageBox(Clone)/Anchor/Offset/ButtonOne", "wait 1");
+                "tap LeveledMessageBox(Clone)/Anchor/Offset/ButtonOne");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("arena: ladder result to role 10001"), "the challenge's result");
+            m_session.Run("wait 0.5");
             Assert.True(m_session.ServerLogged("arena: role 10001 challenges rank 5 (Arena Guard 5, capacity 100 vs 50) -> won, now rank 5"));
             string end = m_session.Run("screen ArenaChallengingPanel(Clone)/SubPanel/BattleEndPanel");
             Assert.Contains("/BattleResultLabel  label \"Victory\"", end);
             Assert.Contains("/RankLabel  label \"Your rank: 5\"", end);
-            m_session.Run("tap ArenaChallengingPanel(Clone)/SubPanel/BattleEndPanel/BG/ClosePanelBtn", "wait 0.5");
+            // Back on map 1001, the arena page asks for the changed ladder.
+            m_session.Run("tap ArenaChallengingPanel(Clone)/SubPanel/BattleEndPanel/BG/ClosePanelBtn");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("arena: ladder to role 10001: rank 5, 3 targets, 1/5 challenges"), "the changed ladder");
+            m_session.Run("wait 1");
+        }
+
+        [Fact]
+        public void CrossServerArenaTakesTheTeamToTheRingAndShowsTheResult()
+        {
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1",
+                "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 0.5", "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PvpButton/25", "wait 0.5",
+                "tap CheckInPanel(Clone)/Anchor/Offset/Content/25/ButtonChallenge", "wait 1");
+            Assert.Contains("/TeamList/TeamItem(Clone)/Force  label \"100\"", m_session.Run("screen ArenaPreparePanel(Clone)"));
+
+            m_session.Run("tap ArenaPreparePanel(Clone)/Anchor/TeamPrepare/StartButton");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("arena: cross-server result to role 10001: camp 1 won"), "the cross-server result");
+            m_session.Run("wait 0.5");
+            string result = m_session.Run("screen ArenaResultPanel(Clone)");
+            Assert.Contains("/Info/Value  label \"Your team won!\"", result);
+            Assert.Contains("/Grid/RankItemClone(Clone)#2/0  label \"Rival Knight\"", result);
+
+            m_session.Run("tap ArenaResultPanel(Clone)/Anchor/Button", "wait 0.5");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("fight: role 10001 goes to map 1001"), "the way back");
+            m_session.Run("wait 3");
         }
     }
 }

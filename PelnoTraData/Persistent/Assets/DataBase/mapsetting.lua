@@ -12,4 +12,12 @@ return {
 		scheduleConf = { {1, 3001}, {2, 10} } },
 	[1003] = { name = "Village Plane", show_name = "Greenfield", desc = "plane", type = 2, subtype = 1,
 		res = "map1001", Belongto = 1001, playerEnter_MinLevel = 1 },
+	[6018] = { name = "Arena Ring 1", show_name = "Arena Ring", desc = "cross-server arena", type = 3, subtype = 17,
+		res = "map1001", finish_time = 60, playerEnter_MinLevel = 1 },
+	[6019] = { name = "Arena Ring 2", show_name = "Arena Ring", desc = "cross-server arena", type = 3, subtype = 17,
+		res = "map1001", finish_time = 60, playerEnter_MinLevel = 1 },
+	[6020] = { name = "Arena Ring 3", show_name = "Arena Ring", desc = "cross-server arena", type = 3, subtype = 17,
+		res = "map1001", finish_time = 60, playerEnter_MinLevel = 1 },
+	[184] = { name = "Arena", show_name = "Arena", desc = "arena", type = 3, subtype = 18,
+		res = "map1001", finish_time = 180, playerEnter_MinLevel = 1 },
 }

@@ -82,4 +82,7 @@ return {
 	["72294"] = { text = "Defeat" },
 	["510795"] = { text = "Exploit" },
 	["110539"] = { text = "Your rank: {0}" },
+	["530676"] = { text = "Your team lost." },
+	["530677"] = { text = "Your team won!" },
+	["530682"] = { text = "Leave ({0})" },
 }
