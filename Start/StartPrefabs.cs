@@ -56,6 +56,7 @@ public static class StartPrefabs
         ShopsPrefabs.Register();
         MissionsPrefabs.Register();
         SocialPrefabs.Register();
+        ArenaPrefabs.Register();
     }
 
     /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>

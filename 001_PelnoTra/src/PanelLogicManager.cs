@@ -92,6 +92,7 @@ internal class PanelLogicManager : Singleton<PanelLogicManager>
         TransformManager.Instance.Initialize();
         WeaponImproveManager.Instance.Initialize();
         PetRoundBattlePanelManager.Instance.Initialize();
+        MountAndPet.PetActivityManager.Instance.Initialize();
         ArenaPanelManager.Instance.Initialize();
         GameSettingData.Instance.Initialize();
         HUD.HUDTextMonoBehaviour.Instance.Initialize();
@@ -131,6 +132,7 @@ internal class PanelLogicManager : Singleton<PanelLogicManager>
         TransformManager.Instance.Uninitialize();
         WeaponImproveManager.Instance.Uninitialize();
         PetRoundBattlePanelManager.Instance.Uninitialize();
+        MountAndPet.PetActivityManager.Instance.Uninitialize();
         ArenaPanelManager.Instance.Uninitialize();
         // Only these two instances are null-checked, since they may already be gone at quit time.
         if (GameSettingData.Instance != null)

@@ -4,7 +4,8 @@
 // result shown on the arena map 184.
 // The cross-server arena: a player who readies leads a team of one; its start takes the team to
 // the arena map 6018, where it meets another server's team and the higher force wins; leaving
-// goes back (the fight area's U2GS_LeaveCopyMap).
+// goes back (the fight area's U2GS_LeaveCopyMap). Pet PVE: the petWar table's first stage is open,
+// and each cleared stage opens its next; the player has stamina to spend on them.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -22,6 +23,9 @@ namespace GameServerStandIn
             /// <summary>The cross-server arena's result, sent once the player has loaded its map.</summary>
             public GS2U_ArenaBattleList crossArena;
             public uint crossArenaValue;
+            /// <summary>Pet PVE: the stars of each cleared stage, and the stamina.</summary>
+            public Dictionary<ushort, byte> petStars = new Dictionary<ushort, byte>();
+            public int petPower = 20;
         }
 
         /// <summary>Ladder holders by rank (index 0 is rank 1).</summary>
@@ -66,6 +70,10 @@ namespace GameServerStandIn
                     m_force = 100u * c.player.m_level, m_arenaVal = State(c).crossArenaValue, m_isPrepare = true } } });
             });
             Handle<U2GS_StartArena>(StartCrossArena);
+
+            Wire.Writer<GS2U_UpdateCatalogList>((w, m) => Wire.WriteList(w, m.m_catalogList));
+            Wire.Writer<GS2U_UpdatePower>((w, m) => MessageSerializer.Write_Int32(w, m.m_power));
+            m_enterWorld.Add(SendPetStages);
             // The fight lasts a second on the loaded arena map (184 for the ladder, 6018 cross-server).
             m_enterWorld.Add(c => System.Threading.Tasks.Task.Delay(1000).ContinueWith(_ =>
             {
@@ -173,6 +181,25 @@ namespace GameServerStandIn
             log(string.Format("arena: role {0} starts the cross-server arena, force {1} vs {2}", c.player.m_roleID, self.m_force, rival.m_force));
             c.Send(new CrosArenaMatch { m_isMatch = true });
             ChangeMap(c, 6018, c.player.m_mapID);
+        }
+    
+        /// <summary>The open pet PVE stages (the first, and the next of each cleared one) and the stamina.</summary>
+        void SendPetStages(Connection c)
+        {
+            PlayerState state = State(c);
+            GS2U_UpdateCatalogList list = new GS2U_UpdateCatalogList { m_catalogList = new List<CatalogNode> { new CatalogNode { m_id = 1 } } };
+            foreach (KeyValuePair<ushort, byte> stage in state.petStars)
+            {
+                list.m_catalogList.Find(n => n.m_id == stage.Key).m_starLevel = stage.Value;
+                object next = TableValue("petWar", (int)stage.Key, "nextid");
+                if (next != null && (double)next != 0)
+                {
+                    list.m_catalogList.Add(new CatalogNode { m_id = (ushort)(double)next });
+                }
+            }
+            log(string.Format("arena: role {0} has {1} pet stage(s) open, stamina {2}", c.player.m_roleID, list.m_catalogList.Count, state.petPower));
+            c.Send(list);
+            c.Send(new GS2U_UpdatePower { m_power = state.petPower });
         }
     }
 }
