@@ -43,8 +43,9 @@ namespace Game.Tests
             Assert.Contains("/ChallengeCard_Component3/Contents/Name  label \"Arena Guard 5\"", arena);
 
             // The refresh is still cooling down: the client sends nothing.
+            int ladders = m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")).Count;
             m_session.Run("tap " + Frame + "PlayerArenaInteraction/RefreshOpponent_Btn", "wait 0.5");
-            Assert.Single(m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")));
+            Assert.Equal(ladders, m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")).Count);
 
             m_session.Run("tap " + Frame + "PlayerCardsShow/PlayerCardsGrid/Container/ChallengeCard_Component3/Contents/Challenge_Btn", "wait 0.5",
                 "tap LeveledMessageBox(Clone)/Anchor/Offset/ButtonOne");
@@ -58,6 +59,22 @@ namespace Game.Tests
             m_session.Run("tap ArenaChallengingPanel(Clone)/SubPanel/BattleEndPanel/BG/ClosePanelBtn");
             m_session.RunFramesUntil(() => m_session.ServerLogged("arena: ladder to role 10001: rank 5, 3 targets, 1/5 challenges"), "the changed ladder");
             m_session.Run("wait 1");
+        }
+
+        [Fact]
+        public void PetPveListsTheStagesAndRefusesASweepWithoutThreeStars()
+        {
+            const string pve = "PetActivityPanel(Clone)/Anchor/PVE/";
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/37", "wait 1",
+                "tap " + pve + "Catalog/node1", "wait 0.7");
+            string panel = m_session.Run("screen " + pve.TrimEnd('/'));
+            Assert.Contains("/Catalog/node1/Label  label \"Stage 1\"", panel);
+            Assert.Contains("/Power/Stuff/Value  label \"20/100\"", panel);
+            Assert.Contains("/Gift/Money/Value  label \"50\"", panel);
+
+            m_session.Run("tap " + pve + "Power/ButtonCleanOut", "wait 0.5");
+            Assert.Contains("/Describe(Clone)  label \"Clear the stage with three stars to sweep it.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
+            m_session.Run("tap PetActivityPanel(Clone)/Anchor/ButtonClose", "wait 0.5");
         }
 
         [Fact]

@@ -85,4 +85,7 @@ return {
 	["530676"] = { text = "Your team lost." },
 	["530677"] = { text = "Your team won!" },
 	["530682"] = { text = "Leave ({0})" },
+	["338299"] = { text = "Clear the stage with three stars to sweep it." },
+	["514035"] = { text = "Stage {0}" },
+	["519686"] = { text = "Stamina" },
 }
