@@ -88,4 +88,6 @@ return {
 	["338299"] = { text = "Clear the stage with three stars to sweep it." },
 	["514035"] = { text = "Stage {0}" },
 	["519686"] = { text = "Stamina" },
+	["530654"] = { text = "Shop" },
+	["530054"] = { text = "Buy {0} x {1} for {2} gold?" },
 }
