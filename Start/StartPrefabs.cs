@@ -57,6 +57,7 @@ public static class StartPrefabs
         MissionsPrefabs.Register();
         SocialPrefabs.Register();
         CompanionsPrefabs.Register();
+        ArenaPrefabs.Register();
     }
 
     /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>

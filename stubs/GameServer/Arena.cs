@@ -1,0 +1,205 @@
+// Stand-in for the game's servers: the arena (the one-on-one ladder of the daily panel's arena
+// page). The ladder is a list of rank holders: five guards, then each player in the order they
+// first opened it; a challenge is won by the higher fighting capacity and swaps the two ranks, its
+// result shown on the arena map 184.
+// The cross-server arena: a player who readies leads a team of one; its start takes the team to
+// the arena map 6018, where it meets another server's team and the higher force wins; leaving
+// goes back (the fight area's U2GS_LeaveCopyMap). Pet PVE: the petWar table's first stage is open,
+// and each cleared stage opens its next; the player has stamina to spend on them.
+using System.Collections.Generic;
+using Network;
+using Network.Messages;
+
+namespace GameServerStandIn
+{
+    public partial class Servers
+    {
+        public partial class PlayerState
+        {
+            /// <summary>The player's ladder record, made when the ladder is first opened.</summary>
+            public SelfBattleInfo arena;
+            /// <summary>The ladder challenge's result, sent once the player has loaded the arena map 184.</summary>
+            public GS2U_Ladder1v1BattleEnd ladderEnd;
+            /// <summary>The cross-server arena's result, sent once the player has loaded its map.</summary>
+            public GS2U_ArenaBattleList crossArena;
+            public uint crossArenaValue;
+            /// <summary>Pet PVE: the stars of each cleared stage, and the stamina.</summary>
+            public Dictionary<ushort, byte> petStars = new Dictionary<ushort, byte>();
+            public int petPower = 20;
+        }
+
+        /// <summary>Ladder holders by rank (index 0 is rank 1).</summary>
+        readonly List<LadderTargetInfo> m_ladder = new List<LadderTargetInfo>();
+
+        partial void RegisterArena()
+        {
+            for (int i = 1; i <= 5; ++i)
+            {
+                // Ids under 100000001 are the client's non-player opponents, drawn as monster 3001.
+                m_ladder.Add(new LadderTargetInfo { m_roleID = 3001, m_name = "Arena Guard " + i, m_level = (ushort)(6 - i), m_ranksort = (uint)i, m_fightingCapacity = (uint)(50 * (6 - i)) });
+            }
+            Wire.Reader(MessageType.MSG_U2GS_OpenLadder1v1, r => new U2GS_OpenLadder1v1());
+            Wire.Reader(MessageType.MSG_U2GS_FreshLadderTargetList, r => new U2GS_FreshLadderTargetList());
+            Wire.Reader(MessageType.MSG_U2GS_ChallengeTargetByRank, r => new U2GS_ChallengeTargetByRank { m_ranksort = MessageSerializer.Read_UInt32(r) });
+            Wire.Writer<GS2U_LadderTargetList>((w, m) =>
+            {
+                Wire.WriteList(w, m.m_targets);
+                m.m_selfInfo.Serialize(w);
+            });
+            Wire.Writer<GS2U_PrepareSec>((w, m) => MessageSerializer.Write_Byte(w, m.m_second));
+            Wire.Writer<GS2U_Ladder1v1BattleEnd>((w, m) =>
+            {
+                MessageSerializer.Write_Byte(w, m.m_result);
+                MessageSerializer.Write_UInt32(w, m.m_exploit);
+                MessageSerializer.Write_UInt32(w, m.m_rank);
+            });
+            Handle<U2GS_OpenLadder1v1>((c, m) => SendLadder(c));
+            Handle<U2GS_FreshLadderTargetList>((c, m) => SendLadder(c));
+            Handle<U2GS_ChallengeTargetByRank>(Challenge);
+
+            Wire.Reader(MessageType.MSG_U2GS_ReadyArena, r => new U2GS_ReadyArena());
+            Wire.Reader(MessageType.MSG_U2GS_StartArena, r => new U2GS_StartArena());
+            Wire.Writer<GS2U_UpdateArenaTeamMember>((w, m) => m.Serialize(w));
+            Wire.Writer<CrosArenaMatch>((w, m) => m.Serialize(w));
+            Wire.Writer<GS2U_ArenaBattleList>((w, m) => m.Serialize(w));
+            Handle<U2GS_ReadyArena>((c, m) =>
+            {
+                log(string.Format("arena: role {0} readies for the cross-server arena, leading a team of 1", c.player.m_roleID));
+                c.Send(new GS2U_UpdateArenaTeamMember { m_teamMemberInfos = new List<ArenaTeamMemberInfo> { new ArenaTeamMemberInfo { m_id = c.player.m_roleID,
+                    m_name = c.player.m_name, m_isLeader = true, m_level = (byte)c.player.m_level, m_career = (byte)c.player.m_career,
+                    m_force = 100u * c.player.m_level, m_arenaVal = State(c).crossArenaValue, m_isPrepare = true } } });
+            });
+            Handle<U2GS_StartArena>(StartCrossArena);
+
+            Wire.Writer<GS2U_UpdateCatalogList>((w, m) => Wire.WriteList(w, m.m_catalogList));
+            Wire.Writer<GS2U_UpdatePower>((w, m) => MessageSerializer.Write_Int32(w, m.m_power));
+            m_enterWorld.Add(SendPetStages);
+            // The fight lasts a second on the loaded arena map (184 for the ladder, 6018 cross-server).
+            m_enterWorld.Add(c => System.Threading.Tasks.Task.Delay(1000).ContinueWith(_ =>
+            {
+                PlayerState state = State(c);
+                if (state.ladderEnd != null && c.player.m_mapID == 184)
+                {
+                    log(string.Format("arena: ladder result to role {0}", c.player.m_roleID));
+                    c.Send(new GS2U_PrepareSec { m_second = 3 });
+                    c.Send(state.ladderEnd);
+                    state.ladderEnd = null;
+                }
+                if (state.crossArena != null && c.player.m_mapID == 6018)
+                {
+                    log(string.Format("arena: cross-server result to role {0}: camp {1} won", c.player.m_roleID, state.crossArena.m_res));
+                    c.Send(state.crossArena);
+                    state.crossArena = null;
+                }
+            }));
+        }
+
+        /// <summary>The player's record and the three holders ranked just above the player.</summary>
+        void SendLadder(Connection c)
+        {
+            SelfBattleInfo self = LadderSelf(c);
+            GS2U_LadderTargetList list = new GS2U_LadderTargetList();
+            list.m_selfInfo = self;
+            list.m_targets = m_ladder.GetRange(System.Math.Max(0, (int)self.m_ranksort - 4), System.Math.Min(3, (int)self.m_ranksort - 1));
+            log(string.Format("arena: ladder to role {0}: rank {1}, {2} targets, {3}/{4} challenges", c.player.m_roleID, self.m_ranksort, list.m_targets.Count,
+                self.m_cur_ChallengeTimes, self.m_max_ChallengeTimes));
+            c.Send(list);
+        }
+
+        SelfBattleInfo LadderSelf(Connection c)
+        {
+            PlayerState state = State(c);
+            if (state.arena == null)
+            {
+                m_ladder.Add(new LadderTargetInfo { m_roleID = c.player.m_roleID, m_name = c.player.m_name, m_level = c.player.m_level, m_career = c.player.m_career });
+                state.arena = new SelfBattleInfo { m_max_ChallengeTimes = 5, m_surplusSec = 3600 };
+            }
+            for (int i = 0; i < m_ladder.Count; ++i)
+            {
+                m_ladder[i].m_ranksort = (uint)(i + 1);
+                if (m_ladder[i].m_roleID == c.player.m_roleID)
+                {
+                    m_ladder[i].m_fightingCapacity = 100u * c.player.m_level;
+                    state.arena.m_ranksort = m_ladder[i].m_ranksort;
+                    state.arena.m_fightingCapacity = m_ladder[i].m_fightingCapacity;
+                }
+            }
+            return state.arena;
+        }
+
+        /// <summary>
+        /// A challenge of a higher rank while challenges are left: the higher capacity wins (ties to
+        /// the challenger), a win swaps the ranks; the result waits for the arena map.
+        /// </summary>
+        void Challenge(Connection c, U2GS_ChallengeTargetByRank m)
+        {
+            SelfBattleInfo self = LadderSelf(c);
+            if (m.m_ranksort < 1 || m.m_ranksort >= self.m_ranksort || self.m_cur_ChallengeTimes >= self.m_max_ChallengeTimes)
+            {
+                log(string.Format("arena: role {0} (rank {1}) challenges rank {2} -> refused", c.player.m_roleID, self.m_ranksort, m.m_ranksort));
+                return;
+            }
+            LadderTargetInfo target = m_ladder[(int)m.m_ranksort - 1];
+            bool win = self.m_fightingCapacity >= target.m_fightingCapacity;
+            GS2U_Ladder1v1BattleEnd end = new GS2U_Ladder1v1BattleEnd { m_result = (byte)(win ? 1 : 0), m_exploit = win ? 10u : 2u };
+            self.m_cur_ChallengeTimes++;
+            self.m_exploit += end.m_exploit;
+            self.m_exploitValue += end.m_exploit;
+            self.m_cur_win = (ushort)(win ? self.m_cur_win + 1 : 0);
+            self.m_max_win = System.Math.Max(self.m_max_win, self.m_cur_win);
+            self.m_win_times += win ? 1u : 0u;
+            if (win)
+            {
+                m_ladder[(int)self.m_ranksort - 1] = target;
+                m_ladder[(int)m.m_ranksort - 1] = new LadderTargetInfo { m_roleID = c.player.m_roleID, m_name = c.player.m_name, m_level = c.player.m_level, m_career = c.player.m_career };
+            }
+            end.m_rank = LadderSelf(c).m_ranksort;
+            log(string.Format("arena: role {0} challenges rank {1} ({2}, capacity {3} vs {4}) -> {5}, now rank {6}", c.player.m_roleID, m.m_ranksort, target.m_name,
+                self.m_fightingCapacity, target.m_fightingCapacity, win ? "won" : "lost", end.m_rank));
+            State(c).ladderEnd = end;
+            ChangeMap(c, 184, c.player.m_mapID);
+        }
+
+        /// <summary>
+        /// The team (camp 1) meets the rival server's (camp 2, force 80): the higher force wins and
+        /// gains 10 arena points; the result waits for the arena map to be loaded.
+        /// </summary>
+        void StartCrossArena(Connection c, U2GS_StartArena m)
+        {
+            PlayerState state = State(c);
+            ArenaBattle self = new ArenaBattle { m_id = c.player.m_roleID, m_camp = 1, m_name = c.player.m_name, m_servername = "Server 1", m_force = 100u * c.player.m_level };
+            ArenaBattle rival = new ArenaBattle { m_id = 3001, m_camp = 2, m_name = "Rival Knight", m_servername = "Server 2", m_force = 80 };
+            ArenaBattle winner = self.m_force >= rival.m_force ? self : rival;
+            winner.m_killnum = 1;
+            winner.m_hurt = (uint)(self.m_force + rival.m_force - winner.m_force);
+            if (winner == self)
+            {
+                state.crossArenaValue += 10;
+            }
+            self.m_arenaVal = state.crossArenaValue;
+            state.crossArena = new GS2U_ArenaBattleList { m_res = winner.m_camp, m_bList = new List<ArenaBattle> { self, rival } };
+            log(string.Format("arena: role {0} starts the cross-server arena, force {1} vs {2}", c.player.m_roleID, self.m_force, rival.m_force));
+            c.Send(new CrosArenaMatch { m_isMatch = true });
+            ChangeMap(c, 6018, c.player.m_mapID);
+        }
+    
+        /// <summary>The open pet PVE stages (the first, and the next of each cleared one) and the stamina.</summary>
+        void SendPetStages(Connection c)
+        {
+            PlayerState state = State(c);
+            GS2U_UpdateCatalogList list = new GS2U_UpdateCatalogList { m_catalogList = new List<CatalogNode> { new CatalogNode { m_id = 1 } } };
+            foreach (KeyValuePair<ushort, byte> stage in state.petStars)
+            {
+                list.m_catalogList.Find(n => n.m_id == stage.Key).m_starLevel = stage.Value;
+                object next = TableValue("petWar", (int)stage.Key, "nextid");
+                if (next != null && (double)next != 0)
+                {
+                    list.m_catalogList.Add(new CatalogNode { m_id = (ushort)(double)next });
+                }
+            }
+            log(string.Format("arena: role {0} has {1} pet stage(s) open, stamina {2}", c.player.m_roleID, list.m_catalogList.Count, state.petPower));
+            c.Send(list);
+            c.Send(new GS2U_UpdatePower { m_power = state.petPower });
+        }
+    }
+}

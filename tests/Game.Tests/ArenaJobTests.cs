@@ -1,0 +1,100 @@
+using System;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The arena, the cross-server arena and pet PVE (job 26), from the start through typed
+    /// commands, against the server stand-in; one client for the class.
+    /// </summary>
+    public class ArenaJobTests : IClassFixture<ArenaJobTests.World>
+    {
+        public sealed class World : IDisposable
+        {
+            public readonly StartSession session = new StartSession("ares", "1", "Ares");
+
+            public World()
+            {
+                session.RunFramesUntil(() => session.Run("screen").Contains("/TraceButton/MissionName  label"), "the main panel");
+            }
+
+            public void Dispose()
+            {
+                session.Dispose();
+            }
+        }
+
+        const string Frame = "CheckInPanel(Clone)/Anchor/Offset/Content/ArenaPanel/Anchor/Offset/ContentsFrame/";
+        readonly StartSession m_session;
+
+        public ArenaJobTests(World world)
+        {
+            m_session = world.session;
+        }
+
+        [Fact]
+        public void ArenaListsTheRanksAboveAndAChallengeShowsTheResult()
+        {
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1",
+                "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 1");
+            string arena = m_session.Run("screen " + Frame.TrimEnd('/'));
+            Assert.Contains("/ArenaRank_Label  label \"Rank 6\"", arena);
+            Assert.Contains("/ArenaChallengeCount_Label  label \"Challenges left : 5\"", arena);
+            Assert.Contains("/ChallengeCard_Component3/Contents/Name  label \"Arena Guard 5\"", arena);
+
+            // The refresh is still cooling down: the client sends nothing.
+            int ladders = m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")).Count;
+            m_session.Run("tap " + Frame + "PlayerArenaInteraction/RefreshOpponent_Btn", "wait 0.5");
+            Assert.Equal(ladders, m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")).Count);
+
+            m_session.Run("tap " + Frame + "PlayerCardsShow/PlayerCardsGrid/Container/ChallengeCard_Component3/Contents/Challenge_Btn", "wait 0.5",
+                "tap LeveledMessageBox(Clone)/Anchor/Offset/ButtonOne");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("arena: ladder result to role 10001"), "the challenge's result");
+            m_session.Run("wait 0.5");
+            Assert.True(m_session.ServerLogged("arena: role 10001 challenges rank 5 (Arena Guard 5, capacity 100 vs 50) -> won, now rank 5"));
+            string end = m_session.Run("screen ArenaChallengingPanel(Clone)/SubPanel/BattleEndPanel");
+            Assert.Contains("/BattleResultLabel  label \"Victory\"", end);
+            Assert.Contains("/RankLabel  label \"Your rank: 5\"", end);
+            // Back on map 1001, the arena page asks for the changed ladder.
+            m_session.Run("tap ArenaChallengingPanel(Clone)/SubPanel/BattleEndPanel/BG/ClosePanelBtn");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("arena: ladder to role 10001: rank 5, 3 targets, 1/5 challenges"), "the changed ladder");
+            m_session.Run("wait 1");
+        }
+
+        [Fact]
+        public void PetPveListsTheStagesAndRefusesASweepWithoutThreeStars()
+        {
+            const string pve = "PetActivityPanel(Clone)/Anchor/PVE/";
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/37", "wait 1",
+                "tap " + pve + "Catalog/node1", "wait 0.7");
+            string panel = m_session.Run("screen " + pve.TrimEnd('/'));
+            Assert.Contains("/Catalog/node1/Label  label \"Stage 1\"", panel);
+            Assert.Contains("/Power/Stuff/Value  label \"20/100\"", panel);
+            Assert.Contains("/Gift/Money/Value  label \"50\"", panel);
+
+            m_session.Run("tap " + pve + "Power/ButtonCleanOut", "wait 0.5");
+            Assert.Contains("/Describe(Clone)  label \"Clear the stage with three stars to sweep it.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
+            m_session.Run("tap PetActivityPanel(Clone)/Anchor/ButtonClose", "wait 0.5");
+        }
+
+        [Fact]
+        public void CrossServerArenaTakesTheTeamToTheRingAndShowsTheResult()
+        {
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1",
+                "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 0.5", "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PvpButton/25", "wait 0.5",
+                "tap CheckInPanel(Clone)/Anchor/Offset/Content/25/ButtonChallenge", "wait 1");
+            Assert.Contains("/TeamList/TeamItem(Clone)/Force  label \"100\"", m_session.Run("screen ArenaPreparePanel(Clone)"));
+
+            m_session.Run("tap ArenaPreparePanel(Clone)/Anchor/TeamPrepare/StartButton");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("arena: cross-server result to role 10001: camp 1 won"), "the cross-server result");
+            m_session.Run("wait 0.5");
+            string result = m_session.Run("screen ArenaResultPanel(Clone)");
+            Assert.Contains("/Info/Value  label \"Your team won!\"", result);
+            Assert.Contains("/Grid/RankItemClone(Clone)#2/0  label \"Rival Knight\"", result);
+
+            m_session.Run("tap ArenaResultPanel(Clone)/Anchor/Button", "wait 0.5");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("fight: role 10001 goes to map 1001"), "the way back");
+            m_session.Run("wait 3");
+        }
+    }
+}
