@@ -66,8 +66,8 @@ namespace Game.Tests
             Assert.Equal(new KeyValuePair<int, int>(1, 3001), mine.m_lstCopySubCondition[0]);
             Assert.Equal(2, mine.m_lstCopySubCondition.Count);
 
-            Assert.Equal(new List<int> { 1001, 1002, 1003 }, Mapsetting.GetKeys(true));
-            Assert.Equal(3, Mapsetting.CacheAll());
+            Assert.Equal(new List<int> { 184, 1001, 1002, 1003, 6018, 6019, 6020 }, Mapsetting.GetKeys(true));
+            Assert.Equal(7, Mapsetting.CacheAll());
             Assert.Same(Mapsetting.idCacheData.Begin().Value, Mapsetting.Get(Mapsetting.idCacheData.Begin().Key));
 
             List<Mapsetting> planes = village.GetBitPlanes();
