@@ -5,7 +5,9 @@
 // The cross-server arena: a player who readies leads a team of one; its start takes the team to
 // the arena map 6018, where it meets another server's team and the higher force wins; leaving
 // goes back (the fight area's U2GS_LeaveCopyMap). Pet PVE: the petWar table's first stage is open,
-// and each cleared stage opens its next; the player has stamina to spend on them.
+// and each cleared stage opens its next; the player has stamina to spend on them. A stage's battle
+// is the player's pets (100 HP, attack 30) against its monsters (sharing its monster power as HP,
+// attack 10): each round every living fighter hits the first living foe, until one side has fallen.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -26,6 +28,10 @@ namespace GameServerStandIn
             /// <summary>Pet PVE: the stars of each cleared stage, and the stamina.</summary>
             public Dictionary<ushort, byte> petStars = new Dictionary<ushort, byte>();
             public int petPower = 20;
+            /// <summary>The pet battle under way: its stage, its rounds not yet sent, and its result.</summary>
+            public ushort petStage;
+            public List<TrunBattleResult> petRounds;
+            public GS2U_PVEBattleResult petResult;
         }
 
         /// <summary>Ladder holders by rank (index 0 is rank 1).</summary>
@@ -74,6 +80,56 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_UpdateCatalogList>((w, m) => Wire.WriteList(w, m.m_catalogList));
             Wire.Writer<GS2U_UpdatePower>((w, m) => MessageSerializer.Write_Int32(w, m.m_power));
             m_enterWorld.Add(SendPetStages);
+            Wire.Reader(MessageType.MSG_U2GS_RequestBattle, r => new U2GS_RequestBattle { m_id = MessageSerializer.Read_Int32(r) });
+            Wire.Reader(MessageType.MSG_U2GS_RequestBattleAck, r => new U2GS_RequestBattleAck { m_num = MessageSerializer.Read_Byte(r) });
+            Wire.Reader(MessageType.MSG_U2GS_RequestBattleEnd, r => new U2GS_RequestBattleEnd { m_type = MessageSerializer.Read_Byte(r) });
+            Wire.Writer<GS2U_TrunBattleInitList>((w, m) => Wire.WriteList(w, m.m_il));
+            Wire.Writer<GS2U_TrunBattleResultList>((w, m) => Wire.WriteList(w, m.m_rl));
+            Wire.Writer<GS2U_ResponseBattleAck>((w, m) => { });
+            Wire.Writer<GS2U_PVEBattleResult>((w, m) =>
+            {
+                MessageSerializer.Write_SByte(w, m.m_res);
+                MessageSerializer.Write_Int32(w, m.m_coin);
+                MessageSerializer.Write_Int32(w, m.m_exp);
+                MessageSerializer.Write_SByte(w, m.m_score);
+                MessageSerializer.WriteList_PveItem(w, m.m_itemList);
+            });
+            Handle<U2GS_RequestBattle>(PetBattle);
+            Handle<U2GS_RequestBattleAck>((c, m) =>
+            {
+                // A count of 0 asks for all that is left.
+                PlayerState state = State(c);
+                if (state.petRounds == null)
+                {
+                    return;
+                }
+                int count = m.m_num == 0 ? state.petRounds.Count : System.Math.Min((int)m.m_num, state.petRounds.Count);
+                c.Send(new GS2U_TrunBattleResultList { m_rl = state.petRounds.GetRange(0, count) });
+                state.petRounds.RemoveRange(0, count);
+                log(string.Format("arena: {0} pet battle result(s) to role {1}, {2} left", count, c.player.m_roleID, state.petRounds.Count));
+                if (state.petRounds.Count == 0)
+                {
+                    c.Send(new GS2U_ResponseBattleAck());
+                }
+            });
+            Handle<U2GS_RequestBattleEnd>((c, m) =>
+            {
+                PlayerState state = State(c);
+                if (state.petResult == null)
+                {
+                    return;
+                }
+                if (state.petResult.m_res == 0 && (!state.petStars.ContainsKey(state.petStage) || state.petStars[state.petStage] < state.petResult.m_score))
+                {
+                    state.petStars[state.petStage] = (byte)state.petResult.m_score;
+                }
+                log(string.Format("arena: pet battle of stage {0} ends for role {1}: {2}, {3} star(s)", state.petStage, c.player.m_roleID,
+                    state.petResult.m_res == 0 ? "won" : "lost", state.petResult.m_score));
+                c.Send(state.petResult);
+                state.petResult = null;
+                state.petRounds = null;
+                SendPetStages(c);
+            });
             // The fight lasts a second on the loaded arena map (184 for the ladder, 6018 cross-server).
             m_enterWorld.Add(c => System.Threading.Tasks.Task.Delay(1000).ContinueWith(_ =>
             {
@@ -199,6 +255,77 @@ namespace GameServerStandIn
             }
             log(string.Format("arena: role {0} has {1} pet stage(s) open, stamina {2}", c.player.m_roleID, list.m_catalogList.Count, state.petPower));
             c.Send(list);
+            c.Send(new GS2U_UpdatePower { m_power = state.petPower });
+        }
+    
+        /// <summary>
+        /// An open stage with the stamina for it: its cost is spent, the whole fight is worked out
+        /// and its fighters sent; a win gives the stage's money, exp and gifts, three stars less one
+        /// for each fallen pet (a result of 0 is a win).
+        /// </summary>
+        void PetBattle(Connection c, U2GS_RequestBattle m)
+        {
+            PlayerState state = State(c);
+            object cost = TableValue("petWar", m.m_id, "cost");
+            bool open = m.m_id == 1;
+            foreach (ushort cleared in state.petStars.Keys)
+            {
+                open |= TableValue("petWar", (int)cleared, "nextid") as double? == m.m_id;
+            }
+            if (cost == null || !open || state.petPower < (double)cost || state.pets.Count == 0)
+            {
+                log(string.Format("arena: role {0} asks for pet battle {1} -> refused", c.player.m_roleID, m.m_id));
+                return;
+            }
+            state.petPower -= (int)(double)cost;
+            List<TurnBattleInit> fighters = new List<TurnBattleInit>();
+            foreach (ushort pet in state.pets.Keys)
+            {
+                fighters.Add(new TurnBattleInit { m_id = pet, m_type = 1, m_camp = 0, m_pos = (byte)fighters.Count, m_hp = 100 });
+            }
+            int pets = fighters.Count;
+            List<ulong> monsters = new List<ulong>();
+            for (object monster; (monster = TableValue("petWar", m.m_id, "monster", monsters.Count + 1)) != null; )
+            {
+                monsters.Add((ulong)(double)monster);
+            }
+            foreach (ulong monster in monsters)
+            {
+                fighters.Add(new TurnBattleInit { m_id = monster, m_type = 2, m_camp = 1, m_pos = (byte)(fighters.Count - pets),
+                    m_hp = (uint)((double)TableValue("petWar", m.m_id, "monsterpower") / monsters.Count) });
+            }
+            List<TurnBattleInit> sides = fighters.ConvertAll(f => new TurnBattleInit { m_id = f.m_id, m_type = f.m_type, m_camp = f.m_camp, m_pos = f.m_pos, m_hp = f.m_hp });
+            state.petRounds = new List<TrunBattleResult>();
+            for (byte turn = 1; sides.Exists(f => f.m_camp == 0 && f.m_hp > 0) && sides.Exists(f => f.m_camp == 1 && f.m_hp > 0); ++turn)
+            {
+                foreach (TurnBattleInit f in sides)
+                {
+                    TurnBattleInit foe = sides.Find(t => t.m_camp != f.m_camp && t.m_hp > 0);
+                    if (f.m_hp > 0 && foe != null)
+                    {
+                        foe.m_hp -= System.Math.Min(foe.m_hp, f.m_camp == 0 ? 30u : 10u);
+                        state.petRounds.Add(new TrunBattleResult { m_camp = f.m_camp, m_pos = f.m_pos, m_id = 1101, m_turn = turn,
+                            m_bl = new List<BeAttack> { new BeAttack { m_camp = foe.m_camp, m_pos = foe.m_pos, m_hp = (int)foe.m_hp } } });
+                    }
+                }
+            }
+            int fallen = sides.FindAll(f => f.m_camp == 0 && f.m_hp == 0).Count;
+            bool win = fallen < pets;
+            state.petStage = (ushort)m.m_id;
+            state.petResult = new GS2U_PVEBattleResult { m_res = (sbyte)(win ? 0 : 1), m_itemList = new List<PveItem>() };
+            if (win)
+            {
+                state.petResult.m_coin = (int)(double)TableValue("petWar", m.m_id, "money");
+                state.petResult.m_exp = (int)(double)TableValue("petWar", m.m_id, "exp");
+                state.petResult.m_score = (sbyte)System.Math.Max(1, 3 - fallen);
+                for (object gift; (gift = TableValue("petWar", m.m_id, "gift_1", state.petResult.m_itemList.Count + 1)) != null; )
+                {
+                    state.petResult.m_itemList.Add(new PveItem { m_id = (short)(double)gift, m_num = 1 });
+                }
+            }
+            log(string.Format("arena: role {0} fights pet stage {1}: {2} pet(s) vs {3} monster(s), {4} result(s), {5}; stamina {6}", c.player.m_roleID, m.m_id,
+                pets, monsters.Count, state.petRounds.Count, win ? "won" : "lost", state.petPower));
+            c.Send(new GS2U_TrunBattleInitList { m_il = fighters });
             c.Send(new GS2U_UpdatePower { m_power = state.petPower });
         }
     }

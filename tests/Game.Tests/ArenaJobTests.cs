@@ -62,7 +62,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PetPveListsTheStagesAndRefusesASweepWithoutThreeStars()
+        public void PetPveListsTheStagesRefusesASweepWithoutThreeStarsAndFightsTheFirst()
         {
             const string pve = "PetActivityPanel(Clone)/Anchor/PVE/";
             m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/37", "wait 1",
@@ -74,6 +74,20 @@ namespace Game.Tests
 
             m_session.Run("tap " + pve + "Power/ButtonCleanOut", "wait 0.5");
             Assert.Contains("/Describe(Clone)  label \"Clear the stage with three stars to sweep it.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
+
+            // The battle: two pets of 100 HP hitting for 30 against one monster of 80 HP hitting for 10.
+            m_session.Run("tap " + pve + "Power/ButtonBattle", "wait 0.5");
+            Assert.True(m_session.ServerLogged("arena: role 10001 fights pet stage 1: 2 pet(s) vs 1 monster(s), 4 result(s), won; stamina 15"));
+            m_session.RunFramesUntil(() => m_session.ServerLogged("arena: pet battle of stage 1 ends for role 10001: won, 3 star(s)"), "the pet battle's end");
+            m_session.Run("wait 0.5");
+            string result = m_session.Run("screen PetRoundBattleResultPanel(Clone)");
+            Assert.Contains("/WinTitle  label \"Victory\"", result);
+            Assert.Contains("/StarPoint/Star3  sprite SmallStar", result);
+            Assert.Contains("/MoneyPoint/Num  label \"50\"", result);
+            m_session.Run("tap PetRoundBattleResultPanel(Clone)/Anchor/Offset/Point/BtnPoint/Quit_Button", "wait 0.5");
+            panel = m_session.Run("screen " + pve.TrimEnd('/'));
+            Assert.Contains("/Power/Stuff/Value  label \"15/100\"", panel);
+            Assert.Contains("/Catalog/node2/Label  label \"Stage 2\"", panel);
             m_session.Run("tap PetActivityPanel(Clone)/Anchor/ButtonClose", "wait 0.5");
         }
 

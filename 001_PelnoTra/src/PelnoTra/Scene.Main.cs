@@ -150,6 +150,10 @@ namespace PelnoTra
             ReflushSelfLODLevel();
             ReflushVFXLODLevel();
             DeadZoneCheck();
+            if (m_turnbasedmultiplayerController != null && m_turnbasedmultiplayerController.initialized)
+            {
+                m_turnbasedmultiplayerController.Tick(deltaTime);
+            }
         }
 
         /// <summary>
