@@ -38,7 +38,7 @@ namespace Game.Tests
         /// <summary>Taps the head, then the menu entry of that TMenuType.</summary>
         void Open(TMenuType entry)
         {
-            m_session.Run("tap MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/" + (int)entry, "wait 0.5");
+            m_session.OpenMenu((int)entry);
         }
 
         void Until(string path, string text)

@@ -19,7 +19,7 @@ namespace Game.Tests
         /// <summary>Opens the main menu's entry (its TMenuType) and returns the screen under the panel.</summary>
         public string Open(int menu, string panel)
         {
-            session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/" + menu, "wait 0.5");
+            session.OpenMenu(menu);
             return session.Run("screen " + panel);
         }
 

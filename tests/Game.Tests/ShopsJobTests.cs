@@ -40,7 +40,7 @@ namespace Game.Tests
         /// <summary>Taps the head (the main menu), then the menu's entry, and lets the panel load.</summary>
         string Open(int entry, params string[] then)
         {
-            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "tap " + Menu + entry, "wait 1");
+            m_session.OpenMenu(entry);
             return m_session.Run(then);
         }
 

@@ -65,6 +65,12 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Taps the main panel's head (the main menu), then the menu's entry of that TMenuType, and lets the panel load.</summary>
+        public void OpenMenu(int entry)
+        {
+            Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/" + entry, "wait 1");
+        }
+
         /// <summary>Runs the command lines on the frame loop; returns what they printed.</summary>
         public string Run(params string[] lines)
         {
