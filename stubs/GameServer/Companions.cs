@@ -51,14 +51,6 @@ namespace GameServerStandIn
             });
             Wire.Reader(MessageType.MSG_U2GS_CreateCompanion, r => new U2GS_CreateCompanion());
             Wire.Reader(MessageType.MSG_U2GS_WingRise, r => new U2GS_WingRise { m_itemID = MessageSerializer.Read_UInt32(r), m_useAll = MessageSerializer.Read_Boolean(r) });
-            Wire.Writer<GS2U_PropSync>((w, m) =>
-            {
-                MessageSerializer.Write_UInt64(w, m.m_code);
-                Wire.WriteList(w, m.m_ints);
-                Wire.WriteList(w, m.m_int64s);
-                Wire.WriteList(w, m.m_floats);
-                Wire.WriteList(w, m.m_strs);
-            });
             Wire.Writer<GS2U_WingRise>((w, m) =>
             {
                 MessageSerializer.Write_UInt32(w, m.m_itemID);

@@ -181,7 +181,6 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_ReceiveDailyActiveAwardResult>((w, m) => MessageSerializer.Write_UInt16(w, m.m_dailyActivityValue));
             Wire.Writer<GS2U_SyncServerTime>((w, m) => MessageSerializer.Write_UInt32(w, m.m_time));
             Wire.Writer<GS2U_SignIn>((w, m) => { Wire.WriteList(w, m.m_info_list); MessageSerializer.Write_UInt64(w, m.m_time); });
-            Wire.Writer<GS2U_PropSync>((w, m) => { MessageSerializer.Write_UInt64(w, m.m_code); Wire.WriteList(w, m.m_ints); Wire.WriteList(w, m.m_int64s); Wire.WriteList(w, m.m_floats); Wire.WriteList(w, m.m_strs); });
             Wire.Writer<GS2U_ReceivePlayerLevelRewardResult>((w, m) => MessageSerializer.Write_Byte(w, m.m_level));
             Wire.Writer<GS2U_AchieveScheduleList>((w, m) => Wire.WriteList(w, m.m_scheduleList));
             Wire.Writer<GS2U_AchieveSchedule>((w, m) => { MessageSerializer.Write_UInt16(w, m.m_achieveID); MessageSerializer.Write_Byte(w, m.m_scheduleRewardID); MessageSerializer.Write_UInt32(w, m.m_scheduleCompleteNum); MessageSerializer.Write_Byte(w, m.m_scheduleCompleteID); });

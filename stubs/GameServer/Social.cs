@@ -995,14 +995,6 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt32(w, m.m_selfContribute);
                 MessageSerializer.Write_Byte(w, m.m_selfGuildLevel);
             });
-            Wire.Writer<GS2U_PropSync>((w, m) =>
-            {
-                MessageSerializer.Write_UInt64(w, m.m_code);
-                Wire.WriteList(w, m.m_ints);
-                Wire.WriteList(w, m.m_int64s);
-                Wire.WriteList(w, m.m_floats);
-                Wire.WriteList(w, m.m_strs);
-            });
             Wire.Writer<GS2U_SendRank>((w, m) =>
             {
                 MessageSerializer.Write_Byte(w, m.m_type);

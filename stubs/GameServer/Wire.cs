@@ -164,6 +164,14 @@ namespace GameServerStandIn
                     MessageSerializer.Write_SByte(w, m.m_senderVip);
                     MessageSerializer.Write_String(w, m.m_content);
                     break;
+                case GS2U_PropSync m:
+                    // The player's properties, which several areas' replies change.
+                    MessageSerializer.Write_UInt64(w, m.m_code);
+                    WriteList(w, m.m_ints);
+                    WriteList(w, m.m_int64s);
+                    WriteList(w, m.m_floats);
+                    WriteList(w, m.m_strs);
+                    break;
                 case GS2U_HeartBeatAck m:
                     MessageSerializer.Write_UInt32(w, m.m_time);
                     MessageSerializer.Write_UInt32(w, m.m_version);
