@@ -1,12 +1,12 @@
 // The start program: the engine's part and no more. The client has no start of its own outside
-// the engine: the engine's first scene holds ClientProxy, whose Awake boots every service and whose
-// Update drives each frame. So this makes that scene's object, adds ClientProxy to it (Awake runs
-// at once, Start and Update in the frames), and runs the engine stand-in's frames until the
+// the engine: the engine's first scene holds the Start script, which starts UIManager, runs the
+// resource update on a first launch and then makes ClientProxy, whose Awake boots every service
+// and whose Update drives each frame. So this makes that scene's object, adds Start to it (Awake
+// runs at once, Start and Update in the frames), and runs the engine stand-in's frames until the
 // program is closed (Ctrl+C, or the client's own Application.Quit). What the client does it logs
 // through the engine log, which the stand-in prints.
-// Before ClientProxy the first scene's script starts UIManager (Start.TryChangeLanguage: ClientProxy
-// needs it), which instantiates the UIRoot prefab: StartPrefabs puts its canvas into it (the
-// prefab itself, as every prefab, loads as a placeholder).
+// UIManager instantiates the UIRoot prefab: StartPrefabs puts its canvas into it (the prefab
+// itself, as every prefab, loads as a placeholder).
 // With an account (and a server id) the start option acts for the player at the start screen: it is
 // saved as the last account (and server) the player used, and the client's own auto-login is on;
 // with a player name, StartPlayer creates that player at character creation. StartCommands runs the
@@ -22,7 +22,7 @@ using UnityEngine;
 public static class StartProgram
 {
     /// <summary>
-    /// Loads the first scene as the engine would (its object, holding ClientProxy), takes the
+    /// Loads the first scene as the engine would (its object, holding Start), takes the
     /// arguments (account, server id, player name) and adds the commands' object.
     /// </summary>
     public static StartCommands Launch(params string[] args)
@@ -32,10 +32,13 @@ public static class StartProgram
         // The Lua library's file root: the client's Lua folder, where LuaStartup finds Startup.lua.
         UniLua.LuaFile.Root = FileUtils.LUAFILE_LUA_ROOT;
         StartPrefabs.Register();
-        UIManager.Instance.Initialize();
+        // The data folder ships as an install of this app version whose first launch has already
+        // moved its assets into Persistent (LocalVersion.xml: hasCopy): marked so, the first
+        // scene's script keeps them instead of clearing the folder for a new version.
+        PlayerPrefs.SetInt("AppVersion3.2.0", 1);
 
         GameObject scene = new GameObject("Start");
-        scene.AddComponent<ClientProxy>();
+        scene.AddComponent<Start>();
         if (args.Length > 0)
         {
             PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_Account, args[0]);
@@ -76,7 +79,7 @@ public static class StartProgram
         });
         reader.IsBackground = true;
         reader.Start();
-        Console.WriteLine("start: ClientProxy added, running frames until closed");
+        Console.WriteLine("start: the first scene's script added, running frames until closed");
         EngineLoop.Run();
         Console.WriteLine("start: closed");
         return 0;

@@ -25,9 +25,18 @@ namespace Game.Tests
         List<string> m_folders = new List<string>();
         List<Child> m_children = new List<Child>();
 
-        public StartSession(params string[] args)
+        public StartSession(params string[] args) : this(null, args)
+        {
+        }
+
+        /// <summary>As above, with the servers set up by setUp before the client starts.</summary>
+        public StartSession(Action<Servers> setUp, params string[] args)
         {
             EngineLoop.Reset();
+            if (setUp != null)
+            {
+                setUp(servers);
+            }
             // A new start, as a new process: the client's first entry into the world runs again.
             WorldState.firstEnterGame = true;
             servers.log = line => { lock (serverLog) serverLog.Add(line); };

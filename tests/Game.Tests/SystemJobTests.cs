@@ -134,31 +134,26 @@ namespace Game.Tests
         [Fact]
         public void ResourceUpdateDownloadsThePatchIntoPersistentThenFindsNothingNew()
         {
-            using (StartSession session = new StartSession())
+            string patch = Path.Combine(Path.GetTempPath(), "pelnotra-patch-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(patch, "Notes"));
+            File.WriteAllText(Path.Combine(patch, "Notes", "patch.txt"), "patch one");
+            // The first start (the first scene's Start script) patches before the client is made.
+            using (StartSession session = new StartSession(servers => servers.patchFolder = patch))
             {
-                string patch = Path.Combine(Application.rootPath, "patch");
-                Directory.CreateDirectory(Path.Combine(patch, "Notes"));
-                File.WriteAllText(Path.Combine(patch, "Notes", "patch.txt"), "patch one");
-                session.servers.patchFolder = patch;
-                RegisterUpdatingPanel();
-                session.RunFramesUntil(() => GameSceneManager.sharedInstanceUnsafe != null
-                    && GameSceneManager.sharedInstance.GetCurrentTickScene() != null
-                    && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is LoginState, "the login state");
-
-                // As the first start patches (Start.PrepareImplementClientProxy).
-                Patch(session);
                 string assets = FileUtils.WritableAssetsPath;
                 Assert.Equal("patch one", File.ReadAllText(Path.Combine(assets, "Notes", "patch.txt")));
                 Assert.Contains("<local_patch_res_version>1.0.1</local_patch_res_version>", File.ReadAllText(Path.Combine(assets, "LocalVersion.xml")));
                 Assert.True(session.ServerLogged("http: version list, patch 1.0.0 -> 1.0.1"));
                 Assert.True(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
 
-                // Again: at 1.0.1 nothing is fetched, and the panel says the update is done.
+                // Again, as the update state patches when asked: at 1.0.1 nothing is fetched, and
+                // the panel says the update is done.
                 session.serverLog.Clear();
                 Patch(session);
                 Assert.False(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
                 Assert.StartsWith(UpdateText.STATE_UPDATE_FINISH, Singleton<SinglePanelMgr>.Instance.updatingPanel.GetChild("Title").GetComponent<UILabel>().text);
             }
+            Directory.Delete(patch, true);
         }
 
         static void Patch(StartSession session)
@@ -170,20 +165,6 @@ namespace Game.Tests
             patch.Do();
             session.RunFramesUntil(() => over || patch.HasError, "the patch");
             Assert.False(patch.HasError);
-        }
-
-        /// <summary>The update panel's prefab with the children its code looks up.</summary>
-        static void RegisterUpdatingPanel()
-        {
-            string[] labels = { "DownloadInfo/CurrentSize", "VersionInfo/CurrentVersion", "VersionInfo/ServerVersion",
-                "VersionInfo/CurrentVersionTitle", "VersionInfo/ServerVersionTitle", "Title", "Prompt" };
-            GameObject root = UiSceneTests.Tree("UpdatingPanel", labels);
-            UiSceneTests.Tree("ProgressBarAnchor").transform.parent = root.transform;
-            foreach (string path in labels)
-            {
-                root.transform.Find(path).gameObject.AddComponent<UILabel>();
-            }
-            Resources.Register("Default/UI/LoadingPage/UpdatingPanel", root);
         }
     }
 }
