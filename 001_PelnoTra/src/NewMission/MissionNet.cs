@@ -48,13 +48,13 @@ namespace NewMission
             // MSG_S2C_COPYGET_PROCESS is registered twice, so both OnCopyProcess and
             // OnLS2U_CopyMapProcess see each dungeon-progress message.
             m_msgReg = new NetMessageReg(
-                NetMessageReg.MakePair(MessageType.MSG_GS2U_CompleteTaskList, OnLS2U_CompleteTaskList),
-                NetMessageReg.MakePair(MessageType.MSG_GS2U_AcceptTaskList, OnLS2U_AcceptTaskList),
-                NetMessageReg.MakePair(MessageType.MSG_GS2U_AddNewAcceptTask, OnLS2U_AddNewAcceptTask),
-                NetMessageReg.MakePair(MessageType.MSG_GS2U_AddNewCompleteTask, OnLS2U_AddNewCompleteTask),
-                NetMessageReg.MakePair(MessageType.MSG_GS2U_UpdateAcceptTask, OnLS2U_UpdateAcceptTask),
-                NetMessageReg.MakePair(MessageType.MSG_GS2U_DeleteAcceptTask, OnLS2U_DeleteAcceptTask),
-                 NetMessageReg.MakePair(MessageType.MSG_GS2U_TalkToNpcResult, OnLS2U_TalkToNpcResult),
+                NetMessageReg.MakePair(MessageType.MSG_S2C_COMPLETE_TASK_LIST, OnLS2U_CompleteTaskList),
+                NetMessageReg.MakePair(MessageType.MSG_S2C_ACCEPT_TASK_LIST, OnLS2U_AcceptTaskList),
+                NetMessageReg.MakePair(MessageType.MSG_S2C_ADD_NEW_ACCEPT_TASK, OnLS2U_AddNewAcceptTask),
+                NetMessageReg.MakePair(MessageType.MSG_S2C_ADD_NEW_COMPLETE_TASK, OnLS2U_AddNewCompleteTask),
+                NetMessageReg.MakePair(MessageType.MSG_S2C_UPDATE_ACCEPT_TASK, OnLS2U_UpdateAcceptTask),
+                NetMessageReg.MakePair(MessageType.MSG_S2C_DELETE_ACCEPT_TASK, OnLS2U_DeleteAcceptTask),
+                 NetMessageReg.MakePair(MessageType.MSG_S2C_TALKTONPC_RESULT, OnLS2U_TalkToNpcResult),
                 NetMessageReg.MakePair(MessageType.MSG_S2C_COPYGET_PROCESS, OnCopyProcess),
                 NetMessageReg.MakePair(MessageType.MSG_S2C_PLOT_DIALOGUE, OnPlotDialogue),
                 NetMessageReg.MakePair(MessageType.MSG_S2C_COPYGET_PROCESS, OnLS2U_CopyMapProcess),

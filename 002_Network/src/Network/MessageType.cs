@@ -3,7 +3,8 @@ namespace Network
     /// <summary>
     /// Message ids carried in the frame header (16 bits on the wire). The numbers are this
     /// client's own; the server side uses the same enum. The names without the MSG_ prefix are
-    /// other names that handlers register under for the same message.
+    /// other names that handlers register under for the same message, as are the MSG_S2C_ names
+    /// (the quest messages' names in MissionNet).
     /// </summary>
     public enum MessageType
     {
@@ -442,17 +443,17 @@ namespace Network
         MSG_PetSwitch = 433,
         MSG_PlayerLevelReward = 434,
         MSG_RefindResList = 435,
-        MSG_S2C_ACCEPT_TASK_LIST = 436,
-        MSG_S2C_ADD_NEW_ACCEPT_TASK = 437,
-        MSG_S2C_ADD_NEW_COMPLETE_TASK = 438,
-        MSG_S2C_COMPLETE_TASK_LIST = 439,
-        MSG_S2C_COPYGET_PROCESS = 440,
-        MSG_S2C_DELETE_ACCEPT_TASK = 441,
-        MSG_S2C_ERRORCODE = 442,
-        MSG_S2C_GET_LOOP_TASK_REWARD_RESULT = 443,
-        MSG_S2C_PLOT_DIALOGUE = 444,
-        MSG_S2C_TALKTONPC_RESULT = 445,
-        MSG_S2C_UPDATE_ACCEPT_TASK = 446,
+        MSG_S2C_ACCEPT_TASK_LIST = MSG_GS2U_AcceptTaskList,
+        MSG_S2C_ADD_NEW_ACCEPT_TASK = MSG_GS2U_AddNewAcceptTask,
+        MSG_S2C_ADD_NEW_COMPLETE_TASK = MSG_GS2U_AddNewCompleteTask,
+        MSG_S2C_COMPLETE_TASK_LIST = MSG_GS2U_CompleteTaskList,
+        MSG_S2C_COPYGET_PROCESS = MSG_GS2U_CopyMapProcess,
+        MSG_S2C_DELETE_ACCEPT_TASK = MSG_GS2U_DeleteAcceptTask,
+        MSG_S2C_ERRORCODE = MSG_GS2U_Error,
+        MSG_S2C_GET_LOOP_TASK_REWARD_RESULT = MSG_GS2U_GetLoopTaskRewardResult,
+        MSG_S2C_PLOT_DIALOGUE = MSG_GS2U_PlotDialogue,
+        MSG_S2C_TALKTONPC_RESULT = MSG_GS2U_TalkToNpcResult,
+        MSG_S2C_UPDATE_ACCEPT_TASK = MSG_GS2U_UpdateAcceptTask,
         MSG_SevenDaySignIn = 447,
         MSG_U2GS_AcceptGuildTask = 448,
         MSG_U2GS_AcceptHolidayTask = 449,
