@@ -6,9 +6,8 @@ public static class ArenaPrefabs
 {
     public static void Register()
     {
-        Transform anchor = ((GameObject)Resources.Load("UI/Panel/MountAndPet/PetActivityPanel")).transform.Find("Anchor");
-        GameObject pve = anchor.Find("PVE").gameObject;
-        pve.AddComponent<MountAndPet.PetPVEPanel>();
-        anchor.Find("Option/PVE").gameObject.AddComponent<UIToggledObjects>().activate.Add(pve);
+        const string panel = "UI/Panel/MountAndPet/PetActivityPanel";
+        GameObject pve = StartPrefabs.Add<MountAndPet.PetPVEPanel>(panel, "Anchor/PVE").gameObject;
+        StartPrefabs.Add<UIToggledObjects>(panel, "Anchor/Option/PVE").activate.Add(pve);
     }
 }

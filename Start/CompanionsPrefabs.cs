@@ -7,8 +7,8 @@ public static class CompanionsPrefabs
 {
     public static void Register()
     {
-        GameObject panel = (GameObject)Resources.Load("UI/Panel/MountAndPet/MAndPPanel");
-        panel.transform.Find("Anchor/Offset/ListPanel").gameObject.AddComponent<MountAndPet.MAndPListPanel>();
-        panel.transform.Find("Anchor/Offset/EquipPanel").gameObject.AddComponent<MountAndPet.MAndPEquipPanel>();
+        const string panel = "UI/Panel/MountAndPet/MAndPPanel";
+        StartPrefabs.Add<MountAndPet.MAndPListPanel>(panel, "Anchor/Offset/ListPanel");
+        StartPrefabs.Add<MountAndPet.MAndPEquipPanel>(panel, "Anchor/Offset/EquipPanel");
     }
 }

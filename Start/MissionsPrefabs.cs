@@ -8,8 +8,7 @@ public static class MissionsPrefabs
 {
     public static void Register()
     {
-        ((GameObject)Resources.Load("UI/Panel/WelfarePanel/WelfarePanel")).transform.Find("Anchor/Offset/ChangeButton/Button");
-        GameObject daily = ((GameObject)Resources.Load("UI/Panel/CheckInPanel/CheckInPanel")).transform.Find("Anchor/Offset/ScrollView/Template").gameObject;
-        daily.AddComponent<UIToggledObjects>().activate.Add(null);
+        StartPrefabs.Prefab("UI/Panel/WelfarePanel/WelfarePanel", "Anchor/Offset/ChangeButton/Button");
+        StartPrefabs.Add<UIToggledObjects>("UI/Panel/CheckInPanel/CheckInPanel", "Anchor/Offset/ScrollView/Template").activate.Add(null);
     }
 }

@@ -8,11 +8,10 @@ public static class SocialPrefabs
     public static void Register()
     {
         // CreateGuildPanel reads the typed guild name from its input's label.
-        GameObject guild = (GameObject)Resources.Load("UI/Panel/Guild/CreateGuildPanel");
-        guild.transform.Find("Anchor/Offset/InputName").gameObject.AddComponent<UIInput>();
+        StartPrefabs.Add<UIInput>("UI/Panel/Guild/CreateGuildPanel", "Anchor/Offset/InputName");
         // GuildPanel hosts the guild's overview and member pages.
-        guild = (GameObject)Resources.Load("UI/Panel/Guild/GuildPanel");
-        guild.transform.Find("Anchor/OverView").gameObject.AddComponent<Guild.GuildOverView>();
-        guild.transform.Find("Anchor/Member").gameObject.AddComponent<Guild.GuildMember>();
+        const string guild = "UI/Panel/Guild/GuildPanel";
+        StartPrefabs.Add<Guild.GuildOverView>(guild, "Anchor/OverView");
+        StartPrefabs.Add<Guild.GuildMember>(guild, "Anchor/Member");
     }
 }

@@ -20,8 +20,7 @@ public static class StartPrefabs
         root.AddComponent<NGUIEventListener>();
         root.transform.Find("Camera_UI").gameObject.AddComponent<UICamera>();
         // The settings panel's close button is of the close kind, whose click sound UiSoundCfg names.
-        ((GameObject)Resources.Load("UI/Panel/GameSettingPanel/GameSettingPanel")).transform.Find("Anchor/Offset/Close_Button").gameObject
-            .AddComponent<UIButtonDefine>().type = UIButtonDefine.TBtnType.Close;
+        Add<UIButtonDefine>("UI/Panel/GameSettingPanel/GameSettingPanel", "Anchor/Offset/Close_Button").type = UIButtonDefine.TBtnType.Close;
 
         const string character = "UI/Panel/CharacterAttributePanel/CharacterAttribute";
         Grid(character, "Anchor/Offset/Package/Pack_Content/RoleEquipment/Equipment", ContainerType.Item_Location_Dress, false);
@@ -35,8 +34,8 @@ public static class StartPrefabs
         Grid(storage, "Anchor/Offset/SwitchPackage/Equipment/Storage/Panel/Items", ContainerType.Item_Location_Equip_Storage, true);
         Grid(storage, "Anchor/Offset/SwitchPackage/Gem/Package/Panel/Items", ContainerType.Item_Location_Gem_Bag, true);
         Grid(storage, "Anchor/Offset/SwitchPackage/Gem/Storage/Panel/Items", ContainerType.Item_Location_Gem_Storage, true);
-        Transform exchange = ((GameObject)Resources.Load("UI/Panel/ResExchangePanel/ResExchangePanel")).transform.Find("Anchor/Offset/Package/Sprite");
-        exchange.gameObject.AddComponent<ResExchangeItem>().targetItem = exchange.Find("Item").gameObject;
+        ResExchangeItem exchange = Add<ResExchangeItem>("UI/Panel/ResExchangePanel/ResExchangePanel", "Anchor/Offset/Package/Sprite");
+        exchange.targetItem = exchange.transform.Find("Item").gameObject;
         GameObject box = new GameObject("BoxForClone");
         box.SetActive(false);
         Object.DontDestroyOnLoad(box);
@@ -48,10 +47,7 @@ public static class StartPrefabs
         }
         Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
         // The server list shows each server on a copy of its container's first child.
-        const string servers = "Default/UI/LoginProccessPanel/LoginServerListPanel";
-        GameObject serverList = Resources.Load<GameObject>(servers);
-        serverList.transform.Find("Anchor/Offset/Contents/ServerListScrollViewNode/Panel/Container/Server");
-        Resources.Register(servers, serverList);
+        Prefab("Default/UI/LoginProccessPanel/LoginServerListPanel", "Anchor/Offset/Contents/ServerListScrollViewNode/Panel/Container/Server");
         Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
         ShopsPrefabs.Register();
         MissionsPrefabs.Register();
@@ -76,8 +72,26 @@ public static class StartPrefabs
 
     static void Grid(string prefab, string path, ContainerType type, bool isStorage)
     {
-        ItemStorage grid = ((GameObject)Resources.Load(prefab)).transform.Find(path).gameObject.AddComponent<ItemStorage>();
+        ItemStorage grid = Add<ItemStorage>(prefab, path);
         grid.m_type = type;
         grid.isStorage = isStorage;
+    }
+
+    /// <summary>The prefab with the children at those paths made on it, registered (so a load of any type gives it).</summary>
+    internal static GameObject Prefab(string path, params string[] children)
+    {
+        GameObject prefab = (GameObject)Resources.Load(path);
+        foreach (string child in children)
+        {
+            prefab.transform.Find(child);
+        }
+        Resources.Register(path, prefab);
+        return prefab;
+    }
+
+    /// <summary>A component of type T added to the prefab's child at that path (the prefab as the client's untyped load gives it).</summary>
+    internal static T Add<T>(string prefab, string child) where T : Component
+    {
+        return ((GameObject)Resources.Load(prefab)).transform.Find(child).gameObject.AddComponent<T>();
     }
 }
