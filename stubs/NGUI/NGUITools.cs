@@ -80,12 +80,7 @@ public static class NGUITools
     /// <summary>The first component of type T on the object or one of its parents (a placeholder tree's root supplies it).</summary>
     public static T FindInParents<T>(GameObject go) where T : Component
     {
-        if (go == null) return null;
-        for (Transform t = go.transform; t != null; t = t.parent)
-        {
-            if (t.gameObject.Existing(typeof(T)) is T comp) return comp;
-        }
-        return go.SupplyInParents(typeof(T)) as T;
+        return go != null ? go.InParents(typeof(T), false) as T : null;
     }
 
     public static T FindInParents<T>(Transform trans) where T : Component

@@ -112,11 +112,7 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) => Existing(type) ?? Supply(type);
-        public T GetComponent<T>()
-        {
-            object c = Existing(typeof(T)) ?? Supply(typeof(T));
-            return c is T t ? t : default(T);
-        }
+        public T GetComponent<T>() => GetComponent(typeof(T)) is T t ? t : default(T);
         /// <summary>The component of that type the object holds, never a supplied one.</summary>
         internal Component Existing(Type type)
         {
@@ -239,24 +235,19 @@ namespace UnityEngine
         }
         public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 
-        public Component GetComponentInParent(Type type)
+        public Component GetComponentInParent(Type type) => InParents(type, true);
+        public T GetComponentInParent<T>() => InParents(typeof(T), true) is T c ? c : default(T);
+
+        /// <summary>The component of that type on the object or its nearest parent holding one (only active ones when activeOnly), else supplied by SupplyInParents.</summary>
+        internal Component InParents(Type type, bool activeOnly)
         {
             for (Transform t = m_Transform; (object)t != null; t = t.parent)
             {
-                if (!t.gameObject.activeInHierarchy) continue;
+                if (activeOnly && !t.gameObject.activeInHierarchy) continue;
                 Component c = t.gameObject.Existing(type);
                 if ((object)c != null) return c;
             }
             return SupplyInParents(type);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; (object)t != null; t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                if (t.gameObject.Existing(typeof(T)) is T c) return c;
-            }
-            return SupplyInParents(typeof(T)) is T added ? added : default(T);
         }
         public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
         public T[] GetComponentsInParent<T>(bool includeInactive)
