@@ -16,7 +16,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in s_All)
-                    if (c && !c.gameObject.m_IsAsset && c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
+                    if (c && InScene(c) && c.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
@@ -26,9 +26,12 @@ namespace UnityEngine
             get
             {
                 s_All.RemoveAll(c => !c);
-                return s_All.FindAll(c => !c.gameObject.m_IsAsset && c.isActiveAndEnabled).ToArray();
+                return s_All.FindAll(InScene).ToArray();
             }
         }
+
+        /// <summary>A camera that is on: active and enabled in the scene, not on an asset.</summary>
+        static bool InScene(Camera c) => !c.gameObject.m_IsAsset && c.isActiveAndEnabled;
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;

@@ -433,9 +433,10 @@ namespace UnityEngine
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (c.m_Destroyed || !(c is MonoBehaviour)) continue;
-                if (FindMessage(c.GetType(), name, 1) == null) continue;
+                MethodInfo m = FindMessage(c.GetType(), name, 1);
+                if (m == null) continue;
                 received = true;
-                InvokeMessage(c, name, value, false);
+                InvokeMethod(c, m, value, false);
             }
             return received;
         }
