@@ -46,14 +46,14 @@ public class StartCommands : MonoBehaviour
 
     void Update()
     {
+        if (m_wait > 0f)
+        {
+            m_wait -= Time.deltaTime;
+            return;
+        }
         string line;
         lock (m_queue)
         {
-            if (m_wait > 0f)
-            {
-                m_wait -= Time.deltaTime;
-                return;
-            }
             if (m_queue.Count == 0)
             {
                 return;
@@ -74,10 +74,7 @@ public class StartCommands : MonoBehaviour
         float seconds;
         if (command == "wait" && float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
         {
-            lock (m_queue)
-            {
-                m_wait = seconds;
-            }
+            m_wait = seconds;
         }
         else if (command == "quit" && rest.Length == 0)
         {
@@ -131,9 +128,12 @@ public class StartCommands : MonoBehaviour
         UICamera.Notify(go, "OnClick", null);
     }
 
+    /// <summary>The UI root's transform, null before UIManager has made it.</summary>
+    static Transform uiRoot => UIManager.Instance.root != null ? UIManager.Instance.root.transform : null;
+
     GameObject Find(string command, string path)
     {
-        Transform root = UIManager.Instance.root != null ? UIManager.Instance.root.transform : null;
+        Transform root = uiRoot;
         Transform node = root;
         foreach (string part in path.Split('/'))
         {
@@ -200,7 +200,7 @@ public class StartCommands : MonoBehaviour
         List<string> lines = new List<string>();
         if (path.Length == 0)
         {
-            Transform root = UIManager.Instance.root != null ? UIManager.Instance.root.transform : null;
+            Transform root = uiRoot;
             for (int i = 0; root != null && i < root.childCount; i++)
             {
                 Screen(root.GetChild(i), Name(root, i), 0, lines);
@@ -272,9 +272,10 @@ public class StartCommands : MonoBehaviour
     {
         string seen = string.Empty;
         UILabel label = Held<UILabel>(go);
-        if (label != null && label.enabled && !string.IsNullOrEmpty(NGUIText.StripSymbols(label.text)))
+        string text = label != null && label.enabled ? NGUIText.StripSymbols(label.text) : null;
+        if (!string.IsNullOrEmpty(text))
         {
-            seen += "  label \"" + NGUIText.StripSymbols(label.text).Replace("\n", "\\n") + "\"";
+            seen += "  label \"" + text.Replace("\n", "\\n") + "\"";
         }
         UIInput input = Held<UIInput>(go);
         if (input != null && input.enabled)

@@ -9,15 +9,14 @@ public class StartPlayer : MonoBehaviour
 {
     public string playerName;
 
-    bool m_created;
-
     void Update()
     {
-        if (m_created || GameSceneManager.sharedInstanceUnsafe == null || GameSceneManager.sharedInstance.GetCurrentTickScene() == null)
+        if (GameSceneManager.sharedInstanceUnsafe == null)
         {
             return;
         }
-        CreatePlayerState state = GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() as CreatePlayerState;
+        Common.GameManager.IGameScene scene = GameSceneManager.sharedInstance.GetCurrentTickScene();
+        CreatePlayerState state = scene != null ? scene.GetCurrentState() as CreatePlayerState : null;
         if (state == null || state.createPlayerPanel == null)
         {
             return;
@@ -32,10 +31,10 @@ public class StartPlayer : MonoBehaviour
         // The player taps the card in the middle of the ring (the first career, card "1"), names the
         // player and taps Create.
         Transform card = GameObject.Find("CreateCardPanel").transform.Find("Player3D/Point/Sphere/1/1");
-        m_created = true;
+        enabled = false;
         Console.WriteLine("start: creating the player " + playerName + ", career " + (Career)int.Parse(card.name));
         state.createPlayerPanel.OnClick_Type(card.gameObject);
         options.Find("Player_Name/Input").GetComponent<UIInput>().value = playerName;
-        UICamera.Notify(options.Find("Create_Player").gameObject, "OnClick", null);
+        UICamera.Notify(create.gameObject, "OnClick", null);
     }
 }
