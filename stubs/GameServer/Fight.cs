@@ -139,39 +139,91 @@ namespace GameServerStandIn
             });
         }
 
-        /// <summary>The number and text columns of a data table's rows (PelnoTraData/Persistent/Assets/DataBase/name.lua), by row id.</summary>
+        /// <summary>Data tables as read: file path to its write time and its value (see Table).</summary>
+        static readonly Dictionary<string, KeyValuePair<DateTime, object>> s_tables = new Dictionary<string, KeyValuePair<DateTime, object>>();
+
+        /// <summary>
+        /// The value a data table's file (PelnoTraData/Persistent/Assets/DataBase/name.lua) returns,
+        /// read once each time the file changes: a table as a dictionary by its integer (long) and
+        /// string keys, a number as a double, a string; null where the file is missing or fails.
+        /// </summary>
+        static object Table(string name)
+        {
+            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Assets", "DataBase", name + ".lua");
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+            DateTime written = File.GetLastWriteTimeUtc(path);
+            lock (s_tables)
+            {
+                KeyValuePair<DateTime, object> table;
+                if (!s_tables.TryGetValue(path, out table) || table.Key != written)
+                {
+                    using (Lua L = new Lua())
+                    {
+                        table = new KeyValuePair<DateTime, object>(written, L.DoFile(path) ? null : LuaValue(L));
+                    }
+                    s_tables[path] = table;
+                }
+                return table.Value;
+            }
+        }
+
+        /// <summary>The Lua value on the top of the stack as Table gives it.</summary>
+        static object LuaValue(Lua L)
+        {
+            if (L.Type(-1) == LuaType.Number)
+            {
+                return L.ToNumber(-1);
+            }
+            if (L.Type(-1) == LuaType.String)
+            {
+                return L.ToString(-1);
+            }
+            if (!L.IsTable(-1))
+            {
+                return null;
+            }
+            Dictionary<object, object> table = new Dictionary<object, object>();
+            L.CheckStack(2);
+            L.PushNil();
+            while (L.Next(-2))
+            {
+                object key = L.IsInteger(-2) ? (object)L.ToInteger(-2) : L.Type(-2) == LuaType.String ? L.ToString(-2) : null;
+                object value = LuaValue(L);
+                if (key != null && value != null)
+                {
+                    table[key] = value;
+                }
+                L.Pop(1);
+            }
+            return table;
+        }
+
+        /// <summary>The number and text columns of a data table's rows, by row id.</summary>
         static SortedDictionary<int, Dictionary<string, object>> TableRows(string name)
         {
             SortedDictionary<int, Dictionary<string, object>> rows = new SortedDictionary<int, Dictionary<string, object>>();
-            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Assets", "DataBase", name + ".lua");
-            using (Lua L = new Lua())
+            Dictionary<object, object> table = Table(name) as Dictionary<object, object>;
+            if (table == null)
             {
-                if (!File.Exists(path) || L.DoFile(path) || !L.IsTable(-1))
-                {
-                    return rows;
-                }
-                L.PushNil();
-                while (L.Next(-2))
+                return rows;
+            }
+            foreach (KeyValuePair<object, object> entry in table)
+            {
+                Dictionary<object, object> columns = entry.Value as Dictionary<object, object>;
+                if (entry.Key is long && columns != null)
                 {
                     Dictionary<string, object> row = new Dictionary<string, object>();
-                    if (L.IsInteger(-2) && L.IsTable(-1))
+                    rows[(int)(long)entry.Key] = row;
+                    foreach (KeyValuePair<object, object> column in columns)
                     {
-                        rows[(int)L.ToInteger(-2)] = row;
-                        L.PushNil();
-                        while (L.Next(-2))
+                        if (column.Key is string && !(column.Value is Dictionary<object, object>))
                         {
-                            if (L.Type(-2) == LuaType.String && L.Type(-1) == LuaType.Number)
-                            {
-                                row[L.ToString(-2)] = L.ToNumber(-1);
-                            }
-                            else if (L.Type(-2) == LuaType.String && L.Type(-1) == LuaType.String)
-                            {
-                                row[L.ToString(-2)] = L.ToString(-1);
-                            }
-                            L.Pop(1);
+                            row[(string)column.Key] = column.Value;
                         }
                     }
-                    L.Pop(1);
                 }
             }
             return rows;
@@ -183,30 +235,17 @@ namespace GameServerStandIn
         /// </summary>
         static object TableValue(string name, params object[] keys)
         {
-            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Assets", "DataBase", name + ".lua");
-            using (Lua L = new Lua())
+            object value = Table(name);
+            foreach (object key in keys)
             {
-                if (!File.Exists(path) || L.DoFile(path))
+                Dictionary<object, object> table = value as Dictionary<object, object>;
+                if (table == null)
                 {
                     return null;
                 }
-                foreach (object key in keys)
-                {
-                    if (!L.IsTable(-1))
-                    {
-                        return null;
-                    }
-                    if (key is int)
-                    {
-                        L.RawGetInteger(-1, (int)key);
-                    }
-                    else
-                    {
-                        L.GetField(-1, (string)key);
-                    }
-                }
-                return L.Type(-1) == LuaType.Number ? L.ToNumber(-1) : L.Type(-1) == LuaType.String ? L.ToString(-1) : L.IsTable(-1) ? (object)true : null;
+                table.TryGetValue(key is int ? (object)(long)(int)key : (string)key, out value);
             }
+            return value is Dictionary<object, object> ? true : value;
         }
 
         void NewFighter(PlayerState s)
