@@ -21,11 +21,17 @@ namespace GameServerStandIn
         public string patchFolder;
         public string patchVersion = "1.0.1";
         public string firstPatchVersion = "1.0.0";
+        /// <summary>The patch as last built (see PatchFiles): the fingerprint of what it was built from, its map and package, and their md5s.</summary>
+        readonly object m_patchLock = new object();
+        string m_patchPrint;
+        byte[] m_patchMap;
+        byte[] m_patchPackage;
+        string m_patchMapMd5;
+        string m_patchPackageMd5;
 
         partial void RegisterSystem()
         {
             Wire.Reader(MessageType.MSG_Any_PlayerLogout, r => Any_PlayerLogout.Create(r));
-            Wire.Writer<Any_PlayerLogout>((w, m) => m.Serialize(w));
             // A logout leaves the world; the others there see the player go.
             Handle<Any_PlayerLogout>((c, m) =>
             {
@@ -59,7 +65,9 @@ namespace GameServerStandIn
             }
             byte[] map;
             byte[] package;
-            PatchFiles(out map, out package);
+            string mapMd5;
+            string packageMd5;
+            PatchFiles(out map, out package, out mapMd5, out packageMd5);
             string root = string.Format("http://{0}:{1}/res/", Host, httpPort);
             if (path == "/version.xml")
             {
@@ -69,7 +77,7 @@ namespace GameServerStandIn
                 if (map != null)
                 {
                     xml.AppendFormat("<base from=\"0\" to=\"0\" url=\"{0}patch.pkg\" md5=\"{1}\" size=\"{2}\" map_url=\"{0}patch.map\" map_md5=\"{3}\"/>",
-                        root, Md5(package), package.Length, Md5(map));
+                        root, packageMd5, package.Length, mapMd5);
                     xml.AppendFormat("<patch from=\"{0}\" to=\"{1}\"/>", firstPatchVersion, patchVersion);
                 }
                 xml.Append("</normal_flow></resource_version>");
@@ -105,22 +113,54 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The patch folder's files as a map (a line a file: dir, name, md5, size, begin, end) and a
-        /// package (each file as an entry: a 128 byte header, dir, name, md5, the bytes); null when
-        /// no patch is held.
+        /// The patch's map and package (see BuildPatch) and their md5s; null when no patch is held.
+        /// Built again only when the folder or a file's path, length or write time has changed.
         /// </summary>
-        void PatchFiles(out byte[] map, out byte[] package)
+        void PatchFiles(out byte[] map, out byte[] package, out string mapMd5, out string packageMd5)
         {
-            map = null;
-            package = null;
-            if (patchFolder == null || !Directory.Exists(patchFolder))
+            lock (m_patchLock)
             {
-                return;
+                string[] files = null;
+                string print = null;
+                if (patchFolder != null && Directory.Exists(patchFolder))
+                {
+                    files = Directory.GetFiles(patchFolder, "*", SearchOption.AllDirectories);
+                    Array.Sort(files, StringComparer.Ordinal);
+                    StringBuilder text = new StringBuilder(patchFolder);
+                    foreach (string file in files)
+                    {
+                        FileInfo info = new FileInfo(file);
+                        text.AppendFormat("\n{0}\t{1}\t{2}", file, info.Length, info.LastWriteTimeUtc.Ticks);
+                    }
+                    print = text.ToString();
+                }
+                if (print != m_patchPrint)
+                {
+                    m_patchPrint = print;
+                    m_patchMap = m_patchPackage = null;
+                    m_patchMapMd5 = m_patchPackageMd5 = null;
+                    if (files != null)
+                    {
+                        BuildPatch(files, out m_patchMap, out m_patchPackage);
+                        m_patchMapMd5 = Md5(m_patchMap);
+                        m_patchPackageMd5 = Md5(m_patchPackage);
+                    }
+                }
+                map = m_patchMap;
+                package = m_patchPackage;
+                mapMd5 = m_patchMapMd5;
+                packageMd5 = m_patchPackageMd5;
             }
+        }
+
+        /// <summary>
+        /// The patch folder's files as a map (a line a file: dir, name, md5, size, begin, end) and a
+        /// package (each file as an entry: a 128 byte header, dir, name, md5, the bytes).
+        /// </summary>
+        void BuildPatch(string[] files, out byte[] map, out byte[] package)
+        {
             StringBuilder lines = new StringBuilder();
             MemoryStream pkg = new MemoryStream();
-            string[] files = Directory.GetFiles(patchFolder, "*", SearchOption.AllDirectories);
-            Array.Sort(files, StringComparer.Ordinal);
             foreach (string file in files)
             {
                 string relative = Path.GetRelativePath(patchFolder, file).Replace('\\', '/');
