@@ -65,9 +65,6 @@ namespace GameServerStandIn
 
             Wire.Reader(MessageType.MSG_U2GS_ReadyArena, r => new U2GS_ReadyArena());
             Wire.Reader(MessageType.MSG_U2GS_StartArena, r => new U2GS_StartArena());
-            Wire.Writer<GS2U_UpdateArenaTeamMember>((w, m) => m.Serialize(w));
-            Wire.Writer<CrosArenaMatch>((w, m) => m.Serialize(w));
-            Wire.Writer<GS2U_ArenaBattleList>((w, m) => m.Serialize(w));
             Handle<U2GS_ReadyArena>((c, m) =>
             {
                 log(string.Format("arena: role {0} readies for the cross-server arena, leading a team of 1", c.player.m_roleID));
@@ -85,7 +82,6 @@ namespace GameServerStandIn
             Wire.Reader(MessageType.MSG_U2GS_RequestBattleEnd, r => new U2GS_RequestBattleEnd { m_type = MessageSerializer.Read_Byte(r) });
             Wire.Writer<GS2U_TrunBattleInitList>((w, m) => Wire.WriteList(w, m.m_il));
             Wire.Writer<GS2U_TrunBattleResultList>((w, m) => Wire.WriteList(w, m.m_rl));
-            Wire.Writer<GS2U_ResponseBattleAck>((w, m) => { });
             Wire.Writer<GS2U_PVEBattleResult>((w, m) =>
             {
                 MessageSerializer.Write_SByte(w, m.m_res);

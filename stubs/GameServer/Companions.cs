@@ -104,14 +104,9 @@ namespace GameServerStandIn
         void SendWing(Connection c)
         {
             PlayerState s = State(c);
-            GS2U_PropSync sync = new GS2U_PropSync();
-            sync.m_code = c.player.m_roleID;
-            sync.m_ints = new PropInt_List();
+            GS2U_PropSync sync = PropSync(c);
             sync.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.WingModelID, m_value = s.wingLevel });
             sync.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_WingExp, m_value = s.wingExp });
-            sync.m_int64s = new PropInt64_List();
-            sync.m_floats = new PropFloat_List();
-            sync.m_strs = new List<PropString>();
             c.Send(sync);
         }
 
@@ -192,7 +187,7 @@ namespace GameServerStandIn
     
         void RegisterPets()
         {
-            Wire.Reader(MessageType.MSG_PetSwitch, r => new PetSwitch { m_petId = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_PetSwitch, r => PetSwitch.Create(r));
             Wire.Writer<GS2U_PetInfoList>((w, m) => Wire.WriteList(w, m.m_petInfoList));
             Wire.Writer<GS2U_UpdatePetStatus>((w, m) =>
             {

@@ -240,12 +240,18 @@ namespace GameServerStandIn
             log(string.Format("items: role {0} gets {1} x{2}", c.player.m_roleID, id, count));
         }
 
+        /// <summary>The bag's stack of an item if it holds at least count of it; null if not.</summary>
+        static NormalItemInfo BagStack(PlayerState s, uint id, long count)
+        {
+            NormalItemInfo item = s.Items(Bag).Find(x => x.m_itemID == id);
+            return item != null && item.m_itemSum >= count ? item : null;
+        }
+
         /// <summary>Takes count of an item from the player's bag if it holds that many, and tells the client; false if not.</summary>
         public bool TakeGoods(Connection c, uint id, int count)
         {
-            PlayerState s = State(c);
-            NormalItemInfo item = s.Items(Bag).Find(x => x.m_itemID == id);
-            if (item == null || item.m_itemSum < count)
+            NormalItemInfo item = BagStack(State(c), id, count);
+            if (item == null)
             {
                 return false;
             }
@@ -401,8 +407,7 @@ namespace GameServerStandIn
             result.m_type = m.m_type;
             result.m_equipUpStarInfo = star;
             result.m_res = 1;
-            NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == StarStone);
-            if ((stones == 0 || (have != null && have.m_itemSum >= stones)) && s.Money(2) >= gold)
+            if ((stones == 0 || BagStack(s, StarStone, stones) != null) && s.Money(2) >= gold)
             {
                 if (stones > 0)
                 {
@@ -457,9 +462,8 @@ namespace GameServerStandIn
             PlayerState s = State(c);
             foreach (PayItemOfExchange p in offer.m_payItem)
             {
-                NormalItemInfo have = s.Items(Bag).Find(x => x.m_itemID == p.m_item);
                 long need = (long)p.m_number * count;
-                if (p.m_item > 0 ? have == null || have.m_itemSum < need : s.Money((byte)-p.m_item) < need)
+                if (p.m_item > 0 ? BagStack(s, (uint)p.m_item, need) == null : s.Money((byte)-p.m_item) < need)
                 {
                     return false;
                 }
@@ -588,12 +592,7 @@ namespace GameServerStandIn
                 m.m_useNum = MessageSerializer.Read_UInt16(r);
                 return m;
             });
-            Wire.Reader(MessageType.MSG_MoveGoods, r =>
-            {
-                MoveGoods m = new MoveGoods();
-                m.Deserialize(r);
-                return m;
-            });
+            Wire.Reader(MessageType.MSG_MoveGoods, r => MoveGoods.Create(r));
             Wire.Reader(MessageType.MSG_U2GS_EquipRefine, r => new U2GS_EquipRefine { m_type = MessageSerializer.Read_Byte(r) });
             Wire.Reader(MessageType.MSG_U2GS_EquipUpStar, r => new U2GS_EquipUpStar { m_pos = MessageSerializer.Read_Byte(r), m_type = MessageSerializer.Read_Byte(r) });
             Wire.Writer<GS2U_EquipRefineLevel>((w, m) => Wire.WriteList(w, m.m_equipRefines));

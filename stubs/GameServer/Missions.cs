@@ -169,11 +169,11 @@ namespace GameServerStandIn
             Wire.Reader(MessageType.MSG_U2GS_ReceiveDailyActiveAward, r => new U2GS_ReceiveDailyActiveAward { m_dailyActivityValue = MessageSerializer.Read_UInt16(r) });
             Wire.Reader(MessageType.MSG_U2GS_SignIn, r => new U2GS_SignIn());
             Wire.Reader(MessageType.MSG_U2GS_AccuReward, r => new U2GS_AccuReward { m_id = MessageSerializer.Read_Byte(r) });
-            Wire.Reader(MessageType.MSG_PlayerLevelReward, r => new PlayerLevelReward { m_receiveRewardLevel = MessageSerializer.ReadList_Byte(r) });
+            Wire.Reader(MessageType.MSG_PlayerLevelReward, r => PlayerLevelReward.Create(r));
             Wire.Reader(MessageType.MSG_U2GS_ReceivePlayerLevelReward, r => new U2GS_ReceivePlayerLevelReward { m_level = MessageSerializer.Read_Byte(r) });
-            Wire.Reader(MessageType.MSG_GetPlayerOnlineReward, r => new GetPlayerOnlineReward { m_timeID = MessageSerializer.Read_UInt32(r) });
+            Wire.Reader(MessageType.MSG_GetPlayerOnlineReward, r => GetPlayerOnlineReward.Create(r));
             Wire.Reader(MessageType.MSG_U2GS_QuerySevenMissionData, r => new U2GS_QuerySevenMissionData());
-            Wire.Reader(MessageType.MSG_U2GS_SevenMissionCompletion, r => new U2GS_SevenMissionCompletion { m_missionid = MessageSerializer.Read_UInt16(r) });
+            Wire.Reader(MessageType.MSG_U2GS_SevenMissionCompletion, r => Wire.Read<U2GS_SevenMissionCompletion>(r));
             Wire.Reader(MessageType.MSG_U2GS_ReceiveAchieveValue, r => new U2GS_ReceiveAchieveValue { m_achieveID = MessageSerializer.Read_UInt16(r) });
             Wire.Reader(MessageType.MSG_U2GS_XmlNoticeRequest, r => new U2GS_XmlNoticeRequest { m_type = MessageSerializer.Read_Byte(r), m_sign = MessageSerializer.Read_String(r) });
             Wire.Writer<GS2U_InitDailyActiveInfo>((w, m) => { Wire.WriteList(w, m.m_dailyActiveInfoList); MessageSerializer.WriteList_UInt16(w, m.m_receivedAwardList); });
@@ -207,10 +207,10 @@ namespace GameServerStandIn
                 c.Send(daily);
                 // The server's clock (the client's day for sign-in), then the day's sign-in (type
                 // 0), which can be taken while today's bits are clear.
-                c.Send(new GS2U_SyncServerTime { m_time = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                c.Send(new GS2U_SyncServerTime { m_time = (uint)Now() });
                 SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = new List<SignItem> { new SignItem { m_itemID = 5001, m_itemNumber = 1 } } };
                 today.m_signState = (byte)((s.signIn & 0x3F) == 0 ? 0 : 1);
-                c.Send(new GS2U_SignIn { m_info_list = new List<SignInInfo> { today }, m_time = (ulong)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                c.Send(new GS2U_SignIn { m_info_list = new List<SignInInfo> { today }, m_time = Now() });
                 c.Send(Props(c, s));
                 c.Send(new GS2U_AchieveScheduleList { m_scheduleList = new List<AchieveSchedule>(s.achieves) });
                 log(string.Format("game: role {0}: {1} daily activity(ies), sign-in flags {2}, {3} achievement(s)", c.player.m_roleID, s.daily.Count, s.signIn, s.achieves.Count));
@@ -373,7 +373,7 @@ namespace GameServerStandIn
         /// <summary>The player's sign-in and online-reward properties.</summary>
         static GS2U_PropSync Props(Connection c, PlayerState s)
         {
-            GS2U_PropSync p = new GS2U_PropSync { m_code = c.player.m_roleID, m_ints = new PropInt_List(), m_int64s = new PropInt64_List(), m_floats = new PropFloat_List(), m_strs = new List<PropString>() };
+            GS2U_PropSync p = PropSync(c);
             p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_DailySignIn, m_value = s.signIn });
             p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_DailySignInReward, m_value = s.signInReward });
             p.m_int64s.Add(new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_OnLineReward, m_value = s.onlineRewards });

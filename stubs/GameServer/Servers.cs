@@ -108,6 +108,12 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>A property change of the connection's player, its four lists empty for the caller to fill.</summary>
+        static GS2U_PropSync PropSync(Connection c)
+        {
+            return new GS2U_PropSync { m_code = c.player.m_roleID, m_ints = new PropInt_List(), m_int64s = new PropInt64_List(), m_floats = new PropFloat_List(), m_strs = new List<PropString>() };
+        }
+
         /// <summary>
         /// Listens on the three ports (0: any free one; the game line's port travels as a 16-bit
         /// signed value, so 0 there means the first free one from 17002 up).
@@ -380,7 +386,7 @@ namespace GameServerStandIn
                         string name = (create.m_name ?? string.Empty).Trim();
                         lock (m_lock)
                         {
-                            if (name.Length == 0 || NameTaken(name))
+                            if (name.Length == 0 || Named(name) != null)
                             {
                                 // The handler shows the ErrorCode's text: the name exists.
                                 result.m_errorCode = (int)GameLogic.ErrorCode.RoleCreateNameExist;
@@ -520,18 +526,6 @@ namespace GameServerStandIn
             {
                 log(string.Format("game: {0} not answered by the stand-in", msg.GetId()));
             }
-        }
-
-        bool NameTaken(string name)
-        {
-            foreach (Account a in m_accounts.Values)
-            {
-                if (a.players.Exists(p => p.m_name == name))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 

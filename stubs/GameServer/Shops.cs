@@ -3,7 +3,6 @@
 // what the client sent and the player's kept money and bag.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Network;
 using Network.Messages;
 
@@ -230,7 +229,7 @@ namespace GameServerStandIn
                 result.m_opCode = m.m_opCode;
                 c.Send(result);
                 // The seller gets the price (kept for it while it is away), and its list of orders without this one.
-                Connection seller = InWorld().Find(x => x.player.m_roleID == order.seller);
+                Connection seller = Online(order.seller);
                 if (seller != null)
                 {
                     ChangeMoney(seller, (byte)money, (int)price);
@@ -444,7 +443,7 @@ namespace GameServerStandIn
 
             Wire.Reader(MessageType.MSG_U2GS_OpenLotteryForm, r => new U2GS_OpenLotteryForm());
             Wire.Reader(MessageType.MSG_U2GS_RequestLotteryResetTime, r => new U2GS_RequestLotteryResetTime());
-            Wire.Reader(MessageType.MSG_U2GS_RequestLottery, r => ReadShopMessage(new U2GS_RequestLottery(), r));
+            Wire.Reader(MessageType.MSG_U2GS_RequestLottery, r => Wire.Read<U2GS_RequestLottery>(r));
             Wire.Reader(MessageType.MSG_U2GS_LotteryForTowerInfo, r => new U2GS_LotteryForTowerInfo());
             Wire.Reader(MessageType.MSG_U2GS_LotteryForTowerRandonAward, r =>
             {
@@ -453,8 +452,8 @@ namespace GameServerStandIn
                 m.m_isShowPanel = MessageSerializer.Read_Boolean(r);
                 return m;
             });
-            Wire.Reader(MessageType.MSG_U2GS_RequestOPActivityConfList, r => ReadShopMessage(new U2GS_RequestOPActivityConfList(), r));
-            Wire.Reader(MessageType.MSG_U2GS_GetChargeOrUseGift, r => ReadShopMessage(new U2GS_GetChargeOrUseGift(), r));
+            Wire.Reader(MessageType.MSG_U2GS_RequestOPActivityConfList, r => Wire.Read<U2GS_RequestOPActivityConfList>(r));
+            Wire.Reader(MessageType.MSG_U2GS_GetChargeOrUseGift, r => Wire.Read<U2GS_GetChargeOrUseGift>(r));
             Wire.Reader(MessageType.MSG_U2GS_QueryAngelInvestment, r => new U2GS_QueryAngelInvestment());
             Wire.Reader(MessageType.MSG_U2GS_RequestRecharge, r =>
             {
@@ -501,12 +500,6 @@ namespace GameServerStandIn
             {
                 return State(c).draws++ % s_prizes.GetLength(0);
             }
-        }
-
-        static BaseMessage ReadShopMessage(BaseMessage m, BinaryReader r)
-        {
-            m.Deserialize(r);
-            return m;
         }
 
         static MallInfo MallGoods(int i)

@@ -1,7 +1,6 @@
 // Stand-in for the game's servers: the social requests (friends, mail, team, ranks). Each answers
 // from what the client sent and from the players' states kept in memory; nothing here is the real
 // servers' logic.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using GameLogic;
@@ -763,7 +762,7 @@ namespace GameServerStandIn
         /// <summary>Server time: seconds from the year 0, as GameTime reads it (its daysFrom before 1970).</summary>
         static ulong ServerNow()
         {
-            return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 62167219200UL;
+            return Now() + 62167219200UL;
         }
 
         MailInfo HeaderOf(PlayerState s, MailDetail mail)
@@ -834,11 +833,8 @@ namespace GameServerStandIn
         /// <summary>The player's guild id and its level in the guild, as its properties.</summary>
         static void SendGuildProps(Connection c, ulong guildID, byte level)
         {
-            GS2U_PropSync sync = new GS2U_PropSync();
-            sync.m_code = c.player.m_roleID;
-            sync.m_ints = new PropInt_List(1);
+            GS2U_PropSync sync = PropSync(c);
             sync.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.GuildLevel, m_value = level });
-            sync.m_int64s = new PropInt64_List(1);
             sync.m_int64s.Add(new PropInt64 { m_index = (ushort)RolebaseAttribute.GuildID, m_value = guildID });
             c.Send(sync);
         }
@@ -855,7 +851,7 @@ namespace GameServerStandIn
         static void RegisterSocialWire()
         {
             Wire.Reader(MessageType.MSG_U2GS_SearchFriend, r => new U2GS_SearchFriend { m_friendName = MessageSerializer.Read_String(r) });
-            Wire.Reader(MessageType.MSG_AddFriendRequest, r => new AddFriendRequest { m_friendName = MessageSerializer.Read_String(r) });
+            Wire.Reader(MessageType.MSG_AddFriendRequest, r => AddFriendRequest.Create(r));
             Wire.Reader(MessageType.MSG_U2GS_AddPeerFriendRequest, r => new U2GS_AddPeerFriendRequest { m_friendName = MessageSerializer.Read_String(r) });
             Wire.Reader(MessageType.MSG_U2GS_DelSomeoneRequest, r => new U2GS_DelSomeoneRequest
             {

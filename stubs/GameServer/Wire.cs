@@ -113,6 +113,14 @@ namespace GameServerStandIn
             return reader == null ? null : reader(r);
         }
 
+        /// <summary>A client message of a class without Create, filled by its own Deserialize.</summary>
+        public static T Read<T>(BinaryReader r) where T : BaseMessage, new()
+        {
+            T m = new T();
+            m.Deserialize(r);
+            return m;
+        }
+
         /// <summary>Writes the body of a message the server sends, as the client's Deserialize reads it.</summary>
         public static void Write(BinaryWriter w, BaseMessage msg)
         {
