@@ -154,6 +154,7 @@ internal class PanelLogicManager : Singleton<PanelLogicManager>
         Guild.GuildManager.Instance.Uninitialize();
         Shop.ShopManager.Instance.Uninitialize();
         Fashion.FashionManager.Instance.Uninitialize();
+        MountAndPet.MAndPManager.Instance.Uninitialize();
         wingPanelLogic.QuitGameDestoryMsg();
     }
 

@@ -69,8 +69,8 @@ public partial class SceneLoadingState : GameStateBase
             return;
         }
 
-        // Network message handling and the heartbeat stay stopped for the whole load. Leave turns
-        // message handling back on.
+        // Network message handling stays stopped until LoadWorldAsync sends U2GS_LoadedMap (Leave
+        // turns it on too, for a load cut short); the heartbeat stays stopped for the whole load.
         LoginLogic.StopHandleNetMsg();
         LoginLogic.StopHeartBeater();
 
