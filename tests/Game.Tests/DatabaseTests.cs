@@ -17,7 +17,7 @@ namespace Game.Tests
     {
         static readonly object s_lock = new object();
 
-        static string FindDataRoot()
+        internal static string FindDataRoot()
         {
             string dir = AppContext.BaseDirectory;
             while (dir != null)
@@ -32,7 +32,7 @@ namespace Game.Tests
             throw new DirectoryNotFoundException("PelnoTraData");
         }
 
-        static LuaDatabase OpenDatabase()
+        internal static LuaDatabase OpenDatabase()
         {
             lock (s_lock)
             {

@@ -6,13 +6,6 @@ namespace Game.Tests
 {
     public class EngineLoopTests
     {
-        static T Child<T>(GameObject root, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.parent = root.transform;
-            return go.AddComponent<T>();
-        }
-
         // The frame loop through two behaviours of the first commit:
         // EvadeBossSkillGuide (Guide/EvadeBossSkillGuide.cs): Awake on activation, then OnEnable, whose
         // coroutine on Common.Root.coro plays each stage only after its WaitForSeconds(0.3).
@@ -31,14 +24,9 @@ namespace Game.Tests
             var position = guideObj.AddComponent<TweenPosition>();
             guideObj.AddComponent<TweenScale>();
             guideObj.AddComponent<Guide.EvadeBossSkillGuide>();
-            // The start program's teardown (StartTests) destroys singletons for good; the guide manager is
-            // brought back to "never created".
-            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-            if ((bool)typeof(Singleton<Guide.GuideManager>).GetField("_destroied", flags).GetValue(null))
-            {
-                foreach (var field in new[] { "_destroied", "_created", "_intialized" })
-                    typeof(Singleton<Guide.GuideManager>).GetField(field, flags).SetValue(null, false);
-            }
+            // The start program's teardown (StartTests) destroys singletons for good; they (the guide
+            // manager among them) are brought back to "never created".
+            UiSceneTests.ReviveDestroyedSingletons();
             Singleton<Guide.GuideManager>.Instance.IsInBossSkillGuide = false;
             Assert.Equal(1f, alpha.duration);
 
@@ -61,12 +49,11 @@ namespace Game.Tests
             Assert.True(position.enabled);
 
             // ForceChange is internal to the game assembly.
-            var roleObj = new GameObject("Role");
-            var changeObj = new GameObject("Change");
-            changeObj.transform.parent = roleObj.transform;
-            UILabel val = Child<UILabel>(changeObj, "Val");
-            UILabel valEx = Child<UILabel>(changeObj, "ValEx");
-            UISprite flag = Child<UISprite>(changeObj, "Flag");
+            var roleObj = UiSceneTests.Tree("Role", "Change/Val", "Change/ValEx", "Change/Flag");
+            Transform changeObj = roleObj.transform.Find("Change");
+            UILabel val = changeObj.Find("Val").gameObject.AddComponent<UILabel>();
+            UILabel valEx = changeObj.Find("ValEx").gameObject.AddComponent<UILabel>();
+            UISprite flag = changeObj.Find("Flag").gameObject.AddComponent<UISprite>();
             Type forceChange = typeof(UIScene).Assembly.GetType("ForceChange");
             Component script = roleObj.AddComponent(forceChange);
             Assert.False(val.gameObject.activeSelf);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UniLua;
 using UniLuax;
 using Xunit;
@@ -21,22 +20,6 @@ namespace Game.Tests
                 LuaTasker.Initialize();
             }
             return LuaTasker.GetLuaMainThread();
-        }
-
-        /// <summary>
-        /// The server list is read after the game has opened its data (server names go through
-        /// the server strings dataset), so the JSON tests open it as the game does.
-        /// </summary>
-        static void OpenDatabase()
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "PelnoTraData", "Persistent", "Assets", "DataBase")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            UnityEngine.Application.rootPath = Path.Combine(dir, "PelnoTraData");
-            MainThread();
-            LuaDatabase.Open();
         }
 
         [Fact]
@@ -124,7 +107,9 @@ namespace Game.Tests
         [Fact]
         public void ServerListTextIsParsedIntoVisibleServers()
         {
-            OpenDatabase();
+            // The server list is read after the game has opened its data (server names go through
+            // the server strings dataset), so the JSON tests open it as the game does.
+            DatabaseTests.OpenDatabase();
             var launcher = new GameLauncher.ServerListLauncher();
             launcher.ReadDownLoadedServerListText(ServerList);
             Assert.True(launcher.readServerListSuccessed);
@@ -147,7 +132,7 @@ namespace Game.Tests
         [Fact]
         public void FailedServerListCodeAndBrokenTextGiveNoServers()
         {
-            OpenDatabase();
+            DatabaseTests.OpenDatabase();
             var launcher = new GameLauncher.ServerListLauncher();
             launcher.ReadDownLoadedServerListText(ServerList.Replace("P1111", "E0001"));
             Assert.True(launcher.readServerListSuccessed);

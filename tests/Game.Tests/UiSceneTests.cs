@@ -29,7 +29,8 @@ namespace Game.Tests
 
         // The client's teardown (ClientProxy, as a test of the start program runs it) destroys its
         // singletons for good; a destroyed one is brought back to "never created" for later tests.
-        internal static void ReviveDestroyedSingletons()
+        // With uninitializeAll, every singleton (destroyed or not) initializes again when next used.
+        internal static void ReviveDestroyedSingletons(bool uninitializeAll = false)
         {
             foreach (Type type in typeof(UIScene).Assembly.GetTypes())
             {
@@ -37,12 +38,14 @@ namespace Game.Tests
                 if (single == null || !single.IsGenericType || single.GetGenericTypeDefinition() != typeof(Singleton<>) || single.ContainsGenericParameters)
                     continue;
                 var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-                if ((bool)single.GetField("_destroied", flags).GetValue(null))
+                bool destroyed = (bool)single.GetField("_destroied", flags).GetValue(null);
+                if (destroyed)
                 {
                     single.GetField("_destroied", flags).SetValue(null, false);
                     single.GetField("_created", flags).SetValue(null, false);
-                    single.GetField("_intialized", flags).SetValue(null, false);
                 }
+                if (destroyed || uninitializeAll)
+                    single.GetField("_intialized", flags).SetValue(null, false);
             }
         }
 
