@@ -35,17 +35,16 @@ namespace Game.Tests
         [Fact]
         public void ArenaListsTheRanksAboveAndAChallengeShowsTheResult()
         {
-            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1",
-                "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 1");
+            m_session.OpenMenu(22, "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 1");
             string arena = m_session.Run("screen " + Frame.TrimEnd('/'));
             Assert.Contains("/ArenaRank_Label  label \"Rank 6\"", arena);
             Assert.Contains("/ArenaChallengeCount_Label  label \"Challenges left : 5\"", arena);
             Assert.Contains("/ChallengeCard_Component3/Contents/Name  label \"Arena Guard 5\"", arena);
 
             // The refresh is still cooling down: the client sends nothing.
-            int ladders = m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")).Count;
+            int ladders = m_session.ServerLogCount(line => line.StartsWith("arena: ladder to role 10001"));
             m_session.Run("tap " + Frame + "PlayerArenaInteraction/RefreshOpponent_Btn", "wait 0.5");
-            Assert.Equal(ladders, m_session.serverLog.FindAll(line => line.StartsWith("arena: ladder to role 10001")).Count);
+            Assert.Equal(ladders, m_session.ServerLogCount(line => line.StartsWith("arena: ladder to role 10001")));
 
             m_session.Run("tap " + Frame + "PlayerCardsShow/PlayerCardsGrid/Container/ChallengeCard_Component3/Contents/Challenge_Btn", "wait 0.5",
                 "tap LeveledMessageBox(Clone)/Anchor/Offset/ButtonOne");
@@ -65,8 +64,7 @@ namespace Game.Tests
         public void PetPveListsTheStagesRefusesASweepWithoutThreeStarsAndFightsTheFirst()
         {
             const string pve = "PetActivityPanel(Clone)/Anchor/PVE/";
-            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/37", "wait 1",
-                "tap " + pve + "Catalog/node1", "wait 0.7");
+            m_session.OpenMenu(37, "tap " + pve + "Catalog/node1", "wait 0.7");
             string panel = m_session.Run("screen " + pve.TrimEnd('/'));
             Assert.Contains("/Catalog/node1/Label  label \"Stage 1\"", panel);
             Assert.Contains("/Power/Stuff/Value  label \"20/100\"", panel);
@@ -94,8 +92,7 @@ namespace Game.Tests
         [Fact]
         public void CrossServerArenaTakesTheTeamToTheRingAndShowsTheResult()
         {
-            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1",
-                "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 0.5", "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PvpButton/25", "wait 0.5",
+            m_session.OpenMenu(22, "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 0.5", "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PvpButton/25", "wait 0.5",
                 "tap CheckInPanel(Clone)/Anchor/Offset/Content/25/ButtonChallenge", "wait 1");
             Assert.Contains("/TeamList/TeamItem(Clone)/Force  label \"100\"", m_session.Run("screen ArenaPreparePanel(Clone)"));
 

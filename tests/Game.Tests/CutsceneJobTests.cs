@@ -19,8 +19,7 @@ namespace Game.Tests
             using (StartSession session = new StartSession("reel", "1", "Reel"))
             {
                 session.RunFramesUntil(() => session.Run("screen").Contains("/TraceMissionPanel(Clone)/Anchor/Offset/TraceButton/MissionName  label"), "the tracked quest");
-                session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/4", "wait 0.5",
-                    "tap MissionLogPanel(Clone)/Anchor/Offset/MissionList/misssion_10001/TraceButton");
+                session.OpenMenu(4, "tap MissionLogPanel(Clone)/Anchor/Offset/MissionList/misssion_10001/TraceButton");
                 USCutscene cutscene = UniSingleton<USCutscene>.Instance;
                 session.RunFramesUntil(() => cutscene.isPlaying, "the cutscene");
                 Assert.Equal("Sequence_map1001_rats", cutscene.sourceFileName);

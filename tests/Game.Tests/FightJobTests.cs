@@ -15,17 +15,14 @@ namespace Game.Tests
             public readonly StartSession session = Start();
 
             /// <summary>
-            /// A start in a test process where an earlier client ran: the tables that an earlier
-            /// client's table classes loaded once (their static constructors) are loaded into this
-            /// client's new Lua database, as the client's own Lua reset does
-            /// (DBLoadedItems.EnsureLoaded), and the skill protos are read from them again.
+            /// A start in a test process where an earlier client ran: the skill protos are read
+            /// again from the tables the session loaded into this client's new Lua database.
             /// </summary>
             public static StartSession Start()
             {
                 StartSession session = new StartSession("hero", "1", "Ayla");
                 session.RunFramesUntil(() => GameSceneManager.sharedInstanceUnsafe != null && GameSceneManager.sharedInstance.GetCurrentTickScene() != null
                     && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is CreatePlayerState, "character creation");
-                Database.DBLoadedItems.EnsureLoaded();
                 Singleton<SkillManager>.Instance.Initialize();
                 return session;
             }
@@ -52,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void SkillPanelListsTheCareersSkillsAndAnUpgradeTakesTheGold()
         {
-            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/7", "wait 2", "screen SkillPanel(Clone)");
+            string screen = m_session.OpenMenu(7, "wait 1", "screen SkillPanel(Clone)");
             Assert.Contains("/Name/Label  label \"Slash\"", screen);
             Assert.Contains("/Name/Label  label \"Shield Bash\"", screen);
 
@@ -72,29 +69,23 @@ namespace Game.Tests
             Assert.Contains("OtherHeadOffset/Name  label \"Mine Rat\"", screen);
 
             m_session.Run("tap AllSkill/Skill_1/Button", "wait 1");
-            lock (m_session.serverLog)
-            {
-                Assert.Contains(m_session.serverLog, l => l.StartsWith("fight: monster 800001 dies; role 10001 gets 2 exp"));
-            }
+            Assert.True(m_session.ServerLogged(l => l.StartsWith("fight: monster 800001 dies; role 10001 gets 2 exp")));
             Assert.True(m_session.ServerLogged("items: role 10001 gets 5002 x1"));
             Assert.Equal(0, monster.props.GetBaseProp<int>(RolebaseAttribute.Hp));
             Assert.True(WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp) >= 2);
 
             // The mistake: the pad's skill with no monster left to hit; the client's own target
             // check keeps the cast from being sent.
-            int logged = m_session.serverLog.Count;
+            int fights = m_session.ServerLogCount(l => l.StartsWith("fight:"));
             m_session.Run("tap AllSkill/Skill_0/Button", "wait 1");
-            lock (m_session.serverLog)
-            {
-                Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.StartsWith("fight:"));
-            }
+            Assert.Equal(fights, m_session.ServerLogCount(l => l.StartsWith("fight:")));
         }
 
         [Fact]
         public void MountPanelListsThePetsAndOneIsCalledOut()
         {
             const string list = "MAndPPanel(Clone)/Anchor/Offset/ListPanel/";
-            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/5", "wait 2", "screen " + list + "Content");
+            string screen = m_session.OpenMenu(5, "wait 1", "screen " + list + "Content");
             Assert.True(m_session.ServerLogged("companions: role 10001 has 2 pet(s)"));
             Assert.Contains("Content/List/1/Item/Quality  sprite Gridbak_1", screen);
             Transform panel = GameObject.Find("MAndPPanel(Clone)").transform;
@@ -124,7 +115,7 @@ namespace Game.Tests
         public void PetEquipmentPieceGoesALevelUpForItsMaterial()
         {
             const string equip = "MAndPPanel(Clone)/Anchor/Offset/EquipPanel/";
-            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/32", "wait 2", "screen " + equip + "Equip");
+            string screen = m_session.OpenMenu(32, "wait 1", "screen " + equip + "Equip");
             Assert.Contains("Equip/0/Right/Name/Label  label \"Pet Collar\"", screen);
             Assert.Contains("Equip/0/Level/Label  label \"1\"", screen);
 
@@ -142,7 +133,7 @@ namespace Game.Tests
         [Fact]
         public void PartnerPanelOpensOnTheServersReplyAndATeamIsMade()
         {
-            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/28", "wait 2", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team");
+            string screen = m_session.OpenMenu(28, "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team");
             Assert.True(m_session.ServerLogged("companions: role 10001 partner team of 0 member(s)"));
             Assert.Contains("My_Team/Information/Num  label \"0/5\"", screen);
 
@@ -159,16 +150,13 @@ namespace Game.Tests
         [Fact]
         public void WingPanelShowsTheWingAndFeathersTakeItALevelUp()
         {
-            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/42", "wait 2", "screen wing(Clone)");
+            string screen = m_session.OpenMenu(42, "wait 1", "screen wing(Clone)");
             Assert.Contains("Left/Exp/ExpDislay/ExpDesc  label \"0/100\"", screen);
 
             // The mistake: adding experience with no feather chosen; the client asks for one first.
-            int logged = m_session.serverLog.Count;
+            int wings = m_session.ServerLogCount(l => l.Contains(" wing "));
             m_session.Run("tap ExpAdd/Button", "wait 1");
-            lock (m_session.serverLog)
-            {
-                Assert.DoesNotContain(m_session.serverLog.GetRange(logged, m_session.serverLog.Count - logged), l => l.Contains(" wing "));
-            }
+            Assert.Equal(wings, m_session.ServerLogCount(l => l.Contains(" wing ")));
 
             screen = m_session.Run("tap ItemAdd/Button", "wait 1", "tap ItemSelectPanel(Clone)/Panel/5002/Item", "wait 1", "tap ExpAdd/Button", "wait 1",
                 "screen wing(Clone)/Anchor/Offset/Left", "tap wing(Clone)/Anchor/Offset/Close_Button");
@@ -179,7 +167,7 @@ namespace Game.Tests
         [Fact]
         public void TransformPanelShowsTheCareersCardsAndOneIsLit()
         {
-            string screen = m_session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/18", "wait 2", "screen TransformCard/List/Offset/1");
+            string screen = m_session.OpenMenu(18, "wait 1", "screen TransformCard/List/Offset/1");
             Assert.Contains("Offset/1/Name  label \"Stone Guard\"", screen);
             Assert.Contains("Offset/1/Lv  label \"0\"", screen);
 
@@ -199,7 +187,7 @@ namespace Game.Tests
         {
             StartSession session = m_session;
             // Slash's third level takes a Mine Crystal the bag lacks: the client names where it comes from.
-            string screen = session.Run("tap MyHeadOffset/Head", "wait 1", "tap Grid/7", "wait 2", "tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
+            string screen = session.OpenMenu(7, "wait 1", "tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
             if (!screen.StartsWith("ItemJumpPanel"))
             {
                 screen = session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");

@@ -11,7 +11,7 @@ namespace Game.Tests
 
         public ItemsSession()
         {
-            session.RunFramesUntil(() => session.serverLog.Exists(l => l.Contains("attributes: max HP")) && session.Run("screen").Contains("MyHeadOffset"), "the world");
+            session.RunFramesUntil(() => session.ServerLogged(l => l.Contains("attributes: max HP")) && session.Run("screen").Contains("MyHeadOffset"), "the world");
         }
 
         public void Dispose()
@@ -35,12 +35,6 @@ namespace Game.Tests
             m_session = fixture.session;
         }
 
-        /// <summary>Taps the head, then the menu entry of that TMenuType.</summary>
-        void Open(TMenuType entry)
-        {
-            m_session.OpenMenu((int)entry);
-        }
-
         void Until(string path, string text)
         {
             m_session.RunFramesUntil(() => m_session.Run("screen " + path).Contains(text), text + " at " + path);
@@ -57,7 +51,7 @@ namespace Game.Tests
         [Fact]
         public void RoleInfoShowsTheServersAttributesAndMoney()
         {
-            Open(TMenuType.RoleInfo);
+            m_session.OpenMenu((int)TMenuType.RoleInfo);
             string attributes = "CharacterAttribute(Clone)/Anchor/Offset/Attribute/Attribute_Content/";
             Until(attributes + "Extend_Attribute_Panel/Extend_Attribute/3", "label \"12\"");
             Assert.Contains("label \"Attack\"", m_session.Run("screen " + attributes + "Extend_Attribute_Panel/Extend_Attribute/3"));
@@ -68,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void UsedPotionLeavesOneFewerAndOneAboveTheLevelIsRefused()
         {
-            Open(TMenuType.Bag);
+            m_session.OpenMenu((int)TMenuType.Bag);
             string potions = Bag + "RolePackage/PropsPackage/Panel/Sprite/0";
             Until(potions, "label");
             int before = Count(potions);
@@ -78,18 +72,18 @@ namespace Game.Tests
             // The great potion is for level 10: the client's own check answers, nothing is sent.
             m_session.Run("wait 0.6", "tap " + Bag + "RolePackage/PropsPackage/Panel/Sprite/2", "tap " + Bag + "RolePackage/ButtonTwo/Use");
             Until("SystemInfoPanel(Clone)", "Your level is too low to use this.");
-            Assert.False(m_session.serverLog.Exists(l => l.Contains("uses 5004")));
+            Assert.False(m_session.ServerLogged(l => l.Contains("uses 5004")));
             m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
         [Fact]
         public void WornSwordTakesTheWeaponSlotAndShowsOnTheRoleUntilTakenOff()
         {
-            Open(TMenuType.Bag);
+            m_session.OpenMenu((int)TMenuType.Bag);
             string worn = Bag + "RoleEquipment/Equipment/0";
             Until(Bag + "RolePackage/EquipPackage/Panel/Sprite", "Sprite/2");
             m_session.Run("tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/0", "tap " + Bag + "RolePackage/ButtonTwo/Use");
-            m_session.RunFramesUntil(() => m_session.serverLog.Exists(l => l.Contains("(30001) from 3 to 6")), "the sword worn");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("(30001) from 3 to 6")), "the sword worn");
             m_session.Run("wait 0.3", "tap " + worn);
             Until(Bag + "RolePackage/ButtonTwo", "label \"Take off\"");
             PelnoTra.LocalPlayer player = WorldState.activeScene.GetLocalPlayer();
@@ -108,7 +102,7 @@ namespace Game.Tests
         [Fact]
         public void OreGoesIntoStorageAndBack()
         {
-            Open(TMenuType.Storage);
+            m_session.OpenMenu((int)TMenuType.Storage);
             string props = "StoragePanel(Clone)/Anchor/Offset/SwitchPackage/Props/";
             Until(props + "Package/Panel/Items/1", "label");
             int ore = Count(props + "Package/Panel/Items/1");
@@ -125,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void RefineAndUpStarRaiseTheSlotAndShortStonesAreRefused()
         {
-            Open(TMenuType.Equip);
+            m_session.OpenMenu((int)TMenuType.Equip);
             string refine = Improve + "SwitchPackage/EquipmentRefining/";
             Until(refine + "ImproveInfo/Top/CurrentLevel", "Level 0");
             int ore = int.Parse(m_session.Run("screen " + refine + "Cost/MaterialOne/Num").Split('"')[1].Split('/')[0]);
@@ -135,7 +129,7 @@ namespace Game.Tests
             m_session.Run("tap " + Improve + "CloseButton");
 
             // From no star the first is free; the second takes the 5 star stones; the third's 10 are short.
-            Open(TMenuType.EquipUpStar);
+            m_session.OpenMenu((int)TMenuType.EquipUpStar);
             string star = Improve + "SwitchPackage/ImproveEquip/";
             int gold = BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold);
             m_session.Run("tap " + star + "Buttons/ImproveBtn", "wait 0.5", "tap " + star + "Buttons/ImproveBtn");
@@ -149,7 +143,7 @@ namespace Game.Tests
         [Fact]
         public void ReplacedAffixOfTheVestIsTheOfferedOneAndWithoutAScrollItIsRefused()
         {
-            Open(TMenuType.EquipReplace);
+            m_session.OpenMenu((int)TMenuType.EquipReplace);
             string replace = Improve + "SwitchPackage/ReplaceAttribute/";
             m_session.Run("tap " + replace + "LeftInfo/Top/BG", "wait 0.3", "tap EquipSelectPanel(Clone)/Anchor/Offset/Panel/Item/0",
                 "tap EquipSelectPanel(Clone)/Anchor/Offset/SelectBtn");
@@ -168,7 +162,7 @@ namespace Game.Tests
         [Fact]
         public void GodWeaponActivatesForItsShardAndForcePanelLeadsToRefining()
         {
-            Open(TMenuType.WeaponImprove);
+            m_session.OpenMenu((int)TMenuType.WeaponImprove);
             m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/Content/BaseDesc/ActiveBtn", "wait 0.2");
             Until("SysTemMessagePanel(Clone)", "Activating takes 1 x God Shard.");
             m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
@@ -176,7 +170,7 @@ namespace Game.Tests
             Assert.Equal(0, BackpackInfoManager.Instance.GetItemCountInBag(5006));
             m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/CloseButton");
 
-            Open(TMenuType.ImproveForcePanel);
+            m_session.OpenMenu((int)TMenuType.ImproveForcePanel);
             string line = "ImprovForcePanel(Clone)/Anchor/Offset/Content/BeStrong/List/Grid/Clone(Clone)";
             Until(line, "label \"Refine\"");
             m_session.Run("tap " + line + "/Btn", "wait 0.3");
@@ -187,7 +181,7 @@ namespace Game.Tests
         [Fact]
         public void ExchangeAndFixedExchangeAndMakeTurnResourcesIntoThings()
         {
-            Open(TMenuType.Resolve);
+            m_session.OpenMenu((int)TMenuType.Resolve);
             string exchange = "ResExchangePanel(Clone)/Anchor/Offset/";
             Until(exchange + "BuyInfo/Remain/RemainNum", "label \"5\"");
             int stones = BackpackInfoManager.Instance.GetItemCountInBag(5005);
@@ -196,14 +190,14 @@ namespace Game.Tests
             Assert.Equal(stones + 1, BackpackInfoManager.Instance.GetItemCountInBag(5005));
             m_session.Run("tap " + exchange + "CloseButton");
 
-            Open(TMenuType.FixedEquipExchange);
+            m_session.OpenMenu((int)TMenuType.FixedEquipExchange);
             string wand = "FixedEquipExchangePanel(Clone)/Anchor/Offset/EquipItem/Panel/List/2/";
             Until(wand + "Info/Name", "Oak Wand");
             m_session.Run("tap " + wand + "BtnPoint/Button", "wait 0.2", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
             m_session.RunFramesUntil(() => BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003) != null, "the wand");
             m_session.Run("tap FixedEquipExchangePanel(Clone)/Anchor/Offset/Close_Button");
 
-            Open(TMenuType.ResourceMake);
+            m_session.OpenMenu((int)TMenuType.ResourceMake);
             string need = "ResourceMakePanel(Clone)/Anchor/Offset/MakeItems/Detail/";
             Until(need + "NeedMaterial/0", "/5\"");
             int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);

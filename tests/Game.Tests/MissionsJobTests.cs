@@ -16,22 +16,6 @@ namespace Game.Tests
             session.RunFramesUntil(() => session.Run("screen").Contains("/TraceMissionPanel(Clone)/Anchor/Offset/TraceButton/MissionName  label"), "the main panel and the tracked quest");
         }
 
-        /// <summary>Opens the main menu's entry (its TMenuType) and returns the screen under the panel.</summary>
-        public string Open(int menu, string panel)
-        {
-            session.OpenMenu(menu);
-            return session.Run("screen " + panel);
-        }
-
-        /// <summary>True when a line the server logged starts with the text.</summary>
-        public bool Logged(string start)
-        {
-            lock (session.serverLog)
-            {
-                return session.serverLog.Exists(line => line.StartsWith(start, StringComparison.Ordinal));
-            }
-        }
-
         public void Dispose()
         {
             session.Dispose();
@@ -41,19 +25,17 @@ namespace Game.Tests
     /// <summary>Jobs 6, 13 and 14 through the start's typed commands, against the server stand-in.</summary>
     public class MissionsJobTests : IClassFixture<MissionsStart>
     {
-        readonly MissionsStart m_start;
         readonly StartSession m_session;
 
         public MissionsJobTests(MissionsStart start)
         {
-            m_start = start;
             m_session = start.session;
         }
 
         [Fact]
         public void TracedQuestWalksTheNavigatorPathToTheElderHandsInAndOffersTheNext()
         {
-            string log = m_start.Open(4, "MissionLogPanel(Clone)");
+            string log = m_session.OpenMenu(4, "screen MissionLogPanel(Clone)");
             Assert.Contains("/misssion_10001/MissName  label \"A Word with the Elder\"", log);
             Assert.Contains("/misssion_10001/Item(Clone)/Item(Clone)/Num  label \"2\"", log);
             Assert.Contains("/misssion_10002/MissName  label \"Pests in the Mine\"", log);
@@ -72,7 +54,7 @@ namespace Game.Tests
             }, "the hand-in and the elder's dialog");
             Assert.True(walked.Count > 10, "positions over the frames: " + walked.Count);
             Assert.True(Vector2.Distance(new Vector2(walked[walked.Count - 1].x, walked[walked.Count - 1].z), new Vector2(12f, 8f)) < 2f);
-            Assert.True(m_start.Logged("game: role 10001 moves from (0, 0) to ("));
+            Assert.True(m_session.ServerLogged(line => line.StartsWith("game: role 10001 moves from (0, 0) to (", StringComparison.Ordinal)));
             Assert.True(m_session.ServerLogged("game: role 10001 talks to NPC code 900001 -> NPC 2001"));
             Assert.True(m_session.ServerLogged("game: role 10001 hands in quest 10001 -> done"));
             // The next quest is accepted once its cutscene (job 33) has played; the cutscene's end
@@ -84,38 +66,38 @@ namespace Game.Tests
             // The next quest's target (five rats) is not met: the tap walks towards the rats and
             // hands nothing in.
             m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
-            m_session.RunFramesUntil(() => m_start.Logged("game: role 10001 moves from (11, 7.3) to (-19.5, -13.6)"), "the walk to the rats");
-            Assert.False(m_start.Logged("game: role 10001 hands in quest 10002"));
+            m_session.RunFramesUntil(() => m_session.ServerLogged(line => line.StartsWith("game: role 10001 moves from (11, 7.3) to (-19.5, -13.6)", StringComparison.Ordinal)), "the walk to the rats");
+            Assert.False(m_session.ServerLogged(line => line.StartsWith("game: role 10001 hands in quest 10002", StringComparison.Ordinal)));
         }
 
         [Fact]
         public void DailyActivePointsTakeTheRewardTheyReach()
         {
-            string panel = m_start.Open(41, "DailyActivePanel(Clone)");
+            string panel = m_session.OpenMenu(41, "screen DailyActivePanel(Clone)");
             Assert.Contains("/Page(Clone)#2/Name  label \"Enter the world\"", panel);
             Assert.Contains("/Page(Clone)#2/Times/Value  label \"1/1\"", panel);
 
             m_session.Run("tap DailyActivePanel(Clone)/Anchor/Offset/Content/DailyActive/ActiveDegree/Bar/ItemList/10", "wait 0.5");
-            Assert.True(m_start.Logged("game: role 10001 takes the 10-point reward with "));
+            Assert.True(m_session.ServerLogged(line => line.StartsWith("game: role 10001 takes the 10-point reward with ", StringComparison.Ordinal)));
             Assert.Contains("/Describe(Clone)  label \"Activity reward received.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
 
             // 50 points are not reached: the client shows the reward item and asks nothing.
             m_session.Run("tap DailyActivePanel(Clone)/Anchor/Offset/Content/DailyActive/ActiveDegree/Bar/ItemList/50", "wait 0.5");
             Assert.Contains("/Top/Name  label \"Horn\"", m_session.Run("screen ItemTipsPanel(Clone)"));
-            Assert.False(m_start.Logged("game: role 10001 takes the 50-point reward"));
+            Assert.False(m_session.ServerLogged(line => line.StartsWith("game: role 10001 takes the 50-point reward", StringComparison.Ordinal)));
         }
 
         [Fact]
         public void DailyPanelListsTheDaysActivities()
         {
-            Assert.Contains("/ScrollView/PveButton/1/Label  label \"Old Mine\"", m_start.Open(22, "CheckInPanel(Clone)"));
+            Assert.Contains("/ScrollView/PveButton/1/Label  label \"Old Mine\"", m_session.OpenMenu(22, "screen CheckInPanel(Clone)"));
         }
 
         [Fact]
         public void WelfareSignsInOnceADayAndGivesLevelOnlineAndSevenDayRewards()
         {
             const string welfare = "WelfarePanel(Clone)/Anchor/Offset/";
-            Assert.Contains("/ChangeButton/OnlineReward/Label  label \"Online reward\"", m_start.Open(26, "WelfarePanel(Clone)"));
+            Assert.Contains("/ChangeButton/OnlineReward/Label  label \"Online reward\"", m_session.OpenMenu(26, "screen WelfarePanel(Clone)"));
             m_session.Run("tap " + welfare + "Content/NewEveryDay/SignButton", "wait 0.5");
             Assert.True(m_session.ServerLogged("game: role 10001 signs in -> signed, day 1"));
             Assert.Contains("/SignInfo  label \"Signed 1 days this month, 0 to make up\"", m_session.Run("screen " + welfare + "Content/NewEveryDay"));
@@ -140,23 +122,23 @@ namespace Game.Tests
         public void AchievementListTakesTheRewardOfADoneStep()
         {
             const string list = "AchievementPanel(Clone)/Offset/AchievePanel/DetailList/";
-            string panel = m_start.Open(29, "AchievementPanel(Clone)");
+            string panel = m_session.OpenMenu(29, "screen AchievementPanel(Clone)");
             Assert.Contains("/DetailItem(Clone)_1/AchieveName  label \"First Steps\"", panel);
             Assert.Contains("/DetailItem(Clone)_2/AchieveName  label \"Quest Runner\"", panel);
             m_session.Run("tap " + list + "DetailItem(Clone)_1", "wait 0.5");
             Assert.True(m_session.ServerLogged("game: role 10001 takes achievement 1 -> step 1 given"));
             // Nothing to take on the second: its row has no click.
             m_session.Run("tap " + list + "DetailItem(Clone)_2", "wait 0.5");
-            Assert.False(m_start.Logged("game: role 10001 takes achievement 2"));
+            Assert.False(m_session.ServerLogged(line => line.StartsWith("game: role 10001 takes achievement 2", StringComparison.Ordinal)));
         }
 
         [Fact]
         public void NoticeAndHelpShowTheirTexts()
         {
-            Assert.Contains("/New_Substance/DragableLabel_Component/Label  label \"Quests now walk you to the NPC.\"", m_start.Open(21, "NoticePanel(Clone)"));
+            Assert.Contains("/New_Substance/DragableLabel_Component/Label  label \"Quests now walk you to the NPC.\"", m_session.OpenMenu(21, "screen NoticePanel(Clone)"));
             Assert.True(m_session.ServerLogged("game: role 10001 asks for notice 1 -> 61 characters"));
 
-            string help = m_start.Open(19, "HelpPanel(Clone)");
+            string help = m_session.OpenMenu(19, "screen HelpPanel(Clone)");
             Assert.Contains("/SwitchBtn/BtnTree/Missions  label \"Missions\"", help);
             Assert.Contains("/SwitchBtn/BtnTree/Welfare  label \"Welfare\"", help);
             Assert.Contains("/Contain/Name  label \"Quests\"", help);

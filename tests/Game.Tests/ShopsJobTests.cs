@@ -37,49 +37,21 @@ namespace Game.Tests
             m_session = fixture.session;
         }
 
-        /// <summary>Taps the head (the main menu), then the menu's entry, and lets the panel load.</summary>
-        string Open(int entry, params string[] then)
-        {
-            m_session.OpenMenu(entry);
-            return m_session.Run(then);
-        }
-
-        /// <summary>The label at path as screen prints it.</summary>
-        string Label(string path)
-        {
-            Match m = Regex.Match(m_session.Run("screen " + path), Regex.Escape(path) + "  label \"([^\"]*)\"");
-            return m.Success ? m.Groups[1].Value : null;
-        }
-
-        static uint Count(uint id)
-        {
-            ItemInfo goods = BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Bag, id) as ItemInfo;
-            return goods == null ? 0 : goods.m_count;
-        }
-
-        bool Logged(string text)
-        {
-            lock (m_session.serverLog)
-            {
-                return m_session.serverLog.Exists(l => l.Contains(text));
-            }
-        }
-
         [Fact]
         public void MallBuyTakesTheDiamondsAndPutsThePotionsInTheBag()
         {
             const string shop = "ShopPanel(Clone)/Anchor/Offset/";
-            Open(24, "tap " + shop + "Option/1");
-            Assert.Equal("Small Potion", Label(shop + "List/0/Name"));
-            Assert.Equal("10", Label(shop + "List/0/Money1"));
-            int diamonds = int.Parse(Label(shop + "Money/rmb"));
-            uint potions = Count(5001);
+            m_session.OpenMenu(24, "tap " + shop + "Option/1");
+            Assert.Equal("Small Potion", m_session.Label(shop + "List/0/Name"));
+            Assert.Equal("10", m_session.Label(shop + "List/0/Money1"));
+            int diamonds = int.Parse(m_session.Label(shop + "Money/rmb"));
+            int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);
 
             m_session.Run("tap " + shop + "List/0", "wait 0.5");
-            Assert.Equal("8", Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
+            Assert.Equal("8", m_session.Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
             m_session.Run("tap ShopDetailPanel(Clone)/Anchor/Offset/Buy/ButtonBuy", Confirm, "wait 1");
-            Assert.Equal((diamonds - 8).ToString(), Label(shop + "Money/rmb"));
-            Assert.Equal(potions + 1, Count(5001));
+            Assert.Equal((diamonds - 8).ToString(), m_session.Label(shop + "Money/rmb"));
+            Assert.Equal(potions + 1, BackpackInfoManager.Instance.GetItemCountInBag(5001));
             m_session.Run("tap " + shop + "ButtonClose");
         }
 
@@ -87,28 +59,28 @@ namespace Game.Tests
         public void MallBuyBeyondTheDiamondsAsksForARechargeAndSendsNothing()
         {
             const string shop = "ShopPanel(Clone)/Anchor/Offset/";
-            Open(24, "tap " + shop + "Option/1", "tap " + shop + "List/1", "wait 0.5");
-            Assert.Equal("150", Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
+            m_session.OpenMenu(24, "tap " + shop + "Option/1", "tap " + shop + "List/1", "wait 0.5");
+            Assert.Equal("150", m_session.Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
             m_session.Run("tap ShopDetailPanel(Clone)/Anchor/Offset/Buy/ButtonBuy");
-            Assert.Equal("Not enough diamonds. Recharge now?", Label("SysTemMessagePanel(Clone)/Anchor/Offset/InformationText/Text"));
+            Assert.Equal("Not enough diamonds. Recharge now?", m_session.Label("SysTemMessagePanel(Clone)/Anchor/Offset/InformationText/Text"));
             m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonTwo", "tap " + shop + "ButtonClose", "wait 0.5");
-            Assert.False(Logged("x item 5003 in the mall"));
+            Assert.False(m_session.ServerLogged(l => l.Contains("x item 5003 in the mall")));
         }
         [Fact]
         public void SecretShopBuyTakesTheStacksPriceAndSellsItOut()
         {
             const string shop = "SecretShop(Clone)/Anchor/Offset/";
             const string slot = shop + "ListPanel/itemPanel_0/Atrribute/";
-            Open(33, "wait 0.5");
-            Assert.Equal("Small Potion", Label(slot + "itemName"));
-            Assert.Equal("20", Label(slot + "tittle/num"));
-            int diamonds = int.Parse(Label(shop + "InfoPanel/DiamondsNum"));
-            uint potions = Count(5001);
+            m_session.OpenMenu(33, "wait 0.5");
+            Assert.Equal("Small Potion", m_session.Label(slot + "itemName"));
+            Assert.Equal("20", m_session.Label(slot + "tittle/num"));
+            int diamonds = int.Parse(m_session.Label(shop + "InfoPanel/DiamondsNum"));
+            int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);
 
             m_session.Run("tap " + shop + "ListPanel/itemPanel_0/BuyButton", Confirm, "wait 1");
-            Assert.Equal((diamonds - 20).ToString(), Label(shop + "InfoPanel/DiamondsNum"));
-            Assert.Equal("0", Label(slot + "tittle/num"));
-            Assert.Equal(potions + 2, Count(5001));
+            Assert.Equal((diamonds - 20).ToString(), m_session.Label(shop + "InfoPanel/DiamondsNum"));
+            Assert.Equal("0", m_session.Label(slot + "tittle/num"));
+            Assert.Equal(potions + 2, BackpackInfoManager.Instance.GetItemCountInBag(5001));
             m_session.Run("tap " + shop + "ButtonClose");
         }
 
@@ -116,14 +88,14 @@ namespace Game.Tests
         public void LotteryGoldDrawTakesItsPriceAndShowsThePrizeThatGoesInTheBag()
         {
             const string draw = "ForServantRewardPanel(Clone)/Offset/";
-            Open(40, "tap ForServantsPanel(Clone)/Offset/InnerPanelBg/Preview_0/Drag", "wait 0.5");
-            Assert.Equal("100", Label(draw + "Btns/needMoney_1"));
+            m_session.OpenMenu(40, "tap ForServantsPanel(Clone)/Offset/InnerPanelBg/Preview_0/Drag", "wait 0.5");
+            Assert.Equal("100", m_session.Label(draw + "Btns/needMoney_1"));
             int gold = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold);
             m_session.Run("tap " + draw + "Btns/onceLetteryBtn/Bg", Confirm, "wait 4");
             Assert.Equal(gold - 100, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold));
             Match prize = Regex.Match(m_session.Run("screen " + draw + "Progressive/itemOneList"), @"itemOneList/item_0/(\d+)/Num  label ""(\d+)""");
             Assert.True(prize.Success);
-            Assert.True(Count(uint.Parse(prize.Groups[1].Value)) >= uint.Parse(prize.Groups[2].Value));
+            Assert.True(BackpackInfoManager.Instance.GetItemCountInBag(int.Parse(prize.Groups[1].Value)) >= int.Parse(prize.Groups[2].Value));
             m_session.Run("tap " + draw + "Btns/CloseBtn", "tap ForServantsPanel(Clone)/Offset/Btns/CloseBtn");
         }
 
@@ -131,12 +103,12 @@ namespace Game.Tests
         public void TreasureTowerDrawTakesTenDiamondsAndListsTheWin()
         {
             const string tower = "LotterydrawPanel(Clone)/Offset/";
-            Open(46);
-            Assert.Equal("10", Label(tower + "Btns/oncePrice"));
+            m_session.OpenMenu(46);
+            Assert.Equal("10", m_session.Label(tower + "Btns/oncePrice"));
             int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
             m_session.Run("tap " + tower + "Btns/btnletteryonce", Confirm, "wait 3");
             Assert.Equal(diamonds - 10, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
-            Assert.Equal("Sally", Label(tower + "letteryInfo/List/Grid/RankItemClone(Clone)/0"));
+            Assert.Equal("Sally", m_session.Label(tower + "letteryInfo/List/Grid/RankItemClone(Clone)/0"));
             m_session.Run("tap " + tower + "Btns/CloseBtn");
         }
 
@@ -144,19 +116,19 @@ namespace Game.Tests
         public void RechargeEventTierNotReachedOffersARechargeThatTheBillingLeavesUnpaid()
         {
             const string page = "RechargeActivityPanel(Clone)/Anchor/Pages/OptActivity(Clone)/";
-            Open(30, "tap RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Bg", "wait 0.5");
-            Assert.Equal("Recharge event 3", Label("RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Val"));
-            Assert.Equal("Recharge 60 diamonds", Label(page + "Rewards/List/Grid/0/Condition"));
-            Assert.Equal("0/60", Label(page + "Rewards/List/Grid/0/Amount"));
-            Assert.Equal("5", Label(page + "Rewards/List/Grid/0/List/Grid/5001/Num"));
+            m_session.OpenMenu(30, "tap RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Bg", "wait 0.5");
+            Assert.Equal("Recharge event 3", m_session.Label("RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Val"));
+            Assert.Equal("Recharge 60 diamonds", m_session.Label(page + "Rewards/List/Grid/0/Condition"));
+            Assert.Equal("0/60", m_session.Label(page + "Rewards/List/Grid/0/Amount"));
+            Assert.Equal("5", m_session.Label(page + "Rewards/List/Grid/0/List/Grid/5001/Num"));
             int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
 
             // Tier not reached: the client offers a recharge instead of asking for the reward.
             m_session.Run("tap " + page + "Rewards/List/Grid/0/Get");
-            Assert.StartsWith("This tier needs more recharged diamonds.", Label("SysTemMessagePanel(Clone)/Anchor/Offset/InformationText/Text"));
+            Assert.StartsWith("This tier needs more recharged diamonds.", m_session.Label("SysTemMessagePanel(Clone)/Anchor/Offset/InformationText/Text"));
             m_session.Run(Confirm, "wait 1");
             Assert.Contains("Recharge(Clone)/Anchor/buy", m_session.Run("screen Recharge(Clone)"));
-            Assert.False(Logged("takes recharge event"));
+            Assert.False(m_session.ServerLogged(l => l.Contains("takes recharge event")));
             // The pay list goes to the billing stand-in, which answers nothing: no pack, no diamonds.
             Assert.DoesNotContain("Recharge(Clone)/Anchor/List/Grid/", m_session.Run("screen Recharge(Clone)"));
             m_session.Run("tap Recharge(Clone)/Anchor/buy", "wait 1");
@@ -168,47 +140,47 @@ namespace Game.Tests
         {
             const string sell = "BussyPanel(Clone)/Anchor/Offset/ContentSell/Sell/";
             const string number = "tap NumberInputPanel(Clone)/Anchor/Offset/";
-            Open(11);
+            m_session.OpenMenu(11);
             // Nothing chosen yet: the client's own prompt, nothing sent.
             m_session.Run("tap " + sell + "panelL/sell");
             Assert.Contains("label \"Choose an item to sell first.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
-            Assert.False(Logged("puts"));
+            Assert.False(m_session.ServerLogged(l => l.Contains("puts")));
 
             // One ore (the picker's fifth cell: three pieces of equipment, potions, then ore) for 50 gold.
-            uint ore = Count(5002);
+            int ore = BackpackInfoManager.Instance.GetItemCountInBag(5002);
             m_session.Run("tap " + sell + "panelL/tradeType/1", "tap " + sell + "panelL/item/add", "wait 0.5",
                 "tap BussySelectItemPanel(Clone)/Anchor/Offset/content/4", "tap BussySelectItemPanel(Clone)/Anchor/Offset/buttonPut",
                 "tap " + sell + "panelL/price/back", number + "5", number + "0", number + "11", "tap " + sell + "panelL/sell", Confirm, "wait 1");
-            Assert.True(Logged("puts 1 x item 5002 up for 50 gold -> order"));
-            Assert.Equal("50", Label(sell + "panelR/content/0/price"));
-            Assert.Equal(ore - 1, Count(5002));
-            int gold = int.Parse(Label(sell + "Money/money"));
+            Assert.True(m_session.ServerLogged(l => l.Contains("puts 1 x item 5002 up for 50 gold -> order")));
+            Assert.Equal("50", m_session.Label(sell + "panelR/content/0/price"));
+            Assert.Equal(ore - 1, BackpackInfoManager.Instance.GetItemCountInBag(5002));
+            int gold = int.Parse(m_session.Label(sell + "Money/money"));
 
             // The other player finds it among the newest gold orders and buys it.
             StartSession.Child buyer = m_session.StartChild("buyer", "Bob");
-            m_session.RunFramesUntil(() => Logged("\"Bob\" enters map"), "the buyer in the world");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("\"Bob\" enters map")), "the buyer in the world");
             const string buy = "BussyPanel(Clone)/Anchor/Offset/ContentGold/Buy/";
             foreach (string line in new string[] { "wait 2", "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "tap " + Menu + "11", "wait 1",
                 "screen " + buy + "ContentBar/List", "tap " + buy + "ContentBar/List/0", "tap " + buy + "ButtonBuy", Confirm })
             {
                 buyer.Send(line);
             }
-            m_session.RunFramesUntil(() => Logged("buys trade order"), "the buyer's order");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("buys trade order")), "the buyer's order");
             Assert.True(buyer.Printed(buy + "ContentBar/List/0/Seller  label \"Sally\""), buyer.output);
-            Assert.True(Logged("bought for 50 Gold"));
+            Assert.True(m_session.ServerLogged(l => l.Contains("bought for 50 Gold")));
             m_session.Run("wait 1");
-            Assert.Equal((gold + 50).ToString(), Label(sell + "Money/money"));
+            Assert.Equal((gold + 50).ToString(), m_session.Label(sell + "Money/money"));
             Assert.DoesNotContain(sell + "panelR/content/0/price", m_session.Run("screen " + sell + "panelR"));
             m_session.Run("tap BussyPanel(Clone)/Anchor/Offset/ButtonClose");
         }
         [Fact]
         public void RechargeReturnShowsNothingPaidBeforeAndItsClaimGivesNothing()
         {
-            Open(31);
-            Assert.Equal("Sally, you recharged 0 diamonds before the launch: take them back now.", Label("RechargeReturn(Clone)/Anchor/Text"));
+            m_session.OpenMenu(31);
+            Assert.Equal("Sally, you recharged 0 diamonds before the launch: take them back now.", m_session.Label("RechargeReturn(Clone)/Anchor/Text"));
             int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
             m_session.Run("tap RechargeReturn(Clone)/Anchor/Return", "wait 1");
-            Assert.True(Logged("claims recharge return 10/10 -> nothing paid before, nothing given"));
+            Assert.True(m_session.ServerLogged(l => l.Contains("claims recharge return 10/10 -> nothing paid before, nothing given")));
             Assert.Equal(diamonds, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
             Assert.DoesNotContain("RechargeReturn(Clone)", m_session.Run("screen"));
         }
@@ -217,30 +189,30 @@ namespace Game.Tests
         {
             const string vip = "VipPanel(Clone)/Anchor/Offset/";
             m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/VIPIcon", "wait 1");
-            Assert.Equal("No VIP", Label(vip + "TopInfo/CurName"));
-            Assert.Equal("0/60", Label(vip + "TopInfo/Bar/Value"));
-            Assert.Equal("VIP 1", Label(vip + "VIPInfo/InfoList/Infos/Info(Clone)#2/Name"));
+            Assert.Equal("No VIP", m_session.Label(vip + "TopInfo/CurName"));
+            Assert.Equal("0/60", m_session.Label(vip + "TopInfo/Bar/Value"));
+            Assert.Equal("VIP 1", m_session.Label(vip + "VIPInfo/InfoList/Infos/Info(Clone)#2/Name"));
             m_session.Run("tap " + vip + "Close_Button");
         }
         [Fact]
         public void FashionPageFromTheBagListsTheTablesClothesAsNotOwned()
         {
             const string fashion = "FashionPanel(Clone)/Anchor/Offset/";
-            Open(2, "tap CharacterAttribute(Clone)/Anchor/Offset/Package/Pack_Content/RoleEquipment/BagTag/FashionDres", "wait 0.5",
+            m_session.OpenMenu(2, "tap CharacterAttribute(Clone)/Anchor/Offset/Package/Pack_Content/RoleEquipment/BagTag/FashionDres", "wait 0.5",
                 "tap " + fashion + "Package/Option/8");
-            Assert.Equal("Festival Robe<not owned>", Label(fashion + "Package/List/0/Name"));
-            Assert.Equal("Sold in the mall.", Label(fashion + "Package/List/0/Des"));
+            Assert.Equal("Festival Robe<not owned>", m_session.Label(fashion + "Package/List/0/Name"));
+            Assert.Equal("Sold in the mall.", m_session.Label(fashion + "Package/List/0/Des"));
             m_session.Run("tap " + fashion + "ButtonClose", "tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
         [Fact]
         public void GemPageShowsTheSocketsOfTheGemboxTable()
         {
             const string inlay = "DiamondPanel(Clone)/Anchor/Offset/Inlay/";
-            string screen = Open(13, "screen " + inlay.TrimEnd('/'));
+            string screen = m_session.OpenMenu(13, "screen " + inlay.TrimEnd('/'));
             Assert.Contains(inlay + "List/0/b0  button", screen);
             Assert.Contains(inlay + "List/0/b1  button", screen);
             Assert.DoesNotContain(inlay + "List/0/b2", screen);
-            Assert.Equal("1/1", Label(inlay + "Page/Value"));
+            Assert.Equal("1/1", m_session.Label(inlay + "Page/Value"));
             m_session.Run("tap DiamondPanel(Clone)/Anchor/Offset/ButtonClose");
         }
 
@@ -255,24 +227,24 @@ namespace Game.Tests
             m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
             // The next quest is taken once its cutscene has played.
             m_session.RunFramesUntil(() => NewMission.MissionManager.Instance.GetAcceptedMissionById(10002) != null, "the hand-in and the next quest");
-            Open(22, "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PveButton/3", "tap CheckInPanel(Clone)/Anchor/Offset/Content/3/ButtonChallenge");
-            m_session.RunFramesUntil(() => Label(dialogue + "Btn1") == "Shop", "the elder's dialogue");
+            m_session.OpenMenu(22, "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PveButton/3", "tap CheckInPanel(Clone)/Anchor/Offset/Content/3/ButtonChallenge");
+            m_session.RunFramesUntil(() => m_session.Label(dialogue + "Btn1") == "Shop", "the elder's dialogue");
 
             m_session.Run("tap " + dialogue + "Btn1", "wait 1");
-            Assert.Equal("Small Potion", Label(shop + "Package/Panel/Sprite/1/Name"));
-            Assert.Equal("20", Label(shop + "BuyInfo/NeedMoney"));
-            int gold = int.Parse(Label(shop + "Money/Coin"));
-            uint potions = Count(5001), great = Count(5004);
+            Assert.Equal("Small Potion", m_session.Label(shop + "Package/Panel/Sprite/1/Name"));
+            Assert.Equal("20", m_session.Label(shop + "BuyInfo/NeedMoney"));
+            int gold = int.Parse(m_session.Label(shop + "Money/Coin"));
+            int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001), great = BackpackInfoManager.Instance.GetItemCountInBag(5004);
             m_session.Run("tap " + shop + "BuyInfo/BuyButton", Confirm, "wait 1");
-            Assert.Equal((gold - 20).ToString(), Label(shop + "Money/Coin"));
-            Assert.Equal(potions + 1, Count(5001));
+            Assert.Equal((gold - 20).ToString(), m_session.Label(shop + "Money/Coin"));
+            Assert.Equal(potions + 1, BackpackInfoManager.Instance.GetItemCountInBag(5001));
 
             // 10000 gold is more than the player has: the server's refusal, the client's tip.
             m_session.Run("tap " + shop + "Package/Panel/Sprite/3", "tap " + shop + "BuyInfo/BuyButton", Confirm, "wait 1");
             Assert.Contains("label \"" + GameLogic.ErrorDesc.GetErrorCodeDesc(GameLogic.ErrorCode.SystemNotEnoughMoney).text + "\"",
                 m_session.Run("screen SystemInfoPanel(Clone)"));
-            Assert.Equal((gold - 20).ToString(), Label(shop + "Money/Coin"));
-            Assert.Equal(great, Count(5004));
+            Assert.Equal((gold - 20).ToString(), m_session.Label(shop + "Money/Coin"));
+            Assert.Equal(great, BackpackInfoManager.Instance.GetItemCountInBag(5004));
             m_session.Run("tap " + shop + "CloseButton");
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using GameLogic;
 using Goods;
 using Xunit;
@@ -19,13 +18,7 @@ namespace Game.Tests
         {
             session.RunFramesUntil(() => session.Run("screen MainPanel(Clone)/TopLeft/MyHeadOffset").Contains("Ayla"), "the main panel");
             other = session.StartChild("social2", "Bryn");
-            for (int i = 0; !other.Printed("MyHeadOffset/Name  label \"Bryn\""); i++)
-            {
-                Assert.True(i < 60, "the second player's main panel");
-                other.Send("screen MainPanel(Clone)/TopLeft/MyHeadOffset");
-                System.Threading.Thread.Sleep(500);
-                session.Run("wait 0.5");
-            }
+            other.SendUntilPrinted("screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Bryn\"");
         }
 
         public void Dispose()
@@ -54,13 +47,6 @@ namespace Game.Tests
             m_other = fixture.other;
         }
 
-        /// <summary>Taps the head (the main menu), then the menu's entry, and lets the panel load.</summary>
-        string Open(int entry, params string[] then)
-        {
-            m_session.OpenMenu(entry);
-            return m_session.Run(then);
-        }
-
         /// <summary>Runs the command lines on the second client; returns what it printed meanwhile.</summary>
         string Other(params string[] lines)
         {
@@ -82,13 +68,6 @@ namespace Game.Tests
             return Other(then);
         }
 
-        /// <summary>The label at path as screen prints it.</summary>
-        string Label(string path)
-        {
-            Match m = Regex.Match(m_session.Run("screen " + path), Regex.Escape(path) + "  label \"([^\"]*)\"");
-            return m.Success ? m.Groups[1].Value : null;
-        }
-
         /// <summary>The prompts shown (SystemInfoPanel's lines).</summary>
         string Prompts()
         {
@@ -104,22 +83,8 @@ namespace Game.Tests
         /// <summary>Runs frames until the server stand-in has logged the text, then half a second more.</summary>
         void Await(string text)
         {
-            m_session.RunFramesUntil(() => Logged(text), text);
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains(text)), text);
             m_session.Run("wait 0.5");
-        }
-
-        bool Logged(string text)
-        {
-            return Count(text) > 0;
-        }
-
-        /// <summary>How many lines of the server stand-in's log hold the text.</summary>
-        int Count(string text)
-        {
-            lock (m_session.serverLog)
-            {
-                return m_session.serverLog.FindAll(l => l.Contains(text)).Count;
-            }
         }
 
         /// <summary>
@@ -128,28 +93,28 @@ namespace Game.Tests
         /// </summary>
         void MakeFriends()
         {
-            int searched = Count("searched for \"Bryn\"");
-            Open(3, "tap " + Friends + "Option/D_AddFriend", "type " + Friends + "Content4/Anchor/Input Bryn", "tap " + Friends + "Content4/Anchor/Button");
-            m_session.RunFramesUntil(() => Count("searched for \"Bryn\"") > searched, "the search");
+            int searched = m_session.ServerLogCount(l => l.Contains("searched for \"Bryn\""));
+            m_session.OpenMenu(3, "tap " + Friends + "Option/D_AddFriend", "type " + Friends + "Content4/Anchor/Input Bryn", "tap " + Friends + "Content4/Anchor/Button");
+            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l.Contains("searched for \"Bryn\"")) > searched, "the search");
             m_session.Run("wait 0.5");
-            Assert.Equal("Bryn", Label(Friends + "Content4/Panel/UIGrid/10002/Name/Label"));
+            Assert.Equal("Bryn", m_session.Label(Friends + "Content4/Panel/UIGrid/10002/Name/Label"));
             m_session.Run("tap " + Friends + "Content4/Panel/UIGrid/10002/Button");
             Await("\"Ayla\" asks \"Bryn\" to be friends -> 1");
             Assert.Contains("UIMessagePanel(Clone)/Anchor/Offset/Panel/InforMation  label \"Ayla wants to be your friend.\"",
                 Other("wait 1", "screen UIMessagePanel(Clone)"));
-            int agreed = Count("\"Bryn\" agrees to be friends with \"Ayla\": friends");
+            int agreed = m_session.ServerLogCount(l => l.Contains("\"Bryn\" agrees to be friends with \"Ayla\": friends"));
             Other("tap UIMessagePanel(Clone)/Anchor/Offset/SureButton");
-            m_session.RunFramesUntil(() => Count("\"Bryn\" agrees to be friends with \"Ayla\": friends") > agreed, "the friends");
+            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l.Contains("\"Bryn\" agrees to be friends with \"Ayla\": friends")) > agreed, "the friends");
             m_session.Run("wait 0.5", "tap " + Friends + "Option/A_FriendList", "wait 0.5");
         }
 
         /// <summary>Bryn taken off Ayla's friend list (its row's menu, Delete, confirmed) on the open friends panel.</summary>
         void Unfriend()
         {
-            int deleted = Count("\"Ayla\" deletes friend 10002 -> 1");
+            int deleted = m_session.ServerLogCount(l => l.Contains("\"Ayla\" deletes friend 10002 -> 1"));
             m_session.Run("tap " + Friends + "Option/A_FriendList", "tap " + Friends + "Content1/UIGrid/10002/Mutual", "wait 0.5",
                 "tap MutualPanel(Clone)/Anchor/Option/DelFriend", "wait 0.5", Confirm);
-            m_session.RunFramesUntil(() => Count("\"Ayla\" deletes friend 10002 -> 1") > deleted, "the delete");
+            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l.Contains("\"Ayla\" deletes friend 10002 -> 1")) > deleted, "the delete");
             m_session.Run("wait 0.5");
         }
 
@@ -157,7 +122,7 @@ namespace Game.Tests
         public void FriendsFoundByNameAddedListedOnlineAndDeleted()
         {
             // A name nobody has: the client shows the server's "offline or no such player" answer.
-            Open(3, "tap " + Friends + "Option/D_AddFriend", "type " + Friends + "Content4/Anchor/Input Nobody", "tap " + Friends + "Content4/Anchor/Button");
+            m_session.OpenMenu(3, "tap " + Friends + "Option/D_AddFriend", "type " + Friends + "Content4/Anchor/Input Nobody", "tap " + Friends + "Content4/Anchor/Button");
             Await("\"Ayla\" searched for \"Nobody\": nobody");
             m_session.Run("wait 1");
             Assert.Contains(TextOf(ErrorCode.FriendAddOffline), Prompts());
@@ -166,7 +131,7 @@ namespace Game.Tests
 
             MakeFriends();
             string row = Friends + "Content1/UIGrid/10002/";
-            Assert.Equal("Bryn", Label(row + "Name/Label"));
+            Assert.Equal("Bryn", m_session.Label(row + "Name/Label"));
             // Online: its lucky coin is lit.
             Assert.Contains(row + "LuckyCoin  sprite luck_coin_1", m_session.Run("screen " + row.TrimEnd('/')));
 
@@ -180,7 +145,7 @@ namespace Game.Tests
         {
             MakeFriends();
             m_session.Run("tap " + Friends + "Content1/UIGrid/10002/Mutual", "wait 0.5", "tap MutualPanel(Clone)/Anchor/Option/Chat", "wait 0.5");
-            Assert.Equal("Private", Label(Chat + "Input-Panel/PopupList/Label"));
+            Assert.Equal("Private", m_session.Label(Chat + "Input-Panel/PopupList/Label"));
             m_session.Run("type " + Chat + "Input-Panel/Input psst Bryn", "tap " + Chat + "Input-Panel/Button-Send");
             Await("chat channel 2 from \"Ayla\" to 2 player(s)");
             m_session.Run("wait 1");
@@ -203,30 +168,24 @@ namespace Game.Tests
         public void MailReadItsAttachmentIntoTheBagThenDeleted()
         {
             const string mail = "MailPanel(Clone)/Anchor/Offset/Get_Mail/Content/";
-            uint ore = Count(5002);
-            Open(6);
+            int ore = BackpackInfoManager.Instance.GetItemCountInBag(5002);
+            m_session.OpenMenu(6);
             Await("role 10001 reads mail 1: Welcome");
-            Assert.Equal("Welcome", Label(mail + "Left_List/Panel/Grid/0/Them"));
+            Assert.Equal("Welcome", m_session.Label(mail + "Left_List/Panel/Grid/0/Them"));
             // The first mail is read on opening: nothing unread is left.
-            Assert.Equal("(0/1)", Label(mail + "Left_List/Pop_Panel/Show_Button/Num"));
-            Assert.True(Logged("role 10001 reads mail 1: Welcome"));
+            Assert.Equal("(0/1)", m_session.Label(mail + "Left_List/Pop_Panel/Show_Button/Num"));
+            Assert.True(m_session.ServerLogged(l => l.Contains("role 10001 reads mail 1: Welcome")));
 
             // Deleting with the attachment still in it: the client asks to take it first.
             m_session.Run("tap " + mail + "Right_Content/Delete_Button", "wait 0.5", Confirm, "wait 1.5");
             Assert.Contains("label \"Take the attachment first.\"", Prompts());
 
             m_session.Run("tap " + mail + "Right_Content/Mail_Content/Goods/Receive_Button", "wait 1");
-            Assert.Equal(ore + 1, Count(5002));
+            Assert.Equal(ore + 1, BackpackInfoManager.Instance.GetItemCountInBag(5002));
             m_session.Run(Confirm, "wait 1");
-            Assert.True(Logged("role 10001 deletes mail 1: deleted"));
-            Assert.Equal("(0/0)", Label(mail + "Left_List/Pop_Panel/Show_Button/Num"));
+            Assert.True(m_session.ServerLogged(l => l.Contains("role 10001 deletes mail 1: deleted")));
+            Assert.Equal("(0/0)", m_session.Label(mail + "Left_List/Pop_Panel/Show_Button/Num"));
             m_session.Run("tap MailPanel(Clone)/Anchor/Offset/Close_Button");
-        }
-
-        static uint Count(uint id)
-        {
-            ItemInfo goods = BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Bag, id) as ItemInfo;
-            return goods == null ? 0 : goods.m_count;
         }
 
         [Fact]
@@ -234,27 +193,27 @@ namespace Game.Tests
         {
             const string team = "TeamPanel(Clone)/Anchor/";
             MakeFriends();
-            Open(10, "tap " + team + "friendPanel/Grid/10002/Button", "wait 0.5");
+            m_session.OpenMenu(10, "tap " + team + "friendPanel/Grid/10002/Button", "wait 0.5");
             Assert.Contains("InforMation  label \"Ayla invites you to a team.\"", Other("wait 1", "screen UIMessagePanel(Clone)"));
             // Refused: the inviter is told.
             Other("tap UIMessagePanel(Clone)/Anchor/Offset/CancelButton", "wait 0.5");
-            m_session.RunFramesUntil(() => Logged("\"Bryn\" answers the team invite of 10001: no team"), "the refusal");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("\"Bryn\" answers the team invite of 10001: no team")), "the refusal");
             m_session.Run("wait 1");
             Assert.Contains(TextOf(ErrorCode.TeamDisagreeInvitation), Prompts());
 
             m_session.Run("wait 5", "tap " + team + "friendPanel/Grid/10002/Button", "wait 0.5");
             Other("wait 1", "tap UIMessagePanel(Clone)/Anchor/Offset/SureButton", "wait 0.5");
-            m_session.RunFramesUntil(() => Logged("\"Bryn\" answers the team invite of 10001: joins team"), "the team");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("\"Bryn\" answers the team invite of 10001: joins team")), "the team");
             m_session.Run("wait 0.5");
-            Assert.Equal("Ayla", Label(team + "Members/Grid/0/name"));
-            Assert.Equal("Bryn", Label(team + "Members/Grid/1/name"));
+            Assert.Equal("Ayla", m_session.Label(team + "Members/Grid/0/name"));
+            Assert.Equal("Bryn", m_session.Label(team + "Members/Grid/1/name"));
             // The leader's member popups start with nothing chosen: no removal or hand-over is asked.
-            Assert.False(Logged("team operation"));
+            Assert.False(m_session.ServerLogged(l => l.Contains("team operation")));
             string theirs = OtherOpen(10, "screen " + team + "Members");
             Assert.Contains("Members/Grid/1/name  label \"Bryn\"", theirs);
 
             Other("tap " + team + "leave", "wait 1");
-            m_session.RunFramesUntil(() => Logged("\"Bryn\" leaves team"), "the leave");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("\"Bryn\" leaves team")), "the leave");
             m_session.Run("wait 0.5");
             Assert.Contains("no active object", m_session.Run("screen " + team + "Members/Grid/0"));
             Other("tap " + team + "Close");
@@ -269,27 +228,27 @@ namespace Game.Tests
             const string create = "CreateGuildPanel(Clone)/Anchor/Offset/";
             const string guild = "GuildPanel(Clone)/Anchor/";
             // An empty name: the client refuses it itself.
-            Open(15, "tap GuildListPanel(Clone)/Anchor/Offset/ButtonCreate", "wait 0.5", "tap " + create + "ButtonConfirm", "wait 1");
+            m_session.OpenMenu(15, "tap GuildListPanel(Clone)/Anchor/Offset/ButtonCreate", "wait 0.5", "tap " + create + "ButtonConfirm", "wait 1");
             Assert.Contains("label \"Enter a guild name.\"", Prompts());
-            Assert.False(Logged("makes guild"));
+            Assert.False(m_session.ServerLogged(l => l.Contains("makes guild")));
             m_session.Run("type " + create + "InputName Wolves", "tap " + create + "ButtonConfirm");
             Await("\"Ayla\" makes guild \"Wolves\" -> guild 1");
-            Assert.True(Logged("role 10001 money type 1 -1000"));
+            Assert.True(m_session.ServerLogged(l => l.Contains("role 10001 money type 1 -1000")));
 
             string list = OtherOpen(15, "screen GuildListPanel(Clone)/Anchor/Offset/List");
             Assert.Contains("List/0/Name  label \"Wolves\"", list);
             Other("tap GuildListPanel(Clone)/Anchor/Offset/List/0/Op", "wait 0.5", "tap GuildListPanel(Clone)/Anchor/Offset/ButtonClose");
             Await("\"Bryn\" applies to guild 1: asked");
 
-            Open(15, "tap " + guild + "OverView/ButtonApply");
+            m_session.OpenMenu(15, "tap " + guild + "OverView/ButtonApply");
             Await("guild asks for \"Ayla\": 1");
-            Assert.Equal("Bryn", Label("GuildApplyPanel(Clone)/Anchor/Apply/List/0/Name"));
+            Assert.Equal("Bryn", m_session.Label("GuildApplyPanel(Clone)/Anchor/Apply/List/0/Name"));
             m_session.Run("tap GuildApplyPanel(Clone)/Anchor/Apply/List/0/ButtonYes");
             Await("\"Ayla\" answers 1 guild ask(s) with 1: 1 joined");
             m_session.Run("tap GuildApplyPanel(Clone)/Anchor/ButtonClose");
             Await("guild members for \"Ayla\": 2");
-            Assert.Equal("Ayla", Label(guild + "Member/List/0/Name"));
-            Assert.Equal("Bryn", Label(guild + "Member/List/1/Name"));
+            Assert.Equal("Ayla", m_session.Label(guild + "Member/List/0/Name"));
+            Assert.Equal("Bryn", m_session.Label(guild + "Member/List/1/Name"));
             string theirs = OtherOpen(15, "screen GuildPanel(Clone)");
             Assert.Contains("OverView/Name  label \"Wolves\"", theirs);
             Assert.Contains("Member/List/0/Name  label \"Ayla\"", theirs);
@@ -304,12 +263,12 @@ namespace Game.Tests
         public void RankListOfThePlayersByLevelFromTheServer()
         {
             const string rank = "RankPanel(Clone)/Anchor/";
-            Open(23, "wait 0.5");
-            Assert.Equal("Level", Label(rank + "Type/List/Grid/RankTypeItem(Clone)/Name"));
-            Assert.Equal("Ayla", Label(rank + "Rank/List/Grid/000_Ayla/Name"));
-            Assert.Equal("1", Label(rank + "Rank/List/Grid/000_Ayla/Value"));
-            Assert.Equal("Bryn", Label(rank + "Rank/List/Grid/001_Bryn/Name"));
-            Assert.True(Logged("rank list 1 for \"Ayla\": 2 player(s)"));
+            m_session.OpenMenu(23, "wait 0.5");
+            Assert.Equal("Level", m_session.Label(rank + "Type/List/Grid/RankTypeItem(Clone)/Name"));
+            Assert.Equal("Ayla", m_session.Label(rank + "Rank/List/Grid/000_Ayla/Name"));
+            Assert.Equal("1", m_session.Label(rank + "Rank/List/Grid/000_Ayla/Value"));
+            Assert.Equal("Bryn", m_session.Label(rank + "Rank/List/Grid/001_Bryn/Name"));
+            Assert.True(m_session.ServerLogged(l => l.Contains("rank list 1 for \"Ayla\": 2 player(s)")));
             m_session.Run("tap " + rank + "Close");
         }
     }

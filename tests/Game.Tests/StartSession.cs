@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using GameServerStandIn;
 using UnityEngine;
@@ -62,6 +63,21 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>True when a line the server stand-in logged matches.</summary>
+        public bool ServerLogged(Predicate<string> match)
+        {
+            return ServerLogCount(match) > 0;
+        }
+
+        /// <summary>How many lines the server stand-in logged match.</summary>
+        public int ServerLogCount(Predicate<string> match)
+        {
+            lock (serverLog)
+            {
+                return serverLog.FindAll(match).Count;
+            }
+        }
+
         /// <summary>Runs frames (0.05 s each) until done, failing after 30 s of real time.</summary>
         public void RunFramesUntil(Func<bool> done, string what)
         {
@@ -74,10 +90,30 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Taps the main panel's head (the main menu), then the menu's entry of that TMenuType, and lets the panel load.</summary>
-        public void OpenMenu(int entry)
+        /// <summary>Runs count frames of the given seconds each.</summary>
+        public void RunFrames(int count, float seconds = 0.05f)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Step(seconds);
+            }
+        }
+
+        /// <summary>
+        /// Taps the main panel's head (the main menu), then the menu's entry of that TMenuType, and
+        /// lets the panel load; then runs the command lines and returns what they printed.
+        /// </summary>
+        public string OpenMenu(int entry, params string[] then)
         {
             Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/" + entry, "wait 1");
+            return Run(then);
+        }
+
+        /// <summary>The label at path as screen prints it, or null.</summary>
+        public string Label(string path)
+        {
+            Match m = Regex.Match(Run("screen " + path), Regex.Escape(path) + "  label \"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
         }
 
         /// <summary>Runs the command lines on the frame loop; returns what they printed.</summary>
@@ -111,7 +147,7 @@ namespace Game.Tests
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
-            Child child = new Child(Process.Start(info));
+            Child child = new Child(this, Process.Start(info));
             m_children.Add(child);
             return child;
         }
@@ -121,9 +157,11 @@ namespace Game.Tests
         {
             public readonly Process process;
             readonly List<string> m_lines = new List<string>();
+            readonly StartSession m_session;
 
-            internal Child(Process process)
+            internal Child(StartSession session, Process process)
             {
+                m_session = session;
                 this.process = process;
                 DataReceivedEventHandler add = (sender, e) => { if (e.Data != null) lock (m_lines) m_lines.Add(e.Data); };
                 process.OutputDataReceived += add;
@@ -144,6 +182,18 @@ namespace Game.Tests
                 lock (m_lines)
                 {
                     return m_lines.Exists(line => line.Contains(text));
+                }
+            }
+
+            /// <summary>Sends the command every half second, the frames of the session's client running on, until a printed line contains the text.</summary>
+            public void SendUntilPrinted(string command, string text)
+            {
+                for (int i = 0; !Printed(text); i++)
+                {
+                    Assert.True(i < 60, "waiting for " + text + "\n" + output);
+                    Send(command);
+                    Thread.Sleep(500);
+                    m_session.Run("wait 0.5");
                 }
             }
 
@@ -178,16 +228,8 @@ namespace Game.Tests
             EngineLoop.Shutdown();
             EngineLoop.Reset();
             Common.Global.LoadMode = AresResources.GAMELOADMODE.BUNDLELOAD;
-            UiSceneTests.ReviveDestroyedSingletons();
             // A later start is a new client: the managers it creates initialize again.
-            foreach (Type type in typeof(UIScene).Assembly.GetTypes())
-            {
-                Type single = type.BaseType;
-                if (single != null && single.IsGenericType && single.GetGenericTypeDefinition() == typeof(Singleton<>) && !single.ContainsGenericParameters)
-                {
-                    single.GetField("_intialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-                }
-            }
+            UiSceneTests.ReviveDestroyedSingletons(true);
             servers.Dispose();
             foreach (string folder in m_folders)
             {
@@ -204,24 +246,11 @@ namespace Game.Tests
         /// <summary>A fresh copy of the data folder at root whose shipped setting points the server list at the stand-in.</summary>
         string DataFolder(string root)
         {
-            Copy(FindDataRoot(), root);
+            Copy(DatabaseTests.FindDataRoot(), root);
             m_folders.Add(root);
             string setting = Path.Combine(root, "Persistent", "Assets", "LocalVersion.xml");
             File.WriteAllText(setting, File.ReadAllText(setting).Replace("http://127.0.0.1:18080", "http://127.0.0.1:" + servers.httpPort));
             return root;
-        }
-
-        static string FindDataRoot()
-        {
-            for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
-            {
-                string candidate = Path.Combine(dir, "PelnoTraData");
-                if (Directory.Exists(candidate))
-                {
-                    return candidate;
-                }
-            }
-            throw new DirectoryNotFoundException("PelnoTraData");
         }
 
         static void Copy(string from, string to)

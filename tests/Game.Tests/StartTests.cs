@@ -23,10 +23,7 @@ namespace Game.Tests
 
                 // The player: taps the start screen, signs in as "hero", and played on server 1 last time.
                 GameLoginModule.DoPlatFormLogin();
-                for (int i = 0; i < 10; i++)
-                {
-                    EngineLoop.Step(0.05f);
-                }
+                session.RunFrames(10);
                 LoginInfo info = Singleton<LoginLogic>.Instance.loginInfo;
                 info.useDefaultServer = true;
                 PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSID, "1");
@@ -66,10 +63,7 @@ namespace Game.Tests
                     session.RunFramesUntil(() => WorldState.activeScene != null && WorldState.activeScene.GetLocalPlayer() != null
                         && Singleton<UIManager>.Instance.FindUISceneByType<MainPanel>() != null, "the world with the local player and the main panel");
                     // The world runs on: about 5 s of frames.
-                    for (int i = 0; i < 100; i++)
-                    {
-                        EngineLoop.Step(0.05f);
-                    }
+                    session.RunFrames(100);
                     Assert.Equal(string.Empty, string.Join("\n", thrown));
                     Assert.Equal(1001, entered);
                     Assert.Equal(1001, WorldState.activeScene.mapId);
@@ -114,14 +108,14 @@ namespace Game.Tests
                 string box = session.Run("tap StartGamePanel(Clone)/BottomAnchor/StartGameBtn", "wait 1", "type " + Login + "Input_UserName",
                     "tap " + Login + "Button_Login", "wait 0.5", "screen SysTemMessagePanel(Clone)");
                 Assert.Contains("InformationText/Text  label \"Enter an account name.\"", box);
-                Assert.DoesNotContain(session.serverLog, line => line.StartsWith("login: account"));
+                Assert.False(session.ServerLogged(line => line.StartsWith("login: account")));
 
                 session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne", "type " + Login + "Input_UserName kim", "tap " + Login + "Button_Login");
                 const string List = "LoginServerListPanel(Clone)/Anchor/Offset/";
                 session.RunFramesUntil(() => session.Run("screen " + List + "Contents/ServerListScrollViewNode").Contains("/serverName_Label  label \"127.0.0.1\""), "the server list");
                 session.Run("tap " + List + "Other_Btn/Login_Btn");
                 session.RunFramesUntil(() => session.Run("screen").Contains("CreatePlayerPanel(Clone)/Bottom/Options/Create_Player  button"), "character creation");
-                Assert.Contains(session.serverLog, line => line.StartsWith("login: account \"kim\"") && line.EndsWith("LoginResultSucc, account id 1"));
+                Assert.True(session.ServerLogged(line => line.StartsWith("login: account \"kim\"") && line.EndsWith("LoginResultSucc, account id 1")));
             }
         }
 
@@ -133,23 +127,12 @@ namespace Game.Tests
                 session.RunFramesUntil(() => session.Run("screen MainPanel(Clone)/TopLeft/MyHeadOffset").Contains("Ayla"), "the main panel");
                 StartSession.Child taken = session.StartChild("zed", "Ayla");
                 StartSession.Child later = session.StartChild("hero", null);
-                Until(taken, "screen SysTemMessagePanel(Clone)", "InformationText/Text  label \"" + GameLogic.ErrorDesc.GetErrorCodeDesc(GameLogic.ErrorCode.RoleCreateNameExist).text + "\"");
-                Until(later, "screen SelectPlayerPanel(Clone)/TopRight/RoleList", "/UIGrid/0/Panel/Hidden/Describel/Name  label \"Ayla\"");
+                taken.SendUntilPrinted("screen SysTemMessagePanel(Clone)", "InformationText/Text  label \"" + GameLogic.ErrorDesc.GetErrorCodeDesc(GameLogic.ErrorCode.RoleCreateNameExist).text + "\"");
+                later.SendUntilPrinted("screen SelectPlayerPanel(Clone)/TopRight/RoleList", "/UIGrid/0/Panel/Hidden/Describel/Name  label \"Ayla\"");
                 later.Send("tap SelectPlayerPanel(Clone)/BottomRight/Enter_Button");
-                Until(later, "screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Ayla\"");
+                later.SendUntilPrinted("screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Ayla\"");
                 Assert.True(session.ServerLogged("game: create player \"Ayla\" career 1 -> name taken"));
                 Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
-            }
-        }
-
-        /// <summary>Sends the command to the child start every half second until it prints the text.</summary>
-        static void Until(StartSession.Child child, string command, string text)
-        {
-            for (int i = 0; !child.Printed(text); i++)
-            {
-                Assert.True(i < 60, "waiting for " + text + "\n" + child.output);
-                child.Send(command);
-                System.Threading.Thread.Sleep(500);
             }
         }
     }

@@ -21,16 +21,6 @@ namespace Game.Tests
             return session;
         }
 
-        const string Head = "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head";
-
-        static void Frames(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineLoop.Step(0.05f);
-            }
-        }
-
         /// <summary>The channel playing the music, or null.</summary>
         static AudioSource MusicChannel()
         {
@@ -65,7 +55,7 @@ namespace Game.Tests
                 // map's music (sound). A command nobody registered runs nothing.
                 string chat = "MainPanel(Clone)/Bottom/Chat/Window-S/Window-S/";
                 UniSoundSystem.sharedInstance.StopMusic(false);
-                Frames(2);
+                session.RunFrames(2);
                 Assert.Null(MusicChannel());
                 session.Run("tap " + chat + "Options/More", "wait 0.5", "type " + chat + "Input/Input $cmd umsg this OnApplicationPause b-false", "tap " + chat + "Input/Send");
                 Assert.Equal("umsg this OnApplicationPause b-false", ScriptManager.sharedInstance.m_currentText);
@@ -78,16 +68,15 @@ namespace Game.Tests
 
                 // Sound: one the UI asks for (the bag's sort button's) plays from the event table.
                 EventSound.play(EventSound.TEvent.OpenBag, false);
-                Frames(2);
+                session.RunFrames(2);
                 Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_open" && s.isPlaying);
 
                 // Settings from the main menu: the music switch turned off stops the music; saved
                 // (Save, then yes), it is kept in PlayerPrefs.
-                string menu = "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/";
                 string settings = "GameSettingPanel(Clone)/Anchor/Offset/";
                 string box = "SysTemMessagePanel(Clone)/Anchor/Offset/";
                 AudioSource music = MusicChannel();
-                session.Run(Head, "wait 0.5", menu + "16", "wait 0.5", "tap " + settings + "Contents/music_Component/Switch", "wait 3");
+                session.OpenMenu(16, "tap " + settings + "Contents/music_Component/Switch", "wait 3");
                 Assert.Contains(settings + "Contents/music_Component/Switch  toggle off", session.Run("screen " + settings + "Contents/music_Component"));
                 Assert.False(music.isPlaying);
                 Assert.True(UniSoundSystem.sharedInstance.IsMusicFinished());
@@ -95,30 +84,27 @@ namespace Game.Tests
                 Assert.Equal(0, PlayerPrefs.GetInt("Player_Music", 1));
                 Assert.Contains("Player_Music", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
                 // Sound: the settings panel's close button plays its kind's click sound (UiSoundCfg).
-                session.Run(Head, "wait 0.5", menu + "16", "wait 0.5", "tap " + settings + "Close_Button", "wait 0.5");
+                session.OpenMenu(16, "tap " + settings + "Close_Button", "wait 0.5");
                 Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_close" && s.isPlaying);
                 Assert.Null(GameObject.Find("GameSettingPanel(Clone)"));
 
                 // The power saver: three idle minutes (one-second frames) lower the frame rate and
                 // show its tip; a tap on the tip closes it.
                 int fps = Application.targetFrameRate;
-                for (int i = 0; i < 185; i++)
-                {
-                    EngineLoop.Step(1f);
-                }
+                session.RunFrames(185, 1f);
                 Assert.True(Application.targetFrameRate < fps);
                 session.Run("tap PowerSavingTips(Clone)/Anchor/Frame");
-                Frames(2);
+                session.RunFrames(2);
                 Assert.Null(GameObject.Find("PowerSavingTips(Clone)"));
 
                 // Quit from the main menu: no at its prompt keeps the player in the world; yes logs
                 // out to the start, where the saved account signs in again and is offered its player.
-                session.Run(Head, "wait 0.5", menu + "17", "wait 0.5");
+                session.OpenMenu(17);
                 Assert.Contains(box + "ButtonOne", session.Run("screen"));
                 session.Run("tap " + box + "ButtonTwo", "wait 6");
                 Assert.IsType<WorldState>(GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState());
                 Assert.DoesNotContain(box + "ButtonOne", session.Run("screen"));
-                session.Run(Head, "wait 0.5", menu + "17", "wait 0.5", "tap " + box + "ButtonOne");
+                session.OpenMenu(17, "tap " + box + "ButtonOne");
                 session.RunFramesUntil(() => session.ServerLogged("game: role 10001 logs out (reason 1), 0 other(s) told"), "the logout");
                 session.RunFramesUntil(() => GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is SelectPlayerState, "the player choice");
                 Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
@@ -148,7 +134,10 @@ namespace Game.Tests
 
                 // Again, as the update state patches when asked: at 1.0.1 nothing is fetched, and
                 // the panel says the update is done.
-                session.serverLog.Clear();
+                lock (session.serverLog)
+                {
+                    session.serverLog.Clear();
+                }
                 Patch(session);
                 Assert.False(session.ServerLogged("http: GET /res/patch.pkg HTTP/1.0 -> 206"));
                 Assert.StartsWith(UpdateText.STATE_UPDATE_FINISH, Singleton<SinglePanelMgr>.Instance.updatingPanel.GetChild("Title").GetComponent<UILabel>().text);
