@@ -142,6 +142,9 @@ namespace GameServerStandIn
         /// <summary>Data tables as read: file path to its write time and its value (see Table).</summary>
         static readonly Dictionary<string, KeyValuePair<DateTime, object>> s_tables = new Dictionary<string, KeyValuePair<DateTime, object>>();
 
+        /// <summary>The data folder whose Persistent/Assets/DataBase holds the tables; null: the program's own (Application.rootPath).</summary>
+        public static string dataFolder;
+
         /// <summary>
         /// The value a data table's file (PelnoTraData/Persistent/Assets/DataBase/name.lua) returns,
         /// read once each time the file changes: a table as a dictionary by its integer (long) and
@@ -149,7 +152,7 @@ namespace GameServerStandIn
         /// </summary>
         static object Table(string name)
         {
-            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Assets", "DataBase", name + ".lua");
+            string path = Path.Combine(dataFolder ?? UnityEngine.Application.rootPath, "Persistent", "Assets", "DataBase", name + ".lua");
             if (!File.Exists(path))
             {
                 return null;

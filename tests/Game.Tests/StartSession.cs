@@ -41,6 +41,7 @@ namespace Game.Tests
             // A new start, as a new process: the client's first entry into the world runs again.
             WorldState.firstEnterGame = true;
             servers.log = line => { lock (serverLog) serverLog.Add(line); };
+            Servers.dataFolder = ServerDataFolder();
             servers.Start(0, 0, 0);
             Application.rootPath = DataFolder(s_clientFolder);
             Singleton<LocalVersion>.Instance.LoadFile(string.Empty);
@@ -242,6 +243,17 @@ namespace Game.Tests
         /// the paths it makes from it in statics (GameFilePathDef).
         /// </summary>
         static readonly string s_clientFolder = Path.Combine(Path.GetTempPath(), "pelnotra-start-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// The data folder the server stand-in's own program finds: PelnoTraData beside its build
+        /// (stubs/GameServer/bin/config/framework), as the tests' build is tests/Game.Tests/bin/config/framework.
+        /// </summary>
+        static string ServerDataFolder()
+        {
+            string project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", ".."));
+            string build = Path.GetRelativePath(project, AppContext.BaseDirectory);
+            return Path.GetFullPath(Path.Combine(project, "..", "..", "stubs", "GameServer", build, "PelnoTraData"));
+        }
 
         /// <summary>A fresh copy of the data folder at root whose shipped setting points the server list at the stand-in.</summary>
         string DataFolder(string root)
