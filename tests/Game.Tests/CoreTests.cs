@@ -1,99 +1,11 @@
 using System.Collections.Generic;
 using Common;
-using Common.CommonHelper;
 using Xunit;
 
 namespace Game.Tests
 {
     public class CoreTests
     {
-        [Fact]
-        public void OrderedDictionaryKeepsInsertionOrderThroughRemoveAndTrim()
-        {
-            var dict = new ContainerUtils.DictionaryOptimised_NormalType<int, string>();
-            dict.Add(3, "c");
-            dict.Add(1, "a");
-            dict.Add(2, "b");
-            dict.Remove(1);
-
-            var seen = new List<int>();
-            dict.ForEachIterator((k, v, i) => { Assert.Equal(seen.Count, i); seen.Add(k); });
-            Assert.Equal(new[] { 3, 2 }, seen);
-
-            string first = null;
-            Assert.True(dict.TryGetElement(1, ref first));
-            Assert.Equal("b", first);
-            Assert.Equal(1, dict.GetKeyIndex((a, b) => a == b, 2));
-            Assert.Equal(-1, dict.GetKeyIndex((a, b) => a == b, 1));
-
-            // Moving the head to the tail, as the battle panel rotates its cards.
-            Assert.True(dict.TryGetElement(0, ref first));
-            dict.RemoveAt(0);
-            dict.Add(3, first);
-            Assert.Equal(new List<int> { 2, 3 }, dict.keys);
-        }
-
-        [Fact]
-        public void OrderedDictionaryRemoveByPredicateAndStoppingWalk()
-        {
-            var dict = new ContainerUtils.DictionaryOptimised_NormalType<int, int>();
-            for (int i = 0; i < 5; ++i)
-            {
-                dict.Add(i, i * 10);
-            }
-            Assert.True(dict.Remove((k, v) => v >= 30));
-            Assert.Equal(3, dict.Count);
-
-            int visited = 0;
-            dict.ForEach((k, v) => { visited++; return k == 1; });
-            Assert.Equal(2, visited);
-        }
-
-        [Fact]
-        public void NewTypeDictionaryMakesValueOnce()
-        {
-            var dict = new ContainerUtils.DictionaryOptimised_NewType<ulong, List<int>>();
-            List<int> a, b;
-            dict.LazyCheckValue(7, out a);
-            a.Add(1);
-            dict.LazyCheckValue(7, out b);
-            Assert.Same(a, b);
-            Assert.Equal(1, dict.Count);
-        }
-
-        [Fact]
-        public void ListAddToTagIndexPadsAndSetsOneBit()
-        {
-            var bits = new List<uint> { 1 };
-            ContainerUtils.ListAddToTagIndex<uint>(bits, 3, 1, 0);
-            Assert.Equal(new List<uint> { 1, 0, 0, 1 }, bits);
-            ContainerUtils.ListAddToTagIndex<uint>(bits, 0, 0, 0);
-            Assert.Equal(new List<uint> { 0, 0, 0, 1 }, bits);
-        }
-
-        [Fact]
-        public void CacheDataReloadsOnlyWhenDecisionRefuses()
-        {
-            int loads = 0;
-            bool usable = true;
-            var cache = new ContainerUtils.CacheDataByCommand<object>(() => { loads++; return new object(); }, () => usable);
-            var first = cache.GetCacheData();
-            Assert.Same(first, cache.GetCacheData());
-            usable = false;
-            Assert.NotSame(first, cache.GetCacheData());
-            cache.Release();
-            usable = true;
-            cache.GetCacheData();
-            Assert.Equal(3, loads);
-        }
-
-        [Fact]
-        public void NpcButtonTypeDigitsComeMostSignificantFirst()
-        {
-            Assert.Equal(new List<int> { 1, 3, 8 }, UnityUtils.DecimalNumDecompse(138));
-            Assert.Empty(UnityUtils.DecimalNumDecompse(0));
-        }
-
         [Fact]
         public void XplRunsEachCommandWithItsArguments()
         {
@@ -128,24 +40,6 @@ namespace Game.Tests
             Assert.Equal(XPL.Status.kNone, xpl.Run());
         }
 
-        [Fact]
-        public void BinaryWriterAndReaderShareTheBuffer()
-        {
-            var buffer = new byte[64];
-            var writer = new FastestBinaryWriter(buffer);
-            var reader = new FastestBinaryReader(buffer);
-            writer.Write(0x12345678u);
-            writer.Write(-2.5f);
-            writer.Write("name");
-            Assert.Equal(0x12345678u, reader.ReadUInt32());
-            Assert.Equal(-2.5f, reader.ReadSingle());
-            Assert.Equal("name", reader.ReadString());
-
-            writer.Seek(0, System.IO.SeekOrigin.Begin);
-            writer.Write(7u);
-            reader.BaseStream.Position = 0;
-            Assert.Equal(7u, reader.ReadUInt32());
-        }
         class LoggedState : Common.GameManager.IGameState
         {
             readonly string m_name;

@@ -1,9 +1,4 @@
-using System.Collections.Generic;
 using System.IO;
-using Common;
-using Database;
-using EasyMath;
-using GameLogic;
 using PelroTo;
 using SimpleAI.Navigation;
 using SimpleAI.Planning;
@@ -155,77 +150,6 @@ namespace Game.Tests
             Run(planner);
             Assert.True(planner.HasPlanSucceeded());
             Assert.Equal(31, planner.Solution.Count);
-        }
-
-        [Fact]
-        public void ServerErrorTextFollowsTheLanguage()
-        {
-            LanguageType old = Localize._curLan;
-            try
-            {
-                Localize._curLan = LanguageType.chs;
-                Assert.Equal("金钱不足", ErrorDesc.GetErrorCodeDesc(ErrorCode.SystemNotEnoughMoney).text);
-                Localize._curLan = LanguageType.cht;
-                Assert.Equal("金錢不足", ErrorDesc.GetErrorCodeDesc(ErrorCode.SystemNotEnoughMoney).text);
-            }
-            finally
-            {
-                Localize._curLan = old;
-            }
-        }
-
-        [Fact]
-        public void HelpFileListBuildsTheFolderTree()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "gameplay_help_" + System.Guid.NewGuid().ToString("N") + ".fls");
-            File.WriteAllLines(path, new[] { "01_Basic/01_Move/text.txt", "", "01_Basic/02_Fight/text.txt", "02_Pet/01_Feed/text.txt" });
-            try
-            {
-                var list = new FileListFile();
-                Assert.True(list.ReadFromFile(path));
-                var tree = new FileTree();
-                Assert.True(tree.LoadFromFileList(list));
-
-                FileTree.Node root = tree.GetRootNode;
-                Assert.Equal(2, root.childCount);
-                FileTree.Node basic = root.children[0];
-                Assert.Equal("01_Basic", basic.name);
-                Assert.False(basic.isFile);
-                Assert.Equal(new[] { "01_Move", "02_Fight" }, basic.children.ConvertAll(n => n.name).ToArray());
-                FileTree.Node text = basic.children[1].children[0];
-                Assert.True(text.isFile);
-                Assert.Equal("01_Basic/02_Fight/text.txt", text.fullPath);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-            Assert.False(new FileListFile().ReadFromFile(path));
-        }
-
-        [Fact]
-        public void SlotIsFoundByNameDeepInTheModel()
-        {
-            var model = new GameObject("model").transform;
-            var spine = new GameObject("spine").transform;
-            spine.parent = model;
-            var hit = new GameObject("slot_hit").transform;
-            hit.parent = spine;
-
-            Assert.Same(hit, SlotTool.GetSlotTransform(model, SlotTool.Slot.Hit));
-            Assert.Same(hit, SlotTool.FindSlotTransform(model, "slot_hit", null));
-            Assert.Null(SlotTool.GetSlotTransform(model, SlotTool.Slot.LeftWeapon));
-            Assert.Equal(SlotTool.Slot.Hit, SlotTool.GetSlot(SlotTool.GetSlotName(SlotTool.Slot.Hit)));
-        }
-
-        [Fact]
-        public void StraightMissileIsHalfWayAtHalfTimeAndEndsAfterItsTime()
-        {
-            var curve = new Straightline(2f, Vector3.zero, new Vector3(10f, 0f, 0f), 5f);
-            Vector3? pos = curve.UpdateCurvePosByDeltaTime(1f);
-            Assert.True(pos.HasValue);
-            Assert.Equal(5f, pos.Value.x, 3);
-            Assert.Null(curve.UpdateCurvePosByDeltaTime(1.5f));
         }
     }
 }

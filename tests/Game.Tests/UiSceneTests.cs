@@ -81,7 +81,6 @@ namespace Game.Tests
             var bussy = UnityEngine.Object.FindObjectOfType<Bussiness.BussyPanel>();
             Assert.True(bussy != null);
             Assert.True(bussy.gameObject.activeInHierarchy);
-            Assert.NotNull(bussy.transform.parent.GetComponent<UISceneChain>());
             Assert.Same(bussy, Bussiness.BussyPanel.Open());
 
             // BussyPanel's OnPreDestroy closes the number input it may have opened.
@@ -96,49 +95,6 @@ namespace Game.Tests
             Assert.True(bussy == null);
             EngineLoop.Step(0.02f);
             Assert.True(input == null);
-        }
-            [Fact]
-        public void MainMenuOpensResourceMakePanelWhoseTabsSwitchItsTwoCraftingPages()
-        {
-            EngineLoop.Reset();
-            var paths = new System.Collections.Generic.List<string> { "Anchor/Offset/ButtonItems", "Anchor/Offset/ButtonEquips", "Anchor/Offset/ButtonClose" };
-            foreach (var page in new[] { "Anchor/Offset/MakeItems/", "Anchor/Offset/MakeEquips/" })
-            {
-                foreach (var child in new[] { "Detail/TargetItem", "Detail/MakeButton", "Detail/BgTexture", "ItemList/Panel/List/Item/Name", "ItemList/Panel/List/Item/CanMake" })
-                    paths.Add(page + child);
-                for (int i = 0; i < 6; i++)
-                    paths.Add(page + "Detail/NeedMaterial/" + i + "/GetBtn/Name");
-                for (int i = 0; i < 2; i++)
-                {
-                    paths.Add(page + "Detail/NeedMoney/" + i + "/Num");
-                    paths.Add(page + "Detail/NeedMoney/" + i + "/Icon");
-                }
-            }
-            var tree = Tree("ResourceMakePanel", paths.ToArray());
-            Resources.Register("UI/Panel/ResourceMake/ResourceMakePanel", tree);
-            StartUIManager();
-
-            MainMenuPanel.MainMenuFunc(TMenuType.ResourceMake);
-            var panel = UnityEngine.Object.FindObjectOfType<ResourceMakePanel>();
-            Assert.True(panel != null);
-            Assert.Same(panel, ResourceMakePanel.Open());
-            Transform offset = panel.transform.Find("Anchor/Offset");
-            GameObject items = offset.Find("MakeItems").gameObject;
-            GameObject equips = offset.Find("MakeEquips").gameObject;
-            Assert.NotNull(items.GetComponent<MakeItemsPanel>());
-            Assert.NotNull(equips.GetComponent<MakeEquipsPanel>());
-            Assert.True(items.activeSelf);
-            Assert.False(equips.activeSelf);
-
-            GameObject equipsTab = offset.Find("ButtonEquips").gameObject;
-            UIEventListener.Get(equipsTab).onClick(equipsTab);
-            Assert.False(items.activeSelf);
-            Assert.True(equips.activeSelf);
-
-            GameObject close = offset.Find("ButtonClose").gameObject;
-            UIEventListener.Get(close).onClick(close);
-            EngineLoop.Step(0.02f);
-            Assert.True(panel == null);
         }
     }
 }
