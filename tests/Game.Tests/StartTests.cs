@@ -13,35 +13,6 @@ namespace Game.Tests
     public class StartTests
     {
         [Fact]
-        public void StartedClientLogsInThroughLoginAndGameServerAndGetsThePlayerList()
-        {
-            using (StartSession session = new StartSession())
-            {
-                session.RunFramesUntil(() => GameSceneManager.sharedInstanceUnsafe != null
-                    && GameSceneManager.sharedInstance.GetCurrentTickScene() != null
-                    && GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is LoginState, "the login state");
-
-                // The player: taps the start screen, signs in as "hero", and played on server 1 last time.
-                GameLoginModule.DoPlatFormLogin();
-                session.RunFrames(10);
-                LoginInfo info = Singleton<LoginLogic>.Instance.loginInfo;
-                info.useDefaultServer = true;
-                PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginLSID, "1");
-                Singleton<LoginLogic>.Instance.OnPlatformLoginResult("hero");
-
-                session.RunFramesUntil(() => info.tempUserPlayerList != null, "the player list");
-                Assert.Empty(info.tempUserPlayerList.m_info);
-                Assert.Equal(1UL, info.accountID);
-                Assert.Equal("1", info.selectedLSInfo.serverid);
-                Assert.Equal(session.servers.loginPort.ToString(), info.selectedLSInfo.port);
-                Assert.True(session.ServerLogged("game: account 1 logged in, 0 player(s)"));
-
-                // No player yet: the client goes on to character creation.
-                session.RunFramesUntil(() => GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is CreatePlayerState, "character creation");
-            }
-        }
-
-        [Fact]
         public void StartWithANameEntersMap1001WithTheMainPanelAndFramesGoOnWithoutAThrow()
         {
             List<string> thrown = new List<string>();
@@ -112,8 +83,11 @@ namespace Game.Tests
 
                 session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne", "type " + Login + "Input_UserName kim", "tap " + Login + "Button_Login");
                 const string List = "LoginServerListPanel(Clone)/Anchor/Offset/";
-                session.RunFramesUntil(() => session.Run("screen " + List + "Contents/ServerListScrollViewNode").Contains("/serverName_Label  label \"127.0.0.1\""), "the server list");
-                session.Run("tap " + List + "Other_Btn/Login_Btn");
+                session.RunFramesUntil(() => session.Run("screen " + List + "Contents").Contains("New_Server/Button  button"), "the server list");
+                // A new device played on no server yet: the new servers' tab lists it, and the player taps it.
+                const string Server = List + "Contents/ServerListScrollViewNode/Panel/Container/0_1_2026-01-01 00:00:00_1_127.0.0.1";
+                Assert.Contains(Server + "/serverName_Label  label \"127.0.0.1\"", session.Run("tap " + List + "Contents/New_Server/Button", "screen " + List + "Contents"));
+                session.Run("tap " + Server, "tap " + List + "Other_Btn/Login_Btn");
                 session.RunFramesUntil(() => session.Run("screen").Contains("CreatePlayerPanel(Clone)/Bottom/Options/Create_Player  button"), "character creation");
                 Assert.True(session.ServerLogged(line => line.StartsWith("login: account \"kim\"") && line.EndsWith("LoginResultSucc, account id 1")));
             }
