@@ -341,7 +341,7 @@ public partial class SceneLoadingState : GameStateBase
         {
             bool isDay = Singleton<DayNightManager>.Instance.IsDay();
             Singleton<DayNightManager>.Instance.IsDuringDay = isDay;
-            // Records the opposite period as the last loaded one: EVENING for day and MIDNIGHT for
+            // Records the opposite period as the last loaded one: Dusk for day and Night for
             // night.
             Singleton<DayNightManager>.Instance.lastLoadingType = isDay ? DayNightSwitch.TimeType.Dusk : TimeType.Night;
             List<Texture2D> lightmaps;

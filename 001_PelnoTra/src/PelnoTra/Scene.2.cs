@@ -705,7 +705,7 @@ namespace PelnoTra
 						if (player.fsm != null)
 						{
 							player.fsm.TransTo((uint)EntityState.Idle);
-							// Update(0) applies the Rest transition immediately instead of waiting
+							// Update(0) applies the Idle transition immediately instead of waiting
 							// for the next frame.
 							player.fsm.Update(0);
 						}
@@ -1047,7 +1047,7 @@ namespace PelnoTra
 			if (controller != null)
 			{
 				// Order matters: planned actions and queued net messages are cleared before
-				// forcing Rest, then input is frozen and Update(0) applies the state this frame.
+				// forcing Idle, then input is frozen and Update(0) applies the state this frame.
 				controller.blackboard.EraseAll();
 				controller.host.netMsgCache.ClearAll();
 				controller.host.fsm.TransTo((int)EntityState.Idle);
