@@ -1,6 +1,7 @@
-// Stands in for USpeak's clip compressor, the part of the USpeak voice library that this folder
-// lacks: a clip is turned into mono mu-law bytes at the band's rate, and back through the folder's
-// MuLawDecoder.
+// Stands in for USpeak's clip compressor, the part of the USpeak voice library that the client's
+// own USpeak files (002_Network/src/RalriVel/USpeak) lack: a clip is turned into mono mu-law bytes
+// at the band's rate, and back through their MuLawDecoder. It uses those files' types, so
+// Game.csproj compiles it (Stubs.csproj leaves it out).
 using UnityEngine;
 using RalriVel.USpeak.Codec;
 
