@@ -432,8 +432,13 @@ namespace GameServerStandIn
             });
             Handle<U2GS_RequestRecharge>((c, m) =>
             {
-                // The billing stand-in answers every order unpaid: nothing is credited, no ack.
+                // The billing stand-in answers every order unpaid: nothing is credited, no ack; the
+                // client is told the order's check failed.
                 log(string.Format("shops: role {0} recharge order \"{1}\" -> unpaid at billing, nothing credited", c.player.m_roleID, m.m_selrifenOrderID));
+                GS2U_Error unpaid = new GS2U_Error();
+                unpaid.m_errorCode = (uint)GameLogic.ErrorCode.RechargeCheckCode;
+                unpaid.m_params = new List<string> { "unpaid", m.m_selrifenOrderID };
+                c.Send(unpaid);
             });
             Handle<U2GS_RechargeGettingEvent>((c, m) =>
             {

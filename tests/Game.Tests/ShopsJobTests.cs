@@ -113,7 +113,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RechargeEventTierNotReachedOffersARechargeThatTheBillingLeavesUnpaid()
+        public void RechargeEventTierNotReachedOffersARechargeWhosePackTheBillingLeavesUnpaid()
         {
             const string page = "RechargeActivityPanel(Clone)/Anchor/Pages/OptActivity(Clone)/";
             m_session.OpenMenu(30, "tap RechargeActivityPanel(Clone)/Anchor/Activities/List/Grid/1/Bg", "wait 0.5");
@@ -129,9 +129,12 @@ namespace Game.Tests
             m_session.Run(Confirm, "wait 1");
             Assert.Contains("Recharge(Clone)/Anchor/buy", m_session.Run("screen Recharge(Clone)"));
             Assert.False(m_session.ServerLogged(l => l.Contains("takes recharge event")));
-            // The pay list goes to the billing stand-in, which answers nothing: no pack, no diamonds.
-            Assert.DoesNotContain("Recharge(Clone)/Anchor/List/Grid/", m_session.Run("screen Recharge(Clone)"));
-            m_session.Run("tap Recharge(Clone)/Anchor/buy", "wait 1");
+            // The platform SDK lists its packs; the one chosen is paid through it and billing, which answer unpaid.
+            const string pack = "Recharge(Clone)/Anchor/List/Grid/RchargeItem(Clone)#3";
+            Assert.Equal("Хит", m_session.Label(pack + "/Flag"));
+            m_session.Run("tap " + pack, "tap Recharge(Clone)/Anchor/buy", "wait 1");
+            Assert.True(m_session.ServerLogged(l => l.Contains("recharge order \"sdk-") && l.Contains("-> unpaid at billing")));
+            Assert.Contains("【unpaid】", m_session.Run("screen SystemInfoPanel(Clone)"));
             Assert.Equal(diamonds, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));
             m_session.Run("tap Recharge(Clone)/Anchor/close", "tap RechargeActivityPanel(Clone)/Anchor/Close");
         }
