@@ -33,6 +33,21 @@ public static class ShopsPrefabs
         StartPrefabs.Add<Bussiness.BussyBuyPanel>(bussy, "Anchor/Offset/ContentGold/Buy");
         StartPrefabs.Add<Bussiness.BussyBuyPanel>(bussy, "Anchor/Offset/ContentDiamond/Buy");
         StartPrefabs.Add<Bussiness.BussySellPanel>(bussy, "Anchor/Offset/ContentSell/Sell");
+        // The toggles each prefab groups (one on at a time): the mall's tabs, the mall detail's
+        // diamonds or bound diamonds, and the trade sale's gold or diamonds.
+        Group("UI/Panel/Shop/ShopPanel", 1, "Anchor/Offset/Option/1", "Anchor/Offset/Option/2", "Anchor/Offset/Option/3", "Anchor/Offset/Option/4");
+        Group("UI/Panel/Shop/ShopDetailPanel", 2, "Anchor/Offset/Choice/1", "Anchor/Offset/Choice/2");
+        Group(bussy, 3, "Anchor/Offset/ContentSell/Sell/panelL/tradeType/1", "Anchor/Offset/ContentSell/Sell/panelL/tradeType/2");
+    }
+
+    /// <summary>The toggles at those paths of the prefab, in one group.</summary>
+    static void Group(string prefab, int group, params string[] toggles)
+    {
+        StartPrefabs.Prefab(prefab);
+        foreach (string toggle in toggles)
+        {
+            StartPrefabs.Add<UIToggle>(prefab, toggle).group = group;
+        }
     }
 
     /// <summary>A plain tree (only the children and components named, "path:Component"), put under parent.</summary>

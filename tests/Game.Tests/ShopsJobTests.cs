@@ -41,16 +41,23 @@ namespace Game.Tests
         public void MallBuyTakesTheDiamondsAndPutsThePotionsInTheBag()
         {
             const string shop = "ShopPanel(Clone)/Anchor/Offset/";
-            m_session.OpenMenu(24, "tap " + shop + "Option/1");
+            const string detail = "ShopDetailPanel(Clone)/Anchor/Offset/";
+            // The tabs are one group: the second, then the first, leaves the first alone on.
+            m_session.OpenMenu(24, "tap " + shop + "Option/2", "tap " + shop + "Option/1");
+            Assert.Contains(shop + "Option/2  toggle off", m_session.Run("screen " + shop + "Option"));
             Assert.Equal("Small Potion", m_session.Label(shop + "List/0/Name"));
             Assert.Equal("10", m_session.Label(shop + "List/0/Money1"));
             int diamonds = int.Parse(m_session.Label(shop + "Money/rmb"));
             int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);
 
+            // Bound diamonds first; diamonds chosen instead switch them off.
             m_session.Run("tap " + shop + "List/0", "wait 0.5");
-            Assert.Equal("8", m_session.Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
-            m_session.Run("tap ShopDetailPanel(Clone)/Anchor/Offset/Buy/ButtonBuy", Confirm, "wait 1");
-            Assert.Equal((diamonds - 8).ToString(), m_session.Label(shop + "Money/rmb"));
+            Assert.Equal("8", m_session.Label(detail + "Buy/Price"));
+            m_session.Run("tap " + detail + "Choice/1");
+            Assert.Contains(detail + "Choice/2  toggle off", m_session.Run("screen " + detail + "Choice"));
+            Assert.Equal("10", m_session.Label(detail + "Buy/Price"));
+            m_session.Run("tap " + detail + "Buy/ButtonBuy", Confirm, "wait 1");
+            Assert.Equal((diamonds - 10).ToString(), m_session.Label(shop + "Money/rmb"));
             Assert.Equal(potions + 1, BackpackInfoManager.Instance.GetItemCountInBag(5001));
             m_session.Run("tap " + shop + "ButtonClose");
         }
