@@ -33,6 +33,9 @@ public static class ShopsPrefabs
         StartPrefabs.Add<Bussiness.BussyBuyPanel>(bussy, "Anchor/Offset/ContentGold/Buy");
         StartPrefabs.Add<Bussiness.BussyBuyPanel>(bussy, "Anchor/Offset/ContentDiamond/Buy");
         StartPrefabs.Add<Bussiness.BussySellPanel>(bussy, "Anchor/Offset/ContentSell/Sell");
+        // Each buy page's search name is typed into an input.
+        StartPrefabs.Add<UIInput>(bussy, "Anchor/Offset/ContentGold/Buy/SearchBar/Name/NameInput");
+        StartPrefabs.Add<UIInput>(bussy, "Anchor/Offset/ContentDiamond/Buy/SearchBar/Name/NameInput");
         // The toggles each prefab groups (one on at a time): the mall's tabs, the mall detail's
         // diamonds or bound diamonds, and the trade sale's gold or diamonds.
         Group("UI/Panel/Shop/ShopPanel", 1, "Anchor/Offset/Option/1", "Anchor/Offset/Option/2", "Anchor/Offset/Option/3", "Anchor/Offset/Option/4");

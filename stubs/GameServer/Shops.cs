@@ -149,7 +149,12 @@ namespace GameServerStandIn
             Handle<U2GS_PutTrade>((c, m) =>
             {
                 NormalItemInfo item = State(c).Items(Bag).Find(x => x.m_itemUID == m.m_itemUID);
-                item = item != null && m.m_sellNumber > 0 && TakeGoods(c, item.m_itemID, m.m_sellNumber) ? item : null;
+                // The listing fee the panel shows, in gold: the price (a diamond price at gold_exchange)
+                // times the chosen duration's rate (globalsetup's sellcost12/24/48), rounded up.
+                float price = m.m_silver > 0 ? m.m_silver : m.m_gold * (float)(TableValue("globalsetup", "gold_exchange", "setpara", 1) as double? ?? 1);
+                uint fee = (uint)Math.Ceiling(price * (float)(TableValue("globalsetup", "sellcost" + m.m_sellTime, "setpara", 1) as double? ?? 0));
+                item = item != null && m.m_sellNumber > 0 && BagStack(State(c), item.m_itemID, m.m_sellNumber) != null && Pay(c, WealthType.Gold, fee)
+                    && TakeGoods(c, item.m_itemID, m.m_sellNumber) ? item : null;
                 GS2U_OpTradeResult result = new GS2U_OpTradeResult();
                 result.m_tradeClass = m.m_tradeClass;
                 result.m_opCode = m.m_opCode;
@@ -177,26 +182,25 @@ namespace GameServerStandIn
                     result.m_orderID = order.info.m_orderID;
                     result.m_result = 1;
                 }
-                log(string.Format("shops: role {0} puts {1} x item {2} up for {3} -> {4}", c.player.m_roleID, m.m_sellNumber, m.m_itemID,
-                    m.m_silver > 0 ? m.m_silver + " gold" : m.m_gold + " diamonds", item != null ? "order " + result.m_orderID : "not in the bag"));
+                log(string.Format("shops: role {0} puts {1} x item {2} up for {3}, fee {4} gold -> {5}", c.player.m_roleID, m.m_sellNumber, m.m_itemID,
+                    m.m_silver > 0 ? m.m_silver + " gold" : m.m_gold + " diamonds", fee, item != null ? "order " + result.m_orderID : "refused"));
                 c.Send(result);
                 c.Send(TradeList((byte)Bussiness.TradeOpType.TradeOp_queryList, o => o.seller == c.player.m_roleID));
             });
             Handle<U2GS_QueryNewestTrade>((c, m) =>
             {
-                GS2U_QueryTrade list = TradeList(m.m_opCode, o => o.info.m_sellType == m.m_tradeClass);
-                GS2U_QueryTradeInfo info = new GS2U_QueryTradeInfo();
-                info.m_opCode = m.m_opCode;
-                info.m_tradeClass = m.m_tradeClass;
-                info.m_itemTypeList = new List<sbyte>();
-                info.m_allNumber = list.m_queryTradeList.Count;
-                if (list.m_queryTradeList.Count > m.m_oneNumber)
-                {
-                    list.m_queryTradeList.RemoveRange(m.m_oneNumber, list.m_queryTradeList.Count - m.m_oneNumber);
-                }
+                GS2U_QueryTradeInfo info = TradePage(c, m.m_opCode, m.m_tradeClass, m.m_oneNumber, o => true);
                 log(string.Format("shops: newest trade orders (class {0}) to role {1}: {2}", m.m_tradeClass, c.player.m_roleID, info.m_allNumber));
-                c.Send(info);
-                c.Send(list);
+            });
+            // A search: the class's orders whose item the item table names as one of the names asked (each
+            // after its ESC mark, a name or the strings table's key of it), or all of them when none is.
+            Handle<U2GS_QueryTrade>((c, m) =>
+            {
+                List<string> names = m.m_itemList.ConvertAll(n => TableValue("strings", n.Substring(1), "text") as string ?? n.Substring(1));
+                GS2U_QueryTradeInfo info = TradePage(c, m.m_opCode, m.m_tradeClass, m.m_oneNumber,
+                    o => names.Count == 0 || names.Contains(TableValue("item", (int)o.itemID, "name") as string));
+                log(string.Format("shops: role {0} searches trade orders (class {1}) for \"{2}\": {3}", c.player.m_roleID, m.m_tradeClass,
+                    string.Join(", ", names), info.m_allNumber));
             });
             Handle<U2GS_TradeBuy>((c, m) =>
             {
@@ -547,6 +551,27 @@ namespace GameServerStandIn
             return shop;
         }
 
+        /// <summary>
+        /// The class's orders that match, counted (the info the client pages by, returned), then the
+        /// first page of them.
+        /// </summary>
+        GS2U_QueryTradeInfo TradePage(Connection c, byte opCode, byte tradeClass, byte oneNumber, Predicate<TradeOrder> match)
+        {
+            GS2U_QueryTrade list = TradeList(opCode, o => o.info.m_sellType == tradeClass && match(o));
+            GS2U_QueryTradeInfo info = new GS2U_QueryTradeInfo();
+            info.m_opCode = opCode;
+            info.m_tradeClass = tradeClass;
+            info.m_itemTypeList = new List<sbyte>();
+            info.m_allNumber = list.m_queryTradeList.Count;
+            if (list.m_queryTradeList.Count > oneNumber)
+            {
+                list.m_queryTradeList.RemoveRange(oneNumber, list.m_queryTradeList.Count - oneNumber);
+            }
+            c.Send(info);
+            c.Send(list);
+            return info;
+        }
+
         GS2U_QueryTrade TradeList(byte opCode, Predicate<TradeOrder> which)
         {
             GS2U_QueryTrade list = new GS2U_QueryTrade();
@@ -639,6 +664,21 @@ namespace GameServerStandIn
                 U2GS_QueryNewestTrade m = new U2GS_QueryNewestTrade();
                 m.m_tradeClass = MessageSerializer.Read_Byte(r);
                 m.m_getNumber = MessageSerializer.Read_Byte(r);
+                m.m_oneNumber = MessageSerializer.Read_Byte(r);
+                m.m_opCode = MessageSerializer.Read_Byte(r);
+                return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_QueryTrade, r =>
+            {
+                U2GS_QueryTrade m = new U2GS_QueryTrade();
+                m.m_tradeClass = MessageSerializer.Read_Byte(r);
+                m.m_itemClass = MessageSerializer.Read_Byte(r);
+                m.m_itemTypeList = MessageSerializer.ReadList_SByte(r);
+                m.m_itemSubType = MessageSerializer.Read_SByte(r);
+                m.m_itemList = MessageSerializer.ReadList_String(r);
+                m.m_itemLvlMin = MessageSerializer.Read_SByte(r);
+                m.m_itemLvlMax = MessageSerializer.Read_SByte(r);
+                m.m_itemProfession = MessageSerializer.Read_SByte(r);
                 m.m_oneNumber = MessageSerializer.Read_Byte(r);
                 m.m_opCode = MessageSerializer.Read_Byte(r);
                 return m;

@@ -146,40 +146,50 @@ namespace Game.Tests
             m_session.Run("tap Recharge(Clone)/Anchor/close", "tap RechargeActivityPanel(Clone)/Anchor/Close");
         }
         [Fact]
-        public void TradeOrderPutUpForGoldIsBoughtByTheOtherPlayerAndTheSellerGetsTheGold()
+        public void TradeOrderPutUpForDiamondsPaysItsFeeAndTheOtherPlayerFindsItBySearchAndBuysIt()
         {
             const string sell = "BussyPanel(Clone)/Anchor/Offset/ContentSell/Sell/";
             const string number = "tap NumberInputPanel(Clone)/Anchor/Offset/";
             m_session.OpenMenu(11);
+            Assert.Equal("All goods", m_session.Label("BussyPanel(Clone)/Anchor/Offset/ContentDiamond/Buy/TreeBar/Tree/0/Label"));
             // Nothing chosen yet: the client's own prompt, nothing sent.
             m_session.Run("tap " + sell + "panelL/sell");
             Assert.Contains("label \"Choose an item to sell first.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
             Assert.False(m_session.ServerLogged(l => l.Contains("puts")));
 
-            // One ore (the picker's fifth cell: three pieces of equipment, potions, then ore) for 50 gold.
+            // Gold, then diamonds: the currencies are one group, diamonds alone stay on.
+            m_session.Run("tap " + sell + "panelL/tradeType/1", "tap " + sell + "panelL/tradeType/2");
+            Assert.Contains(sell + "panelL/tradeType/1  toggle off", m_session.Run("screen " + sell + "panelL/tradeType"));
+            // One ore (the picker's fifth cell: three pieces of equipment, potions, then ore) for 50
+            // diamonds; the fee shown (at 10 gold a diamond, 1 % for 12 hours) is taken in gold.
             int ore = BackpackInfoManager.Instance.GetItemCountInBag(5002);
-            m_session.Run("tap " + sell + "panelL/tradeType/1", "tap " + sell + "panelL/item/add", "wait 0.5",
-                "tap BussySelectItemPanel(Clone)/Anchor/Offset/content/4", "tap BussySelectItemPanel(Clone)/Anchor/Offset/buttonPut",
-                "tap " + sell + "panelL/price/back", number + "5", number + "0", number + "11", "tap " + sell + "panelL/sell", Confirm, "wait 1");
-            Assert.True(m_session.ServerLogged(l => l.Contains("puts 1 x item 5002 up for 50 gold -> order")));
+            int gold = int.Parse(m_session.Label(sell + "Money/money"));
+            m_session.Run("tap " + sell + "panelL/item/add", "wait 0.5", "tap BussySelectItemPanel(Clone)/Anchor/Offset/content/4",
+                "tap BussySelectItemPanel(Clone)/Anchor/Offset/buttonPut", "tap " + sell + "panelL/price/back", number + "5", number + "0", number + "11");
+            Assert.Equal("5", m_session.Label(sell + "panelL/cost/Label"));
+            m_session.Run("tap " + sell + "panelL/sell", Confirm, "wait 1");
+            Assert.True(m_session.ServerLogged(l => l.Contains("puts 1 x item 5002 up for 50 diamonds, fee 5 gold -> order")));
+            Assert.Equal((gold - 5).ToString(), m_session.Label(sell + "Money/money"));
             Assert.Equal("50", m_session.Label(sell + "panelR/content/0/price"));
             Assert.Equal(ore - 1, BackpackInfoManager.Instance.GetItemCountInBag(5002));
-            int gold = int.Parse(m_session.Label(sell + "Money/money"));
+            int diamonds = int.Parse(m_session.Label(sell + "Money/rmb"));
 
-            // The other player finds it among the newest gold orders and buys it.
+            // The other player searches the diamond orders by the item's name, finds it and buys it.
             StartSession.Child buyer = m_session.StartChild("buyer", "Bob");
             m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("\"Bob\" enters map")), "the buyer in the world");
-            const string buy = "BussyPanel(Clone)/Anchor/Offset/ContentGold/Buy/";
+            const string buy = "BussyPanel(Clone)/Anchor/Offset/ContentDiamond/Buy/";
             foreach (string line in new string[] { "wait 2", "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "tap " + Menu + "11", "wait 1",
+                "type " + buy + "SearchBar/Name/NameInput Iron Ore", "tap " + buy + "SearchBar/ButtonSearch", "wait 1",
                 "screen " + buy + "ContentBar/List", "tap " + buy + "ContentBar/List/0", "tap " + buy + "ButtonBuy", Confirm })
             {
                 buyer.Send(line);
             }
             m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("buys trade order")), "the buyer's order");
+            Assert.True(m_session.ServerLogged(l => l.Contains("searches trade orders (class 2) for \"Iron Ore\": 1")));
             Assert.True(buyer.Printed(buy + "ContentBar/List/0/Seller  label \"Sally\""), buyer.output);
-            Assert.True(m_session.ServerLogged(l => l.Contains("bought for 50 Gold")));
+            Assert.True(m_session.ServerLogged(l => l.Contains("bought for 50 Diamond")));
             m_session.Run("wait 1");
-            Assert.Equal((gold + 50).ToString(), m_session.Label(sell + "Money/money"));
+            Assert.Equal((diamonds + 50).ToString(), m_session.Label(sell + "Money/rmb"));
             Assert.DoesNotContain(sell + "panelR/content/0/price", m_session.Run("screen " + sell + "panelR"));
             m_session.Run("tap BussyPanel(Clone)/Anchor/Offset/ButtonClose");
         }
