@@ -6,6 +6,7 @@
 // nor the UI camera's NGUI event camera (UICamera, the camera a delivered touch is seen through).
 // The item panels' grids hold fields set on their prefabs: the container each ItemStorage shows, and the exchange grid's cell;
 // and their cells' template holds its item as "Item", whose copies they look up as "Item(Clone)";
+// the bag's one-line item message (RollMessage) holds its panel and labels;
 // a numbered series of children that the code reads until one is missing holds a fixed number.
 using Common;
 using Goods;
@@ -49,6 +50,8 @@ public static class StartPrefabs
         // The server list shows each server on a copy of its container's first child.
         Prefab("Default/UI/LoginProccessPanel/LoginServerListPanel", "Anchor/Offset/Contents/ServerListScrollViewNode/Panel/Container/Server");
         Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
+        // The bag's one-line item message scrolls its text in its panel over two labels.
+        Roll(character, "Anchor/Offset/Package/Pack_Content/RolePackage/ShowInfo");
         ShopsPrefabs.Register();
         MissionsPrefabs.Register();
         SocialPrefabs.Register();
@@ -68,6 +71,14 @@ public static class StartPrefabs
             child.name = i.ToString();
             child.transform.parent = series.transform;
         }
+    }
+
+    static void Roll(string prefab, string path)
+    {
+        RollMessage roll = Add<RollMessage>(prefab, path);
+        roll.m_panel = roll.GetComponent<UIPanel>();
+        roll.m_descOne = roll.transform.Find("DescOne").GetComponent<UILabel>();
+        roll.m_descTwo = roll.transform.Find("DescTwo").GetComponent<UILabel>();
     }
 
     static void Grid(string prefab, string path, ContainerType type, bool isStorage)

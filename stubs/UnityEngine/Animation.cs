@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: animation (Animation, AnimationState, AnimationClip, AnimationEvent, AnimationCurve,
 // Keyframe, Animator, RuntimeAnimatorController). Clip names, lengths, speeds, wrap modes and play state are kept and
-// play time follows Time.time; nothing is posed or skinned. AnimationCurve evaluates for real (Hermite between keys).
+// play time follows Time.time; nothing is posed or skinned; a placeholder model holds every clip asked for. AnimationCurve
+// evaluates for real (Hermite between keys).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -163,7 +164,10 @@ namespace UnityEngine
             {
                 foreach (AnimationState s in m_States)
                     if (s.name == name) return s;
-                return null;
+                // A placeholder model holds every clip asked for by name, as the real model holds its own.
+                if (!gameObject.m_Placeholder) return null;
+                AddClip(new AnimationClip { name = name }, name);
+                return m_States[m_States.Count - 1];
             }
         }
 

@@ -62,12 +62,19 @@ namespace Game.Tests
         [Fact]
         public void UsedPotionLeavesOneFewerAndOneAboveTheLevelIsRefused()
         {
+            int thrown = 0;
+            UnityEngine.Application.LogCallback onLog = (text, stack, type) => thrown += type == UnityEngine.LogType.Exception ? 1 : 0;
+            UnityEngine.Application.logMessageReceived += onLog;
             m_session.OpenMenu((int)TMenuType.Bag);
             string potions = Bag + "RolePackage/PropsPackage/Panel/Sprite/0";
             Until(potions, "label");
             int before = Count(potions);
-            m_session.Run("tap " + potions, "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            m_session.Run("tap " + potions);
+            Until(Bag + "RolePackage/ShowInfo", "Small Potion   Restores 100 HP.");
+            m_session.Run("tap " + Bag + "RolePackage/ButtonTwo/Use");
             m_session.RunFramesUntil(() => Count(potions) == before - 1, "one potion fewer");
+            UnityEngine.Application.logMessageReceived -= onLog;
+            Assert.Equal(0, thrown);
 
             // The great potion is for level 10: the client's own check answers, nothing is sent.
             m_session.Run("wait 0.6", "tap " + Bag + "RolePackage/PropsPackage/Panel/Sprite/2", "tap " + Bag + "RolePackage/ButtonTwo/Use");
