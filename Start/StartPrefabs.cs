@@ -50,6 +50,8 @@ public static class StartPrefabs
         // The server list shows each server on a copy of its container's first child.
         Prefab("Default/UI/LoginProccessPanel/LoginServerListPanel", "Anchor/Offset/Contents/ServerListScrollViewNode/Panel/Container/Server");
         Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
+        // The god weapon's level-up panel reads its property rows until one is missing.
+        Series("UI/Panel/WeaponImprovePanel/WeaponUpPanel", "Anchor/Offset/List/Props", 3);
         // The bag's one-line item message scrolls its text in its panel over two labels.
         Roll(character, "Anchor/Offset/Package/Pack_Content/RolePackage/ShowInfo");
         ShopsPrefabs.Register();

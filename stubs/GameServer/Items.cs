@@ -112,14 +112,14 @@ namespace GameServerStandIn
             Handle<U2GS_EquipRecast>(Recast);
         }
 
-        /// <summary>A new player: potions, ore, star stones, a god shard, a recast scroll and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
+        /// <summary>A new player: potions, ore, star stones, two god shards, a recast scroll and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
         void StartingGoods(PlayerState s)
         {
             AddGoods(s, Bag, 5001, 5);
             AddGoods(s, Bag, IronOre, 40);
             AddGoods(s, Bag, 5004, 2);
             AddGoods(s, Bag, StarStone, StarStones);
-            AddGoods(s, Bag, GodShard, 1);
+            AddGoods(s, Bag, GodShard, 2);
             s.exchanges.Add(Offer(1, 0, StarStone, IronOre, 5, 5));
             s.exchanges.Add(Offer(2, 3, 30003, StarStone, 1, 1));
             AddGoods(s, EquipBag, 30001, 1);

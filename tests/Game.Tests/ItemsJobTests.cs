@@ -167,15 +167,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GodWeaponActivatesForItsShardAndForcePanelLeadsToRefining()
+        public void GodWeaponActivatesAndLevelsForItsShardsAndForcePanelLeadsToRefining()
         {
             m_session.OpenMenu((int)TMenuType.WeaponImprove);
-            m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/Content/BaseDesc/ActiveBtn", "wait 0.2");
+            string weapon = "WeaponImprovePanel(Clone)/Anchor/Offset/";
+            m_session.Run("tap " + weapon + "Content/BaseDesc/ActiveBtn", "wait 0.2");
             Until("SysTemMessagePanel(Clone)", "Activating takes 1 x God Shard.");
             m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
-            Until("WeaponImprovePanel(Clone)/Anchor/Offset/Content/BaseInfo/Name", "LV 1");
+            Until(weapon + "Content/BaseInfo/Name", "LV 1");
+
+            // The level-up panel: its second shard raises the weapon; with none left it shows where shards come from.
+            m_session.Run("tap " + weapon + "Content/BaseInfo/Buttons/WeaponImpro");
+            Until("WeaponUpPanel(Clone)/Anchor/Offset/List/Props/0/AfterValue", "label \"40\"");
+            m_session.Run("tap WeaponUpPanel(Clone)/Anchor/Offset/ImproveBtn");
+            Until(weapon + "Content/BaseInfo/Name", "LV 2");
             Assert.Equal(0, BackpackInfoManager.Instance.GetItemCountInBag(5006));
-            m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/CloseButton");
+            m_session.Run("tap WeaponUpPanel(Clone)/Anchor/Offset/ImproveBtn");
+            Until("ItemJumpPanel(Clone)/Anchor/Offset/ItemName", "God Shard");
+            m_session.Run("tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "tap WeaponUpPanel(Clone)/Anchor/Offset/ButtonClose", "tap " + weapon + "CloseButton");
 
             m_session.OpenMenu((int)TMenuType.ImproveForcePanel);
             string line = "ImprovForcePanel(Clone)/Anchor/Offset/Content/BeStrong/List/Grid/Clone(Clone)";

@@ -8,5 +8,7 @@ return {
 			Paladin = { {1, 20, 0} }, Wizard = { {1, 20, 0} } },
 		[2] = { name = "Dawn Blade", txt = "A blade of first light.", skill = 0, Resources = 1, upitem = { {5006, 1} }, upgrade = { {2, 0} },
 			Paladin = { {1, 40, 0} }, Wizard = { {1, 40, 0} } },
+		[3] = { name = "Dawn Blade", txt = "A blade of first light.", skill = 0, Resources = 1, upitem = { {5006, 1} }, upgrade = { {2, 0} },
+			Paladin = { {1, 60, 0} }, Wizard = { {1, 60, 0} } },
 	},
 }
