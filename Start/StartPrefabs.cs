@@ -46,6 +46,8 @@ public static class StartPrefabs
             part.name = child;
             part.transform.parent = box.transform;
         }
+        // The item's tick mark (the resolve list's selection) is hidden until the item is ticked.
+        box.transform.Find("Item/Click").gameObject.SetActive(false);
         Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
         // The server list shows each server on a copy of its container's first child.
         Prefab("Default/UI/LoginProccessPanel/LoginServerListPanel", "Anchor/Offset/Contents/ServerListScrollViewNode/Panel/Container/Server");

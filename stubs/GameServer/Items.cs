@@ -110,6 +110,7 @@ namespace GameServerStandIn
             Handle<U2GS_ResourceExchange>(Exchange);
             Handle<U2GS_EqupmentCombin>(Make);
             Handle<U2GS_EquipRecast>(Recast);
+            Handle<U2GS_EquipResolve>(Resolve);
         }
 
         /// <summary>A new player: potions, ore, star stones, two god shards, a recast scroll and a potion above level 1 in the bag, three pieces of equipment, some money.</summary>
@@ -197,7 +198,7 @@ namespace GameServerStandIn
                 EquipItemInfo e = new EquipItemInfo();
                 e.m_itemID = id;
                 e.m_itemUID = s.nextUID++;
-                e.m_quality = 1;
+                e.m_quality = (byte)(double)(TableValue("equipment", (int)id, "QualityType") ?? 1.0);
                 e.m_equipProps = new List<EquipPropInfo>();
                 s.Equips(container).Add(e);
                 return e;
@@ -583,6 +584,34 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>
+        /// Breaking equipment down: each named piece of the equipment bag leaves it and gives the
+        /// essence of eq_charge.lua's row for its item level (source1 purple, source2 golden).
+        /// </summary>
+        void Resolve(Connection c, U2GS_EquipResolve m)
+        {
+            PlayerState s = State(c);
+            GS2U_GetEssenceNum essence = new GS2U_GetEssenceNum();
+            foreach (ulong uid in m.m_equipUIDs)
+            {
+                EquipItemInfo equip = s.Equips(EquipBag).Find(x => x.m_itemUID == uid);
+                if (equip == null)
+                {
+                    continue;
+                }
+                s.Equips(EquipBag).Remove(equip);
+                SendDelete(c, EquipBag, uid);
+                int level = (int)(double)(TableValue("equipment", (int)equip.m_itemID, "ItemLevel") ?? 0.0);
+                essence.m_purpleEssence += (uint)(double)(TableValue("eq_charge", level, "source1") ?? 0.0);
+                essence.m_goldenEssence += (uint)(double)(TableValue("eq_charge", level, "source2") ?? 0.0);
+            }
+            ChangeMoney(c, 7, (int)essence.m_purpleEssence);
+            ChangeMoney(c, 8, (int)essence.m_goldenEssence);
+            c.Send(essence);
+            log(string.Format("items: role {0} resolves {1} piece(s) -> purple essence {2}, golden essence {3}", c.player.m_roleID,
+                m.m_equipUIDs.Count, essence.m_purpleEssence, essence.m_goldenEssence));
+        }
+
         void RegisterItemWire()
         {
             Wire.Reader(MessageType.MSG_U2GS_UseItem, r =>
@@ -654,6 +683,12 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt16(w, m.m_recastCount);
                 MessageSerializer.Write_Single(w, m.m_propValue);
                 MessageSerializer.Write_UInt64(w, m.m_equipUID);
+            });
+            Wire.Reader(MessageType.MSG_U2GS_EquipResolve, r => new U2GS_EquipResolve { m_equipUIDs = MessageSerializer.ReadList_UInt64(r) });
+            Wire.Writer<GS2U_GetEssenceNum>((w, m) =>
+            {
+                MessageSerializer.Write_UInt32(w, m.m_purpleEssence);
+                MessageSerializer.Write_UInt32(w, m.m_goldenEssence);
             });
             Wire.Writer<GS2U_InitSlot>((w, m) => Wire.WriteList(w, m.m_slots));
             Wire.Writer<GS2U_InitItem>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); Wire.WriteList(w, m.m_items); });

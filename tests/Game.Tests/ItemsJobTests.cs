@@ -195,7 +195,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ExchangeAndFixedExchangeAndMakeTurnResourcesIntoThings()
+        public void ExchangeFixedExchangeResolveAndMakeTurnResourcesIntoThingsAndBack()
         {
             m_session.OpenMenu((int)TMenuType.Resolve);
             string exchange = "ResExchangePanel(Clone)/Anchor/Offset/";
@@ -212,6 +212,17 @@ namespace Game.Tests
             m_session.Run("tap " + wand + "BtnPoint/Button", "wait 0.2", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
             m_session.RunFramesUntil(() => BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003) != null, "the wand");
             m_session.Run("tap FixedEquipExchangePanel(Clone)/Anchor/Offset/Close_Button");
+
+            // The wand (quality 2) is broken down from the bag's resolve list into essence.
+            m_session.OpenMenu((int)TMenuType.Bag);
+            m_session.Run("tap " + Bag + "RoleEquipment/BagTag/Resolve", "wait 0.5");
+            string resolve = "EquipResolve(Clone)/Anchor/Offset/Contain/Resolve/";
+            int cell = BackpackInfoManager.Instance.GetEquipList(2).FindIndex(e => e.m_id == 30003);
+            m_session.Run("tap " + resolve + "EquipPanel/Item/" + cell, "tap " + resolve + "ResolveBtn");
+            Until(resolve + "Material/Purple", "label \"3\"");
+            Assert.Contains("label \"1\"", m_session.Run("screen " + resolve + "Material/Gold"));
+            Assert.Null(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003));
+            m_session.Run("tap EquipResolve(Clone)/Anchor/Offset/Close_Button", "tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
 
             m_session.OpenMenu((int)TMenuType.ResourceMake);
             string need = "ResourceMakePanel(Clone)/Anchor/Offset/MakeItems/Detail/";

@@ -8,7 +8,7 @@ return {
 		Type = 2, SubType = 0, Class = 1, EquipLevel = 1, ItemLevel = 1, QualityType = 1, PropType1 = 2, Min1 = 8, battlepower_add = 1,
 		enchantitem1 = { 5007, 1 }, enchantitem2 = { 5007, 0 } },
 	[30003] = { Name = "Oak Wand", Explain = "Hums faintly.", Icon = 30003, Model = "e_wand_01",
-		Type = 0, SubType = 2, Class = 2, EquipLevel = 1, ItemLevel = 1, QualityType = 1, PropType1 = 3, Min1 = 14, AtkDelay = 1000, battlepower_add = 1 },
+		Type = 0, SubType = 2, Class = 2, EquipLevel = 1, ItemLevel = 1, QualityType = 2, PropType1 = 3, Min1 = 14, AtkDelay = 1000, battlepower_add = 1 },
 	[30004] = { Name = "Cloth Robe", Explain = "Woven with runes.", Icon = 30004, Model = "e_robe_01",
 		Type = 2, SubType = 0, Class = 2, EquipLevel = 1, ItemLevel = 1, QualityType = 1, PropType1 = 2, Min1 = 5, battlepower_add = 1 },
 	[30005] = { Name = "Iron Ring", Explain = "Fits any hand.", Icon = 30005, Model = "",
