@@ -100,9 +100,12 @@ namespace Game.Tests
             m_session.RunFramesUntil(() => player.roleSkin.Get(PelnoTra.RoleSkin.EquipType.Weapon).id == 0, "the sword taken off");
             Assert.NotNull(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30001));
 
-            // The ring is for level 5: refused by the client.
+            // The ring is for level 5: refused by the client; a second tap on it opens its tips.
             m_session.Run("wait 0.6", "tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/2", "tap " + Bag + "RolePackage/ButtonTwo/Use");
             Until("SystemInfoPanel(Clone)", "Your level is too low to wear this.");
+            m_session.Run("tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/2");
+            Until("EquipTipsPanel(Clone)/Anchor/Offset/Top/Name", "Iron Ring");
+            m_session.Run("tap EquipTipsPanel(Clone)/Anchor/Offset/ButtonClose");
             m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
@@ -138,6 +141,7 @@ namespace Game.Tests
             // From no star the first is free; the second takes the 5 star stones; the third's 10 are short.
             m_session.OpenMenu((int)TMenuType.EquipUpStar);
             string star = Improve + "SwitchPackage/ImproveEquip/";
+            Until(star + "ImproveInfo/Top/CurrentLevel", "No Star");
             int gold = BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold);
             m_session.Run("tap " + star + "Buttons/ImproveBtn", "wait 0.5", "tap " + star + "Buttons/ImproveBtn");
             Until(star + "ImproveInfo/Top/CurrentLevel", "2 Stars");

@@ -162,9 +162,6 @@ namespace Database
 
         public static Equipstar Get(int id)
         {
-            if (id == 0)
-                return null;
-
             Equipstar item = null;
             if (m_idCache.TryGetValue(id, out item))
                 return item;
