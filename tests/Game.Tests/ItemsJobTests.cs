@@ -152,8 +152,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ReplacedAffixOfTheVestIsTheOfferedOneAndWithoutAScrollItIsRefused()
+        public void ReplacedAffixOfTheWornVestIsTheOfferedOneAndWithoutAScrollItIsRefused()
         {
+            m_session.OpenMenu((int)TMenuType.Bag);
+            m_session.Run("tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/1", "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("(30002) from 3 to 6")), "the vest worn");
+            m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
             m_session.OpenMenu((int)TMenuType.EquipReplace);
             string replace = Improve + "SwitchPackage/ReplaceAttribute/";
             m_session.Run("tap " + replace + "LeftInfo/Top/BG", "wait 0.3", "tap EquipSelectPanel(Clone)/Anchor/Offset/Panel/Item/0",

@@ -26,8 +26,8 @@ namespace Goods
 		Item_Location_Backpack = Item_Location_Bag,
 		Item_Location_Equip_Backpack = Item_Location_Equip_Bag,
 		Item_Location_Gem_Backpack = Item_Location_Gem_Bag,
-		kBackpack = Item_Location_Bag,
-		kReChargeBackpack = Item_Location_Equip_Bag,
+		kBackpack = Item_Location_Equip_Bag,
+		kReChargeBackpack = Item_Location_Dress,
 		BAG_EQUIPMENT = Item_Location_Dress,
 		Item_Location_Count				= 10,
     }
