@@ -23,24 +23,16 @@ public class FixedEquipExchangeLogic
 	List<EquipExChangeRemainTimes> m_remainTimesList = new List<EquipExChangeRemainTimes>();
 	List<EquipGroupExChangeNum> m_groupExChangeNumList = new List<EquipGroupExChangeNum>();
 
-	Network.NetMessageReg m_msgReg = null;
-
 	/// <summary>
-	/// Entering the game: exchange results reach OnRecv_ExchangeResult until DestroyMsg.
+	/// Entering and leaving the game; exchange results reach OnRecv_ExchangeResult through
+	/// EquipResolveManager.
 	/// </summary>
 	public void CreateMsg()
 	{
-		m_msgReg = new Network.NetMessageReg(
-			Network.NetMessageReg.Bind<Network.Messages.GS2U_ExchangeResult>(OnRecv_ExchangeResult));
 	}
 
 	public void DestroyMsg()
 	{
-		if (m_msgReg != null)
-		{
-			m_msgReg.Dispose();
-			m_msgReg = null;
-		}
 	}
 
 	public void EnterToLoginInitData()

@@ -219,6 +219,7 @@ namespace Game.Tests
             Until(wand + "Info/Name", "Oak Wand");
             m_session.Run("tap " + wand + "BtnPoint/Button", "wait 0.2", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
             m_session.RunFramesUntil(() => BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003) != null, "the wand");
+            Assert.Contains("Oak Wand(1/1)", m_session.Run("screen FixedEquipExchangePanel(Clone)/Anchor/Offset/EquipOfLevel"));
             m_session.Run("tap FixedEquipExchangePanel(Clone)/Anchor/Offset/Close_Button");
 
             // The wand (quality 2) is broken down from the bag's resolve list into essence.
