@@ -62,12 +62,19 @@ namespace Game.Tests
         [Fact]
         public void UsedPotionLeavesOneFewerAndOneAboveTheLevelIsRefused()
         {
+            int thrown = 0;
+            UnityEngine.Application.LogCallback onLog = (text, stack, type) => thrown += type == UnityEngine.LogType.Exception ? 1 : 0;
+            UnityEngine.Application.logMessageReceived += onLog;
             m_session.OpenMenu((int)TMenuType.Bag);
             string potions = Bag + "RolePackage/PropsPackage/Panel/Sprite/0";
             Until(potions, "label");
             int before = Count(potions);
-            m_session.Run("tap " + potions, "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            m_session.Run("tap " + potions);
+            Until(Bag + "RolePackage/ShowInfo", "Small Potion   Restores 100 HP.");
+            m_session.Run("tap " + Bag + "RolePackage/ButtonTwo/Use");
             m_session.RunFramesUntil(() => Count(potions) == before - 1, "one potion fewer");
+            UnityEngine.Application.logMessageReceived -= onLog;
+            Assert.Equal(0, thrown);
 
             // The great potion is for level 10: the client's own check answers, nothing is sent.
             m_session.Run("wait 0.6", "tap " + Bag + "RolePackage/PropsPackage/Panel/Sprite/2", "tap " + Bag + "RolePackage/ButtonTwo/Use");
@@ -93,9 +100,12 @@ namespace Game.Tests
             m_session.RunFramesUntil(() => player.roleSkin.Get(PelnoTra.RoleSkin.EquipType.Weapon).id == 0, "the sword taken off");
             Assert.NotNull(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30001));
 
-            // The ring is for level 5: refused by the client.
+            // The ring is for level 5: refused by the client; a second tap on it opens its tips.
             m_session.Run("wait 0.6", "tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/2", "tap " + Bag + "RolePackage/ButtonTwo/Use");
             Until("SystemInfoPanel(Clone)", "Your level is too low to wear this.");
+            m_session.Run("tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/2");
+            Until("EquipTipsPanel(Clone)/Anchor/Offset/Top/Name", "Iron Ring");
+            m_session.Run("tap EquipTipsPanel(Clone)/Anchor/Offset/ButtonClose");
             m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
@@ -131,6 +141,7 @@ namespace Game.Tests
             // From no star the first is free; the second takes the 5 star stones; the third's 10 are short.
             m_session.OpenMenu((int)TMenuType.EquipUpStar);
             string star = Improve + "SwitchPackage/ImproveEquip/";
+            Until(star + "ImproveInfo/Top/CurrentLevel", "No Star");
             int gold = BackpackInfoManager.GetItemNum(1, (int)WealthType.BindGold);
             m_session.Run("tap " + star + "Buttons/ImproveBtn", "wait 0.5", "tap " + star + "Buttons/ImproveBtn");
             Until(star + "ImproveInfo/Top/CurrentLevel", "2 Stars");
@@ -141,8 +152,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ReplacedAffixOfTheVestIsTheOfferedOneAndWithoutAScrollItIsRefused()
+        public void ReplacedAffixOfTheWornVestIsTheOfferedOneAndWithoutAScrollItIsRefused()
         {
+            m_session.OpenMenu((int)TMenuType.Bag);
+            m_session.Run("tap " + Bag + "RolePackage/EquipPackage/Panel/Sprite/1", "tap " + Bag + "RolePackage/ButtonTwo/Use");
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.Contains("(30002) from 3 to 6")), "the vest worn");
+            m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
             m_session.OpenMenu((int)TMenuType.EquipReplace);
             string replace = Improve + "SwitchPackage/ReplaceAttribute/";
             m_session.Run("tap " + replace + "LeftInfo/Top/BG", "wait 0.3", "tap EquipSelectPanel(Clone)/Anchor/Offset/Panel/Item/0",
@@ -160,15 +175,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GodWeaponActivatesForItsShardAndForcePanelLeadsToRefining()
+        public void GodWeaponActivatesAndLevelsForItsShardsAndForcePanelLeadsToRefining()
         {
             m_session.OpenMenu((int)TMenuType.WeaponImprove);
-            m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/Content/BaseDesc/ActiveBtn", "wait 0.2");
+            string weapon = "WeaponImprovePanel(Clone)/Anchor/Offset/";
+            m_session.Run("tap " + weapon + "Content/BaseDesc/ActiveBtn", "wait 0.2");
             Until("SysTemMessagePanel(Clone)", "Activating takes 1 x God Shard.");
             m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
-            Until("WeaponImprovePanel(Clone)/Anchor/Offset/Content/BaseInfo/Name", "LV 1");
+            Until(weapon + "Content/BaseInfo/Name", "LV 1");
+
+            // The level-up panel: its second shard raises the weapon; with none left it shows where shards come from.
+            m_session.Run("tap " + weapon + "Content/BaseInfo/Buttons/WeaponImpro");
+            Until("WeaponUpPanel(Clone)/Anchor/Offset/List/Props/0/AfterValue", "label \"40\"");
+            m_session.Run("tap WeaponUpPanel(Clone)/Anchor/Offset/ImproveBtn");
+            Until(weapon + "Content/BaseInfo/Name", "LV 2");
             Assert.Equal(0, BackpackInfoManager.Instance.GetItemCountInBag(5006));
-            m_session.Run("tap WeaponImprovePanel(Clone)/Anchor/Offset/CloseButton");
+            m_session.Run("tap WeaponUpPanel(Clone)/Anchor/Offset/ImproveBtn");
+            Until("ItemJumpPanel(Clone)/Anchor/Offset/ItemName", "God Shard");
+            m_session.Run("tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "tap WeaponUpPanel(Clone)/Anchor/Offset/ButtonClose", "tap " + weapon + "CloseButton");
 
             m_session.OpenMenu((int)TMenuType.ImproveForcePanel);
             string line = "ImprovForcePanel(Clone)/Anchor/Offset/Content/BeStrong/List/Grid/Clone(Clone)";
@@ -179,7 +203,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ExchangeAndFixedExchangeAndMakeTurnResourcesIntoThings()
+        public void ExchangeFixedExchangeResolveAndMakeTurnResourcesIntoThingsAndBack()
         {
             m_session.OpenMenu((int)TMenuType.Resolve);
             string exchange = "ResExchangePanel(Clone)/Anchor/Offset/";
@@ -195,7 +219,19 @@ namespace Game.Tests
             Until(wand + "Info/Name", "Oak Wand");
             m_session.Run("tap " + wand + "BtnPoint/Button", "wait 0.2", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
             m_session.RunFramesUntil(() => BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003) != null, "the wand");
+            Assert.Contains("Oak Wand(1/1)", m_session.Run("screen FixedEquipExchangePanel(Clone)/Anchor/Offset/EquipOfLevel"));
             m_session.Run("tap FixedEquipExchangePanel(Clone)/Anchor/Offset/Close_Button");
+
+            // The wand (quality 2) is broken down from the bag's resolve list into essence.
+            m_session.OpenMenu((int)TMenuType.Bag);
+            m_session.Run("tap " + Bag + "RoleEquipment/BagTag/Resolve", "wait 0.5");
+            string resolve = "EquipResolve(Clone)/Anchor/Offset/Contain/Resolve/";
+            int cell = BackpackInfoManager.Instance.GetEquipList(2).FindIndex(e => e.m_id == 30003);
+            m_session.Run("tap " + resolve + "EquipPanel/Item/" + cell, "tap " + resolve + "ResolveBtn");
+            Until(resolve + "Material/Purple", "label \"3\"");
+            Assert.Contains("label \"1\"", m_session.Run("screen " + resolve + "Material/Gold"));
+            Assert.Null(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003));
+            m_session.Run("tap EquipResolve(Clone)/Anchor/Offset/Close_Button", "tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
 
             m_session.OpenMenu((int)TMenuType.ResourceMake);
             string need = "ResourceMakePanel(Clone)/Anchor/Offset/MakeItems/Detail/";
