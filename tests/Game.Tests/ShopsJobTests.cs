@@ -111,7 +111,7 @@ namespace Game.Tests
         {
             const string tower = "LotterydrawPanel(Clone)/Offset/";
             m_session.OpenMenu(46);
-            Assert.Equal("10", m_session.Label(tower + "Btns/oncePrice"));
+            Assert.Equal("10 diamonds", m_session.Label(tower + "Btns/oncePrice"));
             int diamonds = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond);
             m_session.Run("tap " + tower + "Btns/btnletteryonce", Confirm, "wait 3");
             Assert.Equal(diamonds - 10, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond));

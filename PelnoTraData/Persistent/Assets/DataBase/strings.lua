@@ -363,4 +363,8 @@ return {
 	["104218"] = { text = "Your power: {0}" },
 	["303914"] = { text = "Power: {0}" },
 	["162519"] = { text = "Start" },
+	["439601"] = { text = " diamonds" },
+	["531300"] = { text = "Recharge {0}" },
+	["531302"] = { text = "{0} diamonds" },
+	["530421"] = { text = "Golden essence +{0}, purple essence +{1}" },
 }
