@@ -1,12 +1,17 @@
 // Stand-in for the game's servers: companions. The partner team a player belongs to (none for a
-// new player), sent when the client asks for it; creating one makes the player its leader. The
+// new player), sent when the client asks for it; creating one makes the player its leader, whose
+// id the team goes by. A member invites a friend in the world who is in no team, who joins on
+// agreeing; a member leaves (the leader leaving breaks the team up), the leader puts one out;
+// each member in the world is sent the team as it then is. The
 // wing: a new player's is at level 1; each feather used on it (the level's gold cast_money from the
 // wing table, one item from the bag) gives WingItemExp, and the level's exp takes it a level up.
 // Transform cards: the fragments a card's next level asks for (transform table) are taken from
-// the bag, then the card goes up that level.
+// the bag, then the card goes up that level (the card panel's improve asks for both at once).
 // Mounts and pets: a new player has the pet table's first two, the first one out; the list is sent
 // on entering the world, and a switch calls the asked-for pet out and sends the one out to rest;
-// the pet out is called back (it stays the current pet, away) and out again.
+// the pet out is called back (it stays the current pet, away) and out again. The pet out stands
+// beside the player on each map it enters, and is ridden on the player's asking; a dismount puts
+// the player where it last stood.
 // Pet equipment: each piece of the petEquipment table at level 1; a piece goes a level up for the
 // material its next level asks for (petEquipmentLevel table), taken from the bag.
 using System.Collections.Generic;
@@ -69,6 +74,13 @@ namespace GameServerStandIn
             m_enterWorld.Add(c => c.Send(new GS2U_WakeInfoList { m_wakeInfoList = new List<WakeInfo>(State(c).cards.Values) }));
             Handle<U2GS_UpWakeInfo>(UpWakeInfo);
             Handle<U2GS_UpGradeWakeInfo>(UpGradeWakeInfo);
+            // The card panel's improve: the next level's fragments handed in, then the level up.
+            Wire.Reader(MessageType.MSG_U2GS_OnKeyUpWakeInfo, r => new U2GS_OnKeyUpWakeInfo { m_cardID = MessageSerializer.Read_Byte(r) });
+            Handle<U2GS_OnKeyUpWakeInfo>((c, m) =>
+            {
+                UpWakeInfo(c, new U2GS_UpWakeInfo { m_cardID = m.m_cardID });
+                UpGradeWakeInfo(c, new U2GS_UpGradeWakeInfo { m_cardID = m.m_cardID });
+            });
             Handle<U2GS_WingRise>(WingRise);
             Handle<U2GS_RequestCompanion>((c, m) => SendPartners(c));
             Handle<U2GS_CreateCompanion>((c, m) =>
@@ -77,18 +89,111 @@ namespace GameServerStandIn
                 List<CompanionMember> partners = State(c).partners;
                 if (partners.Count == 0)
                 {
-                    CompanionMember leader = new CompanionMember();
-                    leader.m_roleid = c.player.m_roleID;
-                    leader.m_name = c.player.m_name;
-                    leader.m_lvl = (ushort)c.player.m_level;
-                    leader.m_relation = (byte)PartnerRelation.TeamLeader;
-                    leader.m_career = (byte)c.player.m_career;
-                    leader.m_mapID = (ushort)c.player.m_mapID;
-                    partners.Add(leader);
+                    partners.Add(Partner(c, PartnerRelation.TeamLeader));
                     log(string.Format("companions: role {0} creates a partner team", c.player.m_roleID));
                 }
                 SendPartners(c);
             });
+            Wire.Reader(MessageType.MSG_U2GS_InviteFriend, r => new U2GS_InviteFriend { m_target_roleid = MessageSerializer.Read_UInt64(r) });
+            Wire.Reader(MessageType.MSG_U2GS_AgreeInvite, r => new U2GS_AgreeInvite { m_companionID = MessageSerializer.Read_UInt64(r), m_isAgree = MessageSerializer.Read_Boolean(r) });
+            Wire.Reader(MessageType.MSG_U2GS_ExitCompanion, r => new U2GS_ExitCompanion());
+            Wire.Reader(MessageType.MSG_U2GS_KickCompanion, r => new U2GS_KickCompanion { m_target_roleid = MessageSerializer.Read_UInt64(r) });
+            Wire.Writer<GS2U_RecvInviteFriend>((w, m) =>
+            {
+                MessageSerializer.Write_String(w, m.m_name);
+                MessageSerializer.Write_UInt64(w, m.m_companionID);
+            });
+            Handle<U2GS_InviteFriend>(InvitePartner);
+            Handle<U2GS_AgreeInvite>(AgreePartner);
+            Handle<U2GS_ExitCompanion>((c, m) =>
+            {
+                // A member leaves; the leader leaving breaks the team up.
+                List<CompanionMember> team = State(c).partners;
+                bool leader = team.Count > 0 && team[0].m_roleid == c.player.m_roleID;
+                log(string.Format("companions: role {0} leaves the partner team of {1} member(s){2}", c.player.m_roleID, team.Count, leader ? ", which breaks up" : string.Empty));
+                DropPartners(team, p => leader || p.m_roleid == c.player.m_roleID);
+            });
+            Handle<U2GS_KickCompanion>((c, m) =>
+            {
+                // The leader puts another member out.
+                List<CompanionMember> team = State(c).partners;
+                if (team.Count == 0 || team[0].m_roleid != c.player.m_roleID || m.m_target_roleid == c.player.m_roleID || !team.Exists(p => p.m_roleid == m.m_target_roleid))
+                {
+                    log(string.Format("companions: role {0} puts role {1} out of the partner team -> refused", c.player.m_roleID, m.m_target_roleid));
+                    return;
+                }
+                log(string.Format("companions: role {0} puts role {1} out of the partner team", c.player.m_roleID, m.m_target_roleid));
+                DropPartners(team, p => p.m_roleid == m.m_target_roleid);
+            });
+        }
+
+        /// <summary>The connection's player as a member of a partner team.</summary>
+        static CompanionMember Partner(Connection c, PartnerRelation relation)
+        {
+            return new CompanionMember { m_roleid = c.player.m_roleID, m_name = c.player.m_name, m_lvl = (ushort)c.player.m_level, m_relation = (byte)relation,
+                m_career = (byte)c.player.m_career, m_mapID = (ushort)c.player.m_mapID };
+        }
+
+        /// <summary>A member of a team with room asks a friend in the world who is in no team; the team goes by its leader's id.</summary>
+        void InvitePartner(Connection c, U2GS_InviteFriend m)
+        {
+            List<CompanionMember> team = State(c).partners;
+            Connection to = Online(m.m_target_roleid);
+            if (team.Count == 0 || team.Count >= PartnerTeamSize || !State(c).friends.Contains(m.m_target_roleid) || to == null || State(to).partners.Count > 0)
+            {
+                log(string.Format("companions: role {0} invites role {1} into the partner team -> refused", c.player.m_roleID, m.m_target_roleid));
+                return;
+            }
+            log(string.Format("companions: role {0} invites role {1} into the partner team of role {2}", c.player.m_roleID, m.m_target_roleid, team[0].m_roleid));
+            to.Send(new GS2U_RecvInviteFriend { m_name = c.player.m_name, m_companionID = team[0].m_roleid });
+        }
+
+        /// <summary>An agreed invite: a player in no team joins the team of that leader while it has room; all its members are told.</summary>
+        void AgreePartner(Connection c, U2GS_AgreeInvite m)
+        {
+            PlayerState leader;
+            lock (m_lock)
+            {
+                m_states.TryGetValue(m.m_companionID, out leader);
+            }
+            List<CompanionMember> team = leader == null ? null : leader.partners;
+            if (!m.m_isAgree || team == null || team.Count == 0 || team[0].m_roleid != m.m_companionID || team.Count >= PartnerTeamSize || State(c).partners.Count > 0)
+            {
+                log(string.Format("companions: role {0} {1} the partner team of role {2}", c.player.m_roleID, m.m_isAgree ? "cannot join" : "declines", m.m_companionID));
+                return;
+            }
+            team.Add(Partner(c, PartnerRelation.Member));
+            State(c).partners = team;
+            log(string.Format("companions: role {0} joins the partner team of role {1}", c.player.m_roleID, m.m_companionID));
+            TellPartners(team);
+        }
+
+        /// <summary>The members that drop leave the team, each with no team; all who were in it are told.</summary>
+        void DropPartners(List<CompanionMember> team, System.Predicate<CompanionMember> drop)
+        {
+            List<CompanionMember> was = new List<CompanionMember>(team);
+            foreach (CompanionMember member in team.FindAll(drop))
+            {
+                team.Remove(member);
+                lock (m_lock)
+                {
+                    m_states[member.m_roleid].partners = new List<CompanionMember>();
+                }
+            }
+            TellPartners(was);
+        }
+
+        /// <summary>Each member of the team in the world gets the team as it now is for them.</summary>
+        void TellPartners(List<CompanionMember> team)
+        {
+            foreach (CompanionMember member in team)
+            {
+                Connection to = Online(member.m_roleid);
+                if (to != null)
+                {
+                    SendPartners(to);
+                }
+            }
         }
 
         void SendPartners(Connection c)
@@ -160,13 +265,14 @@ namespace GameServerStandIn
             WakeInfo card = Card(State(c), m.m_cardID);
             object item = TableValue("transform", (int)m.m_cardID, card.m_level + 1, "Fragment", 1);
             object num = TableValue("transform", (int)m.m_cardID, card.m_level + 1, "Fragment", 2);
-            if (item == null || num == null || card.m_curNum >= (double)num || !TakeGoods(c, (uint)(double)item, (int)(double)num - card.m_curNum))
+            if (item == null || num == null || card.m_curNum < (double)num && !TakeGoods(c, (uint)(double)item, (int)(double)num - card.m_curNum))
             {
                 log(string.Format("companions: role {0} card {1} fragments refused", c.player.m_roleID, m.m_cardID));
                 return;
             }
             card.m_curNum = (ushort)(double)num;
             log(string.Format("companions: role {0} card {1} gets {2} fragment(s) {3}", c.player.m_roleID, m.m_cardID, num, item));
+            c.Send(new GS2U_WakeInfo { m_cardID = card.m_cardID, m_level = card.m_level, m_curNum = card.m_curNum });
         }
 
         /// <summary>A card with its next level's fragments handed in goes up that level.</summary>
@@ -216,6 +322,50 @@ namespace GameServerStandIn
                 c.Send(list);
             });
             Handle<PetSwitch>(SwitchPet);
+            Wire.Writer<GS2U_PetList>((w, m) => Wire.WriteList(w, m.m_pet_list));
+            Wire.Writer<GS2U_OnMountPetAck>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_ownerCode);
+                MessageSerializer.Write_UInt64(w, m.m_petCode);
+                MessageSerializer.Write_UInt16(w, m.m_petId);
+            });
+            Wire.Writer<GS2U_OffMountPetAck>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.Write_Single(w, m.m_x);
+                MessageSerializer.Write_Single(w, m.m_y);
+            });
+            m_enterWorld.Add(c =>
+            {
+                // The pet that is out stands beside the player on the map.
+                ushort id;
+                if (PetOutOf(c, out id))
+                {
+                    log(string.Format("companions: pet {0} of role {1} on map {2}", id, c.player.m_roleID, c.player.m_mapID));
+                    c.Send(new GS2U_PetList { m_pet_list = new List<LookInfoPet> { new LookInfoPet { m_code = PetCode(c, id), m_id = id, m_name = (string)TableValue("pet", (int)id, "PetName"),
+                        m_playerCode = c.player.m_roleID, m_x = firstX + 1f, m_y = firstY, m_targetX = firstX + 1f, m_targetY = firstY, m_move_speed = MoveSpeed, m_hp_per = 100,
+                        m_camp = c.camp, m_buffs = new BuffBaseInfo_List() } } });
+                }
+            });
+            Wire.Reader(MessageType.MSG_U2GS_OnMountPet, r => new U2GS_OnMountPet());
+            Wire.Reader(MessageType.MSG_U2GS_OffMountPet, r => new U2GS_OffMountPet());
+            Handle<U2GS_OnMountPet>((c, m) =>
+            {
+                ushort id;
+                if (!PetOutOf(c, out id))
+                {
+                    log(string.Format("companions: role {0} has no pet out to ride", c.player.m_roleID));
+                    return;
+                }
+                log(string.Format("companions: role {0} rides pet {1}", c.player.m_roleID, id));
+                c.Send(new GS2U_OnMountPetAck { m_ownerCode = c.player.m_roleID, m_petCode = PetCode(c, id), m_petId = id });
+            });
+            Handle<U2GS_OffMountPet>((c, m) =>
+            {
+                PlayerState s = State(c);
+                log(string.Format("companions: role {0} dismounts at ({1:0.#}, {2:0.#})", c.player.m_roleID, s.x, s.y));
+                c.Send(new GS2U_OffMountPetAck { m_code = c.player.m_roleID, m_x = s.x, m_y = s.y });
+            });
             Wire.Reader(MessageType.MSG_U2GS_HideMountPet, r => new U2GS_HideMountPet());
             Wire.Reader(MessageType.MSG_U2GS_ShowMountPet, r => new U2GS_ShowMountPet());
             Handle<U2GS_HideMountPet>((c, m) => RecallPet(c, PetOut, PetBack));
@@ -240,6 +390,27 @@ namespace GameServerStandIn
                 c.Send(list);
             });
             Handle<U2GS_PetStr>(PetEquipUp);
+        }
+
+        /// <summary>The id of the player's pet that is out; false when none is.</summary>
+        bool PetOutOf(Connection c, out ushort id)
+        {
+            foreach (KeyValuePair<ushort, byte> pet in State(c).pets)
+            {
+                if (pet.Value == PetOut)
+                {
+                    id = pet.Key;
+                    return true;
+                }
+            }
+            id = 0;
+            return false;
+        }
+
+        /// <summary>The code of a player's pet on the map: the role id, then two digits of the pet id.</summary>
+        static ulong PetCode(Connection c, ushort id)
+        {
+            return c.player.m_roleID * 100 + id;
         }
 
         /// <summary>The current pet in status from goes to status to (called back, or out again).</summary>

@@ -2,7 +2,7 @@
 // skill table, the first ones on the control pad's slots; one monster from the monster table stands
 // near the player on each map it enters; a cast on it takes the skill's DamFactor from its HP, and
 // at 0 it dies and the player gets its level as experience, ten times that in gold, and a material
-// (in a copy, the copy's result with them). A copy (mapsetting type 1) is entered by a map change
+// (in a copy, the copy's result lists them). A copy (mapsetting type 1) is entered by a map change
 // and left back to the map the player came from.
 using System;
 using System.Collections.Generic;
@@ -473,24 +473,26 @@ namespace GameServerStandIn
                 log(string.Format("fight: monster {0} dies; role {1} gets {2} exp ({3})", target, c.player.m_roleID, exp, s.exp));
                 c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
                 ChangeMoney(c, (byte)WealthType.Gold, exp * 10);
+                // The drop: the item table's first material (item type 2).
+                List<CopyMapDropItem> drops = new List<CopyMapDropItem>();
+                foreach (KeyValuePair<int, Dictionary<string, object>> item in TableRows("item"))
+                {
+                    if (Col(item.Value, "itemType") == 2)
+                    {
+                        GiveGoods(c, (uint)item.Key, 1);
+                        drops.Add(new CopyMapDropItem { m_itemID = (ushort)item.Key, m_number = 1 });
+                        break;
+                    }
+                }
                 if (c.player.m_mapID != c.player.m_oldMapID)
                 {
                     GS2U_CopyMapResult result = new GS2U_CopyMapResult();
                     result.m_copyMapID = (ushort)c.player.m_mapID;
                     result.m_goldReward = (uint)exp * 10;
                     result.m_expReward = (uint)exp;
-                    result.m_dropItems = new List<CopyMapDropItem>();
+                    result.m_dropItems = drops;
                     log(string.Format("fight: role {0} clears copy {1}", c.player.m_roleID, c.player.m_mapID));
                     c.Send(result);
-                }
-                // The drop: the item table's first material (item type 2).
-                foreach (KeyValuePair<int, Dictionary<string, object>> item in TableRows("item"))
-                {
-                    if (Col(item.Value, "itemType") == 2)
-                    {
-                        GiveGoods(c, (uint)item.Key, 1);
-                        break;
-                    }
                 }
             }
         }

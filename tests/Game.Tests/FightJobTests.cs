@@ -53,11 +53,15 @@ namespace Game.Tests
             Assert.Contains("/Name/Label  label \"Slash\"", screen);
             Assert.Contains("/Name/Label  label \"Shield Bash\"", screen);
 
-            // (At level 2 already, as after the copy's test, the tap shows where the next level's material comes from.)
-            screen = m_session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen SkillPanel(Clone)/Anchor/Offset/DetailInfo", "tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "tap Close_Button");
+            // Slash, the first row, is the one shown; only this test raises it (from level 1).
+            screen = m_session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen SkillPanel(Clone)/Anchor/Offset", "tap Close_Button");
             Assert.True(m_session.ServerLogged("fight: role 10001 skill 1101 to level 2 for 100 gold"));
             Assert.Contains("DetailInfo/Cur/Content  label \"Deals 75 damage.\"", screen);
             Assert.Contains("DetailInfo/Next/Content  label \"Deals 100 damage.\"", screen);
+            // The skill's own row shows the new level and text.
+            Assert.Contains("Point/1101/Skill_Content/Name/Label  label \"Slash\"", screen);
+            Assert.Contains("Point/1101/Skill_Content/Level/Label  label \"2\"", screen);
+            Assert.Contains("Point/1101/Skill_Content/Describel/Label  label \"Deals 75 damage.\"", screen);
         }
 
         [Fact]
@@ -85,6 +89,9 @@ namespace Game.Tests
         public void MountPanelListsThePetsAndOneIsCalledOut()
         {
             const string list = "MAndPPanel(Clone)/Anchor/Offset/ListPanel/";
+            // The pet out stands beside the player on the map.
+            PelnoTra.LocalPlayer player = WorldState.activeScene.GetLocalPlayer();
+            Assert.NotNull(player.FindSystemPet());
             string screen = m_session.OpenMenu(5, "wait 1", "screen " + list + "Content");
             Assert.True(m_session.ServerLogged("companions: role 10001 has 2 pet(s)"));
             Assert.Contains("Content/List/1/Item/Quality  sprite Gridbak_1", screen);
@@ -109,6 +116,16 @@ namespace Game.Tests
             screen = m_session.Run("tap PetHeadOffset/RecallBtn", "wait 1", "screen PetHeadOffset");
             Assert.True(m_session.ServerLogged("companions: role 10001 pet 2 out again"));
             Assert.Contains("PetHeadOffset/RecallBtn  label \"Call back\"", screen);
+
+            // The mount button rides the pet out, and dismounts (the player may be riding already, as a quest's long walk rides).
+            bool riding = player.mounted;
+            for (int i = 0; i < 2; i++, riding = !riding)
+            {
+                m_session.Run("tap MainPanel(Clone)/Left/Mount");
+                m_session.RunFramesUntil(() => player.mountState == (riding ? PelnoTra.TMountState.None : PelnoTra.TMountState.Mounted), riding ? "the dismount" : "the ride");
+            }
+            Assert.True(m_session.ServerLogged("companions: role 10001 rides pet 2"));
+            Assert.True(m_session.ServerLogged(l => l.StartsWith("companions: role 10001 dismounts at")));
         }
 
         [Fact]
@@ -172,10 +189,17 @@ namespace Game.Tests
             Assert.Contains("Offset/1/Lv  label \"0\"", screen);
 
             screen = m_session.Run("tap TransformCard/List/Offset/1", "wait 1", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne", "wait 1",
-                "screen TransformCard/List/Offset/1", "tap TransformNewPanel(Clone)/Anchor/Offset/Close");
+                "screen TransformCard/List/Offset/1");
             Assert.True(m_session.ServerLogged("companions: role 10001 card 1 gets 5 fragment(s) 5002"));
             Assert.True(m_session.ServerLogged("companions: role 10001 card 1 to level 1"));
             Assert.Contains("Offset/1/Lv  label \"1\"", screen);
+
+            // The lit card's panel improves it with the next level's fragments from the bag.
+            screen = m_session.Run("tap TransformCard/List/Offset/1", "wait 1", "tap Other/ImproBtn", "wait 1", "screen TransformCard/List/Offset/1",
+                "tap TransformCardPanel(Clone)/Anchor/Offset/Close", "tap TransformNewPanel(Clone)/Anchor/Offset/Close");
+            Assert.True(m_session.ServerLogged("companions: role 10001 card 1 gets 10 fragment(s) 5002"));
+            Assert.True(m_session.ServerLogged("companions: role 10001 card 1 to level 2"));
+            Assert.Contains("Offset/1/Lv  label \"2\"", screen);
         }
 
         /// <summary>
@@ -186,13 +210,10 @@ namespace Game.Tests
         public void MaterialLeadsToTheCopyWhichIsEnteredClearedAndLeft()
         {
             StartSession session = m_session;
-            // Slash's third level takes a Mine Crystal the bag lacks: the client names where it comes from.
-            string screen = session.OpenMenu(7, "wait 1", "tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
-            if (!screen.StartsWith("ItemJumpPanel"))
-            {
-                screen = session.Run("tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
-            }
-            Assert.True(session.ServerLogged("fight: role 10001 skill 1101 to level 2 for 100 gold"));
+            // Shield Bash's second level takes a Mine Crystal the bag lacks: the client names where it
+            // comes from, and sends nothing.
+            string screen = session.OpenMenu(7, "wait 1", "tap Initiative_Content/Panel/Point/1102/Background", "wait 0.5", "tap DetailInfo/ButtonUp", "wait 1", "screen ItemJumpPanel(Clone)");
+            Assert.False(session.ServerLogged(l => l.StartsWith("fight: role 10001 upgrade skill 1102")));
             Assert.Contains("ItemJumpPanel(Clone)/Anchor/Offset/ItemName  label \"Mine Crystal\"", screen);
             Assert.Contains("Tips/Clone(Clone)/Label  label \"Copies\"", screen);
 
@@ -208,6 +229,8 @@ namespace Game.Tests
             session.RunFramesUntil(() => session.ServerLogged("fight: role 10001 clears copy 1002"), "the copy's result");
             screen = session.Run("wait 4", "screen CopyResultPanel(Clone)");
             Assert.Contains("Past/Gold  label \"20\"", screen);
+            // The drop given is listed (an item in the first slot).
+            Assert.NotNull(GameObject.Find("CopyResultPanel(Clone)").transform.Find("Anchor/Offset/Items/DropItem/Clone(Clone)/Item(Clone)"));
 
             session.Run("tap CopyResultPanel(Clone)/Anchor/Offset/LeavePrompt");
             session.RunFramesUntil(() => session.ServerLogged("fight: role 10001 goes to map 1001"), "leaving the copy");

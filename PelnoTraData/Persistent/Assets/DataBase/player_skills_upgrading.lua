@@ -8,6 +8,6 @@ return {
 	},
 	[1102] = {
 		[1] = { player_level = 1, describe = "Deals 80 damage.", currency = {}, item = {} },
-		[2] = { player_level = 1, describe = "Deals 120 damage.", currency = { { 1, 100 } }, item = {} },
+		[2] = { player_level = 1, describe = "Deals 120 damage.", currency = { { 1, 100 } }, item = { { 5008, 1 } } },
 	},
 }
