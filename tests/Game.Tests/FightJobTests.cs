@@ -158,10 +158,37 @@ namespace Game.Tests
             screen = m_session.Run("tap Information/Button/Quit", "wait 1", "screen My_Team/ToMakeTeam");
             Assert.StartsWith("My_Team/ToMakeTeam", screen);
 
-            screen = m_session.Run("tap ToMakeTeam/BuildTeam", "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information", "tap PartnerPanel(Clone)/Anchor/Offset/Close_Button");
+            screen = m_session.Run("tap ToMakeTeam/BuildTeam", "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information", "tap PartnerPanel(Clone)/Anchor/Offset/Close_Button", "wait 0.5");
             Assert.True(m_session.ServerLogged("companions: role 10001 creates a partner team"));
             Assert.Contains("Information/List/10001/Name  label \"Ayla\"", screen);
             Assert.Contains("Information/Num  label \"1/5\"", screen);
+
+            // A second player (a child start) is made a friend, then invited from the friend list: it agrees, and leaves.
+            const string friends = "FriendsPanel(Clone)/Anchor/";
+            StartSession.Child other = m_session.StartChild("hero2", "Pia");
+            other.SendUntilPrinted("screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Pia\"");
+            m_session.OpenMenu(3, "tap " + friends + "Option/D_AddFriend", "type " + friends + "Content4/Anchor/Input Pia", "tap " + friends + "Content4/Anchor/Button", "wait 1",
+                "tap " + friends + "Content4/Panel/UIGrid/10002/Button");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("social: \"Ayla\" asks \"Pia\" to be friends -> 1"), "the ask");
+            m_session.Run("wait 1");
+            other.Send("tap UIMessagePanel(Clone)/Anchor/Offset/SureButton");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("social: \"Pia\" agrees to be friends with \"Ayla\": friends"), "the friends");
+            m_session.Run("wait 0.5", "tap " + friends + "Option/A_FriendList", "wait 0.5", "tap " + friends + "Content1/UIGrid/10002/Partner");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("companions: role 10001 invites role 10002 into the partner team of role 10001"), "the invite");
+            m_session.Run("wait 1");
+            other.Send("tap UIMessagePanel(Clone)/Anchor/Offset/SureButton");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("companions: role 10002 joins the partner team of role 10001"), "the partner");
+            screen = m_session.Run("wait 0.5", "tap " + friends + "ButtonClose", "wait 0.5", "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2",
+                "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/28", "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information");
+            Assert.Contains("Information/List/10002/Name  label \"Pia\"", screen);
+            Assert.Contains("Information/Num  label \"2/5\"", screen);
+            foreach (string line in new[] { "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/28", "wait 1",
+                "tap Information/Button/Quit", "wait 0.5", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne" })
+            {
+                other.Send(line);
+            }
+            m_session.RunFramesUntil(() => m_session.ServerLogged("companions: role 10002 leaves the partner team of 2 member(s)"), "the partner leaving");
+            Assert.Contains("Information/Num  label \"1/5\"", m_session.Run("wait 0.5", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information/Num", "tap PartnerPanel(Clone)/Anchor/Offset/Close_Button"));
         }
 
         [Fact]
