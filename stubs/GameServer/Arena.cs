@@ -2,12 +2,13 @@
 // page). The ladder is a list of rank holders: five guards, then each player in the order they
 // first opened it; a challenge is won by the higher fighting capacity and swaps the two ranks, its
 // result shown on the arena map 184.
-// The cross-server arena: a player who readies leads a team of one; its start takes the team to
-// the arena map 6018, where it meets another server's team and the higher force wins; leaving
-// goes back (the fight area's U2GS_LeaveCopyMap). Pet PVE: the petWar table's first stage is open,
+// The cross-server arena: a player who readies leads a team of one; its start meets the team of
+// another player who readied (none: no match) and takes both to the arena map 6018, where the
+// higher force wins; leaving goes back (the fight area's U2GS_LeaveCopyMap). Pet PVE: the petWar table's first stage is open,
 // and each cleared stage opens its next; the player has stamina to spend on them. A stage's battle
 // is the player's pets (100 HP, attack 30) against its monsters (sharing its monster power as HP,
-// attack 10): each round every living fighter hits the first living foe, until one side has fallen.
+// attack 10): each round every living fighter hits the first living foe, until one side has fallen;
+// a win's money, exp and gifts are credited when the result is sent.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -25,6 +26,8 @@ namespace GameServerStandIn
             /// <summary>The cross-server arena's result, sent once the player has loaded its map.</summary>
             public GS2U_ArenaBattleList crossArena;
             public uint crossArenaValue;
+            /// <summary>The player has readied for the cross-server arena and waits for a rival.</summary>
+            public bool crossArenaReady;
             /// <summary>Pet PVE: the stars of each cleared stage, and the stamina.</summary>
             public Dictionary<ushort, byte> petStars = new Dictionary<ushort, byte>();
             public int petPower = 20;
@@ -65,12 +68,20 @@ namespace GameServerStandIn
 
             Wire.Reader(MessageType.MSG_U2GS_ReadyArena, r => new U2GS_ReadyArena());
             Wire.Reader(MessageType.MSG_U2GS_StartArena, r => new U2GS_StartArena());
+            Wire.Reader(MessageType.MSG_DeleteArenaTeamMember, r => new DeleteArenaTeamMember { m_id = MessageSerializer.Read_UInt64(r), m_isMyself = MessageSerializer.Read_Boolean(r) });
             Handle<U2GS_ReadyArena>((c, m) =>
             {
+                State(c).crossArenaReady = true;
                 log(string.Format("arena: role {0} readies for the cross-server arena, leading a team of 1", c.player.m_roleID));
                 c.Send(new GS2U_UpdateArenaTeamMember { m_teamMemberInfos = new List<ArenaTeamMemberInfo> { new ArenaTeamMemberInfo { m_id = c.player.m_roleID,
                     m_name = c.player.m_name, m_isLeader = true, m_level = (byte)c.player.m_level, m_career = (byte)c.player.m_career,
                     m_force = 100u * c.player.m_level, m_arenaVal = State(c).crossArenaValue, m_isPrepare = true } } });
+            });
+            Handle<DeleteArenaTeamMember>((c, m) =>
+            {
+                // The player leaves the prepare panel's team: no longer ready.
+                State(c).crossArenaReady = false;
+                log(string.Format("arena: role {0} leaves the cross-server arena's team", c.player.m_roleID));
             });
             Handle<U2GS_StartArena>(StartCrossArena);
 
@@ -121,6 +132,17 @@ namespace GameServerStandIn
                 }
                 log(string.Format("arena: pet battle of stage {0} ends for role {1}: {2}, {3} star(s)", state.petStage, c.player.m_roleID,
                     state.petResult.m_res == 0 ? "won" : "lost", state.petResult.m_score));
+                // A win's reward, as the result shows it, is credited: the coin as gold, the exp, the gifts into the bag.
+                if (state.petResult.m_res == 0)
+                {
+                    ChangeMoney(c, (byte)WealthType.Gold, state.petResult.m_coin);
+                    state.exp += (uint)state.petResult.m_exp;
+                    c.Send(new GS2U_PlayerAddExp { m_curExp = state.exp, m_addExp = state.petResult.m_exp });
+                    foreach (PveItem gift in state.petResult.m_itemList)
+                    {
+                        GiveGoods(c, (uint)gift.m_id, gift.m_num);
+                    }
+                }
                 c.Send(state.petResult);
                 state.petResult = null;
                 state.petRounds = null;
@@ -213,26 +235,41 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The team (camp 1) meets the rival server's (camp 2, force 80): the higher force wins and
-        /// gains 10 arena points; the result waits for the arena map to be loaded.
+        /// The team (camp 1) meets the team of another player in the world who readied (camp 2):
+        /// the higher force wins (ties to the starter) and gains 10 arena points; both go to the
+        /// arena map, where the result waits for them. With no other team ready: no match.
         /// </summary>
         void StartCrossArena(Connection c, U2GS_StartArena m)
         {
-            PlayerState state = State(c);
-            ArenaBattle self = new ArenaBattle { m_id = c.player.m_roleID, m_camp = 1, m_name = c.player.m_name, m_servername = "Server 1", m_force = 100u * c.player.m_level };
-            ArenaBattle rival = new ArenaBattle { m_id = 3001, m_camp = 2, m_name = "Rival Knight", m_servername = "Server 2", m_force = 80 };
+            Connection other = InWorld().Find(o => o != c && State(o).crossArenaReady);
+            if (other == null)
+            {
+                log(string.Format("arena: role {0} starts the cross-server arena: no other team ready, no match", c.player.m_roleID));
+                c.Send(new CrosArenaMatch { m_isMatch = false });
+                return;
+            }
+            State(c).crossArenaReady = State(other).crossArenaReady = false;
+            ArenaBattle self = CrossArenaFighter(c, 1);
+            ArenaBattle rival = CrossArenaFighter(other, 2);
             ArenaBattle winner = self.m_force >= rival.m_force ? self : rival;
             winner.m_killnum = 1;
             winner.m_hurt = (uint)(self.m_force + rival.m_force - winner.m_force);
-            if (winner == self)
+            winner.m_arenaVal = State(winner == self ? c : other).crossArenaValue += 10;
+            GS2U_ArenaBattleList result = new GS2U_ArenaBattleList { m_res = winner.m_camp, m_bList = new List<ArenaBattle> { self, rival } };
+            log(string.Format("arena: role {0} starts the cross-server arena against role {1}, force {2} vs {3}", c.player.m_roleID, other.player.m_roleID, self.m_force, rival.m_force));
+            foreach (Connection fighter in new Connection[] { c, other })
             {
-                state.crossArenaValue += 10;
+                State(fighter).crossArena = result;
+                fighter.Send(new CrosArenaMatch { m_isMatch = true });
+                ChangeMap(fighter, 6018, fighter.player.m_mapID);
             }
-            self.m_arenaVal = state.crossArenaValue;
-            state.crossArena = new GS2U_ArenaBattleList { m_res = winner.m_camp, m_bList = new List<ArenaBattle> { self, rival } };
-            log(string.Format("arena: role {0} starts the cross-server arena, force {1} vs {2}", c.player.m_roleID, self.m_force, rival.m_force));
-            c.Send(new CrosArenaMatch { m_isMatch = true });
-            ChangeMap(c, 6018, c.player.m_mapID);
+        }
+
+        /// <summary>The connection's player as a fighter of the cross-server arena on that camp.</summary>
+        ArenaBattle CrossArenaFighter(Connection c, byte camp)
+        {
+            return new ArenaBattle { m_id = c.player.m_roleID, m_camp = camp, m_name = c.player.m_name, m_servername = "Server 1", m_force = 100u * c.player.m_level,
+                m_arenaVal = State(c).crossArenaValue };
         }
     
         /// <summary>The open pet PVE stages (the first, and the next of each cleared one) and the stamina.</summary>

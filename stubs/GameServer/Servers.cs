@@ -437,6 +437,8 @@ namespace GameServerStandIn
                             return;
                         }
                         c.player = p;
+                        // A player who left the game on an instance (a copy, an arena) enters the map it came from.
+                        p.m_mapID = p.m_oldMapID;
                         Any_ChangeMap map = new Any_ChangeMap();
                         map.m_mapId = p.m_mapID;
                         map.m_x = firstX;

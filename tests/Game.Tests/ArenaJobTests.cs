@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Goods;
 using Xunit;
 
 namespace Game.Tests
@@ -74,6 +76,7 @@ namespace Game.Tests
             Assert.Contains("/Describe(Clone)  label \"Clear the stage with three stars to sweep it.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
 
             // The battle: two pets of 100 HP hitting for 30 against one monster of 80 HP hitting for 10.
+            int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);
             m_session.Run("tap " + pve + "Power/ButtonBattle", "wait 0.5");
             Assert.True(m_session.ServerLogged("arena: role 10001 fights pet stage 1: 2 pet(s) vs 1 monster(s), 4 result(s), won; stamina 15"));
             m_session.RunFramesUntil(() => m_session.ServerLogged("arena: pet battle of stage 1 ends for role 10001: won, 3 star(s)"), "the pet battle's end");
@@ -82,6 +85,8 @@ namespace Game.Tests
             Assert.Contains("/WinTitle  label \"Victory\"", result);
             Assert.Contains("/StarPoint/Star3  sprite SmallStar", result);
             Assert.Contains("/MoneyPoint/Num  label \"50\"", result);
+            // The win's gift is in the bag.
+            Assert.Equal(potions + 1, BackpackInfoManager.Instance.GetItemCountInBag(5001));
             m_session.Run("tap PetRoundBattleResultPanel(Clone)/Anchor/Offset/Point/BtnPoint/Quit_Button", "wait 0.5");
             panel = m_session.Run("screen " + pve.TrimEnd('/'));
             Assert.Contains("/Power/Stuff/Value  label \"15/100\"", panel);
@@ -89,19 +94,54 @@ namespace Game.Tests
             m_session.Run("tap PetActivityPanel(Clone)/Anchor/ButtonClose", "wait 0.5");
         }
 
+        /// <summary>
+        /// The cross-server arena: alone, the start finds no match; a second player (a child start)
+        /// readies, the start meets its team in the ring; that player, quitting later on the
+        /// ladder's arena map, enters map 1001 at its next login.
+        /// </summary>
         [Fact]
-        public void CrossServerArenaTakesTheTeamToTheRingAndShowsTheResult()
+        public void CrossServerArenaMeetsAnotherReadiedPlayerInTheRing()
         {
-            m_session.OpenMenu(22, "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 0.5", "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PvpButton/25", "wait 0.5",
-                "tap CheckInPanel(Clone)/Anchor/Offset/Content/25/ButtonChallenge", "wait 1");
+            string[] prepare = { "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 0.5", "tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PvpButton/25", "wait 0.5",
+                "tap CheckInPanel(Clone)/Anchor/Offset/Content/25/ButtonChallenge", "wait 1" };
+            const string start = "tap ArenaPreparePanel(Clone)/Anchor/TeamPrepare/StartButton";
+            m_session.OpenMenu(22, prepare);
             Assert.Contains("/TeamList/TeamItem(Clone)/Force  label \"100\"", m_session.Run("screen ArenaPreparePanel(Clone)"));
+            m_session.Run(start, "wait 0.5");
+            Assert.True(m_session.ServerLogged("arena: role 10001 starts the cross-server arena: no other team ready, no match"));
 
-            m_session.Run("tap ArenaPreparePanel(Clone)/Anchor/TeamPrepare/StartButton");
+            StartSession.Child other = m_session.StartChild("ares2", "Bea");
+            other.SendUntilPrinted("screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Bea\"");
+            foreach (string line in new[] { "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1" }.Concat(prepare))
+            {
+                other.Send(line);
+            }
+            m_session.RunFramesUntil(() => m_session.ServerLogged(l => l.StartsWith("arena: role 10002 readies")), "the other team ready");
+            m_session.Run(start);
             m_session.RunFramesUntil(() => m_session.ServerLogged("arena: cross-server result to role 10001: camp 1 won"), "the cross-server result");
             m_session.Run("wait 0.5");
             string result = m_session.Run("screen ArenaResultPanel(Clone)");
             Assert.Contains("/Info/Value  label \"Your team won!\"", result);
-            Assert.Contains("/Grid/RankItemClone(Clone)#2/0  label \"Rival Knight\"", result);
+            Assert.Contains("/Grid/RankItemClone(Clone)#2/0  label \"Bea\"", result);
+            other.SendUntilPrinted("screen ArenaResultPanel(Clone)/Anchor/Info", "Info/Value  label \"Your team lost.\"");
+
+            // The other player leaves the ring, challenges a guard on the ladder (the first card: rank 4,
+            // whichever test ran first) and quits on the arena map 184.
+            other.Send("tap ArenaResultPanel(Clone)/Anchor/Button");
+            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l == "game: role 10002 loaded map 1001, in the world") == 2, "the other back from the ring");
+            m_session.Run("wait 3");
+            foreach (string line in new[] { "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1",
+                "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 1", "tap " + Frame + "PlayerCardsShow/PlayerCardsGrid/Container/ChallengeCard_Component1/Contents/Challenge_Btn",
+                "wait 0.5", "tap LeveledMessageBox(Clone)/Anchor/Offset/ButtonOne" })
+            {
+                other.Send(line);
+            }
+            m_session.RunFramesUntil(() => m_session.ServerLogged("game: role 10002 loaded map 184, in the world"), "the other on the arena map");
+            other.Send("quit");
+            StartSession.Child again = m_session.StartChild("ares2", null);
+            again.SendUntilPrinted("screen SelectPlayerPanel(Clone)/TopRight/RoleList", "Describel/Name  label \"Bea\"");
+            again.Send("tap SelectPlayerPanel(Clone)/BottomRight/Enter_Button");
+            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l == "game: role 10002 \"Bea\" enters map 1001 at (0, 0)") == 2, "the other's next login");
 
             m_session.Run("tap ArenaResultPanel(Clone)/Anchor/Button", "wait 0.5");
             m_session.RunFramesUntil(() => m_session.ServerLogged("fight: role 10001 goes to map 1001"), "the way back");
