@@ -143,9 +143,13 @@ namespace GameServerStandIn
                 log(string.Format("game: role {0} selects code {1}", c.player.m_roleID, m.m_code));
             });
 
-            // Moves: the player's position is kept where it heads for, and where it stops.
+            // Moves: the player's position is kept where it heads for, and where it stops (the pet's moves, under its own code, are not the player's).
             Handle<U2GS_MoveTo>((c, m) =>
             {
+                if (m.m_code != c.player.m_roleID)
+                {
+                    return;
+                }
                 PlayerState s = State(c);
                 log(string.Format("game: role {0} moves from ({1:0.#}, {2:0.#}) to ({3:0.#}, {4:0.#}), {5} path point(s)", c.player.m_roleID, s.x, s.y, m.m_posX, m.m_posY, m.m_posInfos == null ? 0 : m.m_posInfos.Count));
                 s.x = m.m_posX;
@@ -153,6 +157,10 @@ namespace GameServerStandIn
             });
             Handle<U2GS_StopMove>((c, m) =>
             {
+                if (m.m_code != c.player.m_roleID)
+                {
+                    return;
+                }
                 PlayerState s = State(c);
                 s.x = m.m_posX;
                 s.y = m.m_posY;
