@@ -4,11 +4,12 @@
 // result shown on the arena map 184.
 // The cross-server arena: a player who readies leads a team of one; its start meets the team of
 // another player who readied (none: no match) and takes both to the arena map 6018, where the
-// higher force wins; leaving goes back (the fight area's U2GS_LeaveCopyMap). Pet PVE: the petWar table's first stage is open,
-// and each cleared stage opens its next; the player has stamina to spend on them. A stage's battle
-// is the player's pets (100 HP, attack 30) against its monsters (sharing its monster power as HP,
-// attack 10): each round every living fighter hits the first living foe, until one side has fallen;
-// a win's money, exp and gifts are credited when the result is sent.
+// higher force wins; leaving goes back (the fight area's U2GS_LeaveCopyMap). Pet PVE: the petWar
+// table's first stage is open, and each cleared stage opens its next; the player has stamina to
+// spend on them. A stage's battle is the player's pets (100 HP, attack 30) against its monsters
+// (sharing its monster power as HP, attack 10): each round every living fighter hits the first
+// living foe, until one side has fallen; a win's money, exp and gifts are credited when the result
+// is sent.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
