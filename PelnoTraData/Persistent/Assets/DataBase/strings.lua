@@ -367,4 +367,7 @@ return {
 	["531300"] = { text = "Recharge {0}" },
 	["531302"] = { text = "{0} diamonds" },
 	["530421"] = { text = "Golden essence +{0}, purple essence +{1}" },
+	["530749"] = { text = "{0} invites you into a partner team. Join?" },
+	["530750"] = { text = "Put {0} (weekly activity {1}) out of the team?" },
+	["530738"] = { text = "Leave this partner team?" },
 }
