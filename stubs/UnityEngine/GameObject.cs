@@ -2,7 +2,8 @@
 // Components get Awake/OnEnable when the object is (or becomes) active in the hierarchy; see EngineLoop.
 // A placeholder (a prefab or scene object that isn't shipped, its copies and the children made on it) answers
 // lookups as the real asset would: a missing child found by path, or a missing component of a concrete type
-// (asked of it, of its children or of its parents), is made on it once (see Transform.Find and Supply).
+// (asked of it, of its children or of its parents), is made on it once (see Transform.Find and Supply); a component
+// the code has removed is not made again.
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +19,7 @@ namespace UnityEngine
         internal bool m_IsAsset;
         internal bool m_Placeholder;
         internal HashSet<string> m_Made;
+        HashSet<Type> m_Supplied;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -124,7 +126,8 @@ namespace UnityEngine
         /// <summary>
         /// On a placeholder, the component a lookup misses is added as an asset's would be (its serialized arrays,
         /// lists and strings empty, not null; a renderer has a blank material; its Awake runs as on an instantiated
-        /// prefab); an abstract engine type gets its plainest concrete kind. Elsewhere, and for abstract types, null.
+        /// prefab); an abstract engine type gets its plainest concrete kind. A type is added once: after the code has
+        /// removed it, the lookup answers null as on the real asset. Elsewhere, and for abstract types, null.
         /// </summary>
         internal Component Supply(Type type)
         {
@@ -132,6 +135,8 @@ namespace UnityEngine
             if (type == typeof(Renderer)) type = typeof(MeshRenderer);
             else if (type == typeof(Collider)) type = typeof(BoxCollider);
             if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
+            if (m_Supplied == null) m_Supplied = new HashSet<Type>();
+            if (!m_Supplied.Add(type)) return null;
             Component c = AddComponent(type, true);
             if (c is Renderer r) r.sharedMaterial = new Material((Shader)null);
             return c;

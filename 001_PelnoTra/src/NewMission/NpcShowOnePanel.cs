@@ -436,6 +436,7 @@ namespace NewMission
                 m_model.m_actAfterContentDone();
             }
             TyperState = TypeWriterState.DelayClose;
+            Common.Root.coro.StartCoroutine(DelayClose());
             m_npcName.text = string.Empty;
             m_content.text = string.Empty;
 
