@@ -473,6 +473,7 @@ namespace GameServerStandIn
                 log(string.Format("fight: monster {0} dies; role {1} gets {2} exp ({3})", target, c.player.m_roleID, exp, s.exp));
                 c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
                 ChangeMoney(c, (byte)WealthType.Gold, exp * 10);
+                QuestKill(c, s.monsterRows[target]);
                 if (c.player.m_mapID != c.player.m_oldMapID)
                 {
                     GS2U_CopyMapResult result = new GS2U_CopyMapResult();

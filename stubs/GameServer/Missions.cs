@@ -1,8 +1,9 @@
 // Stand-in for the game's servers: quests, the map's NPCs and the player's moves (jobs 6, 13), and
 // the activities (job 14: daily activity points, welfare, achievements, notices). The server keeps
 // each player's accepted quests (with their aim counts), the completed ids and what the player has
-// taken, sends them when the player has loaded a map, and answers each request from them. Nothing
-// here is the real servers' logic.
+// taken, sends them when the player has loaded a map, and answers each request from them. A reward
+// is what the client's table row names, given through Give (exp, money) and GiveGoods (items).
+// Nothing here is the real servers' logic.
 using System.Collections.Generic;
 using Network;
 using Network.Messages;
@@ -28,13 +29,18 @@ namespace GameServerStandIn
             public ulong onlineRewards;
             public List<SevenDayMissionData> sevenDay = new List<SevenDayMissionData>();
             public List<AchieveSchedule> achieves = new List<AchieveSchedule>();
+            public int achievePoints;
+            /// <summary>When the player was made, and since when it is online (the connection it came on).</summary>
+            public ulong created;
+            public ulong onlineSince;
+            public Connection onlineOn;
         }
 
         /// <summary>The notices the game server hands out, by type (1 new features, 2 events), in the JSON the notice panel reads.</summary>
         public readonly Dictionary<byte, string> notices = new Dictionary<byte, string>
         {
             { 1, "{\"text\":\"Quests now walk you to the NPC.\",\"color\":\"16777215\"}" },
-            { 2, "[{\"active_name\":\"Harvest Week\",\"desc\":\"Double rewards from daily activities.\"}]" },
+            { 2, "[{\"active_name\":\"Harvest Week\",\"desc\":\"Double rewards from daily activities.\",\"items\":[{\"item_id\":\"5001\",\"item_num\":\"2\"}]}]" },
         };
 
         /// <summary>How fast a player walks (metres a second).</summary>
@@ -63,6 +69,7 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_DeleteAcceptTask>((w, m) => { MessageSerializer.Write_Int32(w, m.m_taskID); MessageSerializer.Write_Int32(w, m.m_result); });
             Wire.Writer<GS2U_TalkToNpcResult>((w, m) => { MessageSerializer.Write_Int32(w, m.m_result); MessageSerializer.Write_UInt64(w, m.m_code); });
             Wire.Writer<GS2U_BattlePropList>((w, m) => { MessageSerializer.Write_UInt64(w, m.m_code); MessageSerializer.Write_UInt16(w, m.m_id); Wire.WriteList(w, m.m_battleProp); });
+            Wire.Writer<GS2U_UpdateAcceptTask>((w, m) => { MessageSerializer.Write_Int32(w, m.m_result); m.m_acceptTaskInfo.Serialize(w); });
 
             // On the map: the player's move speed and the NPCs, then, half a second later (the
             // client makes its quest manager once it has entered the world), the completed quests
@@ -106,18 +113,37 @@ namespace GameServerStandIn
                 c.Send(new GS2U_AddNewAcceptTask { m_taskID = m.m_taskID, m_result = ok ? 1 : 0 });
             });
 
-            // Hand in: an accepted quest moves to the done list.
+            // Hand in: an accepted quest whose count has reached its target moves to the done list
+            // and gives the task table's reward (reward_num 2 exp, 3 bound gold, 4 gold; its items;
+            // the equipment of the player's career).
             Handle<U2GS_SumbitTask>((c, m) =>
             {
                 PlayerState s = State(c);
-                bool ok = s.tasks.RemoveAll(t => t.m_taskID == m.m_taskID) > 0;
-                if (ok)
-                {
-                    s.doneTasks.Add(m.m_taskID);
-                    DailyDone(c, QuestActivity);
-                }
-                log(string.Format("game: role {0} hands in quest {1} -> {2}", c.player.m_roleID, m.m_taskID, ok ? "done" : "not accepted, refused"));
+                acceptedBaseTask task = s.tasks.Find(t => t.m_taskID == m.m_taskID);
+                int missing = task == null ? 0 : KillTarget(m.m_taskID) - task.m_taskProcess[0].m_aimCurCount;
+                bool ok = task != null && missing <= 0;
+                log(string.Format("game: role {0} hands in quest {1} -> {2}", c.player.m_roleID, m.m_taskID,
+                    ok ? "done" : task == null ? "not accepted, refused" : missing + " short of its target, refused"));
                 c.Send(new GS2U_AddNewCompleteTask { m_taskID = m.m_taskID, m_result = ok ? 1 : 0 });
+                if (!ok)
+                {
+                    return;
+                }
+                s.tasks.Remove(task);
+                s.doneTasks.Add(m.m_taskID);
+                Give(c, Number("tasknew", m.m_taskID, "reward_num", 2), Number("tasknew", m.m_taskID, "reward_num", 3), Number("tasknew", m.m_taskID, "reward_num", 4));
+                for (int i = 1; TableValue("tasknew", m.m_taskID, "reward_item", i) != null; ++i)
+                {
+                    GiveGoods(c, (uint)Number("tasknew", m.m_taskID, "reward_item", i, 1), Number("tasknew", m.m_taskID, "reward_item", i, 2));
+                }
+                for (int i = 1; TableValue("tasknew", m.m_taskID, "reward_equip", i) != null; ++i)
+                {
+                    if (Number("tasknew", m.m_taskID, "reward_equip", i, 2) == c.player.m_career)
+                    {
+                        GiveGoods(c, (uint)Number("tasknew", m.m_taskID, "reward_equip", i, 1), 1);
+                    }
+                }
+                DailyDone(c, QuestActivity);
             });
 
             Handle<U2GS_DropTask>((c, m) =>
@@ -164,6 +190,74 @@ namespace GameServerStandIn
         /// <summary>The daily activity a handed-in quest counts for.</summary>
         const byte QuestActivity = 1;
 
+        /// <summary>The kills a kill quest (target_type 11, target_para { monster, count }) needs; 0 for other quests.</summary>
+        static int KillTarget(int task)
+        {
+            return Number("tasknew", task, "target_type") == 11 ? Number("tasknew", task, "target_para", 2) : 0;
+        }
+
+        /// <summary>A monster of that table id killed by the player: each accepted kill quest on it short of its target counts one more, and the client is told.</summary>
+        public void QuestKill(Connection c, int monster)
+        {
+            foreach (acceptedBaseTask task in State(c).tasks)
+            {
+                int target = KillTarget(task.m_taskID);
+                if (target > 0 && Number("tasknew", task.m_taskID, "target_para", 1) == monster && task.m_taskProcess[0].m_aimCurCount < target)
+                {
+                    task.m_taskProcess[0].m_aimCurCount++;
+                    log(string.Format("game: role {0} quest {1} kills {2}/{3}", c.player.m_roleID, task.m_taskID, task.m_taskProcess[0].m_aimCurCount, target));
+                    c.Send(new GS2U_UpdateAcceptTask { m_result = 1, m_acceptTaskInfo = task });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives a reward's exp (GS2U_PlayerAddExp), bound gold and gold (through ChangeMoney), each
+        /// where above 0.
+        /// </summary>
+        public void Give(Connection c, int exp, int boundGold, int gold)
+        {
+            PlayerState s = State(c);
+            if (exp > 0)
+            {
+                s.exp += (uint)exp;
+                log(string.Format("game: role {0} gets {1} exp ({2})", c.player.m_roleID, exp, s.exp));
+                c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
+            }
+            if (boundGold > 0)
+            {
+                ChangeMoney(c, (byte)WealthType.BindGold, boundGold);
+            }
+            if (gold > 0)
+            {
+                ChangeMoney(c, (byte)WealthType.Gold, gold);
+            }
+        }
+
+        /// <summary>Gives the items a reward row at keys in a data table names (item1/num1 to item5/num5).</summary>
+        void GiveRow(Connection c, string table, params object[] row)
+        {
+            List<object> keys = new List<object>(row) { null };
+            for (int n = 1; n <= 5; ++n)
+            {
+                keys[row.Length] = "item" + n;
+                int id = Number(table, keys.ToArray());
+                keys[row.Length] = "num" + n;
+                int count = Number(table, keys.ToArray());
+                if (id > 0 && count > 0)
+                {
+                    GiveGoods(c, (uint)id, count);
+                }
+            }
+        }
+
+        /// <summary>The number at keys in a data table (see TableValue), 0 where there is none.</summary>
+        static int Number(string table, params object[] keys)
+        {
+            object value = TableValue(table, keys);
+            return value is double ? (int)(double)value : 0;
+        }
+
         void RegisterActivities()
         {
             Wire.Reader(MessageType.MSG_U2GS_ReceiveDailyActiveAward, r => new U2GS_ReceiveDailyActiveAward { m_dailyActivityValue = MessageSerializer.Read_UInt16(r) });
@@ -190,6 +284,7 @@ namespace GameServerStandIn
             // (reach level 1) and the first step of achievement 1 (first login) done.
             m_newPlayer.Add(s =>
             {
+                s.created = Now();
                 s.daily[2] = 1;
                 s.sevenDay.Add(new SevenDayMissionData { m_missionid = 1, m_number = 1, m_max = 1 });
                 s.sevenDay.Add(new SevenDayMissionData { m_missionid = 2, m_number = 0, m_max = 3 });
@@ -199,6 +294,12 @@ namespace GameServerStandIn
             m_enterWorld.Add(c =>
             {
                 PlayerState s = State(c);
+                // Online since the first map this connection loaded.
+                if (s.onlineOn != c)
+                {
+                    s.onlineOn = c;
+                    s.onlineSince = Now();
+                }
                 GS2U_InitDailyActiveInfo daily = new GS2U_InitDailyActiveInfo { m_dailyActiveInfoList = new List<DailyActiveInfo>(), m_receivedAwardList = new List<ushort>(s.dailyAwards) };
                 foreach (KeyValuePair<byte, byte> d in s.daily)
                 {
@@ -208,7 +309,7 @@ namespace GameServerStandIn
                 // The server's clock (the client's day for sign-in), then the day's sign-in (type
                 // 0), which can be taken while today's bits are clear.
                 c.Send(new GS2U_SyncServerTime { m_time = (uint)Now() });
-                SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = new List<SignItem> { new SignItem { m_itemID = 5001, m_itemNumber = 1 } } };
+                SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = new List<SignItem>(SignInItems) };
                 today.m_signState = (byte)((s.signIn & 0x3F) == 0 ? 0 : 1);
                 c.Send(new GS2U_SignIn { m_info_list = new List<SignInInfo> { today }, m_time = Now() });
                 c.Send(Props(c, s));
@@ -231,6 +332,14 @@ namespace GameServerStandIn
                 {
                     s.dailyAwards.Add(m.m_dailyActivityValue);
                     c.Send(new GS2U_ReceiveDailyActiveAwardResult { m_dailyActivityValue = m.m_dailyActivityValue });
+                    // The reward is the item of the global setup's activereward pair { points, item }.
+                    for (int i = 1; TableValue("globalsetup", "activereward", "setpara", i) != null; ++i)
+                    {
+                        if (Number("globalsetup", "activereward", "setpara", i, 1) == m.m_dailyActivityValue)
+                        {
+                            GiveGoods(c, (uint)Number("globalsetup", "activereward", "setpara", i, 2), 1);
+                        }
+                    }
                 }
             });
 
@@ -246,6 +355,10 @@ namespace GameServerStandIn
                     s.signIn = 1 | (days << 6) | ((first == 0 ? System.DateTime.UtcNow.Day : first) << 12);
                     DailyDone(c, 3);
                     c.Send(Props(c, s));
+                    foreach (SignItem item in SignInItems)
+                    {
+                        GiveGoods(c, item.m_itemID, (int)item.m_itemNumber);
+                    }
                 }
                 log(string.Format("game: role {0} signs in -> {1}", c.player.m_roleID, ok ? "signed, day " + ((s.signIn >> 6) & 0x3F) : "already signed today, refused"));
             });
@@ -256,12 +369,13 @@ namespace GameServerStandIn
                 PlayerState s = State(c);
                 int bit = 1 << (m.m_id - 1);
                 bool ok = m.m_id > 0 && m.m_id <= ((s.signIn >> 6) & 0x3F) && (s.signInReward & bit) == 0;
+                log(string.Format("game: role {0} takes the {1}-day sign-in reward -> {2}", c.player.m_roleID, m.m_id, ok ? "given" : "refused"));
                 if (ok)
                 {
                     s.signInReward |= bit;
                     c.Send(Props(c, s));
+                    GiveRow(c, "monthly_signinaward", System.DateTime.UtcNow.Month, (int)m.m_id);
                 }
-                log(string.Format("game: role {0} takes the {1}-day sign-in reward -> {2}", c.player.m_roleID, m.m_id, ok ? "given" : "refused"));
             });
 
             Handle<PlayerLevelReward>((c, m) =>
@@ -281,28 +395,34 @@ namespace GameServerStandIn
                 {
                     s.levelRewards.Add(m.m_level);
                     c.Send(new GS2U_ReceivePlayerLevelRewardResult { m_level = m.m_level });
+                    GiveRow(c, "level_reward", (int)m.m_level);
                 }
             });
 
-            // Online reward: bit (id - 1) of the player's online-reward flags, once.
+            // Online reward: bit (id - 1) of the player's online-reward flags, once, when the
+            // player has been online the row's minutes.
             Handle<GetPlayerOnlineReward>((c, m) =>
             {
                 PlayerState s = State(c);
                 ulong bit = 1ul << (int)(m.m_timeID - 1);
-                bool ok = m.m_timeID > 0 && (s.onlineRewards & bit) == 0;
+                int need = Number("online_reward", (int)m.m_timeID, "time");
+                bool ok = m.m_timeID > 0 && (s.onlineRewards & bit) == 0 && OnlineMinutes(s) >= need;
+                log(string.Format("game: role {0} takes online reward {1} after {2} of {3} minute(s) -> {4}", c.player.m_roleID, m.m_timeID, OnlineMinutes(s), need, ok ? "given" : "refused"));
                 if (ok)
                 {
                     s.onlineRewards |= bit;
-                    c.Send(Props(c, s));
+                    GiveRow(c, "online_reward", (int)m.m_timeID);
                 }
-                log(string.Format("game: role {0} takes online reward {1} -> {2}", c.player.m_roleID, m.m_timeID, ok ? "given" : "refused"));
+                c.Send(Props(c, s));
             });
 
             Handle<U2GS_QuerySevenMissionData>((c, m) =>
             {
                 PlayerState s = State(c);
                 log(string.Format("game: role {0} seven-day goals: {1}", c.player.m_roleID, s.sevenDay.Count));
-                c.Send(new GS2U_SevenMissionDataList { m_days = 1, m_timeoutSeconds = 7 * 24 * 3600, m_lists = new List<SevenDayMissionData>(s.sevenDay) });
+                // The days since the player was made (day 1 the first), the seconds left of the seven.
+                ulong age = Now() - s.created;
+                c.Send(new GS2U_SevenMissionDataList { m_days = (byte)(age / 86400 + 1), m_timeoutSeconds = (uint)System.Math.Max(0L, 7 * 86400L - (long)age), m_lists = new List<SevenDayMissionData>(s.sevenDay) });
             });
 
             // Seven-day goal reward: once, when the goal is met.
@@ -315,19 +435,29 @@ namespace GameServerStandIn
                 {
                     goal.m_isFinish = true;
                     c.Send(new GS2U_SevenMissionDataUpdate { m_missionid = goal.m_missionid, m_isFinish = true, m_number = goal.m_number, m_max = goal.m_max });
+                    GiveRow(c, "severday_task", (int)goal.m_missionid);
                 }
             });
 
-            // Achievement reward: the next step, while more steps are done than rewarded.
+            // Achievement reward: the next step, while more steps are done than rewarded; the step's
+            // reward { kind, points, diamonds } raises the achievement points and gives the diamonds.
             Handle<U2GS_ReceiveAchieveValue>((c, m) =>
             {
-                AchieveSchedule a = State(c).achieves.Find(x => x.m_achieveID == m.m_achieveID);
+                PlayerState s = State(c);
+                AchieveSchedule a = s.achieves.Find(x => x.m_achieveID == m.m_achieveID);
                 bool ok = a != null && a.m_scheduleCompleteID > a.m_scheduleRewardID;
                 log(string.Format("game: role {0} takes achievement {1} -> {2}", c.player.m_roleID, m.m_achieveID, ok ? "step " + (a.m_scheduleRewardID + 1) + " given" : "nothing to take"));
                 if (ok)
                 {
                     a.m_scheduleRewardID++;
                     c.Send(new GS2U_AchieveSchedule { m_achieveID = a.m_achieveID, m_scheduleRewardID = a.m_scheduleRewardID, m_scheduleCompleteNum = a.m_scheduleCompleteNum, m_scheduleCompleteID = a.m_scheduleCompleteID });
+                    s.achievePoints += Number("achievement", (int)a.m_achieveID, "reward", (int)a.m_scheduleRewardID, 2);
+                    c.Send(Props(c, s));
+                    int diamonds = Number("achievement", (int)a.m_achieveID, "reward", (int)a.m_scheduleRewardID, 3);
+                    if (diamonds > 0)
+                    {
+                        ChangeMoney(c, (byte)WealthType.Diamond, diamonds);
+                    }
                 }
             });
 
@@ -346,6 +476,24 @@ namespace GameServerStandIn
             {
                 log(string.Format("game: role {0} asks for the quotas of activity {1} on map {2} -> 0 attackers, 0 defenders", c.player.m_roleID, m.m_activityID, m.m_mapID));
                 c.Send(new GS2U_AttackerDefenderQuotaNumberAck { m_activityID = m.m_activityID, m_mapID = m.m_mapID });
+            });
+
+            // Welfare's refresh of the exchange activities: the stand-in runs none, so none is sent.
+            Wire.Reader(MessageType.MSG_U2GS_OperateExchangeRefresh, r => new U2GS_OperateExchangeRefresh());
+            Handle<U2GS_OperateExchangeRefresh>((c, m) => log(string.Format("game: role {0} asks for the exchange activities -> none running", c.player.m_roleID)));
+
+            // A daily activity's map: its dailyInterface row's first { level, map } pair, entered as
+            // a copy is (left back with U2GS_LeaveCopyMap); refused where that map is no copy.
+            Wire.Reader(MessageType.MSG_U2GS_EnterActiveMap, r => new U2GS_EnterActiveMap { m_npcCode = MessageSerializer.Read_UInt64(r), m_activeID = MessageSerializer.Read_UInt16(r) });
+            Handle<U2GS_EnterActiveMap>((c, m) =>
+            {
+                int map = Number("dailyInterface", (int)m.m_activeID, "mapid", 1, 2);
+                bool ok = Number("mapsetting", map, "type") == (int)Database.TMapType.Copy && c.player.m_mapID != map;
+                log(string.Format("game: role {0} enters activity {1} -> {2}", c.player.m_roleID, m.m_activeID, ok ? "map " + map : "refused"));
+                if (ok)
+                {
+                    ChangeMap(c, (uint)map, c.player.m_mapID);
+                }
             });
 
             // Notice: the text of the type asked for, signed with its hash; 0 for an unknown type.
@@ -370,12 +518,23 @@ namespace GameServerStandIn
             c.Send(new GS2U_UpdateDailyActiveInfo { m_dailyActiveInfo = new DailyActiveInfo { m_dailyID = id, m_curTimes = times } });
         }
 
-        /// <summary>The player's sign-in and online-reward properties.</summary>
+        /// <summary>What a day's sign-in gives.</summary>
+        static readonly List<SignItem> SignInItems = new List<SignItem> { new SignItem { m_itemID = 5001, m_itemNumber = 1 } };
+
+        /// <summary>The whole minutes the player has been online on its connection.</summary>
+        static int OnlineMinutes(PlayerState s)
+        {
+            return (int)((Now() - s.onlineSince) / 60);
+        }
+
+        /// <summary>The player's sign-in, online time and reward, and achievement point properties.</summary>
         static GS2U_PropSync Props(Connection c, PlayerState s)
         {
             GS2U_PropSync p = PropSync(c);
             p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_DailySignIn, m_value = s.signIn });
             p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_DailySignInReward, m_value = s.signInReward });
+            p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_OnLineTime, m_value = OnlineMinutes(s) });
+            p.m_ints.Add(new PropInt { m_index = (ushort)RolebaseAttribute.PriProp_Achieve, m_value = s.achievePoints });
             p.m_int64s.Add(new PropInt64 { m_index = (ushort)RolebaseAttribute.PriProp_OnLineReward, m_value = s.onlineRewards });
             return p;
         }

@@ -142,7 +142,7 @@ namespace Game.Tests
             OpenDatabase();
             TaskNew kill = TaskNew.Get(10002);
             Assert.Equal(new List<string> { "3001", "5" }, kill.m_lstTargetPara);
-            Assert.Equal(new List<int> { 120, 30 }, kill.m_lstRewardNum);
+            Assert.Equal(new List<int> { 0, 120, 300 }, kill.m_lstRewardNum);
             Assert.Equal(5002, kill.LstRewardItem[0].m_index);
             Assert.Equal(2, kill.LstRewardEquip.Find(r => r.m_index == 30003).m_career);
 
