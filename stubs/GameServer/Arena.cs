@@ -136,9 +136,7 @@ namespace GameServerStandIn
                 // A win's reward, as the result shows it, is credited: the coin as gold, the exp, the gifts into the bag.
                 if (state.petResult.m_res == 0)
                 {
-                    ChangeMoney(c, (byte)WealthType.Gold, state.petResult.m_coin);
-                    state.exp += (uint)state.petResult.m_exp;
-                    c.Send(new GS2U_PlayerAddExp { m_curExp = state.exp, m_addExp = state.petResult.m_exp });
+                    Give(c, state.petResult.m_exp, 0, state.petResult.m_coin);
                     foreach (PveItem gift in state.petResult.m_itemList)
                     {
                         GiveGoods(c, (uint)gift.m_id, gift.m_num);

@@ -469,10 +469,8 @@ namespace GameServerStandIn
                 dead.m_skillID = id;
                 c.Send(dead);
                 int exp = (int)Col(monster, "Level");
-                s.exp += (uint)exp;
-                log(string.Format("fight: monster {0} dies; role {1} gets {2} exp ({3})", target, c.player.m_roleID, exp, s.exp));
-                c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
-                ChangeMoney(c, (byte)WealthType.Gold, exp * 10);
+                log(string.Format("fight: monster {0} dies", target));
+                Give(c, exp, 0, exp * 10);
                 // The drop: the item table's first material (item type 2).
                 List<CopyMapDropItem> drops = new List<CopyMapDropItem>();
                 foreach (KeyValuePair<int, Dictionary<string, object>> item in TableRows("item"))
@@ -484,6 +482,7 @@ namespace GameServerStandIn
                         break;
                     }
                 }
+                QuestKill(c, s.monsterRows[target]);
                 if (c.player.m_mapID != c.player.m_oldMapID)
                 {
                     GS2U_CopyMapResult result = new GS2U_CopyMapResult();
