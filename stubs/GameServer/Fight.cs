@@ -469,7 +469,7 @@ namespace GameServerStandIn
                 dead.m_skillID = id;
                 c.Send(dead);
                 int exp = (int)Col(monster, "Level");
-                log(string.Format("fight: monster {0} dies", target));
+                log(string.Format("fight: monster {0} dies; role {1} killed it", target, c.player.m_roleID));
                 Give(c, exp, 0, exp * 10);
                 // The drop: the item table's first material (item type 2).
                 List<CopyMapDropItem> drops = new List<CopyMapDropItem>();

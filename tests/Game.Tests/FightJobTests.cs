@@ -73,7 +73,8 @@ namespace Game.Tests
             Assert.Contains("OtherHeadOffset/Name  label \"Mine Rat\"", screen);
 
             m_session.Run("tap AllSkill/Skill_1/Button", "wait 1");
-            Assert.True(m_session.ServerLogged(l => l.StartsWith("fight: monster 800001 dies; role 10001 gets 2 exp")));
+            Assert.True(m_session.ServerLogged("fight: monster 800001 dies; role 10001 killed it"));
+            Assert.True(m_session.ServerLogged(l => l.StartsWith("game: role 10001 gets 2 exp")));
             Assert.True(m_session.ServerLogged("items: role 10001 gets 5002 x1"));
             Assert.Equal(0, monster.props.GetBaseProp<int>(RolebaseAttribute.Hp));
             Assert.True(WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp) >= 2);
