@@ -124,15 +124,26 @@ namespace Game.Tests
             Connect();
             Any_ChangeMap bound = null;
             BaseMessage paired = null;
+            int sentBefore = -1;
             using (new NetMessageReg(
-                NetMessageReg.Bind<Any_ChangeMap>(m => bound = m),
+                NetMessageReg.Bind<Any_ChangeMap>(m => { bound = m; sentBefore = m_server.Available; }),
                 NetMessageReg.MakePair(MessageType.ANY_CHANGEMAP, m => paired = m)))
             {
+                // A reply already there is handed out before the Update sends what was kept: an
+                // answer to it comes a frame later, when what that frame made has started.
+                Any_ChangeMap reply = new Any_ChangeMap();
+                reply.m_mapId = 1001;
+                reply.m_x = 12.5f;
+                reply.m_y = -3f;
+                Send((ushort)MessageType.MSG_Any_ChangeMap, Body(reply));
+                Thread.Sleep(200);
                 U2GS_RequestLogin login = new U2GS_RequestLogin();
                 login.m_accountID = 42;
                 login.m_key = "key-é";
                 login.m_protocolVer = 362;
                 Assert.True(Networker.Instance.SendMessage(login));
+                Pump(() => bound != null);
+                Assert.Equal(0, sentBefore);
 
                 MessageData req = Receive();
                 Assert.Equal((ushort)MessageType.MSG_U2GS_RequestLogin, req.id);
@@ -142,13 +153,6 @@ namespace Game.Tests
                     Assert.Equal("key-é", MessageSerializer.Read_String(reader));
                     Assert.Equal(362, MessageSerializer.Read_Int32(reader));
                 }
-
-                Any_ChangeMap reply = new Any_ChangeMap();
-                reply.m_mapId = 1001;
-                reply.m_x = 12.5f;
-                reply.m_y = -3f;
-                Send((ushort)MessageType.MSG_Any_ChangeMap, Body(reply));
-                Pump(() => bound != null);
             }
 
             Assert.Same(bound, paired);

@@ -9,9 +9,9 @@ namespace Network
 {
     /// <summary>
     /// The client's connection to the login and game servers. SendMessage frames a message and
-    /// keeps it until the next Update or Reflush puts it on the socket; Update also reports status
-    /// changes and hands each received message to the handlers registered for its id, in the
-    /// order they arrived, on the frame loop. Ids with no message class go to the Lua hook.
+    /// keeps it until the end of the next Update or Reflush puts it on the socket; Update first
+    /// reports status changes and hands each received message to the handlers registered for its
+    /// id, in the order they arrived, on the frame loop. Ids with no message class go to the Lua hook.
     /// </summary>
     public class Networker
     {
@@ -279,8 +279,6 @@ namespace Network
 
         public void Update(float deltaTime)
         {
-            Reflush();
-
             SocketClient.Status s;
             while (m_client.TryTakeStatus(out s))
             {
@@ -294,6 +292,7 @@ namespace Network
             if (m_skipFrames > 0)
             {
                 --m_skipFrames;
+                Reflush();
                 return;
             }
 
@@ -310,6 +309,8 @@ namespace Network
                     Common.ULogFile.sharedInstance.LogException(e);
                 }
             }
+            // Sent after the taking: an answer waits for the next frame, when what was made this frame has started.
+            Reflush();
         }
 
         private void Dispatch(MessageData data)
