@@ -13,5 +13,10 @@ public static class SocialPrefabs
         const string guild = "UI/Panel/Guild/GuildPanel";
         StartPrefabs.Add<Guild.GuildOverView>(guild, "Anchor/OverView");
         StartPrefabs.Add<Guild.GuildMember>(guild, "Anchor/Member");
+        // The mail write page's insert panel lays its item pages out six to a line.
+        foreach (string page in new string[] { "Equipment", "Items", "Soul", "Jewel" })
+        {
+            StartPrefabs.Add<UIGrid>("UI/Panel/MailPanel/MailPanel", "Anchor/Offset/Write_Mail/Content/InsertPanel/Anchor/" + page + "Panel/Child").maxPerLine = 6;
+        }
     }
 }
