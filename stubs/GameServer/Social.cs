@@ -1,6 +1,6 @@
-// Stand-in for the game's servers: the social requests (friends, mail, team, ranks). Each answers
-// from what the client sent and from the players' states kept in memory; nothing here is the real
-// servers' logic.
+// Stand-in for the game's servers: the social requests (friends, mail, team, ranks) and the
+// switches a player sets. Each answers from what the client sent and from the players' states kept
+// in memory; nothing here is the real servers' logic.
 using System.Collections.Generic;
 using System.IO;
 using GameLogic;
@@ -25,8 +25,8 @@ namespace GameServerStandIn
             public ulong teamInviter;
             /// <summary>The guild the player is in (null: none).</summary>
             public Guild guild;
-            /// <summary>The player's chat switches (GameSettingData's bits): which channels it hears.</summary>
-            public List<SwitchVariantInfo> chatSwitches = new List<SwitchVariantInfo>();
+            /// <summary>The player's switches (GameSettingData's bits): which channels it hears, mail only from friends, team invites refused.</summary>
+            public List<SwitchVariantInfo> switches = new List<SwitchVariantInfo>();
         }
 
         public class Guild
@@ -65,7 +65,7 @@ namespace GameServerStandIn
                 // World, private, team, guild and system lines are heard (PlayerBitVar_WorldChatMsg to _SystemMsg).
                 for (uint bit = 1769603; bit <= 1769607; ++bit)
                 {
-                    s.chatSwitches.Add(new SwitchVariantInfo { m_bitIndex = bit, m_bitValue = true });
+                    s.switches.Add(new SwitchVariantInfo { m_bitIndex = bit, m_bitValue = true });
                 }
                 MailDetail mail = new MailDetail();
                 mail.m_mailID = m_nextMailID++;
@@ -103,12 +103,27 @@ namespace GameServerStandIn
                     }
                 }
                 Any_UpdateBitVariant switches = new Any_UpdateBitVariant();
-                switches.m_updateVariantList = s.chatSwitches;
-                log(string.Format("social: role {0} has {1} friend(s), {2} mail(s), {3} chat switch(es)", s.data.m_roleID,
+                switches.m_updateVariantList = s.switches;
+                log(string.Format("social: role {0} has {1} friend(s), {2} mail(s), {3} switch(es)", s.data.m_roleID,
                     friends.m_friendInfoList.Count, mails.m_mailInfoList.Count, switches.m_updateVariantList.Count));
                 c.Send(switches);
                 c.Send(friends);
                 c.Send(mails);
+            });
+
+            // A switch the player set: its bit kept at the value sent, for the next world entry.
+            Handle<Any_UpdateBitVariant>((c, m) =>
+            {
+                PlayerState s = State(c);
+                lock (m_lock)
+                {
+                    foreach (SwitchVariantInfo bit in m.m_updateVariantList)
+                    {
+                        s.switches.RemoveAll(x => x.m_bitIndex == bit.m_bitIndex);
+                        s.switches.Add(bit);
+                        log(string.Format("social: role {0} switch {1} -> {2}", s.data.m_roleID, bit.m_bitIndex, bit.m_bitValue));
+                    }
+                }
             });
 
             // ---- friends ----
@@ -693,7 +708,7 @@ namespace GameServerStandIn
                 log(string.Format("social: rank list {0} for \"{1}\": {2} player(s)", m.m_type, c.player.m_name, players.Count));
                 c.Send(rank);
             });
-            // A ranked player's looks: its career, and the equipment the stand-in keeps (none here).
+            // A ranked player's looks: its career, the equipment it wears and the refine levels.
             Handle<U2GS_RequestPropList>((c, m) =>
             {
                 PlayerState s;
@@ -710,9 +725,9 @@ namespace GameServerStandIn
                 props.m_roleID = m.m_roleID;
                 props.m_playerCode = m.m_roleID;
                 props.m_career = s.data.m_career;
-                props.m_equipIDList = new List<PlayerEquip>();
-                props.m_equipLevelList = new List<PlayerEquipLevel>();
-                log(string.Format("social: looks of role {0} for \"{1}\"", m.m_roleID, c.player.m_name));
+                props.m_equipIDList = s.data.m_visible_equips.ConvertAll(x => new PlayerEquip { m_equipID = x.m_equipID, m_quality = x.m_quality });
+                props.m_equipLevelList = s.data.m_refine_levels.ConvertAll(x => new PlayerEquipLevel { m_type = x.m_type, m_level = x.m_level });
+                log(string.Format("social: looks of role {0} for \"{1}\": {2} piece(s) worn", m.m_roleID, c.player.m_name, props.m_equipIDList.Count));
                 c.Send(props);
             });
         }
@@ -850,6 +865,7 @@ namespace GameServerStandIn
 
         static void RegisterSocialWire()
         {
+            Wire.Reader(MessageType.MSG_Any_UpdateBitVariant, r => Any_UpdateBitVariant.Create(r));
             Wire.Reader(MessageType.MSG_U2GS_SearchFriend, r => new U2GS_SearchFriend { m_friendName = MessageSerializer.Read_String(r) });
             Wire.Reader(MessageType.MSG_AddFriendRequest, r => AddFriendRequest.Create(r));
             Wire.Reader(MessageType.MSG_U2GS_AddPeerFriendRequest, r => new U2GS_AddPeerFriendRequest { m_friendName = MessageSerializer.Read_String(r) });

@@ -266,7 +266,13 @@ namespace Game.Tests
         public void RankListOfThePlayersByLevelFromTheServer()
         {
             const string rank = "RankPanel(Clone)/Anchor/";
+            // Ayla wears the sword first: the looks of the list's first (asked on opening) carry it.
+            const string bag = "CharacterAttribute(Clone)/Anchor/Offset/Package/Pack_Content/RolePackage/";
+            m_session.OpenMenu(2, "wait 0.5", "tap " + bag + "EquipPackage/Panel/Sprite/0", "tap " + bag + "ButtonTwo/Use");
+            Await("(30001) from 3 to 6");
+            m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
             m_session.OpenMenu(23, "wait 0.5");
+            Await("looks of role 10001 for \"Ayla\": 1 piece(s) worn");
             Assert.Equal("Level", m_session.Label(rank + "Type/List/Grid/RankTypeItem(Clone)/Name"));
             Assert.Equal("Ayla", m_session.Label(rank + "Rank/List/Grid/000_Ayla/Name"));
             Assert.Equal("1", m_session.Label(rank + "Rank/List/Grid/000_Ayla/Value"));

@@ -72,16 +72,18 @@ namespace Game.Tests
                 Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_open" && s.isPlaying);
 
                 // Settings from the main menu: the music switch turned off stops the music; saved
-                // (Save, then yes), it is kept in PlayerPrefs.
+                // (Save, then yes), it is kept in PlayerPrefs; "mail only from friends" turned on is
+                // kept by the server.
                 string settings = "GameSettingPanel(Clone)/Anchor/Offset/";
                 string box = "SysTemMessagePanel(Clone)/Anchor/Offset/";
                 AudioSource music = MusicChannel();
-                session.OpenMenu(16, "tap " + settings + "Contents/music_Component/Switch", "wait 3");
+                session.OpenMenu(16, "tap " + settings + "Contents/music_Component/Switch", "tap " + settings + "Contents/mailOnlyFriend_Component/Switch", "wait 3");
                 Assert.Contains(settings + "Contents/music_Component/Switch  toggle off", session.Run("screen " + settings + "Contents/music_Component"));
                 Assert.False(music.isPlaying);
                 Assert.True(UniSoundSystem.sharedInstance.IsMusicFinished());
                 session.Run("tap " + settings + "Other_Btn/1_Save_Btn", "wait 0.5", "tap " + box + "ButtonOne", "wait 0.5");
                 Assert.Equal(0, PlayerPrefs.GetInt("Player_Music", 1));
+                Assert.True(session.ServerLogged("social: role 10001 switch 1769601 -> True"));
                 Assert.Contains("Player_Music", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")));
                 // Sound: the settings panel's close button plays its kind's click sound (UiSoundCfg).
                 session.OpenMenu(16, "tap " + settings + "Close_Button", "wait 0.5");
@@ -108,6 +110,16 @@ namespace Game.Tests
                 session.RunFramesUntil(() => session.ServerLogged("game: role 10001 logs out (reason 1), 0 other(s) told"), "the logout");
                 session.RunFramesUntil(() => GameSceneManager.sharedInstance.GetCurrentTickScene().GetCurrentState() is SelectPlayerState, "the player choice");
                 Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
+
+                // A restart on another device: the server's settings come back with the world.
+                StartSession.Child later = session.StartChild("system", null);
+                later.SendUntilPrinted("screen SelectPlayerPanel(Clone)/TopRight/RoleList", "Name  label \"Syla\"");
+                later.Send("tap SelectPlayerPanel(Clone)/BottomRight/Enter_Button");
+                later.SendUntilPrinted("screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Syla\"");
+                later.Send("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head");
+                later.Send("wait 0.5");
+                later.Send("tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/16");
+                later.SendUntilPrinted("screen " + settings + "Contents/mailOnlyFriend_Component", "Switch  toggle on");
             }
         }
     }
