@@ -601,6 +601,8 @@ namespace GameServerStandIn
                 }
                 log(string.Format("social: guild form for \"{0}\": {1}", c.player.m_name, form.m_guildID != 0 ? form.m_guildName : "no guild"));
                 c.Send(form);
+                // The first member page goes with the form, as the member request answers it.
+                m_handlers[typeof(U2GS_RequestLookMemberList)](c, new U2GS_RequestLookMemberList { m_requestPageNumber = 1 });
             });
             Handle<U2GS_RequestLookMemberList>((c, m) =>
             {

@@ -37,10 +37,9 @@ namespace Guild
 		{
 			UIEventListener.Get(transform.Find("Anchor/ButtonClose").gameObject).onClick = OnClose;
 
-			// Asks the server for guild data and the first member page each time the panel is
-			// created. The overview and member pages fill themselves from the signals that follow.
+			// Asks the server for guild data each time the panel is created. The overview fills
+			// itself from the detail-info signal that follows.
 			Singleton<GuildManager>.Instance.RequestOpenGuild();
-			Singleton<GuildManager>.Instance.RequestMemberInfo(1);
 		}
 
 		protected override void OnPreDestroy()
