@@ -2,6 +2,7 @@
 // Commands come one a line (Main reads them from standard input on a thread and enqueues them) and
 // run in this behaviour's Update, one after the other:
 //   tap <path>            press, release and click on the object, as NGUI's camera delivers a tap
+//                         (a touch for Input in that frame); none where the object's collider is off
 //   type <path> <text>    the UIInput's value set (its onChange runs), then submitted (onSubmit)
 //   screen [path]         the active UI under the UI root (or under path), one object a line
 //   wait <seconds>        holds the queue for that many seconds of frame time
@@ -87,8 +88,14 @@ public class StartCommands : MonoBehaviour
         else if (command == "tap" && rest.Length > 0)
         {
             GameObject go = Find(command, rest);
-            if (go != null)
+            Collider collider = go != null ? Held<Collider>(go) : null;
+            if (collider != null && !collider.enabled)
             {
+                output.WriteLine("tap: the collider of " + rest + " is off");
+            }
+            else if (go != null)
+            {
+                Input.Tap();
                 Tap(go);
             }
         }

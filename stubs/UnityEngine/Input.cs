@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Screen and Input. There is no screen or input device here:
-// Screen keeps a size (1280x720 unless set), Input reports no keys, no buttons and no touches.
+// Screen keeps a size (1280x720 unless set), Input reports no keys and no buttons, and a touch only
+// for a tap that the start program makes (Input.Tap).
 using System;
 
 namespace UnityEngine
@@ -62,13 +63,20 @@ namespace UnityEngine
 
     public sealed class Input
     {
+        // The frame of the last tap: its touch counts in that frame and the next, so that every
+        // behaviour's Update sees it, whether it runs before the tap's or after.
+        static int s_TapFrame = -2;
+
         public static Vector3 mousePosition => Vector3.zero;
         public static bool anyKeyDown => false;
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
+        public static int touchCount => Time.frameCount == s_TapFrame || Time.frameCount == s_TapFrame + 1 ? 1 : 0;
+        public static Touch[] touches => touchCount > 0 ? new Touch[] { new Touch() } : new Touch[0];
         public static bool simulateMouseWithTouches { get; set; } = true;
 
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        /// <summary>The stand-in's own: a tap on the screen, one touch.</summary>
+        public static void Tap() { s_TapFrame = Time.frameCount; }
+
+        public static Touch GetTouch(int index) { if (index < touchCount) return new Touch(); throw new ArgumentException("Index out of bounds."); }
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKey(string name) => false;
         public static bool GetKeyDown(KeyCode key) => false;

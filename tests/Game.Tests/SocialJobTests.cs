@@ -240,8 +240,11 @@ namespace Game.Tests
 
             string list = OtherOpen(15, "screen GuildListPanel(Clone)/Anchor/Offset/List");
             Assert.Contains("List/0/Name  label \"Wolves\"", list);
-            Other("tap GuildListPanel(Clone)/Anchor/Offset/List/0/Op", "wait 0.5", "tap GuildListPanel(Clone)/Anchor/Offset/ButtonClose");
+            // Applying turns the button's collider off: a second tap does not reach it.
+            Assert.Contains("tap: the collider of GuildListPanel(Clone)/Anchor/Offset/List/0/Op is off", Other("tap GuildListPanel(Clone)/Anchor/Offset/List/0/Op",
+                "wait 0.5", "tap GuildListPanel(Clone)/Anchor/Offset/List/0/Op", "tap GuildListPanel(Clone)/Anchor/Offset/ButtonClose"));
             Await("\"Bryn\" applies to guild 1: asked");
+            Assert.Equal(1, m_session.ServerLogCount(l => l.Contains("\"Bryn\" applies to guild")));
 
             m_session.OpenMenu(15, "tap " + guild + "OverView/ButtonApply");
             Await("guild asks for \"Ayla\": 1");

@@ -91,9 +91,13 @@ namespace Game.Tests
                 Assert.Null(GameObject.Find("GameSettingPanel(Clone)"));
 
                 // The power saver: three idle minutes (one-second frames) lower the frame rate and
-                // show its tip; a tap on the tip closes it.
+                // show its tip, counted from the last tap; a tap on the tip closes it.
                 int fps = Application.targetFrameRate;
-                session.RunFrames(185, 1f);
+                session.RunFrames(100, 1f);
+                session.Run("tap MainPanel(Clone)/Bottom/ExpOffset/ExpLabel");
+                session.RunFrames(100, 1f);
+                Assert.Equal(fps, Application.targetFrameRate);
+                session.RunFrames(85, 1f);
                 Assert.True(Application.targetFrameRate < fps);
                 session.Run("tap PowerSavingTips(Clone)/Anchor/Frame");
                 session.RunFrames(2);
