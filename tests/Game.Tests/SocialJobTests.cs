@@ -185,6 +185,9 @@ namespace Game.Tests
             m_session.Run(Confirm, "wait 1");
             Assert.True(m_session.ServerLogged(l => l.Contains("role 10001 deletes mail 1: deleted")));
             Assert.Equal("(0/0)", m_session.Label(mail + "Left_List/Pop_Panel/Show_Button/Num"));
+            // The write page's insert panel lays the bag out six slots to a line, four lines at least.
+            Assert.Contains("ItemsPanel/Child/Empty_23", m_session.Run("tap MailPanel(Clone)/Anchor/Offset/MailButton/Write_Mail", "wait 1",
+                "screen MailPanel(Clone)/Anchor/Offset/Write_Mail/Content/InsertPanel/Anchor/ItemsPanel"));
             m_session.Run("tap MailPanel(Clone)/Anchor/Offset/Close_Button");
         }
 
@@ -237,8 +240,11 @@ namespace Game.Tests
 
             string list = OtherOpen(15, "screen GuildListPanel(Clone)/Anchor/Offset/List");
             Assert.Contains("List/0/Name  label \"Wolves\"", list);
-            Other("tap GuildListPanel(Clone)/Anchor/Offset/List/0/Op", "wait 0.5", "tap GuildListPanel(Clone)/Anchor/Offset/ButtonClose");
+            // Applying turns the button's collider off: a second tap does not reach it.
+            Assert.Contains("tap: the collider of GuildListPanel(Clone)/Anchor/Offset/List/0/Op is off", Other("tap GuildListPanel(Clone)/Anchor/Offset/List/0/Op",
+                "wait 0.5", "tap GuildListPanel(Clone)/Anchor/Offset/List/0/Op", "tap GuildListPanel(Clone)/Anchor/Offset/ButtonClose"));
             Await("\"Bryn\" applies to guild 1: asked");
+            Assert.Equal(1, m_session.ServerLogCount(l => l.Contains("\"Bryn\" applies to guild")));
 
             m_session.OpenMenu(15, "tap " + guild + "OverView/ButtonApply");
             Await("guild asks for \"Ayla\": 1");
@@ -263,7 +269,13 @@ namespace Game.Tests
         public void RankListOfThePlayersByLevelFromTheServer()
         {
             const string rank = "RankPanel(Clone)/Anchor/";
+            // Ayla wears the sword first: the looks of the list's first (asked on opening) carry it.
+            const string bag = "CharacterAttribute(Clone)/Anchor/Offset/Package/Pack_Content/RolePackage/";
+            m_session.OpenMenu(2, "wait 0.5", "tap " + bag + "EquipPackage/Panel/Sprite/0", "tap " + bag + "ButtonTwo/Use");
+            Await("(30001) from 3 to 6");
+            m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
             m_session.OpenMenu(23, "wait 0.5");
+            Await("looks of role 10001 for \"Ayla\": 1 piece(s) worn");
             Assert.Equal("Level", m_session.Label(rank + "Type/List/Grid/RankTypeItem(Clone)/Name"));
             Assert.Equal("Ayla", m_session.Label(rank + "Rank/List/Grid/000_Ayla/Name"));
             Assert.Equal("1", m_session.Label(rank + "Rank/List/Grid/000_Ayla/Value"));
