@@ -20,13 +20,18 @@ public class CopyPanel : UIScene
     private UILabel m_scoreLab;
 
     /// <summary>
-    /// Opens the window (or shows the open one); a copyId above 0 becomes the chosen copy.
+    /// Opens the window (or shows the open one); a copyId above 0 becomes the chosen copy. Opened
+    /// with none while none is chosen (the main menu's entry), the first copy of the map settings is.
     /// </summary>
     public static CopyPanel Open(int copyId)
     {
         if (copyId > 0)
         {
             ms_selectCopyId = copyId;
+        }
+        else if (ms_selectCopyId == 0)
+        {
+            ms_selectCopyId = Mapsetting.GetKeys(true).Find(id => Copy.GetCopy(id) != null);
         }
 
         CopyPanel panel = Singleton<UIManager>.Instance.FindUISceneByType<CopyPanel>();
