@@ -370,4 +370,6 @@ return {
 	["530749"] = { text = "{0} invites you into a partner team. Join?" },
 	["530750"] = { text = "Put {0} (weekly activity {1}) out of the team?" },
 	["530738"] = { text = "Leave this partner team?" },
+	["530622"] = { text = "Kill" },
+	["530653"] = { text = "Start the activity" },
 }
