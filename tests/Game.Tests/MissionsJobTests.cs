@@ -102,7 +102,7 @@ namespace Game.Tests
             for (int trip = 0; trip < 2; trip++)
             {
                 m_session.OpenMenu(22, "tap CheckInPanel(Clone)/Anchor/Offset/Content/1/ButtonChallenge");
-                m_session.RunFramesUntil(() => m_session.Run("screen NewNpcDialoguePanel(Clone)").Contains("/NewNpcPanel/Btn2  button"), "the elder's dialogue");
+                m_session.RunFramesUntil(() => m_session.Run("screen NewNpcDialoguePanel(Clone)").Contains("/NewNpcPanel/Btn2  label \"Start the activity\"  button"), "the elder's dialogue");
                 m_session.Run("tap NewNpcDialoguePanel(Clone)/Anchor/Offset/NewNpcPanel/Btn2");
                 m_session.RunFramesUntil(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1002, "the Old Mine");
                 Assert.True(m_session.ServerLogged("game: role 10001 enters activity 1 -> map 1002"));
