@@ -463,6 +463,9 @@ namespace GameServerStandIn
                         info.m_baseInfo.m_x = firstX;
                         info.m_baseInfo.m_y = firstY;
                         info.m_baseInfo.m_level = (short)p.m_level;
+                        // The exp kept, and the exp the level needs (player_base's row of the level and career).
+                        info.m_baseInfo.m_exp = State(c).exp;
+                        info.m_baseInfo.m_maxExp = (uint)Number("player_base", (int)p.m_level, (int)p.m_career, "Exp");
                         info.m_baseInfo.m_camp = c.camp;
                         info.m_baseInfo.m_career = p.m_career;
                         info.m_baseInfo.m_hp_per = 100;

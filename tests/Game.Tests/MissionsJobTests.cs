@@ -86,7 +86,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Cutscenepanel(Clone)", screen);
             Assert.DoesNotContain("NpcShowOnePanel(Clone)", screen);
             Assert.Contains("/TraceMissionPanel(Clone)/Anchor/Offset/TraceButton/MissionName  label \"Pests in the Mine\"", screen);
-            Assert.Contains("/ExpOffset/ExpLabel  label \"" + (exp + 50) + "/", screen);
+            Assert.Contains("/ExpOffset/ExpLabel  label \"" + (exp + 50) + "/100\"", screen);
             Assert.Equal(potions + 2, Bag(5001));
 
             // A rat on map 1001 counts one of five; short of the target, the trace's tap hands
