@@ -109,6 +109,12 @@ namespace GameServerStandIn
                 c.Send(switches);
                 c.Send(friends);
                 c.Send(mails);
+                // The guild kept: its id and the player's rank in it, as on making or joining it.
+                if (s.guild != null)
+                {
+                    log(string.Format("social: role {0} is in guild {1}", s.data.m_roleID, s.guild.id));
+                    SendGuildProps(c, s.guild.id, s.guild.leader == s ? GuildLeaderLevel : GuildMemberLevel);
+                }
             });
 
             // A switch the player set: its bit kept at the value sent, for the next world entry.
