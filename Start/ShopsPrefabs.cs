@@ -44,7 +44,7 @@ public static class ShopsPrefabs
     }
 
     /// <summary>The toggles at those paths of the prefab, in one group.</summary>
-    static void Group(string prefab, int group, params string[] toggles)
+    internal static void Group(string prefab, int group, params string[] toggles)
     {
         StartPrefabs.Prefab(prefab);
         foreach (string toggle in toggles)
