@@ -49,8 +49,8 @@ namespace GameServerStandIn
         /// <summary>The NPCs standing on the first map: code, NPC table id, position.</summary>
         public readonly List<LookInfoNpc> npcs = new List<LookInfoNpc>
         {
-            new LookInfoNpc { m_code = 900001, m_id = 2001, m_x = 12f, m_y = 8f },
-            new LookInfoNpc { m_code = 900002, m_id = 2002, m_x = -10f, m_y = 14f },
+            new LookInfoNpc { m_code = 900001, m_id = 2001, m_x = 76f, m_y = 72f },
+            new LookInfoNpc { m_code = 900002, m_id = 2002, m_x = 54f, m_y = 78f },
         };
 
         partial void RegisterMissions()

@@ -42,8 +42,8 @@ namespace GameServerStandIn
         public int gamePort { get; private set; }
         /// <summary>The map a new player starts on, and where it stands there.</summary>
         public uint firstMapID = 1001;
-        public float firstX = 0f;
-        public float firstY = 0f;
+        public float firstX = 64f;
+        public float firstY = 64f;
         /// <summary>Where every line of what the servers do goes.</summary>
         public Action<string> log = Console.WriteLine;
 
@@ -406,6 +406,8 @@ namespace GameServerStandIn
                                 m_accounts[c.account].players.Add(p);
                                 PlayerState state = new PlayerState();
                                 state.data = p;
+                                state.x = firstX;
+                                state.y = firstY;
                                 m_states[p.m_roleID] = state;
                                 foreach (Action<PlayerState> start in m_newPlayer)
                                 {

@@ -141,7 +141,7 @@ namespace Game.Tests
             StartSession.Child again = m_session.StartChild("ares2", null);
             again.SendUntilPrinted("screen SelectPlayerPanel(Clone)/TopRight/RoleList", "Describel/Name  label \"Bea\"");
             again.Send("tap SelectPlayerPanel(Clone)/BottomRight/Enter_Button");
-            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l == "game: role 10002 \"Bea\" enters map 1001 at (0, 0)") == 2, "the other's next login");
+            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l == "game: role 10002 \"Bea\" enters map 1001 at (64, 64)") == 2, "the other's next login");
 
             m_session.Run("tap ArenaResultPanel(Clone)/Anchor/Button", "wait 0.5");
             m_session.RunFramesUntil(() => m_session.ServerLogged("fight: role 10001 goes to map 1001"), "the way back");

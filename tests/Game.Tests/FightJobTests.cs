@@ -29,7 +29,7 @@ namespace Game.Tests
 
             public World()
             {
-                session.RunFramesUntil(() => session.ServerLogged("fight: monster 800001 (3001) at (3, 3) near role 10001"), "the monster");
+                session.RunFramesUntil(() => session.ServerLogged("fight: monster 800001 (3001) at (67, 67) near role 10001"), "the monster");
                 session.Run("wait 8");
             }
 

@@ -65,8 +65,8 @@ namespace Game.Tests
                 return m_session.ServerLogged("game: role 10001 hands in quest 10001 -> done");
             }, "the hand-in");
             Assert.True(walked.Count > 10, "positions over the frames: " + walked.Count);
-            Assert.True(Vector2.Distance(new Vector2(walked[walked.Count - 1].x, walked[walked.Count - 1].z), new Vector2(12f, 8f)) < 2f);
-            Assert.True(m_session.ServerLogged(line => line.StartsWith("game: role 10001 moves from (0, 0) to (", StringComparison.Ordinal)));
+            Assert.True(Vector2.Distance(new Vector2(walked[walked.Count - 1].x, walked[walked.Count - 1].z), new Vector2(76f, 72f)) < 2f);
+            Assert.True(m_session.ServerLogged(line => line.StartsWith("game: role 10001 moves from (64, 64) to (", StringComparison.Ordinal)));
             Assert.True(m_session.ServerLogged("game: role 10001 talks to NPC code 900001 -> NPC 2001"));
 
             // The next quest is taken once its cutscene has played; the cutscene's end closes the
@@ -102,7 +102,7 @@ namespace Game.Tests
             for (int trip = 0; trip < 2; trip++)
             {
                 m_session.OpenMenu(22, "tap CheckInPanel(Clone)/Anchor/Offset/Content/1/ButtonChallenge");
-                m_session.RunFramesUntil(() => m_session.Run("screen NewNpcDialoguePanel(Clone)").Contains("/NewNpcPanel/Btn2  button"), "the elder's dialogue");
+                m_session.RunFramesUntil(() => m_session.Run("screen NewNpcDialoguePanel(Clone)").Contains("/NewNpcPanel/Btn2  label \"Start the activity\"  button"), "the elder's dialogue");
                 m_session.Run("tap NewNpcDialoguePanel(Clone)/Anchor/Offset/NewNpcPanel/Btn2");
                 m_session.RunFramesUntil(() => WorldState.activeScene != null && WorldState.activeScene.mapId == 1002, "the Old Mine");
                 Assert.True(m_session.ServerLogged("game: role 10001 enters activity 1 -> map 1002"));
