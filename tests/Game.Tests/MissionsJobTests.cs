@@ -40,7 +40,7 @@ namespace Game.Tests
         /// The quest chain (jobs 6, 13, 33): the traced quest walks to the elder and is handed in
         /// for its reward; the next quest's cutscene plays, closes the elder's line and gives the
         /// quest; its five rats are counted kill by kill (on map 1001 and in the Old Mine, entered
-        /// from Daily and left), and at 5/5 it is handed in for its reward.
+        /// from Daily and left), and at 5/5 it is handed in for its reward; the third walks to Mara.
         /// </summary>
         [Fact]
         public void QuestChainWalksHandsInPlaysTheCutsceneAndCountsTheKills()
@@ -120,6 +120,13 @@ namespace Game.Tests
             m_session.RunFramesUntil(() => Bag(5002) == ore + 5 + 5, "the ore");
             Assert.Equal(swords + 1, Swords());
             Assert.Equal(exp + 50 + 5 * 2 + 120, WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp));
+
+            // The next quest's trace walks to Mara, west of the entry, and her line opens on the hand-in.
+            m_session.RunFramesUntil(() => MissionManager.Instance.GetAcceptedMissionById(10003) != null, "quest 10003");
+            m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
+            m_session.RunFramesUntil(() => m_session.ServerLogged("game: role 10001 hands in quest 10003 -> done"), "the hand-in of 10003");
+            Assert.True(m_session.ServerLogged("game: role 10001 talks to NPC code 900002 -> NPC 2002"));
+            m_session.RunFramesUntil(() => m_session.Run("screen NpcShowOnePanel(Clone)").Contains("/LabName  label \"Mara:\""), "Mara's line");
         }
 
         /// <summary>Casts the pad's second skill on the monster by the player until it dies.</summary>
@@ -159,10 +166,10 @@ namespace Game.Tests
             // Its item (activereward's pair { 10, 5001 }) is in the bag.
             Assert.Equal(potions + 1, Bag(5001));
 
-            // 50 points are not reached: the client shows the reward item and asks nothing.
-            m_session.Run("tap DailyActivePanel(Clone)/Anchor/Offset/Content/DailyActive/ActiveDegree/Bar/ItemList/50", "wait 0.5");
+            // 70 points (the day's full points) are not reached: the client shows the reward item and asks nothing.
+            m_session.Run("tap DailyActivePanel(Clone)/Anchor/Offset/Content/DailyActive/ActiveDegree/Bar/ItemList/70", "wait 0.5");
             Assert.Contains("/Top/Name  label \"Horn\"", m_session.Run("screen ItemTipsPanel(Clone)"));
-            Assert.False(m_session.ServerLogged(line => line.StartsWith("game: role 10001 takes the 50-point reward", StringComparison.Ordinal)));
+            Assert.False(m_session.ServerLogged(line => line.StartsWith("game: role 10001 takes the 70-point reward", StringComparison.Ordinal)));
         }
 
         [Fact]

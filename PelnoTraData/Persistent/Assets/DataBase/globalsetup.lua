@@ -36,7 +36,7 @@ return {
 	["divine_freediamondlimit"] = { setpara = { 1 } },
 	["divine_cost"] = { setpara = { { 1, 100, 900 }, { 3, 20, 180 } } },
 	["pre_recharge"] = { setpara = { 5003 } },
-	["activereward"] = { setpara = { {10, 5001}, {30, 5002}, {50, 5003} } },
+	["activereward"] = { setpara = { {10, 5001}, {30, 5002}, {70, 5003} } },
 	["achievement_level"] = { setpara = { 1 } },
 	["badge_level"] = { setpara = { 1 } },
 }
