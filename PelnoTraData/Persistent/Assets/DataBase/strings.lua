@@ -372,4 +372,10 @@ return {
 	["530738"] = { text = "Leave this partner team?" },
 	["530622"] = { text = "Kill" },
 	["530653"] = { text = "Start the activity" },
+	["25095"] = { text = "Fetching the game lines..." },
+	["530559"] = { text = "The server list did not load. Go back and try again." },
+	["530859"] = { text = "Back" },
+	["530898"] = { text = "Not joined" },
+	["530322"] = { text = "Skip" },
+	["530008"] = { text = "The boss battle is not open now." },
 }
