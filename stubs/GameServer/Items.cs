@@ -601,12 +601,12 @@ namespace GameServerStandIn
                 }
                 s.Equips(EquipBag).Remove(equip);
                 SendDelete(c, EquipBag, uid);
-                int level = (int)(double)(TableValue("equipment", (int)equip.m_itemID, "ItemLevel") ?? 0.0);
-                essence.m_purpleEssence += (uint)(double)(TableValue("eq_charge", level, "source1") ?? 0.0);
-                essence.m_goldenEssence += (uint)(double)(TableValue("eq_charge", level, "source2") ?? 0.0);
+                int level = Number("equipment", (int)equip.m_itemID, "ItemLevel");
+                essence.m_purpleEssence += (uint)Number("eq_charge", level, "source1");
+                essence.m_goldenEssence += (uint)Number("eq_charge", level, "source2");
             }
-            ChangeMoney(c, 7, (int)essence.m_purpleEssence);
-            ChangeMoney(c, 8, (int)essence.m_goldenEssence);
+            ChangeMoney(c, (byte)WealthType.PurpleEssence, (int)essence.m_purpleEssence);
+            ChangeMoney(c, (byte)WealthType.GoldenEssence, (int)essence.m_goldenEssence);
             c.Send(essence);
             log(string.Format("items: role {0} resolves {1} piece(s) -> purple essence {2}, golden essence {3}", c.player.m_roleID,
                 m.m_equipUIDs.Count, essence.m_purpleEssence, essence.m_goldenEssence));
