@@ -123,7 +123,7 @@ namespace GameServerStandIn
             });
             Handle<U2GS_EnterCopyMap>((c, m) =>
             {
-                if (Convert.ToDouble(TableValue("mapsetting", (int)m.m_copyMapID, "type") ?? 0.0) != (double)Database.TMapType.Copy || c.player.m_mapID == m.m_copyMapID)
+                if (!CopyOpenTo(c, m.m_copyMapID))
                 {
                     log(string.Format("fight: role {0} enter copy {1} refused", c.player.m_roleID, m.m_copyMapID));
                     return;
@@ -137,6 +137,12 @@ namespace GameServerStandIn
                     ChangeMap(c, c.player.m_oldMapID, c.player.m_oldMapID);
                 }
             });
+        }
+
+        /// <summary>True when the map is a copy (mapsetting type 1) and the player is not on it already.</summary>
+        static bool CopyOpenTo(Connection c, int map)
+        {
+            return Number("mapsetting", map, "type") == (int)Database.TMapType.Copy && c.player.m_mapID != map;
         }
 
         /// <summary>Data tables as read: file path to its write time and its value (see Table).</summary>

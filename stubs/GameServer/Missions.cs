@@ -496,7 +496,7 @@ namespace GameServerStandIn
             Handle<U2GS_EnterActiveMap>((c, m) =>
             {
                 int map = Number("dailyInterface", (int)m.m_activeID, "mapid", 1, 2);
-                bool ok = Number("mapsetting", map, "type") == (int)Database.TMapType.Copy && c.player.m_mapID != map;
+                bool ok = CopyOpenTo(c, map);
                 log(string.Format("game: role {0} enters activity {1} -> {2}", c.player.m_roleID, m.m_activeID, ok ? "map " + map : "refused"));
                 if (ok)
                 {
