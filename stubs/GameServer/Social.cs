@@ -608,28 +608,9 @@ namespace GameServerStandIn
                 log(string.Format("social: guild form for \"{0}\": {1}", c.player.m_name, form.m_guildID != 0 ? form.m_guildName : "no guild"));
                 c.Send(form);
                 // The first member page goes with the form, as the member request answers it.
-                m_handlers[typeof(U2GS_RequestLookMemberList)](c, new U2GS_RequestLookMemberList { m_requestPageNumber = 1 });
+                SendGuildMembers(c);
             });
-            Handle<U2GS_RequestLookMemberList>((c, m) =>
-            {
-                PlayerState self = State(c);
-                GS2U_RequestLookMemberList list = new GS2U_RequestLookMemberList();
-                list.m_nowPage = 1;
-                list.m_maxPage = 1;
-                list.m_memberList = new List<GuildMemberInfo>();
-                lock (m_lock)
-                {
-                    if (self.guild != null)
-                    {
-                        foreach (PlayerState p in self.guild.members)
-                        {
-                            list.m_memberList.Add(GuildMemberOf(self.guild, p));
-                        }
-                    }
-                }
-                log(string.Format("social: guild members for \"{0}\": {1}", c.player.m_name, list.m_memberList.Count));
-                c.Send(list);
-            });
+            Handle<U2GS_RequestLookMemberList>((c, m) => SendGuildMembers(c));
             // Leaving (a member; the leader ends its guild instead): the guild ends with none left.
             Handle<U2GS_ExitGuild>((c, m) =>
             {
@@ -839,6 +820,28 @@ namespace GameServerStandIn
         const byte GuildLeaderLevel = 9;
         const byte GuildMemberLevel = 1;
         const uint GuildMaxMembers = 50;
+
+        /// <summary>The guild's members, all on one page.</summary>
+        void SendGuildMembers(Connection c)
+        {
+            PlayerState self = State(c);
+            GS2U_RequestLookMemberList list = new GS2U_RequestLookMemberList();
+            list.m_nowPage = 1;
+            list.m_maxPage = 1;
+            list.m_memberList = new List<GuildMemberInfo>();
+            lock (m_lock)
+            {
+                if (self.guild != null)
+                {
+                    foreach (PlayerState p in self.guild.members)
+                    {
+                        list.m_memberList.Add(GuildMemberOf(self.guild, p));
+                    }
+                }
+            }
+            log(string.Format("social: guild members for \"{0}\": {1}", c.player.m_name, list.m_memberList.Count));
+            c.Send(list);
+        }
 
         GuildMemberInfo GuildMemberOf(Guild guild, PlayerState p)
         {
