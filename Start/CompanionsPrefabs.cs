@@ -13,10 +13,9 @@ public static class CompanionsPrefabs
         StartPrefabs.Add<MountAndPet.MAndPEquipPanel>(panel, "Anchor/Offset/EquipPanel");
         // The skill panel's pages each hold their rows in an empty container, so that a row not
         // made yet is not found there.
-        Transform skills = ((GameObject)Resources.Load("UI/Panel/SkillPanel/SkillPanel")).transform;
         foreach (string page in new string[] { "Initiative_Skill/Initiative_Content", "Passive_Skill/Passive_Content", "Subtitude_Skill/Subtitude_Content" })
         {
-            new GameObject("Point").transform.parent = skills.Find("Anchor/Offset/" + page + "/Panel");
+            StartPrefabs.Series("UI/Panel/SkillPanel/SkillPanel", "Anchor/Offset/" + page + "/Panel/Point", 0);
         }
     }
 }

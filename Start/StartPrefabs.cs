@@ -63,8 +63,8 @@ public static class StartPrefabs
         ArenaPrefabs.Register();
     }
 
-    /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1.</summary>
-    static void Series(string prefab, string path, int count)
+    /// <summary>A plain child at path (it makes no missing children) holding placeholders named 0 to count - 1 (none: an empty container).</summary>
+    internal static void Series(string prefab, string path, int count)
     {
         Transform parent = ((GameObject)Resources.Load(prefab)).transform.Find(System.IO.Path.GetDirectoryName(path));
         GameObject series = new GameObject(System.IO.Path.GetFileName(path));
