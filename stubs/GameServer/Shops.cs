@@ -28,7 +28,7 @@ namespace GameServerStandIn
         ulong m_nextOrderID = 1;
 
         /// <summary>The mall's goods (U2GS_MallInfo): item, menu tab, price in diamonds, in bound diamonds.</summary>
-        static readonly int[,] s_mall =
+        public readonly int[,] mall =
         {
             { 5001, 1, 10, 8 },
             { 5003, 1, 150, 0 },
@@ -54,7 +54,7 @@ namespace GameServerStandIn
                 GS2U_MallInfoList list = new GS2U_MallInfoList();
                 list.m_seed = 1;
                 list.m_mallinfolist = new List<MallInfo>();
-                for (int i = 0; i < s_mall.GetLength(0); ++i)
+                for (int i = 0; i < mall.GetLength(0); ++i)
                 {
                     list.m_mallinfolist.Add(MallGoods(i));
                 }
@@ -66,9 +66,9 @@ namespace GameServerStandIn
                 int i = (int)m.m_db_id - 1;
                 GS2U_MallBuyResult result = new GS2U_MallBuyResult();
                 result.m_db_id = m.m_db_id;
-                if (i >= 0 && i < s_mall.GetLength(0) && s_mall[i, 0] == m.m_itemid && m.m_itemnum > 0)
+                if (i >= 0 && i < mall.GetLength(0) && mall[i, 0] == m.m_itemid && m.m_itemnum > 0)
                 {
-                    int price = m.m_moneytype == (sbyte)WealthType.BindDiamond ? s_mall[i, 3] : s_mall[i, 2];
+                    int price = m.m_moneytype == (sbyte)WealthType.BindDiamond ? mall[i, 3] : mall[i, 2];
                     if (price > 0 && Pay(c, (WealthType)m.m_moneytype, (uint)(price * m.m_itemnum)))
                     {
                         GiveGoods(c, m.m_itemid, (ushort)m.m_itemnum);
@@ -511,15 +511,15 @@ namespace GameServerStandIn
             }
         }
 
-        static MallInfo MallGoods(int i)
+        MallInfo MallGoods(int i)
         {
             MallInfo info = new MallInfo();
             info.m_db_id = (uint)i + 1;
-            info.m_itemid = (uint)s_mall[i, 0];
+            info.m_itemid = (uint)mall[i, 0];
             info.m_buyNumDefalut = 1;
-            info.m_mainmenu = (sbyte)s_mall[i, 1];
-            info.m_gold = s_mall[i, 2];
-            info.m_bind_gold = s_mall[i, 3];
+            info.m_mainmenu = (sbyte)mall[i, 1];
+            info.m_gold = mall[i, 2];
+            info.m_bind_gold = mall[i, 3];
             info.m_sortNumber = i;
             info.m_rebate = 100;
             return info;
@@ -536,9 +536,9 @@ namespace GameServerStandIn
                 {
                     MysteriousShopItem item = new MysteriousShopItem();
                     item.m_only_id = (uint)i + 1;
-                    item.m_itemid = (ushort)s_mall[i, 0];
+                    item.m_itemid = (ushort)mall[i, 0];
                     item.m_money_type = (byte)(i == 0 ? WealthType.Diamond : WealthType.Gold);
-                    item.m_money = (uint)s_mall[i, 2];
+                    item.m_money = (uint)mall[i, 2];
                     item.m_number = 2;
                     state.secretShop.Add(item);
                 }

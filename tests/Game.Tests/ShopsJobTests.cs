@@ -8,7 +8,8 @@ namespace Game.Tests
     /// <summary>One started client in the world (account "shops", player Sally) for the shop jobs.</summary>
     public sealed class ShopsSession : IDisposable
     {
-        public readonly StartSession session = new StartSession("shops", "1", "Sally");
+        // The mall's Horn costs more diamonds than a player here can hold, whatever the other tests give and take.
+        public readonly StartSession session = new StartSession(servers => servers.mall[1, 2] = 1000000, "shops", "1", "Sally");
 
         public ShopsSession()
         {
@@ -67,7 +68,7 @@ namespace Game.Tests
         {
             const string shop = "ShopPanel(Clone)/Anchor/Offset/";
             m_session.OpenMenu(24, "tap " + shop + "Option/1", "tap " + shop + "List/1", "wait 0.5");
-            Assert.Equal("150", m_session.Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
+            Assert.Equal("1000000", m_session.Label("ShopDetailPanel(Clone)/Anchor/Offset/Buy/Price"));
             m_session.Run("tap ShopDetailPanel(Clone)/Anchor/Offset/Buy/ButtonBuy");
             Assert.Equal("Not enough diamonds. Recharge now?", m_session.Label("SysTemMessagePanel(Clone)/Anchor/Offset/InformationText/Text"));
             m_session.Run("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonTwo", "tap " + shop + "ButtonClose", "wait 0.5");
