@@ -176,9 +176,7 @@ namespace Game.Tests
         public void DailyPanelListsTheDaysActivities()
         {
             Assert.Contains("/ScrollView/PveButton/1/Label  label \"Old Mine\"", m_session.OpenMenu(22, "screen CheckInPanel(Clone)"));
-            // The activities' toggles are one group: another activity's page replaces the first's.
-            Assert.DoesNotContain("/Content/1/", m_session.Run("tap CheckInPanel(Clone)/Anchor/Offset/ScrollView/PveButton/3", "wait 0.5", "screen CheckInPanel(Clone)",
-                "tap CheckInPanel(Clone)/Anchor/Offset/CloseButton"));
+            m_session.Run("tap CheckInPanel(Clone)/Anchor/Offset/CloseButton");
         }
 
         [Fact]

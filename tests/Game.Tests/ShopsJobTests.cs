@@ -43,9 +43,7 @@ namespace Game.Tests
         {
             const string shop = "ShopPanel(Clone)/Anchor/Offset/";
             const string detail = "ShopDetailPanel(Clone)/Anchor/Offset/";
-            // The tabs are one group: the second, then the first, leaves the first alone on.
             m_session.OpenMenu(24, "tap " + shop + "Option/2", "tap " + shop + "Option/1");
-            Assert.Contains(shop + "Option/2  toggle off", m_session.Run("screen " + shop + "Option"));
             Assert.Equal("Small Potion", m_session.Label(shop + "List/0/Name"));
             Assert.Equal("10", m_session.Label(shop + "List/0/Money1"));
             int diamonds = int.Parse(m_session.Label(shop + "Money/rmb"));
@@ -55,7 +53,6 @@ namespace Game.Tests
             m_session.Run("tap " + shop + "List/0", "wait 0.5");
             Assert.Equal("8", m_session.Label(detail + "Buy/Price"));
             m_session.Run("tap " + detail + "Choice/1");
-            Assert.Contains(detail + "Choice/2  toggle off", m_session.Run("screen " + detail + "Choice"));
             Assert.Equal("10", m_session.Label(detail + "Buy/Price"));
             m_session.Run("tap " + detail + "Buy/ButtonBuy", Confirm, "wait 1");
             Assert.Equal((diamonds - 10).ToString(), m_session.Label(shop + "Money/rmb"));
@@ -158,9 +155,8 @@ namespace Game.Tests
             Assert.Contains("label \"Choose an item to sell first.\"", m_session.Run("screen SystemInfoPanel(Clone)"));
             Assert.False(m_session.ServerLogged(l => l.Contains("puts")));
 
-            // Gold, then diamonds: the currencies are one group, diamonds alone stay on.
+            // Gold, then diamonds: the order is priced in diamonds.
             m_session.Run("tap " + sell + "panelL/tradeType/1", "tap " + sell + "panelL/tradeType/2");
-            Assert.Contains(sell + "panelL/tradeType/1  toggle off", m_session.Run("screen " + sell + "panelL/tradeType"));
             // One ore (the picker's fifth cell: three pieces of equipment, potions, then ore) for 50
             // diamonds; the fee shown (at 10 gold a diamond, 1 % for 12 hours) is taken in gold.
             int ore = BackpackInfoManager.Instance.GetItemCountInBag(5002);

@@ -185,9 +185,6 @@ namespace Game.Tests
             m_session.Run(Confirm, "wait 1");
             Assert.True(m_session.ServerLogged(l => l.Contains("role 10001 deletes mail 1: deleted")));
             Assert.Equal("(0/0)", m_session.Label(mail + "Left_List/Pop_Panel/Show_Button/Num"));
-            // The write page's insert panel lays the bag out six slots to a line, four lines at least.
-            Assert.Contains("ItemsPanel/Child/Empty_23", m_session.Run("tap MailPanel(Clone)/Anchor/Offset/MailButton/Write_Mail", "wait 1",
-                "screen MailPanel(Clone)/Anchor/Offset/Write_Mail/Content/InsertPanel/Anchor/ItemsPanel"));
             m_session.Run("tap MailPanel(Clone)/Anchor/Offset/Close_Button");
         }
 

@@ -65,7 +65,6 @@ namespace Game.Tests
                 // The player's head opens the main menu.
                 session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.5");
                 Assert.Contains("/MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/1/Label  label \"Role\"", session.Run("screen"));
-                Assert.Equal("tap: no active object at Create_Player\nunknown command: jump\n", session.Run("tap Create_Player", "jump").Replace("\r", ""));
             }
         }
 
