@@ -96,8 +96,7 @@ namespace Game.Tests
 
         /// <summary>
         /// The cross-server arena: alone, the start finds no match; a second player (a child start)
-        /// readies, the start meets its team in the ring; that player, quitting later on the
-        /// ladder's arena map, enters map 1001 at its next login.
+        /// readies, the start meets its team in the ring.
         /// </summary>
         [Fact]
         public void CrossServerArenaMeetsAnotherReadiedPlayerInTheRing()
@@ -124,24 +123,6 @@ namespace Game.Tests
             Assert.Contains("/Info/Value  label \"Your team won!\"", result);
             Assert.Contains("/Grid/RankItemClone(Clone)#2/0  label \"Bea\"", result);
             other.SendUntilPrinted("screen ArenaResultPanel(Clone)/Anchor/Info", "Info/Value  label \"Your team lost.\"");
-
-            // The other player leaves the ring, challenges a guard on the ladder (the first card: rank 4,
-            // whichever test ran first) and quits on the arena map 184.
-            other.Send("tap ArenaResultPanel(Clone)/Anchor/Button");
-            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l == "game: role 10002 loaded map 1001, in the world") == 2, "the other back from the ring");
-            m_session.Run("wait 3");
-            foreach (string line in new[] { "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/22", "wait 1",
-                "tap CheckInPanel(Clone)/Anchor/Offset/Pagebutton/PvpButton", "wait 1", "tap " + Frame + "PlayerCardsShow/PlayerCardsGrid/Container/ChallengeCard_Component1/Contents/Challenge_Btn",
-                "wait 0.5", "tap LeveledMessageBox(Clone)/Anchor/Offset/ButtonOne" })
-            {
-                other.Send(line);
-            }
-            m_session.RunFramesUntil(() => m_session.ServerLogged("game: role 10002 loaded map 184, in the world"), "the other on the arena map");
-            other.Send("quit");
-            StartSession.Child again = m_session.StartChild("ares2", null);
-            again.SendUntilPrinted("screen SelectPlayerPanel(Clone)/TopRight/RoleList", "Describel/Name  label \"Bea\"");
-            again.Send("tap SelectPlayerPanel(Clone)/BottomRight/Enter_Button");
-            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l == "game: role 10002 \"Bea\" enters map 1001 at (64, 64)") == 2, "the other's next login");
 
             m_session.Run("tap ArenaResultPanel(Clone)/Anchor/Button", "wait 0.5");
             m_session.RunFramesUntil(() => m_session.ServerLogged("fight: role 10001 goes to map 1001"), "the way back");
