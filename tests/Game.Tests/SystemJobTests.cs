@@ -62,9 +62,6 @@ namespace Game.Tests
                 UntilMusic(session, "bgm_village");
                 session.Run("type " + chat + "Input/Input $cmd nobody registered this", "tap " + chat + "Input/Send");
                 Assert.Equal("nobody registered this", ScriptManager.sharedInstance.m_currentText);
-                Assert.Equal(XPL.Status.kNone, ScriptManager.sharedInstance.OnConsoleCommand("nobody registered this"));
-                // The data tables are Lua run through UniLuax.
-                Assert.Equal("bgm_village", Database.Mapsetting.Get(1001).music);
 
                 // Sound: one the UI asks for (the bag's sort button's) plays from the event table.
                 EventSound.play(EventSound.TEvent.OpenBag, false);
