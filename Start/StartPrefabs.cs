@@ -77,6 +77,7 @@ public static class StartPrefabs
         }
     }
 
+    /// <summary>A RollMessage on the prefab's child at that path, holding the child's panel and its two labels (DescOne, DescTwo).</summary>
     static void Roll(string prefab, string path)
     {
         RollMessage roll = Add<RollMessage>(prefab, path);

@@ -11,7 +11,8 @@ namespace Network
     /// The client's connection to the login and game servers. SendMessage frames a message and
     /// keeps it until the end of the next Update or Reflush puts it on the socket; Update first
     /// reports status changes and hands each received message to the handlers registered for its
-    /// id, in the order they arrived, on the frame loop. Ids with no message class go to the Lua hook.
+    /// id, in the order they arrived, on the frame loop. Ids with no message class go to the Lua
+    /// hook.
     /// </summary>
     public class Networker
     {
@@ -309,7 +310,8 @@ namespace Network
                     Common.ULogFile.sharedInstance.LogException(e);
                 }
             }
-            // Sent after the taking: an answer waits for the next frame, when what was made this frame has started.
+            // Sent after the taking: an answer waits for the next frame, when what was made this
+            // frame has started.
             Reflush();
         }
 
