@@ -2,7 +2,7 @@
 // new player), sent when the client asks for it; creating one makes the player its leader, whose
 // id the team goes by. A member invites a friend in the world who is in no team, who joins on
 // agreeing; a member leaves (the leader leaving breaks the team up), the leader puts one out;
-// each member in the world is sent the team as it then is. The
+// each member in the world is sent the team as it then is, and a member's looks as Social's. The
 // wing: a new player's is at level 1; each feather used on it (the level's gold cast_money from the
 // wing table, one item from the bag) gives WingItemExp, and the level's exp takes it a level up.
 // Transform cards: the fragments a card's next level asks for (transform table) are taken from
@@ -55,6 +55,9 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt16(w, m.m_profileLevel);
             });
             Wire.Reader(MessageType.MSG_U2GS_CreateCompanion, r => new U2GS_CreateCompanion());
+            // The partner panel asks each other member's looks.
+            Wire.Reader(MessageType.MSG_U2GS_RequestPlayerInfo, r => new U2GS_RequestPlayerInfo { m_roleID = MessageSerializer.Read_UInt64(r) });
+            Handle<U2GS_RequestPlayerInfo>((c, m) => SendLooks(c, m.m_roleID));
             Wire.Reader(MessageType.MSG_U2GS_WingRise, r => new U2GS_WingRise { m_itemID = MessageSerializer.Read_UInt32(r), m_useAll = MessageSerializer.Read_Boolean(r) });
             Wire.Writer<GS2U_WingRise>((w, m) =>
             {

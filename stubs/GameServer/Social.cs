@@ -697,28 +697,30 @@ namespace GameServerStandIn
                 log(string.Format("social: rank list {0} for \"{1}\": {2} player(s)", m.m_type, c.player.m_name, players.Count));
                 c.Send(rank);
             });
-            // A ranked player's looks: its career, the equipment it wears and the refine levels.
-            Handle<U2GS_RequestPropList>((c, m) =>
+            Handle<U2GS_RequestPropList>((c, m) => SendLooks(c, m.m_roleID));
+        }
+
+        /// <summary>A player's looks (a ranked player's, a partner's): its career, the equipment it wears and the refine levels.</summary>
+        void SendLooks(Connection c, ulong roleID)
+        {
+            PlayerState s;
+            lock (m_lock)
             {
-                PlayerState s;
-                lock (m_lock)
-                {
-                    m_states.TryGetValue(m.m_roleID, out s);
-                }
-                if (s == null)
-                {
-                    log(string.Format("social: looks of role {0}: no such player", m.m_roleID));
-                    return;
-                }
-                GS2U_SendPropList props = new GS2U_SendPropList();
-                props.m_roleID = m.m_roleID;
-                props.m_playerCode = m.m_roleID;
-                props.m_career = s.data.m_career;
-                props.m_equipIDList = s.data.m_visible_equips.ConvertAll(x => new PlayerEquip { m_equipID = x.m_equipID, m_quality = x.m_quality });
-                props.m_equipLevelList = s.data.m_refine_levels.ConvertAll(x => new PlayerEquipLevel { m_type = x.m_type, m_level = x.m_level });
-                log(string.Format("social: looks of role {0} for \"{1}\": {2} piece(s) worn", m.m_roleID, c.player.m_name, props.m_equipIDList.Count));
-                c.Send(props);
-            });
+                m_states.TryGetValue(roleID, out s);
+            }
+            if (s == null)
+            {
+                log(string.Format("social: looks of role {0}: no such player", roleID));
+                return;
+            }
+            GS2U_SendPropList props = new GS2U_SendPropList();
+            props.m_roleID = roleID;
+            props.m_playerCode = roleID;
+            props.m_career = s.data.m_career;
+            props.m_equipIDList = s.data.m_visible_equips.ConvertAll(x => new PlayerEquip { m_equipID = x.m_equipID, m_quality = x.m_quality });
+            props.m_equipLevelList = s.data.m_refine_levels.ConvertAll(x => new PlayerEquipLevel { m_type = x.m_type, m_level = x.m_level });
+            log(string.Format("social: looks of role {0} for \"{1}\": {2} piece(s) worn", roleID, c.player.m_name, props.m_equipIDList.Count));
+            c.Send(props);
         }
 
         /// <summary>The player of that name, or null.</summary>

@@ -182,6 +182,7 @@ namespace Game.Tests
             screen = m_session.Run("wait 0.5", "tap " + friends + "ButtonClose", "wait 0.5", "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2",
                 "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/28", "wait 1", "screen PartnerPanel(Clone)/Anchor/Offset/My_Team/Information");
             Assert.Contains("Information/List/10002/Name  label \"Pia\"", screen);
+            Assert.True(m_session.ServerLogged("social: looks of role 10002 for \"Ayla\": 0 piece(s) worn"));
             Assert.Contains("Information/Num  label \"2/5\"", screen);
             foreach (string line in new[] { "tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2", "tap MainMenuPanel(Clone)/Anchor/Offset/Panel/Grid/28", "wait 1",
                 "tap Information/Button/Quit", "wait 0.5", "tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne" })
