@@ -10,7 +10,8 @@
 // Mounts and pets: a new player has the pet table's first two, the first one out; the list is sent
 // on entering the world, and a switch calls the asked-for pet out and sends the one out to rest;
 // the pet out is called back (it stays the current pet, away) and out again. The pet out stands
-// beside the player on each map it enters, and is ridden on the player's asking; a dismount puts
+// beside the player on each map it enters and where the player stands when it is called out; one
+// sent to rest or called back leaves the map. It is ridden on the player's asking; a dismount puts
 // the player where it last stood.
 // Pet equipment: each piece of the petEquipment table at level 1; a piece goes a level up for the
 // material its next level asks for (petEquipmentLevel table), taken from the bag.
@@ -344,10 +345,7 @@ namespace GameServerStandIn
                 ushort id;
                 if (PetOutOf(c, out id))
                 {
-                    log(string.Format("companions: pet {0} of role {1} on map {2}", id, c.player.m_roleID, c.player.m_mapID));
-                    c.Send(new GS2U_PetList { m_pet_list = new List<LookInfoPet> { new LookInfoPet { m_code = PetCode(c, id), m_id = id, m_name = (string)TableValue("pet", (int)id, "PetName"),
-                        m_playerCode = c.player.m_roleID, m_x = firstX + 1f, m_y = firstY, m_targetX = firstX + 1f, m_targetY = firstY, m_move_speed = MoveSpeed, m_hp_per = 100,
-                        m_camp = c.camp, m_buffs = new BuffBaseInfo_List() } } });
+                    PetOnMap(c, id, firstX, firstY);
                 }
             });
             Wire.Reader(MessageType.MSG_U2GS_OnMountPet, r => new U2GS_OnMountPet());
@@ -416,7 +414,23 @@ namespace GameServerStandIn
             return c.player.m_roleID * 100 + id;
         }
 
-        /// <summary>The current pet in status from goes to status to (called back, or out again).</summary>
+        /// <summary>The pet comes onto the player's map beside (x, y).</summary>
+        void PetOnMap(Connection c, ushort id, float x, float y)
+        {
+            log(string.Format("companions: pet {0} of role {1} on map {2}", id, c.player.m_roleID, c.player.m_mapID));
+            c.Send(new GS2U_PetList { m_pet_list = new List<LookInfoPet> { new LookInfoPet { m_code = PetCode(c, id), m_id = id, m_name = (string)TableValue("pet", (int)id, "PetName"),
+                m_playerCode = c.player.m_roleID, m_x = x + 1f, m_y = y, m_targetX = x + 1f, m_targetY = y, m_move_speed = MoveSpeed, m_hp_per = 100,
+                m_camp = c.camp, m_buffs = new BuffBaseInfo_List() } } });
+        }
+
+        /// <summary>The pet leaves the player's map (the client takes its own pet off on a logout of its code).</summary>
+        void PetOffMap(Connection c, ushort id)
+        {
+            log(string.Format("companions: pet {0} of role {1} leaves map {2}", id, c.player.m_roleID, c.player.m_mapID));
+            c.Send(new Any_PlayerLogout { m_code = PetCode(c, id) });
+        }
+
+        /// <summary>The current pet in status from goes to status to (called back, leaving the map, or out again, beside the player).</summary>
         void RecallPet(Connection c, byte from, byte to)
         {
             SortedDictionary<ushort, byte> pets = State(c).pets;
@@ -427,6 +441,14 @@ namespace GameServerStandIn
                     pets[id] = to;
                     log(string.Format("companions: role {0} pet {1} {2}", c.player.m_roleID, id, to == PetOut ? "out again" : "called back"));
                     c.Send(new GS2U_UpdatePetStatus { m_petID = id, m_status = to });
+                    if (to == PetOut)
+                    {
+                        PetOnMap(c, id, State(c).x, State(c).y);
+                    }
+                    else
+                    {
+                        PetOffMap(c, id);
+                    }
                     return;
                 }
             }
@@ -454,7 +476,7 @@ namespace GameServerStandIn
             c.Send(new GS2U_PetStrAck { m_petEquipInfo = new PetEquipInfo { m_equipID = m.m_equipID, m_equipLv = level } });
         }
 
-        /// <summary>A pet of the player's that is resting goes out; the one out goes to rest.</summary>
+        /// <summary>A pet of the player's that is resting goes out, beside the player; the one out goes to rest, leaving the map.</summary>
         void SwitchPet(Connection c, PetSwitch m)
         {
             SortedDictionary<ushort, byte> pets = State(c).pets;
@@ -468,6 +490,10 @@ namespace GameServerStandIn
             {
                 if (pets[id] >= PetOut)
                 {
+                    if (pets[id] == PetOut)
+                    {
+                        PetOffMap(c, id);
+                    }
                     pets[id] = 0;
                     c.Send(new GS2U_UpdatePetStatus { m_petID = id, m_status = 0 });
                 }
@@ -475,6 +501,7 @@ namespace GameServerStandIn
             pets[m.m_petId] = PetOut;
             log(string.Format("companions: role {0} calls out pet {1}", c.player.m_roleID, m.m_petId));
             c.Send(new GS2U_UpdatePetStatus { m_petID = m.m_petId, m_status = PetOut });
+            PetOnMap(c, m.m_petId, State(c).x, State(c).y);
         }
     }
 }

@@ -103,6 +103,8 @@ namespace Game.Tests
             screen = m_session.Run("tap " + list + "Content/List/1", "wait 1", "tap ButtonChange", "wait 1", "screen " + list + "MAndPInfoBasePanel/Content/Surface");
             Assert.True(m_session.ServerLogged("companions: role 10001 calls out pet 2"));
             Assert.Contains("Surface/Name  label \"Grey Wolf\"", screen);
+            // The pet called out comes onto the map in place of the one sent to rest.
+            Assert.Equal(2, player.FindSystemPet().id);
             Assert.False(panel.Find("Anchor/Offset/ListPanel/Content/List/0/Battle").gameObject.activeSelf);
             Assert.True(panel.Find("Anchor/Offset/ListPanel/Content/List/1/Battle").gameObject.activeSelf);
             // The mistake: calling out the pet that is out; the client takes the button's collider away.
@@ -114,6 +116,7 @@ namespace Game.Tests
             Assert.True(m_session.ServerLogged("companions: role 10001 pet 2 called back"));
             Assert.Contains("PetHeadOffset/Name  label \"Grey Wolf\"", screen);
             Assert.Contains("PetHeadOffset/RecallBtn  label \"Call out\"", screen);
+            Assert.Null(player.FindSystemPet());
             screen = m_session.Run("tap PetHeadOffset/RecallBtn", "wait 1", "screen PetHeadOffset");
             Assert.True(m_session.ServerLogged("companions: role 10001 pet 2 out again"));
             Assert.Contains("PetHeadOffset/RecallBtn  label \"Call back\"", screen);
