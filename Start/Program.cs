@@ -9,8 +9,9 @@
 // itself, as every prefab, loads as a placeholder).
 // With an account (and a server id) the start option acts for the player at the start screen: it is
 // saved as the last account (and server) the player used, and the client's own auto-login is on;
-// with a player name, StartPlayer creates that player at character creation. StartCommands runs the
-// commands read from standard input (tap, type, screen, wait, quit).
+// with a server id, StartPlayer picks the middle career card at character creation, and with a
+// player name creates that player. StartCommands runs the commands read from standard input (tap,
+// type, screen, wait, quit).
 //   dotnet run --project Start -- hero 1 Ayla
 //   printf 'wait 5\nscreen\nquit\n' | dotnet run --project Start -- hero 1 Ayla
 //   dotnet run --project Start
@@ -49,9 +50,9 @@ public static class StartProgram
             }
             Singleton<LoginLogic>.Instance.loginInfo.autoLogin = true;
             Console.WriteLine("start: signing in as " + args[0] + (args.Length > 1 ? " on server " + args[1] : string.Empty) + " (auto-login)");
-            if (args.Length > 2)
+            if (args.Length > 1)
             {
-                new GameObject("StartPlayer").AddComponent<StartPlayer>().playerName = args[2];
+                new GameObject("StartPlayer").AddComponent<StartPlayer>().playerName = args.Length > 2 ? args[2] : null;
             }
         }
         GameObject commands = new GameObject("StartCommands");

@@ -7,7 +7,8 @@
 // The item panels' grids hold fields set on their prefabs: the container each ItemStorage shows, and the exchange grid's cell;
 // and their cells' template holds its item as "Item", whose copies they look up as "Item(Clone)";
 // the bag's one-line item message (RollMessage) holds its panel and labels;
-// a numbered series of children that the code reads until one is missing holds a fixed number.
+// a numbered series of children that the code reads until one is missing holds a fixed number;
+// character creation's buttons that show once a card is picked start hidden.
 using Common;
 using Goods;
 using UnityEngine;
@@ -51,6 +52,13 @@ public static class StartPrefabs
         Resources.Register("UI/Panel/RolePackagePanel/BoxForClone", box);
         // The server list shows each server on a copy of its container's first child.
         Prefab("Default/UI/LoginProccessPanel/LoginServerListPanel", "Anchor/Offset/Contents/ServerListScrollViewNode/Panel/Container/Server");
+        // Character creation keeps the career switches, the name and Create hidden until a card is
+        // picked (its ShowElseButton shows them).
+        GameObject create = Prefab("Default/UI/LoginProccessPanel/CreatePlayerPanel");
+        foreach (string hidden in new string[] { "Left/NextButton", "Right/LastButton", "Bottom/Options/Player_Name", "Bottom/Options/Create_Player" })
+        {
+            create.transform.Find(hidden).gameObject.SetActive(false);
+        }
         Series("UI/Panel/ImproveEquipPanel/ImproveEquipPanel", "Anchor/Offset/SwitchPackage/ImproveEquip/States/Progress/Progress", 5);
         // The god weapon's level-up panel reads its property rows until one is missing.
         Series("UI/Panel/WeaponImprovePanel/WeaponUpPanel", "Anchor/Offset/List/Props", 3);

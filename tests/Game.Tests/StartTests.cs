@@ -88,25 +88,39 @@ namespace Game.Tests
                 const string Server = List + "Contents/ServerListScrollViewNode/Panel/Container/0_1_2026-01-01 00:00:00_1_127.0.0.1";
                 Assert.Contains(Server + "/serverName_Label  label \"127.0.0.1\"", session.Run("tap " + List + "Contents/New_Server/Button", "screen " + List + "Contents"));
                 session.Run("tap " + Server, "tap " + List + "Other_Btn/Login_Btn");
-                session.RunFramesUntil(() => session.Run("screen").Contains("CreatePlayerPanel(Clone)/Bottom/Options/Create_Player  button"), "character creation");
+                string create = null;
+                session.RunFramesUntil(() => (create = session.Run("screen")).Contains("CreatePlayerPanel(Clone)/Bottom/Options/Select_Player  button"), "character creation");
+                // No card picked: no Create (it would send no career).
+                Assert.DoesNotContain("Create_Player", create);
                 Assert.True(session.ServerLogged(line => line.StartsWith("login: account \"kim\"") && line.EndsWith("LoginResultSucc, account id 1")));
             }
         }
 
         [Fact]
-        public void ATakenNameIsRefusedAndTheCreatedPlayerIsChosenOnALaterStart()
+        public void ATypedCareerAndATakenNameAtCreationThenTheCreatedPlayerIsChosenOnALaterStart()
         {
             using (StartSession session = new StartSession("hero", "1", "Ayla"))
             {
                 session.RunFramesUntil(() => session.Run("screen MainPanel(Clone)/TopLeft/MyHeadOffset").Contains("Ayla"), "the main panel");
-                StartSession.Child taken = session.StartChild("zed", "Ayla");
+                StartSession.Child taken = session.StartChild("zed", null);
                 StartSession.Child later = session.StartChild("hero", null);
+                // No name given: the start picks the middle card (Knight); Next twice is Bravo, and the names are typed.
+                const string Create = "CreatePlayerPanel(Clone)/";
+                taken.SendUntilPrinted("screen " + Create + "Left", "Left/NextButton  button");
+                taken.Send("tap " + Create + "Left/NextButton");
+                taken.Send("tap " + Create + "Left/NextButton");
+                taken.Send("type " + Create + "Bottom/Options/Player_Name/Input Ayla");
+                taken.Send("tap " + Create + "Bottom/Options/Create_Player");
                 taken.SendUntilPrinted("screen SysTemMessagePanel(Clone)", "InformationText/Text  label \"" + GameLogic.ErrorDesc.GetErrorCodeDesc(GameLogic.ErrorCode.RoleCreateNameExist).text + "\"");
+                taken.Send("tap SysTemMessagePanel(Clone)/Anchor/Offset/ButtonOne");
+                taken.Send("type " + Create + "Bottom/Options/Player_Name/Input Zora");
+                taken.Send("tap " + Create + "Bottom/Options/Create_Player");
                 later.SendUntilPrinted("screen SelectPlayerPanel(Clone)/TopRight/RoleList", "/UIGrid/0/Panel/Hidden/Describel/Name  label \"Ayla\"");
                 later.Send("tap SelectPlayerPanel(Clone)/BottomRight/Enter_Button");
                 later.SendUntilPrinted("screen MainPanel(Clone)/TopLeft/MyHeadOffset", "MyHeadOffset/Name  label \"Ayla\"");
-                Assert.True(session.ServerLogged("game: create player \"Ayla\" career 1 -> name taken"));
+                Assert.True(session.ServerLogged("game: create player \"Ayla\" career 3 -> name taken"));
                 Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
+                session.RunFramesUntil(() => session.ServerLogged("game: create player \"Zora\" career 3 -> role 10002"), "Zora of the third career");
             }
         }
     }

@@ -95,7 +95,8 @@ return {
 	["530054"] = { text = "Buy {0} x {1} for {2} gold?" },
 	["139368"] = { text = "Call back" },
 	["154064"] = { text = "Call out" },
-	-- Start and the world: the start screen's versions, the career card, the main panel.
+	-- Start and the world: the start screen's versions, the career card, the main panel, the new
+	-- player's name checks.
 	["531204"] = { text = "Resources" },
 	["531205"] = { text = "Version" },
 	["531130"] = { text = "Style: {0}" },
@@ -113,6 +114,8 @@ return {
 	["530795"] = { text = "Peace" },
 	["530507"] = { text = "Tap to go on" },
 	["224650"] = { text = "No map found for this " },
+	["531124"] = { text = "The name is too long: {0} letters at most." },
+	["531127"] = { text = "Enter a name for the player." },
 	-- System: the settings rows and buttons, the save box, the quit prompt, the power saver.
 	["530402"] = { text = "Music" },
 	["530418"] = { text = "Sound" },
