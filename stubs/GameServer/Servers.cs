@@ -391,6 +391,11 @@ namespace GameServerStandIn
                                 // The handler shows the ErrorCode's text: the name exists.
                                 result.m_errorCode = (int)GameLogic.ErrorCode.RoleCreateNameExist;
                             }
+                            else if (TableValue("player_desc", (int)create.m_career) == null)
+                            {
+                                // A career the player_desc table has no row of (no card picked: -1).
+                                result.m_errorCode = (int)GameLogic.ErrorCode.RoleCreateFailed;
+                            }
                             else
                             {
                                 UserPlayerData p = new UserPlayerData();
@@ -419,7 +424,7 @@ namespace GameServerStandIn
                             }
                         }
                         log(string.Format("game: create player \"{0}\" career {1} -> {2}", name, create.m_career,
-                            result.m_roleID != 0 ? "role " + result.m_roleID : "name taken"));
+                            result.m_roleID != 0 ? "role " + result.m_roleID : result.m_errorCode == (int)GameLogic.ErrorCode.RoleCreateFailed ? "no such career" : "name taken"));
                         c.Send(result);
                         return;
                     }
