@@ -428,6 +428,22 @@ namespace GameServerStandIn
                         c.Send(result);
                         return;
                     }
+                case U2GS_RequestDeletePlayer delete:
+                    {
+                        // The player goes from the account's list; the handler drops it from the
+                        // panel's list by the role id answered (0: not this account's, nothing shown).
+                        GS2U_DeletePlayerResult result = new GS2U_DeletePlayerResult();
+                        lock (m_lock)
+                        {
+                            if (m_accounts[c.account].players.RemoveAll(x => x.m_roleID == delete.m_roleID) > 0)
+                            {
+                                result.m_roleID = delete.m_roleID;
+                            }
+                        }
+                        log(string.Format("game: delete player role {0} -> {1}", delete.m_roleID, result.m_roleID != 0 ? "deleted" : "not this account's"));
+                        c.Send(result);
+                        return;
+                    }
                 case U2GS_SelPlayerEnterGame enter:
                     {
                         UserPlayerData p;

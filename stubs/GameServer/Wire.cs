@@ -74,6 +74,12 @@ namespace GameServerStandIn
                         m.m_career = MessageSerializer.Read_SByte(r);
                         return m;
                     }
+                case MessageType.MSG_U2GS_RequestDeletePlayer:
+                    {
+                        U2GS_RequestDeletePlayer m = new U2GS_RequestDeletePlayer();
+                        m.m_roleID = MessageSerializer.Read_UInt64(r);
+                        return m;
+                    }
                 case MessageType.MSG_U2GS_SelPlayerEnterGame:
                     {
                         U2GS_SelPlayerEnterGame m = new U2GS_SelPlayerEnterGame();
@@ -151,6 +157,10 @@ namespace GameServerStandIn
                 case GS2U_CreatePlayerResult m:
                     MessageSerializer.Write_Int32(w, m.m_errorCode);
                     MessageSerializer.Write_UInt64(w, m.m_roleID);
+                    break;
+                case GS2U_DeletePlayerResult m:
+                    MessageSerializer.Write_UInt64(w, m.m_roleID);
+                    MessageSerializer.Write_Int32(w, m.m_errorCode);
                     break;
                 case GS2U_SelPlayerResult m:
                     MessageSerializer.Write_Int32(w, m.m_result);

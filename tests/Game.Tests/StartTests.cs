@@ -97,7 +97,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATypedCareerAndATakenNameAtCreationThenTheCreatedPlayerIsChosenOnALaterStart()
+        public void ATypedCareerAndATakenNameAtCreationThenTheCreatedPlayerIsChosenOrDeletedOnALaterStart()
         {
             using (StartSession session = new StartSession("hero", "1", "Ayla"))
             {
@@ -121,6 +121,16 @@ namespace Game.Tests
                 Assert.True(session.ServerLogged("game: create player \"Ayla\" career 3 -> name taken"));
                 Assert.True(session.ServerLogged("game: account 1 logged in, 1 player(s)"));
                 session.RunFramesUntil(() => session.ServerLogged("game: create player \"Zora\" career 3 -> role 10002"), "Zora of the third career");
+
+                // zed's player, on another data folder's select panel, is deleted by its name.
+                StartSession.Child deleting = session.StartChild("zed", null);
+                const string Role = "SelectPlayerPanel(Clone)/TopRight/RoleList/UIGrid/0/Panel/Hidden/";
+                deleting.SendUntilPrinted("screen " + Role + "Describel", "Describel/Name  label \"Zora\"");
+                deleting.Send("tap " + Role + "Delete/Delete_Button");
+                deleting.Send("type DeletePlayerPanel/Anchor/Offset/Delete_Content/Input Zora");
+                deleting.Send("tap DeletePlayerPanel/Anchor/Offset/Confirm_Button");
+                deleting.SendUntilPrinted("screen SelectPlayerPanel(Clone)/TopRight/RoleList", "RoleList/CreatePlayer#4  button");
+                Assert.True(session.ServerLogged("game: delete player role 10002 -> deleted"));
             }
         }
     }

@@ -96,7 +96,7 @@ return {
 	["139368"] = { text = "Call back" },
 	["154064"] = { text = "Call out" },
 	-- Start and the world: the start screen's versions, the career card, the main panel, the new
-	-- player's name checks.
+	-- player's name checks and the delete-player box.
 	["531204"] = { text = "Resources" },
 	["531205"] = { text = "Version" },
 	["531130"] = { text = "Style: {0}" },
@@ -116,6 +116,13 @@ return {
 	["224650"] = { text = "No map found for this " },
 	["531124"] = { text = "The name is too long: {0} letters at most." },
 	["531127"] = { text = "Enter a name for the player." },
+	["530290"] = { text = "Delete" },
+	["530294"] = { text = "Delete player" },
+	["530291"] = { text = "Level {0}" },
+	["530292"] = { text = "A deleted player is gone for good. To delete it, type its name" },
+	["530293"] = { text = "in the box below." },
+	["531113"] = { text = "Cancel" },
+	["530718"] = { text = "The name typed is not the player's name." },
 	-- System: the settings rows and buttons, the save box, the quit prompt, the power saver.
 	["530402"] = { text = "Music" },
 	["530418"] = { text = "Sound" },
