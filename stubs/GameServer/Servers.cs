@@ -391,6 +391,11 @@ namespace GameServerStandIn
                                 // The handler shows the ErrorCode's text: the name exists.
                                 result.m_errorCode = (int)GameLogic.ErrorCode.RoleCreateNameExist;
                             }
+                            else if (TableValue("player_desc", (int)create.m_career) == null)
+                            {
+                                // A career the player_desc table has no row of (no card picked: -1).
+                                result.m_errorCode = (int)GameLogic.ErrorCode.RoleCreateFailed;
+                            }
                             else
                             {
                                 UserPlayerData p = new UserPlayerData();
@@ -419,7 +424,23 @@ namespace GameServerStandIn
                             }
                         }
                         log(string.Format("game: create player \"{0}\" career {1} -> {2}", name, create.m_career,
-                            result.m_roleID != 0 ? "role " + result.m_roleID : "name taken"));
+                            result.m_roleID != 0 ? "role " + result.m_roleID : result.m_errorCode == (int)GameLogic.ErrorCode.RoleCreateFailed ? "no such career" : "name taken"));
+                        c.Send(result);
+                        return;
+                    }
+                case U2GS_RequestDeletePlayer delete:
+                    {
+                        // The player goes from the account's list; the handler drops it from the
+                        // panel's list by the role id answered (0: not this account's, nothing shown).
+                        GS2U_DeletePlayerResult result = new GS2U_DeletePlayerResult();
+                        lock (m_lock)
+                        {
+                            if (m_accounts[c.account].players.RemoveAll(x => x.m_roleID == delete.m_roleID) > 0)
+                            {
+                                result.m_roleID = delete.m_roleID;
+                            }
+                        }
+                        log(string.Format("game: delete player role {0} -> {1}", delete.m_roleID, result.m_roleID != 0 ? "deleted" : "not this account's"));
                         c.Send(result);
                         return;
                     }
