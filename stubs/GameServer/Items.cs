@@ -585,22 +585,33 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Breaking equipment down: each named piece of the equipment bag leaves it and gives the
-        /// essence of eq_charge.lua's row for its item level (source1 purple, source2 golden).
+        /// Breaking equipment down: the named pieces of the equipment bag cost gold as the panel
+        /// prices them (PriceMath.CalculateResolvePrice, summed, then cut to a whole number), or
+        /// are refused with BagEquipResolvefailed when the player has less; each leaves the bag
+        /// and gives the essence of eq_charge.lua's row for its item level (source1 purple,
+        /// source2 golden).
         /// </summary>
         void Resolve(Connection c, U2GS_EquipResolve m)
         {
             PlayerState s = State(c);
-            GS2U_GetEssenceNum essence = new GS2U_GetEssenceNum();
-            foreach (ulong uid in m.m_equipUIDs)
+            List<EquipItemInfo> pieces = s.Equips(EquipBag).FindAll(x => m.m_equipUIDs.Contains(x.m_itemUID));
+            float price = 0f;
+            foreach (EquipItemInfo equip in pieces)
             {
-                EquipItemInfo equip = s.Equips(EquipBag).Find(x => x.m_itemUID == uid);
-                if (equip == null)
-                {
-                    continue;
-                }
+                price += ResolvePrice(equip);
+            }
+            if (!ChangeMoney(c, (byte)WealthType.Gold, -(int)price))
+            {
+                SendError(c, GameLogic.ErrorCode.BagEquipResolvefailed);
+                log(string.Format("items: role {0} resolves {1} piece(s) for {2} gold, refused: has {3}", c.player.m_roleID,
+                    pieces.Count, (int)price, s.Money((byte)WealthType.Gold)));
+                return;
+            }
+            GS2U_GetEssenceNum essence = new GS2U_GetEssenceNum();
+            foreach (EquipItemInfo equip in pieces)
+            {
                 s.Equips(EquipBag).Remove(equip);
-                SendDelete(c, EquipBag, uid);
+                SendDelete(c, EquipBag, equip.m_itemUID);
                 int level = Number("equipment", (int)equip.m_itemID, "ItemLevel");
                 essence.m_purpleEssence += (uint)Number("eq_charge", level, "source1");
                 essence.m_goldenEssence += (uint)Number("eq_charge", level, "source2");
@@ -608,8 +619,29 @@ namespace GameServerStandIn
             ChangeMoney(c, (byte)WealthType.PurpleEssence, (int)essence.m_purpleEssence);
             ChangeMoney(c, (byte)WealthType.GoldenEssence, (int)essence.m_goldenEssence);
             c.Send(essence);
-            log(string.Format("items: role {0} resolves {1} piece(s) -> purple essence {2}, golden essence {3}", c.player.m_roleID,
-                m.m_equipUIDs.Count, essence.m_purpleEssence, essence.m_goldenEssence));
+            log(string.Format("items: role {0} resolves {1} piece(s) for {2} gold -> purple essence {3}, golden essence {4}", c.player.m_roleID,
+                pieces.Count, (int)price, essence.m_purpleEssence, essence.m_goldenEssence));
+        }
+
+        /// <summary>
+        /// A piece's resolve price as the panel computes it: eq_charge.lua's eq_charge for its item
+        /// level x the part and quality charges x global_out x destroyoff (globalsetup.lua's rows,
+        /// else the client's defaults: part 1.5, quality 1, 0.95, 0.4).
+        /// </summary>
+        static float ResolvePrice(EquipItemInfo equip)
+        {
+            string[] qualities = { "charge_white", "charge_green", "charge_blue", "charge_purple", "charge_orange", "charge_red" };
+            int id = (int)equip.m_itemID;
+            float part = Setting("part" + Number("equipment", id, "Type"), 1.5f);
+            float quality = equip.m_quality < qualities.Length ? Setting(qualities[equip.m_quality], 1f) : 1f;
+            return Number("eq_charge", Number("equipment", id, "ItemLevel"), "eq_charge") * part * quality * Setting("global_out", 0.95f) * Setting("destroyoff", 0.4f);
+        }
+
+        /// <summary>A globalsetup.lua setting's first value, or the client's default where there is none (GoodsValue.GetValue).</summary>
+        static float Setting(string name, float value)
+        {
+            object setting = TableValue("globalsetup", name, "setpara", 1);
+            return setting is double ? (float)(double)setting : value;
         }
 
         void RegisterItemWire()

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using GameServerStandIn;
 using Goods;
 using Xunit;
 
@@ -55,7 +58,7 @@ namespace Game.Tests
             string attributes = "CharacterAttribute(Clone)/Anchor/Offset/Attribute/Attribute_Content/";
             Until(attributes + "Extend_Attribute_Panel/Extend_Attribute/3", "label \"12\"");
             Assert.Contains("label \"Attack\"", m_session.Run("screen " + attributes + "Extend_Attribute_Panel/Extend_Attribute/3"));
-            Assert.Contains("label \"5000\"", m_session.Run("screen " + attributes + "Wealth/Coin"));
+            Assert.Contains("label \"" + PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold) + "\"", m_session.Run("screen " + attributes + "Wealth/Coin"));
             m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
@@ -222,15 +225,30 @@ namespace Game.Tests
             Assert.Contains("Oak Wand(1/1)", m_session.Run("screen FixedEquipExchangePanel(Clone)/Anchor/Offset/EquipOfLevel"));
             m_session.Run("tap FixedEquipExchangePanel(Clone)/Anchor/Offset/Close_Button");
 
-            // The wand (quality 2) is broken down from the bag's resolve list into essence.
+            // The wand (quality 2) is broken down from the bag's resolve list into essence, for the gold the panel asks.
             m_session.OpenMenu((int)TMenuType.Bag);
             m_session.Run("tap " + Bag + "RoleEquipment/BagTag/Resolve", "wait 0.5");
             string resolve = "EquipResolve(Clone)/Anchor/Offset/Contain/Resolve/";
             int cell = BackpackInfoManager.Instance.GetEquipList(2).FindIndex(e => e.m_id == 30003);
-            m_session.Run("tap " + resolve + "EquipPanel/Item/" + cell, "tap " + resolve + "ResolveBtn");
+            int ring = BackpackInfoManager.Instance.GetEquipList(2).FindIndex(e => e.m_id == 30005);
+            int gold = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold);
+            m_session.Run("tap " + resolve + "EquipPanel/Item/" + cell);
+            Assert.Equal("5", m_session.Label(resolve + "NeedMoney"));
+            m_session.Run("tap " + resolve + "ResolveBtn");
             Until(resolve + "Material/Purple", "label \"3\"");
             Assert.Contains("label \"1\"", m_session.Run("screen " + resolve + "Material/Gold"));
             Assert.Null(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003));
+            Assert.Equal(gold - 5, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold));
+
+            // A player short of the ring's 17 gold (the stand-in's kept gold set to 16) is refused; the ring stays.
+            Servers.PlayerState state = ((Dictionary<ulong, Servers.PlayerState>)typeof(Servers).GetField("m_states",
+                BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_session.servers))[10001];
+            uint kept = state.money[(byte)WealthType.Gold];
+            state.money[(byte)WealthType.Gold] = 16;
+            m_session.Run("tap " + resolve + "EquipPanel/Item/" + ring, "tap " + resolve + "ResolveBtn");
+            Until("SystemInfoPanel(Clone)", GameLogic.ErrorDesc.GetErrorCodeDesc(GameLogic.ErrorCode.BagEquipResolvefailed).text);
+            state.money[(byte)WealthType.Gold] = kept;
+            Assert.NotNull(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30005));
             m_session.Run("tap EquipResolve(Clone)/Anchor/Offset/Close_Button", "tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
 
             m_session.OpenMenu((int)TMenuType.ResourceMake);
