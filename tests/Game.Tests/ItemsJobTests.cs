@@ -123,6 +123,14 @@ namespace Game.Tests
             Until(props + "Storage/Panel/Items/0", "label \"" + ore + "\"");
             Assert.DoesNotContain("label", m_session.Run("screen " + props + "Package/Panel/Items/1"));
 
+            // With no ore in the bag, a refine opens the ore's jump panel, which leads to the mall.
+            m_session.Run("tap StoragePanel(Clone)/Anchor/Offset/CloseButton");
+            m_session.OpenMenu((int)TMenuType.Equip, "tap " + Improve + "SwitchPackage/EquipmentRefining/ImproveBtn");
+            Until("ItemJumpPanel(Clone)/Anchor/Offset/ItemName", "Iron Ore");
+            Assert.Equal("Mall", m_session.Label("ItemJumpPanel(Clone)/Anchor/Offset/Tips/Clone(Clone)/Label"));
+            m_session.Run("tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "tap " + Improve + "CloseButton");
+            m_session.OpenMenu((int)TMenuType.Storage);
+            Until(props + "Storage/Panel/Items/0", "label \"" + ore + "\"");
             m_session.Run("tap " + props + "Storage/Panel/Items/0", "tap StoragePanel(Clone)/Anchor/Offset/Button/One");
             Until(props + "Package/Panel/Items/1", "label \"" + ore + "\"");
             Assert.DoesNotContain("label", m_session.Run("screen " + props + "Storage/Panel/Items/0"));
