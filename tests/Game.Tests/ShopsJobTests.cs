@@ -81,6 +81,7 @@ namespace Game.Tests
             m_session.OpenMenu(33, "wait 0.5");
             Assert.Equal("Small Potion", m_session.Label(slot + "itemName"));
             Assert.Equal("20", m_session.Label(slot + "tittle/num"));
+            Assert.Equal("Mall price", m_session.Label(slot + "Discount"));
             int diamonds = int.Parse(m_session.Label(shop + "InfoPanel/DiamondsNum"));
             int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);
 
