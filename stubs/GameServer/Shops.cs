@@ -274,11 +274,16 @@ namespace GameServerStandIn
         /// <summary>The recharge events' tiers (U2GS_RequestOPActivityConfList): diamonds recharged to reach each.</summary>
         static readonly uint[] s_rechargeTiers = { 60, 300 };
 
+        /// <summary>The recharges whose first purchase gives their diamonds again (RechargeDoubleConf, id 1 up): the platform's packs' diamonds.</summary>
+        static readonly uint[] s_firstPurchaseGifts = { 60, 300, 680 };
+
         public partial class PlayerState
         {
             public int draws;
             /// <summary>Diamonds recharged and paid; the billing stand-in never pays, so it stays 0.</summary>
             public uint recharged;
+            /// <summary>The first-purchase gifts taken, by id; nothing is paid, so none.</summary>
+            public List<uint> giftsTaken = new List<uint>();
         }
 
         void RegisterLotteryAndRecharge()
@@ -444,6 +449,19 @@ namespace GameServerStandIn
                 unpaid.m_params = new List<string> { "unpaid", m.m_selrifenOrderID };
                 c.Send(unpaid);
             });
+            Handle<U2GS_RequestRechargeHasGiftIDList>((c, m) =>
+            {
+                // The recharges with a first-purchase gift, and the gifts the player has taken.
+                GS2U_RequestRechargeHasGiftIDListAck ack = new GS2U_RequestRechargeHasGiftIDListAck();
+                ack.m_takenIDList = State(c).giftsTaken;
+                ack.m_confIDList = new List<RechargeDoubleConf>();
+                for (int i = 0; i < s_firstPurchaseGifts.Length; ++i)
+                {
+                    ack.m_confIDList.Add(new RechargeDoubleConf { m_id = (uint)i + 1, m_payMoney = s_firstPurchaseGifts[i] });
+                }
+                log(string.Format("shops: first-purchase gifts to role {0}: {1}, {2} taken", c.player.m_roleID, ack.m_confIDList.Count, ack.m_takenIDList.Count));
+                c.Send(ack);
+            });
             Handle<U2GS_RechargeGettingEvent>((c, m) =>
             {
                 // The pre-recharge return gives back what was paid before; nothing was.
@@ -472,6 +490,12 @@ namespace GameServerStandIn
                 m.m_selrifenOrderID = MessageSerializer.Read_String(r);
                 m.m_extArgs = MessageSerializer.Read_String(r);
                 return m;
+            });
+            Wire.Reader(MessageType.MSG_U2GS_RequestRechargeHasGiftIDList, r => new U2GS_RequestRechargeHasGiftIDList());
+            Wire.Writer<GS2U_RequestRechargeHasGiftIDListAck>((w, m) =>
+            {
+                MessageSerializer.WriteList_UInt32(w, m.m_takenIDList);
+                Wire.WriteList(w, m.m_confIDList);
             });
             Wire.Reader(MessageType.MSG_U2GS_RechargeGettingEvent, r =>
             {

@@ -140,6 +140,7 @@ namespace Game.Tests
             // The platform SDK lists its packs; the one chosen is paid through it and billing, which answer unpaid.
             const string pack = "Recharge(Clone)/Anchor/List/Grid/RchargeItem(Clone)#3";
             Assert.Equal("Хит", m_session.Label(pack + "/Flag"));
+            Assert.EndsWith("First purchase: 680 more diamonds", m_session.Label(pack + "/Desc"));
             m_session.Run("tap " + pack, "tap Recharge(Clone)/Anchor/buy", "wait 1");
             Assert.True(m_session.ServerLogged(l => l.Contains("recharge order \"sdk-") && l.Contains("-> unpaid at billing")));
             Assert.Contains("【unpaid】", m_session.Run("screen SystemInfoPanel(Clone)"));

@@ -279,6 +279,7 @@ return {
 	["434761"] = { text = "Wear" },
 	["530870"] = { text = "Shopkeeper" },
 	["530872"] = { text = "Buy" },
+	["531301"] = { text = "First purchase: {0} more diamonds" },
 	-- Fight and companions: skills, the pad's no-target tip, mounts, partner, wing, transform.
 	["530910"] = { text = "Active" },
 	["530911"] = { text = "Passive" },
