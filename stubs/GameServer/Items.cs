@@ -198,7 +198,7 @@ namespace GameServerStandIn
                 EquipItemInfo e = new EquipItemInfo();
                 e.m_itemID = id;
                 e.m_itemUID = s.nextUID++;
-                e.m_quality = (byte)(double)(TableValue("equipment", (int)id, "QualityType") ?? 1.0);
+                e.m_quality = (byte)Number("equipment", (int)id, "QualityType");
                 e.m_equipProps = new List<EquipPropInfo>();
                 s.Equips(container).Add(e);
                 return e;
