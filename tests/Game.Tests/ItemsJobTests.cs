@@ -55,7 +55,7 @@ namespace Game.Tests
             string attributes = "CharacterAttribute(Clone)/Anchor/Offset/Attribute/Attribute_Content/";
             Until(attributes + "Extend_Attribute_Panel/Extend_Attribute/3", "label \"12\"");
             Assert.Contains("label \"Attack\"", m_session.Run("screen " + attributes + "Extend_Attribute_Panel/Extend_Attribute/3"));
-            Assert.Contains("label \"5000\"", m_session.Run("screen " + attributes + "Wealth/Coin"));
+            Assert.Contains("label \"" + PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold) + "\"", m_session.Run("screen " + attributes + "Wealth/Coin"));
             m_session.Run("tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
         }
 
@@ -120,6 +120,14 @@ namespace Game.Tests
             Until(props + "Storage/Panel/Items/0", "label \"" + ore + "\"");
             Assert.DoesNotContain("label", m_session.Run("screen " + props + "Package/Panel/Items/1"));
 
+            // With no ore in the bag, a refine opens the ore's jump panel, which leads to the mall.
+            m_session.Run("tap StoragePanel(Clone)/Anchor/Offset/CloseButton");
+            m_session.OpenMenu((int)TMenuType.Equip, "tap " + Improve + "SwitchPackage/EquipmentRefining/ImproveBtn");
+            Until("ItemJumpPanel(Clone)/Anchor/Offset/ItemName", "Iron Ore");
+            Assert.Equal("Mall", m_session.Label("ItemJumpPanel(Clone)/Anchor/Offset/Tips/Clone(Clone)/Label"));
+            m_session.Run("tap ItemJumpPanel(Clone)/Anchor/Offset/CloseBtn", "tap " + Improve + "CloseButton");
+            m_session.OpenMenu((int)TMenuType.Storage);
+            Until(props + "Storage/Panel/Items/0", "label \"" + ore + "\"");
             m_session.Run("tap " + props + "Storage/Panel/Items/0", "tap StoragePanel(Clone)/Anchor/Offset/Button/One");
             Until(props + "Package/Panel/Items/1", "label \"" + ore + "\"");
             Assert.DoesNotContain("label", m_session.Run("screen " + props + "Storage/Panel/Items/0"));
@@ -222,15 +230,19 @@ namespace Game.Tests
             Assert.Contains("Oak Wand(1/1)", m_session.Run("screen FixedEquipExchangePanel(Clone)/Anchor/Offset/EquipOfLevel"));
             m_session.Run("tap FixedEquipExchangePanel(Clone)/Anchor/Offset/Close_Button");
 
-            // The wand (quality 2) is broken down from the bag's resolve list into essence.
+            // The wand (quality 2) is broken down from the bag's resolve list into essence, for the gold the panel asks.
             m_session.OpenMenu((int)TMenuType.Bag);
             m_session.Run("tap " + Bag + "RoleEquipment/BagTag/Resolve", "wait 0.5");
             string resolve = "EquipResolve(Clone)/Anchor/Offset/Contain/Resolve/";
             int cell = BackpackInfoManager.Instance.GetEquipList(2).FindIndex(e => e.m_id == 30003);
-            m_session.Run("tap " + resolve + "EquipPanel/Item/" + cell, "tap " + resolve + "ResolveBtn");
+            int gold = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold);
+            m_session.Run("tap " + resolve + "EquipPanel/Item/" + cell);
+            Assert.Equal("5", m_session.Label(resolve + "NeedMoney"));
+            m_session.Run("tap " + resolve + "ResolveBtn");
             Until(resolve + "Material/Purple", "label \"3\"");
             Assert.Contains("label \"1\"", m_session.Run("screen " + resolve + "Material/Gold"));
             Assert.Null(BackpackInfoManager.Instance.GetGoodsByID(ContainerType.Item_Location_Equip_Bag, 30003));
+            Assert.Equal(gold - 5, PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Gold));
             m_session.Run("tap EquipResolve(Clone)/Anchor/Offset/Close_Button", "tap CharacterAttribute(Clone)/Anchor/Offset/Close_Button");
 
             m_session.OpenMenu((int)TMenuType.ResourceMake);

@@ -79,6 +79,7 @@ namespace Game.Tests
             m_session.OpenMenu(33, "wait 0.5");
             Assert.Equal("Small Potion", m_session.Label(slot + "itemName"));
             Assert.Equal("20", m_session.Label(slot + "tittle/num"));
+            Assert.Equal("Mall price", m_session.Label(slot + "Discount"));
             int diamonds = int.Parse(m_session.Label(shop + "InfoPanel/DiamondsNum"));
             int potions = BackpackInfoManager.Instance.GetItemCountInBag(5001);
 
@@ -137,6 +138,7 @@ namespace Game.Tests
             // The platform SDK lists its packs; the one chosen is paid through it and billing, which answer unpaid.
             const string pack = "Recharge(Clone)/Anchor/List/Grid/RchargeItem(Clone)#3";
             Assert.Equal("Хит", m_session.Label(pack + "/Flag"));
+            Assert.EndsWith("First purchase: 680 more diamonds", m_session.Label(pack + "/Desc"));
             m_session.Run("tap " + pack, "tap Recharge(Clone)/Anchor/buy", "wait 1");
             Assert.True(m_session.ServerLogged(l => l.Contains("recharge order \"sdk-") && l.Contains("-> unpaid at billing")));
             Assert.Contains("【unpaid】", m_session.Run("screen SystemInfoPanel(Clone)"));
