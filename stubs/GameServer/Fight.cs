@@ -344,6 +344,9 @@ namespace GameServerStandIn
                 c.player.m_oldMapID = from;
                 c.player.m_mapID = map;
             }
+            PlayerState s = State(c);
+            s.x = firstX;
+            s.y = firstY;
             log(string.Format("fight: role {0} goes to map {1}", c.player.m_roleID, map));
             c.Send(new Any_ChangeMap { m_mapId = map, m_x = firstX, m_y = firstY });
         }

@@ -439,8 +439,12 @@ namespace GameServerStandIn
                             return;
                         }
                         c.player = p;
-                        // A player who left the game on an instance (a copy, an arena) enters the map it came from.
+                        // A player who left the game on an instance (a copy, an arena) enters the map it came from,
+                        // at the entry point, which is kept as its position.
                         p.m_mapID = p.m_oldMapID;
+                        PlayerState s = State(c);
+                        s.x = firstX;
+                        s.y = firstY;
                         Any_ChangeMap map = new Any_ChangeMap();
                         map.m_mapId = p.m_mapID;
                         map.m_x = firstX;

@@ -113,6 +113,9 @@ namespace Game.Tests
                 KillTheRat();
             }
             Assert.True(m_session.ServerLogged("game: role 10001 quest 10002 kills 5/5"));
+            // The map change puts the player at the entry point, kept as its position: a dismount stays there.
+            m_session.Run("tap MainPanel(Clone)/Left/Mount", "wait 2", "tap MainPanel(Clone)/Left/Mount", "wait 2");
+            Assert.True(m_session.ServerLogged("companions: role 10001 dismounts at (64, 64)"));
 
             // At 5/5 the trace's tap hands it in: 120 exp, five ore (and one a rat), the Knight's sword.
             m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
