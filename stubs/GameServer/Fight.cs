@@ -105,6 +105,14 @@ namespace GameServerStandIn
                 MessageSerializer.Write_UInt32(w, m.m_curExp);
                 MessageSerializer.Write_Int32(w, m.m_addExp);
             });
+            Wire.Writer<GS2U_PlayerLevelUp>((w, m) =>
+            {
+                MessageSerializer.Write_UInt64(w, m.m_code);
+                MessageSerializer.Write_UInt32(w, m.m_curExp);
+                MessageSerializer.Write_UInt32(w, m.m_maxExp);
+                MessageSerializer.Write_UInt32(w, m.m_addExp);
+                MessageSerializer.Write_Byte(w, m.m_level);
+            });
 
             m_newPlayer.Add(NewFighter);
             m_enterWorld.Add(SendFight);

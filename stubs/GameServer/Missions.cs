@@ -221,7 +221,9 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Gives a reward's exp (GS2U_PlayerAddExp), bound gold and gold (through ChangeMoney), each
-        /// where above 0.
+        /// where above 0. Exp that reaches the level's max (player_base's row of the level and
+        /// career) raises the level, as often as it does, keeping what is over the max, and the
+        /// client is told with GS2U_PlayerLevelUp in place of GS2U_PlayerAddExp.
         /// </summary>
         public void Give(Connection c, int exp, int boundGold, int gold)
         {
@@ -230,7 +232,22 @@ namespace GameServerStandIn
             {
                 s.exp += (uint)exp;
                 log(string.Format("game: role {0} gets {1} exp ({2})", c.player.m_roleID, exp, s.exp));
-                c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
+                int level = c.player.m_level;
+                int max;
+                while ((max = Number("player_base", (int)c.player.m_level, (int)c.player.m_career, "Exp")) > 0 && s.exp >= max)
+                {
+                    s.exp -= (uint)max;
+                    c.player.m_level++;
+                }
+                if (c.player.m_level == level)
+                {
+                    c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
+                }
+                else
+                {
+                    log(string.Format("game: role {0} reaches level {1} ({2}/{3} exp)", c.player.m_roleID, c.player.m_level, s.exp, max));
+                    c.Send(new GS2U_PlayerLevelUp { m_code = c.player.m_roleID, m_curExp = s.exp, m_maxExp = (uint)max, m_addExp = (uint)exp, m_level = (byte)c.player.m_level });
+                }
             }
             if (boundGold > 0)
             {

@@ -117,12 +117,13 @@ namespace Game.Tests
             m_session.Run("tap MainPanel(Clone)/Left/Mount", "wait 2", "tap MainPanel(Clone)/Left/Mount", "wait 2");
             Assert.True(m_session.ServerLogged("companions: role 10001 dismounts at (64, 64)"));
 
-            // At 5/5 the trace's tap hands it in: 120 exp, five ore (and one a rat), the Knight's sword.
+            // At 5/5 the trace's tap hands it in: 120 exp, five ore (and one a rat), the Knight's sword;
+            // the exp passes level 1's 100, so the player is level 2 with what is over.
             m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
             m_session.RunFramesUntil(() => m_session.ServerLogged("game: role 10001 hands in quest 10002 -> done"), "the hand-in of 10002");
             m_session.RunFramesUntil(() => Bag(5002) == ore + 5 + 5, "the ore");
             Assert.Equal(swords + 1, Swords());
-            Assert.Equal(exp + 50 + 5 * 2 + 120, WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp));
+            Assert.Equal(exp + 50 + 5 * 2 + 120 - 100, WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp));
 
             // The next quest's trace walks to Mara, west of the entry, and her line opens on the hand-in.
             m_session.RunFramesUntil(() => MissionManager.Instance.GetAcceptedMissionById(10003) != null, "quest 10003");
@@ -130,6 +131,11 @@ namespace Game.Tests
             m_session.RunFramesUntil(() => m_session.ServerLogged("game: role 10001 hands in quest 10003 -> done"), "the hand-in of 10003");
             Assert.True(m_session.ServerLogged("game: role 10001 talks to NPC code 900002 -> NPC 2002"));
             m_session.RunFramesUntil(() => m_session.Run("screen NpcShowOnePanel(Clone)").Contains("/LabName  label \"Mara:\""), "Mara's line");
+
+            // Level 2 with its max of 250.
+            screen = m_session.Run("screen MainPanel(Clone)");
+            Assert.Contains("/MyHeadOffset/Level  label \"2\"", screen);
+            Assert.Contains("/ExpOffset/ExpLabel  label \"" + (exp + 260 - 100) + "/250\"", screen);
         }
 
         /// <summary>Casts the pad's second skill on the monster by the player until it dies.</summary>
@@ -199,7 +205,7 @@ namespace Game.Tests
             Assert.Equal("tap: no active object at " + welfare + "Content/NewEveryDay/SignButton\n", m_session.Run("tap " + welfare + "Content/NewEveryDay/SignButton").Replace("\r", ""));
 
             m_session.Run("tap " + welfare + "ChangeButton/LevelReward", "wait 0.3", "tap " + welfare + "Content/LevelReward/Rewards/List/1/LeftInfo/NotGet", "wait 0.5");
-            Assert.True(m_session.ServerLogged("game: role 10001 (level 1) takes the level 1 reward -> given"));
+            Assert.True(m_session.ServerLogged(line => line.EndsWith(" takes the level 1 reward -> given", StringComparison.Ordinal)));
             Assert.Equal(potions + 1 + 5, Bag(5001));
             // Taken: the level 1 row has no button left, the level 10 row keeps its own.
             string levels = m_session.Run("screen " + welfare + "Content/LevelReward");

@@ -199,6 +199,7 @@ return {
 	["463034"] = { text = "Progress: " },
 	["39155"] = { text = "Claim" },
 	["288134"] = { text = "Go to" },
+	["81877"] = { text = "You reached level {0}." },
 	-- Social: chat tags and refusals, the friend menu, mail, guild and rank labels.
 	["530170"] = { text = "World" },
 	["530166"] = { text = "Private" },
