@@ -144,6 +144,7 @@ namespace GameServerStandIn
                     }
                 }
                 DailyDone(c, QuestActivity);
+                HandInGoals(c);
             });
 
             Handle<U2GS_DropTask>((c, m) =>
@@ -197,6 +198,42 @@ namespace GameServerStandIn
 
         /// <summary>The daily activity a handed-in quest counts for.</summary>
         const byte QuestActivity = 1;
+
+        /// <summary>The goal kind of a hand-in (severday_task's type, an achievement step's goal_kill kind).</summary>
+        const int HandInGoal = 2;
+
+        /// <summary>
+        /// A hand-in counts one more for each seven-day goal of the hand-in kind short of its max,
+        /// and for each achievement whose next step is of that kind (goal_kill { kind, param,
+        /// target }: the step is done at its target); the client is told of each.
+        /// </summary>
+        void HandInGoals(Connection c)
+        {
+            PlayerState s = State(c);
+            foreach (SevenDayMissionData goal in s.sevenDay)
+            {
+                if (Number("severday_task", (int)goal.m_missionid, "type") == HandInGoal && goal.m_number < goal.m_max)
+                {
+                    goal.m_number++;
+                    log(string.Format("game: role {0} seven-day goal {1} at {2}/{3}", c.player.m_roleID, goal.m_missionid, goal.m_number, goal.m_max));
+                    c.Send(new GS2U_SevenMissionDataUpdate { m_missionid = goal.m_missionid, m_isFinish = goal.m_isFinish, m_number = goal.m_number, m_max = goal.m_max });
+                }
+            }
+            foreach (AchieveSchedule a in s.achieves)
+            {
+                int step = a.m_scheduleCompleteID + 1;
+                if (Number("achievement", (int)a.m_achieveID, "goal_kill", step, 1) == HandInGoal)
+                {
+                    a.m_scheduleCompleteNum++;
+                    if (a.m_scheduleCompleteNum >= Number("achievement", (int)a.m_achieveID, "goal_kill", step, 3))
+                    {
+                        a.m_scheduleCompleteID++;
+                    }
+                    log(string.Format("game: role {0} achievement {1} at {2}, {3} step(s) done", c.player.m_roleID, a.m_achieveID, a.m_scheduleCompleteNum, a.m_scheduleCompleteID));
+                    c.Send(new GS2U_AchieveSchedule { m_achieveID = a.m_achieveID, m_scheduleRewardID = a.m_scheduleRewardID, m_scheduleCompleteNum = a.m_scheduleCompleteNum, m_scheduleCompleteID = a.m_scheduleCompleteID });
+                }
+            }
+        }
 
         /// <summary>The kills a kill quest (target_type 11, target_para { monster, count }) needs; 0 for other quests.</summary>
         static int KillTarget(int task)
@@ -306,7 +343,8 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_XmlNoticeResponse>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); MessageSerializer.Write_Byte(w, m.m_ret); MessageSerializer.Write_String(w, m.m_content); MessageSerializer.Write_String(w, m.m_sign); });
 
             // A new player has entered the world once (activity 2), has one seven-day goal met
-            // (reach level 1) and the first step of achievement 1 (first login) done.
+            // (reach level 1), the first step of achievement 1 (first login) done and achievement 2
+            // (hand-ins) at 0.
             m_newPlayer.Add(s =>
             {
                 s.created = Now();
@@ -314,6 +352,7 @@ namespace GameServerStandIn
                 s.sevenDay.Add(new SevenDayMissionData { m_missionid = 1, m_number = 1, m_max = 1 });
                 s.sevenDay.Add(new SevenDayMissionData { m_missionid = 2, m_number = 0, m_max = 3 });
                 s.achieves.Add(new AchieveSchedule { m_achieveID = 1, m_scheduleCompleteNum = 1, m_scheduleCompleteID = 1 });
+                s.achieves.Add(new AchieveSchedule { m_achieveID = 2 });
             });
 
             m_enterWorld.Add(c =>

@@ -132,10 +132,12 @@ namespace Game.Tests
             Assert.True(m_session.ServerLogged("game: role 10001 talks to NPC code 900002 -> NPC 2002"));
             m_session.RunFramesUntil(() => m_session.Run("screen NpcShowOnePanel(Clone)").Contains("/LabName  label \"Mara:\""), "Mara's line");
 
-            // Level 2 with its max of 250.
+            // Level 2 with its max of 250; the three hand-ins meet the seven-day goal and achievement 2.
             screen = m_session.Run("screen MainPanel(Clone)");
             Assert.Contains("/MyHeadOffset/Level  label \"2\"", screen);
             Assert.Contains("/ExpOffset/ExpLabel  label \"" + (exp + 260 - 100) + "/250\"", screen);
+            Assert.Contains("/List/2/txtProgress  label \"Progress: 3/3\"", m_session.OpenMenu(26, "tap WelfarePanel(Clone)/Anchor/Offset/ChangeButton/SevendayTarget", "wait 0.5", "screen WelfarePanel(Clone)"));
+            Assert.Contains("/DetailItem(Clone)_2/AchieveName/Bar/Label  label \"100%\"", m_session.OpenMenu(29, "screen AchievementPanel(Clone)"));
         }
 
         /// <summary>Casts the pad's second skill on the monster by the player until it dies.</summary>
@@ -236,9 +238,9 @@ namespace Game.Tests
             panel = m_session.Run("screen AchievementPanel(Clone)/Offset/AchievePanel/Labels");
             Assert.Contains("/Labels/AchieveNum  label \"10/ 30\"", panel);
             Assert.Contains("/Labels/GetDiamdNum  label \"5/ 15\"", panel);
-            // Nothing to take on the second: its row has no click.
-            m_session.Run("tap " + list + "DetailItem(Clone)_2", "wait 0.5");
-            Assert.False(m_session.ServerLogged(line => line.StartsWith("game: role 10001 takes achievement 2", StringComparison.Ordinal)));
+            // Nothing more to take on the first: its row has no click.
+            m_session.Run("tap " + list + "DetailItem(Clone)_1", "wait 0.5");
+            Assert.Equal(1, m_session.ServerLogCount(line => line.StartsWith("game: role 10001 takes achievement 1", StringComparison.Ordinal)));
         }
 
         [Fact]
