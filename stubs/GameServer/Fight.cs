@@ -1,9 +1,9 @@
 // Stand-in for the game's servers: skills and fighting. A player has the career's skills from the
 // skill table, the first ones on the control pad's slots; one monster from the monster table stands
 // near the player on each map it enters; a cast on it takes the skill's DamFactor from its HP, and
-// at 0 it dies and the player gets its level as experience, ten times that in gold, and a material
-// (in a copy, the copy's result lists them). A copy (mapsetting type 1) is entered by a map change
-// and left back to the map the player came from.
+// at 0 it dies and the player gets its level as experience, ten times that in gold, and the drop
+// table's items of its id (in a copy, the copy's result lists them). A copy (mapsetting type 1) is
+// entered by a map change and left back to the map the player came from.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -488,15 +488,14 @@ namespace GameServerStandIn
                 int exp = (int)Col(monster, "Level");
                 log(string.Format("fight: monster {0} dies; role {1} killed it", target, c.player.m_roleID));
                 Give(c, exp, 0, exp * 10);
-                // The drop: the item table's first material (item type 2).
+                // The drop: the drop table's item rows (dropType 0) of the monster's id, each its min.
                 List<CopyMapDropItem> drops = new List<CopyMapDropItem>();
-                foreach (KeyValuePair<int, Dictionary<string, object>> item in TableRows("item"))
+                foreach (Dictionary<string, object> drop in TableRows("drop").Values)
                 {
-                    if (Col(item.Value, "itemType") == 2)
+                    if (Col(drop, "dropId") == s.monsterRows[target] && Col(drop, "dropType") == (int)Database.TDropType.Item)
                     {
-                        GiveGoods(c, (uint)item.Key, 1);
-                        drops.Add(new CopyMapDropItem { m_itemID = (ushort)item.Key, m_number = 1 });
-                        break;
+                        GiveGoods(c, (uint)Col(drop, "dataId"), (int)Col(drop, "min"));
+                        drops.Add(new CopyMapDropItem { m_itemID = (ushort)Col(drop, "dataId"), m_number = (ushort)Col(drop, "min") });
                     }
                 }
                 QuestKill(c, s.monsterRows[target]);

@@ -373,7 +373,7 @@ namespace GameServerStandIn
                 // The server's clock (the client's day for sign-in), then the day's sign-in (type
                 // 0), which can be taken while today's bits are clear.
                 c.Send(new GS2U_SyncServerTime { m_time = (uint)Now() });
-                SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = new List<SignItem>(SignInItems) };
+                SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = SignInItems(0) };
                 today.m_signState = (byte)((s.signIn & 0x3F) == 0 ? 0 : 1);
                 c.Send(new GS2U_SignIn { m_info_list = new List<SignInInfo> { today }, m_time = Now() });
                 c.Send(Props(c, s));
@@ -419,7 +419,7 @@ namespace GameServerStandIn
                     s.signIn = 1 | (days << 6) | ((first == 0 ? System.DateTime.UtcNow.Day : first) << 12);
                     DailyDone(c, 3);
                     c.Send(Props(c, s));
-                    foreach (SignItem item in SignInItems)
+                    foreach (SignItem item in SignInItems(0))
                     {
                         GiveGoods(c, item.m_itemID, (int)item.m_itemNumber);
                     }
@@ -582,8 +582,21 @@ namespace GameServerStandIn
             c.Send(new GS2U_UpdateDailyActiveInfo { m_dailyActiveInfo = new DailyActiveInfo { m_dailyID = id, m_curTimes = times } });
         }
 
-        /// <summary>What a day's sign-in gives.</summary>
-        static readonly List<SignItem> SignInItems = new List<SignItem> { new SignItem { m_itemID = 5001, m_itemNumber = 1 } };
+        /// <summary>What a sign-in of the type (0 the day's) gives: signinaward's items of the type ([type][item] = { itemnum }).</summary>
+        static List<SignItem> SignInItems(int type)
+        {
+            List<SignItem> items = new List<SignItem>();
+            Dictionary<object, object> table = Table("signinaward") as Dictionary<object, object>;
+            object rows;
+            if (table != null && table.TryGetValue((long)type, out rows))
+            {
+                foreach (object item in ((Dictionary<object, object>)rows).Keys)
+                {
+                    items.Add(new SignItem { m_itemID = (ushort)(long)item, m_itemNumber = (ushort)Number("signinaward", type, (int)(long)item, "itemnum") });
+                }
+            }
+            return items;
+        }
 
         /// <summary>The whole minutes the player has been online on its connection.</summary>
         static int OnlineMinutes(PlayerState s)

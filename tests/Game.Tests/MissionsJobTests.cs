@@ -196,19 +196,20 @@ namespace Game.Tests
         public void WelfareSignsInOnceADayAndGivesLevelOnlineAndSevenDayRewards()
         {
             const string welfare = "WelfarePanel(Clone)/Anchor/Offset/";
-            int potions = Bag(5001);
+            int potions = Bag(5001), horns = Bag(5003);
             Assert.Contains("/ChangeButton/OnlineReward/Label  label \"Online reward\"", m_session.OpenMenu(26, "screen WelfarePanel(Clone)"));
             Assert.True(m_session.ServerLogged("game: role 10001 asks for the exchange activities -> none running"));
             m_session.Run("tap " + welfare + "Content/NewEveryDay/SignButton", "wait 0.5");
             Assert.True(m_session.ServerLogged("game: role 10001 signs in -> signed, day 1"));
-            Assert.Equal(potions + 1, Bag(5001));
+            // The day's row of signinaward: two horns.
+            Assert.Equal(horns + 2, Bag(5003));
             Assert.Contains("/SignInfo  label \"Signed 1 days this month, 0 to make up\"", m_session.Run("screen " + welfare + "Content/NewEveryDay"));
             // Signed today: the button is gone, a second sign-in is not sent.
             Assert.Equal("tap: no active object at " + welfare + "Content/NewEveryDay/SignButton\n", m_session.Run("tap " + welfare + "Content/NewEveryDay/SignButton").Replace("\r", ""));
 
             m_session.Run("tap " + welfare + "ChangeButton/LevelReward", "wait 0.3", "tap " + welfare + "Content/LevelReward/Rewards/List/1/LeftInfo/NotGet", "wait 0.5");
             Assert.True(m_session.ServerLogged(line => line.EndsWith(" takes the level 1 reward -> given", StringComparison.Ordinal)));
-            Assert.Equal(potions + 1 + 5, Bag(5001));
+            Assert.Equal(potions + 5, Bag(5001));
             // Taken: the level 1 row has no button left, the level 10 row keeps its own.
             string levels = m_session.Run("screen " + welfare + "Content/LevelReward");
             Assert.DoesNotContain("/List/1/LeftInfo/NotGet", levels);
@@ -221,7 +222,7 @@ namespace Game.Tests
 
             m_session.Run("tap " + welfare + "ChangeButton/SevendayTarget", "wait 0.3", "tap " + welfare + "Content/SevendayTarget/Rewards/List/1/LeftInfo/NotGet", "wait 0.5");
             Assert.True(m_session.ServerLogged("game: role 10001 takes seven-day goal 1 -> given"));
-            Assert.Equal(potions + 1 + 5 + 3, Bag(5001));
+            Assert.Equal(potions + 5 + 3, Bag(5001));
         }
 
         [Fact]
