@@ -144,6 +144,7 @@ namespace GameServerStandIn
                     }
                 }
                 DailyDone(c, QuestActivity);
+                HandInGoals(c);
             });
 
             Handle<U2GS_DropTask>((c, m) =>
@@ -198,6 +199,42 @@ namespace GameServerStandIn
         /// <summary>The daily activity a handed-in quest counts for.</summary>
         const byte QuestActivity = 1;
 
+        /// <summary>The goal kind of a hand-in (severday_task's type, an achievement step's goal_kill kind).</summary>
+        const int HandInGoal = 2;
+
+        /// <summary>
+        /// A hand-in counts one more for each seven-day goal of the hand-in kind short of its max,
+        /// and for each achievement whose next step is of that kind (goal_kill { kind, param,
+        /// target }: the step is done at its target); the client is told of each.
+        /// </summary>
+        void HandInGoals(Connection c)
+        {
+            PlayerState s = State(c);
+            foreach (SevenDayMissionData goal in s.sevenDay)
+            {
+                if (Number("severday_task", (int)goal.m_missionid, "type") == HandInGoal && goal.m_number < goal.m_max)
+                {
+                    goal.m_number++;
+                    log(string.Format("game: role {0} seven-day goal {1} at {2}/{3}", c.player.m_roleID, goal.m_missionid, goal.m_number, goal.m_max));
+                    c.Send(new GS2U_SevenMissionDataUpdate { m_missionid = goal.m_missionid, m_isFinish = goal.m_isFinish, m_number = goal.m_number, m_max = goal.m_max });
+                }
+            }
+            foreach (AchieveSchedule a in s.achieves)
+            {
+                int step = a.m_scheduleCompleteID + 1;
+                if (Number("achievement", (int)a.m_achieveID, "goal_kill", step, 1) == HandInGoal)
+                {
+                    a.m_scheduleCompleteNum++;
+                    if (a.m_scheduleCompleteNum >= Number("achievement", (int)a.m_achieveID, "goal_kill", step, 3))
+                    {
+                        a.m_scheduleCompleteID++;
+                    }
+                    log(string.Format("game: role {0} achievement {1} at {2}, {3} step(s) done", c.player.m_roleID, a.m_achieveID, a.m_scheduleCompleteNum, a.m_scheduleCompleteID));
+                    c.Send(new GS2U_AchieveSchedule { m_achieveID = a.m_achieveID, m_scheduleRewardID = a.m_scheduleRewardID, m_scheduleCompleteNum = a.m_scheduleCompleteNum, m_scheduleCompleteID = a.m_scheduleCompleteID });
+                }
+            }
+        }
+
         /// <summary>The kills a kill quest (target_type 11, target_para { monster, count }) needs; 0 for other quests.</summary>
         static int KillTarget(int task)
         {
@@ -221,7 +258,9 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Gives a reward's exp (GS2U_PlayerAddExp), bound gold and gold (through ChangeMoney), each
-        /// where above 0.
+        /// where above 0. Exp that reaches the level's max (player_base's row of the level and
+        /// career) raises the level, as often as it does, keeping what is over the max, and the
+        /// client is told with GS2U_PlayerLevelUp in place of GS2U_PlayerAddExp.
         /// </summary>
         public void Give(Connection c, int exp, int boundGold, int gold)
         {
@@ -230,7 +269,22 @@ namespace GameServerStandIn
             {
                 s.exp += (uint)exp;
                 log(string.Format("game: role {0} gets {1} exp ({2})", c.player.m_roleID, exp, s.exp));
-                c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
+                int level = c.player.m_level;
+                int max;
+                while ((max = Number("player_base", (int)c.player.m_level, (int)c.player.m_career, "Exp")) > 0 && s.exp >= max)
+                {
+                    s.exp -= (uint)max;
+                    c.player.m_level++;
+                }
+                if (c.player.m_level == level)
+                {
+                    c.Send(new GS2U_PlayerAddExp { m_curExp = s.exp, m_addExp = exp });
+                }
+                else
+                {
+                    log(string.Format("game: role {0} reaches level {1} ({2}/{3} exp)", c.player.m_roleID, c.player.m_level, s.exp, max));
+                    c.Send(new GS2U_PlayerLevelUp { m_code = c.player.m_roleID, m_curExp = s.exp, m_maxExp = (uint)max, m_addExp = (uint)exp, m_level = (byte)c.player.m_level });
+                }
             }
             if (boundGold > 0)
             {
@@ -289,7 +343,8 @@ namespace GameServerStandIn
             Wire.Writer<GS2U_XmlNoticeResponse>((w, m) => { MessageSerializer.Write_Byte(w, m.m_type); MessageSerializer.Write_Byte(w, m.m_ret); MessageSerializer.Write_String(w, m.m_content); MessageSerializer.Write_String(w, m.m_sign); });
 
             // A new player has entered the world once (activity 2), has one seven-day goal met
-            // (reach level 1) and the first step of achievement 1 (first login) done.
+            // (reach level 1), the first step of achievement 1 (first login) done and achievement 2
+            // (hand-ins) at 0.
             m_newPlayer.Add(s =>
             {
                 s.created = Now();
@@ -297,6 +352,7 @@ namespace GameServerStandIn
                 s.sevenDay.Add(new SevenDayMissionData { m_missionid = 1, m_number = 1, m_max = 1 });
                 s.sevenDay.Add(new SevenDayMissionData { m_missionid = 2, m_number = 0, m_max = 3 });
                 s.achieves.Add(new AchieveSchedule { m_achieveID = 1, m_scheduleCompleteNum = 1, m_scheduleCompleteID = 1 });
+                s.achieves.Add(new AchieveSchedule { m_achieveID = 2 });
             });
 
             m_enterWorld.Add(c =>
@@ -317,7 +373,7 @@ namespace GameServerStandIn
                 // The server's clock (the client's day for sign-in), then the day's sign-in (type
                 // 0), which can be taken while today's bits are clear.
                 c.Send(new GS2U_SyncServerTime { m_time = (uint)Now() });
-                SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = new List<SignItem>(SignInItems) };
+                SignInInfo today = new SignInInfo { m_signType = 0, m_itemList = SignInItems(0) };
                 today.m_signState = (byte)((s.signIn & 0x3F) == 0 ? 0 : 1);
                 c.Send(new GS2U_SignIn { m_info_list = new List<SignInInfo> { today }, m_time = Now() });
                 c.Send(Props(c, s));
@@ -363,7 +419,7 @@ namespace GameServerStandIn
                     s.signIn = 1 | (days << 6) | ((first == 0 ? System.DateTime.UtcNow.Day : first) << 12);
                     DailyDone(c, 3);
                     c.Send(Props(c, s));
-                    foreach (SignItem item in SignInItems)
+                    foreach (SignItem item in SignInItems(0))
                     {
                         GiveGoods(c, item.m_itemID, (int)item.m_itemNumber);
                     }
@@ -526,8 +582,21 @@ namespace GameServerStandIn
             c.Send(new GS2U_UpdateDailyActiveInfo { m_dailyActiveInfo = new DailyActiveInfo { m_dailyID = id, m_curTimes = times } });
         }
 
-        /// <summary>What a day's sign-in gives.</summary>
-        static readonly List<SignItem> SignInItems = new List<SignItem> { new SignItem { m_itemID = 5001, m_itemNumber = 1 } };
+        /// <summary>What a sign-in of the type (0 the day's) gives: signinaward's items of the type ([type][item] = { itemnum }).</summary>
+        static List<SignItem> SignInItems(int type)
+        {
+            List<SignItem> items = new List<SignItem>();
+            Dictionary<object, object> table = Table("signinaward") as Dictionary<object, object>;
+            object rows;
+            if (table != null && table.TryGetValue((long)type, out rows))
+            {
+                foreach (object item in ((Dictionary<object, object>)rows).Keys)
+                {
+                    items.Add(new SignItem { m_itemID = (ushort)(long)item, m_itemNumber = (ushort)Number("signinaward", type, (int)(long)item, "itemnum") });
+                }
+            }
+            return items;
+        }
 
         /// <summary>The whole minutes the player has been online on its connection.</summary>
         static int OnlineMinutes(PlayerState s)

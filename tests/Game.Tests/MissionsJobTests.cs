@@ -113,13 +113,17 @@ namespace Game.Tests
                 KillTheRat();
             }
             Assert.True(m_session.ServerLogged("game: role 10001 quest 10002 kills 5/5"));
+            // The map change puts the player at the entry point, kept as its position: a dismount stays there.
+            m_session.Run("tap MainPanel(Clone)/Left/Mount", "wait 2", "tap MainPanel(Clone)/Left/Mount", "wait 2");
+            Assert.True(m_session.ServerLogged("companions: role 10001 dismounts at (64, 64)"));
 
-            // At 5/5 the trace's tap hands it in: 120 exp, five ore (and one a rat), the Knight's sword.
+            // At 5/5 the trace's tap hands it in: 120 exp, five ore (and one a rat), the Knight's sword;
+            // the exp passes level 1's 100, so the player is level 2 with what is over.
             m_session.Run("tap TraceMissionPanel(Clone)/Anchor/Offset/TraceButton");
             m_session.RunFramesUntil(() => m_session.ServerLogged("game: role 10001 hands in quest 10002 -> done"), "the hand-in of 10002");
             m_session.RunFramesUntil(() => Bag(5002) == ore + 5 + 5, "the ore");
             Assert.Equal(swords + 1, Swords());
-            Assert.Equal(exp + 50 + 5 * 2 + 120, WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp));
+            Assert.Equal(exp + 50 + 5 * 2 + 120 - 100, WorldState.activeScene.GetLocalPlayer().props.GetBaseProp<int>(RolebaseAttribute.Exp));
 
             // The next quest's trace walks to Mara, west of the entry, and her line opens on the hand-in.
             m_session.RunFramesUntil(() => MissionManager.Instance.GetAcceptedMissionById(10003) != null, "quest 10003");
@@ -127,6 +131,13 @@ namespace Game.Tests
             m_session.RunFramesUntil(() => m_session.ServerLogged("game: role 10001 hands in quest 10003 -> done"), "the hand-in of 10003");
             Assert.True(m_session.ServerLogged("game: role 10001 talks to NPC code 900002 -> NPC 2002"));
             m_session.RunFramesUntil(() => m_session.Run("screen NpcShowOnePanel(Clone)").Contains("/LabName  label \"Mara:\""), "Mara's line");
+
+            // Level 2 with its max of 250; the three hand-ins meet the seven-day goal and achievement 2.
+            screen = m_session.Run("screen MainPanel(Clone)");
+            Assert.Contains("/MyHeadOffset/Level  label \"2\"", screen);
+            Assert.Contains("/ExpOffset/ExpLabel  label \"" + (exp + 260 - 100) + "/250\"", screen);
+            Assert.Contains("/List/2/txtProgress  label \"Progress: 3/3\"", m_session.OpenMenu(26, "tap WelfarePanel(Clone)/Anchor/Offset/ChangeButton/SevendayTarget", "wait 0.5", "screen WelfarePanel(Clone)"));
+            Assert.Contains("/DetailItem(Clone)_2/AchieveName/Bar/Label  label \"100%\"", m_session.OpenMenu(29, "screen AchievementPanel(Clone)"));
         }
 
         /// <summary>Casts the pad's second skill on the monster by the player until it dies.</summary>
@@ -183,19 +194,20 @@ namespace Game.Tests
         public void WelfareSignsInOnceADayAndGivesLevelOnlineAndSevenDayRewards()
         {
             const string welfare = "WelfarePanel(Clone)/Anchor/Offset/";
-            int potions = Bag(5001);
+            int potions = Bag(5001), horns = Bag(5003);
             Assert.Contains("/ChangeButton/OnlineReward/Label  label \"Online reward\"", m_session.OpenMenu(26, "screen WelfarePanel(Clone)"));
             Assert.True(m_session.ServerLogged("game: role 10001 asks for the exchange activities -> none running"));
             m_session.Run("tap " + welfare + "Content/NewEveryDay/SignButton", "wait 0.5");
             Assert.True(m_session.ServerLogged("game: role 10001 signs in -> signed, day 1"));
-            Assert.Equal(potions + 1, Bag(5001));
+            // The day's row of signinaward: two horns.
+            Assert.Equal(horns + 2, Bag(5003));
             Assert.Contains("/SignInfo  label \"Signed 1 days this month, 0 to make up\"", m_session.Run("screen " + welfare + "Content/NewEveryDay"));
             // Signed today: the button is gone, a second sign-in is not sent.
             Assert.Equal("tap: no active object at " + welfare + "Content/NewEveryDay/SignButton\n", m_session.Run("tap " + welfare + "Content/NewEveryDay/SignButton").Replace("\r", ""));
 
             m_session.Run("tap " + welfare + "ChangeButton/LevelReward", "wait 0.3", "tap " + welfare + "Content/LevelReward/Rewards/List/1/LeftInfo/NotGet", "wait 0.5");
-            Assert.True(m_session.ServerLogged("game: role 10001 (level 1) takes the level 1 reward -> given"));
-            Assert.Equal(potions + 1 + 5, Bag(5001));
+            Assert.True(m_session.ServerLogged(line => line.EndsWith(" takes the level 1 reward -> given", StringComparison.Ordinal)));
+            Assert.Equal(potions + 5, Bag(5001));
             // Taken: the level 1 row has no button left, the level 10 row keeps its own.
             string levels = m_session.Run("screen " + welfare + "Content/LevelReward");
             Assert.DoesNotContain("/List/1/LeftInfo/NotGet", levels);
@@ -208,7 +220,7 @@ namespace Game.Tests
 
             m_session.Run("tap " + welfare + "ChangeButton/SevendayTarget", "wait 0.3", "tap " + welfare + "Content/SevendayTarget/Rewards/List/1/LeftInfo/NotGet", "wait 0.5");
             Assert.True(m_session.ServerLogged("game: role 10001 takes seven-day goal 1 -> given"));
-            Assert.Equal(potions + 1 + 5 + 3, Bag(5001));
+            Assert.Equal(potions + 5 + 3, Bag(5001));
         }
 
         [Fact]
@@ -225,9 +237,9 @@ namespace Game.Tests
             panel = m_session.Run("screen AchievementPanel(Clone)/Offset/AchievePanel/Labels");
             Assert.Contains("/Labels/AchieveNum  label \"10/ 30\"", panel);
             Assert.Contains("/Labels/GetDiamdNum  label \"5/ 15\"", panel);
-            // Nothing to take on the second: its row has no click.
-            m_session.Run("tap " + list + "DetailItem(Clone)_2", "wait 0.5");
-            Assert.False(m_session.ServerLogged(line => line.StartsWith("game: role 10001 takes achievement 2", StringComparison.Ordinal)));
+            // Nothing more to take on the first: its row has no click.
+            m_session.Run("tap " + list + "DetailItem(Clone)_1", "wait 0.5");
+            Assert.Equal(1, m_session.ServerLogCount(line => line.StartsWith("game: role 10001 takes achievement 1", StringComparison.Ordinal)));
         }
 
         [Fact]
