@@ -637,7 +637,7 @@ namespace GameServerStandIn
             return Number("eq_charge", Number("equipment", id, "ItemLevel"), "eq_charge") * part * quality * Setting("global_out", 0.95f) * Setting("destroyoff", 0.4f);
         }
 
-        /// <summary>A globalsetup.lua setting's first value, or the client's default where there is none (GoodsValue.GetValue).</summary>
+        /// <summary>A globalsetup.lua setting's first value, or the default given where there is none (as the client's GoodsValue.GetValue).</summary>
         static float Setting(string name, float value)
         {
             object setting = TableValue("globalsetup", name, "setpara", 1);

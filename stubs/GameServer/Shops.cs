@@ -151,8 +151,8 @@ namespace GameServerStandIn
                 NormalItemInfo item = State(c).Items(Bag).Find(x => x.m_itemUID == m.m_itemUID);
                 // The listing fee the panel shows, in gold: the price (a diamond price at gold_exchange)
                 // times the chosen duration's rate (globalsetup's sellcost12/24/48), rounded up.
-                float price = m.m_silver > 0 ? m.m_silver : m.m_gold * Number("globalsetup", "gold_exchange", "setpara", 1);
-                uint fee = (uint)Math.Ceiling(price * (float)(TableValue("globalsetup", "sellcost" + m.m_sellTime, "setpara", 1) as double? ?? 0));
+                float price = m.m_silver > 0 ? m.m_silver : m.m_gold * Setting("gold_exchange", 1f);
+                uint fee = (uint)Math.Ceiling(price * Setting("sellcost" + m.m_sellTime, 0f));
                 item = item != null && m.m_sellNumber > 0 && BagStack(State(c), item.m_itemID, m.m_sellNumber) != null && Pay(c, WealthType.Gold, fee)
                     && TakeGoods(c, item.m_itemID, m.m_sellNumber) ? item : null;
                 GS2U_OpTradeResult result = new GS2U_OpTradeResult();
