@@ -115,15 +115,15 @@ public class NewBadgeItemPanel : UIScene
     void PlayTween()
     {
         TweenPosition tp = base.gameObject.AddComponent<TweenPosition>();
-        tp.from = this.transform.position;
+        tp.from = this.transform.localPosition;
         MainPanel mp = Singleton<Common.UIManager>.Instance.FindUISceneByType<MainPanel>();
-        // Throws if MainPanel is not open, because mp is used without a null check.
-        Transform targetTrans = mp.TopRight.FindChild("ActivityOffset/Achievement");
+        // If MainPanel is not open there is no target and the badge closes without moving.
+        Transform targetTrans = mp != null ? mp.TopRight.FindChild("ActivityOffset/Achievement") : null;
         if (targetTrans != null && this.transform != null)
         {
-            // The target is turned into this panel's local space, while from keeps a world
-            // position.
-            tp.to = this.transform.InverseTransformPoint(targetTrans.position);
+            // The target is turned into the parent's local space, the same space as from.
+            Transform parentTrans = this.transform.parent;
+            tp.to = parentTrans != null ? parentTrans.InverseTransformPoint(targetTrans.position) : targetTrans.position;
             tp.duration = TweenDuration;
             tp.PlayForward();
 
