@@ -405,7 +405,7 @@ public class AchievementManager : Singleton<AchievementManager>
         {
             // This path runs when the server list or the opened list is null. Add throws on a key
             // that is already present, unlike the DictionaryAdd calls above.
-            for (int i = 0; i < dataList.Count; i++)
+            for (int i = 0; dataList != null && i < dataList.Count; i++)
             {
                 AchieveSchedule tmpSchedule = NewAchieveSchedule(dataList[i]);
                 m_dicSchedule.Add(tmpSchedule.m_achieveID, tmpSchedule);
