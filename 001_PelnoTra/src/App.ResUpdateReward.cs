@@ -264,8 +264,12 @@ public class ResUpdateReward : MonoBehaviour
                 for (int idx = 0; idx < config.m_rewardList.Count; ++idx)
                 {
                     // Reward cells are reused by index. Leftover cells from an earlier, longer
-                    // list stay as they were.
+                    // list are hidden below.
                     SetupGrid(title, idx, config.m_rewardList[idx].m_itemid, config.m_rewardList[idx].m_number, false);
+                }
+                for (int idx = 0; idx < title.childCount; ++idx)
+                {
+                    title.GetChild(idx).gameObject.SetActive(idx < config.m_rewardList.Count);
                 }
                 UIGrid grid = title.GetComponent<UIGrid>();
                 UIScrollView scroll = title.parent.GetComponent<UIScrollView>();
