@@ -451,8 +451,9 @@ public class ArenaPreparePanel : UIScene
         }
         else
         {
-            // AddFriendItem does not check for an existing row, so a repeat change event for the
-            // same friend can create a duplicate.
+            // AddFriendItem does not check for an existing row, so any existing row for this
+            // friend is removed first and then rebuilt from the current info.
+            DeleteFriendItem(id);
             AddFriendItem(info);
         }
     }
