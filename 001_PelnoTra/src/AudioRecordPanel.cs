@@ -67,7 +67,7 @@ internal class AudioRecordPanel : UIScene
         {
             case TState.Recording:
                 // Entering Recording restarts the animation cycle, but the elapsed time shown
-                // comes from m_recordStartTime, which only Awake sets.
+                // comes from m_recordStartTime, which Awake and Open set.
                 m_animIndex = 0;
                 m_recordTimer = 0.0f;
                 sprInfo = "voice_re";
@@ -140,7 +140,7 @@ internal class AudioRecordPanel : UIScene
 
     /// <summary>
     /// Reuses an existing panel if there is one. Reusing does not rerun Awake, so the start time
-    /// and state are left as they were.
+    /// and state are reset here.
     /// </summary>
     public static AudioRecordPanel Open(float maxTime)
     {
@@ -151,6 +151,8 @@ internal class AudioRecordPanel : UIScene
         }else
         {
             p.gameObject.SetActive( true );
+            p.m_recordStartTime = Time.time;
+            p.SetState(TState.Recording);
         }
 
         p.KMaxTime = maxTime;
@@ -168,7 +170,7 @@ internal class AudioRecordPanel : UIScene
 
     void Awake()
     {
-        // The elapsed time counts from when the panel is created, not from when it is reopened.
+        // The elapsed time counts from when the panel is created; Open resets it when the panel is reused.
         m_recordStartTime = Time.time;
         Transform tf = null;
         tf = transform.FindChild("Anchor/Desc");
