@@ -131,8 +131,8 @@ public class BadgeObjectPanel : UIScene
                 }
                 GameObject go = NGUITools.AddChild(m_itemsList, m_item);
                 UIEventListener.Get(go).onClick += OnClickItem;
-                // A missing item record makes item.id throw here.
-                go.name = StringUtils.CombineString(ItemStr, item.id.ToString());
+                // The clone is named after the listed item id.
+                go.name = StringUtils.CombineString(ItemStr, itemList[i].ToString());
                 go.transform.localScale = Vector3.one;
                 go.transform.localPosition = new Vector3(0 + currentColumn * 222, 515 + currentRow * -50, 0);
                 isOwnItem = Singleton<AchievementManager>.Instance.IsOwnedBadgeItem(m_mapId, itemList[i]);
