@@ -282,8 +282,8 @@ namespace Bussiness
             }
 
             // m_data is only set by a list reply, so a result that arrives before any list reply
-            // dereferences null here.
-            if (m_data.m_queryTradeList == null)
+            // is ignored here.
+            if (m_data == null || m_data.m_queryTradeList == null)
             {
                 return;
             }
