@@ -47,7 +47,7 @@ public class UObjectHandle
 		{
 			// An object that arrives after deletion is unloaded here rather than stored, so it is
 			// not left alive. The state stays DELETE.
-			var trans = (obj as Transform);
+			var trans = (obj is GameObject) ? (obj as GameObject).transform : (obj as Transform);
 			if(trans != null) PelroTo.GameAssetsLoader.Unload(ref trans);
 			return;
 		}
