@@ -294,14 +294,14 @@ public class CameraControl : MonoBehaviour
 		}
 		else if(m_moveArea == FOCUS_AREA.RECTANGLE)
 		{
-			// The target position is divided and multiplied by the camera aspect before being
-			// compared against limits derived from pixel sizes.
-			float halfWidthInNDS = m_clampedNDSPos.x / m_camera.aspect;
-			float halfHeightInNDS = m_clampedNDSPos.y * m_camera.aspect;
+			// The target position is compared against limits derived from pixel sizes, each
+			// converted to normalised device units by half the matching screen dimension.
+			float halfWidthInNDS = m_clampedNDSPos.x;
+			float halfHeightInNDS = m_clampedNDSPos.y;
 			// The first item is half with of the rect.
 			// The second item is half height of the rect.
-			float innerAreaInNDSRect = (m_moveAreaWidth * 0.5f) / Screen.width;
-			float innerAreaInNDSHeight = (m_moveAreaHeight * 0.5f) / Screen.height;
+			float innerAreaInNDSRect = (m_moveAreaWidth * 0.5f) / (Screen.width * 0.5f);
+			float innerAreaInNDSHeight = (m_moveAreaHeight * 0.5f) / (Screen.height * 0.5f);
 
 			if(Mathf.Abs(halfWidthInNDS) > innerAreaInNDSRect || Mathf.Abs(halfHeightInNDS) > innerAreaInNDSHeight)
 			{
@@ -575,7 +575,7 @@ public class CameraControl : MonoBehaviour
 			// distance.
 			if(m_maxPitch < desPitch)
 			{
-				pitch = Mathf.Lerp(desPitch, m_maxPitch, time / moveTime);
+				pitch = Mathf.Lerp(m_maxPitch, desPitch, time / moveTime);
 			}
 			else
 			{
