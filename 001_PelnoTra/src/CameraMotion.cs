@@ -169,6 +169,7 @@ public class CameraMotion : MonoBehaviour
                         {
                             switchedFunc(m_motionBlurd);
                         }
+                        preEndFunc = null;
                         motionType = MotionType.Back;
 
                     }
@@ -200,6 +201,7 @@ public class CameraMotion : MonoBehaviour
                 {
                     switchedFunc(m_motionBlurd);
                 }
+                endFunc = null;
                 motionType = MotionType.DEFAULT;
                 DestroyMe();
             }
