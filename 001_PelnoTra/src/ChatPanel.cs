@@ -1163,7 +1163,7 @@ public class ChatPanel : UIScene
         InsertPanel panel = insertPanel.GetComponent<InsertPanel>();
         if (panel == null)
         {
-            insertPanel.AddComponent<InsertPanel>();
+            panel = insertPanel.AddComponent<InsertPanel>();
         }
         GameObject btnColor = m_windowG.transform.FindChild("Input-Panel/Button-Color").gameObject;
         UIEventListener lis = UIEventListener.Get(btnColor);
@@ -3321,7 +3321,7 @@ public class ChatPanel : UIScene
         if(nextChannel != ChatChannel.PRIVATE
             && m_chanel == ChatChannel.PRIVATE)
         {
-            if(m_chatContent.Count > 0 && m_chatContent[m_chatContent.Count - 1].m_type == (sbyte)TNodeType.Receiver)
+            if(m_chatContent.Count > 0 && m_chatContent[0].m_type == (sbyte)TNodeType.Receiver)
             {
                 m_chatContent.RemoveAt(0);
                 m_receiverID = 0;

@@ -164,6 +164,26 @@ namespace Game.Tests
             m_session.Run("tap " + Friends + "ButtonClose");
         }
 
+        /// <summary>
+        /// A line typed in private chat to Bryn, then the world channel chosen before it is sent:
+        /// the receiver leaves the draft, so the world line goes out without it.
+        /// </summary>
+        [Fact]
+        public void ChatLineTypedPrivatelyThenSentOnTheWorldChannelGoesWithoutTheReceiver()
+        {
+            MakeFriends();
+            m_session.Run("tap " + Friends + "Content1/UIGrid/10002/Mutual", "wait 0.5", "tap MutualPanel(Clone)/Anchor/Option/Chat", "wait 0.5",
+                "type " + Chat + "Input-Panel/Input hello there",
+                "tap " + Chat + "Input-Panel/PopupList", "tap " + Chat + "Input-Panel/PopupList/List/PopupList/Options/Grid/0/Background");
+            int said = m_session.ServerLogCount(l => l.StartsWith("game: chat channel 1 from \"Ayla\""));
+            m_session.Run("tap " + Chat + "Input-Panel/Button-Send");
+            m_session.RunFramesUntil(() => m_session.ServerLogCount(l => l.StartsWith("game: chat channel 1 from \"Ayla\"")) > said, "the world line");
+            Assert.True(m_session.ServerLogged("game: chat channel 1 from \"Ayla\" to 2 player(s): <t=0>,,hello there</t>"));
+            m_session.Run("wait 1", "tap " + Chat + "Button-Close");
+            Unfriend();
+            m_session.Run("tap " + Friends + "ButtonClose");
+        }
+
         [Fact]
         public void MailReadItsAttachmentIntoTheBagThenDeleted()
         {
