@@ -501,9 +501,9 @@ public class ArenaPreparePanel : UIScene
     void UpdateAllMemberInfo(bool needCreat)
     {
         List<CrossServerArenaManager.ArenaPlayerData> infoList = Singleton<CrossServerArenaManager>.Instance.GetArenaPlayerData(needCreat);
-        // Sorted by force, strongest first. The comparer never returns 0, which List.Sort
-        // tolerates only loosely, so equal forces have no fixed order.
-        infoList.Sort((CrossServerArenaManager.ArenaPlayerData a, CrossServerArenaManager.ArenaPlayerData b) => { return a.force > b.force ? -1 : 1; });//按照战斗力排序
+        // Sorted by force, strongest first. The sort is not stable, so equal forces have no
+        // fixed order.
+        infoList.Sort((CrossServerArenaManager.ArenaPlayerData a, CrossServerArenaManager.ArenaPlayerData b) => { return b.force.CompareTo(a.force); });//按照战斗力排序
         bool isLeader = Singleton<CrossServerArenaManager>.Instance.LPIsLeader();
         //_data.isLeader为true是第一个按照角色index写 否则是角色自然序列
         int addIndex = 1;

@@ -216,9 +216,11 @@ public class ChooseTargetPanel : UIScene {
     {
         playerList.Sort((a, b) =>
         {
-            // Sorts by ascending force. It never returns 0, so equal forces are not a consistent
-            // order and may swap between refreshes.
-            return a.GetForce(true) < b.GetForce(true) ? -1 : 1;
+            // Sorts by ascending force. The sort is not stable, so equal forces may swap between
+            // refreshes.
+            var fa = a.GetForce(true);
+            var fb = b.GetForce(true);
+            return fa < fb ? -1 : (fa > fb ? 1 : 0);
         });
     }
 
