@@ -240,15 +240,17 @@ public class AsyncActionQueue
                     return;
                 }
 
-                if (!delegateAction.m_finish)
+                if (delegateAction.m_finish)
+                    delegateAction.m_asyncStep = AsyncActionStep.Finish;
+                if (delegateAction != null)
                 {
                     if (delegateAction.m_asyncStep == AsyncActionStep.AsyncloadWWW)
                     {
                         RunAsyncloadWWW(delegateAction);
                         
                         // Moves to the bundle step even when the operation threw and finished the
-                        // item. A finished item is never stepped again, so it stays at the head
-                        // and blocks the items behind it.
+                        // item. A finished item goes to the finish step on the next tick, so it
+                        // still runs its callbacks and leaves the head.
                         delegateAction.m_asyncStep = AsyncActionStep.AsyncloadBundle;
                     }
                     else if (delegateAction.m_asyncStep == AsyncActionStep.AsyncloadBundle)
@@ -344,7 +346,7 @@ public class AsyncActionQueue
 	}
 
     /// <summary>
-    /// Unlike Dispose, this releases what each item holds. Bundles are unloaded with Unload(false)
+    /// Unlike Dispose, this releases what each item holds. Owned bundles are unloaded with Unload(false)
     /// and WWW requests are disposed, but the m_wwwRequest field is kept, so Reset later disposes
     /// it again.
     /// </summary>
@@ -360,7 +362,8 @@ public class AsyncActionQueue
                 {
                     if(tmpNode.Value.m_assetBundle != null)
                     {
-                        tmpNode.Value.m_assetBundle.Unload(false);
+                        if (tmpNode.Value.m_willUnloadBundle)
+                            tmpNode.Value.m_assetBundle.Unload(false);
                         tmpNode.Value.m_assetBundle = null;
                     }
                     if(tmpNode.Value.m_wwwRequest != null)
