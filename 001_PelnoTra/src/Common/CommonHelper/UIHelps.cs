@@ -208,6 +208,7 @@ namespace Common.CommonHelper
                     // 0.667 on a 1920x1080 screen gives 2560x1440.
                     collier.size = new Vector3(Screen.width * ratio * 2f, Screen.height * ratio * 2f, 0f);
                 }
+                return collier;
             }
             return null;
         }
