@@ -396,15 +396,25 @@ namespace Common
         {
             Camera uiCamera = UICamera.currentCamera;
             if ( uiCamera != null )
+            {
+                if (!m_hiddenCameraMasks.ContainsKey(uiCamera))
+                    m_hiddenCameraMasks.Add(uiCamera, uiCamera.cullingMask);
                 uiCamera.cullingMask = 0;
+            }
         }
 
         /// <summary>
-        /// Looks the root up by name rather than through m_root, then restores the UI layer on the
-        /// Camera_UI child.
+        /// Restores the mask of each camera hidden by HideUICamera. Then it looks the root up by name
+        /// rather than through m_root, and restores the UI layer on the Camera_UI child.
         /// </summary>
         public void ShowUICamera()
         {
+            foreach (KeyValuePair<Camera, int> hidden in m_hiddenCameraMasks)
+            {
+                if (hidden.Key != null)
+                    hidden.Key.cullingMask = hidden.Value;
+            }
+            m_hiddenCameraMasks.Clear();
             GameObject UIRoot = GameObject.Find("UIRoot");
             if ( UIRoot != null )
             {
@@ -778,5 +788,6 @@ namespace Common
         int m_uiCameraNum = 0;
         int m_uiTopCameraNum = 0;
         int m_3dCameraNum = 0;
+        Dictionary<Camera, int> m_hiddenCameraMasks = new Dictionary<Camera, int>();
     }
 }
