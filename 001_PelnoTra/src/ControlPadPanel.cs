@@ -531,6 +531,7 @@ public class ControlPadPanel : UIScene {
             }
             this.SetGodWeaponSkillCd(value, this.m_maxCourage);
         } else if (type == RolebaseAttribute.MaxCourage) {
+            this.m_maxCourage = value;
             this.SetGodWeaponSkillCd(character.props.GetBaseProp<int>(RolebaseAttribute.CurCourage), value);
         }
     }
