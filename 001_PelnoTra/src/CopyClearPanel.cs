@@ -208,6 +208,7 @@ public class CopyClearPanel : UIScene
             m_ClearAll.SetActive(true);
 		}
         mapId = mapInfo.id;
+        costMoney = 0;
         allTimes = mapInfo.daily_entercount;
 
         RefreshRestTimes();
