@@ -83,9 +83,9 @@ public class CopyProcessPanel : UIScene
         {
             script.gameObject.SetActive(true);
         }
-        // Whichever path was taken, the panel always ends hidden here; callers get the script but
-        // nothing becomes visible through this method.
-        script.gameObject.SetActive(false);
+        // Whichever path was taken, the panel always ends visible here; callers get the script of
+        // a shown panel.
+        script.gameObject.SetActive(true);
         return script;
     }
 
