@@ -496,9 +496,9 @@ public class CrossServerArenaManager : Singleton<CrossServerArenaManager>
                     {
                         for (int j = 0; j < arenaStageData.Length - i - 1; j++)
                         {
-                            // This sort reads stageValue straight from each slot, so a null slot
-                            // left by a short config row throws here.
-                            if (arenaStageData[j].stageValue > arenaStageData[j + 1].stageValue)
+                            // Null slots left by short config rows are moved to the end.
+                            if (arenaStageData[j] == null ? arenaStageData[j + 1] != null
+                                : (arenaStageData[j + 1] != null && arenaStageData[j].stageValue > arenaStageData[j + 1].stageValue))
                             {
                                 ArenaStageData data = arenaStageData[j];
                                 arenaStageData[j] = arenaStageData[j + 1];
