@@ -62,7 +62,7 @@ public class CurArenaRank : MonoBehaviour {
 	{
 		if(null != infoList)
 		{
-			// loadNum is never reset here, so a new list resumes from the old count.
+			// loadNum is not reset here; a new list resets it in UpdateRankInfo before this runs.
 			while(loadNum < infoList.Count)
 			{
 				CrosArenaBattleRank temp = infoList[loadNum];
@@ -115,6 +115,8 @@ public class CurArenaRank : MonoBehaviour {
 			info.Sort(delegate(CrosArenaBattleRank a, CrosArenaBattleRank b){ return a.m_rankID - b.m_rankID; });
 		}
 		
+		StopAllCoroutines();
+		loadNum = 0;
 		ClearItemInfo();
 		SetLpRankDesc(info);
 		StartCoroutine(UpdateRank());
