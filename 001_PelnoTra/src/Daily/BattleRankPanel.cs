@@ -32,14 +32,31 @@ namespace Daily
         }
         public void SetRankInfo(List<BattleInfo> list)
         {
-            // Once rows exist, they are refilled in place by index. This assumes the grid has at
-            // least list.Count children.
-            if (m_rank.GetChildList().Count > 0)
+            // Once rows exist, they are refilled in place by index. Missing rows are cloned and
+            // rows beyond list.Count are hidden.
+            Transform grid = m_rank.transform;
+            if (grid.childCount > 0)
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    FillRankItem(m_rank.GetChild(i), list[i]);
+                    if (i < grid.childCount)
+                    {
+                        FillRankItem(grid.GetChild(i), list[i]);
+                        grid.GetChild(i).gameObject.SetActive(true);
+                    }
+                    else
+                    {
+                        FillRankItem(m_rankItemClone.transform, list[i]);
+                        GameObject row = NGUITools.AddChild(m_rank.gameObject, m_rankItemClone);
+                        row.name = list[i].m_rankPos.ToString();
+                        row.SetActive(true);
+                    }
                 }
+                for (int i = list.Count; i < grid.childCount; i++)
+                {
+                    grid.GetChild(i).gameObject.SetActive(false);
+                }
+                m_rank.Reposition();
             }
             else
             {
