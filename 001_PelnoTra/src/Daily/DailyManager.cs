@@ -380,9 +380,11 @@ namespace Daily
                     BuyAttribute.Open(false, 0);
                     //默认增加国王战排行榜
                     MainPanel m = Singleton<UIManager>.Instance.FindUISceneByType<MainPanel>();
-                    // m is used without a null check, so entering the king war map before
-                    // MainPanel exists would throw.
-                    m.activityPanel.SetKingWarWorldRankState(true);
+                    // The rank panel is only shown when MainPanel already exists.
+                    if (m != null)
+                    {
+                        m.activityPanel.SetKingWarWorldRankState(true);
+                    }
                 }
             }
 
@@ -1387,8 +1389,8 @@ namespace Daily
                     // then moves to the NPC stub if one is found.
                     if (worldScene.mapId == map.id)
                     {
-                        // npcStub can be null here, while the other branch checks it.
-                        subgoles = NewMission.MissionUtils.MoveToPosition(npcStub.m_pos, worldScene.name);
+                        // Without an NPC stub only the target goal is used.
+                        subgoles = npcStub != null ? NewMission.MissionUtils.MoveToPosition(npcStub.m_pos, worldScene.name) : new List<NewMission.SubGole>();
                     }
                     else
                     {
@@ -1771,6 +1773,12 @@ namespace Daily
             if ((map != null && ResourcePatch.CheckSceneAssetFile(map.GetLevelName())) || mapId == -1)
             {
                 PreEnterMap();
+                Scene curScene = WorldState.activeScene;
+                LocalPlayer curLocal = curScene != null ? curScene.GetLocalPlayer() : null;
+                if (curLocal != null && curLocal.props != null && curLocal.props.IsInCombatState())
+                {
+                    return;
+                }
 
                 U2GS_EnterActiveMap msg = new U2GS_EnterActiveMap();
                 msg.m_activeID = (ushort)dailyId;
