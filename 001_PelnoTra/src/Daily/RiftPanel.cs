@@ -37,6 +37,8 @@ namespace Daily
 			else
 			{
 				panel.gameObject.SetActive(true);
+				panel.m_info = info;
+				panel.Reset();
 			}
 			
 			panel.m_info = info;
