@@ -281,10 +281,12 @@ public class DailyActivePanel : UIScene
         
         Transform sprTrs = spr.transform;
         // This clears any ring effect left from a previous call, so repeated refreshes do not
-        // stack rings. Destroy is deferred until the end of the frame.
-        for (int i = 0; i < sprTrs.childCount; i++)
+        // stack rings. Each child is detached at once, since Destroy is deferred until the end of the frame.
+        for (int i = sprTrs.childCount - 1; i >= 0; i--)
         {
-            Destroy(sprTrs.GetChild(i).gameObject);
+            Transform child = sprTrs.GetChild(i);
+            child.parent = null;
+            Destroy(child.gameObject);
         }
         
         lab.text = curValue.ToString();

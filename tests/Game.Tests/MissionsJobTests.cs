@@ -184,6 +184,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DailyActiveRingMarksNoRewardThatIsNotReached()
+        {
+            m_session.OpenMenu(41);
+            Transform list = GameObject.Find("DailyActivePanel(Clone)").transform.Find("Anchor/Offset/Content/DailyActive/ActiveDegree/Bar/ItemList");
+            // 70 points (the day's full points) are not reached: its marker, copied after a ready
+            // one (10 points, or 30 after the quests), has no ring.
+            Assert.Equal(0, list.Find("70/Icon").childCount);
+            m_session.Run("tap DailyActivePanel(Clone)/Anchor/Offset/CloseButton");
+        }
+
+        [Fact]
         public void DailyPanelListsTheDaysActivities()
         {
             Assert.Contains("/ScrollView/PveButton/1/Label  label \"Old Mine\"", m_session.OpenMenu(22, "screen CheckInPanel(Clone)"));
