@@ -73,8 +73,8 @@ namespace DarkLand
                     dif = Data.m_cam2Num - Data.m_cam1Num;
                 }
 
-                // The last row of setpara is never checked, because the loop stops at count - 1.
-                for (int i = 0; i < globalSetup.setpara.GetArrayCount() - 1; i++)
+                // Every row of setpara is checked, the last one included.
+                for (int i = 0; i < globalSetup.setpara.GetArrayCount(); i++)
                 {
                     DataTable cfg = globalSetup.setpara.GetTable(i);
                     if (cfg != null && cfg.GetArrayCount() >= 3)
@@ -197,7 +197,7 @@ namespace DarkLand
 
         /// <summary>
         /// Rows are reused by their index name and only created when they are missing. Rows left
-        /// over from a longer earlier list stay active.
+        /// over from a longer earlier list are hidden.
         /// </summary>
         public void DisplayPositiveList(List<Network.Messages.DarknessPlayerRank> ary, uint num, uint num1)
         {
@@ -244,6 +244,11 @@ namespace DarkLand
                 value.color = (playerRoleID != dt.m_roleID) ? Color.white : Color.green;
 
                 ++index;
+            }
+
+            for (int j = index; list.Find(j.ToString()) != null; ++j)
+            {
+                list.Find(j.ToString()).gameObject.SetActive(false);
             }
 
             // num is camp 1's headcount and num1 is camp 2's. Camp 1 is green when it has more
@@ -324,6 +329,11 @@ namespace DarkLand
                 value.color = (playerRoleID != dt.m_roleID) ? Color.white : Color.green;
 
                 ++index;
+            }
+
+            for (int j = index; listOther.Find(j.ToString()) != null; ++j)
+            {
+                listOther.Find(j.ToString()).gameObject.SetActive(false);
             }
 
             // This comparison is the mirror of the one in the Positive list, so the Negative side
