@@ -37,6 +37,7 @@ namespace DarkLand
             // The data must be set before the toggle below fires OnChoiceType, which returns early
             // while RankInfo is null.
             panel.RankInfo = rankInfo;
+            panel.m_rankListAll.Clear();
 
             byte curCamp = 1;
             GS2U_DarknessCamp myCamp = PanelLogicManager.Instance.darkLandLogic.MyDarkCamp;
@@ -111,8 +112,8 @@ namespace DarkLand
                 }
                 else if (toggle == toggleAry[2])
                 {
-                    // The combined list is built only once per panel instance, so new rank data
-                    // passed to Open later does not rebuild it.
+                    // The combined list is built once per call to Open and reused until new rank
+                    // data is passed in.
                     if (m_rankListAll.Count==0)
                     {
                         if (RankInfo.m_camp1 != null)
@@ -169,7 +170,7 @@ namespace DarkLand
             {
                 DarknessPlayerRank rank = ary[i];
                 // Rows are reused by their index name. Rows left over from a longer earlier list
-                // stay active and keep their old text.
+                // are hidden after the loop.
                 Transform itemTransform = list.Find(index.ToString());
                 if (itemTransform == null)
                 {
@@ -190,6 +191,16 @@ namespace DarkLand
                     meInfo = rank;
                 }
                 ++index;
+            }
+
+            for (int j = index; ; ++j)
+            {
+                Transform extra = list.Find(j.ToString());
+                if (extra == null)
+                {
+                    break;
+                }
+                extra.gameObject.SetActive(false);
             }
 
             // Fills the "My" row; if the player is not in the list, every field shows "---".
