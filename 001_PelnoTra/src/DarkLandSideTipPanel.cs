@@ -159,8 +159,8 @@ public class DarkLandSideTipPanel : UIScene
         }
         else
         {
-            // When not timing, the whole info block is hidden, not just the time row.
-            infoShowPoint.gameObject.SetActive(false);
+            // When not timing, only the time row is hidden and the count stays visible.
+            infoShowPoint.gameObject.SetActive(true);
             timeNode.gameObject.SetActive(false);
             infoShowSprite.height = m_timeUnVisualHeight;
         }
