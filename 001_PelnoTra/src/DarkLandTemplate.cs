@@ -25,6 +25,7 @@ public class DarkLandTemplate : Daily.ChallengePanelTemplate
     private NetMessageReg m_msgReg = null;
 
     private string m_monsterName = string.Empty;
+    private static GS2U_SelfDarkness m_freshConvertedMsg = null;
 
     void Awake()
     {
@@ -138,11 +139,11 @@ public class DarkLandTemplate : Daily.ChallengePanelTemplate
                 m_monsterName = monsterInfo.ShowName;
             }
             // The remaining seconds are turned into an absolute deadline in unscaled time,
-            // rewriting the shared message in place; calling this again on the same message adds
-            // the current time again.
-            if(darkNessMsg.m_syFreshTime > 0)
+            // rewriting the shared message in place; a message already converted is left as is.
+            if(darkNessMsg.m_syFreshTime > 0 && !object.ReferenceEquals(darkNessMsg, m_freshConvertedMsg))
             {
                 darkNessMsg.m_syFreshTime += (uint)Time.unscaledTime;
+                m_freshConvertedMsg = darkNessMsg;
             }
         }
 
