@@ -343,7 +343,7 @@ namespace DayNightSwitch
                             {
                                 m_lmMerge.m_lightMaps = lightMaps;
                                 m_lmMerge.BeginChange((LightMapsMerge.PerformanceSetting)GameSettingData.Instance.mobileDetailSettingLevel);
-                                ChangeSky(m_isDuringDay);
+                                ChangeSky(!m_isDuringDay);
                                 AcquireBloom_Day_Night(m_isDuringDay);
                             }
                         }
