@@ -296,10 +296,10 @@ namespace Diamond
                 }
             }
 
-            // No level reached makes the value count as the top level.
+            // No level reached makes the value count as the first level.
             if (modelinfo == null)
             {
-                m_curLevel = list.Count - 1;
+                m_curLevel = 0;
                 modelinfo = list[m_curLevel];
             }
             int value = 0;
