@@ -357,7 +357,7 @@ namespace Diamond
 				m_target = target,
 				m_isSkill = isSkill,
 				m_property = key,
-				m_value = value,
+				m_value = (isAdd ? value : -value),
 				m_isPlus = b
 			};
 			props.Add(item);
