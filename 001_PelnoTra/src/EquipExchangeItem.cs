@@ -74,7 +74,7 @@ public class EquipExchangeItem : MonoBehaviour
 
     private IEnumerator UpdateAllIEnumerator(int index)
     {
-        int count = 0;
+        int count = resourceList.Count;
 
         if(targetItem != null && resourceItem != null)
         {
@@ -157,6 +157,8 @@ public class EquipExchangeItem : MonoBehaviour
 
         //设置价格
         List<PayItemOfExchange> Price = info.m_payItem;
+        gold.text = string.Empty;
+        purple.text = string.Empty;
 
         if (Price != null)
         {
