@@ -351,14 +351,14 @@ public class EquipRefiningPanel : UIScene
                 return;
             }
           
-            // Stats missing from the current level show as 0 before; a stat not found in the
-            // current level keeps the before value from the previous row.
+            // Stats missing from the current level show as 0 before.
             for (int i = 0; i < extraPropsAfter.Length; i++)
             {
                 BattlePropInfo infoBase = BattlePropInfo.Get(extraPropsAfter[i].id);
                 float vaule = 0f;
                 if(extraPropsBefore != null)
                 {
+                    SetLabel(m_propertyBeforeValue, 0, infoBase.display);
                     for(int j = 0; j < extraPropsBefore.Length; j++)
                     {
                         if(extraPropsBefore[j].id == extraPropsAfter[i].id)
