@@ -153,8 +153,8 @@ public class EquipSelectPanel : UIScene
     {
         if (ItemManagement.GetItemTrs(go.transform) != null)
         {
-            // The slot name is its index; Convert.ToByte fails for slot indexes above 255.
-            byte index = System.Convert.ToByte(go.name);
+            // The slot name is its index.
+            int index = System.Convert.ToInt32(go.name);
             if (index < equipList.Count && equipList[index] != null)
             {
                 Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(equipList[index], tipsObj);
