@@ -142,9 +142,9 @@ public class EquipStartManager : Singleton<EquipStartManager>
             {
                 minLevel = equipStrtInfos[i] == null ? 0 : equipStrtInfos[i].m_level;
             }
-            if (equipStrtInfos[i] != null && equipStrtInfos[i].m_level < minLevel)
+            if (equipStrtInfos[i] == null || equipStrtInfos[i].m_level < minLevel)
             {
-                minLevel = equipStrtInfos[i].m_level;
+                minLevel = equipStrtInfos[i] == null ? 0 : equipStrtInfos[i].m_level;
             }
         }
 
