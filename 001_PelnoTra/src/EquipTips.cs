@@ -680,9 +680,9 @@ public class EquipTips : UIScene
 
     void SetNormalBtn(ButtonInformation btnInfo, Transform btnTrs, UILabel name)
     {
-        // Handlers are added with += and EventDelegate.Add, so a reused pop-up adds them again on
-        // every SetInfo.
-        UIEventListener.Get(btnTrs.gameObject).onClick += btnInfo.buttonDelegate;
+        // The click delegate is assigned, not added, so a reused pop-up keeps only the latest one;
+        // EventDelegate.Add is used for the button function.
+        UIEventListener.Get(btnTrs.gameObject).onClick = btnInfo.buttonDelegate;
         EventDelegate.Add(btnTrs.GetComponent<UIButton>().onClick, btnInfo.buttonFunc);
         // The lock button keeps its label so SetLock can switch it between lock and unlock. Other
         // buttons close every pop-up on click, and this replaces the delegate added just above.
