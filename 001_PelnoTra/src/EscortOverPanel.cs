@@ -55,8 +55,8 @@ public class EscortOverPanel : UIScene
 
     void Awake()
     {
-        // The countdown starts in Awake, so reusing an existing instance through Open does not
-        // reset the ten seconds.
+        // The countdown starts in Awake and restarts in SetData, so reusing an existing instance
+        // through Open resets the ten seconds.
         SetTime();
 
         m_normalMode = transform.Find("Anchor/Offset/NormalMode").gameObject;
@@ -110,6 +110,7 @@ public class EscortOverPanel : UIScene
     public void SetData(Network.Messages.GS2U_EscortResult msg)
     {
         m_GS2U_EscortResult = msg;
+        SetTime();
 
         m_WinPoint.SetActive(false);
         m_FailPoint.SetActive(false);
