@@ -141,6 +141,10 @@ public class ForServantsItemsPanel : UIScene {
 			curGrid = GoodGrid.Create(curItem ,lotteryItem.Item_number);
 		}
 		
+		if(curGrid == null)
+		{
+			return;
+		}
 		curGrid.gameObject.name = lotteryItem.ItemId.ToString();
 		curGrid.gameObject.SetActive(true);
 		// Icon depth 12 sits above the backgrounds at 11 and below the flash effect at 13.
