@@ -20,7 +20,7 @@ public class FriendsPanel : UIScene
 
     /// <summary>
     /// Reuses an existing instance when one is found and only reactivates it. OnOpen runs on every
-    /// open, so its event subscriptions are added again each time.
+    /// open, so its event subscriptions are removed and added again each time.
     /// </summary>
     public static FriendsPanel Open()
     {
@@ -131,6 +131,11 @@ public class FriendsPanel : UIScene
 
     void OnOpen()
     {
+        Game.Sig.Friend.slot_OnFriendOffline -= this.OnFriendOnOffLine;
+        Game.Sig.Friend.slot_OnFriendOnline -= this.OnFriendOnOffLine;
+        Singleton<FriendsManager>.Instance.m_onAddSomeone -= OnAdd;
+        Singleton<FriendsManager>.Instance.m_onDelSomeone -= OnRemove;
+        Singleton<FriendsManager>.Instance.m_onNearbyChanged -= OnNearbyChanged;
         Game.Sig.Friend.slot_OnFriendOffline += this.OnFriendOnOffLine;    // 好友下线
         Game.Sig.Friend.slot_OnFriendOnline += this.OnFriendOnOffLine;     // 好友上线
         Singleton<FriendsManager>.Instance.m_onAddSomeone += OnAdd;
