@@ -960,9 +960,9 @@ public class ServerInfo
             newInfo.serverid = serverid.ToString();
             newInfo.status = status.ToString();
             newInfo.version = version;
-            // white_key is a list, so this gives the list's type name rather than the keys, and it
-            // throws if white_key is null.
-            newInfo.white_key = white_key.ToString();
+            // white_key is a list, so its keys are joined with ',' to match the LSInfo key format;
+            // a null list gives an empty string.
+            newInfo.white_key = white_key != null ? string.Join(",", white_key.ToArray()) : string.Empty;
             newInfo.releaseData = releaseData;
 			newInfo.censorMark = censorMark;
             return newInfo;
