@@ -269,10 +269,11 @@ public class GameLoginModule : LoginModule
                     if (Singleton<LocalVersion>.Instance.developer == true)
                     {
                         url = GameLauncher.ServerListLauncher.gameServerListGETURL_Test;
+                        string testUrl = url;
 
                         StartThread(() =>
                         {
-                            LoginModule.HttpWebResponseUtility.CreateGetHttpResponse(url, 
+                            LoginModule.HttpWebResponseUtility.CreateGetHttpResponse(testUrl, 
                                 null, null, null, true, null, GameLauncher.ServerListLauncher.SetserverListText_Test);
                         });
                     }
