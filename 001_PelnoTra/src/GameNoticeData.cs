@@ -170,6 +170,11 @@ public class GameNoticeData : Singleton<GameNoticeData>
         /// 公告包体开始时间
         /// </summary>
         public float            startTmie;
+
+        /// <summary>
+        /// 循环公告下次播放时间
+        /// </summary>
+        public float            nextPlayTime;
     }
     public Dictionary<long, PlayStruct>  notices_once_LS = new Dictionary<long, PlayStruct>();
     public Dictionary<long, PlayStruct>  notices_repeat_LS = new Dictionary<long, PlayStruct>();
@@ -285,6 +290,7 @@ public class GameNoticeData : Singleton<GameNoticeData>
        // Start is counted from the local Time.time when the data arrives, so a notice with
        // m_afterSecondStart 5 received at time 100 is due at 105.
        returnValue.startTmie    = Time.time + info.m_afterSecondStart;
+       returnValue.nextPlayTime = returnValue.startTmie;
     
        return returnValue;
    }    
@@ -734,24 +740,22 @@ public class GameNoticeDataTicker : MonoBehaviour
                          if (curTime >= startTimeOut)
                          {
                              float offsetTime = curTime - startTimeOut;
-                             // Ticks come about once a second, so this 0.1 second window only
-                             // catches the tick that lands right at the start time; later ticks
-                             // fall to the interval check.
-                             if (offsetTime <= 0.1f)
+                             // The notice plays on the first tick at or after the start, then on
+                             // the first tick at or after each interval boundary.
+                             if (curTime >= findStruct.nextPlayTime)
                              {
                                  Singleton<GameNoticeData>.Instance.AnnounceNotice(findStruct.noticeInfo);
-                             }                            
-                             else
-                             {
-                                 // division counts how many intervals have passed since the start.
-                                 // With m_interval 30 and offsetTime 60.05, division is about
-                                 // 2.0017 and its fraction 0.0017 is under 0.1/30, so the notice
-                                 // plays. Because ticks are spaced about a second apart, a tick
-                                 // may land outside this window and that cycle is skipped.
-                                 float division = offsetTime / findStruct.noticeInfo.m_interval;
-                                 if (division >= 1.0f && Mathf.Abs((division - Mathf.Floor(division))) <= (0.1f / findStruct.noticeInfo.m_interval))
+
+                                 // division counts how many intervals have passed since the start;
+                                 // the next play is at the following interval boundary.
+                                 if (findStruct.noticeInfo.m_interval > 0)
                                  {
-                                     Singleton<GameNoticeData>.Instance.AnnounceNotice(findStruct.noticeInfo);
+                                     float division = offsetTime / findStruct.noticeInfo.m_interval;
+                                     findStruct.nextPlayTime = startTimeOut + (Mathf.Floor(division) + 1.0f) * findStruct.noticeInfo.m_interval;
+                                 }
+                                 else
+                                 {
+                                     findStruct.nextPlayTime = float.MaxValue;
                                  }
                              }
                          }
