@@ -334,13 +334,14 @@ public class GameSetting : UIScene
         #region 寵物 / Pet
         if (m_otherPlayerPet_Component != null)
         {
-            // The "show all players" state is read once here, after SetPanelObjStates has already
-            // set the toggles from saved data. preValue is captured by the closure and does not
-            // follow later changes to that toggle.
+            // The "show all players" state is read here, after SetPanelObjStates has already
+            // set the toggles from saved data. The closure reads it again on each click, so
+            // preValue follows later changes to that toggle.
             bool preValue = GameSettingData.GetBoolValue(GetCheckBoxState(m_otherPlayerAll_Component));
             AccessCheckBoxClickFunc(m_otherPlayerPet_Component, (GameObject _go) =>
             {
                 int selected = GetCheckBoxState(m_otherPlayerPet_Component);
+                preValue = GameSettingData.GetBoolValue(GetCheckBoxState(m_otherPlayerAll_Component));
 
                 // With other players visible, the pet choice is applied at once. Otherwise it is
                 // only stored, with false as the last argument, so it takes effect once players
@@ -381,6 +382,7 @@ public class GameSetting : UIScene
             AccessCheckBoxClickFunc(m_otherPlayerName_Component, (GameObject _go) =>
             {
                 int selected = GetCheckBoxState(m_otherPlayerName_Component);
+                preValue = GameSettingData.GetBoolValue(GetCheckBoxState(m_otherPlayerAll_Component));
 
                 if (preValue == true)
                 {
