@@ -337,8 +337,8 @@ public class GetMailComponent : MonoBehaviour
                     ReplaceMail(1, true);
                     MailNumOp(MailOp.Add, 1, 1);
                 }
-                // The loop index is passed as the row position, so rows from one batch are placed
-                // in arrival order.
+                // The loop index only names the row. CreatMailItem puts the row at the top, in the
+                // room made above, so a later mail of the batch sits above the earlier ones.
                 GameObject go = mailItemComponent.CreatMailItem("UI/Panel/MailPanel/Mail_Item", mailInfoEX, i, m_getMailGrid, OnClick_Mail);
                 if (isHide == false)
                 {
@@ -361,8 +361,9 @@ public class GetMailComponent : MonoBehaviour
     public void DeleteMailInfo(UInt64 mailID)
     {
         Transform getMailGridTrans = m_getMailGrid.gameObject.transform;
-        // Stays at -1 when no row matches. The shifts below then run with that value.
+        // Stays at -1 when no row matches, and then nothing below runs.
         float startHide = -1;
+        bool isFound = false;
         for (int i = getMailGridTrans.childCount; i > 0; i--)
         {
             MailInfoEx mailInfoEX = UICustomDataHolder.Get(getMailGridTrans.GetChild(i - 1).gameObject).data as MailInfoEx;
@@ -373,6 +374,7 @@ public class GetMailComponent : MonoBehaviour
                 // ChangeSelectMailInfo.
                 getMailGridTrans.GetChild(i - 1).gameObject.SetActive(false);
                 startHide = getMailGridTrans.GetChild(i - 1).localPosition.y;
+                isFound = true;
                 GameObject.Destroy(getMailGridTrans.GetChild(i - 1).gameObject);
                 // The new selection is deferred to ReArrangement, which runs after the destroyed
                 // row is gone.
@@ -384,6 +386,10 @@ public class GetMailComponent : MonoBehaviour
                 MailNumOp(MailOp.Del, 1, 1);
                 break;
             }
+        }
+        if (isFound == false)
+        {
+            return;
         }
         if (LoadHiddenMailIfExist(startHide) == false)
         {
@@ -402,15 +408,27 @@ public class GetMailComponent : MonoBehaviour
         int maxGetMailNum = Singleton<PanelLogicManager>.Instance.mailPanelLogic.maxReadMailNum;
         if (list != null && list.Count >= maxGetMailNum)
         {
-            // Rows above the removed one move down one row height, which frees position 0 for the
-            // loaded row.
-            LoadHiddenMailSort(1, removeMaily);
             MailInfoEx mailInfoEX = new MailInfoEx(list[list.Count - maxGetMailNum]);
+            bool isShow = !((m_readModel == ReadMailModel.System && mailInfoEX.m_mailInfo.m_senderName != string.Empty) ||
+                (m_readModel == ReadMailModel.Player && mailInfoEX.m_mailInfo.m_senderName == string.Empty));
+            // Rows above the removed one move down one row height, which frees position 0 for the
+            // loaded row when the current filter shows it.
+            if (isShow)
+            {
+                LoadHiddenMailSort(1, removeMaily);
+            }
             // The loaded row takes the current minimum key and the minimum then drops, so it sorts
             // ahead of every existing row.
             mailInfoEX.m_sortTime = m_sortMinIndex;
             m_sortMinIndex--;
             GameObject go = mailItemComponent.CreatMailItem("UI/Panel/MailPanel/Mail_Item", mailInfoEX, 0, m_getMailGrid, OnClick_Mail);
+            // A row the current filter does not show stays inactive and uncounted, and the caller
+            // closes the gap instead.
+            if (isShow == false)
+            {
+                go.SetActive(false);
+                return false;
+            }
             // Adds one to the total, and one to unread only when the mail has no read time.
             MailNumOp(MailOp.Change, (mailInfoEX.m_mailInfo.m_mailReadTime > 0) ? 0 : 1, 1);
             return true;
