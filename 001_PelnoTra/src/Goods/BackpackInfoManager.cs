@@ -946,9 +946,9 @@ namespace Goods
                                 else
                                 {
                                     Game.Sig.goods.emit_GoodsUpdateOne(type, (byte)(j));
-                                    // Returning here also ends the outer uid loop, so any uids
-                                    // after this one in the same message are not processed.
-                                    return;
+                                    // Breaking here ends only the shift walk; the remaining uids
+                                    // in the same message are still processed.
+                                    break;
                                 }
                             }
                         }
@@ -1696,6 +1696,7 @@ namespace Goods
                     {
                         return compareItem;
                     }
+                    return curItem;
                 }
                 else
                 {
@@ -1724,6 +1725,10 @@ namespace Goods
                             {
                                 return compareItem;
                             }
+                        }
+                        else
+                        {
+                            return curItem;
                         }
                     }
                 }
