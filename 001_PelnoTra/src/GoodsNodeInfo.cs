@@ -66,9 +66,8 @@ public class GoodsNodeInfo:MonoBehaviour
         else
         {
             ItemInfo item = info as ItemInfo;
-            // Counts of 1 show no number. This reads item before its null check, so non-equipment
-            // data must be an ItemInfo.
-            Num.text = (item.m_count > 1) ? UIData.GetStrNum(item.m_count, 4) : string.Empty;
+            // Counts of 1 show no number. Data that is not an ItemInfo also shows no number.
+            Num.text = (null != item && item.m_count > 1) ? UIData.GetStrNum(item.m_count, 4) : string.Empty;
             if (null != item)
             {
                 Item Item = Item.Get((int)item.m_id);
