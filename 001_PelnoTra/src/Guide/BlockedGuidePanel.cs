@@ -69,7 +69,7 @@ namespace Guide
         {
             m_btnParent = null;
             if (info != null)
-                Singleton<GuideManager>.Instance.GenGuide(Database.Guide.Get(info.m_id), false);
+                Common.Root.coro.StartCoroutine(Singleton<GuideManager>.Instance.GenGuide(Database.Guide.Get(info.m_id), false));
             Singleton<Common.UIManager>.Instance.CloseScene(this, true);
         }
 
@@ -212,7 +212,10 @@ namespace Guide
                     }
                 }
                 if (m_originalBtn == null)
+                {
                     ClosePanel(null);
+                    yield break;
+                }
 
 
                 // If the button sits inside a scroll view but is not fully visible, the view is
