@@ -429,6 +429,8 @@ namespace Guild
         void OnNetMessage(GS2U_BuyItemQuotaNumber msg)
         {
             // Uses the cached guild shop list, so it must come after a GUILDSTORE listing.
+            if (m_shopList == null)
+                return;
             for (int i = 0; i < m_shopList.m_item_list.Count; ++i)
             {
                 LookInfoItem elem = m_shopList.m_item_list[i];
