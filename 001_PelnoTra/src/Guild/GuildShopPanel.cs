@@ -101,9 +101,12 @@ namespace Guild
             if (null != arr)
             {
                 count = arr.Count;
-                // Selects slot 0 whenever a list exists. This assumes the list has at least one
-                // entry, because Find returns null otherwise.
-                OnSelected(m_list.Find("0").gameObject);
+                // Selects slot 0 whenever the list has at least one entry, because Find returns
+                // null otherwise.
+                if (count > 0)
+                {
+                    OnSelected(m_list.Find("0").gameObject);
+                }
             }
             // Removes the slots left over beyond the new item count. For example, going from 7
             // items to 5 destroys "6" and "5".
