@@ -60,7 +60,7 @@ public class GuildBattleTemplate : ChallengePanelTemplate
 		}
 
 		UnityEngine.Color color = bIsOpen ? UnityEngine.Color.white : UnityEngine.Color.gray;
-		if (m_buttonName.gameObject.activeInHierarchy)
+		if (m_buttonName.gameObject.activeSelf)
 		{
 			UISprite sprite = m_buttonName.parent.GetComponent<UISprite>();
 			if (sprite != null)
