@@ -198,7 +198,7 @@ public class GuildPVPShowPanel : UIScene
 
     /// <summary>
     /// Fill is the share of resource points held by the local player's side, e.g. 3 of 3+1 gives
-    /// 0.75. When both are 0 the division gives NaN.
+    /// 0.75. When both are 0 the sides are shown as even at 0.5.
     /// </summary>
     private void ToChangeMyFilledAmount(UInt32 redPoint, UInt32 bluePoint)
     {
@@ -211,7 +211,7 @@ public class GuildPVPShowPanel : UIScene
         {
             amount = (float)bluePoint;
         }
-        m_myBar.fillAmount = Mathf.Clamp(amount / (float)(redPoint + bluePoint), 0f, 1f);
+        m_myBar.fillAmount = (redPoint + bluePoint) == 0 ? 0.5f : Mathf.Clamp(amount / (float)(redPoint + bluePoint), 0f, 1f);
     }
 
     public void NoTimeLeft()
