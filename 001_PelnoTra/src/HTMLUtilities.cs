@@ -1198,7 +1198,7 @@ public class HTMLUtilities
                     case TNodeType.ImageEx:
                     case TNodeType.Audio:
                         {
-                            if (curWidth + curNode.displayWidth > maxWidth)
+                            if (curWidth > 0 && curWidth + curNode.displayWidth > maxWidth)
                             {
                                 curWidth = 0;
                                 node = null;
