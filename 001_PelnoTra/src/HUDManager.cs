@@ -278,6 +278,8 @@ public class HUDManager : Singleton<HUDManager>
 			for (int i = 0; i < list.Count; i++)
 				HUDTextMonoBehaviour.Instance.CloseHeadBlood(list[i], HUDTextMonoBehaviour.HUDSubComponentShowMethod.ControlBySystemSetting);
 		}
+		_hateList.Clear();
+		_hateListContainer.Clear();
 	}
 
     private void OnAddPet(PelnoTra.Pet pet)
