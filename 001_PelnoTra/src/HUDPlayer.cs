@@ -718,7 +718,7 @@ public class HUDPlayer : MonoBehaviour
             return true;
         }
 
-        m_toRemoveEntryGens = true;
+        m_toRemoveEntryGens = false;
 
         // 是否是空闲状态
         PelnoTra.Scene scene = this._HUDUpdate_scene;
@@ -985,7 +985,7 @@ public class HUDPlayer : MonoBehaviour
 
         // myCode is updated before quest monsters and players are re-emitted, because the colour
         // and mark logic compares against it.
-        LocalPlayer lp = tempMainScene.GetLocalPlayer();
+        LocalPlayer lp = tempMainScene != null ? tempMainScene.GetLocalPlayer() : null;
         if (lp != null)
         {
             myCode = lp.code;
