@@ -96,6 +96,8 @@ public class HistoryArenaRank : MonoBehaviour {
 				delegate(CrosArenaBattleHighRank a, CrosArenaBattleHighRank b){ return a.m_time <= b.m_time ? 1 : -1; }
 			);
 		}
+		StopAllCoroutines();
+		loadNum = 0;
 		ClearItemInfo();
 		SetLpRankDesc(info);
 		StartCoroutine(UpdateRank());
