@@ -27,6 +27,9 @@ class HistoryPanel : UIScene
         else
         {
             panel.gameObject.SetActive(true);
+            panel.OnOpen(callback, refGo);
+            panel.ResetPosition();
+            panel.RefreshHistory();
         }
 
         // Runs after OnOpen-time activation so m_refGo is set before Start reads it in
@@ -56,8 +59,7 @@ class HistoryPanel : UIScene
     {
         base.Start();
 
-        // Needs m_refGo from OnOpen; with no anchor object the panel goes to screen point (0.5,
-        // 0.5), close to the bottom-left corner, not the centre.
+        // Needs m_refGo from OnOpen; with no anchor object the panel goes to the screen centre.
         ResetPosition();
         GameObject go_Close = transform.FindChild("Anchor/Close").gameObject;
         EventDelegate.Add(go_Close.GetComponent<UIButton>().onClick, this.OnClose);
@@ -99,7 +101,7 @@ class HistoryPanel : UIScene
 
     void ResetPosition()
     {
-        Vector3 pos = new Vector3(0.5f, 0.5f);
+        Vector3 pos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f);
         if (m_refGo)
         {
             float adjust = UIRoot.GetPixelSizeAdjustment(gameObject);
@@ -107,6 +109,32 @@ class HistoryPanel : UIScene
         }
 
         transform.position = UICamera.currentCamera.ScreenToWorldPoint(pos);
+    }
+
+    void RefreshHistory()
+    {
+        Transform list = transform.FindChild("Anchor/List");
+        Transform gridTrans = (list != null) ? list.FindChild("Grid") : null;
+        UIScrollView sv = (list != null) ? list.GetComponent<UIScrollView>() : null;
+        UIGrid grid = (gridTrans != null) ? gridTrans.GetComponent<UIGrid>() : null;
+
+        List<List<CNode>> msg = ChatPanel.GetHistory();
+        if (grid && msg != null)
+        {
+            for (int i = gridTrans.childCount - 1; i >= 0; --i)
+            {
+                NGUITools.Destroy(gridTrans.GetChild(i).gameObject);
+            }
+            for (int i = msg.Count - 1; i >= 0; --i)
+            {
+                AddHistory(msg[i], grid, i);
+            }
+            grid.repositionNow = true;
+        }
+        if (sv)
+        {
+            sv.ResetPosition();
+        }
     }
 
     void AddHistory(List<CNode> msg, UIGrid grid, int index)
