@@ -367,6 +367,7 @@ public class ItemShowPanel : UIScene
 
     UnityEngine.Transform offsetTrs;
     GameObject[] m_items = null;
+    Coroutine m_fillCoroutine = null;
 
     void Awake()
     {
@@ -401,7 +402,11 @@ public class ItemShowPanel : UIScene
             }
         }
         
-        StartCoroutine(SetDropItemIEnumerator(items.m_listTips));
+        if (m_fillCoroutine != null)
+        {
+            StopCoroutine(m_fillCoroutine);
+        }
+        m_fillCoroutine = StartCoroutine(SetDropItemIEnumerator(items.m_listTips));
     }
 
     System.Collections.IEnumerator SetDropItemIEnumerator(List<UseItemGainGoodsTips> items)
