@@ -14,6 +14,7 @@ public class ItemJumpPanel : UIScene
     private UISprite iconSpr;
     private UILabel iconName;
     private UISprite bgSpr;
+    private Vector3 rowShift;
 
     /// <summary>
     /// Reuses an existing instance by reactivating it instead of opening a second one.
@@ -167,6 +168,15 @@ public class ItemJumpPanel : UIScene
     {
         bool result = false;
         
+        for (int c = parent.transform.childCount - 1; c >= 0; c--)
+        {
+            GameObject child = parent.transform.GetChild(c).gameObject;
+            if (child != clone)
+            {
+                Destroy(child);
+            }
+        }
+        parent.transform.localPosition += rowShift;
         clone.SetActive(true);
         Vector3 pos = Vector3.zero;
         for (int i = 0; i < info.GetLength(0); i++)
@@ -230,7 +240,8 @@ public class ItemJumpPanel : UIScene
 
         pos.x -= 130;
         // Shifts the row left by half its span so the buttons are centred: three buttons move 130.
-        parent.transform.localPosition -= pos / 2;
+        rowShift = pos / 2;
+        parent.transform.localPosition -= rowShift;
         return result;
     }
 }
