@@ -535,9 +535,9 @@ public class PropsCalc
                 if (equipInfo != null && equipInfo.info != null)
                 {
                     Database.Equipment equipment2 = Database.Equipment.Get((int)equipInfo.m_id);
-                    // Skips the worn piece in the slot that replaceEquip fills. If equipment2 is
-                    // null this condition is still true, and the next line then dereferences it.
-                    if (equipment == null || equipment2 == null || equipment2.Type != equipment.Type)
+                    // Skips the worn piece in the slot that replaceEquip fills, and any piece
+                    // whose record is missing.
+                    if (equipment2 != null && (equipment == null || equipment2.Type != equipment.Type))
                     {
                         PropsCalc.SetEquipValue(equipInfo.info, propsList, Singleton<EquipStartManager>.Instance.GetAddValueByType((byte)equipment2.Type));
                         if (equipment2.QualityType == 2)
