@@ -27,6 +27,7 @@ public class KingWarWorldOverPanel : UIScene
 		else
         {
 			instance.gameObject.SetActive(true);
+			instance.SetTime();
 		}	
         return instance;
     }
@@ -47,8 +48,8 @@ public class KingWarWorldOverPanel : UIScene
     #region SetInfo
     private void SetTime()
     {
-        // Fixed 5-second wait, counted in unscaled time from when the scene first wakes, so
-        // reopening a cached instance does not restart it.
+        // Fixed 5-second wait, counted in unscaled time from when the scene wakes or a cached
+        // instance is reopened.
         int endTime = 5;
 
         SetEndTime(endTime);
