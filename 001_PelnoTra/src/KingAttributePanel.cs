@@ -197,7 +197,7 @@ public class KingAttributePanel : UIScene
     public void LoadPicData(UpLoadingPhoto msg)
     {
         // A section count of zero or less drops any partial photo. The buffer is rebuilt when the
-        // count changes, so sections from different photos are not mixed.
+        // count changes or a photo is complete, so sections from different photos are not mixed.
         if (msg.m_sectionNum <= 0)
         {
             m_sectionPic = null;
@@ -215,6 +215,7 @@ public class KingAttributePanel : UIScene
 
         if (picData != null)
         {
+            m_sectionPic = null;
             InitPic(picData);
         }
     }

@@ -282,8 +282,8 @@ public class KingWarWorldPanelLogic {
 	}	
 
 	/// <summary>
-	/// Called for each received section; the section array is rebuilt only when the section count
-	/// changes, so sections already received are kept otherwise.
+	/// Called for each received section; the section array is rebuilt when the section count
+	/// changes or after a photo completes, so sections already received are kept otherwise.
 	/// </summary>
 	public void InitLoadingPhoto(UpLoadingPhoto msg){
 		if(msg.m_sectionNum <= 0){
@@ -296,6 +296,9 @@ public class KingWarWorldPanelLogic {
 		}
 		// Stays null until every section has arrived.
 		m_picData = LinkPhotoData(m_sectionPic, msg);
+		if(m_picData != null){
+			m_sectionPic = null;
+		}
 	}
 
 	/// <summary>

@@ -368,9 +368,9 @@ public class PersonalityPanelLogic
             return;
         }
 
-        // The section array is kept between messages only while the section count stays the same,
-        // so chunks arrive one message at a time. A different count starts a new empty array and
-        // drops the chunks already received.
+        // The section array is kept between messages only while the section count stays the same
+        // and the photo is not complete, so chunks arrive one message at a time. A different count
+        // starts a new empty array and drops the chunks already received.
         if (m_sectionPic == null || m_sectionPic.Length != msg.m_sectionNum)
         {
             m_sectionPic = new List<byte>[msg.m_sectionNum];
@@ -379,6 +379,10 @@ public class PersonalityPanelLogic
         // Stays null until every section has arrived. Each chunk that comes before the last one
         // overwrites any previous picture with null.
         m_picData = LinkPhotoData(m_sectionPic, msg);
+        if (m_picData != null)
+        {
+            m_sectionPic = null;
+        }
     }
 
     public static byte[] LinkPhotoData(List<byte>[] sectionPic, UpLoadingPhoto msg)

@@ -263,9 +263,9 @@ public class RemotePersonality : UIScene
             return;
         }
 
-        // The section buffer is reallocated only when the section count changes, so pieces of one
-        // photo can accumulate across several messages; LinkPhotoData returns null until the photo
-        // is complete.
+        // The section buffer is reallocated when the section count changes or a photo is complete,
+        // so pieces of one photo can accumulate across several messages; LinkPhotoData returns null
+        // until the photo is complete.
         if (m_sectionPic == null || m_sectionPic.Length != msg.m_sectionNum)
         {
             m_sectionPic = new List<byte>[msg.m_sectionNum];
@@ -274,6 +274,7 @@ public class RemotePersonality : UIScene
         byte[] data = PersonalityPanelLogic.LinkPhotoData(m_sectionPic, msg);
         if (data != null)
         {
+            m_sectionPic = null;
             InitPic(data);
         }
     }
