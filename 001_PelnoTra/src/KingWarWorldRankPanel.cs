@@ -70,6 +70,7 @@ public class KingWarWorldRankPanel : UIScene {
 				// Rows stack downward 60 units apart from y 175; e.g. row 2 sits at 55.
 				node.localPosition = new Vector3(0, 175 - 60 * count, 0);
 			}
+			node.gameObject.SetActive(true);
 			ActivityMapRankData data = list[i];
 			UILabel rank = node.Find ("Rank").GetComponent<UILabel> ();
 			UISprite icon = node.Find ("Icon").GetComponent<UISprite> ();
@@ -92,6 +93,12 @@ public class KingWarWorldRankPanel : UIScene {
 			node.Find("Name").GetComponent<UILabel>().text = data.m_name;
 			node.Find("Value").GetComponent<UILabel>().text = data.m_value.ToString();
 			count ++;
+		}
+		Transform extra = m_list.Find(count.ToString());
+		while(extra != null){
+			extra.gameObject.SetActive(false);
+			count ++;
+			extra = m_list.Find(count.ToString());
 		}
 	}
 
