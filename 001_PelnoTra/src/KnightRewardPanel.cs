@@ -76,8 +76,8 @@ class KnightRewardPanel : UIScene
 				if (power != null)
 				{
 					Transform ts = null;
-					// Existing rows are reused and extras added from the template, but rows beyond
-					// the new count are left as they were from an earlier level.
+					// Existing rows are reused and extras added from the template; rows beyond
+					// the new count are hidden after the loop.
 					if (idx < table.childCount)
 					{
 						ts = table.GetChild(idx);
@@ -88,10 +88,15 @@ class KnightRewardPanel : UIScene
 						GameObject go = NGUITools.AddChild(table.gameObject, prefab.gameObject);
 						ts = go.transform;
 					}
+					ts.gameObject.SetActive(true);
 					UILabel text = ts.FindChild("Desc").GetComponent<UILabel>();
 					text.text = (idx + 1).ToString() + "." + power.txt;
 					idx++;
 				}
+			}
+			for (int i = idx; i < table.childCount; i++)
+			{
+				table.GetChild(i).gameObject.SetActive(false);
 			}
 
 			UIGrid grid = table.GetComponent<UIGrid>();
@@ -106,8 +111,8 @@ class KnightRewardPanel : UIScene
 			}
 
 			table = transform.FindChild("Anchor/Reward/List/Grid");
-			// A level with no reward array shows no rewards but keeps any grids from a previous
-			// open.
+			// A level with no reward array shows no rewards; grids from a previous open beyond
+			// the new count are hidden.
 			int ic = (config.reward == null) ? 0 : config.reward.Length;
 			for (int n = 0; n < ic; n++)
 			{
@@ -115,6 +120,7 @@ class KnightRewardPanel : UIScene
 				if (n < table.childCount)
 				{
 					Transform ts = table.GetChild(n);
+					ts.gameObject.SetActive(true);
 					GoodGrid ggd = ts.GetComponent<GoodGrid>();
 					ggd.Set(item, config.reward[n].number);
 				}
@@ -126,6 +132,10 @@ class KnightRewardPanel : UIScene
 					grd.transform.localScale = Vector3.one;
 					grd.transform.localRotation = Quaternion.identity;
 				}
+			}
+			for (int n = ic; n < table.childCount; n++)
+			{
+				table.GetChild(n).gameObject.SetActive(false);
 			}
 
 			grid = table.GetComponent<UIGrid>();
