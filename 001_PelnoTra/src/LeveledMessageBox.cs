@@ -36,6 +36,7 @@ public class LeveledMessageBox : UIScene
     private void Awake()
     {
         UnityEngine.Transform self = transform;
+        DictForEachFunc();
         if (mainPanel == null)
         { mainPanel = self.GetComponent<UIPanel>(); }
         if (offset == null)
@@ -131,6 +132,8 @@ public class LeveledMessageBox : UIScene
                 Common.CommonHelper.UIHelps.UISpriteSizeChange(buttonSwitch, ms_switchOrginSize);
                 // Buttons Switch on/off - Collider
                 switchBoxCollider = buttonSwitch.GetComponent<UnityEngine.BoxCollider>();
+                // Remove Previous Callbacks
+                UIEventListener.Get(buttonSwitch).onClick = null;
                 UIEventListener.Get(buttonSwitch).onClick += SwitchPanels;
             }
         }
@@ -463,9 +466,10 @@ public class LeveledMessageBox : UIScene
             ms_allLeveledMessageBox.Trim();
             // The flag is read by the remove predicate below. It must be set before Remove runs.
             ms_forceToClose = forceCloseAll;
-            // This predicate is only assigned inside DictForEachFunc. Until that has run on some
-            // instance, it is null here.
-            ms_allLeveledMessageBox.Remove(ms_allLeveledMessageBoxRemoveFunc_closeAllLeveledMessageBox);
+            // This predicate is assigned by DictForEachFunc, which Awake calls. Until a box has
+            // woken, it is null here and there is nothing to close.
+            if (ms_allLeveledMessageBoxRemoveFunc_closeAllLeveledMessageBox != null)
+            { ms_allLeveledMessageBox.Remove(ms_allLeveledMessageBoxRemoveFunc_closeAllLeveledMessageBox); }
         }
     }
 
@@ -540,9 +544,9 @@ public class LeveledMessageBox : UIScene
     {
         if (ms_allLeveledMessageBoxRemoveFunc_closeAllLeveledMessageBox == null)
         {
-            // Predicate used by CloseAllLeveledMessageBox. If force is set, every box is closed.
-            // Otherwise the first constant box it meets stops the loop (it returns false), so
-            // boxes visited after it stay open. Null entries are skipped and not closed.
+            // Predicate used by CloseAllLeveledMessageBox; Remove drops the entries it returns
+            // true for. If force is set, every box is closed. Otherwise a constant box stays open
+            // and listed (it returns false), and the others are closed. Null entries are dropped.
             ms_allLeveledMessageBoxRemoveFunc_closeAllLeveledMessageBox = (_k, _v) =>
             {
                 bool bclose = true;
