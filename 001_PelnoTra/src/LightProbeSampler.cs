@@ -12,6 +12,8 @@ public class LightProbeSampler : MonoBehaviour {
 
     private List<Renderer> m_renders;
 
+    private MaterialPropertyBlock m_block;
+
     /// <summary>
     /// This value is pushed to the materials on disable, so they do not keep the last value that
     /// was sampled.
@@ -46,9 +48,8 @@ public class LightProbeSampler : MonoBehaviour {
         {
             for (int i = 0; i < r.Length; i++)
             {
-                // Accessing .material creates a per-renderer material instance. Only materials
-                // that expose _SHLight are tracked.
-                if (r[i].material && r[i].material.HasProperty(ShaderPropertyName))
+                // Only materials that expose _SHLight are tracked.
+                if (r[i].sharedMaterial && r[i].sharedMaterial.HasProperty(ShaderPropertyName))
                 {
                     if (m_renders == null)
                         m_renders = new List<Renderer>();
@@ -64,9 +65,9 @@ public class LightProbeSampler : MonoBehaviour {
         {
             for (int i = 0; i < m_renders.Count; ++i)
             {
-                if (m_renders[i] != null && m_renders[i].material != null)
+                if (m_renders[i] != null && m_renders[i].sharedMaterial != null)
                 {
-                    m_renders[i].material.SetVector(ShaderPropertyName, DefaultColor);
+                    SetSHLight(m_renders[i], DefaultColor);
                 }
             }
         }
@@ -90,12 +91,21 @@ public class LightProbeSampler : MonoBehaviour {
             m_output.z = Mathf.Clamp(output.z - (1 - m_colorOffset.b), -0.5f, 1.5f);
             for (int i = 0; i < m_renders.Count; ++i)
             {
-                if (m_renders[i] != null && m_renders[i].material != null)
+                if (m_renders[i] != null && m_renders[i].sharedMaterial != null)
                 {
-                    m_renders[i].material.SetVector(ShaderPropertyName, m_output);
+                    SetSHLight(m_renders[i], m_output);
                 }
             }
         }
+    }
+
+    private void SetSHLight(Renderer r, Vector4 value)
+    {
+        if (m_block == null)
+            m_block = new MaterialPropertyBlock();
+        r.GetPropertyBlock(m_block);
+        m_block.SetVector(ShaderPropertyName, value);
+        r.SetPropertyBlock(m_block);
     }
 }
 #endregion

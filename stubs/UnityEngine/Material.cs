@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Shader and Material, holding their properties; nothing is drawn.
+// Stand-in for the Unity engine: Shader, Material and MaterialPropertyBlock, holding their properties; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -84,5 +84,14 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) { m_Props[name + "_ST_scale"] = value; }
         public Vector2 GetTextureScale(string name) => Get(name + "_ST_scale", Vector2.one);
         public bool SetPass(int pass) => true;
+    }
+
+    /// <summary>Per-renderer values laid over its shared materials' (a renderer keeps a copy).</summary>
+    public sealed class MaterialPropertyBlock
+    {
+        internal readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
+
+        public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
+        public Vector4 GetVector(string name) => m_Vectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero;
     }
 }

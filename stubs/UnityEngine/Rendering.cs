@@ -111,6 +111,7 @@ namespace UnityEngine
     {
         Material[] m_SharedMaterials = new Material[0];
         Material[] m_Materials;
+        readonly MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
 
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && (object)gameObject != null && gameObject.activeInHierarchy;
@@ -133,6 +134,16 @@ namespace UnityEngine
         {
             get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
             set { materials = new[] { value }; }
+        }
+        public void GetPropertyBlock(MaterialPropertyBlock dest)
+        {
+            dest.m_Vectors.Clear();
+            foreach (KeyValuePair<string, Vector4> p in m_Block.m_Vectors) dest.m_Vectors[p.Key] = p.Value;
+        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            m_Block.m_Vectors.Clear();
+            if (properties != null) foreach (KeyValuePair<string, Vector4> p in properties.m_Vectors) m_Block.m_Vectors[p.Key] = p.Value;
         }
         public Material[] materials
         {
