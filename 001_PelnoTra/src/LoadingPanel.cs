@@ -284,7 +284,7 @@ public class LoadingPanel : UIScene
                 // Random.Range with int bounds excludes m_bgCount; the clamp keeps the index
                 // inside m_bgNames if the count and list ever differ.
                 int randIndex = Mathf.Clamp(UnityEngine.Random.Range(0, m_bgCount), 0, m_bgNames.Count - 1);
-                path = m_bgNames[randIndex] ?? m_bgAtlasCommonPath_default;
+                path = m_bgNames.Count > 0 ? (m_bgNames[randIndex] ?? m_bgAtlasCommonPath_default) : m_bgAtlasCommonPath_default;
             }
 
             if (!string.IsNullOrEmpty(path))
