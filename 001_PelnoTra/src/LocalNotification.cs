@@ -165,9 +165,9 @@ public class LocalNotification
             case Database.Notification.TType.Every_Day:
                 _realType = RepeatType.Day;
                 break;
-            // Hourly repeats map to the Minute unit.
+            // Hourly repeats map to the Hour unit.
             case Database.Notification.TType.Every_Hour:
-                _realType = RepeatType.Minute;
+                _realType = RepeatType.Hour;
                 break;
             case Database.Notification.TType.Every_Week:
                 _realType = RepeatType.WeekOfYear;
