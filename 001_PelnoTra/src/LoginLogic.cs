@@ -1685,7 +1685,7 @@ public class LoginLogic : Singleton<LoginLogic>
 
         // The notice request is sent 1.5 seconds after this call, using a delegate cached in a
         // static field.
-        CommonHelper.UIHelps.DoFuncAfterFunc(null, sec, LoginLogic.ms_sendNoticeRequestV1);
+        Common.Root.coro.StartCoroutine(CommonHelper.UIHelps.DoFuncAfterFunc(null, sec, LoginLogic.ms_sendNoticeRequestV1));
     }
 
     public void ReConnectGameServer_DisconnectedInGame(bool mask = true)
