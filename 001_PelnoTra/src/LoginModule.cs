@@ -130,7 +130,7 @@ public class LoginModule
 
         /// <summary>
         /// This runs on a thread-pool thread, not Unity's main thread, so func must not touch Unity
-        /// objects. An exception thrown by EndGetResponse here is not caught.
+        /// objects. A WebException thrown by EndGetResponse here is caught and logged.
         /// </summary>
         public static void AsyncFunc_Default(IAsyncResult ar)  //异步方式获取web response
         {
@@ -142,17 +142,24 @@ public class LoginModule
                     HttpWebRequest request = wrapedData.request;
                     if (request != null)
                     {
-                        using (var response = (HttpWebResponse)request.EndGetResponse(ar))
+                        try
                         {
-                            if (wrapedData.func != null)
+                            using (var response = (HttpWebResponse)request.EndGetResponse(ar))
                             {
-                                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
+                                if (wrapedData.func != null)
                                 {
-                                    string str = sr.ReadToEnd();
-                                    wrapedData.func(str);
+                                    using (StreamReader sr = new StreamReader(response.GetResponseStream()))
+                                    {
+                                        string str = sr.ReadToEnd();
+                                        wrapedData.func(str);
+                                    }
                                 }
+                                response.Close();
                             }
-                            response.Close();
+                        }
+                        catch (WebException e)
+                        {
+                            Debug.LogWarning("Http async no response : " + e);
                         }
                     }
                 }
@@ -291,16 +298,16 @@ public class LoginModule
                 if (_action_CombinePostInfo == null)
                 {
                     // The delegate is built once and cached, so every ForEach call reuses the same
-                    // instance. It writes keys and values as given, with no URL encoding.
+                    // instance. It writes keys and values URL encoded.
                     _action_CombinePostInfo = delegate(string key, string value)
                     {
                         if (indexer > 0)
                         {
-                            sb.AppendFormat("&{0}={1}", key, value);
+                            sb.AppendFormat("&{0}={1}", Uri.EscapeDataString(key ?? string.Empty), Uri.EscapeDataString(value ?? string.Empty));
                         }
                         else
                         {
-                            sb.AppendFormat("{0}={1}", key, value);
+                            sb.AppendFormat("{0}={1}", Uri.EscapeDataString(key ?? string.Empty), Uri.EscapeDataString(value ?? string.Empty));
                         }
                         indexer++;
                     };
