@@ -725,7 +725,7 @@ public class LoginTicker : MonoBehaviour
 
                             LoginLogic.StopLoginStepBox(TextManager.GetText_S(TextDef.KEY_ACCESSING_GAME_SERVER),()=>{ retSystem.EndTickQueueDelegateSystem(); });
 
-                            SendLoginGSMsg();
+                            SendReconnectLoginRequest();
                         }
                     }
                     , null
