@@ -378,19 +378,25 @@ public class LotterydrawPanel : UIScene
                 {
                     // A reward id of n selects reward slot n−1. AddLotteryfloors runs before
                     // CreateFlyItemGrood, so m_MoveFloorList and m_MoveItemList stay index-aligned
-                    // for PlayForward. They stay aligned only while both calls add exactly one
-                    // entry.
+                    // for PlayForward. A floor whose reward makes no fly item is taken back, so
+                    // they stay aligned.
                     if (j + 1 == msg.m_reward_cfg_id_list[i])
                     {
+                        int floorCount = m_MoveFloorList.Count;
+                        int itemCount = m_MoveItemList.Count;
                         AddLotteryfloors(msg.m_reward_cfg_id_list[i]);
                         CreateFlyItemGrood(m_rewardList[j], m_LotteryInfo.m_itemList[j]);
+                        if (m_MoveItemList.Count == itemCount)
+                        {
+                            m_MoveFloorList.RemoveRange(floorCount, m_MoveFloorList.Count - floorCount);
+                        }
                     }
                 }
             }
 
             // Only the first item starts enlarged. PlayForward enlarges each following item just
             // before its turn.
-            if (m_MoveItemList[0] != null)
+            if (m_MoveItemList.Count > 0 && m_MoveItemList[0] != null)
             {
                 m_MoveItemList[0].transform.localScale = new Vector3(kItemStartScale, kItemStartScale, kItemStartScale);
             }
@@ -401,7 +407,7 @@ public class LotterydrawPanel : UIScene
             m_waitTime += Time.time;
 
             m_MoveIndex = 0;
-            m_isCanMove = true;
+            m_isCanMove = m_MoveItemList.Count > 0;
         }
         else
         {
@@ -416,7 +422,6 @@ public class LotterydrawPanel : UIScene
                 {
                     // pool_id counts floors from 1, while m_effectList is indexed from 0. That
                     // makes the valid range 1 to FLOOR_LEN.
-                    m_MoveFloorList.Add((int)m_LotteryInfo.m_itemList[j].m_pool_id - 1);
                     GameObject item = m_effectList[(int)m_LotteryInfo.m_itemList[j].m_pool_id - 1];
                     if (item != null)
                     {

@@ -119,6 +119,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TreasureTowerDrawWithAnimationAfterASkippedOneShowsItsOwnFloor()
+        {
+            const string tower = "LotterydrawPanel(Clone)/Offset/";
+            m_session.OpenMenu(46, "tap " + tower + "SkipAnimation/Switch");
+            m_session.Run("tap " + tower + "Btns/btnletteryonce", Confirm, "wait 1");
+            int floor = int.Parse(m_session.Label(tower + "txtCurLayer").Substring("Floor ".Length));
+
+            // The stand-in's prizes come in turn over its three floors.
+            m_session.Run("tap " + tower + "SkipAnimation/Switch", "tap " + tower + "Btns/btnletteryonce", Confirm, "wait 1");
+            Assert.Equal("Floor " + (floor % 3 + 1), m_session.Label(tower + "txtCurLayer"));
+            m_session.Run("wait 2", "tap " + tower + "Btns/CloseBtn");
+        }
+
+        [Fact]
         public void RechargeEventTierNotReachedOffersARechargeWhosePackTheBillingLeavesUnpaid()
         {
             const string page = "RechargeActivityPanel(Clone)/Anchor/Pages/OptActivity(Clone)/";
