@@ -679,8 +679,8 @@ public class MainMenuPanel : UIScene
         MainMenu menu = MainMenu.Get(type);
         Root.coro.StartCoroutine(Singleton<Guide.GuideManager>.Instance.MakeTagHightLight(menu.PanelType));
 
-        // The badge total is passed to the main panel before this click's own badge is cleared, so
-        // it does not yet reflect the clear.
+        // The badge total is passed to the main panel here, and passed again once this click's own
+        // badge is cleared.
         SetPrompt(MainPrompt.m_promptSum);
         switch ((TMenuType)type)
         {
@@ -700,6 +700,7 @@ public class MainMenuPanel : UIScene
             // After any other entry is opened, its badge and count are cleared and this menu
             // closes.
             MainPrompt.ClearPromptByType((TMenuType)type);
+            SetPrompt(MainPrompt.m_promptSum);
             OnClose(null);
         }
     }
