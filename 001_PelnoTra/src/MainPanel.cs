@@ -229,6 +229,10 @@ public class MainPanel : UIScene
         }
         else
         {
+            m_tempBtnActive = true;
+            m_showName = showName;
+            m_iconName = iconName;
+            m_tempAction = action;
             m_mainPanel.m_tempActivityBtnTrs.localPosition = m_mainPanel.m_tempBtnActivePos;
             m_mainPanel.m_tempActivityBtnLab.text = showName;
             UIResourPath.SetAllSprite(ResourceType.Public , m_mainPanel.m_tempActivityBtnSpr , iconName);
@@ -254,6 +258,7 @@ public class MainPanel : UIScene
         {
             // Hides by moving the button far off screen instead of deactivating it, so it stays
             // active.
+            m_tempBtnActive = false;
             m_mainPanel.m_tempActivityBtnTrs.localPosition = new Vector3(0, 10000, 0);
         }
     }
