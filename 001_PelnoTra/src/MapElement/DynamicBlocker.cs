@@ -446,6 +446,7 @@ namespace MapElement
                 }
             }
 
+            InitParams();
             ResetBlockerInitStatus();
             Close();
         }
