@@ -55,7 +55,8 @@ namespace MapElement
                 BinaryReader r = new BinaryReader(fs);
 
                 MapHeader header = new MapHeader();
-                header.Read(r);
+                if (!header.Read(r))
+                    return null;
                 // Rewinding here is not needed for correctness, because MapBody.Read seeks to each
                 // section's absolute offset before reading it.
                 r.BaseStream.Seek(0, SeekOrigin.Begin);
@@ -97,7 +98,8 @@ namespace MapElement
                 BinaryReader r = new BinaryReader(fs);
 
                 MapHeader header = new MapHeader();
-                header.Read(r);
+                if (!header.Read(r))
+                    return null;
                 r.BaseStream.Seek(0, SeekOrigin.Begin);
 
                 MapBody body = new MapBody(header);
@@ -426,7 +428,7 @@ namespace MapElement
 
             public void Save(BinaryWriter w)
             {
-                MessageSerializer.Write_BytesFixSize(w, Tag, 0xffff);
+                MessageSerializer.Write_BytesFixSize(w, Tag, 4);
                 MessageSerializer.Write_Int32(w, Version);
 
                 MessageSerializer.Write_Int32(w, headerSize);
