@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
 using System.Security;
+using System.Globalization;
 using Mono.Xml;
 using UnityEngine;
 
@@ -162,12 +163,14 @@ namespace MapElement
       // up by it.
       SecurityElement elem = new SecurityElement((aFieldName.Length > 0 ? aFieldName : "component"));
       elem.SetAttribute("type", "unknown");
-      elem.SetAttribute("valueType", valueType.FullName);
+      elem.SetAttribute("valueType", valueType.AssemblyQualifiedName);
 
 
       if (interfaceType != null)
       {
         SerializeCollection(aObj, aFieldName, elem);
+        if (elem.Attribute("type") == "unknown")
+          return null;
       }
       else
       {
@@ -301,13 +304,13 @@ namespace MapElement
       elem.SetAttribute("valueType", typeof(Transform).FullName);
       // Value is "px,py,pz,rx,ry,rz,rw": world position then rotation quaternion, e.g.
       // "1,0,2.5,0,0,0,1".
-      var tx = aTrans.position.x.ToString() + ",";
-      var ty = aTrans.position.y.ToString() + ",";
-      var tz = aTrans.position.z.ToString() + ",";
-      var rx = aTrans.rotation.x.ToString() + ",";
-      var ry = aTrans.rotation.y.ToString() + ",";
-      var rz = aTrans.rotation.z.ToString() + ",";
-      var rw = aTrans.rotation.w.ToString();
+      var tx = aTrans.position.x.ToString(CultureInfo.InvariantCulture) + ",";
+      var ty = aTrans.position.y.ToString(CultureInfo.InvariantCulture) + ",";
+      var tz = aTrans.position.z.ToString(CultureInfo.InvariantCulture) + ",";
+      var rx = aTrans.rotation.x.ToString(CultureInfo.InvariantCulture) + ",";
+      var ry = aTrans.rotation.y.ToString(CultureInfo.InvariantCulture) + ",";
+      var rz = aTrans.rotation.z.ToString(CultureInfo.InvariantCulture) + ",";
+      var rw = aTrans.rotation.w.ToString(CultureInfo.InvariantCulture);
       elem.SetAttribute("value", tx + ty + tz + rx + ry + rz + rw);
 
       return elem;
@@ -321,13 +324,13 @@ namespace MapElement
       elem.SetAttribute("valueType", aCollider.GetType().FullName);
       // Value is "isTrigger,cx,cy,cz,sx,sy,sz", seven parts as DeserializeBoxCollider expects.
       var isTrigger = aCollider.isTrigger.ToString() + ",";
-      var centerX = aCollider.center.x.ToString() + ",";
-      var centerY = aCollider.center.y.ToString() + ",";
-      var centerZ = aCollider.center.z.ToString() + ",";
+      var centerX = aCollider.center.x.ToString(CultureInfo.InvariantCulture) + ",";
+      var centerY = aCollider.center.y.ToString(CultureInfo.InvariantCulture) + ",";
+      var centerZ = aCollider.center.z.ToString(CultureInfo.InvariantCulture) + ",";
 
-      var sizeX = aCollider.size.x.ToString() + ",";
-      var sizeY = aCollider.size.y.ToString() + ",";
-      var sizeZ = aCollider.size.z.ToString();
+      var sizeX = aCollider.size.x.ToString(CultureInfo.InvariantCulture) + ",";
+      var sizeY = aCollider.size.y.ToString(CultureInfo.InvariantCulture) + ",";
+      var sizeZ = aCollider.size.z.ToString(CultureInfo.InvariantCulture);
       elem.SetAttribute("value", isTrigger + centerX + centerY
           + centerZ + sizeX + sizeY + sizeZ);
       return elem;
@@ -402,10 +405,13 @@ namespace MapElement
     }
     /// <summary>
     /// Hand parser for the numbers written above: digits, one '-', and one '.'. "-1.25" gives
-    /// -(1+0.2+0.05) = -1.25. Other characters are folded in as digit values.
+    /// -(1+0.2+0.05) = -1.25. Values with an exponent are parsed with the invariant culture;
+    /// other characters are folded in as digit values.
     /// </summary>
     private static float ToSingle_Unsafe(string str)
     {
+      if (str.IndexOf('E') >= 0 || str.IndexOf('e') >= 0)
+        return float.Parse(str, NumberStyles.Float, CultureInfo.InvariantCulture);
       float rvalue = 0;
       float dec = 0f;
       bool isNeg = false;
@@ -520,7 +526,7 @@ namespace MapElement
     {
       string atrType = se.Attribute("valueType");
       // Strips the "[]" suffix, e.g. "System.Int32[]" to "System.Int32", to get the element type.
-      atrType = atrType.Substring(0, atrType.IndexOf('['));
+      atrType = atrType.Remove(atrType.IndexOf('['), 2);
 
       string count = se.Attribute("count");
 
