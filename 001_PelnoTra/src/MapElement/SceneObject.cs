@@ -115,7 +115,7 @@ namespace MapElement
 
     override public bool Intersect(Vector3 point)
     {
-      var sqrDistance = (point - center).sqrMagnitude;
+      var sqrDistance = (point - m_collider.transform.TransformPoint(center)).sqrMagnitude;
       // Compares squared distances to avoid a square root; a point on the surface counts as
       // inside.
       return sqrDistance <= radius * radius;
@@ -127,25 +127,29 @@ namespace MapElement
     /// </summary>
     override public bool Intersect(Bounds bounds)
     {
-      var diff = center - bounds.center;
+      var diff = m_collider.transform.TransformPoint(center) - bounds.center;
       var distance = diff.magnitude;
+
+      if (distance <= Mathf.Epsilon)
+        return true;
 
       diff.Normalize();
 
-      if (diff.x >= diff.y && diff.x >= diff.z)
+      var absDiff = new Vector3(Mathf.Abs(diff.x), Mathf.Abs(diff.y), Mathf.Abs(diff.z));
+      if (absDiff.x >= absDiff.y && absDiff.x >= absDiff.z)
       {
-        diff /= diff.x;
+        diff /= absDiff.x;
       }
-      else if (diff.y >= diff.x && diff.y >= diff.z)
+      else if (absDiff.y >= absDiff.x && absDiff.y >= absDiff.z)
       {
-        diff /= diff.y;
+        diff /= absDiff.y;
       }
       else
       {
-        diff /= diff.z;
+        diff /= absDiff.z;
       }
 
-      var extents = bounds.extents * 0.5f;
+      var extents = bounds.extents;
 
       diff.x *= extents.x;
       diff.y *= extents.y;
