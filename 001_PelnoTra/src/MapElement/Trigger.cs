@@ -214,13 +214,12 @@ namespace MapElement
 
         private void OnTriggerEnter(Collider collider)
         {
-            // Enter can fire once per overlapping collider in the same frame; only the first call
-            // in a frame is handled.
+            // Enter can fire once per overlapping collider in the same frame; only the first
+            // local player entry in a frame is handled.
             if (m_lastTriggerInFrame == Time.frameCount)
             {
                 return;
             }
-            m_lastTriggerInFrame = Time.frameCount;
             // A total count of zero or less means no limit; otherwise triggering stops once the
             // current count reaches the total.
             if (m_totalTriggerCount <= 0 || m_currentTriggerCount < m_totalTriggerCount)
@@ -229,6 +228,7 @@ namespace MapElement
                 // ignored.
                 if (m_scene != null && m_scene.GetLocalPlayer() != null && m_scene.entities.localPlayer.body == collider)
                 {
+                    m_lastTriggerInFrame = Time.frameCount;
                     DoTriggerIn();
                 }
             }
@@ -240,12 +240,15 @@ namespace MapElement
             {
                 return;
             }
-            m_lastTriggerOutFrame = Time.frameCount;
-            // Unlike enter, exit does not check which collider left, so any collider leaving can
-            // post the out message and raise the count.
+            // Like enter, only the local player's body leaving posts the out message and raises
+            // the count.
             if (m_totalTriggerCount <= 0 || m_currentTriggerCount < m_totalTriggerCount)
             {
-                DoTriggerOut();
+                if (m_scene != null && m_scene.GetLocalPlayer() != null && m_scene.entities.localPlayer.body == collider)
+                {
+                    m_lastTriggerOutFrame = Time.frameCount;
+                    DoTriggerOut();
+                }
             }
         }
 
@@ -387,12 +390,14 @@ namespace MapElement
             {
                 case TriggerVolume.VolumeType.Box:
                     var boxCollider = base.gameObject.AddComponent<BoxCollider>();
+                    boxCollider.isTrigger = true;
                     this.m_triggerVolume = new TriggerBox(boxCollider);
                     boxCollider.center = MessageSerializer.Read_Vector3(r);
                     boxCollider.size = MessageSerializer.Read_Vector3(r);
                     break;
                 case TriggerVolume.VolumeType.Sphere:
                     var sphereCollider = base.gameObject.AddComponent<SphereCollider>();
+                    sphereCollider.isTrigger = true;
                     this.m_triggerVolume = new TriggerSphere(sphereCollider);
                     sphereCollider.center = MessageSerializer.Read_Vector3(r);
                     sphereCollider.radius = MessageSerializer.Read_Single(r);
