@@ -121,8 +121,9 @@ public class MarqueePanel : UIScene
             if (info.curLength > info.strLength + m_panelWidth)
             {
                 Destroy(info.transPos.gameObject);
-                // Removes the front entry, which is the oldest label on screen.
-                m_playLabel.RemoveAt(0);
+                // Removes the entry of the label that has just finished.
+                m_playLabel.RemoveAt(i);
+                i--;
                 //移动公告已经播放完了，又没有新的移动公告加进来，关闭Panel
                 if (m_playLabel.Count == 0)
                 {
