@@ -81,18 +81,19 @@ public class MemoryUtils
             {
                 m_eRAMLevel = MemoryLevel.High;
             }
+            OnReflushMemory();
 
             
         }
     }
     private static void OnReflushMemory()
     {
-        // LOD levels are set only when the level changed, and the enum value is cast directly, so
-        // Low, Middle and High map to LOD values 0, 1 and 2.
+        // LOD levels are set only when the level changed: High, Middle and Low map to LOD values
+        // 0, 1 and 2 (Default, UnitedModel, Placeholder), so less free memory means less detail.
         if(m_eRAMLevel!=m_ePrevRAMLevel)
         {
-            PelnoTra.ModelPathMan.playerModelLODLevel = (PelroTo.ModelLODLevel)m_eRAMLevel;
-            PelnoTra.ModelPathMan.playerEffectLODLevel = (PelroTo.ModelLODLevel)m_eRAMLevel;
+            PelnoTra.ModelPathMan.playerModelLODLevel = (PelroTo.ModelLODLevel)(MemoryLevel.High - m_eRAMLevel);
+            PelnoTra.ModelPathMan.playerEffectLODLevel = (PelroTo.ModelLODLevel)(MemoryLevel.High - m_eRAMLevel);
         }
     }
     public static void Tick(float delta)
