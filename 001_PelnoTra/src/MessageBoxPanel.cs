@@ -130,13 +130,13 @@ public class MessageBoxPanel : UIScene
     public void SetParameters(string information,
         ButtonInformation buttonOne, ButtonInformation buttonTwo, int depth, MsgPriority setPriority = MsgPriority.Low, bool isNeedClose = true)
     {
-        this.isNeedClose = isNeedClose;
         // 判断优先级
         if (currentMessageBoxPriority > setPriority)
         {
             return;
         }
         currentMessageBoxPriority = setPriority;
+        this.isNeedClose = isNeedClose;
 
         // Bug#130007 
         // 如果depth参数不为0，则设置界面深度；否则，忽略设置深度，使用默认设置
@@ -224,6 +224,7 @@ public class MessageBoxPanel : UIScene
             else
             {
                 // With no button info, a single confirm button is shown that only closes the box.
+                this.m_button.SetActive(true);
                 this.m_buttonText.text = Singleton<TextManager>.Instance.GetTextConfirm();
                 UIEventListener.Get(m_button).onClick += this.OnClick_Close;
             }
