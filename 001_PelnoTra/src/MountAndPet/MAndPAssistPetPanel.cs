@@ -76,7 +76,10 @@ public class MAndPAssistPetPanel : MonoBehaviour
 					if (listener != null)
 					{
 						MAPNode node = Singleton<MAndPManager>.Instance.GetInfoByID((ushort)listener.parameter);
-						SetupPet(list.GetChild(i), node);
+						if (node != null)
+						{
+							SetupPet(list.GetChild(i), node);
+						}
 					}
 				}
 			}
