@@ -391,8 +391,8 @@ namespace MountAndPet
                     CalcTalentSkill1(node);
                     CalcBaseSkill(node);
                     // A non-current pet has its display props recalculated locally. The current
-                    // pet keeps the values from GS2U_BattlePropList.
-                    if (CurBattleInfo != null && CurBattleInfo.ID != node.ID && CurBattleInfo.Status != TState.BattleIn)//别的宝宝
+                    // pet keeps the values from GS2U_BattlePropList while it is in battle.
+                    if (CurBattleInfo == null || CurBattleInfo.ID != node.ID || CurBattleInfo.Status != TState.BattleIn)//别的宝宝
                     {
                         node.AttributeList.Clear();
                         CalcBaseProps(node.AttributeList, node.ID, node.Quality, node.Star, node.reBorn);
