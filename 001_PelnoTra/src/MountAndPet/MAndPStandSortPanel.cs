@@ -217,7 +217,7 @@ namespace MountAndPet
                 m_curSelectedSort = null;
             }
 
-            if (index >= 0)
+            if (index >= 0 && index < m_tempSortList.Count)
             {
                 m_tempSortList[index] = info.ID;
             }
