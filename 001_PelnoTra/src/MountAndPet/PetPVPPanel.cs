@@ -558,9 +558,9 @@ namespace MountAndPet
 
             DateTime dt = GameTime.beginAt.AddSeconds(GameTime.GetCurTime);
             uint curTime = (uint)(dt.Hour * 3600 + dt.Minute * 60); ;
-            // When the end time passes into the next day, the current time is shifted by a day to
-            // share its scale.
-            if (endTime / GameDefine_Global.ONE_DAY_SECONDS > 0)
+            // When the end time passes into the next day and now is before the start, the current
+            // time is shifted by a day to share its scale.
+            if (endTime / GameDefine_Global.ONE_DAY_SECONDS > 0 && curTime < startTime)
             {
                 curTime += GameDefine_Global.ONE_DAY_SECONDS;
             }
