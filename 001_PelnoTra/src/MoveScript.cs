@@ -22,24 +22,24 @@ public class MoveScript : MonoBehaviour
         myPos.y = targetPos.y;
         if (Input.GetKey(KeyCode.W))
         {
-            transform.Translate((targetPos - myPos).normalized * Time.deltaTime * m_moveSpeed);
+            transform.Translate((targetPos - myPos).normalized * Time.deltaTime * m_moveSpeed, Space.World);
         }
         if (Input.GetKey(KeyCode.S))
         {
-            transform.Translate((myPos - targetPos).normalized * Time.deltaTime * m_moveSpeed);
+            transform.Translate((myPos - targetPos).normalized * Time.deltaTime * m_moveSpeed, Space.World);
         }
         if (Input.GetKey(KeyCode.A))
         {
             Vector3 left = (targetPos - myPos).normalized;
             // A -90 degree turn about Y points left of forward; +90 below points right.
             left = Quaternion.Euler(0f, -90f, 0f) * left;
-            transform.Translate(left * Time.deltaTime * m_moveSpeed);
+            transform.Translate(left * Time.deltaTime * m_moveSpeed, Space.World);
         }
         if (Input.GetKey(KeyCode.D))
         {
             Vector3 left = (targetPos - myPos).normalized;
             left = Quaternion.Euler(0f, 90f, 0f) * left;
-            transform.Translate(left * Time.deltaTime * m_moveSpeed);
+            transform.Translate(left * Time.deltaTime * m_moveSpeed, Space.World);
         }
 	}
 
