@@ -98,9 +98,8 @@ class AudioPlayPanel : UIScene
         }
         else
         {
-            // With no anchor object the popup goes to screen point 0.5, 0.5, which is in pixels,
-            // not the screen centre.
-            Vector3 targetPos = new Vector3(0.5f,0.5f,0);
+            // With no anchor object the popup goes to the screen centre.
+            Vector3 targetPos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0);
             transform.position = UICamera.currentCamera.ScreenToWorldPoint(targetPos);
         }
     }

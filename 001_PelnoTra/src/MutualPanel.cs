@@ -305,7 +305,7 @@ class MutualPanel : UIScene
         }
         else
         {
-            Vector3 scrPos = new Vector3(0.5f, 0.5f, 0);
+            Vector3 scrPos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0);
             this.transform.position = UICamera.currentCamera.ScreenToWorldPoint(scrPos);
         }
 
