@@ -475,7 +475,7 @@ namespace NGUIExt
                     t.onSelect -= holder.func;
                     t.DeCacheExternalObject(holder);
                     holder.Dispose();
-                    L.PushBoolean(false);
+                    L.PushBoolean(true);
                     return 1;
                 }
             }
@@ -541,7 +541,7 @@ namespace NGUIExt
                     t.onScroll -= holder.func;
                     t.DeCacheExternalObject(holder);
                     holder.Dispose();
-                    L.PushBoolean(false);
+                    L.PushBoolean(true);
                     return 1;
                 }
             }
@@ -943,7 +943,7 @@ namespace NGUIExt
         /// </summary>
         public static DelegateHolder<UIEventListener.ObjectDelegate> CreateObjectDelegate(ILuaState L, string methodName)
         {
-            string functionString = string.Format("void {0}( UnityEngine.GameObject )", methodName);
+            string functionString = string.Format("void {0}( UnityEngine.GameObject, UnityEngine.GameObject )", methodName);
             LuaFunctor func = new LuaFunctor(L, functionString, true);
             UIEventListener.ObjectDelegate action = (UnityEngine.GameObject go, UnityEngine.GameObject draggedObject) => { func.Invoke(go, draggedObject); };
             return new DelegateHolder<UIEventListener.ObjectDelegate>(action, func);
