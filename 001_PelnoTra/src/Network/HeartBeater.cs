@@ -140,7 +140,7 @@ namespace Network
 
         private void SyncNativeTimer()
         {
-            while ( m_heartBackGroundRun )
+            while ( m_heartBackGroundRun && heartThread == Thread.CurrentThread )
             {
                 SendHeartMsg();
                 Thread.Sleep( Interval );
