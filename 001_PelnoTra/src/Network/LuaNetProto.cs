@@ -419,6 +419,10 @@ namespace Network
                                         L.Pop(1);
                                     }
                                 }
+                                else if (isArr)
+                                {
+                                    curWriter.Write((UInt16)0);
+                                }
                                 else
                                 {
                                     _WriteValue(L, defTable, types[i]);
