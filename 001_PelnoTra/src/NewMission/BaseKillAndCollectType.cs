@@ -62,7 +62,9 @@ namespace NewMission
         public void GenMoveToMonsterSubGole(List<SubGole> subGoles)
         {
             var mapBody = GetMiniMapInfo();
-            // Assumes map info is present; unlike the collect type there is no null check.
+            // Map info may be absent; then no goals are added, as in the collect type.
+            if (mapBody == null)
+                return;
             List<MonsterStubData> lstMonster = mapBody.mapMonsterStubs.FindAll(t => t.m_id == GetTargetId());
             MonsterStubData monster = GetTargetFromListRamdonly(lstMonster);
             if (monster != null)
