@@ -60,6 +60,8 @@ namespace NewMission
         public void GenMoveToMonsterSubGole(List<SubGole> subGoles)
         {
             var mapBody = GetMiniMapInfo();
+            if (mapBody == null)
+                return;
             List<MonsterStubData> lstMonster = mapBody.mapMonsterStubs.FindAll(t => t.m_id == GetTargetId());
             MonsterStubData monster = GetTargetFromListRamdonly(lstMonster);
             if (monster != null)
