@@ -188,11 +188,15 @@ namespace NewMission
                 {
                     m_GotoBtn.gameObject.SetActive(false);
                 }
-                // Nothing here hides the claim button again when progress is below the cycle
-                // length. It stays hidden only because Awake hid it.
+                // The claim button is shown only while progress is at or above the cycle length,
+                // and hidden otherwise.
                 if (currentLoopProcess >= m_CycleMissionLen)
                 {
                     m_GetRewardBtn.gameObject.SetActive(true);
+                }
+                else
+                {
+                    m_GetRewardBtn.gameObject.SetActive(false);
                 }
                 SetProgressPercent(currentLoopProcess);
                 int localPlayerLevel = p.props.GetBaseProp<int>(RolebaseAttribute.Level);
@@ -373,10 +377,11 @@ namespace NewMission
         {
             m_txtProgress.text = percent + "/" + m_CycleMissionLen;
             // At zero progress the bar is hidden rather than drawn with no width. m_proPercent
-            // then keeps the value from the last non-zero call.
+            // is then set to 0.
             if (percent == 0)
             {
                 m_ProgressBar.gameObject.SetActive(false);
+                m_proPercent = 0;
             }
             else
             {
