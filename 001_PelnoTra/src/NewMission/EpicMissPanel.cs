@@ -416,6 +416,7 @@ namespace NewMission
                         if (texture != null)
                         {
                             dynaTextureGo = new GameObject();
+                            m_sceneTexture = dynaTextureGo;
                             dynaTextureGo.transform.parent = this.m_sceneImage;
                             dynaTextureGo.name = SceneNameStr;
                             dynaTextureGo.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
