@@ -12,8 +12,8 @@ namespace NewMission
         }
         public static GetRewardPanel Open()
         {
-            // Reuses an existing instance and only reactivates it, so at most one reward popup is
-            // found or opened through the UI manager.
+            // Reuses an existing instance and reactivates it with a fresh timer and rewards, so at
+            // most one reward popup is found or opened through the UI manager.
             GetRewardPanel spanel = Singleton<Common.UIManager>.Instance.FindUISceneByType<GetRewardPanel>();
             if (spanel == null)
             {
@@ -22,6 +22,8 @@ namespace NewMission
             else
             {
                 spanel.gameObject.SetActive(true);
+                spanel.m_initTime = Time.time;
+                spanel.InitPanel();
             }
 
             return spanel;
@@ -30,8 +32,8 @@ namespace NewMission
         private Transform m_rewardItem;
         private void Awake()
         {
-            // The auto-close timer counts from Awake; a reactivated instance keeps its first start
-            // time, so it can close on the next frame if more than three seconds have passed.
+            // The auto-close timer counts from Awake; Open restarts it when an existing instance
+            // is reactivated.
             m_initTime = Time.time;
             m_Offset = gameObject.transform.FindChild("Anchor/Offset");
             m_rewardItem = m_Offset.FindChild("rewardItem");
@@ -93,7 +95,8 @@ namespace NewMission
         }
         private void Update()
         {
-            // Closes itself three seconds (m_waitTime) after Awake, with no player input.
+            // Closes itself three seconds (m_waitTime) after Awake or a reopening Open, with no
+            // player input.
             if (Time.time - m_initTime >= m_waitTime)
             {
                 Singleton<Common.UIManager>.Instance.CloseScene(this, true);
