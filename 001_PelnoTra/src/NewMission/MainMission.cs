@@ -20,7 +20,7 @@ namespace NewMission
 
         public override void UpdataTracePanelAfterAcceptOrUpdate()
         {
-            m_missManager.MissUI.ShowTraceBranchMission(GetMissionId());
+            m_missManager.MissUI.ShowTraceMainMission(GetMissionId());
             // Auto-trace runs only while the talk-to-NPC completion flag on MissionManager is
             // false, the game is past its first load, and the task has is_pathfinding equal to 0.
             if (!MissionManager.Instance.m_talkToNpcMissionComplete)
