@@ -19,9 +19,9 @@ namespace NewMission
             Database.Object objDb = Database.Object.Get(m_id);
             if (objDb != null)
             {
-                // hold_time is divided as milliseconds to give seconds. Integer division drops the
-                // remainder, for example 1500 gives 1.
-                m_backTime = objDb.hold_time / timeRatio;
+                // hold_time is divided as milliseconds to give seconds. Float division keeps the
+                // remainder, for example 1500 gives 1.5.
+                m_backTime = objDb.hold_time / (float)timeRatio;
             }
         }
         void Update()
