@@ -400,19 +400,23 @@ namespace NewMission
                     ShowTwoModel showTwoModel = m_missManager.MissUI.GenShowTwoModel(showType.m_showGroupId);
                     if (showTwoModel != null)
                     {
-                        // In the dialog branch the follow-up runs only through the content-done
+                        // In the dialog branch the follow-up runs through the content-done
                         // callback or the skip button's close. If no model is built, the follow-up
-                        // is not started from here.
+                        // is started directly below.
                         showTwoModel.ActAfterContentDone = ActionAfterSubmitMiss;
                         NpcShowTwoPanel showTwoPanel = Singleton<SinglePanelMgr>.Instance.NPCShowTwoPanel;
                         showTwoPanel.Model = showTwoModel;
                         SkipBtnPanel skip = Singleton<SinglePanelMgr>.Instance.SkipPanel;
                         skip.OwnerPanel = showTwoPanel;
                         skip.ActBeforeClose = showTwoPanel.Model.ActAfterContentDone;
-                    }
 
-                    // Hides every other UI, including when no model was built.
-                    Singleton<UIManager>.Instance.HideAllExclude("NpcShowTwoPanel", "SkipBtnPanel", "TextFollowPanel");
+                        // Hides every other UI while the dialog is shown.
+                        Singleton<UIManager>.Instance.HideAllExclude("NpcShowTwoPanel", "SkipBtnPanel", "TextFollowPanel");
+                    }
+                    else
+                    {
+                        ActionAfterSubmitMiss();
+                    }
                     break;
                 case TaskNew.ShowType.CGPanel:
                     // With no CG handler registered, ActionAfterSubmitMiss is never called for
