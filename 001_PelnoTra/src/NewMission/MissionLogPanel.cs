@@ -237,7 +237,10 @@ namespace NewMission
         private void SetGroupSelected(GameObject obj)
         {
             GameObject icon = this.FindSelectedIconObj(obj);
-            icon.SetActive(true);
+            if (icon != null)
+            {
+                icon.SetActive(true);
+            }
         }
         /// <summary>
         /// 设置选中图标 ， Selected下层icon 设成InActive
@@ -245,10 +248,13 @@ namespace NewMission
         private void SetGroupUnSelected(GameObject obj)
         {
             GameObject icon = this.FindSelectedIconObj(obj);
-            icon.SetActive(false);
+            if (icon != null)
+            {
+                icon.SetActive(false);
+            }
         }
         /// <summary>
-        /// Returns null for a missing row, and the callers then call SetActive on that null.
+        /// Returns null for a missing row; the callers then skip SetActive.
         /// </summary>
         private GameObject FindSelectedIconObj(GameObject obj)
         {
@@ -295,7 +301,11 @@ namespace NewMission
             List<TaskGroup> lstGroups = TaskGroup.GetOrderedTaskGroupById();
 
             /// 设置组合框上显示的当前场景
-            this.SetComboBoxStr(lstGroups[m_currentGroupId-1].groupname);
+            TaskGroup currentGroup = lstGroups.Find(t => t.id == m_currentGroupId);
+            if (currentGroup != null)
+            {
+                this.SetComboBoxStr(currentGroup.groupname);
+            }
 
         }
 
@@ -498,7 +508,7 @@ namespace NewMission
             
             List<TaskNew> lstTasks = Database.TaskNew.GetOrderedNewTaskByGroupId(groupId);
 
-            if (lstTasks != null)
+            if (lstTasks != null && lstTasks.Count > 0)
             {
                 int currentMissionIndex = lstTasks.FindIndex(t => t.id == m_currentMissionId);
                 // When the current mission is not in this group, the list is laid out from the
