@@ -126,8 +126,8 @@ namespace NewMission
             if (currentScene != null)
             {
                 Mapsetting mapInfo = Mapsetting.Get(currentScene.mapId);
-                // Mapsetting.Get is not checked for null here, unlike in LoadTracePanel.
-                if (mapInfo.GetMapType() == TMapType.TMap_Hostility)
+                // Mapsetting.Get is checked for null here, as in LoadTracePanel.
+                if (mapInfo != null && mapInfo.GetMapType() == TMapType.TMap_Hostility)
                 {
                     m_isMissEffectDelayed = true;
                 }
