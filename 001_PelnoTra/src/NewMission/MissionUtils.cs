@@ -125,7 +125,7 @@ namespace NewMission
 				}
 				// The sprite is renamed Sprite_Equ_<id>. OnClickItem reads these parts back by
 				// splitting on '_', so the name format must stay in sync with it.
-				equipTexture.gameObject.name = StringUtils.CombineString(SpriteName, "_Equ_", equip.id.ToString());
+				equipTexture.gameObject.name = StringUtils.CombineString(SpriteName, "_Equ_", equipId.ToString());
 			}
 			else
 			{
@@ -350,18 +350,18 @@ namespace NewMission
 		/// <returns></returns>
 		public int GetTaskIdByEquipment(int equipmentId, TaskNew taskInfo)
 		{
+			RewardEquip reward = taskInfo.LstRewardEquip.Find(t => t.m_index == equipmentId);
+
+			if (reward != null){
+				return taskInfo.id;
+			}
+
 			if (taskInfo.task_before == 0)
 				return 0;
 
 			TaskNew taskBeforeInfo = TaskNew.Get(taskInfo.task_before);
 			if (taskBeforeInfo == null)
 				return 0;
-
-			RewardEquip reward = taskInfo.LstRewardEquip.Find(t => t.m_index == equipmentId);
-
-			if (reward != null){
-				return taskInfo.id;
-			}
 
 			return GetTaskIdByEquipment(equipmentId, taskBeforeInfo);
 		}
