@@ -88,7 +88,7 @@ namespace NewMission
         public void OnClosePanel(GameObject go)
         {
             // Turns the NPC back to its own facing before the scene closes.
-            Npc npc = WorldState.activeScene.entities.Find(m_model.NpcCode) as Npc;
+            Npc npc = m_model != null ? WorldState.activeScene.entities.Find(m_model.NpcCode) as Npc : null;
             if (npc != null)
             {
 				npc.SetToOriginalDir();
