@@ -422,9 +422,9 @@ namespace NewMission
             if (objTypeWriter != null)
             {
                 UnityEngine.Object.DestroyImmediate(objTypeWriter);
-                // A click during typing removes the typewriter and redraws the same line, so its
-                // full text shows at once.
-                Draw(Model.m_lstData[m_contentIndex]);
+                // A click during typing removes the typewriter and writes the same line's full
+                // text into the label, so it shows at once.
+                WordwrapUtil.WrappedUILabel(Content, Model.m_lstData[m_contentIndex].m_content);
             }
         }
 
