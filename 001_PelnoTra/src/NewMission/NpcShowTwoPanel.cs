@@ -79,6 +79,10 @@ namespace NewMission
                     {
                         return;
                     }
+                    if (m_npcImageLeft != null && m_npcImageLeft != go)
+                    {
+                        GameObject.Destroy(m_npcImageLeft);
+                    }
                     m_npcImageLeft = go;
                     if (m_npcImageLeft != null)
                     {
@@ -129,6 +133,10 @@ namespace NewMission
                     if (tPanel == null)
                     {
                         return;
+                    }
+                    if (m_npcImageRight != null && m_npcImageRight != go)
+                    {
+                        GameObject.Destroy(m_npcImageRight);
                     }
                     m_npcImageRight = go;
                     if (m_npcImageRight != null)
@@ -250,7 +258,7 @@ namespace NewMission
                     break;
                 case TypeWriterState.DelayDone:
                     // Runs only once per line, because Draw sets the state back to Typing, or
-                    // QuitPanel starts the close.
+                    // QuitPanel moves it to DelayClose and starts the close.
                     m_contentIndex++;
                     SetNextContent(m_contentIndex);
                     break;
@@ -277,6 +285,8 @@ namespace NewMission
         /// </summary>
         void QuitPanel()
         {
+            // Leaves DelayDone, so Update does not quit again on the next frames.
+            m_typeWriterState = TypeWriterState.DelayClose;
             if (m_npcImageLeft != null)
             {
                 TweenAlpha tTweenAlpha = m_npcImageLeft.GetComponentInChildren<TweenAlpha>();
