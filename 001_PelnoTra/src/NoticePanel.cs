@@ -47,9 +47,13 @@ public class NoticePanel : UIScene
             {
                 string key = vv[0];
                 // The time was written with the current culture's default DateTime format, and
-                // here it is parsed with the current culture. A value that fails to parse throws
-                // rather than being skipped.
-                DateTime time = DateTime.Parse(vv[1]);
+                // here it is parsed with the current culture. A value that fails to parse is
+                // skipped.
+                DateTime time;
+                if (!DateTime.TryParse(vv[1], out time))
+                {
+                    continue;
+                }
                 // The date stored for a character is the day its opt-out was set, and the entry
                 // lapses once the current year, month or day number passes it. A saved entry of
                 // the 31st read on the 1st of the next month counts as expired, and so does one

@@ -309,9 +309,13 @@ public class PreferentialPushPanel : UIScene
             {
                 var key = l.Substring(0, sep);
                 // This reads back the text that SaveSetting wrote with DateTime's default
-                // formatting. Both sides must keep using the same format and culture, or Parse
-                // throws.
-                var d = System.DateTime.Parse(l.Substring(sep + 1));
+                // formatting in the culture of that time. A text that fails to parse, as after a
+                // change of culture, is skipped.
+                System.DateTime d;
+                if (!System.DateTime.TryParse(l.Substring(sep + 1), out d))
+                {
+                    continue;
+                }
                 // An entry is kept only when no year, month or day of today is greater than the
                 // stored date. Older entries are dropped, so the file only ever carries today's
                 // suppressions forward.
