@@ -248,6 +248,11 @@ public class OperatorActivity : MonoBehaviour
                 SetupGrid(grid, k, data.m_requireList[k].m_itemID, data.m_requireList[k].m_itemNum, false, true);
             }
 
+            for (; k < grid.childCount; k++)
+            {
+                grid.GetChild(k).gameObject.SetActive(false);
+            }
+
             UIGrid ugrid = grid.GetComponent<UIGrid>();
             UIScrollView svr = grid.parent.GetComponent<UIScrollView>();
 
@@ -276,6 +281,7 @@ public class OperatorActivity : MonoBehaviour
 
             if (grid != null)
             {
+                grid.gameObject.SetActive(true);
                 SetupGrid(grid, 0, data.m_exchangeArg, data.m_exchangeNum, false, false);
 
                 UIGrid ugrid = grid.GetComponent<UIGrid>();
@@ -339,6 +345,7 @@ public class OperatorActivity : MonoBehaviour
         if (parent.childCount > idx)
         {
             grid = parent.GetChild(idx).GetComponent<GoodGrid>();
+            grid.gameObject.SetActive(true);
             grid.Set(item, param);
 
             grid.gameObject.name = id.ToString();
