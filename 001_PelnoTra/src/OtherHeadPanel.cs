@@ -437,16 +437,15 @@ public class OtherHeadPanel : UIScene
         if (m_bloodCount > 0)
         {
             // Example: 3 bars at 0.55 gives temp 1.65, so bar 2 is shown full to 0.65 on the
-            // second layer. At exactly 2.0, bar 2 is shown and hpPercev stays at the total
-            // fraction, which is 0.66 here.
+            // second layer. At exactly 2.0, bar 2 is shown and hpPercev is set to 1, a full
+            // bar.
             var tempValue = hpPercev * m_bloodCount;
             bloodNum = (int)tempValue;
             //确定血条数
             if (tempValue == bloodNum && tempValue > 0)
             {
-                // This assignment is unused afterward. In the whole-number case, fillAmount keeps
-                // the overall fraction.
-                tempValue = 1;
+                // In the whole-number case, the top bar is shown full.
+                hpPercev = 1;
             }
             else
             {
@@ -641,8 +640,8 @@ public class OtherHeadPanel : UIScene
             List<PelnoTra.Buff> buffAry = entity.buffCache.BuffAry;
             float curTime = Time.time;
 
-            // Walks only the newest MaxBuffIcon buffs, from newest to oldest.
-            for (int j = buffAry.Count - 1, k = Math.Max(0, buffAry.Count - MaxBuffIcon); j >= k; j--)
+            // Walks only the newest MaxBuffIcon buffs, from oldest to newest.
+            for (int j = Math.Max(0, buffAry.Count - MaxBuffIcon); j < buffAry.Count; j++)
             {
                 PelnoTra.Buff node = buffAry[j];
                 // Remaining duration, floored at 0 for buffs that have already expired.
