@@ -45,7 +45,7 @@ public class OutlineEffect : MonoBehaviour {
             {
                 m_blurIntensity = value;
                 if (Application.isPlaying)
-                    m_blurMaterial.SetFloat("_Intensity", m_blurIntensity);
+                    BlurMaterial.SetFloat("_Intensity", m_blurIntensity);
             }
         }
     }
@@ -144,6 +144,12 @@ public class OutlineEffect : MonoBehaviour {
         }
     }
 
+    private static bool IsShaderSupported(string name)
+    {
+        Shader shader = Shader.Find(name);
+        return shader != null && shader.isSupported;
+    }
+
     private void Start()
     {
         // The effect disables itself if the device lacks image effects, render textures, any of
@@ -154,14 +160,14 @@ public class OutlineEffect : MonoBehaviour {
             return;
         }
 
-        if (!Shader.Find("Ares/Outline/Opaque").isSupported || !Shader.Find("Ares/Outline/Transparent").isSupported || !Shader.Find("Ares/Outline/OpaqueZ").isSupported || !Shader.Find("Ares/Outline/TransparentZ").isSupported)
+        if (!IsShaderSupported("Ares/Outline/Opaque") || !IsShaderSupported("Ares/Outline/Transparent") || !IsShaderSupported("Ares/Outline/OpaqueZ") || !IsShaderSupported("Ares/Outline/TransparentZ"))
         {
             enabled = false;
             return;
         }
 
         // 检查着色器
-        if (!BlurShader.isSupported || !CompositeShader.isSupported)
+        if (BlurShader == null || !BlurShader.isSupported || CompositeShader == null || !CompositeShader.isSupported)
         {
             enabled = false;
             return;
