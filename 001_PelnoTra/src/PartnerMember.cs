@@ -131,14 +131,13 @@ public class PartnerMember : MonoBehaviour
             (Locale.TextManager.GetText_S(TextDef.Parter_Firstcreate), (int)(activeMoney / 1000f));
             NGUITools.FindChildComponent<UILabel>(makeTeam, "BuildTeam/Label").text = Locale.TextManager.GetText_S(TextDef.Parter_Create);
             NGUITools.FindChildComponent<UILabel>(makeTeam, "Close_Button/Label").text = Locale.TextManager.GetText_S(TextDef.Friend_Close);
-            // Each call adds one more handler to these buttons. Repeated refreshes while teamless
-            // stack duplicates, and each click on BuildTeam then sends one create request per
-            // handler.
-            UIEventListener.Get(NGUITools.FindChild(makeTeam, "Close_Button").gameObject).onClick += delegate(GameObject closeBtn)
+            // Plain assignment, not +=, so repeated calls leave these buttons with one handler
+            // each, and a click on BuildTeam sends a single create request.
+            UIEventListener.Get(NGUITools.FindChild(makeTeam, "Close_Button").gameObject).onClick = delegate(GameObject closeBtn)
             {
                 makeTeam.gameObject.SetActive(false);
             };
-            UIEventListener.Get(NGUITools.FindChild(makeTeam, "BuildTeam").gameObject).onClick += delegate(GameObject go)
+            UIEventListener.Get(NGUITools.FindChild(makeTeam, "BuildTeam").gameObject).onClick = delegate(GameObject go)
             {
                 Network.Messages.U2GS_CreateCompanion req = new Network.Messages.U2GS_CreateCompanion();
                 Network.Networker.Instance.SendMessage(req);
