@@ -106,6 +106,7 @@ public class PartnerPanelLogic
         // replaces the old data. Task counts in m_taskCount survive and are copied back in by
         // InitTask.
         ClearForPartnerInitMsgData();
+        m_myRelation = PartnerRelation.Undefine;
         InitTeamInfo(msg);
         InitMember(msg);
         InitTask();
