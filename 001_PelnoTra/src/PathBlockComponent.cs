@@ -351,7 +351,7 @@ public class PathBlockComponent : MonoBehaviour
 				blockRangeCount++;
 				
 				// check if this is an obstacle
-				if (!this.IsBlockPassable(rowRange, colRange))
+				if (!this.IsBlockPassable(rowRange, colRange) && weightValue < byte.MaxValue)
 				{
 					weightValue++;
 				}
