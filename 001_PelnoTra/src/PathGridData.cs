@@ -669,9 +669,9 @@ public class PathGridData {
 		if(IsValid(col, row) == false)
 			return true;
 
-		// Starts at 1 for the root cell and gains one per expanded cell. Reaching minArea ends the
-		// search early with false.
-		int area = 1;
+		// Gains one per expanded cell, the root included. Reaching minArea ends the search early
+		// with false.
+		int area = 0;
 		List<Point> openTable = IsInDeadZone_openTable;
 		List<Point> closedTable = IsInDeadZone_closedTable;
 
@@ -681,11 +681,14 @@ public class PathGridData {
 			// The list is used as a stack (last in, first out), so this is a depth-first fill.
 			while(openTable.Count > 0 && area < minArea)
 			{
-				area ++;
-
 				int last = openTable.Count - 1;
 				Point currPoint = openTable[last];
 				openTable.RemoveAt(last);
+
+				if(closedTable.Contains(currPoint))
+					continue;
+
+				area ++;
 
 				closedTable.Add(currPoint);
 
@@ -1117,8 +1120,9 @@ public class PathGridData {
         Action ParseMergeWeightData = null;
 
 		// Expected section sizes come from the dimensions, not the stored lengths. Merged, height
-		// and baked sections are always read; user and weight sections are read only when their
-		// stored length is non-zero.
+		// and baked sections are read when their offset is set, and are left empty (all zero) when
+		// it is -1, as a file saved with no merged grid has; user and weight sections are read only
+		// when their stored length is non-zero.
 		int lenOfFlattenData = ( numberOfRows * numberOfColumns );
 		int lenOfFlattenHeightData = lenOfFlattenData * sizeof( float );
 
@@ -1132,14 +1136,17 @@ public class PathGridData {
 		// at least one spare word.
 		int numOfMaskColumn = ( numberOfColumns + 32 ) / 32;
 
-		r.BaseStream.Seek( mergedDataOff, SeekOrigin.Begin );
-		raw_mergedData = r.ReadBytes( lenOfFlattenData );
+		if ( 0 <= mergedDataOff )
+			r.BaseStream.Seek( mergedDataOff, SeekOrigin.Begin );
+		raw_mergedData = mergedDataOff < 0 ? new byte[ lenOfFlattenData ] : r.ReadBytes( lenOfFlattenData );
 
-		r.BaseStream.Seek( heightMapOff, SeekOrigin.Begin );
-		raw_heightMap = r.ReadBytes( lenOfFlattenHeightData );
+		if ( 0 <= heightMapOff )
+			r.BaseStream.Seek( heightMapOff, SeekOrigin.Begin );
+		raw_heightMap = heightMapOff < 0 ? new byte[ lenOfFlattenHeightData ] : r.ReadBytes( lenOfFlattenHeightData );
 
-		r.BaseStream.Seek( bakedDataOff, SeekOrigin.Begin );
-		raw_bakedData = r.ReadBytes( lenOfFlattenData );
+		if ( 0 <= bakedDataOff )
+			r.BaseStream.Seek( bakedDataOff, SeekOrigin.Begin );
+		raw_bakedData = bakedDataOff < 0 ? new byte[ lenOfFlattenData ] : r.ReadBytes( lenOfFlattenData );
 
 		raw_userData = null;
 		if ( 0 < userDataLen )
