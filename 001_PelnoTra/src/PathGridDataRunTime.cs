@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Network.Messages;
 using Common;
@@ -24,7 +25,7 @@ public class PathGridDataRunTime : PathGridData
     public override bool Load(BinaryReader r)
     {
         byte[] tag = MessageSerializer.Read_BytesFixSize(r, 4);
-        if (Equals(tag, TAG))
+        if (!tag.SequenceEqual(TAG))
         {
             return false;
         }
@@ -54,6 +55,10 @@ public class PathGridDataRunTime : PathGridData
         Action action_mergedData = null;
         Action action_heightMap = null;
         Action action_mergeWeightData = null;
+        if (mergeDataOffset < 0 || heightMapOffset < 0 || mergeWeightDataOffset < 0)
+        {
+            return false;
+        }
         // Each block is located by its own offset from the start of the stream, so the order of
         // the three blocks in the file does not matter here.
         r.BaseStream.Seek(mergeDataOffset, SeekOrigin.Begin);
