@@ -390,6 +390,7 @@ namespace PelnoTra
             {
                 m_lib.Add(_Api[i]);
             }
+            m_lib.Add(new XPL.FunctionInfo(null, null));
             m_interpreter = new XPL(m_lib, true, null);
         }
 
