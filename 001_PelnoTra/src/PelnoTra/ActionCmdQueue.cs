@@ -340,6 +340,7 @@ namespace PelnoTra
                     {
                         // close enough , move to instead
                         HandleStopMove(newPath[0]);
+                        return;
                     }
                     else
                     {
