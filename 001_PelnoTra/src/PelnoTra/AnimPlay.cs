@@ -30,7 +30,9 @@ namespace PelnoTra
                     
                 }
             }
-            // Without a command m_animDef stays null and these lines dereference it.
+            // Without a command m_animDef stays null and nothing is played.
+            if (m_animDef == null)
+                return false;
             bww.animation.GetAnimationState(m_animDef.name);
             bool rest = bww.animation.Play(m_animDef.name, m_animDef.wrapMode, (m_animDef.isCrossFade || bww.animation.IsPlaying()), m_animDef.crossFadeTime, m_animDef.speed);
             return rest;
