@@ -120,9 +120,9 @@ namespace PelnoTra
                 {
                     string ownercode = skillRet.Substring(0, markIndex);
                     string hp = skillRet.Substring(markIndex + 1, markSecondIndex - markIndex - 1);
-                    UInt32 codeTemp;
+                    UInt64 codeTemp;
                     int hpTemp;
-                    if(UInt32.TryParse(ownercode, out codeTemp) && int.TryParse(hp, out hpTemp))
+                    if(UInt64.TryParse(ownercode, out codeTemp) && int.TryParse(hp, out hpTemp))
                     {
                         RoundBattleResultHp tempRoundResultHp = new RoundBattleResultHp();
                         tempRoundResultHp.code = codeTemp;
