@@ -74,9 +74,9 @@ namespace PelnoTra
 
                 //获取buff持续时间
                 Database.Buff buffData = Database.Buff.Get(aBuff.m_id);
-                // Needs more than two entries even though only entries 0 and 1 are read. Durations
+                // Needs at least two entries, and only entries 0 and 1 are read. Durations
                 // are in milliseconds, and the value grows per level above 1.
-                if (null != buffData && null != buffData.BuffDuration && buffData.BuffDuration.GetArrayCount() > 2)
+                if (null != buffData && null != buffData.BuffDuration && buffData.BuffDuration.GetArrayCount() > 1)
                 {
                     double initDuring = buffData.BuffDuration.GetNumber(0);
                     double growDuring = buffData.BuffDuration.GetNumber(1);
