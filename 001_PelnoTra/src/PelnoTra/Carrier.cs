@@ -211,6 +211,8 @@ namespace PelnoTra
 			
 			ResetResource();
 			
+			++m_activeCount;
+			
 			return true;
 		}
 
@@ -232,7 +234,7 @@ namespace PelnoTra
 		
 		public override void Uninitialize()
 		{
-			// Uninitialize decrements the shared count that limitReached checks.
+			// Uninitialize decrements the shared count that limitReached checks; InitializeCustom increments it.
 			--m_activeCount;
 			m_local = false;
 
