@@ -430,8 +430,8 @@ namespace PelnoTra
 
             set
             {
-                OnBodyScaleChanged();
                 props.SetBaseProp(RolebaseAttribute.LogicScale, value);
+                OnBodyScaleChanged();
             }
         }
 
@@ -1249,8 +1249,8 @@ namespace PelnoTra
 
                     if (isOwnerDead)
                     {
-                        // The cache key uses the target's life index.
-                        if (scene.IsCachedDeadMsg(this.code, actor.lifeIndex))
+                        // The cache key uses this character's life index.
+                        if (scene.IsCachedDeadMsg(this.code, this.lifeIndex))
                         {
                             OnDeadResponse();
                         }
@@ -1261,7 +1261,7 @@ namespace PelnoTra
                             deadMsg.m_msg = msg;
                             deadMsg.m_type = 0;
                             deadMsg.m_deadCode = this.code;
-                            scene.InsertCachedDeadlyMsg(deadMsg, actor.lifeIndex);
+                            scene.InsertCachedDeadlyMsg(deadMsg, this.lifeIndex);
                         }
                     }
                 }
@@ -1916,7 +1916,7 @@ namespace PelnoTra
                                 tmpPath.Add(start2d);
                                 tmpPath.Add(stepPos);
                                 tinyPath = tmpPath;
-                                return false;
+                                fixedSrc = true;
                             }
                         }
                     }
@@ -1960,12 +1960,17 @@ namespace PelnoTra
             if (path == null ||
                 path.Count < 2)
             {
+                if (tinyPath != null)
+                {
+                    Path2dPool.sharedInstance.Free(ref tinyPath);
+                }
                 return false;
             }
 
             if (tinyPath != null)
             {
                 path.Insert(0, tinyPath[0]);
+                Path2dPool.sharedInstance.Free(ref tinyPath);
             }
 
             Vector2 startPoint = path.Count > 0 ? path[0] : Vector2.zero;
