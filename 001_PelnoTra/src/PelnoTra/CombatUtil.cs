@@ -1985,7 +1985,7 @@ namespace PelnoTra
         public static bool CanUseSkill(LocalPlayer lp, PelnoTra.PlayerBT.Blackboard bd)
         {
             bool inGlobalCD = lp != null  && lp.skills.IsNotInGlobalCD() && !lp.mounted;
-            bool mountWhenAutoAttack = lp.mounted && bd!=null && bd.autoAttack;
+            bool mountWhenAutoAttack = lp != null && lp.mounted && bd!=null && bd.autoAttack;
             if( mountWhenAutoAttack )
             {
 #if !SERVER_LOGIC
