@@ -86,7 +86,7 @@ namespace PelnoTra
         protected virtual void OnSyncMoveSpeedAnim()
         {
             var ch = character;
-            if (ch != null && ch.props != null)
+            if (ch != null && ch.props != null && ch.animation != null)
             {
                 // The animation speed follows the dash-to-move speed ratio, capped at 2.
                 ch.animation.SetCurrentSpeed(Mathf.Min(m_speedScale, 2.0f));
