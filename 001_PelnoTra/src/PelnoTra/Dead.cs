@@ -102,7 +102,7 @@ namespace PelnoTra
                 return true;
             }
             // Returns false when the entity has no animation, scene or messenger. No delete is
-            // posted then until OnDisable.
+            // posted then until OnDisable, and none at all without a scene or messenger.
             return false;
         }
 
@@ -145,7 +145,7 @@ namespace PelnoTra
             {
                 m_emitDelete = true;
                 // Players are never deleted from here.
-                if (!( bww is Player))
+                if (!( bww is Player) && bww.scene != null && bww.scene.msger != null)
                 {
                     Message msg = bww.scene.msger.PostMessage(MessageId.DeleteObject, 0);
                     if (msg != null)
