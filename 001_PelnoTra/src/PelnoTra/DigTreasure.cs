@@ -49,8 +49,8 @@ namespace PelnoTra
                 return (uint)PelroTo.EntityState.Idle;
             }
 
-            // Until the bar fills, the state reports UseItem as its id.
-            return (uint)PelroTo.EntityState.UseItem;
+            // Until the bar fills, the state reports DigTreasure as its id.
+            return (uint)PelroTo.EntityState.DigTreasure;
         }
     }
 }
