@@ -477,7 +477,7 @@ namespace PelnoTra {
 		{
 			if( weaponSlot != null )
 			{
-				for( int i = 0; i < weaponSlot.childCount; ++i )
+				for( int i = weaponSlot.childCount - 1; i >= 0; --i )
 				{
 					VFXBase vfxBase = ( weaponSlot.GetChild( i ) ).GetComponent<VFXBase>();
 					if( vfxBase != null )
