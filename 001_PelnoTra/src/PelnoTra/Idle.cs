@@ -118,9 +118,9 @@ namespace PelnoTra
                 }
 
 
-                // The fallback runs for null or empty anim, or when a non-idle clip failed to
+                // The fallback runs for null anim, or when a non-idle clip failed to
                 // play. Null passes false as the third Play argument.
-                if (string.IsNullOrEmpty(anim) || (anim != AnimName_Idle && anim != string.Empty))
+                if (anim == null || (anim != AnimName_Idle && anim != string.Empty))
                 {
                     if (bww.Play(AnimName_Idle, WrapMode.Loop, anim != null, 0.2f, 1f, 0f))
                     {
