@@ -64,6 +64,7 @@ namespace PelnoTra
 			{
 				GameObject.Destroy( _node );
 				_node = null;
+				_root = null;
 			}
 		}
 
