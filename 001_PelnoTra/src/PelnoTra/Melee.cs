@@ -157,10 +157,14 @@ namespace PelnoTra
                     { 
                         // Unlinked skills apply only the last damage entry, e.g. a list of 3
                         // entries applies index 2.
-                        nresult.excuted = m_result.m_damageHp.Count <= 1 ? 0 : m_result.m_damageHp.Count - 1;
-						PlayOnHitWithResult(m_result);
-						owner.OnHandleAttackResult(nresult,nresult.excuted);
-						nresult.excuted++;
+                        var lastIndex = m_result.m_damageHp.Count <= 1 ? 0 : m_result.m_damageHp.Count - 1;
+                        if (nresult.excuted <= lastIndex)
+                        {
+                            nresult.excuted = lastIndex;
+							PlayOnHitWithResult(m_result);
+							owner.OnHandleAttackResult(nresult,nresult.excuted);
+							nresult.excuted++;
+                        }
 					}
 				 	else if(nresult.excuted < skill.hitCount) 
 					{ 
