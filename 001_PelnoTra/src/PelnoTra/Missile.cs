@@ -157,10 +157,14 @@ namespace PelnoTra
                     // index is 0; with 4 entries it is 3.
                     if (skill.linkToAction == false && m_result.m_damageHp != null)
                     {
-                        nresult.excuted = m_result.m_damageHp.Count <= 1 ? 0 : m_result.m_damageHp.Count - 1;
-                        PlayOnHitWithResult(m_result);
-                        owner.OnHandleAttackResult(nresult, nresult.excuted);
-                        nresult.excuted++;
+                        var lastIndex = m_result.m_damageHp.Count <= 1 ? 0 : m_result.m_damageHp.Count - 1;
+                        if (nresult.excuted <= lastIndex)
+                        {
+                            nresult.excuted = lastIndex;
+                            PlayOnHitWithResult(m_result);
+                            owner.OnHandleAttackResult(nresult, nresult.excuted);
+                            nresult.excuted++;
+                        }
                     }
                     else if (nresult.excuted < skill.hitCount)
                     {

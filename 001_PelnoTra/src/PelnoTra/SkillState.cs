@@ -1137,10 +1137,14 @@ namespace PelnoTra
 							{
 								// When not action-linked, only the last damage entry is applied.
 								// Example: 3 entries give index 2, and excuted then becomes 3.
-								ar.excuted = ar.result.m_damageHp.Count <= 1 ? 0 : ar.result.m_damageHp.Count - 1;
-								PlayOnHitWithResult(ar.result);
-								owner.OnHandleAttackResult(ar, ar.excuted);
-								ar.excuted++;
+								int lastIndex = ar.result.m_damageHp.Count <= 1 ? 0 : ar.result.m_damageHp.Count - 1;
+								if (ar.excuted <= lastIndex)
+								{
+									ar.excuted = lastIndex;
+									PlayOnHitWithResult(ar.result);
+									owner.OnHandleAttackResult(ar, ar.excuted);
+									ar.excuted++;
+								}
 							}
 							else if (ar.excuted < this.skill.hitCount)
 							{
