@@ -208,9 +208,9 @@ namespace PelnoTra
 			// IgnoreRaycast so clicks pass through.
 			transform.gameObject.layer = LayerUtils.MissionObjection;
 
-      // Slot 0 of the skin user data records the usable state as an int (1 usable, 0 not) so it
+      // Slot 1 of the skin user data records the usable state as an int (1 usable, 0 not) so it
       // can be reapplied after the model reloads.
-      m_skin.userDataDict.Set(0, 1);
+      m_skin.userDataDict.Set(1, 1);
 		}
 		
 		public void SetCanNotUse()
@@ -220,7 +220,7 @@ namespace PelnoTra
 
 			transform.gameObject.layer = LayerUtils.IgnoreRaycast;
 
-      m_skin.userDataDict.Set(0, 0);
+      m_skin.userDataDict.Set(1, 0);
 		}
 		
 		public bool IsMissObj()
@@ -244,8 +244,8 @@ namespace PelnoTra
 
 		protected override void OnDeselect()
 		{
-      // Slot 0 is also written as a bool for selection; OnEquipVisualChangeJustDone reads the same
-      // slot both as bool and as int.
+      // Slot 0 is written as a bool for selection; OnEquipVisualChangeJustDone reads it as bool
+      // and the usable state from slot 1 as int.
       m_skin.userDataDict.Set(0, false);
 			vfxPlayer.Stop(PlayerController.selectedVfxId);
 		}
@@ -264,7 +264,7 @@ namespace PelnoTra
 			}
 			// Reapplies the usable state after a model swap, since the new model needs the effect
 			// and layer set again.
-			int state = this.m_skin.userDataDict.Get<int>(0);
+			int state = this.m_skin.userDataDict.Get<int>(1);
 			if(state == 0)
 			{
 				SetCanNotUse();
