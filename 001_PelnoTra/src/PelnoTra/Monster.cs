@@ -1181,6 +1181,10 @@ namespace PelnoTra
                     this.ActiveMaterials(MaterialType.Normal, true);
                 }
             }
+            else if (this.m_fadeTime > FadeInTime)
+            {
+                this.m_fadeTime = Mathf.Max(this.m_fadeTime - elapsedTime, FadeInTime);
+            }
 
             if (this.m_blinkTime >= 0f)
             {
