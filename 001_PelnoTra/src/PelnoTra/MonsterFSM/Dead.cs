@@ -30,7 +30,7 @@ namespace PelnoTra.MonsterFSM
         protected override bool OnEnable()
         {
             // 怪物死亡隐藏警示条
-            BossWarningField field = bww.model.GetComponent<BossWarningField>();
+            BossWarningField field = bww != null ? bww.model.GetComponent<BossWarningField>() : null;
             if (field != null)
             {
                 field.DestoryField();
