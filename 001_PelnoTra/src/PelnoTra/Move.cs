@@ -404,7 +404,10 @@ namespace PelnoTra
                 float animSpeed = m_runSpeed / BaseAnimSpeed;
 
                 // 设定移动速度为基础移动速度的倍数
-                bww.animation.SetCurrentSpeed(animSpeed * this.character.GetCurrentMoveAnimSpeedScale());
+                if (bww.animation != null)
+                {
+                    bww.animation.SetCurrentSpeed(animSpeed * this.character.GetCurrentMoveAnimSpeedScale());
+                }
             }
         }
 
