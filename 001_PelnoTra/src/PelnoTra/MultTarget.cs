@@ -193,10 +193,14 @@ namespace PelnoTra
                             {
                                 // Unlinked skills apply only the last damage entry, e.g. 2 entries
                                 // give index 1.
-                                nresult.excuted = nresult.result.m_damageHp.Count <= 1 ? 0 : nresult.result.m_damageHp.Count - 1;
-								PlayOnHitWithResult(nresult.result);
-								owner.OnHandleAttackResult(nresult,nresult.excuted);
-								nresult.excuted++;
+                                var lastIndex = nresult.result.m_damageHp.Count <= 1 ? 0 : nresult.result.m_damageHp.Count - 1;
+                                if (nresult.excuted <= lastIndex)
+                                {
+                                    nresult.excuted = lastIndex;
+									PlayOnHitWithResult(nresult.result);
+									owner.OnHandleAttackResult(nresult,nresult.excuted);
+									nresult.excuted++;
+                                }
 							}
 						 	else if(nresult.excuted < skill.hitCount) 
 							{ 
