@@ -89,8 +89,8 @@ namespace PelnoTra
 
         public static bool GetFinalPosition(ActionCmd cmd, ref Vector2 pos)
         {
-            // Dash, MoveTo and MoveStop store their position first, so one Read is enough for
-            // each. For MoveTo this returns the start point.
+            // Dash and MoveStop store their position first, so one Read is enough for
+            // each. MoveTo stores start then target, so the second Read gives the target.
             ActionCmdId id = cmd.GetId();
 
             switch (id)
@@ -108,8 +108,8 @@ namespace PelnoTra
                         List<Vector2> path = cmd.GetUserData() as List<Vector2>;
                         if (path != null && path.Count >= 2)
                         {
-                            // This takes the first path point, not the last.
-                            pos = path[0];
+                            // This takes the last path point.
+                            pos = path[path.Count - 1];
                         }
                     }
                     break;
@@ -117,6 +117,7 @@ namespace PelnoTra
                     {
                         using (DataReader reader = cmd.CreateReader())
                         {
+                            reader.Read<Vector2>();
                             pos = reader.Read<Vector2>();
                         }
                     }
