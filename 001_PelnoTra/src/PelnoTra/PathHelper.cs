@@ -302,7 +302,7 @@ namespace PelnoTra
                     // h.x * n.x + h.y * n.y < epsilon and
                     // h.x * pri.x + h.y * pri.y <= z * z and
                     // approximate
-                    if (Mathf.Abs(h) < Epsilon_DisSq &&
+                    if (h * h < Epsilon_DisSq &&
                         pr_pt.sqrMagnitude <= square_z)
                     {
                         index = i;
