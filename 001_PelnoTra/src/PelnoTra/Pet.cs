@@ -665,7 +665,7 @@ namespace PelnoTra
         public void ReLoadCachedObject(PetData data)
         {
             LPersistentData.equips.mountId = props.GetBaseProp<int>(RolebaseAttribute.MountModelID);
-            InitHost((uint)data.host);
+            InitHost((ulong)data.host);
 
             m_skillCache = data.data[0] as SkillCache ;
             m_buffCache = data.data[1] as BuffCache ;
