@@ -243,10 +243,10 @@ namespace PelnoTra.PetBT
 			float curOwnerTargett = owner.GetDistance2d(m_curTargetPosition);
 			float curTargetSelfPos = target.GetDistance2d(m_targetBeforePos);
 			// No replan while the pet is at least 1.5 from its destination and the target has
-			// moved up to 2.0 from where it was last planned, but by more than 0.02 since the
+			// moved up to 2.0 from where it was last planned, and by no more than 0.02 since the
 			// previous tick; otherwise a replan is asked for.
 			if (curOwnerTargett >= m_toTargetRePlanDisFactor &&
-				curTargetSelfPos <= m_targetSelfRePlanDisFactor && Math.Abs(m_beforTargetselfDis - curTargetSelfPos) > m_notMoveLine)
+				curTargetSelfPos <= m_targetSelfRePlanDisFactor && Math.Abs(m_beforTargetselfDis - curTargetSelfPos) <= m_notMoveLine)
 			{
 				ret = false;
 			}
