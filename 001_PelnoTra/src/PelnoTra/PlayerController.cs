@@ -140,7 +140,8 @@ namespace PelnoTra
 
             if (base.Update(deltaTime))
                 return true;
-            GenActionCmd();
+            if (!isFreezed)
+                GenActionCmd();
             return true;
         }
     }
