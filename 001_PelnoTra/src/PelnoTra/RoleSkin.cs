@@ -1199,23 +1199,23 @@ namespace PelnoTra
             {
                 string mountAnim;
                 string anim = FixAnimationName(name, out mountAnim);
-                // Assumes m_mountAnimPlayer exists whenever m_mount is set. A mount with no
-                // Animation leaves it null.
-                return m_ownerAnimPlayer.Play(anim, toin) && m_mountAnimPlayer.Play(mountAnim, toin);
+                // A mount with no Animation leaves m_mountAnimPlayer null, and then only the owner
+                // plays.
+                return m_ownerAnimPlayer.Play(anim, toin) && (m_mountAnimPlayer == null || m_mountAnimPlayer.Play(mountAnim, toin));
             }
             return m_ownerAnimPlayer.Play(name, toin);
         }
 
         public override bool Play(string anim, WrapMode wrapMode = WrapMode.Default, bool isCrossFade = true, float crossFadeTime = 0.1f, float speed = 1f, float normalizedTime = 0f)
         {
-            bool ret = false;
+            bool ret = true;
             string mountAnim;
             string ownerAnim = FixAnimationName(anim, out mountAnim);
 
             if (m_mountAnimPlayer != null)
             {
-                // ret starts as false and is only combined with &=, so this method always returns
-                // false. Use the player results directly if you need success.
+                // ret starts as true and is combined with &=, so it is true only when every
+                // available player succeeded.
                 ret &= m_mountAnimPlayer.Play(mountAnim, wrapMode, isCrossFade, crossFadeTime, speed, normalizedTime);
             }
 
@@ -1289,6 +1289,8 @@ namespace PelnoTra
                                 offhand.asyncId = 0; offhand.res = string.Empty;
                                 weapon_vfx.asyncId = 0; weapon_vfx.res = string.Empty;
                                 offhand_vfx.asyncId = 0; offhand_vfx.res = string.Empty;
+                                EquipInfo wing = Get(EquipType.Wing);
+                                wing.asyncId = 0; wing.res = string.Empty;
                                 EquipTool.UnloadWeapon(m_owner, EquipmentDefine.EquipmentType.Weapon, this.m_career);
                                 EquipTool.UnloadWeapon(m_owner, EquipmentDefine.EquipmentType.Offhand, this.m_career);
                                 // The wing goes through the same weapon-unload path because it is
