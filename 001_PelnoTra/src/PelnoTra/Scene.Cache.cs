@@ -958,7 +958,8 @@ namespace PelnoTra
                     }
                 }
             }
-            LPersistentData.petsData.Clear();
+            if (null != data)
+                LPersistentData.petsData.Clear();
 
             return true;
         }
