@@ -64,28 +64,7 @@ class HistoryPanel : UIScene
         GameObject go_Close = transform.FindChild("Anchor/Close").gameObject;
         EventDelegate.Add(go_Close.GetComponent<UIButton>().onClick, this.OnClose);
 
-        UIScrollView sv = null;
-        UIGrid grid = null;
-        Transform list = transform.FindChild("Anchor/List");
-        Transform gridTrans = (list != null) ? list.FindChild("Grid") : null;
-        sv = (list != null) ? list.GetComponent<UIScrollView>() : null;
-        grid = (gridTrans != null) ? gridTrans.GetComponent<UIGrid>() : null;
-
-        List<List<CNode>> msg = ChatPanel.GetHistory();
-        if (grid && msg != null)
-        {
-            // Newest history entry is added first, so the latest message appears at the top of the
-            // grid; the index keeps the original position in the name.
-            for (int i = msg.Count - 1; i >= 0; --i)
-            {
-                AddHistory(msg[i], grid, i);
-            }
-            grid.repositionNow = true;
-        }
-        if (sv)
-        {
-            sv.ResetPosition();
-        }
+        RefreshHistory();
 
 
         GameObject go_bg = transform.FindChild("Anchor/Bg").gameObject;
@@ -125,6 +104,8 @@ class HistoryPanel : UIScene
             {
                 NGUITools.Destroy(gridTrans.GetChild(i).gameObject);
             }
+            // Newest history entry is added first, so the latest message appears at the top of the
+            // grid; the index keeps the original position in the name.
             for (int i = msg.Count - 1; i >= 0; --i)
             {
                 AddHistory(msg[i], grid, i);
