@@ -325,8 +325,7 @@ public class GetMailComponent : MonoBehaviour
                 // isHide ends up false only when the mail does not fit the current filter. Such a
                 // row is built but set inactive below, and it is not counted.
                 bool isHide = true;
-                if ((m_readModel == ReadMailModel.System && mailInfoList[i].m_senderName != string.Empty) ||
-                    (m_readModel == ReadMailModel.Player && mailInfoList[i].m_senderName == string.Empty))
+                if (!IsShownByReadModel(mailInfoList[i]))
                 {
                     isHide = false;
                 }
@@ -409,8 +408,7 @@ public class GetMailComponent : MonoBehaviour
         if (list != null && list.Count >= maxGetMailNum)
         {
             MailInfoEx mailInfoEX = new MailInfoEx(list[list.Count - maxGetMailNum]);
-            bool isShow = !((m_readModel == ReadMailModel.System && mailInfoEX.m_mailInfo.m_senderName != string.Empty) ||
-                (m_readModel == ReadMailModel.Player && mailInfoEX.m_mailInfo.m_senderName == string.Empty));
+            bool isShow = IsShownByReadModel(mailInfoEX.m_mailInfo);
             // Rows above the removed one move down one row height, which frees position 0 for the
             // loaded row when the current filter shows it.
             if (isShow)
@@ -495,13 +493,20 @@ public class GetMailComponent : MonoBehaviour
     /// </summary>
     public void ReadMailNumOp(MailInfo mailInfo)
     {
-        if (!(m_readModel == ReadMailModel.System && mailInfo.m_senderName != string.Empty))
+        if (IsShownByReadModel(mailInfo))
         {
-            if (!(m_readModel == ReadMailModel.Player && mailInfo.m_senderName == string.Empty))
-            {
-                MailNumOp(MailOp.Read, 1, 1);
-            }
+            MailNumOp(MailOp.Read, 1, 1);
         }
+    }
+
+    /// <summary>
+    /// Whether the current filter shows the mail: the system filter hides mail from a player (a
+    /// sender name), the player filter hides system mail (no sender name).
+    /// </summary>
+    bool IsShownByReadModel(MailInfo mailInfo)
+    {
+        return !((m_readModel == ReadMailModel.System && mailInfo.m_senderName != string.Empty) ||
+            (m_readModel == ReadMailModel.Player && mailInfo.m_senderName == string.Empty));
     }
 
     /// <summary>
