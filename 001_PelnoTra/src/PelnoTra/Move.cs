@@ -286,6 +286,7 @@ namespace PelnoTra
                     }
                 }
                 #endregion
+                m_lastError = 0.0f;
                 break;
             }
 

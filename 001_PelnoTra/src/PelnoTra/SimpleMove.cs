@@ -227,6 +227,7 @@ namespace PelnoTra
                     }
                 }
 				 
+				m_lastError = 0f;
 				break;
 			}while(true);
 
@@ -268,7 +269,10 @@ namespace PelnoTra
 					// Animation speed is relative to BaseAnimSpeed. Example: move speed 7.5 gives
 					// a play rate of 2x.
 					float speedScale =  m_runSpeed /BaseAnimSpeed;
-                    bww.animation.SetCurrentSpeed(speedScale * character.GetCurrentMoveAnimSpeedScale());
+                    if (bww.animation != null)
+                    {
+                        bww.animation.SetCurrentSpeed(speedScale * character.GetCurrentMoveAnimSpeedScale());
+                    }
                 }
             }
         }

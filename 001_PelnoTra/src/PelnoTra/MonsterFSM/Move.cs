@@ -75,7 +75,7 @@ namespace PelnoTra.MonsterFSM
                     m_runSpeed = ch.props.GetBattleProp(AllBattleProp.Movespeed);
                     // A database MoveSpeed of zero leaves the animation speed untouched instead of
                     // dividing by zero.
-                    if (m_curBaseSpeed > 0)
+                    if (m_curBaseSpeed > 0 && bww.animation != null)
                     {
                         float scale = m_runSpeed / m_curBaseSpeed;
                         bww.animation.SetCurrentSpeed(scale * character.GetCurrentMoveAnimSpeedScale());
