@@ -1304,9 +1304,8 @@ namespace PelnoTra
             if (this.owner.transform != null && !string.IsNullOrEmpty(this.skillDef.m_sfxCfg.ActionSound))
             {
                 uint n = UniSoundSystem.sharedInstance.GetTaggedItemCount((uint)ESfxPlayTag.Action);
-                // Unlike the other sounds, this test is equality with the tag value rather than
-                // less-than.
-                if (n == (uint)ESfxPlayTag.Action || this.owner.IsLocal())
+                // Like the other sounds, the tag value is used as the concurrency cap.
+                if (n < (uint)ESfxPlayTag.Action || this.owner.IsLocal())
                 {
                     Vector3 v3Pos = this.owner.transform.position;
                     if (this.owner.modelLOD == ModelLODLevel.Default)
