@@ -142,7 +142,7 @@ namespace PelnoTra
                 for (int i = 0, count = m_skillCDInfo.items.Count; i < count; ++i)
                 {
                     SkillCDItem item = m_skillCDInfo.items[i];
-                    if (m_secondSkillCD.Contains(item.id, DataTable.DataType.Bool))
+                    if (m_secondSkillCD.Contains(item.id, DataTable.DataType.Double))
                     {
                         double time = GetSecondSkillCD(item.id);
                         m_skillCDInfo.Set(item.id, time);
@@ -308,10 +308,10 @@ namespace PelnoTra
                         {
                             nowTime = this.m_secondSkillCD.Get<double>((int)d.m_skillID) - reduceCdTime;
                         }
-                    }
-                    if (m_secondSkillCD != null)
-                    {
-                        this.m_secondSkillCD.Set<double>((int)d.m_skillID, nowTime);
+                        if (m_secondSkillCD != null)
+                        {
+                            this.m_secondSkillCD.Set<double>((int)d.m_skillID, nowTime);
+                        }
                     }
                 }
             }
@@ -1875,7 +1875,7 @@ namespace PelnoTra
                     }
 
                     //优先攻击玩家，如果上次施法攻击目标不是人且是敌对人，则刷新玩家攻击
-                    if (!(exchangeTarget is Player) && blackboard.attackPlayerPriority && exchangeTarget is Player && exchangeTarget.IsLocal())
+                    if ((!(exchangeTarget is Player) || exchangeTarget.IsLocal()) && blackboard.attackPlayerPriority)
                     {
                         exchangeTarget = CombatUtil.GetNearestAttackTarget(localPlayer, skillProto, 0, false, float.MaxValue, true);
                     }
