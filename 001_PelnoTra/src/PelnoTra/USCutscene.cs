@@ -438,7 +438,8 @@ namespace PelnoTra
             if (vfxList != null)
             {
                 total = vfxList.Count;
-                m_vfxCache = new List<Transform>();
+                var cache = new List<Transform>();
+                m_vfxCache = cache;
                 for (int i = 0; i < vfxList.Count; ++i)
                 {
                     if (!string.IsNullOrEmpty(vfxList[i]))
@@ -488,6 +489,10 @@ namespace PelnoTra
                         }
                         // Runs whether the wait succeeded or timed out. A null result is skipped
                         // rather than cached.
+                        if (m_vfxCache != cache)
+                        {
+                            yield break;
+                        }
                         Transform tm = vm.LoadPrefab(path, false, false, null, null, true);
                         if (tm != null)
                         {
@@ -502,7 +507,7 @@ namespace PelnoTra
                     }
                 }
             }
-            if (loaded == total)
+            if (loaded == total && m_state == LoadingStatus.Wait)
             {
                 m_state = next;
             }
@@ -1092,7 +1097,11 @@ namespace PelnoTra
         /// </summary>
         public void OnSequencerStarted(USSequencer s)
         {
-            _OnSavePlayerStatus();
+            bool savedAuto = false;
+            if (!m_savedPlayerStatus.TryGet("autoAttack", out savedAuto))
+            {
+                _OnSavePlayerStatus();
+            }
             _FreezePlayer(s.Duration - s.RunningTime);
             _EnableSceneCamera(false);
             m_soundCaptureInfo = UniSoundSystem.sharedInstance.Capture(SystemStateType.Cutscene);
