@@ -218,7 +218,7 @@ namespace PelnoTra
         private static void FixHierarchy(Transform root, Transform t, string hierarchy)
         {
             string[]    names   = hierarchy.Split( '/' );
-            int         i       = 0;
+            int         i       = 1;
 
             if (root == null)
             {
