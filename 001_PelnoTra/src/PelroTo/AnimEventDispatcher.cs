@@ -62,6 +62,10 @@ namespace PelroTo
 		{
 			target = null;
 			
+			for (int i = 0; i < m_eventQueue.Count; ++i)
+			{
+				AnimEventPool.Destroy(m_eventQueue[i]);
+			}
 			m_eventQueue.Clear();
 			// important
 			if (m_eventQueue.Capacity > (2 * 5))
