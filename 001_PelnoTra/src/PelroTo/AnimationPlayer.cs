@@ -224,7 +224,6 @@ namespace PelroTo
                 if (m_animationState.enabled)
                     return m_animationState;
             }
-            else 
             if (m_playingAnimationDefine.queueMode && m_animation != null)
             {
                 // Queue play mode? there is no animation state, try to get the first actived of channel0
@@ -306,7 +305,7 @@ namespace PelroTo
 							    state.wrapMode,
 							    false,
 							    0,
-							    state.speed,
+							    this.baseSpeed != 0 ? state.speed / this.baseSpeed : state.speed,
 							    state.normalizedTime);
 			    AnimationState stateFind = m_animation[state.clip.name];
 			    if(stateFind != null)
