@@ -544,6 +544,9 @@ public class BaseScene {
     // Fallback path: the invalid shared root is destroyed, a new one is built, and an existing
     // tagged camera is reused where there is one.
     if (!useMainCamera) {
+      if (cameraRoot == null) {
+        cameraRoot = Common.Root.root.FindChild(CameraRootName);
+      }
       if (cameraRoot != null) {
         UnityEngine.Object.Destroy(cameraRoot.gameObject);
       }
@@ -577,6 +580,8 @@ public class BaseScene {
 
 	m_sceneCamera = mainCamera;
 	m_sceneCamera.name = CameraName;
+	m_sceneCamera.transform.parent = m_cameraRoot.transform;
+	UnityUtils.Reset(m_sceneCamera.transform);
       } else {
 	GameObject cameraObj = new GameObject(CameraName);
 	cameraObj.transform.parent = m_cameraRoot.transform;
