@@ -274,9 +274,12 @@ namespace PelroTo
 
         private PathBlocker(PathGridData grid, DynamicBlock shape, int instId = 0)
         {
-            // m_instId is still 0 at this point, so this check always passes and an id is always
-            // generated. The instId argument does not set the id.
-            if (m_instId >= 0)
+            // A positive instId argument is used as the id; otherwise an id is generated.
+            if (instId > 0)
+            {
+                m_instId = instId;
+            }
+            else
             {
                 m_instId = GenId();
             }
