@@ -130,14 +130,14 @@ namespace PelroTo
                 if (m_root.childCount > 0)
                 {
                     // Grandchildren are unparented before the root is destroyed, so objects still
-                    // held elsewhere are not destroyed with it. Detaching during the inner loop
-                    // shifts indices, so some grandchildren may stay attached.
+                    // held elsewhere are not destroyed with it. The inner loop runs from the last
+                    // index down, so every grandchild is detached.
                     for (int i = 0; i < m_root.childCount; ++i)
                     {
                         Transform child = m_root.GetChild(i);
                         if (child != null && child.childCount > 0)
                         {
-                            for (int j = 0; j < child.childCount; ++j)
+                            for (int j = child.childCount - 1; j >= 0; --j)
                             {
                                 Transform grandChild = child.GetChild(j);
                                 grandChild.parent = null;
