@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Common;
 using Network;
 using Network.Messages;
@@ -312,9 +313,9 @@ namespace PelroTo
                 case DataType.Float:
                     {
                         float value = 0.0f;
-                        // float.TryParse uses the current culture, so the decimal separator
-                        // depends on the culture setting.
-                        if (float.TryParse(source, out value))
+                        // float.TryParse uses the invariant culture, so the decimal separator
+                        // is always a dot.
+                        if (float.TryParse(source, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                         {
                             return value;
                         }
