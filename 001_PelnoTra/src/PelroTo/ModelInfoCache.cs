@@ -115,12 +115,10 @@ namespace PelroTo
 
         internal void OnSpawned()
         {
-            // A model registers for global LOD changes only if some particle system ended up
-            // active with a particle budget.
-            if (ReflushSelfLOD() > 0)
-            {
-                EnableLODCheck();
-            }
+            // A model with particle systems registers for global LOD changes even when none is
+            // active now, so a later LOD or density change still reaches it.
+            ReflushSelfLOD(true);
+            EnableLODCheck();
 
             OriPSInfo[] oriPsInfo = m_particleSystemsInfo;
             // A restart clears leftover particles from the previous use, so pooled instances start
