@@ -738,16 +738,24 @@ namespace PelroTo
             }
             // 1 means waypoint planning failed. 0 means every waypoint was appended and a grid leg
             // to the end is still needed. 2 means appending stopped at a waypoint with no direct
-            // line, and no final grid leg is added.
+            // line, and a grid leg runs from the last appended point to the end.
             int lRet = GetWayPointPath(startWayPointIndex, endWayPointIndex, m_pathPoints2d);
             if (lRet == 1)
             {
                 return null;
             }
-            //2为 新添加的路点直接能走到终点，不需要衔接的情况
+            //2为 新添加的路点无法直接走过去，从最后的点衔接A*到终点
             if (lRet == 0)
             {
                 if (!GetGridPath(endWayPointGridIndex, endNodeIndex, m_pathPoints2d))
+                {
+                    return null;
+                }
+            }
+            else if (lRet == 2)
+            {
+                int lastGridIndex = m_pathWorld.GetPathNodeIndex(m_pathPoints2d[m_pathPoints2d.Count - 1]);
+                if (!GetGridPath(lastGridIndex, endNodeIndex, m_pathPoints2d))
                 {
                     return null;
                 }
