@@ -1208,10 +1208,11 @@ namespace PelroTo
         /// </summary>
         public virtual bool StopAction()
         {
-            // Clear runs before the running flag is checked, so the queue is emptied even if
+            // The running flag is read before Clear, and the queue is emptied even if
             // nothing was running.
+            bool wasRunning = m_imp.IsRunning();
             Clear();
-            if (m_imp.IsRunning())
+            if (wasRunning)
             {
                 m_imp.Stop();
                 return true;
