@@ -149,6 +149,9 @@ namespace PelroTo.VFX
         void OnFinish()
         {
             this.Reset();
+            this.m_transform.localPosition = this.m_oriLocalPosition;
+            this.m_transform.localRotation = this.m_oriLocalRotation;
+            this.m_transform.localScale = this.m_oriLocalScale;
         }
         #endregion
 
@@ -240,7 +243,7 @@ namespace PelroTo.VFX
                     this.m_shakeTaskList.RemoveRange(count, num);
                 }
 
-                // Once the last task is gone the transform is put back through Reset.
+                // Once the last task is gone the transform is put back to the captured rest pose.
                 if(this.m_shakeTaskList.Count == 0)
                 {
                     this.OnFinish();
