@@ -193,6 +193,7 @@ namespace PelroTo
                 }
                 m_vfxContainer.Clear();
                 m_vfxList.Clear();
+                m_defferCache.Clear();
             }
         }
 
@@ -286,11 +287,12 @@ namespace PelroTo
                                 continue;
                             }
                         }
-                        // A null list entry reaches this point too and dereferences vfx.id.
-                        m_vfxContainer.Remove(vfx.id);
+                        // A null list entry reaches this point too and is only dropped from the list.
+                        if (vfx != null)
+                            m_vfxContainer.Remove(vfx.id);
                         if (lastIdx != i)
                             m_vfxList[i] = m_vfxList[lastIdx];
-                        Transform obj = vfx.transform;
+                        Transform obj = vfx != null ? vfx.transform : null;
                         if (obj != null)
                         {
                             obj.gameObject.SetActive(false);
@@ -344,6 +346,7 @@ namespace PelroTo
 
         public VFXBase Find(Func<VFXBase, bool> func)
         {
+            bool wasLocked = m_locked;
             try
             {
                 m_locked = true;
@@ -358,7 +361,7 @@ namespace PelroTo
             }
             finally
             {
-                m_locked = false;
+                m_locked = wasLocked;
             }
             return null;
         }
@@ -366,6 +369,7 @@ namespace PelroTo
         public List<VFXBase> FindAll(Func<VFXBase, bool> func)
         {
             List<VFXBase> result = new List<VFXBase>();
+            bool wasLocked = m_locked;
             try
             {
                 m_locked = true;
@@ -380,7 +384,7 @@ namespace PelroTo
             }
             finally
             {
-                m_locked = false;
+                m_locked = wasLocked;
             }
 
             return result;
@@ -520,9 +524,9 @@ namespace PelroTo
                     res = vfx.id;
                     vfx.transform.position = position;
                     // Only a cached effect is started; if every id retry collides, the effect is
-                    // returned by id but never plays. While locked, it is deferred and also never
+                    // returned by id but never plays. While locked, it is deferred and still
                     // started here.
-                    if (EnCache(vfx))
+                    if (EnCache(vfx) || m_locked)
                     {
                         vfx.listener = listener;
                         vfx.SetSpeedScale(speedScale);
