@@ -526,11 +526,13 @@ public class PetRoundBattlePanel : UIScene
             }
             m_pveHeadPoint.gameObject.SetActive(false);
             m_chapterPoint.gameObject.SetActive(false);
-            // If city is null here, these lines throw, because only the head setup above checks
-            // for null.
-            m_pvpMaxHp = city.CityMax;
-            m_pvpHp = city.CityHp;
-            SetPlayerHp();
+            // The city HP bar is set only when a city is available.
+            if (city != null)
+            {
+                m_pvpMaxHp = city.CityMax;
+                m_pvpHp = city.CityHp;
+                SetPlayerHp();
+            }
         }
     }
 
