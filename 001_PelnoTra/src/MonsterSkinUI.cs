@@ -72,7 +72,7 @@ public class MonsterSkinUI : MonsterSkin, PelroTo.IEntitySkinPlugin
 			if (!String.IsNullOrEmpty(playAnimetionName))
 				m_playAnimetionName = playAnimetionName;
 			m_playMode = playMode;
-			ResetModelInUI(root, uiAnchor, playAnimetionName, playMode, resetModelAttr);
+			ResetModelInUI(root, uiAnchor, m_playAnimetionName, playMode, resetModelAttr);
 		}
 	}
 

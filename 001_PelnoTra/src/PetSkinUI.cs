@@ -74,8 +74,8 @@ public class PetSkinUI : PetSkin, PelroTo.IEntitySkinPlugin
 	private WrapMode m_playMode = WrapMode.Loop;
 
 	/// <summary>
-	/// A null anchor ignores the whole call; an empty animation name keeps the saved name, yet the
-	/// reset below is still given the empty name and returns without work.
+	/// A null anchor ignores the whole call; an empty animation name keeps the saved name, which the
+	/// reset below then uses.
 	/// </summary>
 	public void PostUIInfo(Transform uiAnchor, float uiSizeHeight, string playAnimetionName, WrapMode playMode = WrapMode.Loop, bool resetModelAttr = true)
 	{
@@ -86,7 +86,7 @@ public class PetSkinUI : PetSkin, PelroTo.IEntitySkinPlugin
 			if (!String.IsNullOrEmpty(playAnimetionName))
 				m_playAnimetionName = playAnimetionName;
 			m_playMode = playMode;
-			ResetModelInUI(root, uiAnchor, playAnimetionName, playMode, resetModelAttr);
+			ResetModelInUI(root, uiAnchor, m_playAnimetionName, playMode, resetModelAttr);
         }
 	}
 	

@@ -180,13 +180,12 @@ namespace PelnoTra
                 m_uiSizeHeight=uiSizeHeight;
                 if (!string.IsNullOrEmpty(playAnimetionName))
                 {
-                    // An empty name keeps the stored animation for later refits, but the immediate
-                    // refit below gets the raw argument and returns early on empty.
+                    // An empty name keeps the stored animation, which the refit below uses.
                     m_playAnimetionName=playAnimetionName;
                 }
                 m_playMode = playMode;
 
-                ResetModelInUI(root, uiAnchor, playAnimetionName, playMode, resetModelAttr);
+                ResetModelInUI(root, uiAnchor, m_playAnimetionName, playMode, resetModelAttr);
             }
         }
         
