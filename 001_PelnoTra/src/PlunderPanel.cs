@@ -24,6 +24,7 @@ public class PlunderPanel : UIScene
     GameObject m_SelectBg;
     Dictionary<GameObject, int> m_PlunderBarDic = new Dictionary<GameObject, int>();
     List<GameObject> m_PlunderBarList = new List<GameObject>();
+    Dictionary<UILabel, string> m_NameTemplates = new Dictionary<UILabel, string>();
     /// <summary>
     /// Number of PlunderBar_ rows in the prefab; SetData shows at most this many entries and
     /// ignores the rest.
@@ -114,10 +115,13 @@ public class PlunderPanel : UIScene
                 m_PlunderBarList[i].SetActive(true);
                 m_PlunderBarDic[m_PlunderBarList[i]] = m_ReturnEscortList.m_etlist[i].m_sequenceNumber;
                 UILabel text = m_PlunderBarList[i].transform.Find("Consumption_0").GetComponent<UILabel>();
-                // This formats the label's current text as the template. A second SetData on the
-                // same panel therefore sees text with the name already substituted and no
-                // placeholder left.
-                text.text = string.Format(text.text, m_ReturnEscortList.m_etlist[i].m_roleName);
+                // The label's original text is kept as the template the first time it is seen, so
+                // a second SetData on the same panel still formats from the placeholder.
+                if (!m_NameTemplates.ContainsKey(text))
+                {
+                    m_NameTemplates[text] = text.text;
+                }
+                text.text = string.Format(m_NameTemplates[text], m_ReturnEscortList.m_etlist[i].m_roleName);
                 text = m_PlunderBarList[i].transform.Find("txtPlundernum_0").GetComponent<UILabel>();
                 text.text = m_ReturnEscortList.m_etlist[i].m_cur_RobNumber + "/" + m_ReturnEscortList.m_etlist[i].m_max_RobNumber;
                 // Auto-selects the first row so a valid sequence number exists as soon as any
@@ -163,6 +167,11 @@ public class PlunderPanel : UIScene
         if (isHonor && item != null)
         {
             grid = GoodGrid.Create(item, count);
+        }
+
+        if (grid == null)
+        {
+            return;
         }
 
         grid.name = id.ToString();
@@ -225,6 +234,7 @@ public class PlunderPanel : UIScene
 
     void clearData()
     {
+        m_SequenceNumber = -1;
         for (int i = 0; i < m_PlunderBarList.Count; i++)
         {
             m_PlunderBarList[i].SetActive(false);
