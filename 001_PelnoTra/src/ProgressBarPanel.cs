@@ -39,9 +39,8 @@ public class ProgressBarPanel :UIScene
 		sb.Append("/");
 		sb.Append(m_totleTime.ToString("F02"));
 		m_info.text = sb.ToString();
-		// Fires only when fill reaches exactly 1, and m_change makes it run once; a bar running
-		// down to 0 never fires this.
-		if (m_bar.fillAmount == 1 && m_change)
+		// Fires when fill reaches 1 (filling) or 0 (draining), and m_change makes it run once.
+		if (((m_rate >= 0 && m_bar.fillAmount == 1) || (m_rate < 0 && m_bar.fillAmount == 0)) && m_change)
 		{
 			m_change = false;
 			Close();
