@@ -217,6 +217,8 @@ public class QueueDelegateSystem
 	/// </summary>
 	public void	TickQueueDelegateSystem()
 	{
+		lock(locker)
+		{
 		switch(curTickState)
 		{
 		case TickState.DEFAULT:
@@ -242,6 +244,7 @@ public class QueueDelegateSystem
 				EndTickQueueDelegateSystem();
 				break;
 			}
+		}
 		}
 	}
 
