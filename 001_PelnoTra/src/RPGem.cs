@@ -98,7 +98,8 @@ public class RPGem : UIScene
                 diamondLevel += DiamondManager.Instance.GorgeousAry[gemDb.useParam3 - 1];
             
             DiamondManager.SetDiamondProperty(gemProper, gemInfos[i].m_slot, gemDb.useParam3, career, true);
-            iGemNum[gemDb.useParam3]++;
+            if (gemDb.useParam3 <= iLength)
+                iGemNum[gemDb.useParam3]++;
         }
 
         int j = 0;
