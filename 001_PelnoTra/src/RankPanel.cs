@@ -401,7 +401,8 @@ class RankPanel : UIScene
                 uiscrollView.ResetPosition();
         }
         // sel stays null if no tab matched or the grid is missing.
-        OnSelectType(sel);
+        if (sel != null)
+            OnSelectType(sel);
     }
 
     void SetupTypeItem(Transform item, Database.Rank rank)
