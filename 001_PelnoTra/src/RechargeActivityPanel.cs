@@ -480,6 +480,11 @@ public class RechargeActivityPanel : UIScene {
                     if (m_curPage == TPageType.OperatorActivity && m_curParam == s_optActivity[i].m_info.m_type) {
                         m_defaultType = TPageType.CamulativeCharge;
                     }
+                    Transform expiredPage;
+                    if (m_pages.TryGetValue(GetID(TPageType.OperatorActivity, s_optActivity[i].m_info.m_type), out expiredPage) && expiredPage != null) {
+                        expiredPage.gameObject.SetActive(false);
+                        UnityEngine.Object.Destroy(expiredPage.gameObject);
+                    }
                     m_pages.Remove(GetID(TPageType.OperatorActivity, s_optActivity[i].m_info.m_type));
                     s_optActivity.RemoveAt(i);
                     flag = true;
