@@ -181,6 +181,12 @@ public class RechargeCamulative : UnityEngine.MonoBehaviour {
 						scroll.ResetPosition();
 					}
 				}
+				for (int j = idx; j < trans.childCount; ++j) {
+					var extra = trans.GetChild(j);
+					if (extra.GetComponent<GoodGrid>() != null) {
+						extra.gameObject.SetActive(false);
+					}
+				}
 				SetupKnight(trans, knight, isGeted);
 			}
 		}
@@ -270,8 +276,11 @@ public class RechargeCamulative : UnityEngine.MonoBehaviour {
 			
 			GoodGrid grid = null;
 			if (parent.childCount > idx) {
-				// A reused child is expected to carry a GoodGrid.
+				// A child is reused only when it carries a GoodGrid.
 				grid = parent.GetChild (idx).GetComponent<GoodGrid>();
+			}
+			if (grid != null) {
+				grid.gameObject.SetActive(true);
 				if (isItem) {
 					grid.Set(item, param);
 				} else {
@@ -291,6 +300,7 @@ public class RechargeCamulative : UnityEngine.MonoBehaviour {
 				t.localRotation = UnityEngine.Quaternion.identity;
 				t.localScale = UnityEngine.Vector3.one;
 				grid.gameObject.layer = parent.gameObject.layer;
+				t.SetSiblingIndex(idx);
 			}
 			grid.OnClick = this.OnClickItem;
 			grid.SetEffect(effect ? "UI/Skin/ItemEffect" : string.Empty);
