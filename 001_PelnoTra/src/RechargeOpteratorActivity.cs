@@ -84,8 +84,7 @@ public class RechargeOpteratorActivity : MonoBehaviour
             {
                 GameObject go = null;
                 // Existing grid children are reused first, and only the missing rows are cloned
-                // from child 0. Rows left over from a longer earlier list stay active and keep
-                // their old data.
+                // from child 0. Rows left over from a longer earlier list are hidden below.
                 if (i < listgrid.childCount)
                 {
                     go = listgrid.GetChild(i).gameObject;
@@ -94,11 +93,18 @@ public class RechargeOpteratorActivity : MonoBehaviour
                 {
                     go = NGUITools.AddChild(listgrid.gameObject, itemBack);
                 }
+                go.SetActive(true);
 
                 // AddMissingComponent keeps one TOptItem per row, so calling SetupUI again updates
                 // the same component instead of subscribing a second ack handler.
                 TOptItem opt = NGUITools.AddMissingComponent<TOptItem>(go);
                 opt.SetData(m_type, ad.m_info.m_ruleInfoList[i], ad.m_info.m_amountInTime);
+            }
+
+            int ruleCount = ad.m_info.m_ruleInfoList != null ? ad.m_info.m_ruleInfoList.Count : 0;
+            for (int j = ruleCount; j < listgrid.childCount; ++j)
+            {
+                listgrid.GetChild(j).gameObject.SetActive(false);
             }
 
             UIGrid grid = listgrid.GetComponent<UIGrid>();
