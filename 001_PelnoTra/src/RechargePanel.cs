@@ -76,14 +76,21 @@ public class RechargeData
                 data.item_code = number_node[i]["item_code"] != null ? number_node[i]["item_code"].Value : string.Empty;
                 data.category = number_node[i]["category"] != null ? number_node[i]["category"].Value : string.Empty;
                 // Convert.ToSingle, ToUInt64 and ToInt32 throw when a present field is not a
-                // number. Nothing in this loop catches that, so one bad pack ends parsing for
-                // every pack after it.
-                data.price = number_node[i]["price"] != null ? System.Convert.ToSingle(number_node[i]["price"].Value) : 0f;
-                data.end_date = number_node[i]["end_date"] != null ? System.Convert.ToUInt64(number_node[i]["end_date"].Value) : 0;
-                data.currency = number_node[i]["currency"] != null ? number_node[i]["currency"].Value : string.Empty;
-                data.start_date = number_node[i]["start_date"] != null ? System.Convert.ToUInt64(number_node[i]["start_date"].Value) : 0;
-                data.amount = number_node[i]["amount"] != null ? System.Convert.ToInt32(number_node[i]["amount"].Value) : 0;
-                data.discount_price = number_node[i]["discount_price"] != null ? System.Convert.ToSingle(number_node[i]["discount_price"].Value) : 0f;
+                // number. Such a pack is logged and skipped, and parsing goes on with the next one.
+                try
+                {
+                    data.price = number_node[i]["price"] != null ? System.Convert.ToSingle(number_node[i]["price"].Value, System.Globalization.CultureInfo.InvariantCulture) : 0f;
+                    data.end_date = number_node[i]["end_date"] != null ? System.Convert.ToUInt64(number_node[i]["end_date"].Value, System.Globalization.CultureInfo.InvariantCulture) : 0;
+                    data.currency = number_node[i]["currency"] != null ? number_node[i]["currency"].Value : string.Empty;
+                    data.start_date = number_node[i]["start_date"] != null ? System.Convert.ToUInt64(number_node[i]["start_date"].Value, System.Globalization.CultureInfo.InvariantCulture) : 0;
+                    data.amount = number_node[i]["amount"] != null ? System.Convert.ToInt32(number_node[i]["amount"].Value, System.Globalization.CultureInfo.InvariantCulture) : 0;
+                    data.discount_price = number_node[i]["discount_price"] != null ? System.Convert.ToSingle(number_node[i]["discount_price"].Value, System.Globalization.CultureInfo.InvariantCulture) : 0f;
+                }
+                catch (Exception ex)
+                {
+                    ULogFile.sharedInstance.Log(ex.ToString());
+                    continue;
+                }
 
                 // When the category does not name a TRechargeType, the pack is still stored under
                 // cash, and its own m_type keeps whatever TPayData starts with.
