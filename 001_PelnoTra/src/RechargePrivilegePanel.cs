@@ -521,7 +521,7 @@ public class RechargePrivilegePanel : UIScene
         {
             RechargeActivityPanel rechargeActivityPanel = Singleton<UIManager>.Instance.FindUISceneByType<RechargeActivityPanel>();
             // The load is async, so the panel may have closed by the time it finishes. In that
-            // case the freshly loaded handle is dropped and m_loadModel is unloaded.
+            // case the freshly loaded handle is unloaded.
             RechargePrivilegePanel rechargePrivilegePanel = (!(rechargeActivityPanel == null)) ? rechargeActivityPanel.GetPrivilegePage() : null;
             if (rechargePrivilegePanel != null)
             {
@@ -530,7 +530,7 @@ public class RechargePrivilegePanel : UIScene
             }
             else
             {
-                Transform transform = m_loadModel;
+                Transform transform = (Transform)objHandler;
                 PelroTo.GameAssetsLoader.Unload(ref transform);
             }
         }, PelroTo.AssetLoadOption.InstantiatePrefab);
