@@ -51,6 +51,8 @@ public class RechargeShowPetPanel : UIScene
 
     private float y;
 
+    private bool m_started;
+
     /// <summary>
     /// Reuses an open instance if there is one. The fields are set here, before Start runs, because
     /// Start reads m_petId and m_item.
@@ -72,6 +74,10 @@ public class RechargeShowPetPanel : UIScene
         // For these items, useParam1 holds the pet id.
         rechargeShowPetPanel.m_petId = rechargeShowPetPanel.m_item.useParam1;
         rechargeShowPetPanel.m_panel = rechargeShowPetPanel;
+        if (rechargeShowPetPanel.m_started)
+        {
+            rechargeShowPetPanel.RefreshShow();
+        }
         return rechargeShowPetPanel;
     }
 
@@ -103,6 +109,7 @@ public class RechargeShowPetPanel : UIScene
         PreviewModel(m_petId);
         SetMes(m_item);
         SetMoneyNum(m_item);
+        m_started = true;
         TextureLoader.AsyncLoadTexture("Textures/UI/rank_panel", delegate (UnityEngine.Object retObject)
         {
             Texture2D texture2D = retObject as Texture2D;
@@ -129,6 +136,23 @@ public class RechargeShowPetPanel : UIScene
     private void OnClose(GameObject go)
     {
         Singleton<UIManager>.Instance.CloseScene(this);
+    }
+
+    private void RefreshShow()
+    {
+        if (m_loadModel != null)
+        {
+            Animation component = m_loadModel.GetComponent<Animation>();
+            if (component != null)
+            {
+                component.cullingType = AnimationCullingType.AlwaysAnimate;
+            }
+            PelroTo.GameAssetsLoader.Unload(ref m_loadModel);
+            m_loadModel = null;
+        }
+        PreviewModel(m_petId);
+        SetMes(m_item);
+        SetMoneyNum(m_item);
     }
 
     private void OnDragModel(GameObject go, Vector2 delta)
