@@ -247,6 +247,10 @@ public class ReconnectTipsPanel : UIScene
 		{
 			m_loopTimer.StopAlarm();
 		}
+		if(m_lifeTimer != null)
+		{
+			m_lifeTimer.StopAlarm();
+		}
 	}
 
 	private void Quit(GameObject go)
