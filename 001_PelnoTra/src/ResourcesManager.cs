@@ -136,10 +136,11 @@ public class ResourcesManager
                     }
 
                     // The scene bundle is kept so ReleaseSceneBundle can unload it, and it is
-                    // passed back as the existing bundle on the next scene load.
+                    // passed back as the existing bundle when the same scene is loaded again.
                     m_currSceneBundle = retBundle;
+                    m_currSceneFile = fileClasses;
 
-                }, m_currSceneBundle, false, ClassesType.LEVEL);
+                }, m_currSceneFile == fileClasses ? m_currSceneBundle : null, false, ClassesType.LEVEL);
         }
         if(!bRet)
         {
@@ -217,6 +218,7 @@ public class ResourcesManager
     }
     AssetBundle m_shaderBundle = null;
     AssetBundle m_currSceneBundle = null;
+    FileClasses m_currSceneFile = null;
     private AssetBundle LoadShadersBundle()
     {
         AssetBundle bundle = null;
