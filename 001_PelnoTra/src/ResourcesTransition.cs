@@ -217,7 +217,8 @@ class ResourcesTransition
 		}
 
 		// When the copy is skipped, both flags keep their initial true and this finishes at once.
-		while (!m_readFinish || !m_writeFinish)
+		// A write error (bQuit) stops the writers, so it ends the wait for them too.
+		while (!m_readFinish || (!m_writeFinish && !bQuit))
 		{
 			yield return new WaitForEndOfFrame();
 		}
@@ -402,7 +403,7 @@ class ResourcesTransition
                 nWriteCount++;
 				ReleaseMutex();
 			}
-            else if (nWriteCount == nReadCount)
+            else if (m_readFinish && nWriteCount == nReadCount)
 			{
 				m_writeFinish = true;//读写函数结束
 			}
