@@ -479,6 +479,8 @@ public class VFXPlayer : MonoBehaviour
     public void Rebind()
     {
         if (transform != null) {
+            if (m_player != null)
+                m_player.StopAllBinded();
             m_player = new BindVFXContainer();
             m_player.Bind(transform);
         }
