@@ -12,6 +12,7 @@ using Common;
 using CommonHelper = Common.CommonHelper;
 using GameLogic;
 using System.Text;
+using System.Globalization;
 using Game;
 using PelnoTra;
 
@@ -253,13 +254,13 @@ public class SceneViewPathInfoReader : Singleton<SceneViewPathInfoReader>
             JSONClass singleData = node as JSONClass;
             if (singleData != null)
             {
-                // The value is read as a string and parsed with float.TryParse, so parsing follows
-                // the current culture's decimal separator.
+                // The value is read as a string and parsed with float.TryParse using the invariant
+                // culture, so a dot is the decimal separator.
                 string result = (string)singleData[attributeName];
                 if (string.IsNullOrEmpty(result) == false)
                 {
                     float floatValue = 1.0f;
-                    if (float.TryParse(result, out floatValue))
+                    if (float.TryParse(result, NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue))
                     {
                         return floatValue;
                     }
@@ -449,9 +450,9 @@ public class SceneViewPathInfoReader : Singleton<SceneViewPathInfoReader>
                     // A waypoint is kept only when x, y and z all parse. Partial points are
                     // skipped rather than defaulted, unlike the JSON reader.
                     if (singleNode != null
-                        && float.TryParse(singleNode.Attribute("x"), out xValue)
-                        && float.TryParse(singleNode.Attribute("y"), out yValue)
-                        && float.TryParse(singleNode.Attribute("z"), out zValue))
+                        && float.TryParse(singleNode.Attribute("x"), NumberStyles.Float, CultureInfo.InvariantCulture, out xValue)
+                        && float.TryParse(singleNode.Attribute("y"), NumberStyles.Float, CultureInfo.InvariantCulture, out yValue)
+                        && float.TryParse(singleNode.Attribute("z"), NumberStyles.Float, CultureInfo.InvariantCulture, out zValue))
                     {
                         findAnyPointData = true;
                         eXData.nodes.Add(new Vector3(xValue, yValue, zValue));
@@ -464,7 +465,7 @@ public class SceneViewPathInfoReader : Singleton<SceneViewPathInfoReader>
             {
                 // Without a parsable Time attribute, curveTime stays at its default of 1.
                 float timeValue = 0;
-                if (float.TryParse(curveTimeNode.Attribute("Time"), out timeValue))
+                if (float.TryParse(curveTimeNode.Attribute("Time"), NumberStyles.Float, CultureInfo.InvariantCulture, out timeValue))
                 {
                     eXData.curveTime = timeValue;
                 }
