@@ -43,11 +43,11 @@ public class ScrollTween : UITweener
         comp.from = comp.scrollBar.value;
         comp.to = alpha;
 
-        // A zero or negative duration samples at factor 0.2 and disables the tween, leaving the
-        // bar 20% of the way from the start value.
+        // A zero or negative duration samples at factor 1 and disables the tween, leaving the
+        // bar at the target value.
         if (duration <= 0f)
         {
-            comp.Sample(0.2f, true);
+            comp.Sample(1f, true);
             comp.enabled = false;
         }
         return comp;
