@@ -86,22 +86,25 @@ public class SecretShopItem : MonoBehaviour
             goodGrid = GoodGrid.Create(itemDB, m_MysteriousShopItem.m_number);
         }
 
-        // goodGrid and itemDB are used past this point without a null check.
-        goodGrid.gameObject.name = m_MysteriousShopItem.m_itemid.ToString();
-        // Depths 9 to 11 keep the icon above the quality frame above the background.
-        goodGrid.transform.Find("Icon").GetComponent<UISprite>().depth = 11;
-        goodGrid.transform.Find("QualityBG").GetComponent<UISprite>().depth = 10;
-        goodGrid.transform.Find("BG").GetComponent<UISprite>().depth = 9;
+        // goodGrid and itemDB stay null when the entry is not a known item.
+        if (goodGrid != null)
+        {
+            goodGrid.gameObject.name = m_MysteriousShopItem.m_itemid.ToString();
+            // Depths 9 to 11 keep the icon above the quality frame above the background.
+            goodGrid.transform.Find("Icon").GetComponent<UISprite>().depth = 11;
+            goodGrid.transform.Find("QualityBG").GetComponent<UISprite>().depth = 10;
+            goodGrid.transform.Find("BG").GetComponent<UISprite>().depth = 9;
 
-        Transform trans = goodGrid.transform;
-        trans.parent = m_item.transform;
-        trans.localPosition = Vector3.zero;
-        trans.localRotation = Quaternion.identity;
-        trans.localScale = Vector3.one;
-        goodGrid.gameObject.layer = m_item.layer;
-        // Clicking the grid shows a tip and then forwards to the slot's listener, so it also
-        // selects the slot.
-        goodGrid.OnClick = OnClickItem;
+            Transform trans = goodGrid.transform;
+            trans.parent = m_item.transform;
+            trans.localPosition = Vector3.zero;
+            trans.localRotation = Quaternion.identity;
+            trans.localScale = Vector3.one;
+            goodGrid.gameObject.layer = m_item.layer;
+            // Clicking the grid shows a tip and then forwards to the slot's listener, so it also
+            // selects the slot.
+            goodGrid.OnClick = OnClickItem;
+        }
 
        // Discount text depends on both the buyer level range and the shop entry id.
        Database.Mysterious_shop data = Database.Mysterious_shop.GetByLevelAndId(m_LvlPhase, (int)m_MysteriousShopItem.m_only_id);
@@ -111,8 +114,11 @@ public class SecretShopItem : MonoBehaviour
             m_DiscountSprite.spriteName = data.type == 1 ? "sale_shop1" : "sale_shop";
         }
       
-        m_itemName.text = itemDB.name;
-        m_itemName.color = Goods.GoodsValue.GetColor( itemDB.quality);
+        if (itemDB != null)
+        {
+            m_itemName.text = itemDB.name;
+            m_itemName.color = Goods.GoodsValue.GetColor( itemDB.quality);
+        }
         m_price.text = (m_MysteriousShopItem.m_number * m_MysteriousShopItem.m_money).ToString();
         UIResourPath.SetMoneyIcon((WealthType)m_MysteriousShopItem.m_money_type, m_moneyIcon);
     }
