@@ -261,7 +261,11 @@ class SelectPlayerPanel : UIScene
             ButtonInformation btn = new ButtonInformation();
             btn.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
             btn.buttonFunc = null;
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, ErrorDesc.GetErrorCodeDesc((ErrorCode)SelectPlayerResParameter.m_errorCode).text, btn);
+            ErrorDesc.Desc desc = ErrorDesc.GetErrorCodeDesc((ErrorCode)SelectPlayerResParameter.m_errorCode);
+            if (desc != null)
+            {
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, desc.text, btn);
+            }
         }
 
         PanelTool.UN_MaskPanel();
