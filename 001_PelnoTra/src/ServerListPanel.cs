@@ -124,6 +124,7 @@ public class ServerListPanel : UIScene
     private void SetData(List<ServerInfo> servers)
     {
         m_servers = servers;
+        m_curPage = -1;
         SortServer(m_servers);
 
         string portStr = PlayerSetting.GetPlayerSettings_str(GamePlayerSettings.Player_string_LastLoginLSID);
