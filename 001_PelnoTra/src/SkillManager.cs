@@ -355,8 +355,7 @@ public class SkillManager : Singleton<SkillManager> {
 				skillP.m_sfxCfg.BeAtkSound = skill.BeAtkSound;
 				skillP.m_sfxCfg.BeAtkDelay = skill.BeAtkDelay;
 				skillP.m_sfxCfg.AbsorbSound = skill.AbsorbSound;
-				// ChargeDelay is assigned here a second time and ends up holding AbsorbDelay.
-				skillP.m_sfxCfg.ChargeDelay = skill.AbsorbDelay;
+				skillP.m_sfxCfg.AbsorbDelay = skill.AbsorbDelay;
 
 				skillP.m_afterCast = skill.AfterCast;
 				skillP.m_bossAlert = skill.BossAlert;
