@@ -1791,6 +1791,9 @@ public class SkillPanel : UIScene
 		{
         	lp = activeScene.GetLocalPlayer();
 		}
+        m_skillProtoShowArray[2] = m_skillTransform;
+        m_skillLineColumn[2].Clear();
+        m_skillLoadIndex[2] = 0;
         LoadTransformSkill(lp);
         OpenSkillSlotItem(SkillTypeMark.TransformSkill);
         Singleton<PanelLogicManager>.Instance.skillPanelLogic.SetPrefsSave();
@@ -2121,8 +2124,8 @@ public class SkillPanel : UIScene
     }
 
     /// <summary>
-    /// Scans slot keys from 0 to count - 1. The slots are 1-based, so the last slot is never
-    /// checked when the keys run 1 to count.
+    /// Scans indexes 0 to count - 1. The table keeps each slot at its own index, so the count is
+    /// the highest slot plus one and every slot is checked.
     /// </summary>
     bool slotTableContainsValue(int skillId)
     {
