@@ -508,7 +508,7 @@ public class SlaveDrawPanel : UIScene
             // Only as many stars as there are reward slots are shown; extra entries are dropped.
             for (int i = 0; i < msg.m_stars.Count && i < m_rewardItemList.Count; i++)
             {
-                UpdateItemGroodData(m_rewardItemList[i].transform, msg.m_stars[i]);
+                UpdateItemGroodData(m_rewardItemList[i].transform, msg.m_stars[i], true);
             }
         }
     }
