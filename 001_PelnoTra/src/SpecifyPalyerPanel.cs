@@ -51,9 +51,12 @@ public class SpecifyPalyerPanel:UIScene {
         UIEventListener.Get(transform.Find("Anchor/Offset/buttonClose").gameObject).onClick += OnClose;
         UIEventListener.Get(transform.Find("Anchor/Offset/left/confirm").gameObject).onClick += OnConfirm;
         UIEventListener.Get(transform.Find("Anchor/Offset/left/cancel").gameObject).onClick += OnClose;
-        transform.Find("Anchor/Offset/right/Option/0").GetComponent<UIToggle>().onChange.Add(
-            new EventDelegate(new EventDelegate.Callback(OnChoiceType))
-        );
+        for (int i = 0; i < 2; ++i)
+        {
+            transform.Find("Anchor/Offset/right/Option/" + i).GetComponent<UIToggle>().onChange.Add(
+                new EventDelegate(new EventDelegate.Callback(OnChoiceType))
+            );
+        }
 
         m_inputName = transform.Find("Anchor/Offset/left/input/Label").GetComponent<UILabel>();
 
