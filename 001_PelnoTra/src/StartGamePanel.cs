@@ -54,9 +54,12 @@ public class StartGamePanel : UIScene
             this.m_StartGamePanel_CenterAnchor_GameMark_GameObject = this.m_StartGamePanel_CenterAnchor_GameMark_Transform.gameObject;
             this.m_StartGamePanel_CenterAnchor_GameMark_UISprite = this.m_StartGamePanel_CenterAnchor_GameMark_Transform.GetComponent<UISprite>();
 
-            // This runs after the visibility set above and hides the mark on every platform.
-            // GetComponent can return null here, which would throw.
-            this.m_StartGamePanel_CenterAnchor_GameMark_UISprite.gameObject.SetActive(false);
+            // This runs after the visibility set above and applies the same platform rule.
+            // GetComponent can return null here, so the sprite is checked first.
+            if (this.m_StartGamePanel_CenterAnchor_GameMark_UISprite != null)
+            {
+                this.m_StartGamePanel_CenterAnchor_GameMark_UISprite.gameObject.SetActive(!AresResources.PlatformTypeCompare.PlatformTypeIsSame(AresResources.PlatformType.Liulian));
+            }
         }
 
         this.InitPanelObj();
