@@ -171,6 +171,7 @@ public class TeamManager : Singleton<TeamManager>
                 };
                 string msg = string.Format(TextManager.GetText_S(TextDef.Friend_Add_ExpiredDes), member.m_playerName);
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.CommonMsg, msg, buttonInformation, buttonInformation2, 0, MsgPriority.Low, true);
+                break;
             }
         }
     }
