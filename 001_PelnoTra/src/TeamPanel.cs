@@ -313,10 +313,18 @@ public class TeamPanel : UIScene
             }
             else
             {
-                // This lookup uses the player ID as a child name, while member rows are named by
-                // slot index, so the single-member refresh finds a row only when those strings
-                // happen to match.
-                Transform memberItem = grid.FindChild(whoChanged.ToString());
+                // Member rows are named by slot index, so the row is found by the player ID stored
+                // as its click parameter.
+                Transform memberItem = null;
+                foreach (Transform child in grid)
+                {
+                    UIEventListener rowListener = child.GetComponent<UIEventListener>();
+                    if (rowListener != null && rowListener.parameter is UInt64 && (UInt64)rowListener.parameter == whoChanged)
+                    {
+                        memberItem = child;
+                        break;
+                    }
+                }
              
                 TeamManager.TeamMember teamMember = data.GetMember(whoChanged);
                 if (memberItem != null && teamMember != null)
