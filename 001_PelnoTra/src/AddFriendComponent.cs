@@ -53,8 +53,9 @@ public class AddFriendComponent : MonoBehaviour
 			if (addFriend)
 			{
 				UIEventListener listener = UIEventListener.Get(addFriend);
-				// The handler is added with +=, so each SetData call on a reused row adds another
-				// handler and one click sends several requests.
+				// Reused rows get SetData again, so the handler is removed before it is added
+				// to keep a single subscription per button.
+				listener.onClick -= OnAddFriendClick;
 				listener.onClick += OnAddFriendClick;
 			}
 		}

@@ -61,8 +61,9 @@ public class BlackComponent : MonoBehaviour
 					label.text = Singleton<TextManager>.Instance.GetText(TextDef.FriendsPanel_RemoveBlack);
 				}
 				UIEventListener listener = UIEventListener.Get(button);
-				// The handler is added with +=, so calling SetData again on the same row stacks
-				// confirmation prompts.
+				// Reused rows get SetData again, so the handler is removed before it is added
+				// to keep a single subscription per button.
+				listener.onClick -= OnDelFromBlackClick;
 				listener.onClick += OnDelFromBlackClick;
 			}
 		}

@@ -57,8 +57,9 @@ public class TempFriendComponent : MonoBehaviour
             if (go)
             {
                 UIEventListener eventListener = UIEventListener.Get(go);
-                // Reused rows get SetData again, so this handler is added once more on each call
-                // and one click can send several requests.
+                // Reused rows get SetData again, so the handler is removed before it is added
+                // to keep a single subscription per button.
+                eventListener.onClick -= OnAddFriendClick;
                 eventListener.onClick += OnAddFriendClick;
             }
         }
