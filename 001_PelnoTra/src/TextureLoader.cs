@@ -50,6 +50,14 @@ public class TextureLoader
             uint nBundleKey = 0;
             ResourcesManager.sharedInstance.AsyncLoadAsset(file, type, out nBundleKey, (retObject, retBundle) =>
             {
+                // Another request for the same file may have finished first; share its object.
+                Object pooled = null;
+                if (m_texturePool.TryGetValue(file, out pooled) && pooled != null)
+                {
+                    AddTextureRefCount(pooled, 1);
+                    Common.Root.RunAction(action, pooled);
+                    return;
+                }
                 if (AssetsUtils.m_extBytes == type)
                 {
                     //bytes
@@ -361,6 +369,7 @@ public class TextureLoader
                 // material owns references separate from the ones these callbacks got.
                 Material mat = SyncLoadBytesTexture(image, mask);
                 Root.RunAction(action, mat);
+                UnloadTexture(ref texPic);
             }
             else
             {
@@ -373,11 +382,8 @@ public class TextureLoader
         AsyncLoadTexture(mask, (retObject) =>
         {
             Texture2D texMask = retObject as Texture2D;
-            if (null != texMask)
-            {
-                loadedMask = true;
-            }
-            else
+            loadedMask = true;
+            if (null == texMask)
             {
                 ULogFile.sharedInstance.LogError("can not find:" + mask);
             }
@@ -386,6 +392,7 @@ public class TextureLoader
             {
                 Material mat = SyncLoadBytesTexture(image, mask);
                 Root.RunAction(action, mat);
+                UnloadTexture(ref texMask);
             }
             else
             {
@@ -591,9 +598,8 @@ public class TextureLoader
         // The copy starts with every pooled path; paths still used by the map's NPCs are taken
         // out, and whatever is left is dropped from the pool.
         Dictionary<string, Object> Clean = new Dictionary<string, Object>(m_texturePool);
-        // All counts and material records are reset, so references taken before the sweep are not
-        // tracked after it.
-        m_texturesRefDict.Clear();
+        // Material records are reset; counts are dropped only for textures leaving the pool, so
+        // kept textures stay tracked.
         m_materialPool.Clear();
         ListString unclean = new ListString();
 
@@ -618,6 +624,11 @@ public class TextureLoader
         texAll.AddRange(Clean.Keys);
         for (int i = 0; i < texAll.Count; ++i)
         {
+            Object dropped = null;
+            if (m_texturePool.TryGetValue(texAll[i], out dropped) && null != dropped)
+            {
+                m_texturesRefDict.Remove(dropped);
+            }
             m_texturePool.Remove(texAll[i]);
         }
     }
@@ -783,7 +794,16 @@ public class TextureLoader
                 }
 
                 //unity资源释放资源 一般不建议 （）
-                Resources.UnloadAsset(city_img_obj);
+                string ext = null;
+                ExistTextureFile(objName, out ext);
+                if (AssetsUtils.m_extBytes == ext)
+                {
+                    UnityEngine.Object.Destroy(city_img_obj);
+                }
+                else
+                {
+                    Resources.UnloadAsset(city_img_obj);
+                }
             }
             city_img_obj = null;
 
