@@ -230,16 +230,16 @@ public static class GameTime
 			}
 
 			System.DateTime curServeTime = GetCurDateTime;
-			System.DateTime monday = curServeTime.AddDays( 1 - Convert.ToInt32( curServeTime.DayOfWeek.ToString( "d" ) ) );
-			System.DateTime tuesday = monday.AddDays( day == System.DayOfWeek.Sunday ? 6 : (int)day );
+			System.DateTime monday = curServeTime.AddDays( curServeTime.DayOfWeek == System.DayOfWeek.Sunday ? -6 : 1 - Convert.ToInt32( curServeTime.DayOfWeek.ToString( "d" ) ) );
+			System.DateTime tuesday = monday.AddDays( day == System.DayOfWeek.Sunday ? 6 : (int)day - 1 );
 			System.TimeSpan ts = Convert.ToDateTime( time ) - Convert.ToDateTime( "0:00" );
-			tuesday.AddSeconds( (ulong)ts.TotalSeconds );
+			tuesday = tuesday.Date.AddSeconds( (ulong)ts.TotalSeconds );
 			
 			TimeAction timeAction = new TimeAction();
 			timeAction.action = action;
 			timeAction.timeStr = time;
 			timeAction.type = type;
-			timeAction.time = (ulong)( tuesday - curServeTime ).TotalSeconds + GetCurTime;
+			timeAction.time = CheckTime( ( tuesday - curServeTime ).TotalSeconds, oneDaySecond * 7 ) + GetCurTime;
 			
 			actions.Add( timeAction );
 		}
