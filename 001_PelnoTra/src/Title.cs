@@ -68,6 +68,7 @@ internal class Title : MonoBehaviour
                 TitleSystemPanel.SetupEffect(m_config, gameObject, m_val.text, m_bg.depth, m_val.width, m_val.height, Color.white);
             }
             // Passing null clears any selection state left from a previous setup.
+            if (m_sel) m_sel.gameObject.SetActive(true);
             Select(null);
         }
     }
