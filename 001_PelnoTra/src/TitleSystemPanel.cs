@@ -726,7 +726,10 @@ public class TitleSystemPanel : MonoBehaviour
 					else
 					{
 						m_effectSetting[title.type2] = 0;
-						lp.props.SetBaseProp((RolebaseAttribute)desSlot, 0);
+						if(desSlot > 0 && null != lp)
+						{
+							lp.props.SetBaseProp((RolebaseAttribute)desSlot, 0);
+						}
 						desSlot = 0;
 					}
 				}
