@@ -50,6 +50,8 @@ public class TransformView : UIScene
     private UISprite m_progressBarSpr;
 
     private Vector3 m_modelPos = Vector3.zero;
+    private Vector3 m_parentBaseScale = Vector3.one;
+    private float m_modelPosBaseY;
 
     /// <summary>
     /// 0 is used as "no model", so InitRoleModel skips id 0 and skips reloading the same id.
@@ -68,6 +70,8 @@ public class TransformView : UIScene
     private void InitComponent()
     {
         m_roleModelParent = transform.FindChild("Preview/Model");
+        m_parentBaseScale = m_roleModelParent.localScale;
+        m_modelPosBaseY = transform.FindChild("Preview/ModelPos").localPosition.y;
 
         m_propertyParent = transform.FindChild("Property/Proper/List").gameObject;
         m_propertyInfo = m_propertyParent.transform.FindChild("Info").gameObject;
@@ -445,8 +449,8 @@ public class TransformView : UIScene
 
     /// <summary>
     /// Looks up the current career in "trans_modelscale" rows laid out as (career, scale, y
-    /// offset). The scale multiplies the existing scale, so repeated calls compound; the offset
-    /// raises the anchor.
+    /// offset). The scale and offset apply to the original parent scale and anchor height, so
+    /// repeated calls do not compound.
     /// </summary>
     private void SetModelSize(Transform trs)
     {
@@ -459,9 +463,9 @@ public class TransformView : UIScene
                 Common.DataTable dt = gs.setpara.GetValue(i).ToTable();
                 if (dt.GetValue(0).ToInteger() == carrer)
                 {
-                    // Multiplies rather than assigns, so each model load scales the parent again.
-                    m_roleModelParent.localScale *= (float)dt.GetValue(1).ToNumber();
-                    trs.localPosition = new Vector3(trs.localPosition.x, trs.localPosition.y + (float)dt.GetValue(2).ToNumber(), trs.localPosition.z); 
+                    // Scales from the original parent scale, so each model load gives the same size.
+                    m_roleModelParent.localScale = m_parentBaseScale * (float)dt.GetValue(1).ToNumber();
+                    trs.localPosition = new Vector3(trs.localPosition.x, m_modelPosBaseY + (float)dt.GetValue(2).ToNumber(), trs.localPosition.z); 
                     break;
                 }
 			}
