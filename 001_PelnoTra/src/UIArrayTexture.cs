@@ -147,6 +147,7 @@ public class UIArrayTexture : UIWidget
         {
             mShowStr = tmpstr;
             mColorStr = string.Empty;
+            UpdateNumText();
             MarkAsChanged();
         }
     }
