@@ -30,7 +30,7 @@ public class UIFrameAnimation : UITexture
 	
 	private void Start ()
 	{
-		base.Awake();
+		base.Start();
 		this.LastTime = Time.time;
 		this.CurrentLoopNums = 0;
 		if(this.FrameFps != 0)
