@@ -508,7 +508,9 @@ public class UIResourPath
                 }
             case ResourceType.Expression:
                 {
-                    atlas = GetAtlas(type, sprName, new string[] { "Expression" });
+                    atlas = expression;
+                    if (atlas != null && atlas.GetSprite(sprName) == null)
+                        atlas = null;
                     break;
                 }
             case ResourceType.Login:
