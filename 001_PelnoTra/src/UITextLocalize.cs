@@ -220,9 +220,9 @@ public class UITextLocalize
         }
         if ( lanKey.TryGetValue( text, out key ) == false )
         {
-            // New key is the count plus one; if loaded rows leave a gap this can equal an existing
-            // row key and Add throws.
-            key = lanKey.Count + 1;
+            // New key is the first row key after the existing rows that is not already in use.
+            key = m_texts.Count + 1;
+            while ( m_texts.ContainsKey( key ) ) { key++; }
             lanKey.Add( text, key );
 
             Dictionary<string, string> texts = new Dictionary<string, string>();
