@@ -781,6 +781,11 @@ namespace UpdateModel.interfaces
                 {
                     UnzipResource unzipResource = new UnzipResource(baseResFile, _sdcardPath);
                     ret = unzipResource.unzipRes();
+                    if (ret < 0)
+                    {
+                        UpdateLog.ERROR_LOG(_TAG + "unZipBaseResource() unzip fail: " + baseResFile);
+                        return RET_FAIL;
+                    }
 
                 }
                 else
@@ -888,7 +893,7 @@ namespace UpdateModel.interfaces
             UpdateManage.getInstance().setServerAppVersion(_currentFlowDataModel.AppVersion);
             UpdateManage.getInstance().setServerAppUrl(_currentFlowDataModel.ClientUrl);
 
-            if ((_currentFlowDataModel.AppVersion.CompareTo(mainAppVersion) > 0))
+            if ((compareVersion(_currentFlowDataModel.AppVersion, mainAppVersion) > 0))
             {
 
                 UpdateManage.getInstance().setCurrentState(2);
@@ -941,6 +946,28 @@ namespace UpdateModel.interfaces
         public bool IsEnableBackCDN()
         {
             return false;
+        }
+
+        private static int compareVersion(string a, string b)
+        {
+            if (a == null || b == null)
+            {
+                return string.Compare(a, b);
+            }
+            string[] pa = a.Replace("。", ".").Split('.');
+            string[] pb = b.Replace("。", ".").Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                string sa = i < pa.Length ? pa[i].Trim() : "0";
+                string sb = i < pb.Length ? pb[i].Trim() : "0";
+                long na, nb;
+                int c = (long.TryParse(sa, out na) && long.TryParse(sb, out nb)) ? na.CompareTo(nb) : sa.CompareTo(sb);
+                if (c != 0)
+                {
+                    return c;
+                }
+            }
+            return 0;
         }
     }
 }
