@@ -347,7 +347,7 @@ namespace UpdateModel.interfaces {
 				} 
 				ULogFile.sharedInstance.LogEx("UpdateLaunchFlow", "Step updateFlow::download file after check if neccesary {0} flow:{1}", Utils.GetFormatedLocalTime(), flow);
 				_errorCode = (_errorCode < 0) ? _errorCode : _updateFlow.downloadFileAfterCheckLocalFileMD5();
-				if (!string.IsNullOrEmpty(_updateFlow.ToPatchVersion)) {
+				if (_errorCode >= 0 && !string.IsNullOrEmpty(_updateFlow.ToPatchVersion)) {
 					_updateFlow.LocalXml.PatchResVersion = _updateFlow.ToPatchVersion;
 					_updateFlow.LocalXml.save(_updateFlow.LocalXml);
 				}
