@@ -49,12 +49,12 @@ namespace UpdateModel.net
 					}
 					nLocalLength = 0;
 				}
-				ret = download(url, localFileStream, nLocalLength, 0, false);
+				ret = localFileStream == null ? UpdateFlow.FLOW_FAIL : download(url, localFileStream, nLocalLength, 0, false);
 				if(ret == 1)
 				{
 					break;
 				}
-				if(localFileStream.CanWrite)
+				if(localFileStream != null && localFileStream.CanWrite)
 				{
 					localFileStream.Close();
 				}
@@ -146,7 +146,7 @@ namespace UpdateModel.net
 			// request.
 			if (_failDownloadFile.Count >= _MAX_ERROR_LIMIT)
 			{
-				lock(_failDownloadFile)
+				lock(m_locker)
 				{
 					_failDownloadFile.Add(mapFileData);
 				}
