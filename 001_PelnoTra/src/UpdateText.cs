@@ -1506,7 +1506,7 @@ public static class UpdateText
 				tmpstr =  "請手動退出遊戲";
 				break;
 			case LanguageType.KR:
-				tmpstr = "WiFi 환경에서 다운로드 하는 것을 권장합니다.";
+				tmpstr = "게임을 수동으로 종료해 주세요.";
 				break;
 			case LanguageType.English:
 				tmpstr = "Please Exit From Game Manually ";
