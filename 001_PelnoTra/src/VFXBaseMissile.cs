@@ -79,10 +79,10 @@ public class VFXBaseMissile : VFXffect
 
         UpdateDirection(d);
 
-        // The implicit Vector2 conversion keeps only x and y. A positive dot means this step has
+        // The dot uses all three axes. A positive dot means this step has
         // not passed the target; otherwise the missile finishes and Finish snaps it onto the
         // target.
-        if (Vector2.Dot(pos - m_targetPosition, oldPos - m_targetPosition) > 0f)
+        if (Vector3.Dot(pos - m_targetPosition, oldPos - m_targetPosition) > 0f)
         {
             m_transform.position = pos;
         }
