@@ -83,7 +83,7 @@ public class VFXffect : VFXBase
         bool ret = false;
         if (m_animator != null)
         {
-            m_animator.StopPlayback();
+            m_animator.enabled = false;
             m_animator.speed = 1f;
             ret = true;
         }
@@ -137,10 +137,11 @@ public class VFXffect : VFXBase
         bool ret = false;
         if (m_animator != null)
         {
+            m_animator.enabled = true;
             m_animator.speed = speedScale;
             // Replays the current state of layer 0 from its start.
             var animName = m_animator.GetCurrentAnimatorStateInfo(0);
-            m_animator.Play(animName.nameHash);
+            m_animator.Play(animName.nameHash, 0, 0f);
             ret = true;
         }
         if (m_animation != null && m_animation.GetClipCount() > 0)
