@@ -335,8 +335,8 @@ public class VFXiTweenSplicer :VFXffect
 			Vector3 tagPos = Vector3.zero;
 			if( HUDHelper.GetModelBodyPos(tagChara, ref tagPos) )
 			{
-				// The load is asynchronous, so initFailed is read below before this delegate sets
-				// it unless the load completes synchronously.
+				// The load is asynchronous, so a failed load is reported by this delegate itself.
+				initFailed = false;
 				Singleton<VFXManager>.Instance.AsyncRequireLoad<VFXiTweenSplicer>( string.Concat(msr_itemDropEffectPath, typeEnum.ToString()), delegate (VFXiTweenSplicer sfx){
 					if( sfx != null && sfx.id != 0U )
 					{
@@ -344,6 +344,10 @@ public class VFXiTweenSplicer :VFXffect
 						initFailed = false;
 						sfx.Init( tagPos, tagChara.code, endCallBack, labelText );
 						sfx.Play(true, true, true);
+					}
+					else if( endCallBack != null )
+					{
+						endCallBack(tagChara.code, specialID);
 					}
 				}, true, AssetLoadOption.InstantiatePrefab ); 
 			}
