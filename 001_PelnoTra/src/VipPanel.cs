@@ -378,7 +378,7 @@ public class VipPanel : UIScene
 
                 // Clamped to stay inside the content bounds rather than scroll past the first
                 // page.
-                pos = (pos < minLeftPos) ? minLeftPos + itemWidth : pos;
+                pos = (pos < minLeftPos) ? Mathf.Ceil(minLeftPos / itemWidth) * itemWidth : pos;
 
                 break;
             case SetPanel.Right:
@@ -387,7 +387,7 @@ public class VipPanel : UIScene
                 float maxRightPos = m_scrollView.bounds.max.x;
 
                 // Clamped so paging right never moves past the last page.
-                pos = (pos > maxRightPos) ? maxRightPos - itemWidth : pos;
+                pos = (pos > maxRightPos) ? Mathf.Floor(maxRightPos / itemWidth) * itemWidth : pos;
 
                 break;
 
