@@ -92,7 +92,7 @@ namespace WarningField
 
         /// <summary>
         /// Builds a ring of m_quality quads, each lineWidth thick, from radius-1 out to radius.
-        /// Positions are world space, taken from transform.position at build time. Example: radius
+        /// Positions are local to the field, centred on the boss. Example: radius
         /// 5 gives a band from 4 to 5 with a 10° step.
         /// </summary>
         private void DrawCircleMesh(Mesh mesh, float[] paras, bool isCenterPlayer = false)
@@ -130,8 +130,8 @@ namespace WarningField
                 int v1 = i * 4 + 1;
                 int v2 = i * 4 + 2;
                 int v3 = i * 4 + 3;
-                vertices[v0] = this.transform.position + cent + r * fromFacingVec;
-                vertices[v1] = this.transform.position + cent + r * endFacingVec;
+                vertices[v0] = cent + r * fromFacingVec;
+                vertices[v1] = cent + r * endFacingVec;
                 vertices[v2] = vertices[v1] + lineWidth * endFacingVec;
                 vertices[v3] = vertices[v0] + lineWidth * fromFacingVec;
                 uv[v0] = new Vector2(0.1f, 0.1f);
@@ -184,7 +184,7 @@ namespace WarningField
             Vector2[] uv = new Vector2[arcDrawPointCnt];
             int[] triangles = new int[traingles];
 
-            Vector3 chartPos = this.transform.position;
+            Vector3 chartPos = Vector3.zero;
             Vector3 centerFacingVec = new Vector3(Mathf.Sin(Mathf.Deg2Rad * centerFacing), 0, Mathf.Cos(Mathf.Deg2Rad * centerFacing));
             Vector3 lftFacingVec = new Vector3(Mathf.Sin(Mathf.Deg2Rad * leftFacing), 0, Mathf.Cos(Mathf.Deg2Rad * leftFacing));
             Vector3 rhtFacingVec = new Vector3(Mathf.Sin(Mathf.Deg2Rad * rightFacing), 0, Mathf.Cos(Mathf.Deg2Rad * rightFacing));
@@ -297,7 +297,7 @@ namespace WarningField
             int downHorizontalUp = 6;
             int downHorizontalDown = 7;
             
-            Vector3 origin = this.transform.position;
+            Vector3 origin = Vector3.zero;
             vertices[topVerticalUpRight] = origin + halfWidth * vertorialVec;
             vertices[topVerticalDownRight] = origin + halfWidth * -vertorialVec;
             vertices[topHorizontalUp] = vertices[topVerticalDownRight] + length * facingVec;
@@ -306,8 +306,8 @@ namespace WarningField
             // halfWidth must exceed 1, or the frame turns inside out.
             vertices[downVerticalUpRight] = origin + lineWidth * facingVec + (halfWidth - lineWidth) * (vertorialVec);
             vertices[downVerticalDownRight] = origin + lineWidth * facingVec + (halfWidth - lineWidth) * -vertorialVec;
-            vertices[downHorizontalUp] = vertices[downVerticalDownRight] + (length - 2 * lineWidth) * facingVec;
-            vertices[downHorizontalDown] = vertices[downVerticalUpRight] + (length - 2 * lineWidth) * facingVec;
+            vertices[downHorizontalUp] = vertices[downVerticalUpRight] + (length - 2 * lineWidth) * facingVec;
+            vertices[downHorizontalDown] = vertices[downVerticalDownRight] + (length - 2 * lineWidth) * facingVec;
 
             uv[topVerticalUpRight] = new Vector2(0.1f, 1.0f);
             uv[topVerticalDownRight] = new Vector2(1.0f, 1.0f);
