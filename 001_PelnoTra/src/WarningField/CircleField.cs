@@ -42,6 +42,7 @@ namespace WarningField
             MeshFilter m_meshfilter = m_circle.gameObject.AddComponent<MeshFilter>();
             MeshRenderer m_meshrender = m_circle.gameObject.AddComponent<MeshRenderer>();
             m_meshrender.material = m_material;
+            m_meshrender.enabled = false;
             m_meshfilter.mesh = m_mesh;
         }
 
