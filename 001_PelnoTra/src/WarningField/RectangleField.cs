@@ -77,8 +77,8 @@ namespace WarningField
             int yu = 2;
             int yd = 3;
 
-            vertices[xu] = transform.position + -vertorialVec * m_halfWidth;
-            vertices[xd] = transform.position + vertorialVec * m_halfWidth;
+            vertices[xu] = -vertorialVec * m_halfWidth;
+            vertices[xd] = vertorialVec * m_halfWidth;
             // Far corners are the near corners pushed m_high along the facing.
             vertices[yu] = vertices[0] + facingVec * m_high;
             vertices[yd] = vertices[1] + facingVec * m_high;
