@@ -60,8 +60,8 @@ namespace WarningField
 
         void Update()
         {
-            // All vertices are rebuilt each frame in world space from this transform, so the child
-            // needs no rotation.
+            // All vertices are rebuilt each frame in world space from this transform, then converted
+            // into the child's local space.
             float facing = Mathf.Rad2Deg * this.m_owner.facing;
             float leftFacing = facing - angle_fov;
             float rightFacing = facing + angle_fov;
@@ -82,10 +82,10 @@ namespace WarningField
                 Vector3 v1 = new Vector3(Mathf.Sin(Mathf.Deg2Rad * from_facing), 0, Mathf.Cos(Mathf.Deg2Rad * from_facing));
                 Vector3 v2 = new Vector3(Mathf.Sin(Mathf.Deg2Rad * end_facing), 0, Mathf.Cos(Mathf.Deg2Rad * end_facing));
 
-                p1 = this.transform.position + v1 * dist_min;
-                p2 = this.transform.position + v1 * dist_max;
-                p3 = this.transform.position + v2 * dist_min;
-                p4 = this.transform.position + v2 * dist_max;
+                p1 = m_test.transform.InverseTransformPoint(this.transform.position + v1 * dist_min);
+                p2 = m_test.transform.InverseTransformPoint(this.transform.position + v1 * dist_max);
+                p3 = m_test.transform.InverseTransformPoint(this.transform.position + v2 * dist_min);
+                p4 = m_test.transform.InverseTransformPoint(this.transform.position + v2 * dist_max);
 
                 int index0 = 4 * i;
                 int index1 = 4 * i + 1;
