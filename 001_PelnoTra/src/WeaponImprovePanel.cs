@@ -369,9 +369,9 @@ public class WeaponImprovePanel : UIScene
         {
             var nextInfo = ShenQi.GetByIdAndLevel(m_curShenQi.id, m_curShenQi.Level + 1); // 激活武器信息            
             if (nextInfo == null) return;
-            // Reads the first required item directly; the display path in SetNoActiveInfo checks
-            // the array length first.
-            if (nextInfo.NeedItem[0] == null) return;
+            // Checks the array length before reading the first required item, as the display path
+            // in SetNoActiveInfo does.
+            if (nextInfo.NeedItem == null || nextInfo.NeedItem.Length == 0 || nextInfo.NeedItem[0] == null) return;
 
             var itemInfo = Item.Get(nextInfo.NeedItem[0].id);
             if (itemInfo == null) return;
