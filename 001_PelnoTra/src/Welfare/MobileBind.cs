@@ -201,8 +201,8 @@ namespace Welfare
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.WWWMobileBind_BindPhone));
                         U2GS_BindPhone msg = new U2GS_BindPhone();
                         msg.m_selrifenCilentID = PlatformInterface.GetClientId();
-                        // token is never assigned in this class, so whatever value it holds by
-                        // default is sent.
+                        // token holds the last login token, which is sent with the bind message.
+                        token = Singleton<Network.LoginManager>.Instance.LastToken;
                         msg.m_accessToken = token;
                         msg.m_phoneNum = tempNum;
                         msg.m_verifyid = verifyid;
@@ -316,6 +316,7 @@ namespace Welfare
                     m_inputMobileNumInfo.buttonLabel.text = buttonStr;
                     getNumIsCd = false;
                     SetButtonState(m_inputMobileNumInfo, !getNumIsCd);
+                    ChangeBtnState();
                 }
                 else
                 {
