@@ -77,7 +77,7 @@ namespace Welfare
             if (time <= 0) { return; }
             time                        -= 1;
 
-            // Borrows down the units: 1:00:00 becomes 0:59:00 on one tick and 0:58:59 on the next.
+            // Borrows down the units: 1:00:00 becomes 0:59:59 on the next tick.
             // At 0:00:00 it stops with the label left as it was.
             if (seconds <= 0)
             {
@@ -86,6 +86,7 @@ namespace Welfare
                     if (hours <= 0) { return; }
                     hours               -= 1;
                     minutes             = 59;
+                    seconds             = 59;
                 }
                 else
                 {
