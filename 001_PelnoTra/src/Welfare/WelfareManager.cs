@@ -808,14 +808,19 @@ namespace Welfare
         /// </summary>
         private WelfareShowType CanUpdateSevenDayTarget(WelfareType type, int param = 0)
         {
-            // This reads only the single most recent update. Its result replaces the entry's
-            // callback, so from then on the state depends on that one mission alone.
+            // The most recent update is combined with the full mission list, so the window,
+            // finished and other-mission checks still apply.
+            WelfareShowType listState = CanShowSevenDayTarget(type, param);
+            if (listState == WelfareShowType.NoShow)
+            {
+                return WelfareShowType.NoShow;
+            }
             if (!m_GS2U_SevenMissionDataUpdate.m_isFinish &&
                 m_GS2U_SevenMissionDataUpdate.m_number >= m_GS2U_SevenMissionDataUpdate.m_max)
             {
                 return WelfareShowType.ShowAndVfx;
             }
-            return WelfareShowType.ShowNoVfx;
+            return listState;
         }
         #endregion
         #region --运营活动--
@@ -1064,8 +1069,7 @@ namespace Welfare
         {
             m_levelRewardList = msg.m_receiveRewardLevel;
             Sig.player.emit_LevelReward(m_levelRewardList);
-            // The entry is re-evaluated here but not in the single-result handler below, where
-            // only the signal is emitted.
+            // The entry is re-evaluated here and in the single-result handler below.
             WelfareManager.Instance.ChangeDailyInfo(WelfareType.LevelReward);
         }
 
@@ -1085,6 +1089,7 @@ namespace Welfare
             }
             m_levelRewardList.Add(msg.m_level);
             Sig.player.emit_LevelReward(m_levelRewardList);
+            ChangeDailyInfo(WelfareType.LevelReward);
         }
         #endregion
 
@@ -1104,6 +1109,17 @@ namespace Welfare
                 return;
 
             m_GS2U_SevenMissionDataUpdate = msg;
+            // The update is written into the kept list, so every mission is judged on its latest
+            // state.
+            for (int i = 0; m_GS2U_SevenMissionDataList != null && i < m_GS2U_SevenMissionDataList.m_lists.Count; i++)
+            {
+                if (m_GS2U_SevenMissionDataList.m_lists[i].m_missionid == msg.m_missionid)
+                {
+                    m_GS2U_SevenMissionDataList.m_lists[i].m_isFinish = msg.m_isFinish;
+                    m_GS2U_SevenMissionDataList.m_lists[i].m_number = msg.m_number;
+                    m_GS2U_SevenMissionDataList.m_lists[i].m_max = msg.m_max;
+                }
+            }
 
             AddDailyInfo(WelfareType.SevendayTarget, CanUpdateSevenDayTarget);
         }
