@@ -794,6 +794,12 @@ public partial class WorldMap : UIScene
 
     private void FillModInfo()
     {
+        RestTempData(ref m_triggerInfoList);
+        RestTempData(ref m_monsterInfoList);
+        RestTempData(ref m_collectionInfoList);
+        RestTempData(ref m_useObjInfoList);
+        RestTempData(ref m_npcInfoList);
+
         //如果是当前地图则填充
         if (SameCurrentMap())
         {
@@ -1876,7 +1882,7 @@ public partial class WorldMap : UIScene
 
                     if (me != null)
                     {
-                        float distance = Vector2.Distance(me.transform.localPosition, ret);
+                        float distance = Vector2.Distance(new Vector2(me.transform.localPosition.x, me.transform.localPosition.z), new Vector2(ret.x, ret.z));
                         // A walk longer than the mount threshold asks the player to mount first.
                         if (distance > MountDatas.datas.GetMinDistanceForMountUp())
                         {
