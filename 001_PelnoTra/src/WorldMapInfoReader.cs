@@ -4,6 +4,7 @@ using System.Xml;
 using System.IO;
 
 using System.Security;
+using System.Globalization;
 using System.Collections.Generic;
 using SimpleJSON;
 using Mono.Xml;
@@ -290,10 +291,10 @@ public class WorldMapInfoReader : Singleton<WorldMapInfoReader>
             {
                 // TryParse writes 0 to its output on failure, but the && chain returns null in
                 // that case, so no 0 is ever stored.
-                if (float.TryParse(tagNode.Attribute(attrSizeXName), out colSizeX)
-                    && float.TryParse(tagNode.Attribute(attrSizeZName), out colSizeZ)
-                    && float.TryParse(tagNode.Attribute(attrCameraXName), out colCameraX)
-                    && float.TryParse(tagNode.Attribute(attrCameraZName), out colCameraZ)
+                if (float.TryParse(tagNode.Attribute(attrSizeXName), NumberStyles.Float, CultureInfo.InvariantCulture, out colSizeX)
+                    && float.TryParse(tagNode.Attribute(attrSizeZName), NumberStyles.Float, CultureInfo.InvariantCulture, out colSizeZ)
+                    && float.TryParse(tagNode.Attribute(attrCameraXName), NumberStyles.Float, CultureInfo.InvariantCulture, out colCameraX)
+                    && float.TryParse(tagNode.Attribute(attrCameraZName), NumberStyles.Float, CultureInfo.InvariantCulture, out colCameraZ)
                    )
                 {
                     return new MapInfoPassData(mapName, colSizeX, colSizeZ, colCameraX, colCameraZ);
@@ -302,13 +303,13 @@ public class WorldMapInfoReader : Singleton<WorldMapInfoReader>
             else
             {
                 float worldMapScale = 1f;
-                if (float.TryParse(tagNode.Attribute(attrSizeXName), out colSizeX)
-                    && float.TryParse(tagNode.Attribute(attrSizeZName), out colSizeZ)
+                if (float.TryParse(tagNode.Attribute(attrSizeXName), NumberStyles.Float, CultureInfo.InvariantCulture, out colSizeX)
+                    && float.TryParse(tagNode.Attribute(attrSizeZName), NumberStyles.Float, CultureInfo.InvariantCulture, out colSizeZ)
                    )
                 {
-                    // Uses the current culture's number format, so a file written with "1.5" may
-                    // fail to parse under a culture using a decimal comma.
-                    return new MapInfoPassData(mapName, colSizeX, colSizeZ, 0f, 0f, (float.TryParse(tagNode.Attribute(attrWorldMapScaleName), out worldMapScale) == false) ? 1f : worldMapScale);
+                    // Uses the invariant number format, so a file written with "1.5" parses
+                    // regardless of the current culture.
+                    return new MapInfoPassData(mapName, colSizeX, colSizeZ, 0f, 0f, (float.TryParse(tagNode.Attribute(attrWorldMapScaleName), NumberStyles.Float, CultureInfo.InvariantCulture, out worldMapScale) == false) ? 1f : worldMapScale);
                 }
             }
 
@@ -386,12 +387,19 @@ public class WorldMapInfoReader : Singleton<WorldMapInfoReader>
         SimpleJSON.JSONNode tagRoot = ReadJsonFile(mapInfoFilePath, System.IO.FileMode.Open);
         if (tagRoot != null)
         {
-            return GetMiniMapDataFromPassData( (string)tagRoot, mapName
-                , attrSizeXName, out mapSizeX
-                , attrSizeZName, out mapSizeZ
-                , attrCameraXName, out mapCameraPosX
-                , attrCameraZName, out mapCameraPosZ
-                );
+            SimpleJSON.JSONNode mapNode = tagRoot[mapName];
+            float sizeX = mapSizeX, sizeZ = mapSizeZ, camX = mapCameraPosX, camZ = mapCameraPosZ;
+            if (ParseFloatNodeValue(mapNode, attrSizeXName, ref sizeX)
+                && ParseFloatNodeValue(mapNode, attrSizeZName, ref sizeZ)
+                && ParseFloatNodeValue(mapNode, attrCameraXName, ref camX)
+                && ParseFloatNodeValue(mapNode, attrCameraZName, ref camZ))
+            {
+                mapSizeX = sizeX;
+                mapSizeZ = sizeZ;
+                mapCameraPosX = camX;
+                mapCameraPosZ = camZ;
+                return true;
+            }
         }
         else
         {
