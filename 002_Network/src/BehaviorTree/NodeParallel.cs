@@ -130,8 +130,9 @@ namespace BehaviorTree
 					}
 					return RunningStatus.Finish;
 				}
+				return RunningStatus.Executing;
 			}
-			// This also returns Finish while And children are still executing.
+			// Reached only when there are no children.
 			return RunningStatus.Finish;
 		}
 		
