@@ -239,7 +239,8 @@ namespace Common.BitMsger
                     it = nextIt;
                 }
 
-                m_cachedMsgInfoPool.Clear();
+                if (!m_needReset)
+                    m_cachedMsgInfoPool.Clear();
             }
 
             // Frees both queues after a discard, so nothing posted before it is delivered.
