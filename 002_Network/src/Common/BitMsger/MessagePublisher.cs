@@ -108,21 +108,32 @@ namespace Common.BitMsger
         public bool Call(BaseMessage msg)
         {
             bool baseMsgCanDestroy = true;
+            bool callSucceeded = true;
 
-            try
+            for (var it = m_callbackTable.First; it != null; )
             {
-                for (var it = m_callbackTable.First; it != null; it = it.Next)
+                var next = it.Next;
+                try
                 {
                     // bug fix 可能会因为预设执行了msg.PreCall向一个已经Pre...过得msg在监听，导致反序列化出错
                     msg.PreCall();
-                    baseMsgCanDestroy = it.Value(msg) ? baseMsgCanDestroy : false;
-                    msg.PostCall();
+                    try
+                    {
+                        baseMsgCanDestroy = it.Value(msg) ? baseMsgCanDestroy : false;
+                    }
+                    finally
+                    {
+                        msg.PostCall();
+                    }
                 }
-			}
-			catch (Exception)
-            {
+                catch (Exception e)
+                {
+                    ULogFile.sharedInstance.LogException(e);
+                    callSucceeded = false;
+                }
+                it = next;
             }
-            return true;
+            return callSucceeded;
         }
 
         #endregion
