@@ -1,6 +1,7 @@
 namespace Common
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Security;
@@ -286,6 +287,7 @@ namespace Common
                     // file order. Each append walks the whole list first, so loading n children
                     // costs O(n²).
                     subNode.parent = toLoadItem;
+                    toLoadItem.childCount++;
                     if (toLoadItem.firstChild == null)
                     {
                         toLoadItem.firstChild = subNode;
@@ -393,7 +395,7 @@ namespace Common
                                 break;
                             case DataType.FLOAT:
                                 string valueStr = propertyNode.Attribute("value");
-                                if (!double.TryParse(valueStr, out pNode.floatValue))
+                                if (!double.TryParse(valueStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out pNode.floatValue))
                                 {
                                     pNode.floatValue = 0;
                                     ULogFile.sharedInstance.LogError("Invalid float in XML file!");
@@ -408,7 +410,7 @@ namespace Common
                                     // missing or bad part logs an error and stays 0.
                                     string v2Str = propertyNode.Attribute(string.Format("v{0}", v2i));
                                     float value = 0;
-                                    if (!float.TryParse(v2Str, out value))
+                                    if (!float.TryParse(v2Str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                                     {
                                         ULogFile.sharedInstance.LogError("Invalid vector2 in XML file!");
                                     }
@@ -426,7 +428,7 @@ namespace Common
                                 {
                                     string v3Str = propertyNode.Attribute(string.Format("v{0}", v3i));
                                     float value = 0;
-                                    if (!float.TryParse(v3Str, out value))
+                                    if (!float.TryParse(v3Str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                                     {
                                         ULogFile.sharedInstance.LogError("Invalid vector3 in XML file!");
                                     }
@@ -441,7 +443,7 @@ namespace Common
                                 {
                                     string v4Str = propertyNode.Attribute(string.Format("v{0}", v4i));
                                     float value = 0;
-                                    if (!float.TryParse(v4Str, out value))
+                                    if (!float.TryParse(v4Str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                                     {
                                         ULogFile.sharedInstance.LogError("Invalid vector4 in XML file!");
                                     }
@@ -459,8 +461,7 @@ namespace Common
                 else if (childNode.Attribute("nodeType").Equals("childNode"))
                 {
                     TreeNode child = new TreeNode();
-                    // childCount is only counted in the XML path. Nodes loaded from binary keep 0,
-                    // so GetChildCount gives 0 for them.
+                    // childCount counts each child node linked in, as the binary path also does.
                     toLoadItem.childCount++;
                     // The child's return value is ignored, so a nested element that fails is still
                     // linked in, partly filled.
@@ -596,7 +597,7 @@ namespace Common
                 return false;
             }
             //load from file.
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 TreeNode toLoadRoot = new TreeNode();
                 bool succ = LoadItemFromBinary(toLoadRoot, br);
