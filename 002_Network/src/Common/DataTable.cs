@@ -1073,7 +1073,7 @@ namespace Common
                         // A Table entry holding null returns null here.
                         DataTable dt = v.ToTable();
                         sb.Append(string.Format("{0}:\n", k));
-                        sb.Append(string.Format("{0}\n", dt.ToString(level + 1)));
+                        sb.Append(string.Format("{0}\n", dt == null ? "null" : dt.ToString(level + 1)));
                     }
                 }
             }
@@ -1100,7 +1100,7 @@ namespace Common
                         {
                             DataTable dt = v.ToTable();
                             sb.Append(string.Format("[{0}]:\n", i));
-                            sb.Append(string.Format("{0}\n", dt.ToString(level + 1)));
+                            sb.Append(string.Format("{0}\n", dt == null ? "null" : dt.ToString(level + 1)));
                         }
                     }
                 }
