@@ -34,7 +34,7 @@ namespace Common
         /// <summary>
         /// 析构本状态
         /// </summary>
-        public void Dispose()
+        public virtual void Dispose()
         {
         }
         #endregion
@@ -61,7 +61,11 @@ namespace Common
         /// <param name="_dt">上次更新以来的时间</param>
         public void Update(float _dt)
         {
-            OnUpdate(_dt);
+            FSM<ID> fsm = this as FSM<ID>;
+            if (fsm != null)
+                fsm.Update(_dt);
+            else
+                OnUpdate(_dt);
         }
         /// <summary>
         /// 初始化
@@ -174,7 +178,7 @@ namespace Common
         #endregion
 
         #region IDisposable 成员
-        public new void Dispose()
+        public override void Dispose()
         {
             _Destroy();
         }
@@ -466,7 +470,8 @@ namespace Common
             // stop.
             while (m_goalState != null)
             {
-                Update(0);
+                if (!Update(0))
+                    break;
             }
         }
         #endregion
