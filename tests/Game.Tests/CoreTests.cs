@@ -97,6 +97,19 @@ namespace Game.Tests
             scene._Update_Internal(0.02f);
             Assert.Null(scene.GetCurrentState());
         }
+
+        [Fact]
+        public void StatesPushedInOneFrameEndWithTheLastOnTop()
+        {
+            var log = new List<string>();
+            var scene = MakeScene(log);
+            scene.PushState(0);
+            scene.PushState(1);
+            scene._Update_Internal(0.02f);
+            Assert.Same(scene.states[1], scene.GetCurrentState());
+            Assert.Equal(new[] { "B.Enter" }, log);
+        }
+
         class ListFilter : WordFilter
         {
             public static string Mask(string text, params string[] words)

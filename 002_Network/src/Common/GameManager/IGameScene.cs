@@ -30,6 +30,7 @@ namespace Common.GameManager
         #region Constructor_Destructor
         public IGameScene(int id = -1)
         {
+            m_Id = id;
         }
         #endregion
 
@@ -65,7 +66,7 @@ namespace Common.GameManager
 			T rtn = null;
 			for (LinkedListNode<StateCue> it = m_stateStack.Last; it != null; it = it.Previous)
 			{
-				rtn = it.Value as T;
+				rtn = it.Value.state as T;
 				if (rtn != null)
 				{
 					break;
@@ -329,9 +330,9 @@ namespace Common.GameManager
 				using (var l = new SLockStack(m_lock))
 				using (var nl = new NSLockStack(m_lock))
 				{
-					// Pending cues are walked newest first and each is appended, so the cue pushed
-					// earliest in the frame ends on top.
-					for (var it = m_newSceneStack.Last; it != null; it = it.Previous)
+					// Pending cues are walked oldest first and each is appended, so the cue pushed
+					// latest in the frame ends on top.
+					for (var it = m_newSceneStack.First; it != null; it = it.Next)
 					{
 						StateCue state = it.Value;
 						if (m_stateStack.Count > 0)
