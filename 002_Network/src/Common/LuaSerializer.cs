@@ -226,8 +226,8 @@ namespace Common {
             // A non-negative index selects the integer key and the name is ignored; only a
             // negative index uses the name.
             if (index >= 0) {
-                // Unlike the List overload, this uses Set rather than ArraySet for the index key.
-                table.Set(index, arrayValues);
+                // Like the List overload, this uses ArraySet for the index key.
+                table.ArraySet(index, arrayValues);
             } else {
                 table.Set(name, arrayValues);
             }
@@ -399,9 +399,8 @@ namespace Common {
                 else { return table.ArrayGet<T>(index, default(T)); }
             } else if (t.IsEnum) {
                 string enumName = string.Empty;
-                // The index path uses Get with an integer key rather than ArrayGet, unlike the
-                // built-in branch.
-                if (!string.IsNullOrEmpty(name)) { enumName = table.Get(name, default(string)); } else { enumName = table.Get(index, default(string)); }
+                // The index path uses ArrayGet, like the built-in branch.
+                if (!string.IsNullOrEmpty(name)) { enumName = table.Get(name, default(string)); } else { enumName = table.ArrayGet(index, default(string)); }
                 if (!string.IsNullOrEmpty(enumName)) {
                     try {
                         object eumn1 = Enum.Parse(t, enumName, true);
