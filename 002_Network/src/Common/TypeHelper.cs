@@ -76,9 +76,14 @@ namespace Common {
             m_typenameAlias["string"] = typeof(String).FullName;
             m_typenameAlias["object"] = typeof(Object).FullName;
             // GetTypes throws ReflectionTypeLoadException if any type of an assembly fails to
-            // load, which would fail this static constructor and make the class unusable.
+            // load; the types that did load are still used in that case.
             foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
-                Type[] types = assembly.GetTypes();
+                Type[] types;
+                try {
+                    types = assembly.GetTypes();
+                } catch (ReflectionTypeLoadException e) {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
                 Array.ForEach(types, (Type t) => { m_namespaces.Add(t.Namespace); });
             }
         }
@@ -812,7 +817,7 @@ namespace Common {
                 MethodInfo mInfo = methods[i];
                 if (mInfo.Name != methodName) { continue; }
 
-                if (methodReturnType != null) {
+                if (methodReturnType != null && !mInfo.IsGenericMethodDefinition) {
                     if (mInfo.ReturnType != methodReturnType) {
                         continue;
                     }
@@ -823,13 +828,13 @@ namespace Common {
                     // was given; it is closed with those types before its parameters are compared.
                     if (tArgName == null || tArgName.Count == 0 || tArgName.Count != types.Length) { continue; }
                     MethodInfo tmpInfo = mInfo.MakeGenericMethod(tArgTypeGroup);
-                    if (tmpInfo != null) {
+                    if (tmpInfo != null && (methodReturnType == null || tmpInfo.ReturnType == methodReturnType)) {
                         targetMethod = tmpInfo;
                         if (argTypeGroup != null) {
                             ParameterInfo[] paramsInfos = tmpInfo.GetParameters();
-                            // This loop does not compare parameter counts first, so a method with
-                            // more parameters than argTypeGroup holds indexes past its end and
-                            // throws.
+                            // Parameter counts are compared first, so only methods with exactly
+                            // as many parameters as argTypeGroup holds are compared by type.
+                            if (paramsInfos.Length != argTypeGroup.Length) { targetMethod = null; continue; }
                             for (int j = 0; j < paramsInfos.Length; j++) {
                                 if (paramsInfos[j].ParameterType != argTypeGroup[j]) {
                                     targetMethod = null;
