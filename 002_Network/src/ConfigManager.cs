@@ -89,6 +89,7 @@ public class ConfigManager
 				}
 			}
 			ConfigManager.m_configGroup[(int)id] = configFile;
+			return configFile;
 		}
 		return null;
 	}
