@@ -543,8 +543,8 @@ namespace Database
             List<int> achis = null;
             List<Achievement> achiDetails = null;
             dicTypeToDetails.TryGetValue (type, out achis);
-            // A type with exactly one achievement gives null, the same as a type with none.
-            if (achis != null && achis.Count > 1)
+            // A type with no achievements gives null.
+            if (achis != null && achis.Count > 0)
             {
                 achiDetails = new List<Achievement> ();
                 for (int i = 0; i < achis.Count; i++)
