@@ -22,8 +22,8 @@ namespace Database
 		private static List<int> m_ids;
 		
 		/// <summary>
-		/// GetDailyItemByGay fills this. ClearCache and Reload leave it intact; only ClearCacheEx
-		/// empties it.
+		/// GetDailyItemByGay fills this. ClearCache leaves it intact; ClearCacheEx and Reload
+		/// empty it.
 		/// </summary>
 		private static System.Collections.Generic.Dictionary<int, List<Dailyrecharge>> m_dayCacheData = new System.Collections.Generic.Dictionary<int, List<Dailyrecharge>> ();
 		
@@ -97,7 +97,7 @@ namespace Database
 		public static bool Reload()
 		{
 			bool success = LuaDatabase.sharedInstance.Reload(DBName);
-			ClearCache();
+			ClearCacheEx();
 			return success;
 		}
 		

@@ -95,7 +95,7 @@ namespace Database
 		static public bool Reload()
 		{
 			bool result = LuaDatabase.sharedInstance.Reload(DBName);
-			ClearCache();
+			ClearCacheEx();
 			return result;
 		}
 

@@ -40,10 +40,9 @@ namespace Database
 
         public static bool Reload()
         {
-            // Only the id cache is cleared; entries from GetById stay until ClearCacheEx is
-            // called.
+            // Both the id cache and the entries from GetById are cleared.
             bool flag = LuaDatabase.sharedInstance.Reload("shenqi");
-            ClearCache();
+            ClearCacheEx();
             return flag;
         }
 

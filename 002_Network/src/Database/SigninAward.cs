@@ -69,9 +69,8 @@ namespace Database
         public static bool Reload()
         {
             bool res = LuaDatabase.sharedInstance.Reload(DBName);
-            // The row cache is dropped after reloading so stale rows are not served; the per-type
-            // cache is only cleared by ClearCacheEx.
-            ClearCache();
+            // The row and per-type caches are dropped after reloading so stale rows are not served.
+            ClearCacheEx();
             return res;
         }
 

@@ -199,7 +199,7 @@ namespace Database
 		public static bool Reload()
 		{
 			bool ret = UniLuax.LuaDatabase.sharedInstance.Reload(DBName);
-			ClearCache();
+			ClearCacheEx();
 			return ret;
 		}
 
@@ -318,8 +318,8 @@ namespace Database
 
 
 		/// <summary>
-		/// Second cache, keyed by tier id and holding one row per count. Reload and ClearCache
-		/// leave it untouched; only ClearCacheEx empties it.
+		/// Second cache, keyed by tier id and holding one row per count. ClearCache leaves it
+		/// untouched; ClearCacheEx and Reload empty it.
 		/// </summary>
 		private static Dictionary<int, List<TierBonus>> idCache=new Dictionary<int, List<TierBonus>>();
 
@@ -394,7 +394,7 @@ namespace Database
 		}
 
 		/// <summary>
-		/// Clears both caches. Reload alone keeps the per-tier lists.
+		/// Clears both caches.
 		/// </summary>
 		public static void ClearCacheEx()
 		{

@@ -147,7 +147,7 @@ namespace Database
         public static bool Reload()
         {
             bool result = LuaDatabase.sharedInstance.Reload(DBName);
-            ClearCache();
+            ClearCacheEx();
             return result;
         }
 

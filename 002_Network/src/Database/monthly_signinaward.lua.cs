@@ -89,7 +89,7 @@ public class MonthlySigninaward
     public static bool Load() { return LuaDatabase.sharedInstance.Load(DBName); }
     public static bool IsLoaded() { return LuaDatabase.sharedInstance.IsLoaded(DBName); }
     public static bool Unload() { return LuaDatabase.sharedInstance.Unload(DBName); }
-    public static bool Reload() { bool rval = LuaDatabase.sharedInstance.Reload(DBName); ClearCache(); return rval; }
+    public static bool Reload() { bool rval = LuaDatabase.sharedInstance.Reload(DBName); ClearCacheEx(); return rval; }
 
     // 缓存数据集中的所有记录
     public static int CacheAll()
