@@ -199,6 +199,7 @@ namespace Database
 				// The hook fills NeedItem from the payItem table after the plain fields are set.
 				if (ItemTinkerEx.onLoadComplexField_payItem != null)
 					ItemTinkerEx.onLoadComplexField_payItem(data, q);
+				onLoadComplexField_MaterialUi(data, q);
 				return data;
 			}
 			return null;
