@@ -79,7 +79,7 @@ namespace Database
 		/// </summary>
 		public static bool Reload() {
 			bool ret = LuaDatabase.sharedInstance.Reload(DBName);
-			ClearCache();
+			ClearCacheEx();
 			return ret;
 		}
 
