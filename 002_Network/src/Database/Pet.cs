@@ -134,6 +134,8 @@ public class Pet
         data.m_AddSkill = Dataset.LoadArray("AddSkill", q); }
     public static void LoadComplexField_RandomSkill(Pet data, LuaDatabase.Query q) {
         data.m_RandomSkill = Dataset.LoadArray("RandomSkill", q); }
+    public static void LoadComplexField_GuardSkill(Pet data, LuaDatabase.Query q) {
+        data.m_GuardSkill = Dataset.LoadArray("GuardSkill", q); }
     public static void LoadComplexField_TalentSkill2(Pet data, LuaDatabase.Query q) {
         data.m_TalentSkill2 = Dataset.LoadArray("TalentSkill2", q); }
     public static void LoadComplexField_EnhCost(Pet data, LuaDatabase.Query q) {
@@ -317,6 +319,7 @@ private static Pet ReadOne(LuaDatabase.Query q, int id) {
         item.m_time = q.RawGetInt("time");
         item.m_Tough = q.RawGetFloat("Tough");
         item.m_UIModelScale = q.RawGetFloat("UIModelScale");
+        LoadComplexField_GuardSkill(item, q);
         if(PetEx.onLoadComplexField_stronger != null) {
             PetEx.onLoadComplexField_stronger(item, q);
         }
