@@ -90,7 +90,7 @@ namespace Database
 		static public bool Reload()
 		{
 			bool re = UniLuax.LuaDatabase.sharedInstance.Reload(DBName);
-			ClearCache();
+			ClearCacheEx();
 			return re;
 		}
 
