@@ -260,6 +260,7 @@ namespace Database
                 {
                     RankEx.onLoadComplexField_fresh_time(data, q);
                 }
+                onLoadComplexField_rank_reward(data, q);
                 return data;
             }
             return null;
