@@ -122,6 +122,7 @@ namespace Database
         /// <returns>是否已加载</returns>
         public static bool Unload()
         {
+            ClearCache();
             return UniLuax.LuaDatabase.sharedInstance.Unload(DBName);
         }
 
