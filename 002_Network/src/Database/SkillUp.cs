@@ -95,9 +95,8 @@ namespace Database
         static public bool Reload()
         {
             bool r = UniLuax.LuaDatabase.sharedInstance.Reload(DBName);
-            // This clears only the id-only row cache. Arrays cached by GetById survive a reload
-            // unless ClearCacheEx is called.
-            ClearCache();
+            // This clears both the id-only row cache and the arrays cached by GetById.
+            ClearCacheEx();
             return r;
         }
 
