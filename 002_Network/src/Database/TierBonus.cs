@@ -335,9 +335,9 @@ namespace Database
 				return list;
 			}
 			list = new List<TierBonus>();
-			// The keys are read from entry 1 of the dataset, not from entry id, so every tier is
-			// walked with the key set of tier 1.
-			List<int> keyList = UniLuax.LuaDatabase.sharedInstance.GetTableIKeys(string.Format("{0}[{1}]", DBName, 1), false);
+			// The keys are read from entry id of the dataset, so each tier is walked with its own
+			// key set.
+			List<int> keyList = UniLuax.LuaDatabase.sharedInstance.GetTableIKeys(string.Format("{0}[{1}]", DBName, id), false);
 			for (int i = 0; i < keyList.Count; i++)
 			{
 				// Get(id, key) returns null for a missing entry, so the list can hold null items.
