@@ -84,7 +84,7 @@ namespace Database
 		public static bool Reload()
 		{
 			bool ret = UniLuax.LuaDatabase.sharedInstance.Reload(DBName);
-			ClearCache();
+			ClearCacheEx();
 			return ret;
 		}
 
