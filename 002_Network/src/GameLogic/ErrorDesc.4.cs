@@ -546,7 +546,7 @@ namespace GameLogic
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.MallBuy_Delay, new ErrorDesc.Desc("판매 종료", string.Empty, ErrorDesc.DescType.Tips));
 			// The purchase range 1 to 999 is literal text. It is not filled from the server's
 			// actual limits.
-			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.MallBuy_Error_Num, new ErrorDesc.Desc("구매 성공,구매 범위: 1-999", string.Empty, ErrorDesc.DescType.Tips));
+			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.MallBuy_Error_Num, new ErrorDesc.Desc("구매 실패,구매 범위: 1-999", string.Empty, ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.MallBuy_failed, new ErrorDesc.Desc("구매 실패", string.Empty, ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.MallBuy_BindDiamond_Not_Enough, new ErrorDesc.Desc("귀속 다이아 부족", string.Empty, ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.MysteriousShop_ItemOutOfDate, new ErrorDesc.Desc("현재 상품 리스트 기한이 만료되었습니다.", string.Empty, ErrorDesc.DescType.Tips));
