@@ -384,6 +384,9 @@ namespace JaltaVan
         {
             var data = _data as USPlaySequenceEvent;
             USEventBase_FromTable(table, data);
+            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
+            if (sequenceTransform != null)
+                data.sequence = sequenceTransform.GetComponent<USSequencer>();
             data.restartSequencer = table.Get<bool>("restartSequencer", false);
         }
 
@@ -406,8 +409,9 @@ namespace JaltaVan
             var data = _data as USSkipSequenceEvent;
             USEventBase_FromTable(table, data);
             
-            if (data.sequence != null)
-                Common.LuaSerializer.SetTableValue(table, "sequence", data.sequence.transform);
+            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
+            if (sequenceTransform != null)
+                data.sequence = sequenceTransform.GetComponent<USSequencer>();
 
             data.skipToEnd = table.Get<bool>("skipToEnd", false);
             data.skipToTime = table.Get<float>("skipToTime", 0);
@@ -429,8 +433,9 @@ namespace JaltaVan
             var data = _data as USStopSequenceEvent;
             USEventBase_FromTable(table, data);
             
-            if (data.sequence != null)
-                Common.LuaSerializer.SetTableValue(table, "sequence", data.sequence.transform);
+            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
+            if (sequenceTransform != null)
+                data.sequence = sequenceTransform.GetComponent<USSequencer>();
         }
 
         private static Table USSetPlaybackRateEvent_ToTable(ILuaState L, USEventBase _data)
@@ -450,8 +455,9 @@ namespace JaltaVan
         {
             var data = _data as USSetPlaybackRateEvent;
             USEventBase_FromTable(table, data);
-            if (data.sequence != null)
-                Common.LuaSerializer.SetTableValue(table, "sequence", data.sequence.transform);
+            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
+            if (sequenceTransform != null)
+                data.sequence = sequenceTransform.GetComponent<USSequencer>();
 
             data.playbackRate = table.Get<float>("playbackRate", 0);
         }
