@@ -221,6 +221,9 @@ namespace JaltaVan
 		public static GameObject FindGameObjectInScene(string path) {
 			// First tries the full path; on a miss it walks the path segment by segment, which
 			// also reaches inactive children that GameObject.Find skips.
+			if (path == null) {
+				return null;
+			}
 			var foundByFullPath = GameObject.Find(path);
 			if (foundByFullPath == null) {
 				// path must not be null at this point, since Split is called on it directly.
