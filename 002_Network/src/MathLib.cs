@@ -188,9 +188,9 @@ public static class MathLib
         x = ((x >> 2) & 0x33333333) | ((x & 0x33333333) << 2);
         x = ((x >> 4) & 0x0F0F0F0F) | ((x & 0x0F0F0F0F) << 4);
         x = ((x >> 8) & 0x00FF00FF) | ((x & 0x00FF00FF) << 8);
-        // Each line swaps neighboring groups of 1, 2, 4, 8 and 16 bits. The shifts are arithmetic
-        // on int, so a set top bit spreads copies of the sign into the result.
-        return (x >> 16) | (x << 16);
+        // Each line swaps neighboring groups of 1, 2, 4, 8 and 16 bits. The last shift is done on
+        // uint so a set top bit does not spread copies of the sign into the result.
+        return (int)((uint)x >> 16) | (x << 16);
     }
 
     public static int Abs(int x)
