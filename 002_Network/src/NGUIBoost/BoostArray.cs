@@ -24,7 +24,7 @@ namespace NGUIBoost
             if (typeof(T).IsPrimitive)
             {
                 int buffer = offset; //buffer
-                int esize = Marshal.SizeOf(typeof(T));
+                int esize = array.Length > 0 ? Buffer.ByteLength(array) / array.Length : 1;
                 // The first 32 bytes (at least one element) are written directly and then act as
                 // the copy source.
                 int bcnt = Math.Max(1, 32 / esize); //buffer size
