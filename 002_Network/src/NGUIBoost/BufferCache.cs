@@ -218,7 +218,11 @@ public class BufferCache<T> where T : struct
     public T[] Alloc(int size, Utils.HashBucketIdFunc bucketHasher, Utils.FixRequireSizeFunc requireSizeFixer, bool reset)
     {
         var item = _Alloc(size, bucketHasher, requireSizeFixer);
-        if (reset) Utils.MemSet<T>(item.data, new T(), item.dirty, int.MaxValue);
+        if (reset)
+        {
+            Utils.MemSet<T>(item.data, new T(), 0, int.MaxValue);
+            item.dirty = 0;
+        }
         return item.data;
     }
 
@@ -231,7 +235,7 @@ public class BufferCache<T> where T : struct
         var item = _Alloc(size, bucketHasher, requireSizeFixer);
         if (reset)
         {
-            Utils.MemSet<T>(item.data, new T(), item.dirty, int.MaxValue);
+            Utils.MemSet<T>(item.data, new T(), 0, int.MaxValue);
             item.dirty = 0;
         }
         dirtyCount = item.dirty;
