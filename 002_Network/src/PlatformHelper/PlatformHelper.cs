@@ -440,7 +440,7 @@ namespace PlatformHelper
             {
                 // The first launch creates and stores an ID. Later launches reuse the first line
                 // of the stored file.
-                if (System.IO.File.Exists(KDeviceSoftIDFilePath) == false)
+                if (System.IO.File.Exists(KDeviceSoftIDFilePath) == false || new System.IO.FileInfo(KDeviceSoftIDFilePath).Length == 0)
                 {
                     //note: generate new ID
                     str = GenerateID();
