@@ -940,9 +940,8 @@ namespace UniLuax {
             L.L_GetSubTable(-1, CACHE_NAME);
             L.GetField(-1, name);
             if (L.IsNil(-1)) {
-                L.Pop(1);
                 L.PushValue(datasetIndex);
-                L.SetField(-2, name);
+                L.SetField(-3, name);
                 L.PushString(name);
                 L.SetField(datasetIndex, DATASET_KEY_NAME);
                 UniLua.LuaTable table = L.ToObject(datasetIndex) as UniLua.LuaTable;
@@ -1136,13 +1135,17 @@ namespace UniLuax {
                     int startIndex = (segments.Length - 1);
                     // The leaf dataset is popped first, so each step clears a key in the table
                     // that is then on top. Stopping the pops one step early leaves the root for
-                    // the last segment. Every level is removed, not only empty ones.
+                    // the last segment. A namespace level is removed only once it is empty.
                     L.Pop(1);
                     for (int i = 0; i < nOrphanNamespace; ++i) {
                         string k = segments[startIndex--];
                         L.PushNil();
                         L.SetField(-2, k);
-                        if (i != (nOrphanNamespace - 1)) L.Pop(1);
+                        if (i != (nOrphanNamespace - 1)) {
+                            L.PushNil();
+                            if (L.Next(-2)) break;
+                            L.Pop(1);
+                        }
                     }
                     return true;
                 }
@@ -1242,6 +1245,7 @@ namespace UniLuax {
                     }
                     CacheLoadedDataset(L, name, dataset);
                     ULDebug.Log(string.Format(">>DatasetTool: load dataset: {0} succeeded!", name));
+                    L.PushValue(dataset);
                     return 1;
                 }
             } catch (Exception e) {
