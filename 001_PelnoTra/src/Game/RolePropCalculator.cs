@@ -41,14 +41,6 @@ namespace Game
             }
         }
 
-        /// <summary>
-        /// Finalizer releases the Lua table if Dispose was never called.
-        /// </summary>
-        ~RolePropCalculator()
-        {
-            this.Dispose();
-        }
-
         public void Dispose()
         {
             if (this.m_obj != null)

@@ -1357,12 +1357,6 @@ namespace UniLuax {
             public ILuaState LuaState { get { return L; } }
 
             /// <summary>
-            /// The finalizer runs on the GC thread and still touches the Lua state. Queries are
-            /// meant to be disposed on the owning thread, and the using blocks here do that.
-            /// </summary>
-            ~Query() { Dispose(false); }
-
-            /// <summary>
             /// Releases the registry reference and cuts the stack back to the height saved at
             /// construction, which drops the table pushed by Validate and anything pushed above it.
             /// The _disposed flag makes a second call do nothing.

@@ -103,11 +103,12 @@ namespace UniLuax
             return L.RawLen(index);
         }
         /// <summary>
-        /// The finalizer calls Unref on the Lua state from the GC thread.
+        /// The finalizer runs on the GC thread and leaves the Lua state untouched; an undisposed
+        /// registry slot is released with the state.
         /// </summary>
         ~LuaTable()
         {
-            this.Dispose();
+            m_ref = Constant.LUA_NOREF;
         }
         /// <summary>
         /// Leaves the table pushed on the stack; the returned wrapper points at it and the caller
