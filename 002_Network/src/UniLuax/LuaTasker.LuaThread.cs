@@ -547,6 +547,8 @@ namespace UniLuax
                 L.GetContext(out ctx);
                 // lt is null for a state that has no LuaThread.
                 LuaThread lt = LuaContext.Lookup(L);
+                if (lt == null)
+                    return 0;
                 if (lt.exit)
                 {
                     lt.Destroy();
@@ -637,6 +639,10 @@ namespace UniLuax
                     if (val != null)
                     {
                         LuaTinker.PushObject(L, val);
+                    }
+                    else
+                    {
+                        L.PushNil();
                     }
 
                     return 1;
