@@ -119,8 +119,8 @@ namespace UniLuax {
                 ++i;
             }
 
-            // The count is taken once, and the whole list is cleared afterwards. Any entries
-            // posted while this loop runs are therefore dropped and never started.
+            // The count is taken once, and only those entries are removed afterwards. Any entries
+            // posted while this loop runs are kept and started on the next call.
             int postRunCount = _CurrentContext.postRunInfo.Count;
             if (postRunCount > 0)
             {
@@ -146,7 +146,7 @@ namespace UniLuax {
                             ULDebug.Log(string.Format("RunSource failed: {0}\n", r.fileName));
                     }
                 }
-                _CurrentContext.postRunInfo.Clear();
+                _CurrentContext.postRunInfo.RemoveRange(0, postRunCount);
             }
 
             return ResultCode.OK;
@@ -672,6 +672,7 @@ namespace UniLuax {
 
                 // restore all
                 newScript.handle.SetTop(top);
+                r = ResultCode.CompileError;
             }
 
             // Destroys the script on failure even when the caller passed it in, so a caller-owned
@@ -845,6 +846,8 @@ namespace UniLuax {
                 _DefaultContext = new LuaContext();
                 _CurrentContext = _DefaultContext;
             }
+            else
+                _CurrentContext = ctx;
 
             // A context that already has a main state is not initialized again.
             if (_CurrentContext.mainThread != null)
