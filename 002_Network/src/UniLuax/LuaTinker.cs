@@ -304,8 +304,7 @@ namespace UniLuax
             {
                 get
                 {
-                    Validate();
-                    return m_index;
+                    return Validate() ? m_index : 0;
                 }
             }
 
@@ -1506,7 +1505,11 @@ namespace UniLuax
                     case LuaType.LUA_TUINT64:
                     {
                         result = L.ToUInt64(index);
-                        if (type != typeof(ulong))
+                        if (type == typeof(long))
+                        {
+                            result = (long) L.ToUInt64(index);
+                        }
+                        else if (type != typeof(ulong))
                         {
                             result = Convert.ChangeType(result, type);
                         }
@@ -1718,9 +1721,8 @@ namespace UniLuax
         
         /// <summary>
         /// The stack layout is [OnError handler][function][args]. error_index has to be taken
-        /// before the function is pushed so that PCall uses the handler. The closing Remove(-2)
-        /// drops the handler, which now sits under the error message or under the non-function
-        /// value, and leaves that value on the stack.
+        /// before the function is pushed so that PCall uses the handler. The closing SetTop
+        /// drops the handler and anything still above it.
         /// </summary>
         public static void VCall(ILuaState L, string name)
         {
@@ -1739,7 +1741,7 @@ namespace UniLuax
             {
                 LogError("LuaCall() attempt to call global `{0}' (not a function)", name);
             }
-            L.Remove(-2);
+            L.SetTop(error_index - 1);
         }
 
         public static void VCall<TArg>(ILuaState L, string name, TArg arg)
@@ -1761,7 +1763,7 @@ namespace UniLuax
             {
                 LogError("LuaCall() attempt to call global `{0}' (not a function)", name);
             }
-            L.Remove(-2);
+            L.SetTop(error_index - 1);
         }
 
         public static void VCall<TArg1, TArg2>(ILuaState L, string name, TArg1 arg1, TArg2 arg2)
@@ -1784,7 +1786,7 @@ namespace UniLuax
             {
                 LogError("LuaCall() attempt to call global `{0}' (not a function)", name);
             }
-            L.Remove(-2);
+            L.SetTop(error_index - 1);
         }
 
         public static void VCall<TArg1, TArg2, TArg3>(ILuaState L, string name, TArg1 arg1, TArg2 arg2, TArg3 arg3)
@@ -1808,13 +1810,13 @@ namespace UniLuax
             {
                 LogError("LuaCall() attempt to call global `{0}' (not a function)", name);
             }
-            L.Remove(-2);
+            L.SetTop(error_index - 1);
         }
 
         /// <summary>
         /// After PCall the top holds either the single result or the error object. The handler is
-        /// removed, and Pop reads and drops the top. On an error the code pops the message first,
-        /// so Pop then reads whatever lay below the handler.
+        /// removed, and Pop reads and drops the top. On an error the handler and the message are
+        /// dropped and default(RVal) is returned.
         /// </summary>
         public static RVal RCall<RVal>(ILuaState L, string name)
         {
@@ -1826,7 +1828,8 @@ namespace UniLuax
             {
                 if (L.PCall(0, 1, error_index) != ThreadStatus.LUA_OK)
                 {
-                    L.Pop(1);
+                    L.SetTop(error_index - 1);
+                    return default(RVal);
                 }
             }
             else
@@ -1852,7 +1855,8 @@ namespace UniLuax
 
                 if (L.PCall(1, 1, error_index) != ThreadStatus.LUA_OK)
                 {
-                    L.Pop(1);
+                    L.SetTop(error_index - 1);
+                    return default(RVal);
                 }
             }
             else
@@ -1878,7 +1882,8 @@ namespace UniLuax
 
                 if (L.PCall(2, 1, error_index) != ThreadStatus.LUA_OK)
                 {
-                    L.Pop(1);
+                    L.SetTop(error_index - 1);
+                    return default(RVal);
                 }
             }
             else
@@ -1907,7 +1912,8 @@ namespace UniLuax
 
                 if (L.PCall(3, 1, error_index) != ThreadStatus.LUA_OK)
                 {
-                    L.Pop(1);
+                    L.SetTop(error_index - 1);
+                    return default(RVal);
                 }
             }
             else
@@ -3013,10 +3019,11 @@ namespace UniLuax
             if (cachedType != null)
             {
                 TryGetClassMetaTable(L, typeName);
-                // TryGetClassMetaTable pushed (flag, table). The flag is removed and the table
-                // returned.
-                if (L.ToBoolean(-2))
+                // TryGetClassMetaTable pushed (flag, table). The flag and the table are removed
+                // and the cached class metatable returned.
+                if (L.ToBoolean(-2) && PushMeta(L, type))
                 {
+                    L.Remove(-2);
                     L.Remove(-2);
                     return 1;
                 }
@@ -3225,7 +3232,7 @@ namespace UniLuax
 
         /// <summary>
         /// ctor(self, "T1, T2"). A constructor with no parameters is registered as "new" and as
-        /// __call on the table stored under the integer key 0. One with N parameters is registered
+        /// __call in the class metatable. One with N parameters is registered
         /// as "new_N", e.g. "int, string" gives new_2. Any unknown parameter type registers
         /// nothing.
         /// </summary>
@@ -3302,11 +3309,9 @@ namespace UniLuax
                                 L.RawSet(tableIndex);
 
                                 //add __call meta
-                                L.NewTable();
                                 L.PushString(__LUA_META_METHOD_CALL__);
                                 L.PushLightUserData(ctor);
                                 L.PushCSharpClosure(InvokeConstructor, 1);
-                                L.RawSet(-3);
                                 L.RawSet(tableIndex);
                             }
                             else
