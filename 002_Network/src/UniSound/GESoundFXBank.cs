@@ -327,9 +327,9 @@ namespace UniSound
                 TryParseValue<int>(sfxInst, "SampleNum", ref sfx.sampleNum);
                 TryParseValue<SoundMixType>(sfxInst, "MixType", ref sfx.mixType);
                 TryParseValue<SoundType>(sfxInst, "SoundType", ref sfx.soundType);
-                // Distances are parsed as int, so a value such as "2.5" throws instead of loading.
-                maxDist = TryParseValue<int>(sfxInst, "MaxDist");
-                minDist = TryParseValue<int>(sfxInst, "MinDist");
+                // Distances are parsed as float, so a value such as "2.5" loads as given.
+                maxDist = TryParseValue<float>(sfxInst, "MaxDist");
+                minDist = TryParseValue<float>(sfxInst, "MinDist");
                 // The effect is 3D only when both distances are nonzero; otherwise both stay 0.
                 // The order is normalized: MinDist 50 and MaxDist 10 become min 10 and max 50.
                 if (Math.Abs(maxDist) > Single.Epsilon && Math.Abs(minDist) > Single.Epsilon)
