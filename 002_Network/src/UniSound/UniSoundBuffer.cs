@@ -267,6 +267,10 @@ public class UniSoundBuffer
                         }
                     }
                 }
+                else if (buf == this && newClip != null && m_isLoading)
+                {
+                    m_clip = newClip;
+                }
             }
         }
         else
