@@ -86,6 +86,7 @@ public class UniSoundChannel
             }
             m_channel.clip = null;
             m_playing = false;
+            m_pauseTime = -1;
             m_channel = null;
             m_valid = false;
             if (m_soundBuffer != null)
@@ -445,28 +446,27 @@ public class UniSoundChannel
     public HSndErr SetState(ChannelState state)
     {
         HSndErr ret = HSndErr.OK;
-        // Each changed property replaces the flag instead of adding to it, so only the last
-        // difference found stays set.
+        // Each changed property adds its bit to the flag, so every difference found stays set.
         m_commitFlag = ChannelPropertyChangeFlag.None;
         m_initParams = state.initParams;
         if (m_playType != state.playType)
         {
-            m_commitFlag = ChannelPropertyChangeFlag.PlayTypeChangedBit;
+            m_commitFlag |= ChannelPropertyChangeFlag.PlayTypeChangedBit;
             m_playType = state.playType;
         }
         if (m_volume != state.volume)
         {
-            m_commitFlag = ChannelPropertyChangeFlag.VolumeChangedBit;
+            m_commitFlag |= ChannelPropertyChangeFlag.VolumeChangedBit;
             m_volume = state.volume;
         }
         if (m_priority != state.priority)
         {
-            m_commitFlag = ChannelPropertyChangeFlag.PriorityChangedBit;
+            m_commitFlag |= ChannelPropertyChangeFlag.PriorityChangedBit;
             m_priority = state.priority;
         }
         if (m_pan != state.pan)
         {
-            m_commitFlag = ChannelPropertyChangeFlag.PanChangedBit;
+            m_commitFlag |= ChannelPropertyChangeFlag.PanChangedBit;
             m_pan = state.pan;
         }
         
