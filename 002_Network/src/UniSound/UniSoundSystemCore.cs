@@ -219,7 +219,7 @@ namespace UniSound
 				for (int num = 0; num != 32; num++)
 				{
 					SoundFXInstance soundFXInstance = this.m_sfxInstances[num];
-					if (soundFXInstance.m_soundFXId == sFXID)
+					if (soundFXInstance.m_instId != -1 && soundFXInstance.m_soundFXId == sFXID)
 					{
 						if (type == soundFXInstance.m_soundType || type == SoundType.UnDefine)
 						{
@@ -608,7 +608,10 @@ namespace UniSound
 			}
 			soundFXInstance.m_instId = -1;
 			soundFXInstance.m_loop = soundFX.IsLoop();
-			soundFXInstance.m_channelUsedGUID[0] = -1;
+			for (int g = 0; g != 10; g++)
+			{
+				soundFXInstance.m_channelUsedGUID[g] = -1;
+			}
 			int num = 0;
 			int num2 = 0;
 			// Blend plays every sample at once on its own channel. Any other mix type plays one
@@ -778,7 +781,10 @@ namespace UniSound
 			}
 			soundFXInstance.m_instId = -1;
 			soundFXInstance.m_loop = false;
-			soundFXInstance.m_channelUsedGUID[0] = -1;
+			for (int g = 0; g != 10; g++)
+			{
+				soundFXInstance.m_channelUsedGUID[g] = -1;
+			}
 			int num = 0;
 			int num2 = 0;
 			num = 1;
@@ -1663,7 +1669,7 @@ namespace UniSound
 					{
 						if (soundFXInstance.m_channelUsedGUID[num6] == -1)
 						{
-							break;
+							continue;
 						}
 						UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num6]);
 						if (uniSoundChannel != null)
@@ -1740,9 +1746,21 @@ namespace UniSound
 
 		public AudioSource GetFreeAudioSource()
 		{
-			// A source counts as free when it is not playing. A paused source is therefore treated
-			// as free and can be handed out again.
-			return this.m_soundSources.Find((AudioSource source) => !source.isPlaying);
+			// A source counts as free when it is not playing and no valid channel holds it, so a
+			// paused source is not handed out again.
+			return this.m_soundSources.Find((AudioSource source) => !source.isPlaying && !this.IsAudioSourceInUse(source));
+		}
+
+		private bool IsAudioSourceInUse(AudioSource source)
+		{
+			for (int i = 0; i != 11; i++)
+			{
+				if (this.m_channels[i] != null && this.m_channels[i].IsValid() && this.m_channels[i].channel == source)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private int m_defaultPriority = 128;
