@@ -372,8 +372,8 @@ public class UniSoundSystem : MonoBehaviour
 
     /// <summary>
     /// With no parent this returns the shared singleton. Otherwise it builds a separate instance on
-    /// a new object. The parent is not attached, and the core is initialised with the shared
-    /// instance, not the new one.
+    /// a new object. The parent is not attached, and the core is initialised with the new
+    /// instance.
     /// </summary>
     public static UniSoundSystem Initialize(GameObject parent = null)
     {
@@ -389,7 +389,7 @@ public class UniSoundSystem : MonoBehaviour
         instance._listener = go.AddComponent<AudioListener>();  // prefer to add to your main camera
         instance._impl = new UniSoundSystemCore();
 
-        HSndErr err = instance._impl.Initialize(_sharedInstance);
+        HSndErr err = instance._impl.Initialize(instance);
         if (HSndErr.OK != err)
         {
             ULogFile.sharedInstance.LogError("Init UniSoundSyste failed!");
