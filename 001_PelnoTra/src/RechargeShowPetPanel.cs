@@ -106,9 +106,7 @@ public class RechargeShowPetPanel : UIScene
     private void Start()
     {
         Singleton<UIManager>.Instance.OpenCamera(CameraType.ThreeD);
-        PreviewModel(m_petId);
-        SetMes(m_item);
-        SetMoneyNum(m_item);
+        RefreshShow();
         m_started = true;
         TextureLoader.AsyncLoadTexture("Textures/UI/rank_panel", delegate (UnityEngine.Object retObject)
         {
@@ -140,16 +138,7 @@ public class RechargeShowPetPanel : UIScene
 
     private void RefreshShow()
     {
-        if (m_loadModel != null)
-        {
-            Animation component = m_loadModel.GetComponent<Animation>();
-            if (component != null)
-            {
-                component.cullingType = AnimationCullingType.AlwaysAnimate;
-            }
-            PelroTo.GameAssetsLoader.Unload(ref m_loadModel);
-            m_loadModel = null;
-        }
+        UnloadModel();
         PreviewModel(m_petId);
         SetMes(m_item);
         SetMoneyNum(m_item);
@@ -262,6 +251,12 @@ public class RechargeShowPetPanel : UIScene
 
     protected override void OnPreDestroy()
     {
+        UnloadModel();
+        Singleton<UIManager>.Instance.CloseCamera(CameraType.ThreeD);
+    }
+
+    private void UnloadModel()
+    {
         if (m_loadModel != null)
         {
             Animation component = m_loadModel.GetComponent<Animation>();
@@ -272,6 +267,5 @@ public class RechargeShowPetPanel : UIScene
             }
             PelroTo.GameAssetsLoader.Unload(ref m_loadModel);
         }
-        Singleton<UIManager>.Instance.CloseCamera(CameraType.ThreeD);
     }
 }
