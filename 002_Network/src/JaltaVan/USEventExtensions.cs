@@ -380,13 +380,22 @@ namespace JaltaVan
             return table;
         }
 
+        /// <summary>
+        /// The writers store the sequencer's transform under "sequence"; the sequencer on it is read
+        /// back. Without one, the event's sequence is left as it is.
+        /// </summary>
+        private static void ReadSequence(Table table, ref USSequencer sequence)
+        {
+            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
+            if (sequenceTransform != null)
+                sequence = sequenceTransform.GetComponent<USSequencer>();
+        }
+
         private static void USPlaySequenceEvent_FromTable(Table table, USEventBase _data)
         {
             var data = _data as USPlaySequenceEvent;
             USEventBase_FromTable(table, data);
-            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
-            if (sequenceTransform != null)
-                data.sequence = sequenceTransform.GetComponent<USSequencer>();
+            ReadSequence(table, ref data.sequence);
             data.restartSequencer = table.Get<bool>("restartSequencer", false);
         }
 
@@ -409,9 +418,7 @@ namespace JaltaVan
             var data = _data as USSkipSequenceEvent;
             USEventBase_FromTable(table, data);
             
-            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
-            if (sequenceTransform != null)
-                data.sequence = sequenceTransform.GetComponent<USSequencer>();
+            ReadSequence(table, ref data.sequence);
 
             data.skipToEnd = table.Get<bool>("skipToEnd", false);
             data.skipToTime = table.Get<float>("skipToTime", 0);
@@ -433,9 +440,7 @@ namespace JaltaVan
             var data = _data as USStopSequenceEvent;
             USEventBase_FromTable(table, data);
             
-            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
-            if (sequenceTransform != null)
-                data.sequence = sequenceTransform.GetComponent<USSequencer>();
+            ReadSequence(table, ref data.sequence);
         }
 
         private static Table USSetPlaybackRateEvent_ToTable(ILuaState L, USEventBase _data)
@@ -455,9 +460,7 @@ namespace JaltaVan
         {
             var data = _data as USSetPlaybackRateEvent;
             USEventBase_FromTable(table, data);
-            var sequenceTransform = Common.LuaSerializer.ReadTableValue<Transform>(table, "sequence");
-            if (sequenceTransform != null)
-                data.sequence = sequenceTransform.GetComponent<USSequencer>();
+            ReadSequence(table, ref data.sequence);
 
             data.playbackRate = table.Get<float>("playbackRate", 0);
         }
