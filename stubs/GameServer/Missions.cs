@@ -1,5 +1,5 @@
-// Stand-in for the game's servers: quests, the map's NPCs and the player's moves (jobs 6, 13), and
-// the activities (job 14: daily activity points, welfare, achievements, notices). The server keeps
+// Stand-in for the game's servers: quests, the map's NPCs and the player's moves, and
+// the activities (daily activity points, welfare, achievements, notices). The server keeps
 // each player's accepted quests (with their aim counts), the completed ids and what the player has
 // taken, sends them when the player has loaded a map, and answers each request from them. A reward
 // is what the client's table row names, given through Give (exp, money) and GiveGoods (items).

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The arena, the cross-server arena and pet PVE (job 26), from the start through typed
+    /// The arena, the cross-server arena and pet PVE, from the start through typed
     /// commands, against the server stand-in; one client for the class.
     /// </summary>
     public class ArenaJobTests : IClassFixture<ArenaJobTests.World>

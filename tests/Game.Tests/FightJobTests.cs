@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Skills, the fight on map 1001 and the companions (jobs 24-27), from the start through typed commands,
+    /// Skills, the fight on map 1001 and the companions, from the start through typed commands,
     /// against the server stand-in; one client for the class.
     /// </summary>
     public class FightJobTests : IClassFixture<FightJobTests.World>
@@ -235,7 +235,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A copy (job 25): a skill level's material sends the player from the skill panel to the
+        /// A copy: a skill level's material sends the player from the skill panel to the
         /// copy that gives it; the copy is entered, its monster beaten and the copy left.
         /// </summary>
         [Fact]

@@ -21,7 +21,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// Jobs 7-12 from the start: the main panel's head opens the menu, its entries open the item
+    /// Role info, bag, equipment, improve, storage, resolve and make from the start: the main panel's head opens the menu, its entries open the item
     /// panels, and taps on what the screen shows act against the server stand-in's kept state.
     /// </summary>
     public class ItemsJobTests : IClassFixture<ItemsSession>

@@ -26,7 +26,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>Jobs 6, 13 and 14 through the start's typed commands, against the server stand-in.</summary>
+    /// <summary>Moves, missions and activities through the start's typed commands, against the server stand-in.</summary>
     public class MissionsJobTests : IClassFixture<MissionsStart>
     {
         readonly StartSession m_session;
@@ -37,7 +37,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The quest chain (jobs 6, 13, 33): the traced quest walks to the elder and is handed in
+        /// The quest chain: the traced quest walks to the elder and is handed in
         /// for its reward; the next quest's cutscene plays, closes the elder's line and gives the
         /// quest; its five rats are counted kill by kill (on map 1001 and in the Old Mine, entered
         /// from Daily and left), and at 5/5 it is handed in for its reward; the third walks to Mara.

@@ -24,7 +24,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// Jobs 21-23 (shops, trade, lottery and recharge) from the main menu, by taps on what the
+    /// Shops, trade, lottery and recharge from the main menu, by taps on what the
     /// screen shows, against the server stand-in's kept money and bag.
     /// </summary>
     public class ShopsJobTests : IClassFixture<ShopsSession>

@@ -28,7 +28,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// Jobs 15-20 (chat, friends, mail, team, guild, ranks) from the main menu, by taps and typing
+    /// Chat, friends, mail, team, guild and ranks from the main menu, by taps and typing
     /// on what the screens of both clients show, against the server stand-in's kept state.
     /// </summary>
     public class SocialJobTests : IClassFixture<SocialSession>

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 28-33 (settings and power saving, quit, console, sound, resource update) through the
+    /// Settings and power saving, quit, console, sound and resource update through the
     /// client's own code as the start joins it, against the server stand-in (StartSession).
     /// </summary>
     public class SystemJobTests
@@ -126,7 +126,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// Job 32, the resource update, in a process of its own (a client starts once a process).
+    /// The resource update, in a process of its own (a client starts once a process).
     /// </summary>
     public class SystemUpdateJobTests
     {
