@@ -68,9 +68,9 @@ namespace Database
             m_dicCachedIdByTrigger = new System.Collections.Generic.Dictionary<int, List<int>>();
             m_ids = null;
             m_idCache = new Common.Collections.Generic.Lit.Dictionary<int, Guide>();
-            if (LuaDatabase.sharedInstance.Load("guide"))
+            if (LuaDatabase.sharedInstance.Load(DBName))
             {
-                DBLoadedItems.MarkAutoLoaded("guide", typeof(Guide));
+                DBLoadedItems.MarkAutoLoaded(DBName, typeof(Guide));
             }
         }
 
@@ -198,7 +198,7 @@ namespace Database
         {
             get
             {
-                return "guide";
+                return DBName;
             }
         }
 
@@ -216,29 +216,29 @@ namespace Database
 
         public static bool EnsureLoaded()
         {
-            return LuaDatabase.sharedInstance.Load("guide");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool Load()
         {
-            return LuaDatabase.sharedInstance.Load("guide");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool IsLoaded()
         {
-            return LuaDatabase.sharedInstance.IsLoaded("guide");
+            return LuaDatabase.sharedInstance.IsLoaded(DBName);
         }
 
         public static bool Unload()
         {
-            return LuaDatabase.sharedInstance.Unload("guide");
+            return LuaDatabase.sharedInstance.Unload(DBName);
         }
 
         public static bool Reload()
         {
-            bool flag = LuaDatabase.sharedInstance.Reload("guide");
+            bool reloaded = LuaDatabase.sharedInstance.Reload(DBName);
             ClearCache();
-            return flag;
+            return reloaded;
         }
 
         public static int CacheAll()
@@ -249,7 +249,7 @@ namespace Database
             int luaTop = sharedInstance.GetLuaTop();
             try
             {
-                sharedInstance.PushDataset("guide");
+                sharedInstance.PushDataset(DBName);
                 LuaDatabase.LuaTable_iForEach(luaState, delegate(ILuaState _L, int id)
                 {
                     using (LuaDatabase.Query query = sharedInstance.CreateQuery(-1))
@@ -284,7 +284,7 @@ namespace Database
         {
             if (m_ids == null)
             {
-                m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys("guide", sort, pred);
+                m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys(DBName, sort, pred);
             }
 
             List<int> result = m_ids;
@@ -349,7 +349,7 @@ namespace Database
                 return result;
             }
             LuaDatabase sharedInstance = LuaDatabase.sharedInstance;
-            int index = sharedInstance.PushDatasetValue("guide", id);
+            int index = sharedInstance.PushDatasetValue(DBName, id);
             ILuaState luaState = sharedInstance.GetLuaState();
             // A non-table value is popped before returning null so the Lua stack stays balanced.
             if (!luaState.IsTable(index))
@@ -388,18 +388,18 @@ namespace Database
             for (int i = 0; i < keys.Count; i++)
             {
                 Guide guide = Get(keys[i]);
-                List<int> list = null;
+                List<int> triggerIds = null;
                 // Lists are created on first use of each trigger value. Ids are added in key
                 // order, so keys [5,2] with the same trigger give [5,2].
-                if (!m_dicCachedIdByTrigger.TryGetValue(guide.trigger, out list))
+                if (!m_dicCachedIdByTrigger.TryGetValue(guide.trigger, out triggerIds))
                 {
-                    List<int> list2 = new List<int>();
-                    m_dicCachedIdByTrigger.Add(guide.trigger, list2);
-                    list2.Add(guide.id);
+                    List<int> newTriggerIds = new List<int>();
+                    m_dicCachedIdByTrigger.Add(guide.trigger, newTriggerIds);
+                    newTriggerIds.Add(guide.id);
                 }
                 else
                 {
-                    list.Add(guide.id);
+                    triggerIds.Add(guide.id);
                 }
             }
         }
