@@ -49,7 +49,7 @@ namespace Database
         public static bool MapIsDuelPlanes(Mapsetting map)
         {
             // Only this check uses type 2; all the others require type 3.
-            if (map != null && map.type == 2 && map.subtype == (int)TPlaySubType.TTowerCross)
+            if (map != null && map.type == (int)TMapType.Planes && map.subtype == (int)TPlaySubType.TTowerCross)
             {
                 return true;
             }
@@ -58,7 +58,7 @@ namespace Database
 
         public static bool MapIsGuildPVP(Mapsetting map)
         {
-            if (map != null && map.type == 3 && map.subtype == (int)TPlaySubType.GuildToHold)
+            if (map != null && map.type == (int)TMapType.PlayMap && map.subtype == (int)TPlaySubType.GuildToHold)
             {
                 return true;
             }
@@ -69,7 +69,7 @@ namespace Database
         {
             // Matches both the battle and prepare subtypes, which the next two helpers test one at
             // a time.
-            if (map != null && map.type == 3 && (map.subtype == (int)TPlaySubType.GuildDarkBattle || map.subtype == (int)TPlaySubType.GuildDarkPrepare))
+            if (map != null && map.type == (int)TMapType.PlayMap && (map.subtype == (int)TPlaySubType.GuildDarkBattle || map.subtype == (int)TPlaySubType.GuildDarkPrepare))
             {
                 return true;
             }
@@ -78,7 +78,7 @@ namespace Database
 
         public static bool MapIsDarkLandPrepare(Mapsetting map)
         {
-            if (map != null && map.type == 3 && map.subtype == (int)TPlaySubType.GuildDarkPrepare)
+            if (map != null && map.type == (int)TMapType.PlayMap && map.subtype == (int)TPlaySubType.GuildDarkPrepare)
             {
                 return true;
             }
@@ -87,7 +87,7 @@ namespace Database
 
         public static bool MapIsDarkLandBattle(Mapsetting map)
         {
-            if (map != null && map.type == 3 && map.subtype == (int)TPlaySubType.GuildDarkBattle)
+            if (map != null && map.type == (int)TMapType.PlayMap && map.subtype == (int)TPlaySubType.GuildDarkBattle)
             {
                 return true;
             }
@@ -96,7 +96,7 @@ namespace Database
 
         public static bool MapIsArena(Mapsetting map)
         {
-            return (map != null && map != null && map.type == 3 && map.subtype == (int)TPlaySubType.LocalServerArena);
+            return (map != null && map != null && map.type == (int)TMapType.PlayMap && map.subtype == (int)TPlaySubType.LocalServerArena);
         }
 
         /// <summary>
@@ -104,28 +104,28 @@ namespace Database
         /// </summary>
         public static bool MapIsInCross(Mapsetting map)
         {
-            bool flag = false;
-            if (map != null && map.type == 3)
+            bool inCross = false;
+            if (map != null && map.type == (int)TMapType.PlayMap)
             {
                 switch (map.subtype)
                 {
                     case (int)TPlaySubType.CrossServerBattle:
                     case (int)TPlaySubType.CrossArena:
-                        flag = true;
+                        inCross = true;
                         break;
                 }
             }
-            return flag;
+            return inCross;
         }
 
         public static bool MapIsCrossServerBattle(Mapsetting map)
         {
-            return (map != null && map.type == 3 && map.subtype == (int)TPlaySubType.CrossServerBattle);
+            return (map != null && map.type == (int)TMapType.PlayMap && map.subtype == (int)TPlaySubType.CrossServerBattle);
         }
         
         public static bool MapIsCrossServerArena(Mapsetting map)
         {
-            return (map != null && map.type == 3 && map.subtype == (int)TPlaySubType.CrossArena);
+            return (map != null && map.type == (int)TMapType.PlayMap && map.subtype == (int)TPlaySubType.CrossArena);
         }
     }
 }
