@@ -277,9 +277,9 @@ namespace Database
         {
             if (t == null)
                 return null;
-            int num = t.GetArrayCount();
-            int[,] jump = new int[num, 2];
-            for (int i = 0; i < num; i++)
+            int count = t.GetArrayCount();
+            int[,] jump = new int[count, 2];
+            for (int i = 0; i < count; i++)
             {
                 Common.DataTable pair = t.GetTable(i);
                 if (pair != null)

@@ -324,11 +324,11 @@ namespace Database
 				{
 					DataTable Relation_UI = new DataTable();
 					Dataset.ReadLuaArray(lua, Relation_UI);
-					int num = Relation_UI.GetArrayCount();
+					int count = Relation_UI.GetArrayCount();
 					// For example, Relation_UI = {{3,1},{7,2}} gives a 2x2 array with rows (3,1)
 					// and (7,2).
-					data.m_itemJump = new int[num, 2];
-					for (int i = 0; i < num; i++)
+					data.m_itemJump = new int[count, 2];
+					for (int i = 0; i < count; i++)
 					{
 						DataTable jumpTarget = Relation_UI.GetValue(i).ToTable();
 						if (jumpTarget != null)

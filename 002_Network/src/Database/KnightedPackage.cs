@@ -211,9 +211,9 @@ namespace Database
 
         static ItemData[] ReadItemData(Common.DataTable t)
         {
-            int num = t == null ? 0 : t.GetArrayCount();
-            ItemData[] items = new ItemData[num];
-            for (int i = 0; i < num; i++)
+            int count = t == null ? 0 : t.GetArrayCount();
+            ItemData[] items = new ItemData[count];
+            for (int i = 0; i < count; i++)
             {
                 Common.DataTable pair = t.GetTable(i);
                 items[i] = new ItemData();

@@ -153,9 +153,9 @@ public class Pet
             for (int i = 0; i < skillOpenTable.GetArrayCount(); i++) {
                 Common.DataTable table = skillOpenTable.GetValue(i).ToTable();
                 if (table != null) {
-                    int count2 = table.GetArrayCount();
+                    int count = table.GetArrayCount();
                     // Rows with fewer than two elements are skipped, because index 1 is read.
-                    if(count2 > 1 ) {
+                    if(count > 1 ) {
                         data.SkillOpenDict[table.GetValue(1).ToInteger()]
                             = table.GetValue(0).ToInteger();
                     }
