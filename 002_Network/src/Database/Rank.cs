@@ -347,19 +347,19 @@ namespace Database
                 q.GetField("rank_reward");
                 if (L.IsTable(-1))
                 {
-                    var tmp_5_0 = new Common.DataTable();
-                    Database.Dataset.ReadLuaArray(L, tmp_5_0);
+                    var rewardRows = new Common.DataTable();
+                    Database.Dataset.ReadLuaArray(L, rewardRows);
 
-                    data.m_reward = new Reward[tmp_5_0.GetArrayCount()];
-                    for (int jdx = 0; jdx < tmp_5_0.GetArrayCount(); ++jdx)
+                    data.m_reward = new Reward[rewardRows.GetArrayCount()];
+                    for (int jdx = 0; jdx < rewardRows.GetArrayCount(); ++jdx)
                     {
                         data.m_reward[jdx] = new Reward();
-                        var tmp_9_0 = tmp_5_0.GetTable(jdx);
+                        var rewardRow = rewardRows.GetTable(jdx);
 
-                        data.m_reward[jdx].from = tmp_9_0.GetValue(0).ToInteger();
-                        data.m_reward[jdx].to = tmp_9_0.GetValue(1).ToInteger();
-                        data.m_reward[jdx].itemID = tmp_9_0.GetValue(2).ToInteger();
-                        data.m_reward[jdx].num = tmp_9_0.GetValue(3).ToInteger();
+                        data.m_reward[jdx].from = rewardRow.GetValue(0).ToInteger();
+                        data.m_reward[jdx].to = rewardRow.GetValue(1).ToInteger();
+                        data.m_reward[jdx].itemID = rewardRow.GetValue(2).ToInteger();
+                        data.m_reward[jdx].num = rewardRow.GetValue(3).ToInteger();
                     }
                 }
             }

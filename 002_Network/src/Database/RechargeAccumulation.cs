@@ -263,18 +263,18 @@ namespace Database
                 q.GetField("item_1");
                 if (L.IsTable(-1))
                 {
-                    var tmp_5_0 = new Common.DataTable();
-                    Database.Dataset.ReadLuaArray(L, tmp_5_0);
+                    var rewardRows = new Common.DataTable();
+                    Database.Dataset.ReadLuaArray(L, rewardRows);
 
-                    data.m_reward = new Database.Reward[tmp_5_0.GetArrayCount()];
-                    for (int jdx = 0; jdx < tmp_5_0.GetArrayCount(); ++jdx)
+                    data.m_reward = new Database.Reward[rewardRows.GetArrayCount()];
+                    for (int jdx = 0; jdx < rewardRows.GetArrayCount(); ++jdx)
                     {
                         data.m_reward[jdx] = new Database.Reward();
-                        var tmp_9_0 = tmp_5_0.GetTable(jdx);
-                        data.m_reward[jdx].id = tmp_9_0.GetValue(0).ToInteger();
-                        data.m_reward[jdx].param = tmp_9_0.GetValue(1).ToInteger();
-                        data.m_reward[jdx].carrer = tmp_9_0.GetValue(2).ToInteger();
-                        data.m_reward[jdx].effect = tmp_9_0.GetValue(3).ToBoolean();
+                        var rewardRow = rewardRows.GetTable(jdx);
+                        data.m_reward[jdx].id = rewardRow.GetValue(0).ToInteger();
+                        data.m_reward[jdx].param = rewardRow.GetValue(1).ToInteger();
+                        data.m_reward[jdx].carrer = rewardRow.GetValue(2).ToInteger();
+                        data.m_reward[jdx].effect = rewardRow.GetValue(3).ToBoolean();
                     }
                 }
             }

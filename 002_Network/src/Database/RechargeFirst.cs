@@ -270,20 +270,20 @@ namespace Database
                 q.GetField("item_1");
                 if (L.IsTable(-1))
                 {
-                    var tmp_6_0 = new Common.DataTable();
-                    Database.Dataset.ReadLuaArray(L, tmp_6_0);
+                    var rewardRows = new Common.DataTable();
+                    Database.Dataset.ReadLuaArray(L, rewardRows);
 
-                    data.m_reward = new Database.RechargeFirst.Reward[tmp_6_0.GetArrayCount()];
+                    data.m_reward = new Database.RechargeFirst.Reward[rewardRows.GetArrayCount()];
                     // The count comes from the parsed DataTable, so the array length always equals
                     // the number of entries.
-                    for (int jdx = 0; jdx < tmp_6_0.GetArrayCount(); ++jdx)
+                    for (int jdx = 0; jdx < rewardRows.GetArrayCount(); ++jdx)
                     {
                         data.m_reward[jdx] = new Database.RechargeFirst.Reward();
-                        var tmp_10_0 = tmp_6_0.GetTable(jdx);
-                        data.m_reward[jdx].id = tmp_10_0.GetValue(0).ToInteger();
-                        data.m_reward[jdx].param = tmp_10_0.GetValue(1).ToInteger();
-                        data.m_reward[jdx].carrer = tmp_10_0.GetValue(2).ToInteger();
-                        data.m_reward[jdx].effect = tmp_10_0.GetValue(3).ToBoolean();
+                        var rewardRow = rewardRows.GetTable(jdx);
+                        data.m_reward[jdx].id = rewardRow.GetValue(0).ToInteger();
+                        data.m_reward[jdx].param = rewardRow.GetValue(1).ToInteger();
+                        data.m_reward[jdx].carrer = rewardRow.GetValue(2).ToInteger();
+                        data.m_reward[jdx].effect = rewardRow.GetValue(3).ToBoolean();
                     }
                 }
             }
