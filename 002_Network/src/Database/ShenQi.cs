@@ -41,9 +41,9 @@ namespace Database
         public static bool Reload()
         {
             // Both the id cache and the entries from GetById are cleared.
-            bool flag = LuaDatabase.sharedInstance.Reload("shenqi");
+            bool reloaded = LuaDatabase.sharedInstance.Reload("shenqi");
             ClearCacheEx();
-            return flag;
+            return reloaded;
         }
 
         public static int CacheAll()
@@ -58,10 +58,10 @@ namespace Database
                 LuaDatabase.LuaTable_iForEach(luaState, delegate (ILuaState _L, int id) {
                     using (LuaDatabase.Query query = database.CreateQuery(-1))
                     {
-                        ShenQi icon = ReadOne(query, id);
-                        if (icon != null)
+                        ShenQi data = ReadOne(query, id);
+                        if (data != null)
                         {
-                            m_idCache.Add(id, icon);
+                            m_idCache.Add(id, data);
                         }
                     }
                 });
@@ -137,22 +137,22 @@ namespace Database
 
         public static ShenQi Get(int id)
         {
-            ShenQi icon = null;
-            if (m_idCache.TryGetValue(id, out icon))
+            ShenQi cached = null;
+            if (m_idCache.TryGetValue(id, out cached))
             {
-                return icon;
+                return cached;
             }
             LuaDatabase database = LuaDatabase.sharedInstance;
             // The value is pushed onto the Lua stack; in the non-table case it is removed again
             // before returning.
-            int v = database.PushDatasetValue("shenqi", id);
+            int index = database.PushDatasetValue("shenqi", id);
             ILuaState luaState = database.GetLuaState();
-            if (!luaState.IsTable(v))
+            if (!luaState.IsTable(index))
             {
-                luaState.Remove(v);
+                luaState.Remove(index);
                 return null;
             }
-            using (LuaDatabase.Query query = database.CreateQuery(v))
+            using (LuaDatabase.Query query = database.CreateQuery(index))
             {
                 ShenQi data = ReadOne(query, id);
                 if (data != null)
@@ -184,18 +184,18 @@ namespace Database
             // is cached as an empty array.
             if (tableIKeys != null)
             {
-                ShenQi[] qiArray2 = new ShenQi[tableIKeys.Count];
+                ShenQi[] entries = new ShenQi[tableIKeys.Count];
                 for (int i = 0; i < tableIKeys.Count; i++)
                 {
                     using (LuaDatabase.Query query = sharedInstance.CreateQuery($"{"shenqi"}[{id}][{tableIKeys[i]}]"))
                     {
                         // A level whose value is not a table leaves a null slot, which
                         // GetByIdAndLevel skips.
-                        qiArray2[i] = ReadOneEx(query, id, tableIKeys[i]);
+                        entries[i] = ReadOneEx(query, id, tableIKeys[i]);
                     }
                 }
-                m_idCacheEx[id] = qiArray2;
-                dataArray = qiArray2;
+                m_idCacheEx[id] = entries;
+                dataArray = entries;
             }
             return dataArray;
         }
@@ -206,16 +206,16 @@ namespace Database
             {
                 return null;
             }
-            ShenQi[] qiArray = GetById(id);
-            if (qiArray != null)
+            ShenQi[] entries = GetById(id);
+            if (entries != null)
             {
-                for (int i = 0; i < qiArray.Length; i++)
+                for (int i = 0; i < entries.Length; i++)
                 {
                     // The first entry with a matching level wins; if the level is absent, the
                     // result is null.
-                    if ((qiArray[i] != null) && (qiArray[i].Level == level))
+                    if ((entries[i] != null) && (entries[i].Level == level))
                     {
-                        return qiArray[i];
+                        return entries[i];
                     }
                 }
             }
@@ -262,9 +262,9 @@ namespace Database
                     for (int i = 0; i < dt.GetArrayCount(); i++)
                     {
                         data.m_needMoney[i] = new Materialcost();
-                        DataTable dt1 = dt.GetValue(i).ToTable();
-                        data.m_needMoney[i].id = dt1.GetValue(0).ToInteger();
-                        data.m_needMoney[i].needNum = dt1.GetValue(1).ToInteger();
+                        DataTable pair = dt.GetValue(i).ToTable();
+                        data.m_needMoney[i].id = pair.GetValue(0).ToInteger();
+                        data.m_needMoney[i].needNum = pair.GetValue(1).ToInteger();
                     }
                 }
             }
@@ -293,9 +293,9 @@ namespace Database
                     for (int i = 0; i < dt.GetArrayCount(); i++)
                     {
                         data.m_needItem[i] = new Materialcost();
-                        DataTable dt1 = dt.GetValue(i).ToTable();
-                        data.m_needItem[i].id = dt1.GetValue(0).ToInteger();
-                        data.m_needItem[i].needNum = dt1.GetValue(1).ToInteger();
+                        DataTable pair = dt.GetValue(i).ToTable();
+                        data.m_needItem[i].id = pair.GetValue(0).ToInteger();
+                        data.m_needItem[i].needNum = pair.GetValue(1).ToInteger();
                     }
                 }
             }
@@ -316,16 +316,16 @@ namespace Database
                 return null;
             }
             int arrayCount = dt.GetArrayCount();
-            TProperty[] tPropertyArray2 = new TProperty[arrayCount];
+            TProperty[] properties = new TProperty[arrayCount];
             for (int i = 0; i < arrayCount; i++)
             {
-                tPropertyArray2[i] = new TProperty();
-                DataTable dt1 = dt.GetValue(i).ToTable();
-                tPropertyArray2[i].id = dt1.GetValue(0).ToInteger();
-                tPropertyArray2[i].value = (float) dt1.GetValue(1).ToNumber();
-                tPropertyArray2[i].calcType = dt1.GetValue(2).ToInteger() != 0;
+                properties[i] = new TProperty();
+                DataTable entry = dt.GetValue(i).ToTable();
+                properties[i].id = entry.GetValue(0).ToInteger();
+                properties[i].value = (float) entry.GetValue(1).ToNumber();
+                properties[i].calcType = entry.GetValue(2).ToInteger() != 0;
             }
-            return tPropertyArray2;
+            return properties;
         }
 
         public int Level =>
