@@ -232,7 +232,7 @@ namespace Database
 		{
 			get
 			{
-				return "indexFunction";
+				return DBName;
 			}
 		}
 
@@ -250,9 +250,9 @@ namespace Database
 		/// </summary>
 		static IndexFunction()
 		{
-			if (LuaDatabase.sharedInstance.Load("indexFunction"))
+			if (LuaDatabase.sharedInstance.Load(DBName))
 			{
-				DBLoadedItems.MarkAutoLoaded("indexFunction", typeof(IndexFunction));
+				DBLoadedItems.MarkAutoLoaded(DBName, typeof(IndexFunction));
 			}
 		}
 
@@ -266,22 +266,22 @@ namespace Database
 
 		public static bool EnsureLoaded()
 		{
-			return LuaDatabase.sharedInstance.Load("indexFunction");
+			return LuaDatabase.sharedInstance.Load(DBName);
 		}
 
 		public static bool Load()
 		{
-			return LuaDatabase.sharedInstance.Load("indexFunction");
+			return LuaDatabase.sharedInstance.Load(DBName);
 		}
 
 		public static bool IsLoaded()
 		{
-			return LuaDatabase.sharedInstance.IsLoaded("indexFunction");
+			return LuaDatabase.sharedInstance.IsLoaded(DBName);
 		}
 
 		public static bool Unload()
 		{
-			return LuaDatabase.sharedInstance.Unload("indexFunction");
+			return LuaDatabase.sharedInstance.Unload(DBName);
 		}
 
 		/// <summary>
@@ -290,7 +290,7 @@ namespace Database
 		/// </summary>
 		public static bool Reload()
 		{
-			bool result = LuaDatabase.sharedInstance.Reload("indexFunction");
+			bool result = LuaDatabase.sharedInstance.Reload(DBName);
 			IndexFunction.ClearCache();
 			return result;
 		}
@@ -308,7 +308,7 @@ namespace Database
 			int luaTop = sharedInstance.GetLuaTop();
 			try
 			{
-				sharedInstance.PushDataset("indexFunction");
+				sharedInstance.PushDataset(DBName);
 				LuaDatabase.LuaTable_iForEach(luaState, delegate(ILuaState _L, int id)
 				{
 					// Index -1 is the stack top, which holds the row value for this id.
@@ -355,7 +355,7 @@ namespace Database
 			{
 				// Only the first call's sort and pred reach the store. Later calls reuse this
 				// list.
-				IndexFunction.m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys("indexFunction", sort, pred);
+				IndexFunction.m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys(DBName, sort, pred);
 			}
 			List<int> list = IndexFunction.m_ids;
 			if (sort)
@@ -425,15 +425,15 @@ namespace Database
 				return result;
 			}
 			LuaDatabase sharedInstance = LuaDatabase.sharedInstance;
-			int key = sharedInstance.PushDatasetValue("indexFunction", id);
+			int index = sharedInstance.PushDatasetValue(DBName, id);
 			ILuaState luaState = sharedInstance.GetLuaState();
-			if (!luaState.IsTable(key))
+			if (!luaState.IsTable(index))
 			{
 				// Pops the pushed non-table value so the stack stays balanced.
-				luaState.Remove(key);
+				luaState.Remove(index);
 				return null;
 			}
-			using (LuaDatabase.Query q = sharedInstance.CreateQuery(key))
+			using (LuaDatabase.Query q = sharedInstance.CreateQuery(index))
 			{
 				IndexFunction indexFunction = IndexFunction.ReadOne(q, id);
 				// Only rows that are found get cached. A missing id queries Lua again on every

@@ -507,7 +507,7 @@ namespace Database
 		{
 			get
 			{
-				return "IndexGrowth";
+				return DBName;
 			}
 		}
 
@@ -525,9 +525,9 @@ namespace Database
 		/// </summary>
 		static IndexGrowth()
 		{
-			if (LuaDatabase.sharedInstance.Load("IndexGrowth"))
+			if (LuaDatabase.sharedInstance.Load(DBName))
 			{
-				DBLoadedItems.MarkAutoLoaded("IndexGrowth", typeof(IndexGrowth));
+				DBLoadedItems.MarkAutoLoaded(DBName, typeof(IndexGrowth));
 			}
 		}
 
@@ -541,22 +541,22 @@ namespace Database
 
 		public static bool EnsureLoaded()
 		{
-			return LuaDatabase.sharedInstance.Load("IndexGrowth");
+			return LuaDatabase.sharedInstance.Load(DBName);
 		}
 
 		public static bool Load()
 		{
-			return LuaDatabase.sharedInstance.Load("IndexGrowth");
+			return LuaDatabase.sharedInstance.Load(DBName);
 		}
 
 		public static bool IsLoaded()
 		{
-			return LuaDatabase.sharedInstance.IsLoaded("IndexGrowth");
+			return LuaDatabase.sharedInstance.IsLoaded(DBName);
 		}
 
 		public static bool Unload()
 		{
-			return LuaDatabase.sharedInstance.Unload("IndexGrowth");
+			return LuaDatabase.sharedInstance.Unload(DBName);
 		}
 
 		/// <summary>
@@ -565,7 +565,7 @@ namespace Database
 		/// </summary>
 		public static bool Reload()
 		{
-			bool result = LuaDatabase.sharedInstance.Reload("IndexGrowth");
+			bool result = LuaDatabase.sharedInstance.Reload(DBName);
 			IndexGrowth.ClearCache();
 			return result;
 		}
@@ -583,7 +583,7 @@ namespace Database
 			int luaTop = sharedInstance.GetLuaTop();
 			try
 			{
-				sharedInstance.PushDataset("IndexGrowth");
+				sharedInstance.PushDataset(DBName);
 				LuaDatabase.LuaTable_iForEach(luaState, delegate(ILuaState _L, int id)
 				{
 					// Index -1 is the stack top, which holds the row value for this id.
@@ -630,7 +630,7 @@ namespace Database
 			{
 				// Only the first call's sort and pred reach the store. Later calls reuse this list
 				// whatever they pass.
-				IndexGrowth.m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys("IndexGrowth", sort, pred);
+				IndexGrowth.m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys(DBName, sort, pred);
 			}
 			List<int> list = IndexGrowth.m_ids;
 			if (sort)
@@ -732,15 +732,15 @@ namespace Database
 				return result;
 			}
 			LuaDatabase sharedInstance = LuaDatabase.sharedInstance;
-			int key = sharedInstance.PushDatasetValue("IndexGrowth", id);
+			int index = sharedInstance.PushDatasetValue(DBName, id);
 			ILuaState luaState = sharedInstance.GetLuaState();
-			if (!luaState.IsTable(key))
+			if (!luaState.IsTable(index))
 			{
 				// Pops the pushed non-table value so the stack stays balanced.
-				luaState.Remove(key);
+				luaState.Remove(index);
 				return null;
 			}
-			using (LuaDatabase.Query q = sharedInstance.CreateQuery(key))
+			using (LuaDatabase.Query q = sharedInstance.CreateQuery(index))
 			{
 				IndexGrowth indexGrowth = IndexGrowth.ReadOne(q, id);
 				// Only rows that are found get cached. A missing id queries Lua again on every

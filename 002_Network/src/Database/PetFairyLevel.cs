@@ -220,18 +220,18 @@ namespace Database
 
             var luaDb = LuaDatabase.sharedInstance;
 
-            int i1 = luaDb.PushDatasetValue(DBName, id);
+            int index = luaDb.PushDatasetValue(DBName, id);
             ILuaState _L = luaDb.GetLuaState();
 
-            if (_L.IsTable(i1) == false)
+            if (_L.IsTable(index) == false)
             {
                 // Pops the pushed value so the stack stays balanced.
-                _L.Remove(i1);
+                _L.Remove(index);
 
                 return null;
             }
 
-            using (var query = luaDb.CreateQuery(i1))
+            using (var query = luaDb.CreateQuery(index))
             {
                 var data = ReadOne(query, id);
 

@@ -218,14 +218,14 @@ namespace Database
             LuaDatabase db = LuaDatabase.sharedInstance;
             // The pushed value's stack index is kept in n. The not-a-table path removes it by
             // hand, and the table path passes it to the query.
-            int n = db.PushDatasetValue(DBName, id);
+            int index = db.PushDatasetValue(DBName, id);
             ILuaState l = db.GetLuaState();
-            if (!l.IsTable(n))
+            if (!l.IsTable(index))
             {
-                l.Remove(n);
+                l.Remove(index);
                 return null;
             }
-            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(n))
+            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(index))
             {
                 data = ReadOne(q, id);
                 if (data != null)

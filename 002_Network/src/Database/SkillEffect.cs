@@ -270,16 +270,16 @@ namespace Database
 
             LuaDatabase db = LuaDatabase.sharedInstance;
 
-            int n = db.PushDatasetValue(DBName, id);
+            int index = db.PushDatasetValue(DBName, id);
             ILuaState l = db.GetLuaState();
-            if (!l.IsTable(n))
+            if (!l.IsTable(index))
             {
                 // The pushed non-table value is removed so that a miss leaves the Lua stack as it
                 // was.
-                l.Remove(n);
+                l.Remove(index);
                 return null;
             }
-            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(n))
+            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(index))
             {
                 data = ReadOne(q, id);
                 if (data != null)

@@ -207,14 +207,14 @@ namespace Database
 
             LuaDatabase db = LuaDatabase.sharedInstance;
 
-            int n = db.PushDatasetValue(DBName, id);
+            int index = db.PushDatasetValue(DBName, id);
             ILuaState l = db.GetLuaState();
-            if (!l.IsTable(n))
+            if (!l.IsTable(index))
             {
-                l.Remove(n);
+                l.Remove(index);
                 return null;
             }
-            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(n))
+            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(index))
             {
                 data = ReadOne(q, id);
                 if (data != null)
@@ -341,11 +341,11 @@ namespace Database
 				data.m_needMoney = new Database.Materialcost[d.GetArrayCount()];
 				for (int i = 0; i < d.GetArrayCount(); i++){
 					data.m_needMoney[i] = new Database.Materialcost();
-					DataTable sv = d.GetValue(i).ToTable();
+					DataTable pair = d.GetValue(i).ToTable();
 					// Each cost entry is a two-element array: index 0 is the cost id and index 1
 					// is the required amount.
-					data.m_needMoney[i].id = sv.GetValue(0).ToInteger();
-					data.m_needMoney[i].needNum = sv.GetValue(1).ToInteger();
+					data.m_needMoney[i].id = pair.GetValue(0).ToInteger();
+					data.m_needMoney[i].needNum = pair.GetValue(1).ToInteger();
 				}
 			}
 
@@ -370,10 +370,10 @@ namespace Database
 				data.m_needItem = new Database.Materialcost[d.GetArrayCount()];
 				for (int i = 0; i < d.GetArrayCount(); i++){
 					data.m_needItem[i] = new Database.Materialcost();
-					DataTable sv = d.GetValue(i).ToTable();
+					DataTable pair = d.GetValue(i).ToTable();
 					// Element 0 is the item id and element 1 is the required count.
-					data.m_needItem[i].id = sv.GetValue(0).ToInteger();
-					data.m_needItem[i].needNum = sv.GetValue(1).ToInteger();
+					data.m_needItem[i].id = pair.GetValue(0).ToInteger();
+					data.m_needItem[i].needNum = pair.GetValue(1).ToInteger();
 				}
 			}
 

@@ -240,16 +240,16 @@ namespace Database
 
             LuaDatabase db = LuaDatabase.sharedInstance;
 
-            int n = db.PushDatasetValue(DBName, id);
+            int index = db.PushDatasetValue(DBName, id);
             ILuaState l = db.GetLuaState();
-            if (!l.IsTable(n))
+            if (!l.IsTable(index))
             {
                 // The non-table value pushed by the lookup is removed so that a miss leaves the
                 // stack balanced.
-                l.Remove(n);
+                l.Remove(index);
                 return null;
             }
-            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(n))
+            using (LuaDatabase.Query q = LuaDatabase.sharedInstance.CreateQuery(index))
             {
                 data = ReadOne(q, id);
                 if (data != null)
