@@ -265,11 +265,11 @@ namespace Database
 						data.m_knightProperty[i] = new TProperty();
 						// Each entry is a triple {id, value, calcType}; for example {5, 12.5, 1}
 						// gives id 5, value 12.5f and calcType true.
-						DataTable tb2 = tb.GetValue(i).ToTable();
-						data.m_knightProperty[i].id = tb2.GetValue(0).ToInteger();
-						data.m_knightProperty[i].value = (float)tb2.GetValue(1).ToNumber();
+						DataTable entry = tb.GetValue(i).ToTable();
+						data.m_knightProperty[i].id = entry.GetValue(0).ToInteger();
+						data.m_knightProperty[i].value = (float)entry.GetValue(1).ToNumber();
 						// Any nonzero third element counts as true.
-						data.m_knightProperty[i].calcType = tb2.GetValue(2).ToInteger() != 0 ? true: false;
+						data.m_knightProperty[i].calcType = entry.GetValue(2).ToInteger() != 0 ? true: false;
 					}
 				}
 			} finally {
@@ -291,10 +291,10 @@ namespace Database
 					for (int i = 0; i < tb.GetArrayCount(); i++)
 					{
 						data.m_magicianProperty[i] = new TProperty();
-						DataTable tb2 = tb.GetValue(i).ToTable();
-						data.m_magicianProperty[i].id = tb2.GetValue(0).ToInteger();
-						data.m_magicianProperty[i].value = (float)tb2.GetValue(1).ToNumber();
-						data.m_magicianProperty[i].calcType = tb2.GetValue(2).ToInteger() != 0 ? true: false;
+						DataTable entry = tb.GetValue(i).ToTable();
+						data.m_magicianProperty[i].id = entry.GetValue(0).ToInteger();
+						data.m_magicianProperty[i].value = (float)entry.GetValue(1).ToNumber();
+						data.m_magicianProperty[i].calcType = entry.GetValue(2).ToInteger() != 0 ? true: false;
 					}
 				}
 			} finally {
@@ -316,10 +316,10 @@ namespace Database
 					for (int i = 0; i < tb.GetArrayCount(); i++)
 					{
 						data.m_bravoProperty[i] = new TProperty();
-						DataTable tb2 = tb.GetValue(i).ToTable();
-						data.m_bravoProperty[i].id = tb2.GetValue(0).ToInteger();
-						data.m_bravoProperty[i].value = (float)tb2.GetValue(1).ToNumber();
-						data.m_bravoProperty[i].calcType = tb2.GetValue(2).ToInteger() != 0 ? true: false;
+						DataTable entry = tb.GetValue(i).ToTable();
+						data.m_bravoProperty[i].id = entry.GetValue(0).ToInteger();
+						data.m_bravoProperty[i].value = (float)entry.GetValue(1).ToNumber();
+						data.m_bravoProperty[i].calcType = entry.GetValue(2).ToInteger() != 0 ? true: false;
 					}
 				}
 			} finally {
@@ -341,10 +341,10 @@ namespace Database
 					for (int i = 0; i < tb.GetArrayCount(); i++)
 					{
 						data.m_soulReaperProperty[i] = new TProperty();
-						DataTable tb2 = tb.GetValue(i).ToTable();
-						data.m_soulReaperProperty[i].id = tb2.GetValue(0).ToInteger();
-						data.m_soulReaperProperty[i].value = (float)tb2.GetValue(1).ToNumber();
-						data.m_soulReaperProperty[i].calcType = tb2.GetValue(2).ToInteger() != 0 ? true: false;
+						DataTable entry = tb.GetValue(i).ToTable();
+						data.m_soulReaperProperty[i].id = entry.GetValue(0).ToInteger();
+						data.m_soulReaperProperty[i].value = (float)entry.GetValue(1).ToNumber();
+						data.m_soulReaperProperty[i].calcType = entry.GetValue(2).ToInteger() != 0 ? true: false;
 					}
 				}
 			} finally {
@@ -366,10 +366,10 @@ namespace Database
 					for (int i = 0; i < tb.GetArrayCount(); i++)
 					{
 						data.m_mechanicProperty[i] = new TProperty();
-						DataTable tb2 = tb.GetValue(i).ToTable();
-						data.m_mechanicProperty[i].id = tb2.GetValue(0).ToInteger();
-						data.m_mechanicProperty[i].value = (float)tb2.GetValue(1).ToNumber();
-						data.m_mechanicProperty[i].calcType = tb2.GetValue(2).ToInteger() != 0 ? true: false;
+						DataTable entry = tb.GetValue(i).ToTable();
+						data.m_mechanicProperty[i].id = entry.GetValue(0).ToInteger();
+						data.m_mechanicProperty[i].value = (float)entry.GetValue(1).ToNumber();
+						data.m_mechanicProperty[i].calcType = entry.GetValue(2).ToInteger() != 0 ? true: false;
 					}
 				}
 			} finally {

@@ -412,13 +412,13 @@ namespace Database
 
 				for (int i=0; i < n; ++i)
 				{
-					var dt2 = dt.GetTable(i);
-					if(dt2==null || dt2.GetArrayCount() < 2)
+					var pair = dt.GetTable(i);
+					if(pair==null || pair.GetArrayCount() < 2)
 						continue;
 					PlayerSkillsUpgrading.Node node = new PlayerSkillsUpgrading.Node();
 
-					node.ID = dt2.GetInteger(0);
-					node.count = dt2.GetInteger(1);
+					node.ID = pair.GetInteger(0);
+					node.count = pair.GetInteger(1);
 
 					data.m_currency.Add(node);
 				}
@@ -437,13 +437,13 @@ namespace Database
 
 				for (int i=0; i < n; ++i)
 				{
-					var dt2 = dt.GetTable(i);
-					if(dt2==null || dt2.GetArrayCount() < 2)
+					var pair = dt.GetTable(i);
+					if(pair==null || pair.GetArrayCount() < 2)
 						continue;
 					PlayerSkillsUpgrading.Node node = new PlayerSkillsUpgrading.Node();
 
-					node.ID = dt2.GetInteger(0);
-					node.count = dt2.GetInteger(1);
+					node.ID = pair.GetInteger(0);
+					node.count = pair.GetInteger(1);
 
 					data.m_item.Add(node);
 				}
