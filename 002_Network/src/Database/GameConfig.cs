@@ -51,17 +51,17 @@ namespace Database
             // The cache is emptied first because the loop uses Add, which would fail on any id
             // already cached by an earlier Get.
             ClearCache();
-            var dt = LuaDatabase.sharedInstance;
-            var L = dt.GetLuaState();
+            var db = LuaDatabase.sharedInstance;
+            var L = db.GetLuaState();
             // The Lua stack top is saved here and restored in the finally block. This pops the
             // pushed dataset even if ReadOne throws partway through, so the shared stack stays
             // balanced.
-            var n = dt.GetLuaTop();
+            var top = db.GetLuaTop();
             try {
-                dt.PushDataset(DBName);
+                db.PushDataset(DBName);
                 LuaDatabase.LuaTable_iForEach(L, (_L, id) => {
                     // Index -1 is the row value the iterator has just pushed for this id.
-                    using (var q = dt.CreateQuery(-1)) {
+                    using (var q = db.CreateQuery(-1)) {
                         var elem = ReadOne(q, id);
                         if (elem != null) {
                             m_idCache.Add(id, elem);
@@ -70,7 +70,7 @@ namespace Database
                 });
             }
             finally {
-                dt.SetLuaTop(n);
+                db.SetLuaTop(top);
             }
             return m_idCache.Count;
         }
@@ -277,13 +277,13 @@ namespace Database
         public static int CacheAll()
         {
             ClearCache();
-            var dt = LuaDatabase.sharedInstance;
-            var L = dt.GetLuaState();
-            var n = dt.GetLuaTop();
+            var db = LuaDatabase.sharedInstance;
+            var L = db.GetLuaState();
+            var top = db.GetLuaTop();
             try {
-                dt.PushDataset(DBName);
+                db.PushDataset(DBName);
                 LuaDatabase.LuaTable_iForEach(L, (_L, id) => {
-                    using (var q = dt.CreateQuery(-1)) {
+                    using (var q = db.CreateQuery(-1)) {
                         var elem = ReadOne(q, id);
                         if (elem != null) {
                             m_idCache.Add(id, elem);
@@ -292,7 +292,7 @@ namespace Database
                 });
             }
             finally {
-                dt.SetLuaTop(n);
+                db.SetLuaTop(top);
             }
             return m_idCache.Count;
         }
@@ -502,13 +502,13 @@ namespace Database
         public static int CacheAll()
         {
             ClearCache();
-            var dt = LuaDatabase.sharedInstance;
-            var L = dt.GetLuaState();
-            var n = dt.GetLuaTop();
+            var db = LuaDatabase.sharedInstance;
+            var L = db.GetLuaState();
+            var top = db.GetLuaTop();
             try {
-                dt.PushDataset(DBName);
+                db.PushDataset(DBName);
                 LuaDatabase.LuaTable_iForEach(L, (_L, id) => {
-                    using (var q = dt.CreateQuery(-1)) {
+                    using (var q = db.CreateQuery(-1)) {
                         var elem = ReadOne(q, id);
                         if (elem != null) {
                             m_idCache.Add(id, elem);
@@ -517,7 +517,7 @@ namespace Database
                 });
             }
             finally {
-                dt.SetLuaTop(n);
+                db.SetLuaTop(top);
             }
             return m_idCache.Count;
         }
@@ -723,13 +723,13 @@ namespace Database
         public static int CacheAll()
         {
             ClearCache();
-            var dt = LuaDatabase.sharedInstance;
-            var L = dt.GetLuaState();
-            var n = dt.GetLuaTop();
+            var db = LuaDatabase.sharedInstance;
+            var L = db.GetLuaState();
+            var top = db.GetLuaTop();
             try {
-                dt.PushDataset(DBName);
+                db.PushDataset(DBName);
                 LuaDatabase.LuaTable_iForEach(L, (_L, id) => {
-                    using (var q = dt.CreateQuery(-1)) {
+                    using (var q = db.CreateQuery(-1)) {
                         var elem = ReadOne(q, id);
                         if (elem != null) {
                             m_idCache.Add(id, elem);
@@ -738,7 +738,7 @@ namespace Database
                 });
             }
             finally {
-                dt.SetLuaTop(n);
+                db.SetLuaTop(top);
             }
             return m_idCache.Count;
         }
