@@ -34,9 +34,9 @@ namespace Database
             m_ids = null;
             m_idCache = new Common.Collections.Generic.Lit.Dictionary<string, GlobalSetup>();
             // The dataset is loaded here; it is only marked as auto-loaded when the load succeeds.
-            if (LuaDatabase.sharedInstance.Load("globalsetup"))
+            if (LuaDatabase.sharedInstance.Load(DBName))
             {
-                DBLoadedItems.MarkAutoLoaded("globalsetup", typeof(GlobalSetup));
+                DBLoadedItems.MarkAutoLoaded(DBName, typeof(GlobalSetup));
             }
         }
 
@@ -52,7 +52,7 @@ namespace Database
         {
             get
             {
-                return "globalsetup";
+                return DBName;
             }
         }
 
@@ -70,22 +70,22 @@ namespace Database
 
         public static bool EnsureLoaded()
         {
-            return LuaDatabase.sharedInstance.Load("globalsetup");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool Load()
         {
-            return LuaDatabase.sharedInstance.Load("globalsetup");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool IsLoaded()
         {
-            return LuaDatabase.sharedInstance.IsLoaded("globalsetup");
+            return LuaDatabase.sharedInstance.IsLoaded(DBName);
         }
 
         public static bool Unload()
         {
-            return LuaDatabase.sharedInstance.Unload("globalsetup");
+            return LuaDatabase.sharedInstance.Unload(DBName);
         }
 
         public static bool Reload()
@@ -93,9 +93,9 @@ namespace Database
             // The cache is cleared after reloading so later Get calls rebuild rows from the new
             // Lua data instead of returning stale objects. The three cached tunables are not reset
             // here.
-            bool flag = LuaDatabase.sharedInstance.Reload("globalsetup");
+            bool reloaded = LuaDatabase.sharedInstance.Reload(DBName);
             ClearCache();
-            return flag;
+            return reloaded;
         }
 
         public static int CacheAll()
@@ -110,7 +110,7 @@ namespace Database
             int luaTop = sharedInstance.GetLuaTop();
             try
             {
-                sharedInstance.PushDataset("globalsetup");
+                sharedInstance.PushDataset(DBName);
                 // Walks string keys; each value sits at -1 while the callback runs, which is why
                 // the query is created at -1.
                 LuaDatabase.LuaTable_sForEach(luaState, delegate(ILuaState _L, string id)
@@ -154,7 +154,7 @@ namespace Database
         {
             if (m_ids == null)
             {
-                m_ids = LuaDatabase.sharedInstance.GetDatasetSKeys("globalsetup", sort, pred, true);
+                m_ids = LuaDatabase.sharedInstance.GetDatasetSKeys(DBName, sort, pred, true);
             }
 
             List<string> result = m_ids;
@@ -209,7 +209,7 @@ namespace Database
                 return result;
             }
             LuaDatabase sharedInstance = LuaDatabase.sharedInstance;
-            int index = sharedInstance.PushDatasetValue("globalsetup", id);
+            int index = sharedInstance.PushDatasetValue(DBName, id);
             ILuaState luaState = sharedInstance.GetLuaState();
             // A non-table value (for example a missing key) is popped before returning so the
             // stack stays balanced.

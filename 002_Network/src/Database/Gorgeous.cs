@@ -34,9 +34,9 @@ namespace Database
         {
             m_ids = null;
             m_idCache = new Common.Collections.Generic.Lit.Dictionary<int, Gorgeous>();
-            if (LuaDatabase.sharedInstance.Load("Gorgeous"))
+            if (LuaDatabase.sharedInstance.Load(DBName))
             {
-                DBLoadedItems.MarkAutoLoaded("Gorgeous", typeof(Gorgeous));
+                DBLoadedItems.MarkAutoLoaded(DBName, typeof(Gorgeous));
             }
         }
 
@@ -84,7 +84,7 @@ namespace Database
         {
             get
             {
-                return "Gorgeous";
+                return DBName;
             }
         }
 
@@ -102,31 +102,31 @@ namespace Database
 
         public static bool EnsureLoaded()
         {
-            return LuaDatabase.sharedInstance.Load("Gorgeous");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool Load()
         {
-            return LuaDatabase.sharedInstance.Load("Gorgeous");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool IsLoaded()
         {
-            return LuaDatabase.sharedInstance.IsLoaded("Gorgeous");
+            return LuaDatabase.sharedInstance.IsLoaded(DBName);
         }
 
         public static bool Unload()
         {
-            return LuaDatabase.sharedInstance.Unload("Gorgeous");
+            return LuaDatabase.sharedInstance.Unload(DBName);
         }
 
         public static bool Reload()
         {
             // The cache is cleared after reloading so later lookups read the new data instead of
             // returning old row objects.
-            bool flag = LuaDatabase.sharedInstance.Reload("Gorgeous");
+            bool reloaded = LuaDatabase.sharedInstance.Reload(DBName);
             ClearCache();
-            return flag;
+            return reloaded;
         }
 
         public static int CacheAll()
@@ -140,7 +140,7 @@ namespace Database
             int luaTop = sharedInstance.GetLuaTop();
             try
             {
-                sharedInstance.PushDataset("Gorgeous");
+                sharedInstance.PushDataset(DBName);
                 // Walks integer keys; each row value is at -1 during the callback.
                 LuaDatabase.LuaTable_iForEach(luaState, delegate(ILuaState _L, int id)
                 {
@@ -181,7 +181,7 @@ namespace Database
         {
             if (m_ids == null)
             {
-                m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys("Gorgeous", sort, pred);
+                m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys(DBName, sort, pred);
             }
 
             List<int> result = m_ids;
@@ -238,7 +238,7 @@ namespace Database
                 return result;
             }
             LuaDatabase sharedInstance = LuaDatabase.sharedInstance;
-            int index = sharedInstance.PushDatasetValue("Gorgeous", id);
+            int index = sharedInstance.PushDatasetValue(DBName, id);
             ILuaState luaState = sharedInstance.GetLuaState();
             // A non-table value is removed before returning null so the Lua stack is left as it
             // was.

@@ -34,9 +34,9 @@ namespace Database
         {
             m_ids = null;
             m_idCache = new Common.Collections.Generic.Lit.Dictionary<int, GuildBuff>();
-            if (LuaDatabase.sharedInstance.Load("guildbuff"))
+            if (LuaDatabase.sharedInstance.Load(DBName))
             {
-                DBLoadedItems.MarkAutoLoaded("guildbuff", typeof(GuildBuff));
+                DBLoadedItems.MarkAutoLoaded(DBName, typeof(GuildBuff));
             }
         }
 
@@ -84,7 +84,7 @@ namespace Database
         {
             get
             {
-                return "guildbuff";
+                return DBName;
             }
         }
 
@@ -102,31 +102,31 @@ namespace Database
 
         public static bool EnsureLoaded()
         {
-            return LuaDatabase.sharedInstance.Load("guildbuff");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool Load()
         {
-            return LuaDatabase.sharedInstance.Load("guildbuff");
+            return LuaDatabase.sharedInstance.Load(DBName);
         }
 
         public static bool IsLoaded()
         {
-            return LuaDatabase.sharedInstance.IsLoaded("guildbuff");
+            return LuaDatabase.sharedInstance.IsLoaded(DBName);
         }
 
         public static bool Unload()
         {
-            return LuaDatabase.sharedInstance.Unload("guildbuff");
+            return LuaDatabase.sharedInstance.Unload(DBName);
         }
 
         public static bool Reload()
         {
             // The cache is cleared after reloading so Get reads the new data instead of returning
             // old rows.
-            bool flag = LuaDatabase.sharedInstance.Reload("guildbuff");
+            bool reloaded = LuaDatabase.sharedInstance.Reload(DBName);
             ClearCache();
-            return flag;
+            return reloaded;
         }
 
         public static int CacheAll()
@@ -140,7 +140,7 @@ namespace Database
             int luaTop = sharedInstance.GetLuaTop();
             try
             {
-                sharedInstance.PushDataset("guildbuff");
+                sharedInstance.PushDataset(DBName);
                 // Walks integer keys; each row value is at -1 for the query.
                 LuaDatabase.LuaTable_iForEach(luaState, delegate(ILuaState _L, int id)
                 {
@@ -180,7 +180,7 @@ namespace Database
         {
             if (m_ids == null)
             {
-                m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys("guildbuff", sort, pred);
+                m_ids = LuaDatabase.sharedInstance.GetDatasetIKeys(DBName, sort, pred);
             }
 
             List<int> result = m_ids;
@@ -241,7 +241,7 @@ namespace Database
                 return result;
             }
             LuaDatabase sharedInstance = LuaDatabase.sharedInstance;
-            int index = sharedInstance.PushDatasetValue("guildbuff", id);
+            int index = sharedInstance.PushDatasetValue(DBName, id);
             ILuaState luaState = sharedInstance.GetLuaState();
             // A non-table value is popped before returning null so the stack stays balanced.
             if (!luaState.IsTable(index))
