@@ -371,7 +371,7 @@ namespace Database
 			if (table != null)
 			{
 				// The array count is taken once, and elements are read with zero-based indices.
-				int count = (int)table.GetArrayCount();
+				int count = table.GetArrayCount();
 				int[] results = new int[count];
 				for (int i = 0; i < count; ++i)
 				{
@@ -386,7 +386,7 @@ namespace Database
 			DataTable table = Dataset.LoadArray("EquipType",q);
 			if (table != null)
 			{
-				int count = (int)table.GetArrayCount();
+				int count = table.GetArrayCount();
 				int[] results = new int[count];
 				for (int i = 0; i < count; ++i)
 				{
