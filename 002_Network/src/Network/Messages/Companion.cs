@@ -26,8 +26,8 @@ namespace Network.Messages
         /// </summary>
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
-            return (int)(writer.BaseStream.Position - sCount);
+            long startPosition = writer.BaseStream.Position;
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -61,7 +61,7 @@ namespace Network.Messages
         /// </summary>
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_roleid);
             MessageSerializer.Write_String(writer, m_name);
             MessageSerializer.Write_UInt16(writer, m_lvl);
@@ -76,7 +76,7 @@ namespace Network.Messages
             MessageSerializer.Write_Byte(writer, m_styleID);
             MessageSerializer.Write_UInt16(writer, m_mapID);
             MessageSerializer.Write_Byte(writer, m_career);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Network.Messages
         /// </summary>
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_roleid = MessageSerializer.Read_UInt64(reader);
             // The name has variable length, so every later offset in this entry depends on how the
             // string is encoded.
@@ -99,7 +99,7 @@ namespace Network.Messages
             m_styleID = MessageSerializer.Read_Byte(reader);
             m_mapID = MessageSerializer.Read_UInt16(reader);
             m_career = MessageSerializer.Read_Byte(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -136,13 +136,13 @@ namespace Network.Messages
         /// </summary>
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             // Each element is decoded through CompanionMember.Deserialize, so the member layout is
             // part of this message's layout.
             m_members = MessageSerializer.ReadList_CompanionMember(reader);
             m_max_member = MessageSerializer.Read_UInt16(reader);
             m_profileLevel = MessageSerializer.Read_UInt16(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -163,9 +163,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_target_roleid);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -199,10 +199,10 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_name = MessageSerializer.Read_String(reader);
             m_companionID = MessageSerializer.Read_UInt64(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -229,11 +229,11 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_companionID);
             // Written after the 8-byte id, giving a body of the id plus one boolean.
             MessageSerializer.Write_Boolean(writer, m_isAgree);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -254,9 +254,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_target_roleid);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -278,8 +278,8 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
-            return (int)(writer.BaseStream.Position - sCount);
+            long startPosition = writer.BaseStream.Position;
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -300,9 +300,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_target_roleid);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -337,13 +337,13 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             // The map id here is 32-bit, while CompanionMember carries it as 16-bit; each message
             // must keep its own width.
             m_mapID = MessageSerializer.Read_UInt32(reader);
             m_x = MessageSerializer.Read_Single(reader);
             m_y = MessageSerializer.Read_Single(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -362,8 +362,8 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
-            return (int)(writer.BaseStream.Position - sCount);
+            long startPosition = writer.BaseStream.Position;
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -403,13 +403,13 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_inviteRoleID = MessageSerializer.Read_UInt64(reader);
             m_inviteName = MessageSerializer.Read_String(reader);
             m_mapID = MessageSerializer.Read_UInt32(reader);
             m_x = MessageSerializer.Read_Single(reader);
             m_y = MessageSerializer.Read_Single(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -435,10 +435,10 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_inviteRoleID);
             MessageSerializer.Write_Boolean(writer, m_comming);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -459,9 +459,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt16(writer, m_poseID);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -494,10 +494,10 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_flag = MessageSerializer.Read_Byte(reader);
             m_mapID = MessageSerializer.Read_UInt32(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -516,8 +516,8 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
-            return (int)(writer.BaseStream.Position - sCount);
+            long startPosition = writer.BaseStream.Position;
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -548,9 +548,9 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_hurt = MessageSerializer.Read_UInt32(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -574,18 +574,18 @@ namespace Network.Messages
         /// </summary>
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_String(writer, m_name);
             MessageSerializer.Write_UInt32(writer, m_hurt);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_name = MessageSerializer.Read_String(reader);
             m_hurt = MessageSerializer.Read_UInt32(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -618,11 +618,11 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             // Read before the list, so it can't be derived from the list length afterwards.
             m_curRankNum = MessageSerializer.Read_UInt32(reader);
             m_rankList = MessageSerializer.ReadList_BossRankInfo(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 }

@@ -18,18 +18,18 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt32(writer, m_fashionID);
             MessageSerializer.Write_UInt32(writer, m_time);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_fashionID = MessageSerializer.Read_UInt32(reader);
             m_time = MessageSerializer.Read_UInt32(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -60,9 +60,9 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_datas = MessageSerializer.ReadList_FashionInfo(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -90,11 +90,11 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt32(writer, m_fashionID);
             MessageSerializer.Write_UInt32(writer, m_time);
             MessageSerializer.Write_Byte(writer, m_type);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -120,10 +120,10 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt32(writer, m_fashionID);
             MessageSerializer.Write_Boolean(writer, m_flag);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -159,11 +159,11 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_fashionID = MessageSerializer.Read_UInt32(reader);
             m_type = MessageSerializer.Read_Byte(reader);
             m_value = MessageSerializer.Read_UInt32(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -188,9 +188,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_SByte(writer, m_flag);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Network.Messages
         /// </summary>
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_friendID);
             MessageSerializer.Write_UInt64(writer, m_friendCode);
             MessageSerializer.Write_String(writer, m_friendName);
@@ -50,7 +50,7 @@ namespace Network.Messages
             MessageSerializer.Write_UInt32(writer, m_friendValue);
             MessageSerializer.Write_Byte(writer, m_friendOnline);
             MessageSerializer.Write_Boolean(writer, m_friendLuckyCoin);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Network.Messages
         /// </summary>
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_friendID = MessageSerializer.Read_UInt64(reader);
             m_friendCode = MessageSerializer.Read_UInt64(reader);
             m_friendName = MessageSerializer.Read_String(reader);
@@ -69,7 +69,7 @@ namespace Network.Messages
             m_friendValue = MessageSerializer.Read_UInt32(reader);
             m_friendOnline = MessageSerializer.Read_Byte(reader);
             m_friendLuckyCoin = MessageSerializer.Read_Boolean(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -97,26 +97,26 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_friendID);
             MessageSerializer.Write_String(writer, m_friendName);
             MessageSerializer.Write_Byte(writer, m_friendCareer);
             MessageSerializer.Write_UInt16(writer, m_friendLevel);
             MessageSerializer.Write_Byte(writer, m_friendVip);
             MessageSerializer.Write_Byte(writer, m_friendOnline);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_friendID = MessageSerializer.Read_UInt64(reader);
             m_friendName = MessageSerializer.Read_String(reader);
             m_friendCareer = MessageSerializer.Read_Byte(reader);
             m_friendLevel = MessageSerializer.Read_UInt16(reader);
             m_friendVip = MessageSerializer.Read_Byte(reader);
             m_friendOnline = MessageSerializer.Read_Byte(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -141,24 +141,24 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt64(writer, m_friendID);
             MessageSerializer.Write_String(writer, m_friendName);
             MessageSerializer.Write_Byte(writer, m_friendCareer);
             MessageSerializer.Write_UInt16(writer, m_friendLevel);
             MessageSerializer.Write_Byte(writer, m_friendVip);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_friendID = MessageSerializer.Read_UInt64(reader);
             m_friendName = MessageSerializer.Read_String(reader);
             m_friendCareer = MessageSerializer.Read_Byte(reader);
             m_friendLevel = MessageSerializer.Read_UInt16(reader);
             m_friendVip = MessageSerializer.Read_Byte(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -189,9 +189,9 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_friendInfoList = MessageSerializer.ReadList_FriendInfo(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -219,9 +219,9 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_tempInfoList = MessageSerializer.ReadList_TempInfo(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -253,9 +253,9 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_blackInfoList = MessageSerializer.ReadList_BlackOrNearbyinfo(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -286,9 +286,9 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_nearbyInfoList = MessageSerializer.ReadList_BlackOrNearbyinfo(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -312,9 +312,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_Byte(writer, m_m_in);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 }

@@ -30,9 +30,9 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_time = MessageSerializer.Read_UInt64(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }    
     
@@ -64,16 +64,16 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt32(writer, m_mapID);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_mapID = MessageSerializer.Read_UInt32(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -94,9 +94,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt32(writer, m_mapID);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -130,10 +130,10 @@ namespace Network.Messages
 
         public override int Deserialize(BinaryReader reader)
         {
-            long sCount = reader.BaseStream.Position;
+            long startPosition = reader.BaseStream.Position;
             m_flag = MessageSerializer.Read_Boolean(reader);
             m_time = MessageSerializer.Read_UInt64(reader);
-            return (int)(reader.BaseStream.Position - sCount);
+            return (int)(reader.BaseStream.Position - startPosition);
         }
     }
 
@@ -158,9 +158,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt16(writer, m_mapID);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }
 
@@ -184,9 +184,9 @@ namespace Network.Messages
 
         public override int Serialize(BinaryWriter writer)
         {
-            long sCount = writer.BaseStream.Position;
+            long startPosition = writer.BaseStream.Position;
             MessageSerializer.Write_UInt16(writer, m_mapID);
-            return (int)(writer.BaseStream.Position - sCount);
+            return (int)(writer.BaseStream.Position - startPosition);
         }
     }    
 }
