@@ -191,9 +191,9 @@ namespace Database
             // The copy protects the shared m_ids list from being reordered by a sorted request.
             if(sort)
             {
-                var t = m_ids.Count;
-                result = new List<int>(t);
-                for(int i=0; i<t; i++)
+                var count = m_ids.Count;
+                result = new List<int>(count);
+                for(int i=0; i<count; i++)
                 {
                     result.Add(m_ids[i]);
                 }
@@ -307,9 +307,9 @@ namespace Database
                     for (int i = 0; i < t.GetArrayCount(); i++)
                     {
                         data.m_firstkillaward[i] = new Firstkillaward();
-                        Common.DataTable _t = t.GetTable(i);
-    	                data.m_firstkillaward[i].m_id = _t.GetValue(0).ToInteger();
-    	                data.m_firstkillaward[i].m_num = _t.GetValue(1).ToInteger();
+                        Common.DataTable pair = t.GetTable(i);
+    	                data.m_firstkillaward[i].m_id = pair.GetValue(0).ToInteger();
+    	                data.m_firstkillaward[i].m_num = pair.GetValue(1).ToInteger();
                     }
                 }
             }

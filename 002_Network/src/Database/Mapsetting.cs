@@ -158,9 +158,9 @@ namespace Database
             var keys = m_ids;
             if (sort)
             {
-                int m = m_ids.Count;
-                keys = new List<int>(m);
-                for (int i = 0; i < m; i++)
+                int count = m_ids.Count;
+                keys = new List<int>(count);
+                for (int i = 0; i < count; i++)
                 {
                     keys.Add(m_ids[i]);
                 }
