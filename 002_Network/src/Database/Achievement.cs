@@ -597,17 +597,17 @@ namespace Database
         /// \~
         public int GetTotalDiamendUntilCurrentStep(int stepIndex)
         {
-            int nums = 0;
+            int diamonds = 0;
             // Sums element 2 of every step before stepIndex, not counting stepIndex itself. With
             // step diamonds 5, 10 and 20, stepIndex 2 gives 15. Every one of those steps must have
             // a reward with at least three values.
             for (int i = 0; i < stepIndex; i++)
             {
                 List<int> rewards = GetReward (i);
-                nums += rewards[2];
+                diamonds += rewards[2];
             }
 
-            return nums;
+            return diamonds;
         }
 
         /// <summary>\~chinese
