@@ -208,28 +208,28 @@ namespace Database
                 m_ids = UniLuax.LuaDatabase.sharedInstance.GetDatasetIKeys (DBName, sort, pred);
             }
 
-            List<int> L = m_ids;
+            List<int> keys = m_ids;
 
             // With sort set, the caller gets a sorted copy and the cached list is left in its
             // original order.
             if (sort)
             {
                 int count = m_ids.Count;
-                L = new List<int> (count);
+                keys = new List<int> (count);
                 for (int i = 0; i < count; i++)
                 {
-                    L.Add (m_ids[i]);
+                    keys.Add (m_ids[i]);
                 }
                 if (pred == null)
                 {
-                    L.Sort ();
+                    keys.Sort ();
                 }
                 else
                 {
-                    L.Sort (pred);
+                    keys.Sort (pred);
                 }
             }
-            return L;
+            return keys;
         }
 
         
@@ -292,9 +292,9 @@ namespace Database
                 return data;
             }
 
-            var QD = UniLuax.LuaDatabase.sharedInstance;
-            int top = QD.PushDatasetValue (DBName, id);
-            var L = QD.GetLuaState();
+            var db = UniLuax.LuaDatabase.sharedInstance;
+            int top = db.PushDatasetValue (DBName, id);
+            var L = db.GetLuaState();
             // A missing or non-table value is popped before returning, which keeps the Lua stack
             // balanced.
             if(! L.IsTable(top))
@@ -303,7 +303,7 @@ namespace Database
                 return null; 
             }
 
-            using (var q = QD.CreateQuery (top))
+            using (var q = db.CreateQuery (top))
             {
                 Achievecollection values = ReadOne (q, id);
                 if (values != null)

@@ -192,27 +192,27 @@ namespace Database
                 m_ids = UniLuax.LuaDatabase.sharedInstance.GetDatasetIKeys (DBName, sort, pred);
             }
 
-            List<int> L = m_ids;
+            List<int> keys = m_ids;
 
             // With sort set, the result is a sorted copy and the cached key list keeps its order.
             if (sort)
             {
                 int count = m_ids.Count;
-                L = new List<int> (count);
+                keys = new List<int> (count);
                 for (int i = 0; i < count; i++)
                 {
-                    L.Add (m_ids[i]);
+                    keys.Add (m_ids[i]);
                 }
                 if (pred == null)
                 {
-                    L.Sort ();
+                    keys.Sort ();
                 }
                 else
                 {
-                    L.Sort (pred);
+                    keys.Sort (pred);
                 }
             }
-            return L;
+            return keys;
         }
 
         
@@ -278,9 +278,9 @@ namespace Database
                 return data;
             }
 
-            var QD = UniLuax.LuaDatabase.sharedInstance;
-            int top = QD.PushDatasetValue (DBName, id);
-            var L = QD.GetLuaState();
+            var db = UniLuax.LuaDatabase.sharedInstance;
+            int top = db.PushDatasetValue (DBName, id);
+            var L = db.GetLuaState();
             // A non-table value is removed from the stack before the null return.
             if(! L.IsTable(top))
             {
@@ -288,7 +288,7 @@ namespace Database
                 return null; 
             }
 
-            using (var q = QD.CreateQuery (top))
+            using (var q = db.CreateQuery (top))
             {
                 Achievement values = ReadOne (q, id);
                 if (values != null)

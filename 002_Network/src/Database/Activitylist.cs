@@ -206,27 +206,27 @@ namespace Database
                 m_ids = UniLuax.LuaDatabase.sharedInstance.GetDatasetIKeys (DBName, sort, pred);
             }
 
-            List<int> L = m_ids;
+            List<int> keys = m_ids;
 
             // With sort set, a sorted copy is returned and the cached list keeps its order.
             if (sort)
             {
                 int count = m_ids.Count;
-                L = new List<int> (count);
+                keys = new List<int> (count);
                 for (int i = 0; i < count; i++)
                 {
-                    L.Add (m_ids[i]);
+                    keys.Add (m_ids[i]);
                 }
                 if (pred == null)
                 {
-                    L.Sort ();
+                    keys.Sort ();
                 }
                 else
                 {
-                    L.Sort (pred);
+                    keys.Sort (pred);
                 }
             }
-            return L;
+            return keys;
         }
 
         
@@ -282,9 +282,9 @@ namespace Database
                 return data;
             }
 
-            var QD = UniLuax.LuaDatabase.sharedInstance;
-            int top = QD.PushDatasetValue (DBName, id);
-            var L = QD.GetLuaState();
+            var db = UniLuax.LuaDatabase.sharedInstance;
+            int top = db.PushDatasetValue (DBName, id);
+            var L = db.GetLuaState();
             // A non-table value is popped before the null return.
             if(! L.IsTable(top))
             {
@@ -292,7 +292,7 @@ namespace Database
                 return null; 
             }
 
-            using (var q = QD.CreateQuery (top))
+            using (var q = db.CreateQuery (top))
             {
                 Activitylist values = ReadOne (q, id);
                 if (values != null)
