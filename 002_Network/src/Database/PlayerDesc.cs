@@ -542,15 +542,15 @@ namespace Database
 				return data;
 
 			LuaDatabase db = LuaDatabase.sharedInstance;
-			int nResult = db.PushDatasetValue(DBName, id);
+			int index = db.PushDatasetValue(DBName, id);
 			ILuaState lua = db.GetLuaState();
 			// A non-table value is popped so the Lua stack stays balanced after a miss.
-			if (!lua.IsTable(nResult))
+			if (!lua.IsTable(index))
 			{
-				lua.Remove(nResult);
+				lua.Remove(index);
 				return null;
 			}
-			using (LuaDatabase.Query q = db.CreateQuery(nResult))
+			using (LuaDatabase.Query q = db.CreateQuery(index))
 			{
 				data = ReadOne(q, id);
 				if (data != null)
