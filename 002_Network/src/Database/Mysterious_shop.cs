@@ -257,20 +257,20 @@ namespace Database
 			// Reads the inner keys of mysterious_shop[level]. For example, level 3 with keys
 			// {101,102} gives two entries, read from "mysterious_shop[3][101]" and
 			// "mysterious_shop[3][102]".
-			List<int> tb=db.GetTableIKeys(string.Format("{0}[{1}]", DBName, id), false, null);
+			List<int> keys=db.GetTableIKeys(string.Format("{0}[{1}]", DBName, id), false, null);
 			
 			// When no key list comes back, null is returned and nothing is cached, so the next
 			// call tries again.
-			if (tb!=null)
+			if (keys!=null)
 			{
-				ret = new Mysterious_shop[tb.Count];
-				for (int i=0;i<tb.Count;i++)
+				ret = new Mysterious_shop[keys.Count];
+				for (int i=0;i<keys.Count;i++)
 				{
-					using(var q = db.CreateQuery(string.Format("{0}[{1}][{2}]", DBName, id, tb[i]))) 
+					using(var q = db.CreateQuery(string.Format("{0}[{1}][{2}]", DBName, id, keys[i]))) 
 					{
 						// A slot is null when that inner value is not a table, so callers must
 						// check each element.
-						ret[i] = ReadOneEx(q, id, tb[i]);
+						ret[i] = ReadOneEx(q, id, keys[i]);
 					}
 				}
 				
@@ -289,13 +289,13 @@ namespace Database
 			if(id == 0)
 				return null;
 			
-			Mysterious_shop[] tb = GetByLevel(level);
-			if (tb!=null)
+			Mysterious_shop[] entries = GetByLevel(level);
+			if (entries!=null)
 			{
-				for (int i=0;i<tb.Length;i++)
+				for (int i=0;i<entries.Length;i++)
 				{
-					if (tb[i] != null && tb[i].itemId == id) {
-						return tb[i];
+					if (entries[i] != null && entries[i].itemId == id) {
+						return entries[i];
 					}
 				}
 			}
