@@ -169,15 +169,15 @@ protected static string LocalizePart (string from)
 							// Anything else is used as is.
 							if (parts[i].Length > 0 && parts[i][0] == LZ2_OPEN)
 							{
-								string sub1 = parts[i].Substring(1);
-                                args[i-1] = Dataset.LocalizeChs(ref sub1);
+								string argText = parts[i].Substring(1);
+                                args[i-1] = Dataset.LocalizeChs(ref argText);
 								continue;
 							}                           
 							else if (parts[i].Length > 0 && parts[i][0] == LZ_OPEN)
 							{
-								string sub1 = parts[i].Substring(1);
+								string argText = parts[i].Substring(1);
                                 int subIndex = 0;
-                                if (int.TryParse(sub1, out subIndex))
+                                if (int.TryParse(argText, out subIndex))
                                 {
                                     string temp = string.Empty;
                                     ServerStrings strTemp = Get(subIndex);
