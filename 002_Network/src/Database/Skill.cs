@@ -543,18 +543,18 @@ namespace Database
 
 			// The returned index is where dataset[id] sits on the Lua stack; the store loads or
 			// reloads the dataset if needed.
-			int rollback = db.PushDatasetValue(DBName, id); // push dataset[id] / will (auto|re)load dataset if needed
+			int index = db.PushDatasetValue(DBName, id); // push dataset[id] / will (auto|re)load dataset if needed
 			var L = db.GetLuaState(); // get database luanguage
 
 			// A missing or non-table entry is removed again so the stack height is restored before
 			// returning null.
-			if (!L.IsTable(rollback))
+			if (!L.IsTable(index))
 			{
-				L.Remove(rollback);
+				L.Remove(index);
 				return null;
 			}
 
-			using (var q = db.CreateQuery(rollback))
+			using (var q = db.CreateQuery(index))
 			{
 				var ret = ReadOne(q, id);
 				// Null results are not cached, so asking again for a missing id repeats the store
