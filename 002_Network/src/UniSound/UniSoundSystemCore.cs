@@ -18,21 +18,21 @@ namespace UniSound
 		public HSndErr Initialize(object reserve)
 		{
 			this.m_valid = true;
-			for (int num = 0; num != 3; num++)
+			for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM_STREAM; i++)
 			{
-				this.m_channels[num] = new UniSoundChannel(this, SoundSourceType.MP3, num);
+				this.m_channels[i] = new UniSoundChannel(this, SoundSourceType.MP3, i);
 			}
-			for (int num2 = 3; num2 != 11; num2++)
+			for (int i = ConstDefine.MAX_CHANNEL_NUM_STREAM; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 			{
-				this.m_channels[num2] = new UniSoundChannel(this, SoundSourceType.Wave, num2);
+				this.m_channels[i] = new UniSoundChannel(this, SoundSourceType.Wave, i);
 			}
-			for (int num3 = 0; num3 != 32; num3++)
+			for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 			{
-				this.m_sfxInstances[num3] = new SoundFXInstance();
+				this.m_sfxInstances[i] = new SoundFXInstance();
 			}
-			for (int num4 = 0; num4 != 4; num4++)
+			for (int i = 0; i != (int)SoundType.Max; i++)
 			{
-				this.m_volumeConfig[num4] = new UniSoundSystemCore.SFXVolumeFader();
+				this.m_volumeConfig[i] = new UniSoundSystemCore.SFXVolumeFader();
 			}
 			return HSndErr.OK;
 		}
@@ -98,36 +98,36 @@ namespace UniSound
 			{
 				if (pause)
 				{
-					for (int num = 0; num != 32; num++)
+					for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 					{
-						this.PauseSFXInstance(this.m_sfxInstances[num], notify);
+						this.PauseSFXInstance(this.m_sfxInstances[i], notify);
 					}
 				}
 				else
 				{
-					for (int num2 = 0; num2 != 32; num2++)
+					for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 					{
-						this.ResumeSFXInstance(this.m_sfxInstances[num2], notify);
+						this.ResumeSFXInstance(this.m_sfxInstances[i], notify);
 					}
 				}
 			}
 			else if (pause)
 			{
-				for (int num3 = 0; num3 != 32; num3++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					if (type == this.m_sfxInstances[num3].m_soundType)
+					if (type == this.m_sfxInstances[i].m_soundType)
 					{
-						this.PauseSFXInstance(this.m_sfxInstances[num3], notify);
+						this.PauseSFXInstance(this.m_sfxInstances[i], notify);
 					}
 				}
 			}
 			else
 			{
-				for (int num4 = 0; num4 != 32; num4++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					if (type == this.m_sfxInstances[num4].m_soundType)
+					if (type == this.m_sfxInstances[i].m_soundType)
 					{
-						this.ResumeSFXInstance(this.m_sfxInstances[num4], notify);
+						this.ResumeSFXInstance(this.m_sfxInstances[i], notify);
 					}
 				}
 			}
@@ -142,24 +142,24 @@ namespace UniSound
 			}
 			if (type == SoundType.UnDefine)
 			{
-				for (int num = 0; num != 32; num++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
 					// The filter returns true for instances that must be spared.
-					if (filtered == null || !filtered(this.m_sfxInstances[num]))
+					if (filtered == null || !filtered(this.m_sfxInstances[i]))
 					{
-						this.StopSFXInstance(this.m_sfxInstances[num], notify);
+						this.StopSFXInstance(this.m_sfxInstances[i], notify);
 					}
 				}
 			}
 			else
 			{
-				for (int num2 = 0; num2 != 32; num2++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					if (filtered == null || !filtered(this.m_sfxInstances[num2]))
+					if (filtered == null || !filtered(this.m_sfxInstances[i]))
 					{
-						if (type == this.m_sfxInstances[num2].m_soundType)
+						if (type == this.m_sfxInstances[i].m_soundType)
 						{
-							this.StopSFXInstance(this.m_sfxInstances[num2], notify);
+							this.StopSFXInstance(this.m_sfxInstances[i], notify);
 						}
 					}
 				}
@@ -169,21 +169,21 @@ namespace UniSound
 
 		public HSndErr TerminateCallbackSFXInstance(bool clearCallback)
 		{
-			for (int num = 0; num != 32; num++)
+			for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 			{
 				// Paused instances are kept. Only sounds with a callback are stopped, and the
 				// callback may be cleared first so no Stop notice goes out.
-				if (this.m_sfxInstances[num].m_callback != null && this.m_sfxInstances[num].m_instId != -1)
+				if (this.m_sfxInstances[i].m_callback != null && this.m_sfxInstances[i].m_instId != -1)
 				{
-					if (this.IsPause(this.m_sfxInstances[num]))
+					if (this.IsPause(this.m_sfxInstances[i]))
 					{
 						continue;
 					}
 					if (clearCallback)
 					{
-						this.m_sfxInstances[num].m_callback = null;
+						this.m_sfxInstances[i].m_callback = null;
 					}
-					this.StopSFXInstance(this.m_sfxInstances[num], true);
+					this.StopSFXInstance(this.m_sfxInstances[i], true);
 				}
 			}
 			return HSndErr.OK;
@@ -194,13 +194,13 @@ namespace UniSound
 			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
 			if (soundFXInstance != null)
 			{
-				for (int num = 0; num != 10; num++)
+				for (int i = 0; i != 10; i++)
 				{
-					if (soundFXInstance.m_channelUsedGUID[num] == -1)
+					if (soundFXInstance.m_channelUsedGUID[i] == -1)
 					{
 						break;
 					}
-					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num]);
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[i]);
 					if (uniSoundChannel != null && uniSoundChannel.IsValid())
 					{
 						return true;
@@ -213,13 +213,13 @@ namespace UniSound
 
 		public bool IsPlaying(string name, SoundType type = SoundType.UnDefine)
 		{
-			int sFXID = this.GetSFXID(name);
-			if (sFXID != -1)
+			int sfxID = this.GetSFXID(name);
+			if (sfxID != -1)
 			{
-				for (int num = 0; num != 32; num++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					SoundFXInstance soundFXInstance = this.m_sfxInstances[num];
-					if (soundFXInstance.m_instId != -1 && soundFXInstance.m_soundFXId == sFXID)
+					SoundFXInstance soundFXInstance = this.m_sfxInstances[i];
+					if (soundFXInstance.m_instId != -1 && soundFXInstance.m_soundFXId == sfxID)
 					{
 						if (type == soundFXInstance.m_soundType || type == SoundType.UnDefine)
 						{
@@ -236,13 +236,13 @@ namespace UniSound
 			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
 			if (soundFXInstance != null)
 			{
-				for (int num = 0; num != 10; num++)
+				for (int i = 0; i != 10; i++)
 				{
-					if (soundFXInstance.m_channelUsedGUID[num] == -1)
+					if (soundFXInstance.m_channelUsedGUID[i] == -1)
 					{
 						break;
 					}
-					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num]);
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[i]);
 					if (uniSoundChannel != null && uniSoundChannel.IsPlaying() && uniSoundChannel.IsValid())
 					{
 						return true;
@@ -258,13 +258,13 @@ namespace UniSound
 			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
 			if (soundFXInstance != null)
 			{
-				for (int num = 0; num != 10; num++)
+				for (int i = 0; i != 10; i++)
 				{
-					if (soundFXInstance.m_channelUsedGUID[num] == -1)
+					if (soundFXInstance.m_channelUsedGUID[i] == -1)
 					{
 						break;
 					}
-					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num]);
+					UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[i]);
 					if (uniSoundChannel != null && uniSoundChannel.IsValid() && !uniSoundChannel.IsPlaying())
 					{
 						return true;
@@ -301,7 +301,7 @@ namespace UniSound
 		public UniSoundChannel GetChannel(int id)
 		{
 			// Index 0 is excluded, so the first MP3 channel cannot be fetched here.
-			if (id > 0 && id < 11)
+			if (id > 0 && id < ConstDefine.MAX_CHANNEL_NUM)
 			{
 				return this.m_channels[id];
 			}
@@ -314,11 +314,11 @@ namespace UniSound
 			{
 				return null;
 			}
-			for (int num = 0; num != 11; num++)
+			for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 			{
-				if (this.m_channels[num].GetChannelUsedGUID() == usedID)
+				if (this.m_channels[i].GetChannelUsedGUID() == usedID)
 				{
-					return this.m_channels[num];
+					return this.m_channels[i];
 				}
 			}
 			return null;
@@ -338,21 +338,21 @@ namespace UniSound
 			}
 			if (type == SoundType.UnDefine)
 			{
-				for (int num = 0; num != 32; num++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					if (this.m_sfxInstances[num].m_instId == id)
+					if (this.m_sfxInstances[i].m_instId == id)
 					{
-						return this.m_sfxInstances[num];
+						return this.m_sfxInstances[i];
 					}
 				}
 			}
 			else
 			{
-				for (int num2 = 0; num2 != 32; num2++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					if (this.m_sfxInstances[num2].m_instId == id && type == this.m_sfxInstances[num2].m_soundType)
+					if (this.m_sfxInstances[i].m_instId == id && type == this.m_sfxInstances[i].m_soundType)
 					{
-						return this.m_sfxInstances[num2];
+						return this.m_sfxInstances[i];
 					}
 				}
 			}
@@ -361,20 +361,20 @@ namespace UniSound
 
 		public void SetGlobalVolume(SoundType _type, float volume)
 		{
-			int num = (int)_type;
+			int typeIndex = (int)_type;
 			volume = Mathf.Clamp(volume, 0f, 1f);
 			// Setting a volume cancels any fade in progress on that category.
-			if (this.m_volumeConfig[num].baseVolume != volume || this.m_volumeConfig[num].curVolume != volume)
+			if (this.m_volumeConfig[typeIndex].baseVolume != volume || this.m_volumeConfig[typeIndex].curVolume != volume)
 			{
-				this.m_volumeConfig[num].isFadingVolume = false;
-				this.m_volumeConfig[num].baseVolume = volume;
-				this.m_volumeConfig[num].curVolume = volume;
-				this.m_volumeConfig[num].targetVolumeToFade = volume;
-				for (int num2 = 0; num2 != 11; num2++)
+				this.m_volumeConfig[typeIndex].isFadingVolume = false;
+				this.m_volumeConfig[typeIndex].baseVolume = volume;
+				this.m_volumeConfig[typeIndex].curVolume = volume;
+				this.m_volumeConfig[typeIndex].targetVolumeToFade = volume;
+				for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 				{
-					if (this.m_channels[num2].IsValid())
+					if (this.m_channels[i].IsValid())
 					{
-						this.m_channels[num2].Dirty(ChannelPropertyChangeFlag.GlobalVolumeChangedBit);
+						this.m_channels[i].Dirty(ChannelPropertyChangeFlag.GlobalVolumeChangedBit);
 					}
 				}
 			}
@@ -392,22 +392,22 @@ namespace UniSound
 
 		public float GetCurrentMusicVolume()
 		{
-			return this.m_volumeConfig[1].curVolume;
+			return this.m_volumeConfig[(int)SoundType.Music].curVolume;
 		}
 
 		public float GetCurrentAmbientVolume()
 		{
-			return this.m_volumeConfig[3].curVolume;
+			return this.m_volumeConfig[(int)SoundType.Ambient].curVolume;
 		}
 
 		public float GetCurrentSpeechVolume()
 		{
-			return this.m_volumeConfig[2].curVolume;
+			return this.m_volumeConfig[(int)SoundType.Speech].curVolume;
 		}
 
 		public float GetCurrentSFXVolume()
 		{
-			return this.m_volumeConfig[0].curVolume;
+			return this.m_volumeConfig[(int)SoundType.Normal].curVolume;
 		}
 
 		/// <summary>
@@ -415,22 +415,22 @@ namespace UniSound
 		/// </summary>
 		public float GetDestMusicVolume()
 		{
-			return (!this.m_volumeConfig[1].isFadingVolume) ? this.m_volumeConfig[1].curVolume : this.m_volumeConfig[1].targetVolumeToFade;
+			return (!this.m_volumeConfig[(int)SoundType.Music].isFadingVolume) ? this.m_volumeConfig[(int)SoundType.Music].curVolume : this.m_volumeConfig[(int)SoundType.Music].targetVolumeToFade;
 		}
 
 		public float GetDestAmbientVolume()
 		{
-			return (!this.m_volumeConfig[3].isFadingVolume) ? this.m_volumeConfig[3].curVolume : this.m_volumeConfig[3].targetVolumeToFade;
+			return (!this.m_volumeConfig[(int)SoundType.Ambient].isFadingVolume) ? this.m_volumeConfig[(int)SoundType.Ambient].curVolume : this.m_volumeConfig[(int)SoundType.Ambient].targetVolumeToFade;
 		}
 
 		public float GetDestSpeechVolume()
 		{
-			return (!this.m_volumeConfig[2].isFadingVolume) ? this.m_volumeConfig[2].curVolume : this.m_volumeConfig[2].targetVolumeToFade;
+			return (!this.m_volumeConfig[(int)SoundType.Speech].isFadingVolume) ? this.m_volumeConfig[(int)SoundType.Speech].curVolume : this.m_volumeConfig[(int)SoundType.Speech].targetVolumeToFade;
 		}
 
 		public float GetDestSFXVolume()
 		{
-			return (!this.m_volumeConfig[0].isFadingVolume) ? this.m_volumeConfig[0].curVolume : this.m_volumeConfig[0].targetVolumeToFade;
+			return (!this.m_volumeConfig[(int)SoundType.Normal].isFadingVolume) ? this.m_volumeConfig[(int)SoundType.Normal].curVolume : this.m_volumeConfig[(int)SoundType.Normal].targetVolumeToFade;
 		}
 
 		public float GetMasterVolumeScale()
@@ -440,22 +440,22 @@ namespace UniSound
 
 		public void SetCurrentMusicVolume(float volume)
 		{
-			this.m_volumeConfig[1].curVolume = volume;
+			this.m_volumeConfig[(int)SoundType.Music].curVolume = volume;
 		}
 
 		public void SetCurrentSFXVolume(float volume)
 		{
-			this.m_volumeConfig[0].curVolume = volume;
+			this.m_volumeConfig[(int)SoundType.Normal].curVolume = volume;
 		}
 
 		public void SetCurrentAmbientVolume(float volume)
 		{
-			this.m_volumeConfig[3].curVolume = volume;
+			this.m_volumeConfig[(int)SoundType.Ambient].curVolume = volume;
 		}
 
 		public void SetCurrentSpeechVolume(float volume)
 		{
-			this.m_volumeConfig[2].curVolume = volume;
+			this.m_volumeConfig[(int)SoundType.Speech].curVolume = volume;
 		}
 
 		/// <summary>
@@ -502,17 +502,17 @@ namespace UniSound
 			{
 				timeToFade = 1f;
 			}
-			int num = (int)_type;
-			this.m_volumeConfig[num].isFadingVolume = true;
-			this.m_volumeConfig[num].targetVolumeToFade = targetVolume;
-			this.m_volumeConfig[num].timeVolumeToFade = timeToFade;
+			int typeIndex = (int)_type;
+			this.m_volumeConfig[typeIndex].isFadingVolume = true;
+			this.m_volumeConfig[typeIndex].targetVolumeToFade = targetVolume;
+			this.m_volumeConfig[typeIndex].timeVolumeToFade = timeToFade;
 			// The remaining time starts at the full duration and counts down in Update.
-			this.m_volumeConfig[num].timeVolumeFaded = this.m_volumeConfig[num].timeVolumeToFade;
-			this.m_volumeConfig[num].startVolumeToFade = this.m_volumeConfig[num].curVolume;
+			this.m_volumeConfig[typeIndex].timeVolumeFaded = this.m_volumeConfig[typeIndex].timeVolumeToFade;
+			this.m_volumeConfig[typeIndex].startVolumeToFade = this.m_volumeConfig[typeIndex].curVolume;
 			// A null stop keeps whatever stop-on-finish request is already pending rather than
 			// clearing it.
-			this.m_volumeConfig[num].stopWhenFinished = ((stop == null) ? this.m_volumeConfig[num].stopWhenFinished : stop.Value);
-			this.m_volumeConfig[num].notify = notify;
+			this.m_volumeConfig[typeIndex].stopWhenFinished = ((stop == null) ? this.m_volumeConfig[typeIndex].stopWhenFinished : stop.Value);
+			this.m_volumeConfig[typeIndex].notify = notify;
 		}
 
 		public void UpdateSoundInstancePosition(int id, float x, float y, float z)
@@ -522,19 +522,18 @@ namespace UniSound
 			// the moved flag.
 			if (soundFXInstance != null && soundFXInstance.m_soundType != SoundType.Music)
 			{
-				SoundFXInstance soundFXInstance2 = soundFXInstance;
-				if (soundFXInstance2.m_is3D)
+				if (soundFXInstance.m_is3D)
 				{
-					if (soundFXInstance2.m_x != x || soundFXInstance2.m_y != y || soundFXInstance2.m_z != z)
+					if (soundFXInstance.m_x != x || soundFXInstance.m_y != y || soundFXInstance.m_z != z)
 					{
-						soundFXInstance2.m_hasSoundMoved = true;
-						soundFXInstance2.m_x = x;
-						soundFXInstance2.m_y = y;
-						soundFXInstance2.m_z = z;
+						soundFXInstance.m_hasSoundMoved = true;
+						soundFXInstance.m_x = x;
+						soundFXInstance.m_y = y;
+						soundFXInstance.m_z = z;
 					}
 					else
 					{
-						soundFXInstance2.m_hasSoundMoved = false;
+						soundFXInstance.m_hasSoundMoved = false;
 					}
 				}
 			}
@@ -612,13 +611,13 @@ namespace UniSound
 			{
 				soundFXInstance.m_channelUsedGUID[g] = -1;
 			}
-			int num = 0;
-			int num2 = 0;
+			int attemptedCount = 0;
+			int succeededCount = 0;
 			// Blend plays every sample at once on its own channel. Any other mix type plays one
 			// sample and advances the sample chosen for the next play.
 			if (soundFX.mixType == SoundMixType.Blend)
 			{
-				num = soundFX.sampleNum;
+				attemptedCount = soundFX.sampleNum;
 				for (int i = 0; i < soundFX.sampleNum; i++)
 				{
 					UniSoundFX.SampleInfo sampleInfo = soundFX.samples[i];
@@ -645,11 +644,11 @@ namespace UniSound
 					hsndErr = this.Play(sampleInfo.buffer, playParams, out uniSoundChannel, null);
 					if ((int)hsndErr >= 0)
 					{
-						soundFXInstance.m_channelUsedGUID[num2] = uniSoundChannel.GetUsedID();
-						num2++;
+						soundFXInstance.m_channelUsedGUID[succeededCount] = uniSoundChannel.GetUsedID();
+						succeededCount++;
 					}
 				}
-				if (num2 > 0)
+				if (succeededCount > 0)
 				{
 					// reUseInstID lets Apply recreate a sound under its captured id so that
 					// callers' handles stay valid.
@@ -662,7 +661,7 @@ namespace UniSound
 						soundFXInstance.m_instId = reUseInstID;
 					}
 					soundFXInstance.m_soundFXId = fxid;
-					soundFXInstance.m_channelNum = num2;
+					soundFXInstance.m_channelNum = succeededCount;
 					soundFXInstance.m_newFlag = true;
 					soundFXInstance.m_userData = userData;
 					soundFXInstance.m_callback = callback;
@@ -684,26 +683,26 @@ namespace UniSound
 			}
 			else
 			{
-				num = 1;
-				UniSoundFX.SampleInfo sampleInfo2 = soundFX.samples[soundFX.nextChoose];
+				attemptedCount = 1;
+				UniSoundFX.SampleInfo sampleInfo = soundFX.samples[soundFX.nextChoose];
 				soundFX.GenNextSampleRandom();
-				PlayParams playParams2;
-				playParams2 = default(PlayParams);
-				playParams2.volume = sampleInfo2.volume;
-				playParams2.playType = sampleInfo2.playType;
-				playParams2.pan = sampleInfo2.pan;
-				playParams2.repeatTimes = sampleInfo2.loopCount;
-				playParams2.priority = sampleInfo2.priority;
-				playParams2.soundType = soundType;
-				playParams2.is3D = soundFXInstance.m_is3D;
-				if (playParams2.is3D)
+				PlayParams playParams;
+				playParams = default(PlayParams);
+				playParams.volume = sampleInfo.volume;
+				playParams.playType = sampleInfo.playType;
+				playParams.pan = sampleInfo.pan;
+				playParams.repeatTimes = sampleInfo.loopCount;
+				playParams.priority = sampleInfo.priority;
+				playParams.soundType = soundType;
+				playParams.is3D = soundFXInstance.m_is3D;
+				if (playParams.is3D)
 				{
-					playParams2.position = new Vector3(posX, posY, posZ);
-					playParams2.range = new Vector2(soundFXInstance.m_minDist, soundFXInstance.m_maxDist);
+					playParams.position = new Vector3(posX, posY, posZ);
+					playParams.range = new Vector2(soundFXInstance.m_minDist, soundFXInstance.m_maxDist);
 				}
-				playParams2.immutable = ((!this.IsPlayCurrentSoundImmutable()) ? 0 : 1);
-				UniSoundChannel uniSoundChannel2 = null;
-				hsndErr = this.Play(sampleInfo2.buffer, playParams2, out uniSoundChannel2, null);
+				playParams.immutable = ((!this.IsPlayCurrentSoundImmutable()) ? 0 : 1);
+				UniSoundChannel uniSoundChannel = null;
+				hsndErr = this.Play(sampleInfo.buffer, playParams, out uniSoundChannel, null);
 				if ((int)hsndErr >= 0)
 				{
 					if (reUseInstID == -1)
@@ -715,12 +714,12 @@ namespace UniSound
 						soundFXInstance.m_instId = reUseInstID;
 					}
 					soundFXInstance.m_soundFXId = fxid;
-					soundFXInstance.m_channelUsedGUID[num2] = uniSoundChannel2.GetUsedID();
+					soundFXInstance.m_channelUsedGUID[succeededCount] = uniSoundChannel.GetUsedID();
 					soundFXInstance.m_userData = userData;
-					soundFXInstance.m_loop = (sampleInfo2.playType == SoundPlayType.Loop);
+					soundFXInstance.m_loop = (sampleInfo.playType == SoundPlayType.Loop);
 					soundFXInstance.m_callback = callback;
 					soundFXInstance.m_soundType = soundType;
-					soundFXInstance.m_channelNum = ++num2;
+					soundFXInstance.m_channelNum = ++succeededCount;
 					soundFXInstance.m_newFlag = true;
 					soundFXInstance.m_tag = tag;
 					if (soundFXInstance.m_tag != 0U)
@@ -729,9 +728,9 @@ namespace UniSound
 					}
 					if (soundFXInstance.m_callback != null)
 					{
-						SoundFXNotifyInfo extraInfo2 = default(SoundFXNotifyInfo);
-						extraInfo2.isManualNotify = true;
-						soundFXInstance.m_callback(soundFXInstance, SFXCallbackMsgType.Start, extraInfo2);
+						SoundFXNotifyInfo extraInfo = default(SoundFXNotifyInfo);
+						extraInfo.isManualNotify = true;
+						soundFXInstance.m_callback(soundFXInstance, SFXCallbackMsgType.Start, extraInfo);
 					}
 				}
 			}
@@ -739,9 +738,9 @@ namespace UniSound
 			{
 				sfxInstID = soundFXInstance.m_instId;
 			}
-			// num is the number of samples attempted and num2 the number started; this encodes 0
+			// attemptedCount and succeededCount count the samples tried and started; this encodes 0
 			// for all, 1 for some and -1 for none.
-			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+			return (HSndErr)((succeededCount != attemptedCount) ? ((succeededCount <= 0) ? -1 : 1) : 0);
 		}
 
 		public HSndErr PlayByFileName(string fileName, out int sfxInstID, PlayParams playParams, SoundFXListener callback = null, bool is3d = false, float posX = 0f, float posY = 0f, float posZ = 0f, float maxDist = 0f, float minDist = 0f, int reUseInstID = -1, object userData = null, uint tag = 0U)
@@ -785,9 +784,9 @@ namespace UniSound
 			{
 				soundFXInstance.m_channelUsedGUID[g] = -1;
 			}
-			int num = 0;
-			int num2 = 0;
-			num = 1;
+			int attemptedCount = 0;
+			int succeededCount = 0;
+			attemptedCount = 1;
 			UniSoundChannel uniSoundChannel = null;
 			// Immutable is forced on when either the system flag or the caller's parameters
 			// request it.
@@ -803,11 +802,11 @@ namespace UniSound
 			if ((int)hsndErr == 0)
 			{
 				soundFXInstance.m_instId = UniSoundSystemCore.GenSFXInstID();
-				soundFXInstance.m_channelUsedGUID[num2] = uniSoundChannel.GetUsedID();
+				soundFXInstance.m_channelUsedGUID[succeededCount] = uniSoundChannel.GetUsedID();
 				soundFXInstance.m_loop = (playParams.playType == SoundPlayType.Loop);
 				soundFXInstance.m_userData = userData;
 				soundFXInstance.m_soundType = playParams.soundType;
-				soundFXInstance.m_channelNum = ++num2;
+				soundFXInstance.m_channelNum = ++succeededCount;
 				soundFXInstance.m_newFlag = true;
 				soundFXInstance.m_is3D = playParams.is3D;
 				// The dynamic buffer is owned by the instance and freed when it stops or ends.
@@ -831,7 +830,7 @@ namespace UniSound
 			{
 				this.m_sfxBank.FreeMemory(uniSoundBuffer);
 			}
-			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+			return (HSndErr)((succeededCount != attemptedCount) ? ((succeededCount <= 0) ? -1 : 1) : 0);
 		}
 
 		public UniSoundSystemCore.SystemStateBlock AllocStateBlock()
@@ -846,70 +845,70 @@ namespace UniSound
 			{
 				if ((mask & SystemStateType.SFX_Normal) != SystemStateType.NONE)
 				{
-					state.volumeConfig[0] = this.m_volumeConfig[0].Clone();
+					state.volumeConfig[(int)SoundType.Normal] = this.m_volumeConfig[(int)SoundType.Normal].Clone();
 				}
 				if ((mask & SystemStateType.SFX_Music) != SystemStateType.NONE)
 				{
-					state.volumeConfig[1] = this.m_volumeConfig[1].Clone();
+					state.volumeConfig[(int)SoundType.Music] = this.m_volumeConfig[(int)SoundType.Music].Clone();
 				}
 				if ((mask & SystemStateType.SFX_Speech) != SystemStateType.NONE)
 				{
-					state.volumeConfig[2] = this.m_volumeConfig[2].Clone();
+					state.volumeConfig[(int)SoundType.Speech] = this.m_volumeConfig[(int)SoundType.Speech].Clone();
 				}
 				if ((mask & SystemStateType.SFX_Ambient) != SystemStateType.NONE)
 				{
-					state.volumeConfig[3] = this.m_volumeConfig[3].Clone();
+					state.volumeConfig[(int)SoundType.Ambient] = this.m_volumeConfig[(int)SoundType.Ambient].Clone();
 				}
 			}
-			for (int num = 0; num != 32; num++)
+			for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 			{
-				if (this.m_sfxInstances[num].m_instId != -1)
+				if (this.m_sfxInstances[i].m_instId != -1)
 				{
-					switch (this.m_sfxInstances[num].m_soundType)
+					switch (this.m_sfxInstances[i].m_soundType)
 					{
 					case SoundType.Normal:
 						if ((mask & SystemStateType.SFX_Normal) != SystemStateType.NONE)
 						{
-							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+							state.sfxInstances[i] = this.m_sfxInstances[i].Clone();
 						}
 						break;
 					case SoundType.Music:
 						if ((mask & SystemStateType.SFX_Music) != SystemStateType.NONE)
 						{
-							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+							state.sfxInstances[i] = this.m_sfxInstances[i].Clone();
 						}
 						break;
 					case SoundType.Speech:
 						if ((mask & SystemStateType.SFX_Speech) != SystemStateType.NONE)
 						{
-							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+							state.sfxInstances[i] = this.m_sfxInstances[i].Clone();
 						}
 						break;
 					case SoundType.Ambient:
 						if ((mask & SystemStateType.SFX_Ambient) != SystemStateType.NONE)
 						{
-							state.sfxInstances[num] = this.m_sfxInstances[num].Clone();
+							state.sfxInstances[i] = this.m_sfxInstances[i].Clone();
 						}
 						break;
 					}
 					// Captured clones can have their callbacks stripped so a later restore does
 					// not notify stale listeners.
-					if ((mask & SystemStateType.Callback) != SystemStateType.NONE && state.sfxInstances[num] != null)
+					if ((mask & SystemStateType.Callback) != SystemStateType.NONE && state.sfxInstances[i] != null)
 					{
-						state.sfxInstances[num].m_callback = null;
+						state.sfxInstances[i].m_callback = null;
 					}
 				}
 			}
-			int num2 = 0;
-			int num3 = 0;
-			for (int num4 = 0; num4 != 11; num4++)
+			int attemptedCount = 0;
+			int succeededCount = 0;
+			for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 			{
 				// -1 marks a channel state as not captured. This is the default for channels that
 				// are idle or filtered out by the mask.
-				state.channelStates[num4].channelIndex = -1;
-				if (this.m_channels[num4].valid)
+				state.channelStates[i].channelIndex = -1;
+				if (this.m_channels[i].valid)
 				{
-					switch (this.m_channels[num4].initParams.soundType)
+					switch (this.m_channels[i].initParams.soundType)
 					{
 					case SoundType.Normal:
 						if ((mask & SystemStateType.SFX_Normal) == SystemStateType.NONE)
@@ -938,16 +937,16 @@ namespace UniSound
 					default:
 						continue;
 					}
-					num2++;
-					if (this.m_channels[num4].GetState(out state.channelStates[num4]) == HSndErr.OK)
+					attemptedCount++;
+					if (this.m_channels[i].GetState(out state.channelStates[i]) == HSndErr.OK)
 					{
-						num3++;
+						succeededCount++;
 					}
 				}
 			}
 			// Returns 0 when there was nothing to capture or every state read succeeded, and 1 if
 			// any channel failed.
-			return (HSndErr)((num2 <= 0) ? 0 : ((num2 != num3) ? 1 : 0));
+			return (HSndErr)((attemptedCount <= 0) ? 0 : ((attemptedCount != succeededCount) ? 1 : 0));
 		}
 
 		public HSndErr Apply(UniSoundSystemCore.SystemStateBlock stateBlock, UniSoundSystemCore.SndPlayFunc userPlayFunc = null, UniSoundSystemCore.UserApplySndStateBlockProcFunc userApplyFunc = null)
@@ -963,24 +962,24 @@ namespace UniSound
 				{
 					// The captured fader objects are installed directly, not copied, so one block
 					// applied twice shares its faders with the live system.
-					this.m_volumeConfig[0] = stateBlock.volumeConfig[0];
+					this.m_volumeConfig[(int)SoundType.Normal] = stateBlock.volumeConfig[(int)SoundType.Normal];
 				}
 				if ((stateBlock.mask & SystemStateType.SFX_Music) != SystemStateType.NONE)
 				{
-					this.m_volumeConfig[1] = stateBlock.volumeConfig[1];
+					this.m_volumeConfig[(int)SoundType.Music] = stateBlock.volumeConfig[(int)SoundType.Music];
 				}
 				if ((stateBlock.mask & SystemStateType.SFX_Speech) != SystemStateType.NONE)
 				{
-					this.m_volumeConfig[2] = stateBlock.volumeConfig[2];
+					this.m_volumeConfig[(int)SoundType.Speech] = stateBlock.volumeConfig[(int)SoundType.Speech];
 				}
 				if ((stateBlock.mask & SystemStateType.SFX_Ambient) != SystemStateType.NONE)
 				{
-					this.m_volumeConfig[3] = stateBlock.volumeConfig[3];
+					this.m_volumeConfig[(int)SoundType.Ambient] = stateBlock.volumeConfig[(int)SoundType.Ambient];
 				}
 			}
-			for (int num = 0; num != 32; num++)
+			for (int instanceIndex = 0; instanceIndex != ConstDefine.MAX_SFX; instanceIndex++)
 			{
-				SoundFXInstance soundFXInstance = this.m_sfxInstances[num];
+				SoundFXInstance soundFXInstance = this.m_sfxInstances[instanceIndex];
 				if (soundFXInstance.m_instId != -1)
 				{
 					switch (soundFXInstance.m_soundType)
@@ -1014,38 +1013,38 @@ namespace UniSound
 					}
 					// First pass: any live instance of a restored category that is absent from the
 					// block is stopped.
-					int num2 = 0;
-					while (num2 != 32)
+					int blockIndex = 0;
+					while (blockIndex != ConstDefine.MAX_SFX)
 					{
-						if (stateBlock.sfxInstances[num2] != null && soundFXInstance.m_instId == stateBlock.sfxInstances[num2].m_instId)
+						if (stateBlock.sfxInstances[blockIndex] != null && soundFXInstance.m_instId == stateBlock.sfxInstances[blockIndex].m_instId)
 						{
 							break;
 						}
-						num2++;
+						blockIndex++;
 					}
-					if (num2 == 32 && this.StopSFXInstance(soundFXInstance, true) != HSndErr.OK)
+					if (blockIndex == ConstDefine.MAX_SFX && this.StopSFXInstance(soundFXInstance, true) != HSndErr.OK)
 					{
 						return hsndErr;
 					}
 				}
 			}
-			for (int num3 = 0; num3 != 32; num3++)
+			for (int blockIndex = 0; blockIndex != ConstDefine.MAX_SFX; blockIndex++)
 			{
-				SoundFXInstance soundFXInstance2 = stateBlock.sfxInstances[num3];
-				if (soundFXInstance2 != null && soundFXInstance2.m_instId != -1)
+				SoundFXInstance capturedInstance = stateBlock.sfxInstances[blockIndex];
+				if (capturedInstance != null && capturedInstance.m_instId != -1)
 				{
 					// Second pass: instances still alive only get their channel states restored.
 					// Missing ones are replayed under their old id and then given the captured
 					// states.
-					if (this.IsValid(soundFXInstance2.m_instId, SoundType.UnDefine))
+					if (this.IsValid(capturedInstance.m_instId, SoundType.UnDefine))
 					{
-						for (int i = 0; i < soundFXInstance2.m_channelNum; i++)
+						for (int i = 0; i < capturedInstance.m_channelNum; i++)
 						{
-							if (soundFXInstance2.m_channelUsedGUID[i] == -1)
+							if (capturedInstance.m_channelUsedGUID[i] == -1)
 							{
 								break;
 							}
-							UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance2.m_channelUsedGUID[i]);
+							UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(capturedInstance.m_channelUsedGUID[i]);
 							if (uniSoundChannel != null && uniSoundChannel.channelIndex >= 0)
 							{
 								ChannelState channelState = stateBlock.channelStates[uniSoundChannel.channelIndex];
@@ -1055,55 +1054,55 @@ namespace UniSound
 					}
 					else
 					{
-						ChannelState[] array = new ChannelState[10];
-						int num4 = 0;
-						for (int j = 0; j < soundFXInstance2.m_channelNum; j++)
+						ChannelState[] foundStates = new ChannelState[10];
+						int foundCount = 0;
+						for (int j = 0; j < capturedInstance.m_channelNum; j++)
 						{
-							array[j].channelUsedGUID = -1;
+							foundStates[j].channelUsedGUID = -1;
 							int k;
-							for (k = 0; k != 11; k++)
+							for (k = 0; k != ConstDefine.MAX_CHANNEL_NUM; k++)
 							{
-								if (soundFXInstance2.m_channelUsedGUID[j] == stateBlock.channelStates[k].channelUsedGUID)
+								if (capturedInstance.m_channelUsedGUID[j] == stateBlock.channelStates[k].channelUsedGUID)
 								{
 									break;
 								}
 							}
-							if (k != 11)
+							if (k != ConstDefine.MAX_CHANNEL_NUM)
 							{
-								array[num4] = stateBlock.channelStates[k];
-								num4++;
+								foundStates[foundCount] = stateBlock.channelStates[k];
+								foundCount++;
 							}
 						}
 						// An instance is replayed only if every one of its channels was found in
 						// the block. A partial capture is skipped.
-						if (num4 == soundFXInstance2.m_channelNum)
+						if (foundCount == capturedInstance.m_channelNum)
 						{
-							int num5 = -1;
+							int sfxInstID = -1;
 							if (userPlayFunc == null)
 							{
-								hsndErr = this.Play(soundFXInstance2.m_soundFXId, out num5, soundFXInstance2.m_soundType, soundFXInstance2.m_callback, soundFXInstance2.m_is3D, soundFXInstance2.m_x, soundFXInstance2.m_y, soundFXInstance2.m_z, soundFXInstance2.m_maxDist, soundFXInstance2.m_minDist, soundFXInstance2.m_instId, soundFXInstance2.m_userData, soundFXInstance2.m_tag);
+								hsndErr = this.Play(capturedInstance.m_soundFXId, out sfxInstID, capturedInstance.m_soundType, capturedInstance.m_callback, capturedInstance.m_is3D, capturedInstance.m_x, capturedInstance.m_y, capturedInstance.m_z, capturedInstance.m_maxDist, capturedInstance.m_minDist, capturedInstance.m_instId, capturedInstance.m_userData, capturedInstance.m_tag);
 							}
 							else
 							{
-								num5 = userPlayFunc(soundFXInstance2.m_soundFXId, out num5, soundFXInstance2.m_soundType, soundFXInstance2.m_dynamicSfxFileName, soundFXInstance2.m_dynamicSfxParams, soundFXInstance2.m_callback, soundFXInstance2.m_is3D, soundFXInstance2.m_x, soundFXInstance2.m_y, soundFXInstance2.m_z, soundFXInstance2.m_maxDist, soundFXInstance2.m_minDist, soundFXInstance2.m_instId, soundFXInstance2.m_userData, soundFXInstance2.m_tag);
+								sfxInstID = userPlayFunc(capturedInstance.m_soundFXId, out sfxInstID, capturedInstance.m_soundType, capturedInstance.m_dynamicSfxFileName, capturedInstance.m_dynamicSfxParams, capturedInstance.m_callback, capturedInstance.m_is3D, capturedInstance.m_x, capturedInstance.m_y, capturedInstance.m_z, capturedInstance.m_maxDist, capturedInstance.m_minDist, capturedInstance.m_instId, capturedInstance.m_userData, capturedInstance.m_tag);
 							}
-							if (num5 != -1)
+							if (sfxInstID != -1)
 							{
-								SoundFXInstance soundFXInstance3 = this.FindSFXInstanceItem(soundFXInstance2.m_instId, SoundType.UnDefine);
-								for (int l = 0; l < soundFXInstance3.m_channelNum; l++)
+								SoundFXInstance replayedInstance = this.FindSFXInstanceItem(capturedInstance.m_instId, SoundType.UnDefine);
+								for (int l = 0; l < replayedInstance.m_channelNum; l++)
 								{
-									if (l >= num4)
+									if (l >= foundCount)
 									{
 										break;
 									}
-									if (soundFXInstance3.m_channelUsedGUID[l] == -1)
+									if (replayedInstance.m_channelUsedGUID[l] == -1)
 									{
 										break;
 									}
-									UniSoundChannel uniSoundChannel2 = this.FindChannelByUsedID(soundFXInstance3.m_channelUsedGUID[l]);
-									if (uniSoundChannel2 != null)
+									UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(replayedInstance.m_channelUsedGUID[l]);
+									if (uniSoundChannel != null)
 									{
-										uniSoundChannel2.SetState(array[l]);
+										uniSoundChannel.SetState(foundStates[l]);
 									}
 								}
 							}
@@ -1121,9 +1120,9 @@ namespace UniSound
 
 		public void Dump()
 		{
-			for (int num = 0; num != 32; num++)
+			for (int instanceIndex = 0; instanceIndex != ConstDefine.MAX_SFX; instanceIndex++)
 			{
-				SoundFXInstance soundFXInstance = this.m_sfxInstances[num];
+				SoundFXInstance soundFXInstance = this.m_sfxInstances[instanceIndex];
 				if (soundFXInstance.m_instId != -1)
 				{
 					for (int i = 0; i < soundFXInstance.m_channelNum; i++)
@@ -1149,34 +1148,34 @@ namespace UniSound
 			{
 				return HSndErr.FAIL;
 			}
-			int num = 0;
-			int num2 = 0;
+			int attemptedCount = 0;
+			int succeededCount = 0;
 			if (channels == null)
 			{
 				if (pause)
 				{
-					for (int num3 = 0; num3 != 11; num3++)
+					for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 					{
-						if (this.m_channels[num3].IsValid())
+						if (this.m_channels[i].IsValid())
 						{
-							num++;
-							if (this.m_channels[num3].Pause() >= HSndErr.OK)
+							attemptedCount++;
+							if (this.m_channels[i].Pause() >= HSndErr.OK)
 							{
-								num2++;
+								succeededCount++;
 							}
 						}
 					}
 				}
 				else
 				{
-					for (int num4 = 0; num4 != 11; num4++)
+					for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 					{
-						if (this.m_channels[num4].IsValid())
+						if (this.m_channels[i].IsValid())
 						{
-							num++;
-							if (this.m_channels[num4].Resume() >= HSndErr.OK)
+							attemptedCount++;
+							if (this.m_channels[i].Resume() >= HSndErr.OK)
 							{
-								num2++;
+								succeededCount++;
 							}
 						}
 					}
@@ -1184,33 +1183,33 @@ namespace UniSound
 			}
 			else if (pause)
 			{
-				for (int num5 = 0; num5 != channels.Length; num5++)
+				for (int i = 0; i != channels.Length; i++)
 				{
-					if (this.m_channels[channels[num5]].IsValid())
+					if (this.m_channels[channels[i]].IsValid())
 					{
-						num++;
-						if (this.m_channels[channels[num5]].Pause() >= HSndErr.OK)
+						attemptedCount++;
+						if (this.m_channels[channels[i]].Pause() >= HSndErr.OK)
 						{
-							num2++;
+							succeededCount++;
 						}
 					}
 				}
 			}
 			else
 			{
-				for (int num6 = 0; num6 != channels.Length; num6++)
+				for (int i = 0; i != channels.Length; i++)
 				{
-					if (this.m_channels[channels[num6]].IsValid())
+					if (this.m_channels[channels[i]].IsValid())
 					{
-						num++;
-						if (this.m_channels[channels[num6]].Resume() >= HSndErr.OK)
+						attemptedCount++;
+						if (this.m_channels[channels[i]].Resume() >= HSndErr.OK)
 						{
-							num2++;
+							succeededCount++;
 						}
 					}
 				}
 			}
-			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+			return (HSndErr)((succeededCount != attemptedCount) ? ((succeededCount <= 0) ? -1 : 1) : 0);
 		}
 
 		private HSndErr Play(UniSoundBuffer buffer, PlayParams playParam, out UniSoundChannel pNewChannel, UniSoundChannel.SoundEventNotify_Callback eventListener)
@@ -1318,8 +1317,8 @@ namespace UniSound
 			{
 				return HSndErr.OK;
 			}
-			int num = 0;
-			int num2 = 0;
+			int attemptedCount = 0;
+			int succeededCount = 0;
 			for (int i = 0; i < 10; i++)
 			{
 				if (item.m_channelUsedGUID[i] == -1)
@@ -1329,16 +1328,16 @@ namespace UniSound
 				UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
 				if (uniSoundChannel != null)
 				{
-					num++;
+					attemptedCount++;
 					if (uniSoundChannel.Stop() >= HSndErr.OK)
 					{
-						num2++;
+						succeededCount++;
 					}
 				}
 			}
 			// The instance is torn down only if at least one channel actually stopped. If none
 			// did, it keeps its id and stays registered.
-			if (num2 > 0)
+			if (succeededCount > 0)
 			{
 				// Marked destroyed before the callback, so a Stop issued from inside the callback
 				// returns OK without repeating the teardown.
@@ -1373,7 +1372,7 @@ namespace UniSound
 			// The same status convention is used throughout: 0 if every attempted channel
 			// succeeded, 1 for partial success, -1 for none. An instance with no live channels
 			// yields 0.
-			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+			return (HSndErr)((succeededCount != attemptedCount) ? ((succeededCount <= 0) ? -1 : 1) : 0);
 		}
 
 		private HSndErr PauseSFXInstance(SoundFXInstance item, bool notify = true)
@@ -1388,8 +1387,8 @@ namespace UniSound
 			{
 				return HSndErr.FAIL;
 			}
-			int num = 0;
-			int num2 = 0;
+			int attemptedCount = 0;
+			int succeededCount = 0;
 			for (int i = 0; i < 10; i++)
 			{
 				if (item.m_channelUsedGUID[i] == -1)
@@ -1399,14 +1398,14 @@ namespace UniSound
 				UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
 				if (uniSoundChannel != null)
 				{
-					num++;
+					attemptedCount++;
 					if (uniSoundChannel.Pause() >= HSndErr.OK)
 					{
-						num2++;
+						succeededCount++;
 					}
 				}
 			}
-			if (num2 > 0 && item.m_callback != null)
+			if (succeededCount > 0 && item.m_callback != null)
 			{
 				if (notify)
 				{
@@ -1415,7 +1414,7 @@ namespace UniSound
 					item.m_callback(item, SFXCallbackMsgType.Pause, extraInfo);
 				}
 			}
-			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+			return (HSndErr)((succeededCount != attemptedCount) ? ((succeededCount <= 0) ? -1 : 1) : 0);
 		}
 
 		private HSndErr ResumeSFXInstance(SoundFXInstance item, bool notify = true)
@@ -1428,8 +1427,8 @@ namespace UniSound
 			{
 				return HSndErr.FAIL;
 			}
-			int num = 0;
-			int num2 = 0;
+			int attemptedCount = 0;
+			int succeededCount = 0;
 			for (int i = 0; i < 10; i++)
 			{
 				if (item.m_channelUsedGUID[i] == -1)
@@ -1439,14 +1438,14 @@ namespace UniSound
 				UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(item.m_channelUsedGUID[i]);
 				if (uniSoundChannel != null)
 				{
-					num++;
+					attemptedCount++;
 					if (uniSoundChannel.Resume() >= HSndErr.OK)
 					{
-						num2++;
+						succeededCount++;
 					}
 				}
 			}
-			if (num2 > 0 && item.m_callback != null)
+			if (succeededCount > 0 && item.m_callback != null)
 			{
 				if (notify)
 				{
@@ -1455,7 +1454,7 @@ namespace UniSound
 					item.m_callback(item, SFXCallbackMsgType.Resume, extraInfo);
 				}
 			}
-			return (HSndErr)((num2 != num) ? ((num2 <= 0) ? -1 : 1) : 0);
+			return (HSndErr)((succeededCount != attemptedCount) ? ((succeededCount <= 0) ? -1 : 1) : 0);
 		}
 
 		private bool IsPause(SoundFXInstance item)
@@ -1508,21 +1507,21 @@ namespace UniSound
 			}
 			if (type == SoundType.UnDefine)
 			{
-				for (int num = 0; num != 32; num++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					if (this.m_sfxInstances[num].m_instId == id)
+					if (this.m_sfxInstances[i].m_instId == id)
 					{
-						return this.m_sfxInstances[num];
+						return this.m_sfxInstances[i];
 					}
 				}
 			}
 			else
 			{
-				for (int num2 = 0; num2 != 32; num2++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					if (this.m_sfxInstances[num2].m_instId == id && type == this.m_sfxInstances[num2].m_soundType)
+					if (this.m_sfxInstances[i].m_instId == id && type == this.m_sfxInstances[i].m_soundType)
 					{
-						return this.m_sfxInstances[num2];
+						return this.m_sfxInstances[i];
 					}
 				}
 			}
@@ -1531,11 +1530,11 @@ namespace UniSound
 
 		private UniSoundChannel FindEmptyChannel(SoundSourceType type)
 		{
-			for (int num = 0; num != 11; num++)
+			for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 			{
-				if (!this.m_channels[num].IsValid() && this.m_channels[num].GetSourceType() == type)
+				if (!this.m_channels[i].IsValid() && this.m_channels[i].GetSourceType() == type)
 				{
-					return this.m_channels[num];
+					return this.m_channels[i];
 				}
 			}
 			return null;
@@ -1544,19 +1543,19 @@ namespace UniSound
 		private UniSoundChannel FindLowestPriorityChannel(SoundSourceType type)
 		{
 			UniSoundChannel uniSoundChannel = null;
-			int num = 0;
-			for (int num2 = 0; num2 != 11; num2++)
+			int lowestPriority = 0;
+			for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 			{
-				if (this.m_channels[num2].IsValid() && this.m_channels[num2].GetSourceType() == type)
+				if (this.m_channels[i].IsValid() && this.m_channels[i].GetSourceType() == type)
 				{
-					int num3 = 0;
-					num3 = this.m_channels[num2].GetPriority();
+					int priority = 0;
+					priority = this.m_channels[i].GetPriority();
 					// Starting the best value at 0 means channels whose priority is 0 or less are
 					// never chosen for replacement.
-					if (num3 > num)
+					if (priority > lowestPriority)
 					{
-						num = num3;
-						uniSoundChannel = this.m_channels[num2];
+						lowestPriority = priority;
+						uniSoundChannel = this.m_channels[i];
 					}
 				}
 			}
@@ -1565,11 +1564,11 @@ namespace UniSound
 
 		private SoundFXInstance FindEmptySFXInstance()
 		{
-			for (int num = 0; num != 32; num++)
+			for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 			{
-				if (this.m_sfxInstances[num].m_instId == -1)
+				if (this.m_sfxInstances[i].m_instId == -1)
 				{
-					return this.m_sfxInstances[num];
+					return this.m_sfxInstances[i];
 				}
 			}
 			return null;
@@ -1581,23 +1580,22 @@ namespace UniSound
 		/// </summary>
 		private HSndErr ApplyStateBlock(UniSoundSystemCore.SystemStateBlock stateBlock, UniSoundSystemCore.SndPlayFunc userPlayFunc = null, UniSoundSystemCore.UserApplySndStateBlockProcFunc userApplyFunc = null)
 		{
-			UniSoundSystemCore.SystemStateBlock systemStateBlock = stateBlock;
 			HSndErr result;
-			if (systemStateBlock != null)
+			if (stateBlock != null)
 			{
-				systemStateBlock.Reset();
-				for (int num = 0; num != 11; num++)
+				stateBlock.Reset();
+				for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 				{
-					systemStateBlock.channelStates[num].channelIndex = -1;
-					systemStateBlock.channelStates[num].channelUsedGUID = -1;
+					stateBlock.channelStates[i].channelIndex = -1;
+					stateBlock.channelStates[i].channelUsedGUID = -1;
 				}
-				for (int num2 = 0; num2 != 32; num2++)
+				for (int i = 0; i != ConstDefine.MAX_SFX; i++)
 				{
-					systemStateBlock.sfxInstances[num2] = null;
+					stateBlock.sfxInstances[i] = null;
 				}
-				for (int num3 = 0; num3 != 4; num3++)
+				for (int i = 0; i != (int)SoundType.Max; i++)
 				{
-					systemStateBlock.volumeConfig[num3] = new UniSoundSystemCore.SFXVolumeFader();
+					stateBlock.volumeConfig[i] = new UniSoundSystemCore.SFXVolumeFader();
 				}
 				result = HSndErr.FAIL;
 			}
@@ -1610,68 +1608,68 @@ namespace UniSound
 
 		public HSndErr Update(float elapsedTime)
 		{
-			bool flag = false;
-			for (int num = 0; num != 4; num++)
+			bool anyFading = false;
+			for (int typeIndex = 0; typeIndex != (int)SoundType.Max; typeIndex++)
 			{
-				if (this.m_volumeConfig[num].isFadingVolume)
+				if (this.m_volumeConfig[typeIndex].isFadingVolume)
 				{
 					// Finishing is detected one frame after the timer reaches zero, so the last
 					// pass snaps to the target. Progress is then exactly 1, so the interpolation
 					// below yields the target too.
-					if (this.m_volumeConfig[num].timeVolumeFaded <= 0f)
+					if (this.m_volumeConfig[typeIndex].timeVolumeFaded <= 0f)
 					{
-						this.m_volumeConfig[num].timeVolumeFaded = 0f;
-						this.m_volumeConfig[num].curVolume = this.m_volumeConfig[num].targetVolumeToFade;
-						this.m_volumeConfig[num].isFadingVolume = false;
+						this.m_volumeConfig[typeIndex].timeVolumeFaded = 0f;
+						this.m_volumeConfig[typeIndex].curVolume = this.m_volumeConfig[typeIndex].targetVolumeToFade;
+						this.m_volumeConfig[typeIndex].isFadingVolume = false;
 					}
 					// Progress runs from 0 to 1 as timeVolumeFaded counts down from
 					// timeVolumeToFade. Example: start 1.0, target 0.2, 2s fade, 0.5s left gives 1
 					// - 0.5/2 = 0.75, so volume = 1.0 + (-0.8 * 0.75) = 0.4.
-					float num2 = 1f - this.m_volumeConfig[num].timeVolumeFaded / this.m_volumeConfig[num].timeVolumeToFade;
-					float num3 = this.m_volumeConfig[num].targetVolumeToFade - this.m_volumeConfig[num].startVolumeToFade;
-					float volume = this.m_volumeConfig[num].startVolumeToFade + num3 * num2;
-					this.m_volumeConfig[num].curVolume = volume;
+					float progress = 1f - this.m_volumeConfig[typeIndex].timeVolumeFaded / this.m_volumeConfig[typeIndex].timeVolumeToFade;
+					float volumeChange = this.m_volumeConfig[typeIndex].targetVolumeToFade - this.m_volumeConfig[typeIndex].startVolumeToFade;
+					float volume = this.m_volumeConfig[typeIndex].startVolumeToFade + volumeChange * progress;
+					this.m_volumeConfig[typeIndex].curVolume = volume;
 					// Decrementing after the volume is computed means the first frame of a fade
 					// still outputs the start volume.
-					this.m_volumeConfig[num].timeVolumeFaded -= elapsedTime;
-					flag = true;
+					this.m_volumeConfig[typeIndex].timeVolumeFaded -= elapsedTime;
+					anyFading = true;
 					// A fade-out stops every instance of this category only after the fade has
 					// fully finished. The flag is then cleared so the next fade does not inherit
 					// it.
-					if (!this.m_volumeConfig[num].isFadingVolume && this.m_volumeConfig[num].stopWhenFinished)
+					if (!this.m_volumeConfig[typeIndex].isFadingVolume && this.m_volumeConfig[typeIndex].stopWhenFinished)
 					{
 						// The fader index is cast back to SoundType, so the order of
 						// m_volumeConfig must match the SoundType values: 0 Normal, 1 Music, 2
 						// Speech, 3 Ambient.
-						this.StopSFXInstance((SoundType)num, this.m_volumeConfig[num].notify, null);
-						this.m_volumeConfig[num].stopWhenFinished = false;
-						this.m_volumeConfig[num].isFadingVolume = false;
+						this.StopSFXInstance((SoundType)typeIndex, this.m_volumeConfig[typeIndex].notify, null);
+						this.m_volumeConfig[typeIndex].stopWhenFinished = false;
+						this.m_volumeConfig[typeIndex].isFadingVolume = false;
 					}
 				}
 			}
-			if (flag)
+			if (anyFading)
 			{
-				for (int num4 = 0; num4 != 11; num4++)
+				for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 				{
-					if (this.m_channels[num4].IsValid())
+					if (this.m_channels[i].IsValid())
 					{
-						this.m_channels[num4].Dirty(ChannelPropertyChangeFlag.VolumeChangedBit);
+						this.m_channels[i].Dirty(ChannelPropertyChangeFlag.VolumeChangedBit);
 					}
 				}
 			}
-			for (int num5 = 0; num5 != 32; num5++)
+			for (int instanceIndex = 0; instanceIndex != ConstDefine.MAX_SFX; instanceIndex++)
 			{
-				SoundFXInstance soundFXInstance = this.m_sfxInstances[num5];
+				SoundFXInstance soundFXInstance = this.m_sfxInstances[instanceIndex];
 				if (soundFXInstance.m_instId != -1 && !soundFXInstance.m_destroied)
 				{
-					bool flag2 = false;
-					for (int num6 = 0; num6 != 10; num6++)
+					bool positionApplied = false;
+					for (int i = 0; i != 10; i++)
 					{
-						if (soundFXInstance.m_channelUsedGUID[num6] == -1)
+						if (soundFXInstance.m_channelUsedGUID[i] == -1)
 						{
 							continue;
 						}
-						UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[num6]);
+						UniSoundChannel uniSoundChannel = this.FindChannelByUsedID(soundFXInstance.m_channelUsedGUID[i]);
 						if (uniSoundChannel != null)
 						{
 							if (soundFXInstance.m_is3D)
@@ -1680,9 +1678,9 @@ namespace UniSound
 								{
 									// Only the first live channel's AudioSource is moved. Every
 									// channel of one instance shares the same position.
-									if (!flag2)
+									if (!positionApplied)
 									{
-										flag2 = true;
+										positionApplied = true;
 										AudioSource channel = uniSoundChannel.channel;
 										channel.transform.position = new Vector3(soundFXInstance.m_x, soundFXInstance.m_y, soundFXInstance.m_z);
 									}
@@ -1699,7 +1697,7 @@ namespace UniSound
 							{
 								uniSoundChannel.Release();
 							}
-							soundFXInstance.m_channelUsedGUID[num6] = -1;
+							soundFXInstance.m_channelUsedGUID[i] = -1;
 							// m_channelNum reaches zero only after every channel has ended. This
 							// is what triggers the automatic Stop callback below.
 							soundFXInstance.m_channelNum--;
@@ -1753,7 +1751,7 @@ namespace UniSound
 
 		private bool IsAudioSourceInUse(AudioSource source)
 		{
-			for (int i = 0; i != 11; i++)
+			for (int i = 0; i != ConstDefine.MAX_CHANNEL_NUM; i++)
 			{
 				if (this.m_channels[i] != null && this.m_channels[i].IsValid() && this.m_channels[i].channel == source)
 				{
@@ -1767,11 +1765,11 @@ namespace UniSound
 
 		private float m_masterVolumeScale = 1f;
 
-		private UniSoundChannel[] m_channels = new UniSoundChannel[11];
+		private UniSoundChannel[] m_channels = new UniSoundChannel[ConstDefine.MAX_CHANNEL_NUM];
 
-		private SoundFXInstance[] m_sfxInstances = new SoundFXInstance[32];
+		private SoundFXInstance[] m_sfxInstances = new SoundFXInstance[ConstDefine.MAX_SFX];
 
-		private UniSoundSystemCore.SFXVolumeFader[] m_volumeConfig = new UniSoundSystemCore.SFXVolumeFader[4];
+		private UniSoundSystemCore.SFXVolumeFader[] m_volumeConfig = new UniSoundSystemCore.SFXVolumeFader[(int)SoundType.Max];
 
 		private List<AudioSource> m_soundSources = new List<AudioSource>();
 
@@ -1826,13 +1824,13 @@ namespace UniSound
 
 			internal uint userBufferSizeInByte;
 
-			internal ChannelState[] channelStates = new ChannelState[11];
+			internal ChannelState[] channelStates = new ChannelState[ConstDefine.MAX_CHANNEL_NUM];
 
-			internal SoundFXInstance[] sfxInstances = new SoundFXInstance[32];
+			internal SoundFXInstance[] sfxInstances = new SoundFXInstance[ConstDefine.MAX_SFX];
 
-			internal UniSoundSystemCore.SFXVolumeFader[] volumeConfig = new UniSoundSystemCore.SFXVolumeFader[4];
+			internal UniSoundSystemCore.SFXVolumeFader[] volumeConfig = new UniSoundSystemCore.SFXVolumeFader[(int)SoundType.Max];
 
-			internal byte[] userBuffer = new byte[32];
+			internal byte[] userBuffer = new byte[MaxUserBufferSize];
 		}
 
 		private class TagCounter
@@ -1898,11 +1896,11 @@ namespace UniSound
 				}
 				else
 				{
-					uint num = 0U;
-					if (this.m_hashPart.TryGetValue(tag, out num) && num > 0U)
+					uint count = 0U;
+					if (this.m_hashPart.TryGetValue(tag, out count) && count > 0U)
 					{
-						this.m_hashPart[tag] = num - 1U;
-						if (num == 1U)
+						this.m_hashPart[tag] = count - 1U;
+						if (count == 1U)
 						{
 							this.m_hashPart.Remove(tag);
 						}
@@ -1919,14 +1917,14 @@ namespace UniSound
 				}
 				else
 				{
-					uint num = 0U;
-					if (!this.m_hashPart.TryGetValue(tag, out num))
+					uint count = 0U;
+					if (!this.m_hashPart.TryGetValue(tag, out count))
 					{
 						this.m_hashPart.Add(tag, 1U);
 					}
 					else
 					{
-						this.m_hashPart[tag] = num + 1U;
+						this.m_hashPart[tag] = count + 1U;
 					}
 				}
 			}
