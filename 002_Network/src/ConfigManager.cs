@@ -33,8 +33,7 @@ public class ConfigManager
 			if (ConfigManager.m_globalConfigFile == null)
 			{
 				ConfigFile configFile = new ConfigFile();
-				bool flag = configFile.Load(ConfigManager.m_globalConfigPath);
-				if (!flag)
+				if (!configFile.Load(ConfigManager.m_globalConfigPath))
 				{
 					Debug.LogError(string.Format("Load config file \"{0}\" failed!", ConfigManager.m_globalConfigPath));
 				}
@@ -63,25 +62,21 @@ public class ConfigManager
 	public static ConfigFile GetConfig(ConfigManager.GroupId id)
 	{
 		// Ids beyond the path table are logged and rejected with null.
-		bool flag = (int)id >= ConfigManager.m_groupPath.Length;
-		if (flag)
+		if ((int)id >= ConfigManager.m_groupPath.Length)
 		{
 			Debug.LogError(string.Format("Invalid config group id:{0}", id));
 			return null;
 		}
 		ConfigFile configFile = new ConfigFile();
-		bool flag2 = configFile.Load(ConfigManager.m_groupPath[(int)id]);
-		if (flag2)
+		if (configFile.Load(ConfigManager.m_groupPath[(int)id]))
 		{
-			bool flag3 = ConfigManager.m_configGroup == null;
-			if (flag3)
+			if (ConfigManager.m_configGroup == null)
 			{
 				ConfigManager.m_configGroup = new List<ConfigFile>();
 			}
 			// Pads the list with nulls so index id exists: with Count 0 and id 2, three entries
 			// are added.
-			bool flag4 = ConfigManager.m_configGroup.Count <= (int)id;
-			if (flag4)
+			if (ConfigManager.m_configGroup.Count <= (int)id)
 			{
 				for (int i = ConfigManager.m_configGroup.Count; i <= (int)id; i++)
 				{
@@ -98,8 +93,7 @@ public class ConfigManager
 	{
 		ConfigFile configFile = new ConfigFile();
 		// On failure the previously loaded global file stays in use.
-		bool flag = !configFile.Load(ConfigManager.m_globalConfigPath);
-		if (flag)
+		if (!configFile.Load(ConfigManager.m_globalConfigPath))
 		{
 			Debug.LogException(new Exception("Load global config failed"));
 		}
@@ -107,8 +101,7 @@ public class ConfigManager
 		{
 			ConfigManager.m_globalConfigFile = configFile;
 		}
-		bool flag2 = all;
-		if (flag2)
+		if (all)
 		{
 			ConfigManager.m_configGroup = null;
 		}
