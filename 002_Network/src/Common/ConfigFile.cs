@@ -201,9 +201,9 @@ namespace Common
             for (int i = 0; i < propCount; i++)
             {
                 DataNode toLoadItemProNode = new DataNode();
-                int propertyNameChars = reader.ReadInt32();
-                byte[] propetyName = reader.ReadBytes(propertyNameChars);
-                toLoadItemProNode.nodeName = System.Text.Encoding.ASCII.GetString(propetyName);
+                int propertyNameLength = reader.ReadInt32();
+                byte[] propertyNameBytes = reader.ReadBytes(propertyNameLength);
+                toLoadItemProNode.nodeName = System.Text.Encoding.ASCII.GetString(propertyNameBytes);
                 bool cont = true;
                 // Each property is an int32 name length, the ASCII name, then an int32 type code.
                 // The value's width depends on the type: 1 byte for bool, 4 for int and uint, 8
@@ -230,9 +230,9 @@ namespace Common
                     case DataType.STRING:
                         // String lengths in the binary format are int16, unlike the int32 used for
                         // names, so one string value holds at most 32767 bytes.
-                        short commonStrChars = reader.ReadInt16();
-                        byte[] commonChars = reader.ReadBytes(commonStrChars);
-                        toLoadItemProNode.stringValue = System.Text.Encoding.UTF8.GetString(commonChars);
+                        short stringLength = reader.ReadInt16();
+                        byte[] stringBytes = reader.ReadBytes(stringLength);
+                        toLoadItemProNode.stringValue = System.Text.Encoding.UTF8.GetString(stringBytes);
                         break;
                     default:
                         cont = false;
