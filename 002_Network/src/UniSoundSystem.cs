@@ -223,7 +223,7 @@ public class UniSoundSystem : MonoBehaviour
         // create all AudioSources
         List<AudioSource> container = _impl.GetAudioSourceContainer();
         container.Clear();
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < ConstDefine.MAX_CHANNEL_NUM; ++i)
         {
             string name = container.Count.ToString() + "_[Channel]";
             Transform t = this.transform.Find(name);
@@ -599,11 +599,11 @@ public class UniSoundSystem : MonoBehaviour
     int PlayEx(int sfxID, UniSound.SoundType sndType, string fileName, PlayParams pPlayParams, UniSoundSystemCore.SoundFXListener listerner ,
         bool is3d, float posX, float posY, float posZ, float maxDist, float minDist, int reUseInstID , object pUserData)
     {
-        if (sfxID == (int)SoundDef.UNIT_INVALID && !string.IsNullOrEmpty(fileName))
+        if (sfxID == SoundDef.UNIT_INVALID && !string.IsNullOrEmpty(fileName))
         {
             if (!pPlayParams.canBeRestore)
             {
-                return (int)SoundDef.UNIT_INVALID;
+                return SoundDef.UNIT_INVALID;
             }
             int instOut = PlayByFileName(fileName, pPlayParams, listerner, is3d, posX, posY, posZ, maxDist, minDist, reUseInstID, pUserData, 0U);
             return instOut;
@@ -630,13 +630,13 @@ public class UniSoundSystem : MonoBehaviour
     }
 
     public int PlayByFileName(string szFileName, PlayParams pPlayParams, UniSoundSystemCore.SoundFXListener callback = null,
-        bool is3d = false, float posX = (float)0.0f, float posY = (float)0.0f, float posZ = (float)0.0f, float maxDist = 0, float minDist = 0, int reUseInstID = -1, object pUserData = null, uint tag = 0U)
+        bool is3d = false, float posX = 0.0f, float posY = 0.0f, float posZ = 0.0f, float maxDist = 0, float minDist = 0, int reUseInstID = -1, object pUserData = null, uint tag = 0U)
     {
         // While muted, file plays and posted 3D effects are refused with UNIT_INVALID. Play and
         // PlayByName are not checked here.
         if(m_muteEnable)
         {
-            return (int)UniSound.SoundDef.UNIT_INVALID;
+            return UniSound.SoundDef.UNIT_INVALID;
         }
 
         UniSound.SoundType eType = pPlayParams.soundType;
@@ -644,7 +644,7 @@ public class UniSoundSystem : MonoBehaviour
         {
             case SoundType.Normal:
                 {
-                    int instOut = (int)UniSound.SoundDef.UNIT_INVALID;
+                    int instOut = UniSound.SoundDef.UNIT_INVALID;
                     if (SND_SUCCEEDED(_impl.PlayByFileName(szFileName, out instOut, pPlayParams, callback, is3d, posX, posY, posZ, maxDist, minDist, reUseInstID, pUserData, tag)))
                     {
                         return instOut;
@@ -653,7 +653,7 @@ public class UniSoundSystem : MonoBehaviour
                 break;
             case SoundType.Music:
                 {
-                    int instOut = (int)UniSound.SoundDef.UNIT_INVALID;
+                    int instOut = UniSound.SoundDef.UNIT_INVALID;
                     try
                     {
                         // Static counter that rejects re-entrant calls, for example from a stop
@@ -694,7 +694,7 @@ public class UniSoundSystem : MonoBehaviour
                 break;
             case SoundType.Speech:
                 {
-                    int instOut = (int)UniSound.SoundDef.UNIT_INVALID;
+                    int instOut = UniSound.SoundDef.UNIT_INVALID;
                     try
                     {
                         __PLAYBYFILENAME_SPEECH_CALL_FLAG__++;
@@ -720,7 +720,7 @@ public class UniSoundSystem : MonoBehaviour
                                     // 0.2. The fade runs only when the current or pending volume
                                     // is above that target, so repeated speech does not restart a
                                     // duck already in place.
-                                    float volume = (float)(_impl.GetGlobalVolume(SoundType.Music) / Music_DuckScale);
+                                    float volume = _impl.GetGlobalVolume(SoundType.Music) / Music_DuckScale;
                                     if (_impl.GetCurrentMusicVolume() > volume || (_impl.GetDestMusicVolume() > volume))
                                     {
                                         bool needFade;
@@ -732,7 +732,7 @@ public class UniSoundSystem : MonoBehaviour
                                 {
                                     // Ambient uses Music_DuckScale (3.5) here, not
                                     // Ambient_DuckScale.
-                                    float volume = (float)(_impl.GetGlobalVolume(SoundType.Ambient) / Music_DuckScale);
+                                    float volume = _impl.GetGlobalVolume(SoundType.Ambient) / Music_DuckScale;
                                     if (_impl.GetCurrentAmbientVolume() > volume || (_impl.GetDestAmbientVolume() > volume))
                                     {
                                         bool needFade;
@@ -745,7 +745,7 @@ public class UniSoundSystem : MonoBehaviour
                                     // Effects duck by SFX_DuckScale, which SetSFXDuckScale can
                                     // change at run time. The default is 4, so a global volume of
                                     // 0.8 ducks to 0.2.
-                                    float volume = (float)(_impl.GetGlobalVolume(SoundType.Normal) / SFX_DuckScale);
+                                    float volume = _impl.GetGlobalVolume(SoundType.Normal) / SFX_DuckScale;
                                     if (_impl.GetCurrentSFXVolume() > volume || (_impl.GetDestSFXVolume() > volume))
                                     {
                                         bool needFade;
@@ -766,7 +766,7 @@ public class UniSoundSystem : MonoBehaviour
                 break;
             case SoundType.Ambient:
                 {
-                    int instOut = (int)UniSound.SoundDef.UNIT_INVALID;
+                    int instOut = UniSound.SoundDef.UNIT_INVALID;
                     try
                     {
                         __PLAYBYFILENAME_AMBIENT_CALL_FLAG__++;
@@ -801,12 +801,12 @@ public class UniSoundSystem : MonoBehaviour
                 break;
         }
 
-        return (int)UniSound.SoundDef.UNIT_INVALID;
+        return UniSound.SoundDef.UNIT_INVALID;
     }
 
     
     public int Play(int sfxID, UniSound.SoundType sndType = UniSound.SoundType.UnDefine, UniSoundSystemCore.SoundFXListener listerner = null ,
-        bool is3d = false, float posX = (float)0.0f, float posY = (float)0.0f, float posZ = (float)0.0f, float maxDist = 0, float minDist = 0, int reUseInstID = -1, 
+        bool is3d = false, float posX = 0.0f, float posY = 0.0f, float posZ = 0.0f, float maxDist = 0, float minDist = 0, int reUseInstID = -1, 
         object pUserData = null, uint tag = 0U)
     {
         // When no type is given, the type is taken from the sound list entry. An unknown id fails
@@ -816,7 +816,7 @@ public class UniSoundSystem : MonoBehaviour
             UniSound.UniSoundFX pSFX = this.GetSFXInfo(sfxID);
             if (pSFX == null)
             {
-                return (int)UniSound.SoundDef.UNIT_INVALID;
+                return UniSound.SoundDef.UNIT_INVALID;
             }
             sndType = pSFX.soundType;
         }
@@ -824,7 +824,7 @@ public class UniSoundSystem : MonoBehaviour
         {
             case SoundType.Normal:
                  {
-                    int instOut = (int)SoundDef.UNIT_INVALID;
+                    int instOut = SoundDef.UNIT_INVALID;
                     if (SND_SUCCEEDED(_impl.Play(sfxID, out instOut, sndType, listerner, is3d, posX, posY, posZ, maxDist, minDist, reUseInstID, pUserData, tag)))
                     {
                         return instOut;
@@ -833,7 +833,7 @@ public class UniSoundSystem : MonoBehaviour
                  break;
             case SoundType.Music:
                 {
-                    int instOut = (int)SoundDef.UNIT_INVALID;
+                    int instOut = SoundDef.UNIT_INVALID;
                     try
                     {
                         __PLAY_MUSIC_CALL_FLAG__++;
@@ -865,7 +865,7 @@ public class UniSoundSystem : MonoBehaviour
                 break;
             case SoundType.Speech:
                 {
-                    int instOut = (int)SoundDef.UNIT_INVALID;
+                    int instOut = SoundDef.UNIT_INVALID;
                     try
                     {
                         __PLAY_SPEECH_CALL_FLAG__++;
@@ -915,7 +915,7 @@ public class UniSoundSystem : MonoBehaviour
                             {
                                 if (!IsMusicFinished())
                                 {
-                                    float volume = (float)(_impl.GetGlobalVolume(SoundType.Music) / Music_DuckScale);
+                                    float volume = _impl.GetGlobalVolume(SoundType.Music) / Music_DuckScale;
                                     if (_impl.GetCurrentMusicVolume() > volume || (_impl.GetDestMusicVolume() > volume))
                                     {
                                         bool needFade;
@@ -925,7 +925,7 @@ public class UniSoundSystem : MonoBehaviour
                                 }
                                 if (!IsAmbientFinished())
                                 {
-                                    float volume = (float)(_impl.GetGlobalVolume(SoundType.Ambient) / Music_DuckScale);
+                                    float volume = _impl.GetGlobalVolume(SoundType.Ambient) / Music_DuckScale;
                                     if (_impl.GetCurrentAmbientVolume() > volume || (_impl.GetDestAmbientVolume() > volume))
                                     {
                                         bool needFade;
@@ -935,7 +935,7 @@ public class UniSoundSystem : MonoBehaviour
                                 }
 
                                 {
-                                    float volume = (float)(_impl.GetGlobalVolume(SoundType.Normal) / SFX_DuckScale);
+                                    float volume = _impl.GetGlobalVolume(SoundType.Normal) / SFX_DuckScale;
                                     if (_impl.GetCurrentSFXVolume() > volume || (_impl.GetDestSFXVolume() > volume))
                                     {
                                         bool needFade;
@@ -956,7 +956,7 @@ public class UniSoundSystem : MonoBehaviour
                 break;
             case SoundType.Ambient:
                 {
-                    int instOut = (int)SoundDef.UNIT_INVALID;
+                    int instOut = SoundDef.UNIT_INVALID;
                     try
                     {
                         __PLAY_AMBIENT_CALL_FLAG__++;
@@ -987,7 +987,7 @@ public class UniSoundSystem : MonoBehaviour
                 break;
         }
 
-        return (int)SoundDef.UNIT_INVALID;
+        return SoundDef.UNIT_INVALID;
     }
     
     public void PauseMusic(bool pause, bool notify)
