@@ -89,12 +89,12 @@ namespace UniSound
                     }
 
                     seed = UnityEngine.Random.Range(0, seed);
-                    int num = 0;
+                    int probabilitySum = 0;
                     int index = 0;
                     for (; index < sampleNum; index++)
                     {
-                        num += samples[index].probability;
-                        if (seed <= num)
+                        probabilitySum += samples[index].probability;
+                        if (seed <= probabilitySum)
                         {
                             break;
                         }
@@ -342,9 +342,9 @@ namespace UniSound
                 UniSoundFX.SampleInfo[] sample = new UniSoundFX.SampleInfo[UniSoundFX.SFXSampleMaxNum];
                 // At most SFXSampleMaxNum (10) child nodes are examined, counting non-element
                 // nodes; later samples are ignored.
-                for (int index2 = 0; sfxInst.Children != null && index2 < sfxInst.Children.Count && index2 < UniSoundFX.SFXSampleMaxNum; index2++)
+                for (int childIndex = 0; sfxInst.Children != null && childIndex < sfxInst.Children.Count && childIndex < UniSoundFX.SFXSampleMaxNum; childIndex++)
                 {
-                    SecurityElement sampleInst = sfxInst.Children[index2] as SecurityElement;
+                    SecurityElement sampleInst = sfxInst.Children[childIndex] as SecurityElement;
                     if (sampleInst == null)
                         continue;
                     string fileName = TryParseValue<string>(sampleInst, "FileName");
@@ -427,13 +427,13 @@ namespace UniSound
             int numInited = 0;
             for (int i = 0; i < sfx.sampleNum; i++)
             {
-                UniSoundFX.SampleInfo inof = sfx.samples[i];
-                if (inof.buffer == null)
+                UniSoundFX.SampleInfo sampleInfo = sfx.samples[i];
+                if (sampleInfo.buffer == null)
                 {
-                    inof.buffer = m_soundBank.AddSound(sfx.samples[i].file, m_system, false);
+                    sampleInfo.buffer = m_soundBank.AddSound(sfx.samples[i].file, m_system, false);
                 }
-                inof.buffer.Prefetch();
-                if (inof.buffer.Loaded())
+                sampleInfo.buffer.Prefetch();
+                if (sampleInfo.buffer.Loaded())
                     numInited++;
             }
             return numInited == sfx.sampleNum;
@@ -550,17 +550,17 @@ namespace UniSound
                 return false;
             }
             string handle = sfx.sfxName;
-            int num = m_soundFXBank.Count;
-            int tmp = 0;
-            if (!m_soundFXBankName.TryGetValue(handle, out tmp))
+            int newIndex = m_soundFXBank.Count;
+            int existingIndex = 0;
+            if (!m_soundFXBankName.TryGetValue(handle, out existingIndex))
             {
-                m_soundFXBankName.Add(handle, num);
+                m_soundFXBankName.Add(handle, newIndex);
             }
             else if (enableOverwrite)
             {
-                m_soundFXBank[tmp] = null;
+                m_soundFXBank[existingIndex] = null;
                 // The index is kept, so ids callers already hold now refer to the new effect.
-                m_soundFXBank[tmp] = sfx;
+                m_soundFXBank[existingIndex] = sfx;
                 return true;
             }
             else
