@@ -194,7 +194,7 @@ namespace UniSound
 			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
 			if (soundFXInstance != null)
 			{
-				for (int i = 0; i != 10; i++)
+				for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 				{
 					if (soundFXInstance.m_channelUsedGUID[i] == -1)
 					{
@@ -236,7 +236,7 @@ namespace UniSound
 			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
 			if (soundFXInstance != null)
 			{
-				for (int i = 0; i != 10; i++)
+				for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 				{
 					if (soundFXInstance.m_channelUsedGUID[i] == -1)
 					{
@@ -258,7 +258,7 @@ namespace UniSound
 			SoundFXInstance soundFXInstance = this.FindSFXInstance(sfxInstID, type);
 			if (soundFXInstance != null)
 			{
-				for (int i = 0; i != 10; i++)
+				for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 				{
 					if (soundFXInstance.m_channelUsedGUID[i] == -1)
 					{
@@ -607,9 +607,9 @@ namespace UniSound
 			}
 			soundFXInstance.m_instId = -1;
 			soundFXInstance.m_loop = soundFX.IsLoop();
-			for (int g = 0; g != 10; g++)
+			for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 			{
-				soundFXInstance.m_channelUsedGUID[g] = -1;
+				soundFXInstance.m_channelUsedGUID[i] = -1;
 			}
 			int attemptedCount = 0;
 			int succeededCount = 0;
@@ -780,9 +780,9 @@ namespace UniSound
 			}
 			soundFXInstance.m_instId = -1;
 			soundFXInstance.m_loop = false;
-			for (int g = 0; g != 10; g++)
+			for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 			{
-				soundFXInstance.m_channelUsedGUID[g] = -1;
+				soundFXInstance.m_channelUsedGUID[i] = -1;
 			}
 			int attemptedCount = 0;
 			int succeededCount = 0;
@@ -1054,7 +1054,7 @@ namespace UniSound
 					}
 					else
 					{
-						ChannelState[] foundStates = new ChannelState[10];
+						ChannelState[] foundStates = new ChannelState[ConstDefine.MAX_SAMPLE_NUM];
 						int foundCount = 0;
 						for (int j = 0; j < capturedInstance.m_channelNum; j++)
 						{
@@ -1319,7 +1319,7 @@ namespace UniSound
 			}
 			int attemptedCount = 0;
 			int succeededCount = 0;
-			for (int i = 0; i < 10; i++)
+			for (int i = 0; i < ConstDefine.MAX_SAMPLE_NUM; i++)
 			{
 				if (item.m_channelUsedGUID[i] == -1)
 				{
@@ -1389,7 +1389,7 @@ namespace UniSound
 			}
 			int attemptedCount = 0;
 			int succeededCount = 0;
-			for (int i = 0; i < 10; i++)
+			for (int i = 0; i < ConstDefine.MAX_SAMPLE_NUM; i++)
 			{
 				if (item.m_channelUsedGUID[i] == -1)
 				{
@@ -1429,7 +1429,7 @@ namespace UniSound
 			}
 			int attemptedCount = 0;
 			int succeededCount = 0;
-			for (int i = 0; i < 10; i++)
+			for (int i = 0; i < ConstDefine.MAX_SAMPLE_NUM; i++)
 			{
 				if (item.m_channelUsedGUID[i] == -1)
 				{
@@ -1461,7 +1461,7 @@ namespace UniSound
 		{
 			if (item != null)
 			{
-				for (int i = 0; i != 10; i++)
+				for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 				{
 					if (item.m_channelUsedGUID[i] == -1)
 					{
@@ -1482,7 +1482,7 @@ namespace UniSound
 		{
 			if (item != null)
 			{
-				for (int i = 0; i != 10; i++)
+				for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 				{
 					if (item.m_channelUsedGUID[i] == -1)
 					{
@@ -1663,7 +1663,7 @@ namespace UniSound
 				if (soundFXInstance.m_instId != -1 && !soundFXInstance.m_destroied)
 				{
 					bool positionApplied = false;
-					for (int i = 0; i != 10; i++)
+					for (int i = 0; i != ConstDefine.MAX_SAMPLE_NUM; i++)
 					{
 						if (soundFXInstance.m_channelUsedGUID[i] == -1)
 						{
