@@ -292,15 +292,15 @@ namespace PlatformHelper
             string strTime = "0,0";
             bool success = true;
             success = false;
-            string[] array = strTime.Split(new char[]{','});
-            if(array.Length == 2)
+            string[] parts = strTime.Split(new char[]{','});
+            if(parts.Length == 2)
             {
-                int.TryParse(array[0], out time);
-                int.TryParse(array[1], out timer);
+                int.TryParse(parts[0], out time);
+                int.TryParse(parts[1], out timer);
             }
-            else if(array.Length == 1)
+            else if(parts.Length == 1)
             {
-                int.TryParse(array[0], out time);
+                int.TryParse(parts[0], out time);
                 timer = 0;
             }
             else
@@ -423,15 +423,14 @@ namespace PlatformHelper
             string nowStr = now.ToString("yyyyMMddHHmmssff");
 
             System.Random rand = new System.Random(System.DateTime.Now.Millisecond);
-            uint num = (uint)rand.Next(100, 999);
+            uint randomSuffix = (uint)rand.Next(100, 999);
 
-            string str = nowStr + num.ToString();
-            return str;
+            return nowStr + randomSuffix.ToString();
         }
 
         public static void Init()
         {
-            string str = string.Empty;
+            string softID = string.Empty;
             // Plain concatenation, so this relies on WritablePath already ending with a directory
             // separator.
             string KDeviceSoftIDFilePath = Common.FileUtils.WritablePath + KDeviceSoftIDFile; 
@@ -443,7 +442,7 @@ namespace PlatformHelper
                 if (System.IO.File.Exists(KDeviceSoftIDFilePath) == false || new System.IO.FileInfo(KDeviceSoftIDFilePath).Length == 0)
                 {
                     //note: generate new ID
-                    str = GenerateID();
+                    softID = GenerateID();
                     // The directory must exist before File.Open with FileMode.Create, or the open
                     // throws.
                     if (!System.IO.Directory.Exists(Common.FileUtils.WritablePath))
@@ -455,7 +454,7 @@ namespace PlatformHelper
                     if (f != null)
                     {
                         System.IO.StreamWriter sw = new System.IO.StreamWriter(f);
-                        sw.WriteLine(str.ToString());
+                        sw.WriteLine(softID.ToString());
                         sw.Close();
                         f.Close();
                     }
@@ -469,7 +468,7 @@ namespace PlatformHelper
                     {
                         //read
                         System.IO.StreamReader sr = new System.IO.StreamReader(f);
-                        str = sr.ReadLine();
+                        softID = sr.ReadLine();
                         sr.Close();
                         f.Close();
                     }
@@ -479,11 +478,11 @@ namespace PlatformHelper
             {
                 CrashReporter.Report(LogType.Exception, StackTraceUtility.ExtractStringFromException(e));
                 // The fallback ID is not written to the file, so it lasts only for this session.
-                str = GenerateID();
+                softID = GenerateID();
             }
 
             // id stays empty until Init has run.
-            s_softID = str.ToString();
+            s_softID = softID.ToString();
         }
     }
 
