@@ -45,14 +45,14 @@ public class GameObjectPool : Singleton<GameObjectPool>
 	{
 		if (m_node == null)
 		{
-			Transform go = Common.Root.root.FindChild(Name);
-			if (go == null)
+			Transform node = Common.Root.root.FindChild(Name);
+			if (node == null)
 			{
 				GameObject obj = new GameObject(Name);
-				go = obj.transform;
+				node = obj.transform;
 			}
 
-			m_node = go.gameObject;
+			m_node = node.gameObject;
 			m_node.transform.parent = Common.Root.root;
 		}
 	}
