@@ -760,11 +760,11 @@ namespace UniLuax
 
             public override void Set(ILuaState L)
             {
-                object obj = null;
+                object value = null;
 
-                obj = LuaTinker.ReadObjectAsType(L, m_fieldInfo.FieldType, 3);
+                value = LuaTinker.ReadObjectAsType(L, m_fieldInfo.FieldType, 3);
 
-                m_fieldInfo.SetValue(null, obj);
+                m_fieldInfo.SetValue(null, value);
             }
         }
 
