@@ -164,29 +164,27 @@ public class MoveCameraByPath : MonoBehaviour
     {
         InitCurve(movePath);
         InitCurve(viewPath);
-        iTweenPathEX iTweenPathEX2 = movePath;
-        if (iTweenPathEX2 != null)
+        if (movePath != null)
         {
-            UnityEngine.Vector3[] path = iTweenPath.GetPath(iTweenPathEX2.pathName);
-            if (path != null)
+            UnityEngine.Vector3[] movePoints = iTweenPath.GetPath(movePath.pathName);
+            if (movePoints != null)
             {
-                base.transform.position = path[0];
+                base.transform.position = movePoints[0];
                 m_curPos = base.transform.position;
                 // Resetting the last position stops the jump to the path start from counting as a
                 // travel direction.
                 m_lastPos = m_curPos;
-                iTween.MoveTo(base.gameObject, iTween.Hash("position", base.transform, "path", path, "time", iTweenPathEX2.totalePlayTime, "easetype", "linear"));
+                iTween.MoveTo(base.gameObject, iTween.Hash("position", base.transform, "path", movePoints, "time", movePath.totalePlayTime, "easetype", "linear"));
                 m_showGUI = false;
             }
         }
-        iTweenPathEX iTweenPathEX3 = viewPath;
-        if (iTweenPathEX3 != null)
+        if (viewPath != null)
         {
-            UnityEngine.Vector3[] path2 = iTweenPath.GetPath(iTweenPathEX3.pathName);
-            if (path2 != null)
+            UnityEngine.Vector3[] viewPoints = iTweenPath.GetPath(viewPath.pathName);
+            if (viewPoints != null)
             {
-                iTweenPathEX3.gameObject.transform.position = path2[0];
-                iTween.MoveTo(iTweenPathEX3.gameObject, iTween.Hash("path", path2, "time", iTweenPathEX3.totalePlayTime, "easetype", "linear"));
+                viewPath.gameObject.transform.position = viewPoints[0];
+                iTween.MoveTo(viewPath.gameObject, iTween.Hash("path", viewPoints, "time", viewPath.totalePlayTime, "easetype", "linear"));
             }
         }
         m_startTime = Time.time;
