@@ -460,12 +460,12 @@ public class LocalVersion:Singleton<LocalVersion>
                 rootxsn.AddChild(pkgLevelNode);
             }
 
-            SecurityElement pkgLevelNode1 = new SecurityElement(LocalVersionNodeNames.fgi.ToString());
-            if (pkgLevelNode1 != null)
+            SecurityElement fgiNode = new SecurityElement(LocalVersionNodeNames.fgi.ToString());
+            if (fgiNode != null)
             {
                 string value = m_nFGI.ToString();
-                pkgLevelNode1.Text = value;
-                rootxsn.AddChild(pkgLevelNode1);
+                fgiNode.Text = value;
+                rootxsn.AddChild(fgiNode);
             }
 
             SecurityElement developerNode = new SecurityElement(LocalVersionNodeNames.developer.ToString());
