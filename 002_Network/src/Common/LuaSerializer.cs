@@ -314,16 +314,16 @@ namespace Common {
                         }
                     } else {
                         for (int i = 0; i < arrayCount; ++i) {
-                            Table tempTable1 = TableToStack(tempTable.ArrayGet(i, default(LuaTable)));
-                            if (tempTable1 != null) {
+                            Table elementTable = TableToStack(tempTable.ArrayGet(i, default(LuaTable)));
+                            if (elementTable != null) {
                                 try {
                                     // A failed deserialization is swallowed and the element
                                     // dropped, while the nested table is still removed from the
                                     // stack.
-                                    tempValueList.Add(UserDataDeserializer<T>.Invoke(tempTable1));
+                                    tempValueList.Add(UserDataDeserializer<T>.Invoke(elementTable));
                                 }
                                 catch (Exception) { }
-                                finally { tempTable1.Remove(); }
+                                finally { elementTable.Remove(); }
                             }
                         }
                     }
@@ -374,13 +374,13 @@ namespace Common {
                         }
                     } else {
                         for (int i = 0; i < arrayCount; ++i) {
-                            Table tempTable1 = TableToStack(tempTable.ArrayGet(i, default(LuaTable)));
-                            if (tempTable1 != null) {
+                            Table elementTable = TableToStack(tempTable.ArrayGet(i, default(LuaTable)));
+                            if (elementTable != null) {
                                 try {
-                                    tempValueArray[i] = UserDataDeserializer<T>.Invoke(tempTable1);
+                                    tempValueArray[i] = UserDataDeserializer<T>.Invoke(elementTable);
                                 }
                                 catch (Exception) { }
-                                finally { tempTable1.Remove();}
+                                finally { elementTable.Remove();}
                             }
                         }                        
                     }
@@ -403,8 +403,8 @@ namespace Common {
                 if (!string.IsNullOrEmpty(name)) { enumName = table.Get(name, default(string)); } else { enumName = table.ArrayGet(index, default(string)); }
                 if (!string.IsNullOrEmpty(enumName)) {
                     try {
-                        object eumn1 = Enum.Parse(t, enumName, true);
-                        return (T)eumn1;
+                        object enumValue = Enum.Parse(t, enumName, true);
+                        return (T)enumValue;
                     } catch (Exception) { }
                 }
             } else {
