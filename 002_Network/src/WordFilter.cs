@@ -83,11 +83,11 @@ public class WordFilter
                     buf = str.ReadLine();
                     if (buf.Contains("offstring"))
                     {
-                        int kh1 = buf.IndexOf('\"');
-                        int kh2 = kh1 >= 0 ? buf.IndexOf('\"', kh1 + 1) : -1;
-                        if (kh1 >= 0 && kh2 > kh1)
+                        int openQuote = buf.IndexOf('\"');
+                        int closeQuote = openQuote >= 0 ? buf.IndexOf('\"', openQuote + 1) : -1;
+                        if (openQuote >= 0 && closeQuote > openQuote)
                         {
-                            offStrings.Add(buf.Substring(kh1 + 1, kh2 - kh1 - 1));
+                            offStrings.Add(buf.Substring(openQuote + 1, closeQuote - openQuote - 1));
                         }
                     }
                 }
