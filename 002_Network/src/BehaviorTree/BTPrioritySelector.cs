@@ -57,7 +57,7 @@ namespace BehaviorTree
 		/// </summary>
 		protected override RunningStatus DoTick(object input, object output)
 		{
-			var runszing = RunningStatus.Finish;
+			var status = RunningStatus.Finish;
 			if (CheckIndex(m_curSelectedIndex) && m_lastSelectedIndex != m_curSelectedIndex)
 			{
 				if (CheckIndex(m_lastSelectedIndex))
@@ -70,14 +70,14 @@ namespace BehaviorTree
 			if (CheckIndex(m_lastSelectedIndex))
 			{
 				var child = m_children[m_lastSelectedIndex];
-				runszing = child.Tick(input, output);
-				if (runszing != RunningStatus.Executing)
+				status = child.Tick(input, output);
+				if (status != RunningStatus.Executing)
 				{
 					m_lastSelectedIndex = -1;
 				}
 			}
 
-			return runszing;
+			return status;
 		}
 	}
 
