@@ -599,7 +599,7 @@ public class UniSoundChannel
 
     SoundPlayType m_playType;
     float m_volume = 0.5f;
-    int m_priority = 128;
+    int m_priority = ConstDefine.PRIORITY_DEFAULT;
 
     float m_pan;
 

@@ -12,7 +12,7 @@ public struct PlayParams
     {
         playType = pt;
         volume = 1.0f;
-        priority = 128; // default priority
+        priority = ConstDefine.PRIORITY_DEFAULT; // default priority
         pan = 0.0f;
         repeatTimes = 0;
         soundType = SoundType.Normal;
@@ -29,7 +29,7 @@ public struct PlayParams
     {
         playType = SoundPlayType.Once;
         volume = 1.0f;
-        priority = 128; // default priority
+        priority = ConstDefine.PRIORITY_DEFAULT; // default priority
         pan = 0.0f;
         repeatTimes = 0;
         soundType = SoundType.Normal;

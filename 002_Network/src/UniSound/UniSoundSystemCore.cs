@@ -1761,7 +1761,7 @@ namespace UniSound
 			return false;
 		}
 
-		private int m_defaultPriority = 128;
+		private int m_defaultPriority = ConstDefine.PRIORITY_DEFAULT;
 
 		private float m_masterVolumeScale = 1f;
 
