@@ -66,18 +66,18 @@ public class BussySelectItemPanel : UIScene
 
 	private void Awake()
 	{
-		GameObject gameObject = base.transform.Find("Anchor/Offset/buttonClose").gameObject;
-		GameObject gameObject2 = base.transform.Find("Anchor/Offset/buttonPut").gameObject;
-		GameObject gameObject3 = base.transform.Find("Anchor/Offset/numberInfo/AddButton").gameObject;
-		GameObject gameObject4 = base.transform.Find("Anchor/Offset/numberInfo/MinusButton").gameObject;
-		GameObject gameObject5 = base.transform.Find("Anchor/Offset/numberInfo/MaxButton").gameObject;
-		GameObject gameObject6 = base.transform.Find("Anchor/Offset/numberInfo/Num/Bg").gameObject;
-		UIEventListener.Get(gameObject).onClick = OnClose;
-		UIEventListener.Get(gameObject2).onClick = OnPut;
-		UIEventListener.Get(gameObject3).onPress = OnClickAddOrMinus;
-		UIEventListener.Get(gameObject4).onPress = OnClickAddOrMinus;
-		UIEventListener.Get(gameObject5).onClick = OnMax;
-		UIEventListener.Get(gameObject6).onDrag = OnDragNum;
+		GameObject closeButton = base.transform.Find("Anchor/Offset/buttonClose").gameObject;
+		GameObject putButton = base.transform.Find("Anchor/Offset/buttonPut").gameObject;
+		GameObject addButton = base.transform.Find("Anchor/Offset/numberInfo/AddButton").gameObject;
+		GameObject minusButton = base.transform.Find("Anchor/Offset/numberInfo/MinusButton").gameObject;
+		GameObject maxButton = base.transform.Find("Anchor/Offset/numberInfo/MaxButton").gameObject;
+		GameObject numberBg = base.transform.Find("Anchor/Offset/numberInfo/Num/Bg").gameObject;
+		UIEventListener.Get(closeButton).onClick = OnClose;
+		UIEventListener.Get(putButton).onClick = OnPut;
+		UIEventListener.Get(addButton).onPress = OnClickAddOrMinus;
+		UIEventListener.Get(minusButton).onPress = OnClickAddOrMinus;
+		UIEventListener.Get(maxButton).onClick = OnMax;
+		UIEventListener.Get(numberBg).onDrag = OnDragNum;
 		// A click on the panel root is tested against the bg sprite bounds, so clicks outside it
 		// close the picker.
 		UIEventListener.Get(base.gameObject).onClick = OnScreenClose;
@@ -95,9 +95,9 @@ public class BussySelectItemPanel : UIScene
 	{
 		// Walks children backwards so removal during the loop does not shift indexes still to
 		// visit.
-		for (int num = m_grid.transform.childCount - 1; num >= 0; num--)
+		for (int i = m_grid.transform.childCount - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(m_grid.transform.GetChild(num).gameObject);
+			UnityEngine.Object.Destroy(m_grid.transform.GetChild(i).gameObject);
 		}
 		Singleton<BaseTips>.Instance.CloseAllTips(UICommon.ItemType.Count);
 	}
@@ -109,38 +109,38 @@ public class BussySelectItemPanel : UIScene
 	private void CreatePanel()
 	{
 		OnSelected(null);
-		List<Goods.GoodsInfoBase> baseInfo = Singleton<Goods.BackpackInfoManager>.Instance.GetBaseInfo(Goods.ContainerType.Item_Location_Equip_Bag);
-		List<Goods.GoodsInfoBase> baseInfo2 = Singleton<Goods.BackpackInfoManager>.Instance.GetBaseInfo(Goods.ContainerType.Item_Location_Bag);
-		List<Goods.GoodsInfoBase> baseInfo3 = Singleton<Goods.BackpackInfoManager>.Instance.GetBaseInfo(Goods.ContainerType.Item_Location_Gem_Bag);
+		List<Goods.GoodsInfoBase> equipBagItems = Singleton<Goods.BackpackInfoManager>.Instance.GetBaseInfo(Goods.ContainerType.Item_Location_Equip_Bag);
+		List<Goods.GoodsInfoBase> bagItems = Singleton<Goods.BackpackInfoManager>.Instance.GetBaseInfo(Goods.ContainerType.Item_Location_Bag);
+		List<Goods.GoodsInfoBase> gemBagItems = Singleton<Goods.BackpackInfoManager>.Instance.GetBaseInfo(Goods.ContainerType.Item_Location_Gem_Bag);
 		m_index = 0;
-		CreateList(baseInfo);
-		CreateList(baseInfo2);
-		CreateList(baseInfo3);
+		CreateList(equipBagItems);
+		CreateList(bagItems);
+		CreateList(gemBagItems);
 		// Slots are named by index and reused if they already exist, so reopening does not
 		// duplicate nodes; more than 20 items simply add more slots.
 		for (int i = m_index; i < 20; i++)
 		{
-			GameObject gameObject = null;
-			Transform transform = m_grid.Find(m_index.ToString());
-			if (transform == null)
+			GameObject node = null;
+			Transform slot = m_grid.Find(m_index.ToString());
+			if (slot == null)
 			{
-				gameObject = (UnityEngine.Object.Instantiate(m_node) as GameObject);
-				gameObject.name = m_index.ToString();
-				gameObject.transform.parent = m_grid;
-				gameObject.transform.localScale = Vector3.one;
+				node = (UnityEngine.Object.Instantiate(m_node) as GameObject);
+				node.name = m_index.ToString();
+				node.transform.parent = m_grid;
+				node.transform.localScale = Vector3.one;
 				// Five columns 95 apart starting at (-190, 143); index 7 sits at (0, 48).
-				gameObject.transform.localPosition = new Vector3(-190 + 95 * (m_index % 5), 143 - 95 * (m_index / 5), 0f);
-				gameObject.layer = m_grid.gameObject.layer;
+				node.transform.localPosition = new Vector3(-190 + 95 * (m_index % 5), 143 - 95 * (m_index / 5), 0f);
+				node.layer = m_grid.gameObject.layer;
 			}
 			else
 			{
-				gameObject = transform.gameObject;
+				node = slot.gameObject;
 			}
 			m_index++;
-			GoodsNodeInfo component = gameObject.GetComponent<GoodsNodeInfo>();
-			Common.UICustomDataHolder.Get(component.gameObject).data = null;
-			component.UpdateData(null, null);
-			UIEventListener.Get(gameObject).onClick = OnSelected;
+			GoodsNodeInfo goodsNodeInfo = node.GetComponent<GoodsNodeInfo>();
+			Common.UICustomDataHolder.Get(goodsNodeInfo.gameObject).data = null;
+			goodsNodeInfo.UpdateData(null, null);
+			UIEventListener.Get(node).onClick = OnSelected;
 		}
 	}
 
@@ -158,29 +158,29 @@ public class BussySelectItemPanel : UIScene
 			{
 				continue;
 			}
-			GameObject gameObject = null;
-			Transform transform = m_grid.Find(m_index.ToString());
-			if (transform == null)
+			GameObject node = null;
+			Transform slot = m_grid.Find(m_index.ToString());
+			if (slot == null)
 			{
-				gameObject = (UnityEngine.Object.Instantiate(m_node) as GameObject);
-				gameObject.name = m_index.ToString();
-				gameObject.transform.parent = m_grid;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = new Vector3(-190 + 95 * (m_index % 5), 143 - 95 * (m_index / 5), 0f);
-				gameObject.layer = m_grid.gameObject.layer;
+				node = (UnityEngine.Object.Instantiate(m_node) as GameObject);
+				node.name = m_index.ToString();
+				node.transform.parent = m_grid;
+				node.transform.localScale = Vector3.one;
+				node.transform.localPosition = new Vector3(-190 + 95 * (m_index % 5), 143 - 95 * (m_index / 5), 0f);
+				node.layer = m_grid.gameObject.layer;
 			}
 			else
 			{
-				gameObject = transform.gameObject;
+				node = slot.gameObject;
 			}
 			m_index++;
-			GoodsNodeInfo component = gameObject.GetComponent<GoodsNodeInfo>();
-			Common.UICustomDataHolder.Get(component.gameObject).data = goodsInfoBase;
-			component.UpdateData(null, null);
-			UIEventListener.Get(gameObject).onClick = OnSelected;
+			GoodsNodeInfo goodsNodeInfo = node.GetComponent<GoodsNodeInfo>();
+			Common.UICustomDataHolder.Get(goodsNodeInfo.gameObject).data = goodsInfoBase;
+			goodsNodeInfo.UpdateData(null, null);
+			UIEventListener.Get(node).onClick = OnSelected;
 			if (m_curPutGoods == goodsInfoBase.m_uid)
 			{
-				OnSelected(gameObject);
+				OnSelected(node);
 			}
 		}
 	}
@@ -193,14 +193,14 @@ public class BussySelectItemPanel : UIScene
 
 	private void OnScreenClose(GameObject go)
 	{
-		Vector3 vector = UICamera.currentTouch.pos;
+		Vector3 offset = UICamera.currentTouch.pos;
 		// Touch offset from the bg centre, scaled from screen pixels to UI units.
-		vector -= (Vector3)UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
-		vector *= UIRoot.GetPixelSizeAdjustment(base.gameObject);
-		float num = (float)m_back.width * 1f;
-		float num2 = (float)m_back.height * 1f;
+		offset -= UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
+		offset *= UIRoot.GetPixelSizeAdjustment(base.gameObject);
+		float width = (float)m_back.width * 1f;
+		float height = (float)m_back.height * 1f;
 		// Outside when the offset exceeds half the width or height.
-		if (Math.Abs(vector.x) * 2f > num || Math.Abs(vector.y) * 2f > num2)
+		if (Math.Abs(offset.x) * 2f > width || Math.Abs(offset.y) * 2f > height)
 		{
 			OnClose(null);
 		}
@@ -301,15 +301,15 @@ public class BussySelectItemPanel : UIScene
 		}
 	}
 
-	private void OnDragNum(GameObject go, Vector2 num)
+	private void OnDragNum(GameObject go, Vector2 delta)
 	{
 		// Drag moves the count by horizontal delta, clamped to 1..m_maxNum; the int cast keeps a
 		// drop below 1 from wrapping the unsigned value.
-		int num2 = (int)m_curNum;
-		num2 += (int)num.x;
-		num2 = Math.Max(num2, 1);
-		num2 = Math.Min(num2, (int)m_maxNum);
-		m_curNum = (uint)num2;
+		int count = (int)m_curNum;
+		count += (int)delta.x;
+		count = Math.Max(count, 1);
+		count = Math.Min(count, (int)m_maxNum);
+		m_curNum = (uint)count;
 		m_number.text = m_curNum.ToString();
 	}
 
