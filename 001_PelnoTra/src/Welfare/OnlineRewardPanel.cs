@@ -188,7 +188,7 @@ namespace Welfare
         /// </summary>
         private void DisplayGift(Transform p, Database.OnlineReward r)
         {
-            Transform V = p.Find("List");
+            Transform list = p.Find("List");
             var items = new List<PveItem>();
 			var item = new PveItem();
 			item.m_id = (short)r.item1;
@@ -221,13 +221,13 @@ namespace Welfare
 				PveItem im = items[i];
 				Database.Item dbItem = Database.Item.Get((int)im.m_id);
 				if (dbItem == null) continue;
-				Transform child = V.Find(index.ToString());
+				Transform child = list.Find(index.ToString());
 				if (child == null)
 				{
 					GameObject obj = UnityEngine.Object.Instantiate(this.m_itemNode) as GameObject;
 					child = obj.transform;
 					child.name = index.ToString();
-					child.parent = V;
+					child.parent = list;
 					child.localScale = UnityEngine.Vector3.one;
 				}
 				child.localPosition = new UnityEngine.Vector3(index * 90, 0, 0);
@@ -243,9 +243,9 @@ namespace Welfare
 			// Child nodes beyond the shown item count are left over from earlier data and are
 			// destroyed.
 			int start = System.Math.Max(index, 0);
-			for (int i = V.childCount - 1; i >= start; i--)
+			for (int i = list.childCount - 1; i >= start; i--)
 			{
-				UnityEngine.Object.Destroy(V.GetChild(i).gameObject);
+				UnityEngine.Object.Destroy(list.GetChild(i).gameObject);
 			}
         }
         
