@@ -165,28 +165,28 @@ public class DailyActiveManager : Singleton<DailyActiveManager>
         {
             for (int i = 0; i < msg.m_resList.Count; i++)
             {
-                RefindResInfo info1 = msg.m_resList[i];
+                RefindResInfo incoming = msg.m_resList[i];
                 bool change = false;
                 for (int j = 0; j < m_refindResList.Count; j++)
                 {
-                    RefindResInfo info2 = m_refindResList[j];
+                    RefindResInfo existing = m_refindResList[j];
 
                     // A matching id only updates the count. Entries that have a different id but
                     // the same ac_id are removed, so only one entry per ac_id is kept.
-                    if (info1.m_id == info2.m_id)
+                    if (incoming.m_id == existing.m_id)
                     {
-                        info2.m_number = info1.m_number;
+                        existing.m_number = incoming.m_number;
                         change = true;
                         break;
                     }
                     else
                     {
-                        FindRes data1 = FindRes.Get((int)info1.m_id);
-                        FindRes data2 = FindRes.Get((int)info2.m_id);
+                        FindRes incomingRes = FindRes.Get((int)incoming.m_id);
+                        FindRes existingRes = FindRes.Get((int)existing.m_id);
 
-                        if (data1 != null && data2 != null && data1.ac_id == data2.ac_id)
+                        if (incomingRes != null && existingRes != null && incomingRes.ac_id == existingRes.ac_id)
                         {
-                            m_refindResList.Remove(info2);
+                            m_refindResList.Remove(existing);
                             // Steps back so the element moved into the removed slot is not
                             // skipped.
                             j--;
@@ -196,7 +196,7 @@ public class DailyActiveManager : Singleton<DailyActiveManager>
 
                 if (!change)
                 {
-                    m_refindResList.Add(info1);
+                    m_refindResList.Add(incoming);
                 }
             }
         }
