@@ -103,7 +103,7 @@ namespace Welfare
             string strCountdown = string.Format("{0}:{1}:{2}", hours, minutes, seconds);
 
             // 设置显示
-            textCountdown.text          = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)394539), strCountdown);
+            textCountdown.text          = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.Today_remaining_time), strCountdown);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Welfare
 
                 // 进度
                 string progress         = "{0}{1}/{2}";
-                progress                = string.Format(progress, Locale.TextManager.GetText_S((Locale.TextDef)463034), missionData.m_number, missionData.m_max);
+                progress                = string.Format(progress, Locale.TextManager.GetText_S(Locale.TextDef.Complete_progress), missionData.m_number, missionData.m_max);
                 node.Find("txtProgress").GetComponent<UILabel>().text = progress;
 
                 node.Find("Prompt").GetComponent<UILabel>().text = string.Format(pTable.show, pTable.task_num);
@@ -200,27 +200,27 @@ namespace Welfare
         /// </summary>
         void UpdateOne(Transform node, Network.Messages.SevenDayMissionData missionData)
         {
-            var geted                   = node.Find("LeftInfo/NotGet");
-            var notGet                  = node.Find("LeftInfo/Geted");
+            var notGet                  = node.Find("LeftInfo/NotGet");
+            var geted                   = node.Find("LeftInfo/Geted");
 
             // The three branches together cover every state, so one of the two nodes is always the
             // only one visible.
             if(missionData.m_isFinish == false && missionData.m_number >= missionData.m_max)
             {
-                geted.gameObject.SetActive(true);
-                notGet.gameObject.SetActive(false);
-                geted.Find("Text").GetComponent<UILabel>().text = Locale.TextManager.GetText_S((Locale.TextDef)39155);
+                notGet.gameObject.SetActive(true);
+                geted.gameObject.SetActive(false);
+                notGet.Find("Text").GetComponent<UILabel>().text = Locale.TextManager.GetText_S(Locale.TextDef.recharge_reward_get);
             }
             else if(missionData.m_isFinish == false && missionData.m_number < missionData.m_max)
             {
-                geted.gameObject.SetActive(true);
-                notGet.gameObject.SetActive(false);
-                geted.Find("Text").GetComponent<UILabel>().text = Locale.TextManager.GetText_S((Locale.TextDef)288134);
+                notGet.gameObject.SetActive(true);
+                geted.gameObject.SetActive(false);
+                notGet.Find("Text").GetComponent<UILabel>().text = Locale.TextManager.GetText_S((Locale.TextDef)288134);
             }
             else if (missionData.m_isFinish == true)
             {
-                geted.gameObject.SetActive(false);
-                notGet.gameObject.SetActive(true);
+                notGet.gameObject.SetActive(false);
+                geted.gameObject.SetActive(true);
             }
         }
 
@@ -334,7 +334,7 @@ namespace Welfare
             }
             else
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)499501), null);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.common_notyet_developed), null);
             }
         }
 
@@ -370,7 +370,7 @@ namespace Welfare
         {
             if (msg == null || msg.m_lists == null) { return; }
 
-            m_days.text                 = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)259672), msg.m_days);
+            m_days.text                 = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.SevendayTarget), msg.m_days);
 
             // The seconds-to-end value resets the countdown and its split fields together, so the
             // next tick counts down from the server's value.
@@ -403,7 +403,7 @@ namespace Welfare
                         {
                             // 进度
                             string progress = "{0}{1}/{2}";
-                            progress        = string.Format(progress, Locale.TextManager.GetText_S((Locale.TextDef)463034), msg.m_number, msg.m_max);
+                            progress        = string.Format(progress, Locale.TextManager.GetText_S(Locale.TextDef.Complete_progress), msg.m_number, msg.m_max);
                             node.Find("txtProgress").GetComponent<UILabel>().text = progress;
 
                             // 更新
