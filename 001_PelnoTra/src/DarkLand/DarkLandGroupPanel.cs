@@ -162,10 +162,10 @@ namespace DarkLand
                     {
                         m_dynaUsedTextures.Add(tex);
                         // 赋值贴图给UI
-                        Transform transform = this.transform.FindChild("Anchor/Static/Texture");
-                        if (transform != null)
+                        Transform textureNode = this.transform.FindChild("Anchor/Static/Texture");
+                        if (textureNode != null)
                         {
-                            UITexture uiTexture = transform.GetComponent<UITexture>();
+                            UITexture uiTexture = textureNode.GetComponent<UITexture>();
                             if (uiTexture != null)
                             {
                                 uiTexture.mainTexture = tex;
@@ -199,17 +199,17 @@ namespace DarkLand
         /// Rows are reused by their index name and only created when they are missing. Rows left
         /// over from a longer earlier list are hidden.
         /// </summary>
-        public void DisplayPositiveList(List<Network.Messages.DarknessPlayerRank> ary, uint num, uint num1)
+        public void DisplayPositiveList(List<Network.Messages.DarknessPlayerRank> ary, uint camp1Num, uint camp2Num)
         {
             node.gameObject.SetActive(false);
             ulong playerRoleID = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
             int index = 0;
 
             float itemHeight = node.GetComponent<BoxCollider>().size.y;
-            int itemHeightHalf = (int)(list.GetComponent<UIPanel>().baseClipRegion.w / 2);
+            int halfClipHeight = (int)(list.GetComponent<UIPanel>().baseClipRegion.w / 2);
             // The first row's centre sits half a row below the top of the clip region. For a 400
             // high clip and 40 high rows, startPos is 200 - 20 = 180.
-            float startPos = itemHeightHalf - itemHeight / 2;
+            float startPos = halfClipHeight - itemHeight / 2;
 
             for (int i = 0; ary != null && i < ary.Count; ++i)
             {
@@ -251,14 +251,14 @@ namespace DarkLand
                 list.Find(j.ToString()).gameObject.SetActive(false);
             }
 
-            // num is camp 1's headcount and num1 is camp 2's. Camp 1 is green when it has more
+            // camp1Num and camp2Num are the two camps' headcounts. Camp 1 is green when it has more
             // members and red when it has fewer.
-            if (num > num1)
+            if (camp1Num > camp2Num)
             {
                 number.text = Locale.TextManager.GetText_S(Locale.TextDef.DarkLandGroupPanel_136);
                 number.color = Color.green;
             }
-            else if (num < num1)
+            else if (camp1Num < camp2Num)
             {
                 number.text = Locale.TextManager.GetText_S(Locale.TextDef.DarkLandGroupPanel_78);
                 number.color = Color.red;
@@ -288,15 +288,15 @@ namespace DarkLand
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, desc, sureButton, closeButton, 0, MsgPriority.Low, true);
         }
 
-        public void DisplayOtherList(List<Network.Messages.DarknessPlayerRank> ary, uint num, uint num1)
+        public void DisplayOtherList(List<Network.Messages.DarknessPlayerRank> ary, uint camp1Num, uint camp2Num)
         {
             nodeOther.gameObject.SetActive(false);
             ulong playerRoleID = PelnoTra.LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
             int index = 0;
 
             float itemHeight = nodeOther.GetComponent<BoxCollider>().size.y;
-            int itemHeightHalf = (int)(listOther.GetComponent<UIPanel>().baseClipRegion.w / 2);
-            float startPos = itemHeightHalf - itemHeight / 2;
+            int halfClipHeight = (int)(listOther.GetComponent<UIPanel>().baseClipRegion.w / 2);
+            float startPos = halfClipHeight - itemHeight / 2;
 
             for (int i = 0; ary != null && i < ary.Count; ++i)
             {
@@ -338,12 +338,12 @@ namespace DarkLand
 
             // This comparison is the mirror of the one in the Positive list, so the Negative side
             // is judged from camp 2's point of view.
-            if (num < num1)
+            if (camp1Num < camp2Num)
             {
                 numberOther.text = Locale.TextManager.GetText_S(Locale.TextDef.DarkLandGroupPanel_136);
                 numberOther.color = Color.green;
             }
-            else if (num > num1)
+            else if (camp1Num > camp2Num)
             {
                 numberOther.text = Locale.TextManager.GetText_S(Locale.TextDef.DarkLandGroupPanel_78);
                 numberOther.color = Color.red;
