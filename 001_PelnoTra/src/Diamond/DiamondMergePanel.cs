@@ -161,19 +161,19 @@ namespace Diamond
 										{
 											mergeInfo.IsExistNoBind = true;
 										}
-										mergeInfo.Count += (uint)itemInfo.m_count;
+										mergeInfo.Count += itemInfo.m_count;
 										break;
 									}
 								}
 								if (i >= this.m_mergeAry.Count)
 								{
-									DiamondMergePanel.MergeInfo mergeInfo2 = new DiamondMergePanel.MergeInfo();
-									mergeInfo2.ID = itemInfo.m_id;
-									mergeInfo2.Count = (uint)itemInfo.m_count;
-									mergeInfo2.TargetID = (uint)item.useParam2;
-									mergeInfo2.TargetLevel = item.useParam3 + 1;
-									mergeInfo2.IsBind = itemInfo.isBind;
-									this.m_mergeAry.Add(mergeInfo2);
+									DiamondMergePanel.MergeInfo newMergeInfo = new DiamondMergePanel.MergeInfo();
+									newMergeInfo.ID = itemInfo.m_id;
+									newMergeInfo.Count = itemInfo.m_count;
+									newMergeInfo.TargetID = (uint)item.useParam2;
+									newMergeInfo.TargetLevel = item.useParam3 + 1;
+									newMergeInfo.IsBind = itemInfo.isBind;
+									this.m_mergeAry.Add(newMergeInfo);
 								}
 							}
 						}
@@ -198,31 +198,31 @@ namespace Diamond
 			{
 				DiamondMergePanel.MergeInfo mergeInfo = this.m_mergeAry[i];
 				// Rows are named by index and reused; row 0 is the template.
-				Transform transform = this.m_listMerge.Find(i.ToString());
-				if (transform == null)
+				Transform row = this.m_listMerge.Find(i.ToString());
+				if (row == null)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(this.m_nodeMerge.gameObject) as GameObject;
-					transform = gameObject.transform;
-					transform.name = i.ToString();
-					transform.parent = this.m_listMerge;
-					transform.localScale = Vector3.one;
+					GameObject rowObject = UnityEngine.Object.Instantiate(this.m_nodeMerge.gameObject) as GameObject;
+					row = rowObject.transform;
+					row.name = i.ToString();
+					row.parent = this.m_listMerge;
+					row.localScale = Vector3.one;
 				}
 				// Rows are spaced 61 units down from y = 137, e.g. row 2 at y = 15.
-				transform.localPosition = new Vector3(0f, (float)(137 - 61 * i), 0f);
-				UICustomDataHolder.Get(transform.gameObject).data = mergeInfo;
-				UIEventListener.Get(transform.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnSelectedMerge);
-				UISprite component = transform.Find("Icon").GetComponent<UISprite>();
-				UILabel component2 = transform.Find("Name").GetComponent<UILabel>();
-				UILabel component3 = transform.Find("Number").GetComponent<UILabel>();
-				transform.Find("Selected").gameObject.SetActive(false);
+				row.localPosition = new Vector3(0f, (float)(137 - 61 * i), 0f);
+				UICustomDataHolder.Get(row.gameObject).data = mergeInfo;
+				UIEventListener.Get(row.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnSelectedMerge);
+				UISprite icon = row.Find("Icon").GetComponent<UISprite>();
+				UILabel nameLabel = row.Find("Name").GetComponent<UILabel>();
+				UILabel numberLabel = row.Find("Number").GetComponent<UILabel>();
+				row.Find("Selected").gameObject.SetActive(false);
 				Database.Item item = Database.Item.Get((int)mergeInfo.TargetID);
 				if (item != null)
 				{
-					UIResourPath.SetAllIcon(ResourceType.Item, component, item.iconPath.ToString());
-					component2.text = item.name;
+					UIResourPath.SetAllIcon(ResourceType.Item, icon, item.iconPath.ToString());
+					nameLabel.text = item.name;
 				}
 				// Shows how many merges are possible: 11 gems give 2.
-				component3.text = (mergeInfo.Count / 4u).ToString();
+				numberLabel.text = (mergeInfo.Count / 4u).ToString();
 			}
 			// Keeps at least one child so the template is never destroyed.
 			for (int i = this.m_listMerge.childCount - 1; i >= Math.Max(this.m_mergeAry.Count, 1); i--)
@@ -232,8 +232,8 @@ namespace Diamond
 			// Short lists are scrolled back to the top.
 			if (this.m_mergeAry.Count < 5)
 			{
-				UIScrollView component4 = this.m_listMerge.GetComponent<UIScrollView>();
-				component4.ResetPosition();
+				UIScrollView scrollView = this.m_listMerge.GetComponent<UIScrollView>();
+				scrollView.ResetPosition();
 			}
 		}
 
@@ -320,39 +320,39 @@ namespace Diamond
 			{
 				return;
 			}
-			ButtonInformation buttonInformation = new ButtonInformation();
-			buttonInformation.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-			buttonInformation.buttonFunc = new EventDelegate.Callback(this.ConfirmMerge);
-			ButtonInformation buttonInformation2 = new ButtonInformation();
-			buttonInformation2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-			buttonInformation2.buttonFunc = null;
+			ButtonInformation confirmButton = new ButtonInformation();
+			confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+			confirmButton.buttonFunc = new EventDelegate.Callback(this.ConfirmMerge);
+			ButtonInformation cancelButton = new ButtonInformation();
+			cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+			cancelButton.buttonFunc = null;
 			// For merge all, the count is parsed back from the row label that CreatMergeList
 			// wrote.
-			int num = (!this.m_isMergeAll) ? 1 : int.Parse(this.m_curSelectedMerge.transform.Find("Number").GetComponent<UILabel>().text);
+			int mergeCount = (!this.m_isMergeAll) ? 1 : int.Parse(this.m_curSelectedMerge.transform.Find("Number").GetComponent<UILabel>().text);
 			string arg = string.Empty;
 			if (this.m_diamond.value)
 			{
-				arg = TextManager.GetText_S((TextDef)57588);
+				arg = TextManager.GetText_S(TextDef.diamond_mergeTip2);
 			}
 			else if (mergeInfo.IsBind && !mergeInfo.IsExistNoBind)
 			{
-				arg = TextManager.GetText_S((TextDef)468158);
+				arg = TextManager.GetText_S(TextDef.diamond_mergeTip);
 			}
 			else
 			{
-				arg = TextManager.GetText_S((TextDef)417802);
+				arg = TextManager.GetText_S(TextDef.diamond_mergeTip1);
 			}
 			// Format arguments are merge count, target name, total cost, gems used (four per
 			// merge) and source name.
 			string strMsg = string.Format(arg, new object[]
 			{
-				num,
+				mergeCount,
 				this.m_curSelectedMerge.transform.Find("Name").GetComponent<UILabel>().text,
-				num * this.m_cost,
-				num * 4,
+				mergeCount * this.m_cost,
+				mergeCount * 4,
 				item.name
 			});
-			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg, buttonInformation, buttonInformation2, 0, MsgPriority.Low, true);
+			Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strMsg, confirmButton, cancelButton, 0, MsgPriority.Low, true);
 		}
 
 		private void ConfirmMerge()
@@ -429,25 +429,25 @@ namespace Diamond
 
 		private void UpdateGoodsByIndex(byte index, Goods.GoodsInfoBase info)
 		{
-			Transform transform = this.m_list.Find(index.ToString());
-			if (transform == null)
+			Transform node = this.m_list.Find(index.ToString());
+			if (node == null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.m_item) as GameObject;
-				transform = gameObject.transform;
-				transform.name = index.ToString();
-				transform.parent = this.m_list;
+				GameObject nodeObject = UnityEngine.Object.Instantiate(this.m_item) as GameObject;
+				node = nodeObject.transform;
+				node.name = index.ToString();
+				node.parent = this.m_list;
 				// Grid of five columns with 90-unit spacing; e.g. index 7 sits at (0, 45).
-				transform.localPosition = new Vector3((float)(-180 + 90 * (int)(index % 5)), (float)(135 - 90 * (int)(index / 5)), 0f);
-				transform.localRotation = Quaternion.identity;
-				transform.localScale = Vector3.one;
+				node.localPosition = new Vector3((float)(-180 + 90 * (index % 5)), (float)(135 - 90 * (index / 5)), 0f);
+				node.localRotation = Quaternion.identity;
+				node.localScale = Vector3.one;
 			}
-			UICustomDataHolder.Get(transform.gameObject).data = info;
-			GoodsNodeInfo component = transform.GetComponent<GoodsNodeInfo>();
-			if (component != null)
+			UICustomDataHolder.Get(node.gameObject).data = info;
+			GoodsNodeInfo goodsNodeInfo = node.GetComponent<GoodsNodeInfo>();
+			if (goodsNodeInfo != null)
 			{
-				component.UpdateData(null, null);
+				goodsNodeInfo.UpdateData(null, null);
 			}
-			UIEventListener.Get(transform.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnSelected);
+			UIEventListener.Get(node.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnSelected);
 		}
 
 		private void OnSelected(GameObject go)
@@ -482,18 +482,18 @@ namespace Diamond
 			Goods.ItemInfo itemInfo = UICustomDataHolder.Get(this.m_curSelected).data as Goods.ItemInfo;
 			if (itemInfo != null)
 			{
-				GoodsNodeInfo component = this.m_curSelected.GetComponent<GoodsNodeInfo>();
-				if (component != null)
+				GoodsNodeInfo goodsNodeInfo = this.m_curSelected.GetComponent<GoodsNodeInfo>();
+				if (goodsNodeInfo != null)
 				{
-					component.OnTips(this.m_curSelected.gameObject);
+					goodsNodeInfo.OnTips(this.m_curSelected.gameObject);
 				}
 			}
 		}
 
 		private void OnSort(GameObject go)
 		{
-			// The sort request is throttled by cooldown slot 11 for 2 seconds.
-			if (!OperateCD.OpCdHandle(11, true, 2f))
+			// The sort request is throttled by the OPBackpackSort cooldown for 2 seconds.
+			if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.OPBackpackSort, true, 2f))
 			{
 				return;
 			}
