@@ -218,11 +218,11 @@ public class ControlPadPanel : UIScene {
         // Reads WorldState.activeScene without a null check, so Awake expects a scene to be active
         // already.
         ChangeHangUpShowState();
-        Transform transform = this.offset.FindChild("AllSkill");
+        Transform allSkill = this.offset.FindChild("AllSkill");
         // Buttons start hidden. InitOpenSlot and SkillSlotLoad later show only the slots that are
         // open and filled.
         for (int i = 0; i < 6; i++) {
-            this.m_skillTrans[i] = transform.FindChild("Skill_" + i);
+            this.m_skillTrans[i] = allSkill.FindChild("Skill_" + i);
             this.m_skillButtons[i] = this.m_skillTrans[i].FindChild("Button").gameObject;
             this.m_skillButtons[i].SetActive(false);
             this.m_pos[i] = this.m_skillButtons[i].transform.localPosition;
@@ -355,9 +355,9 @@ public class ControlPadPanel : UIScene {
 
     private void AddHangUpSkillSlot(byte slotIndex, PelnoTra.Character owner) {
         if (owner != null && owner.IsLocalPlayer()) {
-            GameObject gameObject = this.FindSlotByIndex(slotIndex);
-            if (gameObject != null) {
-                this.PlayHangUpSlotVFX(slotIndex, gameObject);
+            GameObject slotButton = this.FindSlotByIndex(slotIndex);
+            if (slotButton != null) {
+                this.PlayHangUpSlotVFX(slotIndex, slotButton);
             }
         }
     }
@@ -368,16 +368,16 @@ public class ControlPadPanel : UIScene {
     /// </summary>
     private GameObject FindSlotByIndex(byte slotIndex) {
         if ((slotIndex - 1) < this.m_skillButtons.Length) {
-            return this.m_skillButtons[(int)(slotIndex - 1)];
+            return this.m_skillButtons[slotIndex - 1];
         }
         return null;
     }
 
     private void DelHangUpSkillSlot(byte slotIndex, PelnoTra.Character owner) {
         if (owner != null && owner.IsLocalPlayer()) {
-            GameObject gameObject = this.FindSlotByIndex(slotIndex);
-            if (gameObject != null) {
-                this.StopHangUpSlotVFX(slotIndex, gameObject);
+            GameObject slotButton = this.FindSlotByIndex(slotIndex);
+            if (slotButton != null) {
+                this.StopHangUpSlotVFX(slotIndex, slotButton);
             }
         }
     }
@@ -456,14 +456,14 @@ public class ControlPadPanel : UIScene {
     private void OpenSkillSlot(SkillTypeMark type, byte slotIndex, PelnoTra.Character owner) {
         PelnoTra.LocalPlayer localPlayer = owner as PelnoTra.LocalPlayer;
         if (type == SkillTypeMark.InitiativeSkill && localPlayer != null) {
-            GameObject gameObject = null;
+            GameObject slotButton = null;
             if (this.m_subtitude && type == SkillTypeMark.TransformSkill) {
-                gameObject = this.m_skillButtons[5];
+                slotButton = this.m_skillButtons[5];
             } else if (type == SkillTypeMark.InitiativeSkill) {
-                gameObject = this.FindSlotByIndex(slotIndex);
+                slotButton = this.FindSlotByIndex(slotIndex);
             }
-            if (gameObject != null) {
-                gameObject.transform.parent.gameObject.SetActive(true);
+            if (slotButton != null) {
+                slotButton.transform.parent.gameObject.SetActive(true);
             }
             // Re-lays out the row for the new count of open slots.
             this.ChangeSkillBtnPos((int)localPlayer.skills.skillOpenSlot);
@@ -479,14 +479,14 @@ public class ControlPadPanel : UIScene {
     /// </summary>
     private void ChangeSkillBtnPos(int btnCount) {
         for (int i = 0; i < btnCount; i++) {
-            this.skillPosTwo[i] = new Vector3((float)(-(float)(btnCount - i - 1) * 85), 0f, 0f);
+            this.skillPosTwo[i] = new Vector3(-(float)(btnCount - i - 1) * 85, 0f, 0f);
         }
         if (btnCount == 4) {
-            Vector3 vector = this.skillPosOneReadOnly[3];
+            Vector3 fourthPos = this.skillPosOneReadOnly[3];
             for (int j = 3; j > 0; j--) {
                 this.skillPosOne[j] = this.skillPosOneReadOnly[j - 1];
             }
-            this.skillPosOne[0] = vector;
+            this.skillPosOne[0] = fourthPos;
         }
         this.SetMainStyle(this.isOpen);
     }
@@ -616,7 +616,7 @@ public class ControlPadPanel : UIScene {
             if (bt != null) {
                 bt.InsertInput(PelnoTra.PlayerBT.Blackboard.InputPriorityType.UseSkill);
             }
-            this.SetContinueUseSkillId(4294967295u);
+            this.SetContinueUseSkillId(m_commonAttack);
             PelnoTra.LocalPlayer localPlayer = activeScene.GetLocalPlayer();
             if (localPlayer != null && localPlayer.skills != null) {
                 // Dismounts before casting, so the attack is not refused while mounted.
@@ -707,8 +707,8 @@ public class ControlPadPanel : UIScene {
     /// </summary>
     private void ResponseSetSkillWaitCD(uint skillId, PelnoTra.Character owner) {
         if (this.m_continueUseSkillId != skillId && owner != null && owner.IsLocalPlayer()) {
-            Transform transform = this.FindSlotBySkillId(skillId);
-            this.UnableBtn(transform, skillId);
+            Transform slotBtn = this.FindSlotBySkillId(skillId);
+            this.UnableBtn(slotBtn, skillId);
         }
     }
 
@@ -717,9 +717,9 @@ public class ControlPadPanel : UIScene {
     /// </summary>
     private void UnableBtn(Transform slotBtn, uint skillId) {
         if (slotBtn != null) {
-            UISprite component = slotBtn.Find("Background").GetComponent<UISprite>();
-            if (component != null) {
-                component.color = new Color(0.3f, 0.3f, 0.3f);
+            UISprite background = slotBtn.Find("Background").GetComponent<UISprite>();
+            if (background != null) {
+                background.color = new Color(0.3f, 0.3f, 0.3f);
             }
         }
     }
@@ -741,9 +741,9 @@ public class ControlPadPanel : UIScene {
 
     private void EnableBtn(Transform slotBtn) {
         if (slotBtn != null) {
-            UISprite component = slotBtn.Find("Background").GetComponent<UISprite>();
-            if (component != null) {
-                component.color = Color.white;
+            UISprite background = slotBtn.Find("Background").GetComponent<UISprite>();
+            if (background != null) {
+                background.color = Color.white;
             }
         }
     }
@@ -778,21 +778,21 @@ public class ControlPadPanel : UIScene {
                 PelnoTra.LocalPlayer localPlayer = WorldState.activeScene.GetLocalPlayer();
                 if (localPlayer != null && localPlayer.skills != null) {
                     uint skillId = this.m_continueUseSkillId;
-                    Transform transform = null;
-                    if (this.m_continueUseSkillId == 4294967295u) {
+                    Transform slotBtn = null;
+                    if (this.m_continueUseSkillId == m_commonAttack) {
                         skillId = localPlayer.skills.randomGeneralSkillId;
                     } else {
-                        transform = this.FindSlotBySkillId(this.m_continueUseSkillId);
+                        slotBtn = this.FindSlotBySkillId(this.m_continueUseSkillId);
                     }
                     SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(skillId);
                     // Channelled and spell skills are not re-cast while the previous cast is still
                     // playing, so a held button does not cut off its own cast.
                     if (skillProto != null && (skillProto.m_skillType == SkillType.Guide || skillProto.m_skillType == SkillType.Spell)) {
                         if (localPlayer.skillCache != null && !localPlayer.skillCache.IsSkillPlay(skillId)) {
-                            this.UseSkill(skillId, transform);
+                            this.UseSkill(skillId, slotBtn);
                         }
                     } else {
-                        this.UseSkill(skillId, transform);
+                        this.UseSkill(skillId, slotBtn);
                     }
                 }
             }
@@ -884,7 +884,7 @@ public class ControlPadPanel : UIScene {
             bt.InsertInput(PelnoTra.PlayerBT.Blackboard.InputPriorityType.UseSkill);
         }
         if (Singleton<TransformManager>.Instance.transformSkill == null) {
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)512590), null, null, 0, MsgPriority.Low, true);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.common_awake_failed), null, null, 0, MsgPriority.Low, true);
             return;
         }
         PelnoTra.Scene activeScene = WorldState.activeScene;
@@ -892,14 +892,14 @@ public class ControlPadPanel : UIScene {
             PelnoTra.LocalPlayer localPlayer = activeScene.GetLocalPlayer();
             if (localPlayer != null) {
                 if (localPlayer.mounted) {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)410649), null, null, 0, MsgPriority.Low, true);
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.TransformModelFaild_LPMounted), null, null, 0, MsgPriority.Low, true);
                 } else if (localPlayer.mountState == PelnoTra.TMountState.Upping) {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)51501), null, null, 0, MsgPriority.Low, true);
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.transform_error_in_mounting), null, null, 0, MsgPriority.Low, true);
                 } else if (this.m_transformSkill != null) {
                     if (localPlayer.skills != null && !localPlayer.skills.IsSkillInCD((int)this.m_transformSkill.m_skillID)) {
                         this.UseSkill(this.m_transformSkill.m_skillID, null);
                     } else {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)62449), null, null, 0, MsgPriority.Low, true);
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.skill_inCoolDown), null, null, 0, MsgPriority.Low, true);
                     }
                 }
             }
@@ -1145,13 +1145,13 @@ public class ControlPadPanel : UIScene {
     /// </summary>
     private void ChangeSkillIcon(uint id, GameObject skillButton, bool needCd = true) {
         List<UISprite> list = new List<UISprite>();
-        UISprite component = skillButton.transform.Find("Background").GetComponent<UISprite>();
-        UISprite component2 = skillButton.transform.Find("Foreground").GetComponent<UISprite>();
-        if (component != null) {
-            list.Add(component);
+        UISprite background = skillButton.transform.Find("Background").GetComponent<UISprite>();
+        UISprite foreground = skillButton.transform.Find("Foreground").GetComponent<UISprite>();
+        if (background != null) {
+            list.Add(background);
         }
-        if (component2 != null) {
-            list.Add(component2);
+        if (foreground != null) {
+            list.Add(foreground);
         }
         SkillProtoClient skillProto = Singleton<SkillManager>.Instance.GetSkillProto(id);
         Common.UICustomDataHolder.Get(skillButton).data = id.ToString();
@@ -1251,16 +1251,16 @@ public class ControlPadPanel : UIScene {
     /// of 0 greys the button through the charge flag.
     /// </summary>
     private void SetSaveNumberShow(uint skillId) {
-        Transform transform = this.FindSlotBySkillId(skillId);
-        if (Singleton<SkillManager>.Instance.IsSkillNumberLimit(skillId) && transform != null) {
-            UILabel component = transform.Find("24_n_5").GetComponent<UILabel>();
+        Transform slotBtn = this.FindSlotBySkillId(skillId);
+        if (Singleton<SkillManager>.Instance.IsSkillNumberLimit(skillId) && slotBtn != null) {
+            UILabel countLabel = slotBtn.Find("24_n_5").GetComponent<UILabel>();
             PelnoTra.Scene activeScene = WorldState.activeScene;
             if (activeScene != null) {
                 PelnoTra.LocalPlayer localPlayer = activeScene.GetLocalPlayer();
-                if (component != null && localPlayer != null && localPlayer.skills != null) {
+                if (countLabel != null && localPlayer != null && localPlayer.skills != null) {
                     int skillSaveNumber = localPlayer.skills.GetSkillSaveNumber(skillId);
-                    component.text = skillSaveNumber.ToString();
-                    component.gameObject.SetActive(true);
+                    countLabel.text = skillSaveNumber.ToString();
+                    countLabel.gameObject.SetActive(true);
                     if (!this.m_numFactor.ContainsKey(skillId)) {
                         this.m_numFactor.Add(skillId, true);
                     }
@@ -1269,17 +1269,17 @@ public class ControlPadPanel : UIScene {
                     } else {
                         this.m_numFactor[skillId] = false;
                     }
-                    this.SetBtnState(skillId, transform);
+                    this.SetBtnState(skillId, slotBtn);
                 }
             }
         }
     }
 
     private void SetSaveNumberHidden(uint skillId) {
-        Transform transform = this.FindSlotBySkillId(skillId);
-        if (Singleton<SkillManager>.Instance.IsSkillNumberLimit(skillId) && transform != null) {
-            Transform transform2 = transform.Find("24_n_5");
-            transform2.gameObject.SetActive(false);
+        Transform slotBtn = this.FindSlotBySkillId(skillId);
+        if (Singleton<SkillManager>.Instance.IsSkillNumberLimit(skillId) && slotBtn != null) {
+            Transform countNode = slotBtn.Find("24_n_5");
+            countNode.gameObject.SetActive(false);
         }
     }
 
@@ -1325,15 +1325,15 @@ public class ControlPadPanel : UIScene {
             if (parent != null) {
                 if (this.m_controlPadSlotPrefabs != null) {
                     if (this.m_controlPadSlotIndex != null) {
-                        GameObject gameObject = null;
-                        if (!this.m_controlPadSlotPrefabs.TryGetValue(slotIndex, out gameObject)) {
-                            GameObject ring = Singleton<CommonTools.UIBtnEffectTool>.Instance.AddSkillRingAsChild(parent.gameObject, 12, null);
+                        GameObject existingRing = null;
+                        if (!this.m_controlPadSlotPrefabs.TryGetValue(slotIndex, out existingRing)) {
+                            GameObject ring = Singleton<CommonTools.UIBtnEffectTool>.Instance.AddSkillRingAsChild(parent.gameObject, SkillEffectDepth, null);
                             if (ring != null) {
                                 this.m_controlPadSlotPrefabs.Add(slotIndex, ring);
                                 this.m_controlPadSlotIndex.Add(slotIndex);
                             }
-                        } else if (gameObject != null) {
-                            gameObject.SetActive(true);
+                        } else if (existingRing != null) {
+                            existingRing.SetActive(true);
                         }
                     }
                 }
@@ -1371,9 +1371,9 @@ public class ControlPadPanel : UIScene {
     private void StopSkillSlotBtnEffect(byte index) {
         if (this.m_controlPadSlotPrefabs != null) {
             if (this.m_controlPadSlotIndex != null) {
-                GameObject gameObject = null;
-                if (this.m_controlPadSlotPrefabs.TryGetValue(index, out gameObject) && gameObject != null) {
-                    UnityEngine.Object.Destroy(gameObject);
+                GameObject ring = null;
+                if (this.m_controlPadSlotPrefabs.TryGetValue(index, out ring) && ring != null) {
+                    UnityEngine.Object.Destroy(ring);
                 }
                 this.m_controlPadSlotPrefabs.Remove(index);
                 this.m_controlPadSlotIndex.Remove(index);
