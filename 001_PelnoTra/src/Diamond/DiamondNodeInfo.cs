@@ -23,9 +23,9 @@ namespace Diamond
 		{
 			this.m_buttonOne = buttonOne;
 			this.m_buttonTwo = buttonTwo;
-			UISprite component = base.transform.GetComponent<UISprite>();
-			UISprite component2 = base.transform.Find("Icon").GetComponent<UISprite>();
-			Transform transform = base.transform.Find("add");
+			UISprite frame = base.transform.GetComponent<UISprite>();
+			UISprite icon = base.transform.Find("Icon").GetComponent<UISprite>();
+			Transform lockNode = base.transform.Find("add");
 			base.transform.Find("Selected").gameObject.SetActive(false);
 			DiamondInfo diamondInfo = UICustomDataHolder.Get(base.gameObject).data as DiamondInfo;
 			if (diamondInfo == null)
@@ -33,23 +33,23 @@ namespace Diamond
 				return;
 			}
 			// Uses LPersistentData.props with no null check, unlike DiamondManager.
-			int baseProp = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level);
-			UIResourPath.SetAllSprite(ResourceType.Public, transform.GetComponent<UISprite>(), "lock1");
+			int playerLevel = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Level);
+			UIResourPath.SetAllSprite(ResourceType.Public, lockNode.GetComponent<UISprite>(), "lock1");
 			// The lock shows while the player level is below the socket's OpenLevel.
-			transform.gameObject.SetActive(baseProp < diamondInfo.OpenLevel);
-			UIResourPath.SetAllSprite(ResourceType.Public, component, diamondInfo.IconPath);
+			lockNode.gameObject.SetActive(playerLevel < diamondInfo.OpenLevel);
+			UIResourPath.SetAllSprite(ResourceType.Public, frame, diamondInfo.IconPath);
 			// The icon is hidden when UID is 0, even if ID still holds a stale value.
 			if (diamondInfo.UID == 0uL)
 			{
-				component2.gameObject.SetActive(false);
+				icon.gameObject.SetActive(false);
 			}
 			else
 			{
-				component2.gameObject.SetActive(true);
+				icon.gameObject.SetActive(true);
 				Database.Item item = Database.Item.Get((int)diamondInfo.ID);
 				if (item != null)
 				{
-					UIResourPath.SetAllIcon(ResourceType.Item, component2, item.iconPath.ToString());
+					UIResourPath.SetAllIcon(ResourceType.Item, icon, item.iconPath.ToString());
 				}
 			}
 		}
