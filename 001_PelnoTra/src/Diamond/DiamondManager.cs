@@ -216,9 +216,9 @@ namespace Diamond
 				{
 					for (int j = 0; j < gorgeous.Skill.GetArrayCount(); j++)
 					{
-						int num = gorgeous.Skill.Get<int>(j);
-						modelInfo.m_skillList.Add(num);
-						this.m_allSkills.Add(new DiamondSkill(gorgeous.unmber_G, num, gorgeous.id));
+						int skillId = gorgeous.Skill.Get<int>(j);
+						modelInfo.m_skillList.Add(skillId);
+						this.m_allSkills.Add(new DiamondSkill(gorgeous.unmber_G, skillId, gorgeous.id));
 					}
 					this.m_modelInfoAry.Add(modelInfo);
 				}
@@ -256,10 +256,10 @@ namespace Diamond
 		/// </summary>
 		public void GetPetDiamondProperty(List<GemProperty> props)
 		{
-			int num = 0;
+			int career = 0;
 			if (LPersistentData.props != null)
 			{
-				num = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
+				career = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
 			}
 			for (int i = 0; i < this.m_diamondAry.Count; i++)
 			{
@@ -273,15 +273,15 @@ namespace Diamond
 						// Target 1 entries are skipped here.
 						if (exEx != null && exEx.Target != 1)
 						{
-							float[] array = null;
-							if (exEx.Property.TryGetValue(num, out array))
+							float[] propertyValues = null;
+							if (exEx.Property.TryGetValue(career, out propertyValues))
                             {
 								// Property arrays hold triples of (key, value, calcType); e.g. 7
 								// floats give 2 triples and the last float is ignored.
-								int num2 = array.Length / 3;
-								for (int k = 0; array != null && k < num2; k++)
+								int tripleCount = propertyValues.Length / 3;
+								for (int k = 0; propertyValues != null && k < tripleCount; k++)
                                 {
-                                    SetDiamondProperty(props, exEx.Target, (int)array[3 * k], array[3 * k + 1], (int)array[3 * k + 2], true, false);
+                                    SetDiamondProperty(props, exEx.Target, (int)propertyValues[3 * k], propertyValues[3 * k + 1], (int)propertyValues[3 * k + 2], true, false);
                                 }
                             }
 						}
@@ -308,13 +308,13 @@ namespace Diamond
 			Gemproperty exEx = Database.Gemproperty.GetEx(slot, level);
 			if (exEx != null)
 			{
-				float[] array = null;
-				if (exEx.Property.TryGetValue(career, out array))
+				float[] propertyValues = null;
+				if (exEx.Property.TryGetValue(career, out propertyValues))
 				{
-					int num = array.Length / 3;
-					for (int i = 0; array != null && i < num; i++)
+					int tripleCount = propertyValues.Length / 3;
+					for (int i = 0; propertyValues != null && i < tripleCount; i++)
 					{
-                        SetDiamondProperty(props, exEx.Target, (int)array[3 * i], array[3 * i + 1], (int)array[3 * i + 2], isAdd, false);
+                        SetDiamondProperty(props, exEx.Target, (int)propertyValues[3 * i], propertyValues[3 * i + 1], (int)propertyValues[3 * i + 2], isAdd, false);
                     }
 				}
 			}
@@ -331,14 +331,14 @@ namespace Diamond
 				return;
 			}
 			// calcType 0 marks a flat value (m_isPlus); any other value marks the other mode.
-			bool b = calcType == 0;
+			bool isPlus = calcType == 0;
 			int i;
 			if (!isSkill)
 			{
 				for (i = 0; i < props.Count; i++)
 				{
 					GemProperty gemProperty = props[i];
-					if (gemProperty != null && gemProperty.m_target == target && gemProperty.m_property == key && gemProperty.m_isPlus == b)
+					if (gemProperty != null && gemProperty.m_target == target && gemProperty.m_property == key && gemProperty.m_isPlus == isPlus)
 					{
 						if (isAdd)
 						{
@@ -352,15 +352,15 @@ namespace Diamond
 					}
 				}
 			}
-			GemProperty item = new GemProperty
+			GemProperty newProperty = new GemProperty
 			{
 				m_target = target,
 				m_isSkill = isSkill,
 				m_property = key,
 				m_value = (isAdd ? value : -value),
-				m_isPlus = b
+				m_isPlus = isPlus
 			};
-			props.Add(item);
+			props.Add(newProperty);
 		}
 
 		public bool ContainSkillId(int id)
