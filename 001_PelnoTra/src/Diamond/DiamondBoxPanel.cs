@@ -116,7 +116,7 @@ namespace Diamond
             m_diamondValue = 0;
             var ary = Singleton<DiamondManager>.Instance.DiamondAry;
             // The player's career selects which per-class bonus each gem gives.
-            int i = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
+            int career = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
 
             for (int j = 0; j < ary.Count; ++j)
             {
@@ -129,7 +129,7 @@ namespace Diamond
                     continue;
 
 
-                DiamondManager.SetDiamondProperty(m_propertyAry, diamond.Index, item.useParam3, i);
+                DiamondManager.SetDiamondProperty(m_propertyAry, diamond.Index, item.useParam3, career);
 
                 // Only gem grades 1 to 10 count toward value; the grade indexes GorgeousAry from
                 // zero.
@@ -226,8 +226,8 @@ namespace Diamond
                 Transform trans = m_listSkill.Find(index.ToString());
                 if (trans == null)
                 {
-                    GameObject go2 = GameObject.Instantiate(m_nodeSkill.gameObject) as GameObject;
-                    trans = go2.transform;
+                    GameObject skillNode = GameObject.Instantiate(m_nodeSkill.gameObject) as GameObject;
+                    trans = skillNode.transform;
                     trans.name = index.ToString();
                     trans.parent = m_listSkill;
                     trans.localScale = Vector3.one;
@@ -302,13 +302,13 @@ namespace Diamond
                 m_curLevel = 0;
                 modelinfo = list[m_curLevel];
             }
-            int value = 0;
+            int targetValue = 0;
 
             // Target is the next threshold, or the top threshold at max level; e.g. value 150
             // against 200 puts the slider at 0.75.
-            value = list[(m_curLevel + 1 <= list.Count - 1) ? m_curLevel + 1 : list.Count - 1].m_value;
-            m_valueLable.text = string.Format(m_valueStr, m_diamondValue, value);
-            m_slider.value = (float)m_diamondValue / (float)value;
+            targetValue = list[(m_curLevel + 1 <= list.Count - 1) ? m_curLevel + 1 : list.Count - 1].m_value;
+            m_valueLable.text = string.Format(m_valueStr, m_diamondValue, targetValue);
+            m_slider.value = (float)m_diamondValue / (float)targetValue;
             m_level.text = modelinfo.m_id.ToString();
             if (m_loadModel != null)
             {
