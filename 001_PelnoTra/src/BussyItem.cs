@@ -9,8 +9,8 @@ public class BussyItem : MonoBehaviour
 {
 	private void Awake()
 	{
-		GameObject gameObject = base.transform.Find("Back").gameObject;
-		UIEventListener.Get(gameObject).onClick = OnTips;
+		GameObject back = base.transform.Find("Back").gameObject;
+		UIEventListener.Get(back).onClick = OnTips;
 	}
 
 	public void UpdateData()
@@ -21,12 +21,12 @@ public class BussyItem : MonoBehaviour
 			base.gameObject.SetActive(false);
 			return;
 		}
-		UISprite component = base.transform.Find("Icon").GetComponent<UISprite>();
-		UISprite component2 = base.transform.Find("Quality").GetComponent<UISprite>();
-		UILabel component3 = base.transform.Find("Num").GetComponent<UILabel>();
+		UISprite icon = base.transform.Find("Icon").GetComponent<UISprite>();
+		UISprite qualityFrame = base.transform.Find("Quality").GetComponent<UISprite>();
+		UILabel countLabel = base.transform.Find("Num").GetComponent<UILabel>();
 		// Stack counts of 0 or 1 show no number, so only real stacks display a count.
-		component3.text = ((queryTradeList.m_pileCount <= 1) ? string.Empty : queryTradeList.m_pileCount.ToString());
-		UIResourPath.SetAllSprite(ResourceType.Public, component2, "Gridbak_" + queryTradeList.m_quality);
+		countLabel.text = ((queryTradeList.m_pileCount <= 1) ? string.Empty : queryTradeList.m_pileCount.ToString());
+		UIResourPath.SetAllSprite(ResourceType.Public, qualityFrame, "Gridbak_" + queryTradeList.m_quality);
 		// IDs above 30000 are looked up as equipment, the rest as items; a missing record falls
 		// back to the default icon of that kind.
 		if (queryTradeList.m_itemID > 30000)
@@ -34,11 +34,11 @@ public class BussyItem : MonoBehaviour
 			Database.Equipment equipment = Database.Equipment.Get((int)queryTradeList.m_itemID);
 			if (equipment != null)
 			{
-				UIResourPath.SetAllIcon(ResourceType.Equip, component, equipment.Icon.ToString());
+				UIResourPath.SetAllIcon(ResourceType.Equip, icon, equipment.Icon.ToString());
 			}
 			else
 			{
-				UIResourPath.SetAllIcon(ResourceType.Equip, component, ItemSet.defaultEquipPic.ToString());
+				UIResourPath.SetAllIcon(ResourceType.Equip, icon, ItemSet.defaultEquipPic.ToString());
 			}
 		}
 		else
@@ -46,11 +46,11 @@ public class BussyItem : MonoBehaviour
 			Database.Item item = Database.Item.Get((int)queryTradeList.m_itemID);
 			if (item != null)
 			{
-				UIResourPath.SetAllIcon(ResourceType.Item, component, item.iconPath.ToString());
+				UIResourPath.SetAllIcon(ResourceType.Item, icon, item.iconPath.ToString());
 			}
 			else
 			{
-				UIResourPath.SetAllIcon(ResourceType.Item, component, ItemSet.defaultItemPic.ToString());
+				UIResourPath.SetAllIcon(ResourceType.Item, icon, ItemSet.defaultItemPic.ToString());
 			}
 		}
 	}
