@@ -76,7 +76,7 @@ public class AchievementManager : Singleton<AchievementManager>
     #region public methods
     public override void Initialize()
     {
-        m_typeNames = new string[] { TextManager.GetText_S((TextDef)326727), TextManager.GetText_S((TextDef)89399), TextManager.GetText_S((TextDef)313981), TextManager.GetText_S((TextDef)111964), TextManager.GetText_S((TextDef)281580)};
+        m_typeNames = new string[] { TextManager.GetText_S(TextDef.common_braveRoad), TextManager.GetText_S(TextDef.common_endlessWealth), TextManager.GetText_S(TextDef.common_peak_of_perfection), TextManager.GetText_S(TextDef.common_collectBadges), TextManager.GetText_S(TextDef.common_sociality)};
         m_Dicachievement.Add(achievement_type.MisionNum, 50);
         m_Dicachievement.Add(achievement_type.Goldcoins, 100000000);
         m_Dicachievement.Add(achievement_type.integral, 500);
@@ -262,11 +262,11 @@ public class AchievementManager : Singleton<AchievementManager>
 
     void CachedIdIfCanRequest(Network.Messages.AchieveSchedule schedule)
     {
-        Database.Achievement item = Database.Achievement.Get(schedule.m_achieveID);
+        Database.Achievement achievement = Database.Achievement.Get(schedule.m_achieveID);
         List<int> lst = null;
         // The table type starts at 1 while the claimable-list keys run from 0 to TypeCount - 1, so
         // type 1 maps to key 0. A type outside 1 to TypeCount leaves lst null.
-        m_dicTypeCanRequest.TryGetValue(item.type - 1, out lst);
+        m_dicTypeCanRequest.TryGetValue(achievement.type - 1, out lst);
         // An achievement can be claimed while more stages are complete than rewarded, for example
         // complete 3 and reward 2.
         if (schedule.m_scheduleCompleteID > schedule.m_scheduleRewardID)
@@ -381,18 +381,18 @@ public class AchievementManager : Singleton<AchievementManager>
         List<int> dataList = Achievement.GetOpenedAchievements();
         if (scheulelist.m_scheduleList != null && dataList != null)
         {
-            AchieveSchedule item = null;
+            AchieveSchedule schedule = null;
             //lookup all of achieve id in database and returned list
             for (int i = 0; i < dataList.Count; i++)
             {
-                item = scheulelist.m_scheduleList.Find(t => t.m_achieveID == dataList[i]);
-                if (item != null)
+                schedule = scheulelist.m_scheduleList.Find(t => t.m_achieveID == dataList[i]);
+                if (schedule != null)
                 {
                     // For each achievement the server sent, the diamonds from all rewarded stages
                     // are totalled.
-                    m_diamends += Achievement.Get(dataList[i]).GetTotalDiamendUntilCurrentStep(item.m_scheduleRewardID);
-                    ContainerUtils.DictionaryAdd<int, AchieveSchedule>(m_dicSchedule, item.m_achieveID, item);
-                    CachedIdIfCanRequest(item);
+                    m_diamends += Achievement.Get(dataList[i]).GetTotalDiamendUntilCurrentStep(schedule.m_scheduleRewardID);
+                    ContainerUtils.DictionaryAdd<int, AchieveSchedule>(m_dicSchedule, schedule.m_achieveID, schedule);
+                    CachedIdIfCanRequest(schedule);
                 }
                 else
                 {
