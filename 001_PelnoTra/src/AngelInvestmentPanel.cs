@@ -175,7 +175,7 @@ public class AngelInvestmentPanel : UIScene
 
             tLbl = tsParent.FindChild("BtnBuy/Lbl").GetComponent<UILabel>();
             // A bought package's button reads as a claim action, an unbought one as a buy action.
-            tLbl.text = serverData != null ? Locale.TextManager.GetText_S((Locale.TextDef)39155) : Locale.TextManager.GetText_S((Locale.TextDef)208258);
+            tLbl.text = serverData != null ? Locale.TextManager.GetText_S(Locale.TextDef.recharge_reward_get) : Locale.TextManager.GetText_S((Locale.TextDef)208258);
             ts = tsParent.FindChild("BtnBuy");
             // Bought but not yet claimable hides the button and shows the count of remaining
             // claims instead.
@@ -184,7 +184,7 @@ public class AngelInvestmentPanel : UIScene
             if (serverData != null && !serverData.m_isCanGet)
             {
                 tTipLbl.gameObject.SetActive(true);
-                tTipLbl.text = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)489199),serverData.m_leftNumber.ToString());
+                tTipLbl.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.can_get_count),serverData.m_leftNumber.ToString());
             }
             else
             {
@@ -217,7 +217,7 @@ public class AngelInvestmentPanel : UIScene
 
         lblCost1.text = "[s]" + iCurrCost + "[-]";
         lblCost2.text = iCurrCost2.ToString();
-        lblBtnBuyAll.text = iCurrCost <= 0 ? Locale.TextManager.GetText_S((Locale.TextDef)376665) : Locale.TextManager.GetText_S((Locale.TextDef)21480);
+        lblBtnBuyAll.text = iCurrCost <= 0 ? Locale.TextManager.GetText_S(Locale.TextDef.get_all) : Locale.TextManager.GetText_S(Locale.TextDef.buy_all);
 
         // With nothing left to buy the cost labels are hidden, so the button moves up into their
         // space.
@@ -261,10 +261,10 @@ public class AngelInvestmentPanel : UIScene
             ItemGo.name = itemId.ToString();
             UIEventListener.Get(ItemGo).onClick = delegate(GameObject _go){
                 if (_go != null){
-                    int itemId1 = -1;
-                    if (int.TryParse(_go.name, out itemId1))
+                    int clickedItemId = -1;
+                    if (int.TryParse(_go.name, out clickedItemId))
                     {
-                        Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(itemId1, _go, true, null, null, true);
+                        Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(clickedItemId, _go, true, null, null, true);
                     }
                 }
             };
@@ -272,10 +272,10 @@ public class AngelInvestmentPanel : UIScene
     }
 
     void BtnBuyHandler(GameObject go){
-        UIEventListener dd = UIEventListener.Get(go);
+        UIEventListener listener = UIEventListener.Get(go);
         // Remembered so ComfirmBuy, which takes no arguments, knows which package the dialog
         // confirmed.
-        this.currBuyItemId = (int)dd.parameter;
+        this.currBuyItemId = (int)listener.parameter;
 
         var serverData = GetAngelInvestmentData(this.currBuyItemId);
 
@@ -285,16 +285,16 @@ public class AngelInvestmentPanel : UIScene
             var itemData = Database.Angel_investment.Get(this.currBuyItemId);
             var item = Database.Item.Get(itemData.item);
 
-            ButtonInformation btnInfo1 = new ButtonInformation();
-            btnInfo1.buttonName = Singleton<Locale.TextManager>.Instance.GetTextConfirm();
-            btnInfo1.buttonFunc = ComfirmBuy;
-            ButtonInformation btnInfo2 = new ButtonInformation();
-            btnInfo2.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
-            btnInfo2.buttonFunc = null;
+            ButtonInformation confirmButton = new ButtonInformation();
+            confirmButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextConfirm();
+            confirmButton.buttonFunc = ComfirmBuy;
+            ButtonInformation cancelButton = new ButtonInformation();
+            cancelButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
+            cancelButton.buttonFunc = null;
 
-            string text = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)122491), item.name, itemData.num1);
+            string text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.shop_buyConfirm), item.name, itemData.num1);
 
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, btnInfo1, btnInfo2, 0, MsgPriority.Low);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, confirmButton, cancelButton, 0, MsgPriority.Low);
             return;
         }
         else
@@ -319,16 +319,16 @@ public class AngelInvestmentPanel : UIScene
 
         if (!this.hasBuyAll)
         {//show tips
-            ButtonInformation btnInfo1 = new ButtonInformation();
-            btnInfo1.buttonName = Singleton<Locale.TextManager>.Instance.GetTextConfirm();
-            btnInfo1.buttonFunc = ComfirmBuyAll;
-            ButtonInformation btnInfo2 = new ButtonInformation();
-            btnInfo2.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
-            btnInfo2.buttonFunc = null;
+            ButtonInformation confirmButton = new ButtonInformation();
+            confirmButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextConfirm();
+            confirmButton.buttonFunc = ComfirmBuyAll;
+            ButtonInformation cancelButton = new ButtonInformation();
+            cancelButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
+            cancelButton.buttonFunc = null;
 
-            string text = Locale.TextManager.GetText_S((Locale.TextDef)37094);
+            string text = Locale.TextManager.GetText_S(Locale.TextDef.trade_buyTip);
 
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, btnInfo1, btnInfo2, 0, MsgPriority.Low);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, confirmButton, cancelButton, 0, MsgPriority.Low);
             return;
         }
         else
