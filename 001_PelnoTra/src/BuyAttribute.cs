@@ -219,8 +219,8 @@ public class BuyAttribute : UIScene
 				
 				for(int i = 0; i < table.GetArrayCount(); i++)
 				{
-					int num = table.GetValue(i).ToInteger();
-					Cost cost = Cost.Get(num);
+					int costId = table.GetValue(i).ToInteger();
+					Cost cost = Cost.Get(costId);
 					if(cost != null)
 					{
 						m_itemList[i].SetActive(true);
