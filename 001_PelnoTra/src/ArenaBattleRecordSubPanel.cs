@@ -106,7 +106,7 @@ public class ArenaBattleRecordSubPanel : MonoBehaviour
 
         if (tittleLabel != null)
         { 
-            tittleLabel.text = TextManager.GetText_S((TextDef)401142);
+            tittleLabel.text = TextManager.GetText_S(TextDef.common_Arena_BattleRecord);
         }
     }
     #endregion Private Functions
@@ -197,7 +197,7 @@ public class ArenaBattleRecordSubPanel : MonoBehaviour
                         // ongoing streak.
                         if (lsInfo.m_isTerminator)
                         {
-                            sb.Append(string.Format(TextManager.GetText_S((TextDef)408312), YellowStr(lsInfo.m_roleName), GreenStr(lsInfo.m_targetName.ToString())));
+                            sb.Append(string.Format(TextManager.GetText_S(TextDef.common_Arena_ComboKillMsg2), YellowStr(lsInfo.m_roleName), GreenStr(lsInfo.m_targetName.ToString())));
                             sb.Append('\n');
                         }
                         else
@@ -209,22 +209,22 @@ public class ArenaBattleRecordSubPanel : MonoBehaviour
                             // appends the extra line.
                             if (lsInfo.m_ls_times <= 5)
                             {
-                                lsTimesLevel = GreenStr(TextManager.GetText_S((TextDef)121571));
+                                lsTimesLevel = GreenStr(TextManager.GetText_S(TextDef.common_Arena_ComboKillTip1));
                             }
                             else if (lsInfo.m_ls_times <= 10)
                             {
-                                lsTimesLevel = GreenStr(TextManager.GetText_S((TextDef)84335));
+                                lsTimesLevel = GreenStr(TextManager.GetText_S(TextDef.common_Arena_ComboKillTip2));
                             }
                             else
                             {
-                                lsTimesLevel = GreenStr(TextManager.GetText_S((TextDef)288537));
+                                lsTimesLevel = GreenStr(TextManager.GetText_S(TextDef.common_Arena_ComboKillTip3));
                                 doubleKill = true;
                             }
 
-                            sb.Append(string.Format(TextManager.GetText_S((TextDef)462536), YellowStr(lsInfo.m_roleName), lsTimesLevel, GreenStr(lsInfo.m_ls_times.ToString())));
+                            sb.Append(string.Format(TextManager.GetText_S(TextDef.common_Arena_ComboKillMsgOptimised), YellowStr(lsInfo.m_roleName), lsTimesLevel, GreenStr(lsInfo.m_ls_times.ToString())));
                             if (doubleKill)
                             { 
-                                sb.Append(WhiteStr(TextManager.GetText_S((TextDef)295759)));
+                                sb.Append(WhiteStr(TextManager.GetText_S(TextDef.common_Arena_ComboKillTip4)));
                             }
                             sb.Append('\n');
                         }
@@ -337,22 +337,22 @@ public class ArenaBattleRecordSubPanel : MonoBehaviour
                 switch (curType)
                 {
                     case BattleResultType.Active_Loose:
-                        showMsg = string.Format(WhiteStr(TextManager.GetText_S((TextDef)108901)), RedStr(curInfo.m_targetName));
+                        showMsg = string.Format(WhiteStr(TextManager.GetText_S(TextDef.common_Arena_MyChallengeInfoActive_Failed1)), RedStr(curInfo.m_targetName));
                         break;
                     case BattleResultType.Inactive_Win:
-                        showMsg = string.Format(WhiteStr(TextManager.GetText_S((TextDef)80209)), RedStr(curInfo.m_targetName));
+                        showMsg = string.Format(WhiteStr(TextManager.GetText_S(TextDef.common_Arena_MyChallengeInfoInactive_Succ1)), RedStr(curInfo.m_targetName));
                         break;
                     case BattleResultType.Active_Win_RankChanged:
-                        showMsg = string.Format(WhiteStr(TextManager.GetText_S((TextDef)183516)), RedStr(curInfo.m_targetName), RedStr(curInfo.m_rank2.ToString()));
+                        showMsg = string.Format(WhiteStr(TextManager.GetText_S(TextDef.common_Arena_MyChallengeInfoActive_Succ2)), RedStr(curInfo.m_targetName), RedStr(curInfo.m_rank2.ToString()));
                         break;
                     case BattleResultType.Active_Win_RankNoChange:
-                        showMsg = string.Format(WhiteStr(TextManager.GetText_S((TextDef)345131)), RedStr(curInfo.m_targetName));
+                        showMsg = string.Format(WhiteStr(TextManager.GetText_S(TextDef.common_Arena_MyChallengeInfoActive_Succ1)), RedStr(curInfo.m_targetName));
                         break;
                     case BattleResultType.Inactive_Loose_RankChanged:
-                        showMsg = string.Format(WhiteStr(TextManager.GetText_S((TextDef)513573)), RedStr(curInfo.m_targetName), RedStr(curInfo.m_rank2.ToString()));
+                        showMsg = string.Format(WhiteStr(TextManager.GetText_S(TextDef.common_Arena_MyChallengeInfoInactive_Failed2)), RedStr(curInfo.m_targetName), RedStr(curInfo.m_rank2.ToString()));
                         break;
                     case BattleResultType.Inactive_Loose_RankNoChange:
-                        showMsg = string.Format(WhiteStr(TextManager.GetText_S((TextDef)79076)), RedStr(curInfo.m_targetName));
+                        showMsg = string.Format(WhiteStr(TextManager.GetText_S(TextDef.common_Arena_MyChallengeInfoInactive_Failed1)), RedStr(curInfo.m_targetName));
                         break;
                     default:
                         break;
@@ -380,7 +380,7 @@ public class ArenaBattleRecordSubPanel : MonoBehaviour
                                 if (appendLabel != null)
                                 {
                                     appendLabel.enabled = true;
-                                    appendLabel.text = RedStr(TextManager.GetText_S((TextDef)422418));
+                                    appendLabel.text = RedStr(TextManager.GetText_S(TextDef.common_Arena_FightBack));
 
                                     // The record is stored on the append label so the click
                                     // handler can read the target back from the sender.

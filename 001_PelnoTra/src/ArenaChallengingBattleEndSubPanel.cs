@@ -107,13 +107,13 @@ public class ArenaChallengingBattleEndSubPanel : MonoBehaviour
     {
         if (m_battleResultLabel != null)
         { 
-            m_battleResultLabel.text = GetBool(msg.m_result) ? TextManager.GetText_S((TextDef)27878) : TextManager.GetText_S((TextDef)72294);
+            m_battleResultLabel.text = GetBool(msg.m_result) ? TextManager.GetText_S(TextDef.common_Arena_Win) : TextManager.GetText_S(TextDef.common_Arena_Loose);
         }
 
         SetLabel(m_exploitLabel, TextManager.GetText_S((TextDef)510795), msg.m_exploit.ToString());
 
         // Unlike the other labels, m_rankLabel is used without a null check.
-        m_rankLabel.text = string.Format(TextManager.GetText_S((TextDef)110539), msg.m_rank);
+        m_rankLabel.text = string.Format(TextManager.GetText_S(TextDef.darkLandRank), msg.m_rank);
     } 
 
     public void SetPanelShow(bool toShow)

@@ -71,17 +71,17 @@ internal class AudioRecordPanel : UIScene
                 m_animIndex = 0;
                 m_recordTimer = 0.0f;
                 sprInfo = "voice_re";
-                descInfo = Locale.TextManager.GetText_S((Locale.TextDef)104136);
+                descInfo = Locale.TextManager.GetText_S(Locale.TextDef.chat_audio_state_recording);
                 descColor = Color.white;
                 break;
             case TState.Option:
                 sprInfo = "voice_ca";
-                descInfo = Locale.TextManager.GetText_S((Locale.TextDef)454452);
+                descInfo = Locale.TextManager.GetText_S(Locale.TextDef.chat_audio_state_option);
                 descColor = Color.red;
                 break;
             case TState.Failed:
                 sprInfo = "voice_war";
-                descInfo = Locale.TextManager.GetText_S((Locale.TextDef)197772);
+                descInfo = Locale.TextManager.GetText_S(Locale.TextDef.chat_audio_state_failed);
                 descColor = Color.white;
                 break;
         }

@@ -214,13 +214,13 @@ class CSkillUpItem : MonoBehaviour
         if (m_oldLock)
         {
             m_oldLock.gameObject.SetActive(ori != null && ori.m_petSkillIsUnlock == 0);
-            m_oldLock.text = string.Format(TextManager.GetText_S((TextDef)314391), ori == null ? (byte)1 : ori.m_petSkillIndex);
+            m_oldLock.text = string.Format(TextManager.GetText_S(TextDef.pet_starLevel_releaseLevel), ori == null ? (byte)1 : ori.m_petSkillIndex);
 
             int index = 0;
             if (ori != null && MAndPInfoBasePanel.GetPetSkillReleaseLevel(m_petid, ori.m_petSkillIndex, ref index))
             {
                 // The level from GetPetSkillReleaseLevel is halved before display.
-                m_oldLock.text = string.Format(TextManager.GetText_S((TextDef)314391), index / 2);
+                m_oldLock.text = string.Format(TextManager.GetText_S(TextDef.pet_starLevel_releaseLevel), index / 2);
             }
         }
 

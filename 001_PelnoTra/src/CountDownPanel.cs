@@ -57,17 +57,17 @@ public class CountDownPanel : UIScene
     {
         if (result == (int)DuelResultType.DuelFail)
         {
-            m_resultLabel.text = Locale.TextManager.GetText_S((Locale.TextDef)242072);
+            m_resultLabel.text = Locale.TextManager.GetText_S(Locale.TextDef.duel_fail);
             EventSound.play(EventSound.TEvent.CombatLose, false);
         }
         else if (result == (int)DuelResultType.DuelSuccess)
         {
-            m_resultLabel.text = Locale.TextManager.GetText_S((Locale.TextDef)320882);
+            m_resultLabel.text = Locale.TextManager.GetText_S(Locale.TextDef.duel_success);
             EventSound.play(EventSound.TEvent.CombatSccess, false);
         }
         else if (result == (int)DuelResultType.CountDownEnd)
         {
-            m_resultLabel.text = Locale.TextManager.GetText_S((Locale.TextDef)227365);
+            m_resultLabel.text = Locale.TextManager.GetText_S(Locale.TextDef.duel_draw);
             EventSound.play(EventSound.TEvent.CombatTimeIsOver, false);
         }
 

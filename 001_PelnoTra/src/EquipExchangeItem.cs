@@ -99,10 +99,10 @@ public class EquipExchangeItem : MonoBehaviour
 
     private void SetName()
     {
-        itemTrans.FindChild("Gold/Name").GetComponent<UILabel>().text = TextManager.GetText_S((TextDef)241381);
-        itemTrans.FindChild("Purple/Name").GetComponent<UILabel>().text = TextManager.GetText_S((TextDef)241381);
+        itemTrans.FindChild("Gold/Name").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.tips_price);
+        itemTrans.FindChild("Purple/Name").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.tips_price);
         // The same text is written to Rest/Value, which AddItem overwrites with the limit.
-        itemTrans.FindChild("Rest/Value").GetComponent<UILabel>().text = TextManager.GetText_S((TextDef)241381);
+        itemTrans.FindChild("Rest/Value").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.tips_price);
     }
 
     /// <summary>
@@ -381,7 +381,7 @@ public class EquipExchangeItem : MonoBehaviour
         }
         else
         {
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)310309), null, null, 0, MsgPriority.Low, true);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.shop_limit), null, null, 0, MsgPriority.Low, true);
         }
     }
 

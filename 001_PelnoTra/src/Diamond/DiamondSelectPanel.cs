@@ -208,7 +208,7 @@ namespace Diamond
                 ButtonInformation cancel = new ButtonInformation();
                 cancel.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
                 cancel.buttonFunc = null;
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S((Locale.TextDef)85990), confirm, cancel, 0, MsgPriority.Low, true);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S(Locale.TextDef.diamond_inlayTip), confirm, cancel, 0, MsgPriority.Low, true);
             }
             else
             {
