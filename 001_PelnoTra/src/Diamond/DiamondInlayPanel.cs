@@ -95,10 +95,10 @@ namespace Diamond
                     if (m_dynaUsedTextures != null && this != null && transform != null)
                     {
                         m_dynaUsedTextures.Add(tex);
-                        Transform go = transform.Find("Attribute/bak");
-                        if (go != null)
+                        Transform textureNode = transform.Find("Attribute/bak");
+                        if (textureNode != null)
                         {
-                            UITexture img = go.GetComponent<UITexture>();
+                            UITexture img = textureNode.GetComponent<UITexture>();
                             if (img != null)
                             {
                                 img.mainTexture = tex;
@@ -119,10 +119,10 @@ namespace Diamond
                     if (m_dynaUsedTextures != null && this != null && transform != null)
                     {
                         m_dynaUsedTextures.Add(tex);
-                        Transform go = transform.FindChild("List/0");
-                        if (go != null)
+                        Transform textureNode = transform.FindChild("List/0");
+                        if (textureNode != null)
                         {
-                            UITexture img = go.GetComponent<UITexture>();
+                            UITexture img = textureNode.GetComponent<UITexture>();
                             if (img != null)
                             {
                                 img.mainTexture = tex;
@@ -143,10 +143,10 @@ namespace Diamond
                     if (m_dynaUsedTextures != null && this != null && transform != null)
                     {
                         m_dynaUsedTextures.Add(tex);
-                        Transform go = transform.Find("List/1");
-                        if (go != null)
+                        Transform textureNode = transform.Find("List/1");
+                        if (textureNode != null)
                         {
-                            UITexture img = go.GetComponent<UITexture>();
+                            UITexture img = textureNode.GetComponent<UITexture>();
                             if (img != null)
                             {
                                 img.mainTexture = tex;
@@ -167,10 +167,10 @@ namespace Diamond
                     if (m_dynaUsedTextures != null && this != null && transform != null)
                     {
                         m_dynaUsedTextures.Add(tex);
-                        Transform go = transform.Find("List/2");
-                        if (go != null)
+                        Transform textureNode = transform.Find("List/2");
+                        if (textureNode != null)
                         {
-                            UITexture img = go.GetComponent<UITexture>();
+                            UITexture img = textureNode.GetComponent<UITexture>();
                             if (img != null)
                             {
                                 img.mainTexture = tex;
@@ -191,10 +191,10 @@ namespace Diamond
                     if (m_dynaUsedTextures != null && this != null && transform != null)
                     {
                         m_dynaUsedTextures.Add(tex);
-                        Transform go = transform.Find("List/3");
-                        if (go != null)
+                        Transform textureNode = transform.Find("List/3");
+                        if (textureNode != null)
                         {
-                            UITexture img = go.GetComponent<UITexture>();
+                            UITexture img = textureNode.GetComponent<UITexture>();
                             if (img != null)
                             {
                                 img.mainTexture = tex;
@@ -281,7 +281,7 @@ namespace Diamond
                 AttributeNode label;
 
                 label = new AttributeNode();
-                label.Name = TextManager.GetText_S((Locale.TextDef)(40742));
+                label.Name = TextManager.GetText_S(Locale.TextDef.common_currentLevel);
                 label.Value = showLv.ToString();
                 m_attributeList.Add(label);
 
@@ -309,7 +309,7 @@ namespace Diamond
                 }
 
                 label = new AttributeNode();
-                label.Name = TextManager.GetText_S((Locale.TextDef)(141115));
+                label.Name = TextManager.GetText_S(Locale.TextDef.common_diamond_flamboyance);
                 // GorgeousAry is indexed by level minus one. If the level goes past the table, the
                 // row keeps an empty value.
                 if (showLv - 1 < Singleton<DiamondManager>.Instance.GorgeousAry.Count)
@@ -327,7 +327,7 @@ namespace Diamond
                 AttributeNode label;
 
                 label = new AttributeNode();
-                label.Name = TextManager.GetText_S((Locale.TextDef)(332225));
+                label.Name = TextManager.GetText_S(Locale.TextDef.common_next_level);
                 label.Value = showLv.ToString();
                 label.IsGray = true;
                 m_attributeList.Add(label);
@@ -353,7 +353,7 @@ namespace Diamond
                 }
 
                 label = new AttributeNode();
-                label.Name = TextManager.GetText_S((Locale.TextDef)(141115));
+                label.Name = TextManager.GetText_S(Locale.TextDef.common_diamond_flamboyance);
                 if (showLv - 1 < Singleton<DiamondManager>.Instance.GorgeousAry.Count)
                 {
                     label.Value = "+" + Singleton<DiamondManager>.Instance.GorgeousAry[showLv - 1].ToString();
@@ -452,7 +452,7 @@ namespace Diamond
                     else
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt,
-                            string.Format(TextManager.GetText_S((Locale.TextDef)(438524)), diamondInfo.OpenLevel),
+                            string.Format(TextManager.GetText_S(Locale.TextDef.diamond_inlayOpenTip), diamondInfo.OpenLevel),
                             null, null, 0, MsgPriority.Low, true);
                     }
                 }
@@ -473,9 +473,9 @@ namespace Diamond
 
         void UnloadOne(GameObject go)
         {
-            // All three buttons share cooldown key 12 with a one-second interval, so pressing any
-            // of them blocks the others.
-            if (!OperateCD.OpCdHandle(12, true, 1f)) return;
+            // All three buttons share the OPDiamond cooldown with a one-second interval, so pressing
+            // any of them blocks the others.
+            if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.OPDiamond, true, 1f)) return;
 
             if (m_curSelected == null)
             {
@@ -493,7 +493,7 @@ namespace Diamond
 
         void UnloadAll(GameObject go)
         {
-            if (!OperateCD.OpCdHandle(12, true, 1f)) return;
+            if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.OPDiamond, true, 1f)) return;
 
             List<ulong> uidList = new List<ulong>();
 
@@ -518,7 +518,7 @@ namespace Diamond
 
         void LoadAll(GameObject go)
         {
-            if (!OperateCD.OpCdHandle(12, true, 1f)) return;
+            if (!OperateCD.OpCdHandle((byte)OperateCD.OperateCode.OPDiamond, true, 1f)) return;
 
             var bpInfo = Singleton<BackpackInfoManager>.Instance.GetBackpackInfoByType(ContainerType.Item_Location_Gem_Bag);
             if (bpInfo == null)
@@ -639,7 +639,7 @@ namespace Diamond
                 cancelButton.buttonFunc = null;
 
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg,
-                    TextManager.GetText_S((Locale.TextDef)(85990)),
+                    TextManager.GetText_S(Locale.TextDef.diamond_inlayTip),
                     confirmButton, cancelButton, 0, MsgPriority.Low, true);
             }
             else
