@@ -286,7 +286,7 @@ namespace Fashion
                     {
                         if (items[i].Time > 0)
                         {
-                            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)7999));
+                            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.common_FashionPanel_Message1));
 
                             break;
                         }
@@ -350,16 +350,16 @@ namespace Fashion
 
             if(LPersistentData.props != null )
             {
-                int flag = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.FashionFlag);
-                flag &= 1;
+                int fashionFlag = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.FashionFlag);
+                fashionFlag &= 1;
 
-                fashionID = (flag == 1) ? 0 : value;
+                fashionID = (fashionFlag == 1) ? 0 : value;
             }
-            Transform tracsform = null;
+            Transform slotButton = null;
             switch (type)
             {
                 case RolebaseAttribute._FashionBegin:
-                    tracsform = m_majorButton;
+                    slotButton = m_majorButton;
                     if (m_roleSkinUi != null)
                     {
                         m_roleSkinUi.SetFashionId(PelnoTra.RoleSkin.EquipType.Weapon, fashionID);
@@ -367,7 +367,7 @@ namespace Fashion
                     }
                     break;
                 case RolebaseAttribute.FashionMinorHand:
-                    tracsform = m_minorButton;
+                    slotButton = m_minorButton;
                     if (m_roleSkinUi != null)
                     {
                         m_roleSkinUi.SetFashionId(PelnoTra.RoleSkin.EquipType.Offhand, fashionID);
@@ -375,7 +375,7 @@ namespace Fashion
                     }
                     break;
                 case RolebaseAttribute.FashionClothes:
-                    tracsform = m_clothesBotton;
+                    slotButton = m_clothesBotton;
                     if (m_roleSkinUi != null)
                     {
                         m_roleSkinUi.SetFashionId(PelnoTra.RoleSkin.EquipType.Body, fashionID);
@@ -386,9 +386,9 @@ namespace Fashion
 
             // Back is the empty-slot art. It stays on when value matches no owned outfit,
             // including 0.
-            Transform back = tracsform.Find("Back");
+            Transform back = slotButton.Find("Back");
             back.gameObject.SetActive(true);
-            UISprite icon = tracsform.Find("Icon").GetComponent<UISprite>();
+            UISprite icon = slotButton.Find("Icon").GetComponent<UISprite>();
             icon.spriteName = string.Empty;
             FashionData fashionData = FashionManager.Instance.GetFashionByID(value);
             if (fashionData != null)
@@ -398,8 +398,8 @@ namespace Fashion
             }
             // The slot button stores its FashionData, which may be null, so OnSelected, OnUse and
             // UpdateButton can read it back.
-            UICustomDataHolder.Get(tracsform.gameObject).data = fashionData;
-            UIEventListener.Get(tracsform.gameObject).onClick = OnSelected;
+            UICustomDataHolder.Get(slotButton.gameObject).data = fashionData;
+            UIEventListener.Get(slotButton.gameObject).onClick = OnSelected;
         }
 
         /// <summary>
@@ -527,13 +527,13 @@ namespace Fashion
         /// <param name="go"></param>
         private void OnShowProperty(GameObject go)
         {
-            int num = FashionManager.Instance.GetHaveFashionNum;
-            if (num > 0)
+            int ownedCount = FashionManager.Instance.GetHaveFashionNum;
+            if (ownedCount > 0)
             {
                 StringBuilder sb = new StringBuilder();
 
                 // The header takes the owned count.
-                sb.AppendLine(string.Format(TextManager.GetText_S((TextDef)217087), num));
+                sb.AppendLine(string.Format(TextManager.GetText_S(TextDef.common_FashionPanel_Message2), ownedCount));
                 TProperty[] properties = FashionManager.GetColPropertyByCareer(ItemCheck.GetCareer);
                 if (properties != null)
                 {
@@ -545,17 +545,17 @@ namespace Fashion
                             sb.Append(info.desc + "   +");
                             // The collection bonus is the per-outfit value times the owned count.
                             // For example, 5 per outfit with 4 owned shows +20.
-                            sb.AppendLine(UIData.GetAttributrInfo(info.display, properties[i].value * num, properties[i].calcType));
+                            sb.AppendLine(UIData.GetAttributrInfo(info.display, properties[i].value * ownedCount, properties[i].calcType));
                         }
 
                     }
                 }
 
-                ViewPropertiesPanel.Open(TextManager.GetText_S((TextDef)181375), sb.ToString());
+                ViewPropertiesPanel.Open(TextManager.GetText_S(TextDef.common_FashionPanel_CollectionStutas), sb.ToString());
             }
             else
             {
-                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)288186));
+                SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.common_FashionPanel_Message3));
             }
         }
 
@@ -613,10 +613,10 @@ namespace Fashion
             BoxCollider collider = m_node.GetComponent<BoxCollider>();
 
             // The template is hidden first. If a row of this category uses it, it is switched back
-            // on below; when num stays 0 it remains hidden.
+            // on below; when rowCount stays 0 it remains hidden.
             m_node.gameObject.SetActive(false);
         
-            int num = 0;
+            int rowCount = 0;
             int career = LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Career);
 
             for (int i = 0; i < items.Count; ++i)
@@ -633,19 +633,19 @@ namespace Fashion
 
                 // Rows are found by index name (0, 1, 2, ...). Row 0 is the template itself, and
                 // missing ones are cloned from it.
-                Transform trans = m_list.Find(num.ToString());
+                Transform trans = m_list.Find(rowCount.ToString());
                 if (trans == null)
                 {
                     GameObject goTmp = GameObject.Instantiate(m_node.gameObject) as GameObject;
                     trans = goTmp.transform;
-                    trans.name = num.ToString();
+                    trans.name = rowCount.ToString();
                     trans.parent = m_list;
                     trans.localScale = Vector3.one;
                 }
 
                 // Rows stack downward by collider height. For example, a first Y of 0 and a height
                 // of 100 put row 2 at -200.
-                trans.localPosition = new Vector3(m_node.localPosition.x, m_firstNodeY - collider.size.y * num, 0);
+                trans.localPosition = new Vector3(m_node.localPosition.x, m_firstNodeY - collider.size.y * rowCount, 0);
 
                 trans.gameObject.SetActive(true);
                 UICustomDataHolder.Get(trans.gameObject).data = data;
@@ -690,12 +690,12 @@ namespace Fashion
                 des.text = data.OriginDes;
                 trans.Find("Porperty").GetComponent<UILabel>().text = string.Format("【{0}】", sb.ToString());
 
-                num++;
+                rowCount++;
             }
-            m_node.gameObject.SetActive(num > 0 ? true : false);
-            // Rows at indices of num and above are left over from a longer list. The bound is at
+            m_node.gameObject.SetActive(rowCount > 0 ? true : false);
+            // Rows at indices of rowCount and above are left over from a longer list. The bound is at
             // least 1 so the template row is always kept.
-            for (int i = m_list.childCount - 1, amount = Math.Max(num, 1); i >= amount; --i)
+            for (int i = m_list.childCount - 1, amount = Math.Max(rowCount, 1); i >= amount; --i)
             {
                 GameObject.Destroy(m_list.GetChild(i).gameObject);
             }
@@ -839,11 +839,11 @@ namespace Fashion
             // either.
             m_useButton.GetComponent<UISprite>().color = m_userState <= 0 ? Color.gray : Color.white;
             m_useButton.GetComponent<BoxCollider>().enabled = m_userState > 0;
-            m_useButton.Find("Name").GetComponent<UILabel>().text = m_userState >= 2 ? TextManager.GetText_S((TextDef)(395506)) : TextManager.GetText_S((TextDef)(434761));
+            m_useButton.Find("Name").GetComponent<UILabel>().text = m_userState >= 2 ? TextManager.GetText_S(TextDef.fashion_unLoad) : TextManager.GetText_S(TextDef.fashion_load);
 
             m_buyButton.GetComponent<UISprite>().color = buy == 0 ? Color.gray : Color.white;
             m_buyButton.GetComponent<BoxCollider>().enabled = buy != 0;
-            m_buyButton.Find("Name").GetComponent<UILabel>().text = buy >= 2 ? TextManager.GetText_S((TextDef)(208258)) : TextManager.GetText_S((TextDef)(517788));
+            m_buyButton.Find("Name").GetComponent<UILabel>().text = buy >= 2 ? TextManager.GetText_S((TextDef)(208258)) : TextManager.GetText_S(TextDef.fashion_continue);
         }
 
         private void UpdateHideButton()
