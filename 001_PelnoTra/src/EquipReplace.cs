@@ -209,7 +209,7 @@ public class EquipReplace : UIScene
     /// </summary>
     private bool SendMsg(byte type)
     {
-        bool flag = false;
+        bool sent = false;
         if (m_equipInfo != null && m_selectInfo != null)
         {
             U2GS_EquipRecast msg = new U2GS_EquipRecast();
@@ -217,10 +217,10 @@ public class EquipReplace : UIScene
             msg.m_equipUID = m_equipInfo.m_uid;
             msg.m_affiexID = m_selectInfo.affiexID;
             Networker.Instance.SendMessage(msg);
-            flag = true;
+            sent = true;
         }
 
-        return flag;
+        return sent;
     }
 
     /// <summary>

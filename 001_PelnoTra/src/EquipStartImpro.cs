@@ -515,10 +515,10 @@ public class EquipStartImpro : UIScene
 
     private GameObject AddBonusProperty()
     {
-        int num = allBonusParent.transform.childCount;
+        int bonusCount = allBonusParent.transform.childCount;
         // The template's index label is set before cloning, so each copy is numbered 1., 2., … in
         // the order it was added.
-        allBonusItemIndex.text = string.Format("{0}.", num + 1);
+        allBonusItemIndex.text = string.Format("{0}.", bonusCount + 1);
         GameObject go = NGUITools.AddChild(allBonusParent, propertyItem);
 
         return go;

@@ -198,13 +198,13 @@ public class FixedEquipExchangeLogic
 	}
 	public int GetGroupExChangeNum(int groupId, int subGroupId)
 	{
-		int num = 0;
+		int exChangeNum = 0;
 		EquipGroupExChangeNum item =  GetGroupExChangeNumItem(groupId, subGroupId);
 		if(item != null)
 		{
-			num = item.exChangeNum;
+			exChangeNum = item.exChangeNum;
 		}
-		return num;
+		return exChangeNum;
 	}
 	/// <summary>
 	/// 有该道具兑换次数列表？
