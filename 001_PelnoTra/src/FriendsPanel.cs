@@ -567,10 +567,10 @@ public class FriendsPanel : UIScene
         UIGrid grid = GetGrid(type);
         if (grid != null)
         {
-            Transform component = grid.transform.FindChild(friendID.ToString());
-            if (component)
+            Transform row = grid.transform.FindChild(friendID.ToString());
+            if (row)
             {
-                component.gameObject.SetActive(false);
+                row.gameObject.SetActive(false);
 
                 UIScrollView scroll = GetScrollView(type);
                 Reposition(grid, scroll);

@@ -503,11 +503,11 @@ namespace Daily
                         dailyObj.backSpr.color = color;
                         dailyObj.highSpr.color = color;
                         dailyObj.label.color = color;
-                        int num = dailyData.btnType == 0 ? curPveNum : curPvpNum;
+                        int slotIndex = dailyData.btnType == 0 ? curPveNum : curPvpNum;
                         // Example: the third visible PVP button goes to y = -2 * 78 = -156.
-                        dailyObj.btnTrs.localPosition = new Vector3(0, -num * m_itemHeight, 0);
-                        dailyObj.btnTrs.GetComponent<UIToggle>().value = (num == 0 && dailyData.btnType == 0);
-                        dailyObj.highSpr.alpha = (num == 0 ? 1 : 0);
+                        dailyObj.btnTrs.localPosition = new Vector3(0, -slotIndex * m_itemHeight, 0);
+                        dailyObj.btnTrs.GetComponent<UIToggle>().value = (slotIndex == 0 && dailyData.btnType == 0);
+                        dailyObj.highSpr.alpha = (slotIndex == 0 ? 1 : 0);
                         bool isPlayVfx = dailyData.isValid && dailyData.needVfx;
                         dailyObj.vfxParent.gameObject.SetActive(isPlayVfx);
                         Animation ani = dailyObj.vfxParent.GetComponent<Animation>();
