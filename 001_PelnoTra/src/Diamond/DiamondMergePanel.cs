@@ -132,10 +132,10 @@ namespace Diamond
 		{
 			this.m_mergeAry.Clear();
 			Goods.BackpackInfo backpackInfoByType = Singleton<Goods.BackpackInfoManager>.Instance.GetBackpackInfoByType(Goods.ContainerType.Item_Location_Gem_Bag);
-			for (byte b = 0; b < backpackInfoByType.m_openedCount; b++)
+			for (byte slotIndex = 0; slotIndex < backpackInfoByType.m_openedCount; slotIndex++)
 			{
 				Goods.GoodsInfoBase goodsInfoBase = null;
-				backpackInfoByType.m_goodsOfIndex.TryGetValue(b, out goodsInfoBase);
+				backpackInfoByType.m_goodsOfIndex.TryGetValue(slotIndex, out goodsInfoBase);
 				if (goodsInfoBase != null)
 				{
 					Goods.ItemInfo itemInfo = goodsInfoBase as Goods.ItemInfo;
@@ -395,11 +395,11 @@ namespace Diamond
 			{
 				return;
 			}
-			for (byte b = 0; b < backpackInfoByType.m_openedCount; b++)
+			for (byte slotIndex = 0; slotIndex < backpackInfoByType.m_openedCount; slotIndex++)
 			{
 				Goods.GoodsInfoBase info = null;
-				backpackInfoByType.m_goodsOfIndex.TryGetValue(b, out info);
-				this.UpdateGoodsByIndex(b, info);
+				backpackInfoByType.m_goodsOfIndex.TryGetValue(slotIndex, out info);
+				this.UpdateGoodsByIndex(slotIndex, info);
 			}
 			GameObject selected = this.m_curSelected;
 			this.m_curSelected = null;
