@@ -307,7 +307,7 @@ namespace Fashion
         {
             get
             {
-                int num = 0;
+                int ownedCount = 0;
                 if (m_fashionList != null)
                 {
                     for (int i = 0; i < m_fashionList.Count; i++)
@@ -316,11 +316,11 @@ namespace Fashion
                         // stored 0 is not counted here.
                         if (m_fashionList[i].Time >= FashionManager.Instance.foreverDay * FashionManager.SecendsOneDay)
                         {
-                            num++;
+                            ownedCount++;
                         }
                     }
                 }
-                return num;
+                return ownedCount;
             }
         }
 
