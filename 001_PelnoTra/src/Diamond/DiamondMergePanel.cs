@@ -366,14 +366,14 @@ namespace Diamond
 			{
 				return;
 			}
-			U2GS_GemEmbedMake u2GS_GemEmbedMake = new U2GS_GemEmbedMake();
-			u2GS_GemEmbedMake.m_id = mergeInfo.ID;
+			U2GS_GemEmbedMake msg = new U2GS_GemEmbedMake();
+			msg.m_id = mergeInfo.ID;
 			// Merge all sends Count / 4 as recomputed here, which matches the number the dialog
 			// showed.
-			u2GS_GemEmbedMake.m_count = ((!this.m_isMergeAll) ? 1u : (mergeInfo.Count / 4u));
+			msg.m_count = ((!this.m_isMergeAll) ? 1u : (mergeInfo.Count / 4u));
 			// Flag 1 means bound gems were left out of the list.
-			u2GS_GemEmbedMake.m_flag = ((!this.m_diamond.value) ? (byte)0 : (byte)1);
-			Networker.Instance.SendMessage(u2GS_GemEmbedMake);
+			msg.m_flag = ((!this.m_diamond.value) ? (byte)0 : (byte)1);
+			Networker.Instance.SendMessage(msg);
 		}
 
 		private void OnChoice()
@@ -497,9 +497,9 @@ namespace Diamond
 			{
 				return;
 			}
-			U2GS_SortItem u2GS_SortItem = new U2GS_SortItem();
-			u2GS_SortItem.m_type = 7;
-			Networker.Instance.SendMessage(u2GS_SortItem);
+			U2GS_SortItem msg = new U2GS_SortItem();
+			msg.m_type = 7;
+			Networker.Instance.SendMessage(msg);
 		}
 	}
 }
