@@ -135,8 +135,8 @@ namespace Welfare
                 Transform p = this.m_list.Find(id.ToString());
                 if (p == null)
                 {
-                    GameObject gameObject = UnityEngine.Object.Instantiate(this.m_node.gameObject) as GameObject;
-                    p = gameObject.transform;
+                    GameObject go = UnityEngine.Object.Instantiate(this.m_node.gameObject) as GameObject;
+                    p = go.transform;
                     p.name = id.ToString();
                     p.parent = this.m_list;
                     p.localScale = UnityEngine.Vector3.one;
