@@ -1294,9 +1294,9 @@ public class ControlPadPanel : UIScene {
         } else {
             radius = 0f;
         }
-        GameObject gameObject = base.transform.gameObject;
-        if (gameObject != null) {
-            GameObject directionBackground = gameObject.transform.FindChild("ControlPad_LB_Anchor/Offset/DirectionBackground").gameObject;
+        GameObject panelObject = base.transform.gameObject;
+        if (panelObject != null) {
+            GameObject directionBackground = panelObject.transform.FindChild("ControlPad_LB_Anchor/Offset/DirectionBackground").gameObject;
             if (directionBackground != null) {
                 SphereCollider component = directionBackground.GetComponent<SphereCollider>();
                 if (component != null) {
