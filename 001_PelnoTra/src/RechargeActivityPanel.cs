@@ -69,14 +69,14 @@ public class RechargeActivityPanel : UIScene {
         /// </summary>
         public bool IsLight() {
             uint curTime = (uint)GameTime.GetCurTime;
-            var flag = false;
+            var claimable = false;
             if (m_info.m_ruleInfoList != null) {
                 for (var i = 0; i < m_info.m_ruleInfoList.Count; i++) {
-                    flag |= (!m_info.m_ruleInfoList[i].m_hasTake
+                    claimable |= (!m_info.m_ruleInfoList[i].m_hasTake
                             && m_info.m_amountInTime >= m_info.m_ruleInfoList[i].m_diamon);
                 }
             }
-            return flag && m_info.m_beginTime <= curTime && m_info.m_endTime >= curTime;
+            return claimable && m_info.m_beginTime <= curTime && m_info.m_endTime >= curTime;
         }
     }
 
@@ -410,10 +410,10 @@ public class RechargeActivityPanel : UIScene {
                 if (rechargeActivityPanel) {
                     rechargeActivityPanel.m_dynaUsedTextures.Add(tobLocalPath);
 
-                    var transform2 = rechargeActivityPanel.transform.FindChild("Anchor/Frame");
-                    var component = transform2 != null ? transform2.GetComponent<UITexture>() : null;
-                    if (component) {
-                        component.mainTexture = tobLocalPath;
+                    var frame = rechargeActivityPanel.transform.FindChild("Anchor/Frame");
+                    var frameTexture = frame != null ? frame.GetComponent<UITexture>() : null;
+                    if (frameTexture) {
+                        frameTexture.mainTexture = tobLocalPath;
                     }
                 } else {
                     TextureLoader.UnloadTexture(ref tobLocalPath);
@@ -422,15 +422,15 @@ public class RechargeActivityPanel : UIScene {
         }
         transform = base.transform.FindChild("Anchor/Pages/MonthCard/Text");
         if (transform) {
-            var path2 = "Textures/UI/QianDao_bak";
-            TextureLoader.AsyncLoadTexture(path2, delegate (UnityEngine.Object o) {
+            var monthCardTexturePath = "Textures/UI/QianDao_bak";
+            TextureLoader.AsyncLoadTexture(monthCardTexturePath, delegate (UnityEngine.Object o) {
                 var texture = o as Texture2D;
                 var rechargeActivityPanel = Singleton<UIManager>.Instance.FindUISceneByType<RechargeActivityPanel>();
                 if (rechargeActivityPanel) {
                     rechargeActivityPanel.m_dynaUsedTextures.Add(texture);
 
-                    var transform2 = rechargeActivityPanel.transform.FindChild("Anchor/Pages/MonthCard/Text");
-                    var uitexture = transform2 != null ? transform2.GetComponent<UITexture>() : null;
+                    var monthCardText = rechargeActivityPanel.transform.FindChild("Anchor/Pages/MonthCard/Text");
+                    var uitexture = monthCardText != null ? monthCardText.GetComponent<UITexture>() : null;
                     if (uitexture) {
                         uitexture.mainTexture = texture;
                     }
@@ -468,7 +468,7 @@ public class RechargeActivityPanel : UIScene {
                     }
                 }
             }
-            var flag = false;
+            var expiredRemoved = false;
             var curTime = GameTime.GetCurTime;
             // Removes at most one expired event per tick and then stops the loop, because RemoveAt
             // shifts the indexes that come after it. Any other expired events are removed on the
@@ -487,13 +487,13 @@ public class RechargeActivityPanel : UIScene {
                     }
                     m_pages.Remove(GetID(TPageType.OperatorActivity, s_optActivity[i].m_info.m_type));
                     s_optActivity.RemoveAt(i);
-                    flag = true;
+                    expiredRemoved = true;
                     break;
                 }
             }
             // When the seven-day countdown reaches zero, the tab list is rebuilt so that tabs 1–3
             // disappear.
-            if (_total <= 0 || flag) {
+            if (_total <= 0 || expiredRemoved) {
                 ResetUI();
                 return;
             }
@@ -510,14 +510,14 @@ public class RechargeActivityPanel : UIScene {
     /// one tab for each operator event that has not yet ended. Leftover children are hidden.
     /// </summary>
     private void SetupUI() {
-        var transform = base.transform.FindChild("Anchor/Activities/List/Grid");
-        var uigrid = transform != null ? transform.GetComponent<UIGrid>() : null;
-        var transform2 = transform != null ? transform.GetChild(0) : null;
-        var gameObject = transform2 != null ? transform2.gameObject : null;
+        var grid = base.transform.FindChild("Anchor/Activities/List/Grid");
+        var uigrid = grid != null ? grid.GetComponent<UIGrid>() : null;
+        var firstTab = grid != null ? grid.GetChild(0) : null;
+        var tabTemplate = firstTab != null ? firstTab.gameObject : null;
         if (uigrid) {
-            var num = 0;
-            var flag = false;
-            GameObject gameObject2 = null;
+            var tabCount = 0;
+            var configTabSelected = false;
+            GameObject selectedTab = null;
             var list = new List<RechargeActivitie>();
             var keys = RechargeActivitie.GetKeys(false, null);
             for (var i = 0; i < keys.Count; i++) {
@@ -537,58 +537,58 @@ public class RechargeActivityPanel : UIScene {
                 if (id == 6 && !showAngelInvestment) {
                     continue;
                 }
-                GameObject gameObject3 = null;
-                if (num < transform.childCount) {
-                    gameObject3 = transform.GetChild(num).gameObject;
+                GameObject tab = null;
+                if (tabCount < grid.childCount) {
+                    tab = grid.GetChild(tabCount).gameObject;
                 } else {
-                    gameObject3 = NGUITools.AddChild(transform.gameObject, gameObject);
+                    tab = NGUITools.AddChild(grid.gameObject, tabTemplate);
                 }
-                gameObject3.SetActive(true);
-                var gameObject4 = SetupType(gameObject3, list[j]);
-                gameObject3.name = num.ToString();
-                m_selects.Add(gameObject4, gameObject3.transform.FindChild("Bg/Sel").gameObject);
+                tab.SetActive(true);
+                var tabBg = SetupType(tab, list[j]);
+                tab.name = tabCount.ToString();
+                m_selects.Add(tabBg, tab.transform.FindChild("Bg/Sel").gameObject);
                 // With no default page set, the first visible config tab is selected. Otherwise
                 // the tab whose id equals the default page is selected.
-                if (m_defaultType == TPageType.None && num == 0 || m_defaultType != TPageType.None && m_defaultType == (TPageType)id) {
-                    gameObject2 = gameObject4;
-                    flag = true;
+                if (m_defaultType == TPageType.None && tabCount == 0 || m_defaultType != TPageType.None && m_defaultType == (TPageType)id) {
+                    selectedTab = tabBg;
+                    configTabSelected = true;
                 }
-                num++;
+                tabCount++;
             }
             var curTime = GameTime.GetCurTime;
             for (var k = 0; k < s_optActivity.Count; k++) {
                 if (s_optActivity[k].m_info.m_endTime >= curTime) {
-                    GameObject gameObject5 = null;
-                    if (num < transform.childCount) {
-                        gameObject5 = transform.GetChild(num).gameObject;
+                    GameObject tab = null;
+                    if (tabCount < grid.childCount) {
+                        tab = grid.GetChild(tabCount).gameObject;
                     } else {
-                        gameObject5 = NGUITools.AddChild(transform.gameObject, gameObject);
+                        tab = NGUITools.AddChild(grid.gameObject, tabTemplate);
                     }
-                    gameObject5.SetActive(true);
-                    num++;
-                    var gameObject6 = SetupType(gameObject5, s_optActivity[k]);
-                    m_selects.Add(gameObject6, gameObject5.transform.FindChild("Bg/Sel").gameObject);
-                    gameObject5.name = num.ToString();
+                    tab.SetActive(true);
+                    tabCount++;
+                    var tabBg = SetupType(tab, s_optActivity[k]);
+                    m_selects.Add(tabBg, tab.transform.FindChild("Bg/Sel").gameObject);
+                    tab.name = tabCount.ToString();
                 }
             }
-            // If no config tab matched the default, the operator path is used. When gameObject2 is
+            // If no config tab matched the default, the operator path is used. When selectedTab is
             // null, OnClickOperatorPage does nothing.
-            if (flag) {
-                OnClickPage(gameObject2);
+            if (configTabSelected) {
+                OnClickPage(selectedTab);
             } else {
-                OnClickOperatorPage(gameObject2);
+                OnClickOperatorPage(selectedTab);
             }
-            while (num < transform.childCount) {
-                transform.GetChild(num).gameObject.SetActive(false);
-                num++;
+            while (tabCount < grid.childCount) {
+                grid.GetChild(tabCount).gameObject.SetActive(false);
+                tabCount++;
             }
-            var component = transform.GetComponent<UIGrid>();
-            var component2 = transform.parent.GetComponent<UIScrollView>();
-            if (component) {
-                component.repositionNow = true;
+            var gridComponent = grid.GetComponent<UIGrid>();
+            var scrollView = grid.parent.GetComponent<UIScrollView>();
+            if (gridComponent) {
+                gridComponent.repositionNow = true;
             }
-            if (component2) {
-                component2.ResetPosition();
+            if (scrollView) {
+                scrollView.ResetPosition();
             }
         }
     }
@@ -607,11 +607,11 @@ public class RechargeActivityPanel : UIScene {
                 uieventListener.parameter = config.id;
                 uieventListener.onClick = OnClickPage;
                 result = transform.gameObject;
-                var component = transform.GetComponent<UIToggle>();
-                if (component) {
+                var toggle = transform.GetComponent<UIToggle>();
+                if (toggle) {
                     // A config tab's id doubles as its TPageType value, so the tab starts toggled
                     // on when it matches the current page.
-                    component.startsActive = config.id == (int)m_curPage;
+                    toggle.startsActive = config.id == (int)m_curPage;
                 }
             }
             transform = item.transform.FindChild("Vfx");
@@ -638,9 +638,9 @@ public class RechargeActivityPanel : UIScene {
                 uieventListener.parameter = activity.m_id;
                 uieventListener.onClick = OnClickOperatorPage;
                 result = transform.gameObject;
-                var component = transform.GetComponent<UIToggle>();
-                if (component) {
-                    component.startsActive = m_curPage == TPageType.OperatorActivity && m_curParam == activity.m_id;
+                var toggle = transform.GetComponent<UIToggle>();
+                if (toggle) {
+                    toggle.startsActive = m_curPage == TPageType.OperatorActivity && m_curParam == activity.m_id;
                 }
             }
             transform = item.transform.FindChild("Vfx");
@@ -656,55 +656,55 @@ public class RechargeActivityPanel : UIScene {
     /// param changes, so clicking the tab that is already open does not rebuild anything.
     /// </summary>
     private void SetPage(int page, int param = 0, GameObject bg = null) {
-        var enumerator = m_selects.GetEnumerator();
+        var selectEnumerator = m_selects.GetEnumerator();
         try {
-            while (enumerator.MoveNext()) {
-                var keyValuePair = enumerator.Current;
-                keyValuePair.Value.SetActive(keyValuePair.Key == bg);
+            while (selectEnumerator.MoveNext()) {
+                var selection = selectEnumerator.Current;
+                selection.Value.SetActive(selection.Key == bg);
             }
         } finally {
-            enumerator.Dispose();
+            selectEnumerator.Dispose();
         }
         var tpageType = (TPageType)page;
         if (m_curPage != tpageType || m_curParam != param) {
             m_curParam = param;
             m_curPage = tpageType;
-            var num = GetID(m_curPage, m_curParam);
-            Transform transform = null;
-            var enumerator2 = m_pages.GetEnumerator();
+            var pageId = GetID(m_curPage, m_curParam);
+            Transform pageTransform = null;
+            var pageEnumerator = m_pages.GetEnumerator();
             try {
-                while (enumerator2.MoveNext()) {
-                    var keyValuePair2 = enumerator2.Current;
-                    if (num == keyValuePair2.Key) {
-                        transform = keyValuePair2.Value;
+                while (pageEnumerator.MoveNext()) {
+                    var pageEntry = pageEnumerator.Current;
+                    if (pageId == pageEntry.Key) {
+                        pageTransform = pageEntry.Value;
                     }
-                    if (keyValuePair2.Value) {
-                        keyValuePair2.Value.gameObject.SetActive(num == keyValuePair2.Key);
+                    if (pageEntry.Value) {
+                        pageEntry.Value.gameObject.SetActive(pageId == pageEntry.Key);
                     }
                 }
             } finally {
-                enumerator2.Dispose();
+                pageEnumerator.Dispose();
             }
             if (page > 0 && page < 8) {
                 // A page with no object yet is created from its prefab. In practice only
                 // OperatorActivity has a prefab, so each event type gets its own copy, stored
                 // under its own key.
-                if (transform == null && m_prefab[page] != null) {
-                    var transform2 = base.transform.FindChild("Anchor/Pages");
-                    var gameObject = NGUITools.AddChild(transform2.gameObject, m_prefab[page].gameObject);
-                    gameObject.SetActive(true);
-                    transform = gameObject.transform;
-                    m_pages.Add(num, transform);
+                if (pageTransform == null && m_prefab[page] != null) {
+                    var pagesRoot = base.transform.FindChild("Anchor/Pages");
+                    var pageObject = NGUITools.AddChild(pagesRoot.gameObject, m_prefab[page].gameObject);
+                    pageObject.SetActive(true);
+                    pageTransform = pageObject.transform;
+                    m_pages.Add(pageId, pageTransform);
                 }
-                if (transform != null) {
-                    var component = transform.GetComponent(m_pagesType[page]);
-                    if (component == null) {
-                        var component2 = transform.gameObject.AddComponent(m_pagesType[page]);
+                if (pageTransform != null) {
+                    var pageComponent = pageTransform.GetComponent(m_pagesType[page]);
+                    if (pageComponent == null) {
+                        var addedComponent = pageTransform.gameObject.AddComponent(m_pagesType[page]);
                         // SetType runs only when the component is first added. A page object that
                         // is reused keeps the event type it was created with, which matches its
                         // key.
                         if (m_curPage == TPageType.OperatorActivity) {
-                            var rechargeOpteratorActivity = component2 as RechargeOpteratorActivity;
+                            var rechargeOpteratorActivity = addedComponent as RechargeOpteratorActivity;
                             if (rechargeOpteratorActivity != null) {
                                 rechargeOpteratorActivity.SetType(m_curParam);
                             }
