@@ -45,45 +45,45 @@ internal class SkillDetailPanel : UIScene
 			// Background size is in UI units; dividing by the pixel adjustment turns it into
 			// screen pixels to match the screen-space icon position.
 			float pixelSizeAdjustment = UIRoot.GetPixelSizeAdjustment(base.gameObject);
-			Vector3 vector = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
-			float num = (float)this.m_width / pixelSizeAdjustment;
-			float num2 = (float)this.m_height / pixelSizeAdjustment;
+			Vector3 screenPos = UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
+			float popupWidth = (float)this.m_width / pixelSizeAdjustment;
+			float popupHeight = (float)this.m_height / pixelSizeAdjustment;
 			// Icons on the right half put the popup to their left, with an extra 90-unit gap;
 			// others put it to their right.
-			if (vector.x > (float)(Screen.width / 2))
+			if (screenPos.x > (float)(Screen.width / 2))
 			{
-				vector.x -= (num + 90f / pixelSizeAdjustment) * 0.5f;
+				screenPos.x -= (popupWidth + 90f / pixelSizeAdjustment) * 0.5f;
 			}
 			else
 			{
-				vector.x += num * 0.5f;
+				screenPos.x += popupWidth * 0.5f;
 			}
-			vector.y -= num2 * 0.5f;
+			screenPos.y -= popupHeight * 0.5f;
 			// The four clamps keep the whole popup inside the screen, treating the position as its
 			// center.
-			if (vector.x - num / 2f < 0f)
+			if (screenPos.x - popupWidth / 2f < 0f)
 			{
-				vector.x = num / 2f;
+				screenPos.x = popupWidth / 2f;
 			}
-			if (vector.x + num / 2f > (float)Screen.width)
+			if (screenPos.x + popupWidth / 2f > (float)Screen.width)
 			{
-				vector.x = (float)Screen.width - num / 2f;
+				screenPos.x = (float)Screen.width - popupWidth / 2f;
 			}
-			if (vector.y - num2 / 2f < 0f)
+			if (screenPos.y - popupHeight / 2f < 0f)
 			{
-				vector.y = num2 / 2f;
+				screenPos.y = popupHeight / 2f;
 			}
-			if (vector.y + num2 / 2f > (float)Screen.height)
+			if (screenPos.y + popupHeight / 2f > (float)Screen.height)
 			{
-				vector.y = (float)Screen.height - num2 / 2f;
+				screenPos.y = (float)Screen.height - popupHeight / 2f;
 			}
-			base.transform.position = UICamera.currentCamera.ScreenToWorldPoint(vector);
+			base.transform.position = UICamera.currentCamera.ScreenToWorldPoint(screenPos);
 		}
 		else
 		{
 			// With no source icon the popup is centered on the viewport.
-			Vector3 vector2 = new Vector3(0.5f, 0.5f, 0f);
-			base.transform.position = UICamera.currentCamera.ViewportToWorldPoint(vector2);
+			Vector3 viewportCenter = new Vector3(0.5f, 0.5f, 0f);
+			base.transform.position = UICamera.currentCamera.ViewportToWorldPoint(viewportCenter);
 		}
 		this.m_skillID = skillID;
 		Database.Skill skill = Database.Skill.Get(this.m_skillID);
@@ -92,55 +92,55 @@ internal class SkillDetailPanel : UIScene
 			Transform transform = base.transform.FindChild("Anchor/Name/Label");
 			if (transform)
 			{
-				UILabel component = transform.GetComponent<UILabel>();
-				if (component != null)
+				UILabel nameLabel = transform.GetComponent<UILabel>();
+				if (nameLabel != null)
 				{
-					component.text = skill.SkillName;
+					nameLabel.text = skill.SkillName;
 				}
 			}
 			transform = base.transform.FindChild("Anchor/Level/Label");
 			if (transform)
 			{
-				UILabel component2 = transform.GetComponent<UILabel>();
-				if (component2 != null)
+				UILabel levelLabel = transform.GetComponent<UILabel>();
+				if (levelLabel != null)
 				{
 					// A caller-supplied condition text replaces the default base-level requirement
 					// line.
 					if (string.IsNullOrEmpty(this.m_cond))
 					{
-						component2.text = skill.BaseLevel.ToString() + TextManager.GetText_S(TextDef.PanelButton_RoleLevel) + TextManager.GetText_S(TextDef.SkillPanel_35);
+						levelLabel.text = skill.BaseLevel.ToString() + TextManager.GetText_S(TextDef.PanelButton_RoleLevel) + TextManager.GetText_S(TextDef.SkillPanel_35);
 					}
 					else
 					{
-						component2.text = this.m_cond;
+						levelLabel.text = this.m_cond;
 					}
 				}
 			}
 			transform = base.transform.FindChild("Anchor/Desc/Label");
 			if (transform)
 			{
-				UILabel component3 = transform.GetComponent<UILabel>();
-				if (component3 != null)
+				UILabel descLabel = transform.GetComponent<UILabel>();
+				if (descLabel != null)
 				{
 					// A positive level fills the description template from skill data; an info
 					// string of "0" is treated as empty.
 					if (lv > 0)
 					{
-						component3.text = SkillPanelLogic.NewReplaceString((!(skill.SkillInfo == "0")) ? skill.SkillInfo : string.Empty, skill.SkillData, lv, 0);
+						descLabel.text = SkillPanelLogic.NewReplaceString((!(skill.SkillInfo == "0")) ? skill.SkillInfo : string.Empty, skill.SkillData, lv, 0);
 					}
 					else
 					{
-						component3.text = skill.SkillInfo;
+						descLabel.text = skill.SkillInfo;
 					}
 				}
 			}
 			transform = base.transform.FindChild("Anchor/Icon/Icon");
 			if (transform)
 			{
-				UISprite component4 = transform.GetComponent<UISprite>();
-				if (component4 != null)
+				UISprite iconSprite = transform.GetComponent<UISprite>();
+				if (iconSprite != null)
 				{
-					UIResourPath.SetAllIcon(ResourceType.Skill, component4, skill.SkillIcon.ToString());
+					UIResourPath.SetAllIcon(ResourceType.Skill, iconSprite, skill.SkillIcon.ToString());
 				}
 			}
 		}
@@ -151,21 +151,21 @@ internal class SkillDetailPanel : UIScene
 		Transform transform = base.transform.FindChild("Anchor/Close");
 		if (transform)
 		{
-			UIEventListener uieventListener = UIEventListener.Get(transform.gameObject);
-			uieventListener.onClick += new UIEventListener.VoidDelegate(this.OnClose);
+			UIEventListener closeListener = UIEventListener.Get(transform.gameObject);
+			closeListener.onClick += new UIEventListener.VoidDelegate(this.OnClose);
 		}
 		transform = base.transform.FindChild("Anchor/Background");
 		if (transform)
 		{
-			UIEventListener uieventListener2 = UIEventListener.Get(transform.gameObject);
-			uieventListener2.onClick += new UIEventListener.VoidDelegate(this.OnClose);
-			UISprite component = transform.GetComponent<UISprite>();
-			if (component)
+			UIEventListener backgroundListener = UIEventListener.Get(transform.gameObject);
+			backgroundListener.onClick += new UIEventListener.VoidDelegate(this.OnClose);
+			UISprite background = transform.GetComponent<UISprite>();
+			if (background)
 			{
 				// Width and height stay 0 if the Background sprite is absent, which makes the
 				// popup position fall on the icon itself.
-				this.m_width = component.width;
-				this.m_height = component.height;
+				this.m_width = background.width;
+				this.m_height = background.height;
 			}
 		}
 	}
