@@ -14,10 +14,10 @@ public class TipsSet
         {
             return;
         }
-        float num = 1f / Common.CommonHelper.UIHelps.activeScale;
+        float uiToScreen = 1f / Common.CommonHelper.UIHelps.activeScale;
         Vector3 screenPoint = default(Vector3);
-        float num2 = 0f;
-        float num3 = 0f;
+        float anchorHeight = 0f;
+        float anchorWidth = 0f;
         if (posObj == null)
         {
             // With no anchor object, the panel is placed at 85% across and 70% up the viewport.
@@ -25,40 +25,40 @@ public class TipsSet
         }
         else
         {
-            UIWidget component = posObj.GetComponent<UIWidget>();
-            if (component)
+            UIWidget anchorWidget = posObj.GetComponent<UIWidget>();
+            if (anchorWidget)
             {
                 screenPoint = cameraUITop.WorldToScreenPoint(posObj.transform.position);
-                num2 = (float)component.height * num;
-                num3 = (float)component.width * num;
+                anchorHeight = (float)anchorWidget.height * uiToScreen;
+                anchorWidth = (float)anchorWidget.width * uiToScreen;
             }
             else
             {
                 screenPoint = cameraUITop.WorldToScreenPoint(posObj.transform.position);
             }
         }
-        float num4 = (float)widget.height * num;
+        float tipsHeight = (float)widget.height * uiToScreen;
         // If the panel would overflow the bottom, its top is pinned at the panel height so that
         // its bottom edge sits at the screen bottom. Otherwise its top aligns with the anchor's
         // bottom.
-        if (TipsSet.IsTipsPanelHeightOutOfScreen(screenPoint.y - num2 / 2f, num4))
+        if (TipsSet.IsTipsPanelHeightOutOfScreen(screenPoint.y - anchorHeight / 2f, tipsHeight))
         {
-            screenPoint.y = num4;
+            screenPoint.y = tipsHeight;
         }
         else
         {
-            screenPoint.y -= num2 / 2f;
+            screenPoint.y -= anchorHeight / 2f;
         }
-        float num5 = ((float)widget.width - 10f) * num;
+        float tipsWidth = ((float)widget.width - 10f) * uiToScreen;
         // Normally the panel opens to the left of the anchor. If that would cross x = 0 it opens
         // to the right instead. The 10 subtracted from the width is a margin.
-        if (TipsSet.IsTipsPanelWidthOutOfScreen(screenPoint.x - num3 / 2f, num5))
+        if (TipsSet.IsTipsPanelWidthOutOfScreen(screenPoint.x - anchorWidth / 2f, tipsWidth))
         {
-            screenPoint.x += (num5 + num3) / 2f;
+            screenPoint.x += (tipsWidth + anchorWidth) / 2f;
         }
         else
         {
-            screenPoint.x -= (num5 + num3) / 2f;
+            screenPoint.x -= (tipsWidth + anchorWidth) / 2f;
         }
         setTrs.position = cameraUITop.ScreenToWorldPoint(screenPoint);
         // A fixed z pushes the panel in front of other UI on this camera.
