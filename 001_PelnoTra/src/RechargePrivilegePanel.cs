@@ -99,35 +99,35 @@ public class RechargePrivilegePanel : UIScene
             Texture2D texture2D = retObject as Texture2D;
             if (rechargeActivityPanel != null && texture2D != null)
             {
-                UITexture component = base.transform.FindChild("BG_1").GetComponent<UITexture>();
-                component.mainTexture = texture2D;
-                TextureLoader.ResizeUIByObj(component, retObject);
-                component.width = 732;
-                component.height = 526;
+                UITexture background = base.transform.FindChild("BG_1").GetComponent<UITexture>();
+                background.mainTexture = texture2D;
+                TextureLoader.ResizeUIByObj(background, retObject);
+                background.width = 732;
+                background.height = 526;
             }
             m_dynaUsedTextures.Add(texture2D);
         });
         TextureLoader.AsyncLoadTexture("Textures/UI/pvpbak", delegate (Object retObject)
         {
-            RechargeActivityPanel rechargeActivityPanel2 = Singleton<UIManager>.Instance.FindUISceneByType<RechargeActivityPanel>();
-            Texture2D texture2D2 = retObject as Texture2D;
-            if (rechargeActivityPanel2 != null && texture2D2 != null)
+            RechargeActivityPanel rechargeActivityPanel = Singleton<UIManager>.Instance.FindUISceneByType<RechargeActivityPanel>();
+            Texture2D texture2D = retObject as Texture2D;
+            if (rechargeActivityPanel != null && texture2D != null)
             {
-                UITexture component2 = base.transform.FindChild("Preview/Frame123").GetComponent<UITexture>();
-                component2.mainTexture = texture2D2;
-                TextureLoader.ResizeUIByObj(component2, retObject);
-                component2.width = 314;
-                component2.height = 404;
+                UITexture frame = base.transform.FindChild("Preview/Frame123").GetComponent<UITexture>();
+                frame.mainTexture = texture2D;
+                TextureLoader.ResizeUIByObj(frame, retObject);
+                frame.width = 314;
+                frame.height = 404;
             }
-            m_dynaUsedTextures.Add(texture2D2);
+            m_dynaUsedTextures.Add(texture2D);
         });
         // Expects exactly m_itemLen children named item_0 to item_3. Find returns null for a
         // missing one, and SetActive then throws.
         for (int i = 0; i < m_itemLen; i++)
         {
-            Transform transform = base.transform.Find("item/item_" + i);
-            transform.gameObject.SetActive(false);
-            m_itemlist.Add(transform);
+            Transform itemSlot = base.transform.Find("item/item_" + i);
+            itemSlot.gameObject.SetActive(false);
+            m_itemlist.Add(itemSlot);
         }
         UIEventListener.Get(m_btnLeft).onClick = btnLeftHandler;
         UIEventListener.Get(m_btnRight).onClick = btnRightHandler;
@@ -339,16 +339,16 @@ public class RechargePrivilegePanel : UIScene
         // the list.
         for (i = 0; i < _curData.GetItemData.Length; i++)
         {
-            Transform transform = m_itemlist[i];
-            transform.gameObject.SetActive(true);
-            Transform goodContainer = transform.Find("good");
+            Transform itemSlot = m_itemlist[i];
+            itemSlot.gameObject.SetActive(true);
+            Transform goodContainer = itemSlot.Find("good");
             // Destroy is deferred until the end of the frame, so the old icon and the new one
             // briefly share the container.
             for (int j = 0; j < goodContainer.childCount; j++)
             {
                 Object.Destroy(goodContainer.GetChild(j).gameObject);
             }
-            UILabel component = transform.Find("text").GetComponent<UILabel>();
+            UILabel nameLabel = itemSlot.Find("text").GetComponent<UILabel>();
             Database.Item item = null;
             Database.Equipment equipment = null;
             GoodGrid goodGrid = null;
@@ -375,21 +375,21 @@ public class RechargePrivilegePanel : UIScene
             // Depths keep the icon (3) drawn above its quality background and frame (2).
             goodGrid.transform.Find("Icon").GetComponent<UISprite>().depth = 3;
             goodGrid.transform.Find("QualityBG").GetComponent<UISprite>().depth = 2;
-            Transform transform2 = goodGrid.transform.Find("BG");
-            transform2.GetComponent<UISprite>().depth = 2;
+            Transform gridBg = goodGrid.transform.Find("BG");
+            gridBg.GetComponent<UISprite>().depth = 2;
             if (item != null)
             {
-                component.text = item.name;
+                nameLabel.text = item.name;
             }
             else if (equipment != null)
             {
-                component.text = equipment.Name;
+                nameLabel.text = equipment.Name;
             }
-            Transform obj = goodGrid.transform;
-            obj.parent = goodContainer;
-            obj.localPosition = Vector3.zero;
-            obj.localRotation = Quaternion.identity;
-            obj.localScale = Vector3.one;
+            Transform gridTransform = goodGrid.transform;
+            gridTransform.parent = goodContainer;
+            gridTransform.localPosition = Vector3.zero;
+            gridTransform.localRotation = Quaternion.identity;
+            gridTransform.localScale = Vector3.one;
             goodGrid.gameObject.layer = goodContainer.gameObject.layer;
             goodGrid.OnClick = OnClick_RewardItem;
         }
@@ -401,24 +401,24 @@ public class RechargePrivilegePanel : UIScene
         {
             return;
         }
-        GoodGrid component = go.transform.GetComponent<GoodGrid>();
-        switch (component.type)
+        GoodGrid goodGrid = go.transform.GetComponent<GoodGrid>();
+        switch (goodGrid.type)
         {
             case GoodGrid.TDataType.EDType_Item:
-                if (component.item != null)
+                if (goodGrid.item != null)
                 {
-                    Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(component.item.id, go, false, null, null, true);
+                    Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(goodGrid.item.id, go, false, null, null, true);
                 }
                 break;
             case GoodGrid.TDataType.EDType_Equipment:
-                if (component.equip != null)
+                if (goodGrid.equip != null)
                 {
-                    Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(component.equip.id, component.param, false, go);
+                    Singleton<UICommon.BaseTips>.Instance.TipsPanelShow(goodGrid.equip.id, goodGrid.param, false, go);
                 }
                 break;
             case GoodGrid.TDataType.EDType_GoodBaseInfo:
                 {
-                    Goods.GoodsInfoBase good = component.good;
+                    Goods.GoodsInfoBase good = goodGrid.good;
                     Goods.ItemInfo itemInfo = good as Goods.ItemInfo;
                     Goods.EquipInfo equipInfo = good as Goods.EquipInfo;
                     if (itemInfo != null)
@@ -442,34 +442,34 @@ public class RechargePrivilegePanel : UIScene
         }
         trans.parent = m_previewModel;
         Common.UnityUtils.ResetLossyScale(trans);
-        float num = 0f;
-        MeshFilter component = trans.GetComponent<MeshFilter>();
+        float modelSize = 0f;
+        MeshFilter meshFilter = trans.GetComponent<MeshFilter>();
         CharacterController characterController = null;
-        if (component != null)
+        if (meshFilter != null)
         {
             // Model size is taken as the largest half-extent of the mesh bounds. For a character
             // it is half the controller's height. Either way it drives how the model is scaled to
             // fit the 100-unit card.
-            Vector3 extents = component.mesh.bounds.extents;
-            num = ((extents.x > extents.y) ? extents.x : extents.y);
-            num = ((num > extents.z) ? num : extents.z);
+            Vector3 extents = meshFilter.mesh.bounds.extents;
+            modelSize = ((extents.x > extents.y) ? extents.x : extents.y);
+            modelSize = ((modelSize > extents.z) ? modelSize : extents.z);
         }
         else if ((bool)(characterController = trans.GetComponent<CharacterController>()))
         {
-            num = characterController.height / 2f;
-            Animation component2 = trans.GetComponent<Animation>();
-            if (component2 != null)
+            modelSize = characterController.height / 2f;
+            Animation anim = trans.GetComponent<Animation>();
+            if (anim != null)
             {
-                component2.Play("idle");
-                component2.wrapMode = WrapMode.Loop;
-                component2.cullingType = AnimationCullingType.BasedOnRenderers;
+                anim.Play("idle");
+                anim.wrapMode = WrapMode.Loop;
+                anim.cullingType = AnimationCullingType.BasedOnRenderers;
             }
         }
         // A configured Size divides the measured size, so the model fits larger. For example,
         // extent 2 with Size 2 gives 1. A Size of 0 or less leaves the size unchanged.
         if (data.Size > 0f)
         {
-            num /= data.Size;
+            modelSize /= data.Size;
         }
         // Any offset is added to the base position captured in Awake, so offsets never pile up
         // from one page to the next.
@@ -483,7 +483,7 @@ public class RechargePrivilegePanel : UIScene
         }
         Vector3 _resultWorldPos = Vector3.zero;
         Camera camera3D = Singleton<UIManager>.Instance.Camera3D;
-        Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_previewModel.gameObject, num, m_cardInnerSize, Singleton<UIManager>.Instance.camera, camera3D, ref _resultWorldPos);
+        Common.CommonHelper.UIHelps.GetTargetObjectWorldPosAdjustedByUISize(m_previewModel.gameObject, modelSize, m_cardInnerSize, Singleton<UIManager>.Instance.camera, camera3D, ref _resultWorldPos);
         Xft.XffectComponent[] componentsInChildren = trans.GetComponentsInChildren<Xft.XffectComponent>();
         for (int i = 0; i < componentsInChildren.Length; i++)
         {
@@ -530,8 +530,8 @@ public class RechargePrivilegePanel : UIScene
             }
             else
             {
-                Transform transform = (Transform)objHandler;
-                PelroTo.GameAssetsLoader.Unload(ref transform);
+                Transform loadedModel = (Transform)objHandler;
+                PelroTo.GameAssetsLoader.Unload(ref loadedModel);
             }
         }, PelroTo.AssetLoadOption.InstantiatePrefab);
     }
