@@ -128,11 +128,11 @@ public class RechargeMonthCard : UIScene
         m_time = timeTran == null ? null : timeTran.GetComponent<UILabel>();
 
         timeTran = transform.FindChild("Scroll/Desc");
-        UILabel tmp = timeTran == null ? null : timeTran.GetComponent<UILabel>();
-        if (tmp)
+        UILabel descLabel = timeTran == null ? null : timeTran.GetComponent<UILabel>();
+        if (descLabel)
         {
             string textKey = Locale.TextManager.GetText_S((Locale.TextDef)387684);
-            tmp.text = textKey;
+            descLabel.text = textKey;
         }
 
         // 特殊更新endtime, 因为这个endtime是服务器倒退24h的
@@ -454,69 +454,69 @@ public class RechargeMonthCard : UIScene
 
             // 每日领取的物品
             int day = (m_level <= 0 || m_day != 0) ? m_day : m_daysPerLevel;
-            Database.MonthCard.Reward[] rewards2 = card.GetReward(day);
-            Transform trans2 = transform.FindChild("Rewards/List/Grid");
+            Database.MonthCard.Reward[] dailyRewards = card.GetReward(day);
+            Transform rewardGrid = transform.FindChild("Rewards/List/Grid");
             int index = 0;
             var scene = WorldState.activeScene;
             var player = scene.GetLocalPlayer();
-            int level = (int)player.GetProp_Career();
-            if (trans2 != null && rewards2 != null)
+            int career = (int)player.GetProp_Career();
+            if (rewardGrid != null && dailyRewards != null)
             {
-                for (int i = 0; i < rewards2.Length; ++i)
+                for (int i = 0; i < dailyRewards.Length; ++i)
                 {
                     // Entries tied to another career are skipped. Career 0 means the entry is for
                     // everyone.
-                    if (rewards2[i].carrer != 0 && rewards2[i].carrer != level)
+                    if (dailyRewards[i].carrer != 0 && dailyRewards[i].carrer != career)
                         continue;
-                    Database.Item temp = null;
+                    Database.Item rewardItem = null;
                     Database.Equipment equip = null;
 
                     // Ids below 30000 are looked up as items, all others as equipment.
-                    bool isItem = rewards2[i].id < 30000;
+                    bool isItem = dailyRewards[i].id < 30000;
                     if (isItem)
                     {
-                        temp = Database.Item.Get(rewards2[i].id);
+                        rewardItem = Database.Item.Get(dailyRewards[i].id);
                     }
                     else
                     {
-                        equip = Database.Equipment.Get(rewards2[i].id);
+                        equip = Database.Equipment.Get(dailyRewards[i].id);
                     }
 
                     GoodGrid good = null;
                     // Existing grid cells are reused before new ones are created. Cells beyond
                     // index that are already there are not removed.
-                    if (trans2.childCount > index)
+                    if (rewardGrid.childCount > index)
                     {
-                        good = trans2.GetChild(index).GetComponent<GoodGrid>();
+                        good = rewardGrid.GetChild(index).GetComponent<GoodGrid>();
                         if (isItem)
                         {
-                            good.Set(temp, (rewards2[i].param));
+                            good.Set(rewardItem, (dailyRewards[i].param));
                         }
                         else
                         {
-                            good.Set(equip, (rewards2[i].param));
+                            good.Set(equip, (dailyRewards[i].param));
                         }
 
-                        good.gameObject.name = rewards2[i].id.ToString();
+                        good.gameObject.name = dailyRewards[i].id.ToString();
                     }
                     else
                     {
                         if (isItem)
                         {
-                            good = GoodGrid.Create(temp, (rewards2[i].param));
+                            good = GoodGrid.Create(rewardItem, (dailyRewards[i].param));
                         }
                         else
                         {
-                            good = GoodGrid.Create(equip, (rewards2[i].param));
+                            good = GoodGrid.Create(equip, (dailyRewards[i].param));
                         }
                         
-                        good.gameObject.name = rewards2[i].id.ToString();
+                        good.gameObject.name = dailyRewards[i].id.ToString();
                         var goodTrans = good.transform;
-                        goodTrans.parent = trans2.transform;
+                        goodTrans.parent = rewardGrid.transform;
                         goodTrans.localPosition = Vector3.zero;
                         goodTrans.localRotation = Quaternion.identity;
                         goodTrans.localScale = Vector3.one;
-                        good.gameObject.layer = trans2.gameObject.layer;
+                        good.gameObject.layer = rewardGrid.gameObject.layer;
                     }
 
                     good.SetEffect("VFX/ui/g_37");
@@ -524,9 +524,9 @@ public class RechargeMonthCard : UIScene
                 }
             }
 
-            // This runs even when trans2 is null, unlike the loop above it.
-            UIGrid grid = trans2.GetComponent<UIGrid>();
-            UIScrollView scrollview = trans2.parent.GetComponent<UIScrollView>();
+            // This runs even when rewardGrid is null, unlike the loop above it.
+            UIGrid grid = rewardGrid.GetComponent<UIGrid>();
+            UIScrollView scrollview = rewardGrid.parent.GetComponent<UIScrollView>();
             if (grid)
             {
                 grid.repositionNow = true;
