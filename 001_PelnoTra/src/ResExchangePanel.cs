@@ -413,23 +413,23 @@ public class ResExchangePanel : UIScene
 
 		var buttonInfo		   = new ButtonInformation();
 		buttonInfo.buttonName  = Locale.TextManager.GetText_S(Locale.TextDef.Alert_Sure);
-		int num0 = 0;
-		int num1 = 0;
+		int firstCostTotal = 0;
+		int secondCostTotal = 0;
 		
 		// These values are parsed back from the cost labels that ShowPayment filled in. A label
 		// that is not numeric would make Convert.ToInt32 throw.
 		for ( int i = 0 ; i < payItemList.Count; ++i)
 		{
-			int num = 0;			
+			int costTotal = 0;			
 			if ( i == 0 )
 			{
-				num = System.Convert.ToInt32(m_paymentCostCount1.text);				
-				num0 = num;
+				costTotal = System.Convert.ToInt32(m_paymentCostCount1.text);				
+				firstCostTotal = costTotal;
 			}
 			else if ( i == 1 )
 			{
-				num = System.Convert.ToInt32(m_paymentCostCount2.text);
-				num1 = num;
+				costTotal = System.Convert.ToInt32(m_paymentCostCount2.text);
+				secondCostTotal = costTotal;
 			}
 		}		
 				
@@ -442,7 +442,7 @@ public class ResExchangePanel : UIScene
 		// Always uses payItemList[0], so this step assumes the entry has at least one cost row.
 		msgContent = StringUtils.CombineString(msgContent, String.Format("[99ff00]{0} * {1}[-]" + quanText + " ",  GetNameByID(payItemList[0].id),  (payItemList[0].num * m_curNum).ToString()));
 		// The second cost appears in the message only when its displayed total is not zero.
-		if (num1 != 0)
+		if (secondCostTotal != 0)
 			msgContent = StringUtils.CombineString(msgContent, String.Format("[99ff00]{0} * {1}[-]" + quanText, GetNameByID(payItemList[1].id), (payItemList[1].num * m_curNum).ToString()));
 
 		Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, msgContent, buttonInfo, cancelButtonInfo, 0, MsgPriority.Low);
@@ -467,13 +467,13 @@ public class ResExchangePanel : UIScene
 		Network.Networker.Instance.SendMessage(msg);
 	}
 
-	void OnDrag_BuyNum(GameObject go, Vector2 num)
+	void OnDrag_BuyNum(GameObject go, Vector2 delta)
 	{
 		if (m_curItem != null)
 		{
 			// The horizontal drag delta in pixels is added directly to the quantity, so a 12-pixel
 			// drag adds 12.
-			m_curNum += (int)num.x;
+			m_curNum += (int)delta.x;
 			m_curNum = m_curNum >= 1 ? m_curNum : 1;
 			CheckResEnough();
 			ShowPayment();
