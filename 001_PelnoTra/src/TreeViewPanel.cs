@@ -40,7 +40,7 @@ public class TreeViewPanel : MonoBehaviour {
 
 	void Awake () {
 
-        TreeNodeInfo info = null;
+        TreeNodeInfo currentRoot = null;
 
         // Table ids are assumed to run from 1 to the key count. Missing ids are skipped.
         int count = Database.BussyItemTree.GetKeys().Count;
@@ -60,11 +60,11 @@ public class TreeViewPanel : MonoBehaviour {
             if (node.isFirst == 0)
             {
                 next.m_isFirst = false;
-                next.m_parent = info;
+                next.m_parent = currentRoot;
             }
             else
             {
-                info = next;
+                currentRoot = next;
             }
 
             next.m_mainType = (byte)node.mainType;
@@ -86,10 +86,10 @@ public class TreeViewPanel : MonoBehaviour {
 
         for (int i = 0; i < m_list.Count;i++ )
         {
-            TreeNodeInfo info1 = m_list[i];
+            TreeNodeInfo nodeInfo = m_list[i];
 
             UnityEngine.Object asset = null;
-            if (info1.m_isFirst)
+            if (nodeInfo.m_isFirst)
             {
                 asset = ResourcesManager.sharedInstance.SyncLoadUIAsset<UnityEngine.Object>("UI/Panel/Bussiness/TreeRoot"); 
             }
@@ -106,14 +106,14 @@ public class TreeViewPanel : MonoBehaviour {
             }
 	
 	        GameObject go = GameObject.Instantiate(asset) as GameObject;
-            info1.m_order = i;
+            nodeInfo.m_order = i;
 
             go.name = i.ToString();
             go.transform.parent = transform;
             go.transform.localScale = Vector3.one;
             go.layer = gameObject.layer;
 
-            go.transform.Find("Label").GetComponent<UILabel>().text = info1.m_text;
+            go.transform.Find("Label").GetComponent<UILabel>().text = nodeInfo.m_text;
 
             UIEventListener.Get(go).onClick = OnSelected;
         }
