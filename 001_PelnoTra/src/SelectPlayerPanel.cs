@@ -328,11 +328,11 @@ class SelectPlayerPanel : UIScene
     {
         var confirmReName = reNamePanel.transform.FindChild("Confirm");
         var cancelReName = reNamePanel.transform.FindChild("Cancel");
-        var text1 = reNamePanel.transform.FindChild("Text1").GetComponent<UILabel>();
-        var text2 = reNamePanel.transform.FindChild("Text2").GetComponent<UILabel>();
+        var inputTipLabel = reNamePanel.transform.FindChild("Text1").GetComponent<UILabel>();
+        var ruleTipLabel = reNamePanel.transform.FindChild("Text2").GetComponent<UILabel>();
         var reNameInput = reNamePanel.transform.FindChild("Input").GetComponent<UIInput>();
-        text1.text = TextManager.GetText_S(TextDef.Panel_Player_Reanme_Wait_Input_Tip);
-        text2.text = TextManager.GetText_S(TextDef.Panel_Player_Reanme_Rule_Tip);
+        inputTipLabel.text = TextManager.GetText_S(TextDef.Panel_Player_Reanme_Wait_Input_Tip);
+        ruleTipLabel.text = TextManager.GetText_S(TextDef.Panel_Player_Reanme_Rule_Tip);
         confirmReName.Find("text").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.uiTextConfirm);
         cancelReName.Find("text").GetComponent<UILabel>().text = TextManager.GetText_S(TextDef.uiTextCancel);
         UIEventListener.Get(confirmReName.gameObject).onClick += OnClick_ConfirmReName;
