@@ -116,8 +116,8 @@ public class RechargeShowPetPanel : UIScene
             RechargeShowPetPanel rechargeShowPetPanel = Singleton<UIManager>.Instance.FindUISceneByType<RechargeShowPetPanel>();
             if (rechargeShowPetPanel != null)
             {
-                Transform transform = rechargeShowPetPanel.transform.FindChild("Anchor/Preview/Frame");
-                UITexture uITexture = (!(transform == null)) ? transform.GetComponent<UITexture>() : null;
+                Transform frame = rechargeShowPetPanel.transform.FindChild("Anchor/Preview/Frame");
+                UITexture uITexture = (!(frame == null)) ? frame.GetComponent<UITexture>() : null;
                 if (uITexture != null && texture2D != null)
                 {
                     uITexture.mainTexture = texture2D;
@@ -180,18 +180,18 @@ public class RechargeShowPetPanel : UIScene
                 }
                 // Base scale of 280 is multiplied by the pet's UI scale. A UIModelScale of 1.5
                 // gives 420 on every axis.
-                float num = 280f * pet.UIModelScale;
+                float modelScale = 280f * pet.UIModelScale;
                 m_loadModel.parent = m_previewModel;
                 m_loadModel.localPosition = new Vector3(0f, -380f, 5000f);
-                m_loadModel.localScale = new Vector3(num, num, num);
+                m_loadModel.localScale = new Vector3(modelScale, modelScale, modelScale);
                 m_loadModel.localRotation = Quaternion.Euler(0f, 145f, 0f);
                 NGUITools.SetLayer(m_loadModel.gameObject, PelroTo.LayerUtils.UIRole);
-                Animation component = m_loadModel.GetComponent<Animation>();
-                if (component != null)
+                Animation anim = m_loadModel.GetComponent<Animation>();
+                if (anim != null)
                 {
-                    component.wrapMode = WrapMode.Loop;
-                    component.cullingType = AnimationCullingType.BasedOnRenderers;
-                    component.Play("idle");
+                    anim.wrapMode = WrapMode.Loop;
+                    anim.cullingType = AnimationCullingType.BasedOnRenderers;
+                    anim.Play("idle");
                 }
             }
         }
@@ -231,22 +231,22 @@ public class RechargeShowPetPanel : UIScene
 
     private void SetMoneyNum(Item item)
     {
-        UISprite component = m_money.FindChild("Icon").GetComponent<UISprite>();
+        UISprite moneyIcon = m_money.FindChild("Icon").GetComponent<UISprite>();
         // The price is always shown with the bound-gold icon, whatever the item's currency.
-        UIResourPath.SetMoneyIcon(WealthType.BindGold, component);
-        UILabel component2 = m_money.FindChild("Value").GetComponent<UILabel>();
-        component2.text = item.price.ToString();
+        UIResourPath.SetMoneyIcon(WealthType.BindGold, moneyIcon);
+        UILabel priceLabel = m_money.FindChild("Value").GetComponent<UILabel>();
+        priceLabel.text = item.price.ToString();
     }
 
-    private void SetAttribute(string str, UILabel text, GameObject spriteObj)
+    private void SetAttribute(string desc, UILabel label, GameObject spriteObj)
     {
         // With no description the whole attribute block is hidden.
-        if (str == null)
+        if (desc == null)
         {
             spriteObj.SetActive(false);
             return;
         }
-        WordwrapUtil.WrappedUILabel(text, str);
+        WordwrapUtil.WrappedUILabel(label, desc);
     }
 
     protected override void OnPreDestroy()
@@ -259,11 +259,11 @@ public class RechargeShowPetPanel : UIScene
     {
         if (m_loadModel != null)
         {
-            Animation component = m_loadModel.GetComponent<Animation>();
-            if (component != null)
+            Animation anim = m_loadModel.GetComponent<Animation>();
+            if (anim != null)
             {
                 // Sets culling back to AlwaysAnimate before the model is unloaded.
-                component.cullingType = AnimationCullingType.AlwaysAnimate;
+                anim.cullingType = AnimationCullingType.AlwaysAnimate;
             }
             PelroTo.GameAssetsLoader.Unload(ref m_loadModel);
         }
