@@ -61,11 +61,11 @@ public class Recharge7Day : MonoBehaviour
         UILabel lb = (trans != null) ? trans.GetComponent<UILabel>() : null;
         if (lb)
         {
-            RechargeFirst config1 = RechargeFirst.Get(3);
-            RechargeAccumulation config2 = RechargeAccumulation.Get(4);
+            RechargeFirst firstConfig = RechargeFirst.Get(3);
+            RechargeAccumulation accumulationConfig = RechargeAccumulation.Get(4);
             // Shown gap is tier 4 of the accumulation table minus tier 3 of RechargeFirst; 0 if
             // either row is missing.
-            int diamond = (config2 != null) && (config1 != null) ? config2.diamond - config1.diamond : 0;
+            int diamond = (accumulationConfig != null) && (firstConfig != null) ? accumulationConfig.diamond - firstConfig.diamond : 0;
             string msg = Locale.TextManager.GetText_S((Locale.TextDef)79428);
             msg = string.Format(msg, diamond);
             lb.text = msg;
@@ -117,12 +117,12 @@ public class Recharge7Day : MonoBehaviour
         if (go != null && config != null)
         {
             Transform trans = go.transform.FindChild("Text");
-            UILabel lb1 = (trans != null) ? trans.GetComponent<UILabel>() : null;
-            if (lb1)
+            UILabel lb = (trans != null) ? trans.GetComponent<UILabel>() : null;
+            if (lb)
             {
                 string msg = Locale.TextManager.GetText_S((Locale.TextDef)286457);
                 msg = string.Format(msg, "[ffff00]" + config.diamond.ToString() + "[-]");
-                lb1.text = msg;
+                lb.text = msg;
             }
 
             trans = go.transform.FindChild("Get");
