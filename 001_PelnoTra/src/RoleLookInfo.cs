@@ -95,10 +95,10 @@ public class RoleLookInfo : UIScene
     public void SetRoleInfo(GameObject obj,RemotePlayer player)
     {
         this.remotePlayer = player;
-        Vector3 vector3 = obj.transform.lossyScale;
+        Vector3 headScale = obj.transform.lossyScale;
         // Uses world positions, so the menu follows the clicked head wherever that head is placed
         // in the UI.
-        offsetTrs.position = obj.transform.position +new Vector3(vector3.x * posx, vector3.y * posy, 0f);
+        offsetTrs.position = obj.transform.position +new Vector3(headScale.x * posx, headScale.y * posy, 0f);
     }
 
     public void Close()
