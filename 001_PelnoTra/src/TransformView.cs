@@ -194,12 +194,12 @@ public class TransformView : UIScene
                     BattlePropInfo batInfo = BattlePropInfo.Get(props[i].id);
                     if (batInfo != null)
                     {
-                        CardPropInfo temp = new CardPropInfo();
-                        temp.propId = props[i].id;
-                        temp.batInfo = batInfo;
-                        temp.value = props[i].value;
-                        temp.calcType = props[i].calcType;
-                        proInfos.Add(temp);
+                        CardPropInfo propInfo = new CardPropInfo();
+                        propInfo.propId = props[i].id;
+                        propInfo.batInfo = batInfo;
+                        propInfo.value = props[i].value;
+                        propInfo.calcType = props[i].calcType;
+                        proInfos.Add(propInfo);
                     }
                 }
 
@@ -232,12 +232,12 @@ public class TransformView : UIScene
                     BattlePropInfo batInfo = BattlePropInfo.Get(nextProps[i].id);
                     if (batInfo != null)
                     {
-                        CardPropInfo temp = new CardPropInfo();
-                        temp.propId = nextProps[i].id;
-                        temp.batInfo = batInfo;
-                        temp.value = nextProps[i].value;
-                        temp.calcType = nextProps[i].calcType;
-                        nextPropInfos.Add(temp);
+                        CardPropInfo nextPropInfo = new CardPropInfo();
+                        nextPropInfo.propId = nextProps[i].id;
+                        nextPropInfo.batInfo = batInfo;
+                        nextPropInfo.value = nextProps[i].value;
+                        nextPropInfo.calcType = nextProps[i].calcType;
+                        nextPropInfos.Add(nextPropInfo);
                     }
                 }
             }
@@ -294,12 +294,12 @@ public class TransformView : UIScene
         return default(float);
     }
 
-    private void AddBaseProperty(int batId, float value1, float? value2, ref int index)
+    private void AddBaseProperty(int batId, float curValue, float? nextValue, ref int index)
     {
         BattlePropInfo battle = BattlePropInfo.Get(batId);
         if (battle != null)
         {
-            AddBaseProperty(battle.desc, string.Format("{0} -----> [7fb80e]{1}[-]", UIData.GetAttributrInfo(battle.display, value1), value2 != null ? UIData.GetAttributrInfo(battle.display, (float)value2) : "MAX"), ref index);
+            AddBaseProperty(battle.desc, string.Format("{0} -----> [7fb80e]{1}[-]", UIData.GetAttributrInfo(battle.display, curValue), nextValue != null ? UIData.GetAttributrInfo(battle.display, (float)nextValue) : "MAX"), ref index);
         }
     }
 
@@ -307,10 +307,10 @@ public class TransformView : UIScene
     {
         m_propertyNameLab.text = desc;
         m_propertyValueLab.text = value;
-        GameObject temp = NGUITools.AddChild(m_propertyParent, m_propertyInfo);
+        GameObject row = NGUITools.AddChild(m_propertyParent, m_propertyInfo);
         // Rows stack downward 35 units apart, in the order they are added.
-        temp.transform.localPosition = new Vector3(0f, -35 * index, 0f);
-        objs.Add(temp);
+        row.transform.localPosition = new Vector3(0f, -35 * index, 0f);
+        objs.Add(row);
         index++;
     }
 
@@ -333,11 +333,11 @@ public class TransformView : UIScene
                 // icon.
                 UIResourPath.SetAllIcon(ResourceType.Skill, m_skillIcon, skill.SkillIcon.ToString()); 
 
-                GameObject temp = NGUITools.AddChild(m_skillParent, m_skillInfo);
-                temp.transform.localPosition = new Vector3(80 * index, 0f, 0f);
-                objs.Add(temp);
+                GameObject skillItem = NGUITools.AddChild(m_skillParent, m_skillInfo);
+                skillItem.transform.localPosition = new Vector3(80 * index, 0f, 0f);
+                objs.Add(skillItem);
 
-                UIEventListener listener = UIEventListener.Get(temp);
+                UIEventListener listener = UIEventListener.Get(skillItem);
                 // The id is stored on the listener and read back on click, instead of capturing
                 // the loop variable.
                 listener.parameter = skillIds[i];
@@ -346,7 +346,7 @@ public class TransformView : UIScene
                     UIEventListener _listener = _go.GetComponent<UIEventListener>();
                     if(_listener != null)
                     {
-                        SkillDetailPanel.Open((int)_listener.parameter, TextManager.GetText_S(TextDef.ButtomText_CardView), temp);
+                        SkillDetailPanel.Open((int)_listener.parameter, TextManager.GetText_S(TextDef.ButtomText_CardView), skillItem);
                     }
                 };
 
@@ -392,8 +392,8 @@ public class TransformView : UIScene
         lastModelId = modelId;
         //角色カード
         string path = PelnoTra.RoleLoader.GetSubstituteResourcePath(ItemCheck.GetCareer, (uint)modelId);
-        PelroTo.ResHolder obj = PelroTo.GameAssetsLoader.LoadModelFromFile(path);
-        OnModelLoaded((Transform)obj, m_roleModelParent);
+        PelroTo.ResHolder resHolder = PelroTo.GameAssetsLoader.LoadModelFromFile(path);
+        OnModelLoaded((Transform)resHolder, m_roleModelParent);
     }
 
     /// <summary>
