@@ -102,8 +102,7 @@ public class ResourcePatch : UpdateModel.IUpdateMode
 
     public static string GetAssetPath(string file = "")
     {
-        string path = FileUtils.ASSETSPATH + "/" + file;
-        return path;
+        return FileUtils.ASSETSPATH + "/" + file;
     }
 
     public void afterTransRes()
@@ -155,11 +154,11 @@ public class ResourcePatch : UpdateModel.IUpdateMode
 
         OnDisable();
         OnEnable();
-        AresResources.GAMELOADMODE s = Global.LoadMode;
+        AresResources.GAMELOADMODE loadMode = Global.LoadMode;
 
 		// The load mode read from Global is overwritten, so this flow always treats the game as
 		// DOWNLOAD mode.
-		s = GAMELOADMODE.DOWNLOAD;
+		loadMode = GAMELOADMODE.DOWNLOAD;
 
 		// Assumes Wi-Fi as the starting state, so netstateListener reports the first change away
 		// from it.
@@ -301,17 +300,17 @@ public class ResourcePatch : UpdateModel.IUpdateMode
 	/// </summary>
 	public static void AddToListWithOutConflict(List<FileClasses> list, FileClasses file)
 	{
-		bool nFindRet = true;
-		foreach( FileClasses file0 in list)
+		bool notInList = true;
+		foreach( FileClasses existing in list)
 		{
-			if(file0.m_assetsPath == file.m_assetsPath)
+			if(existing.m_assetsPath == file.m_assetsPath)
 			{
-				nFindRet = false;
+				notInList = false;
 				break;
 			}
 		}
 		
-		if(nFindRet)
+		if(notInList)
 		{
 			list.Add(file);
 		}
@@ -641,7 +640,7 @@ public class ResourcePatch : UpdateModel.IUpdateMode
 
     private void showMessageBox(string msg)
     {
-        string msg1 = "[ff0000]" + msg;
+        string redMsg = "[ff0000]" + msg;
         string btnStr = UpdateText.TEXT_OK;
         ButtonInformation btnSure = new ButtonInformation();
         btnSure.buttonName = btnStr;
@@ -650,7 +649,7 @@ public class ResourcePatch : UpdateModel.IUpdateMode
         {
 
         };
-        SinglePanelMgr.sharedInstance.MessagePanel(MsgType.SystemMsg, msg1, btnSure, null);
+        SinglePanelMgr.sharedInstance.MessagePanel(MsgType.SystemMsg, redMsg, btnSure, null);
     }
 
     private IEnumerator startUpdate(ResourcePatch resourcePatch, UpdatingPanel updatingPanel, UILabel lable)
@@ -855,7 +854,7 @@ public class ResourcePatch : UpdateModel.IUpdateMode
 
     public void showRestartGameMsgBox()
     {
-        string msg1 = string.Empty;
+        string redMsg = string.Empty;
         ButtonInformation _info = null;
 
         _info = new ButtonInformation();
@@ -865,11 +864,11 @@ public class ResourcePatch : UpdateModel.IUpdateMode
             PlatformHelper.AndroidPlayer.CallAndroidFuncV("com.velbedor.plugin.utils", "Utils", "restartGame", null);
         };
 
-        msg1 = "[ff0000]" + UpdateText.common_ResourcePatch_Message1;
+        redMsg = "[ff0000]" + UpdateText.common_ResourcePatch_Message1;
 
         SinglePanelMgr.sharedInstance.MessagePanel(
         MsgType.SystemMsg,
-        msg1,
+        redMsg,
         _info,null);
     }
     /// <summary>
