@@ -78,8 +78,8 @@ public class TeamManager : Singleton<TeamManager>
             LocalPlayer localPlayer = (activeScene != null) ? activeScene.GetLocalPlayer() : null;
             // The local role ID falls back to 0 when there is no scene, player or props. Because
             // m_leaderID is checked above to be greater than 0, that fallback never matches.
-            ulong num = (ulong)((!(localPlayer != null) || !(localPlayer.props != null)) ? 0L : ((long)localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID)));
-            return num == this.m_teamInfo.m_leaderID;
+            ulong localRoleId = (ulong)((!(localPlayer != null) || !(localPlayer.props != null)) ? 0L : ((long)localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID)));
+            return localRoleId == this.m_teamInfo.m_leaderID;
         }
         return false;
     }
@@ -94,10 +94,10 @@ public class TeamManager : Singleton<TeamManager>
     }
     public bool IsInviteAble(ulong playerID)
     {
-        float num = 0f;
+        float lastInviteTime = 0f;
         // Invites and join requests to the same target are throttled to one per 5 seconds
         // (KInviteInternal). A target never contacted is always allowed.
-        return !this.m_lastInvitesTime.TryGetValue(playerID, out num) || UnityEngine.Time.time - num >= 5f;
+        return !this.m_lastInvitesTime.TryGetValue(playerID, out lastInviteTime) || UnityEngine.Time.time - lastInviteTime >= KInviteInternal;
     }
     public bool IsAllowedBeInvite()
     {
@@ -136,10 +136,10 @@ public class TeamManager : Singleton<TeamManager>
                 // Set before the panel opens, so that no later entry in this loop or later frame
                 // raises a second prompt.
                 this.m_isAsking = true;
-                ButtonInformation buttonInformation = new ButtonInformation();
-                ButtonInformation buttonInformation2 = new ButtonInformation();
-                buttonInformation.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-                buttonInformation.buttonDelegate = delegate(UnityEngine.GameObject _go)
+                ButtonInformation confirmButton = new ButtonInformation();
+                ButtonInformation cancelButton = new ButtonInformation();
+                confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+                confirmButton.buttonDelegate = delegate(UnityEngine.GameObject _go)
                 {
                     this.m_isAsking = false;
                     // The closure captures this member object. If the member has left before the
@@ -156,8 +156,8 @@ public class TeamManager : Singleton<TeamManager>
                         tJoinTimer.m_timeCount = 1800f;
                     }
                 };
-                buttonInformation2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-                buttonInformation2.buttonDelegate = delegate(UnityEngine.GameObject _go)
+                cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+                cancelButton.buttonDelegate = delegate(UnityEngine.GameObject _go)
                 {
                     this.m_isAsking = false;
                     TeamManager.TJoinTimer tJoinTimer = null;
@@ -170,7 +170,7 @@ public class TeamManager : Singleton<TeamManager>
                     }
                 };
                 string msg = string.Format(TextManager.GetText_S(TextDef.Friend_Add_ExpiredDes), member.m_playerName);
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.CommonMsg, msg, buttonInformation, buttonInformation2, 0, MsgPriority.Low, true);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.CommonMsg, msg, confirmButton, cancelButton, 0, MsgPriority.Low, true);
                 break;
             }
         }
@@ -429,9 +429,9 @@ public class TeamManager : Singleton<TeamManager>
             // different one is queued once, and a duplicate in the queue is ignored.
             if (msg.m_inviterPlayerID != this.m_beenInvitedInfo.m_inviterPlayerID || msg.m_inviteType != this.m_beenInvitedInfo.m_inviteType)
             {
-                bool flag = this.m_inviteQueue.Exists((GS2U_BeenInviteTeam o) => o.m_inviterPlayerID == msg.m_inviterPlayerID && o.m_inviteType == msg.
+                bool alreadyQueued = this.m_inviteQueue.Exists((GS2U_BeenInviteTeam o) => o.m_inviterPlayerID == msg.m_inviterPlayerID && o.m_inviteType == msg.
                     m_inviteType);
-                if (!flag)
+                if (!alreadyQueued)
                 {
                     this.m_inviteQueue.Add(msg);
                 }
@@ -451,12 +451,12 @@ public class TeamManager : Singleton<TeamManager>
             }
             else
             {
-                ButtonInformation buttonInformation = new ButtonInformation();
-                ButtonInformation buttonInformation2 = new ButtonInformation();
-                buttonInformation.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-                buttonInformation.buttonDelegate = new UIEventListener.VoidDelegate(this.UserAcceptTeamInvite);
-                buttonInformation2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-                buttonInformation2.buttonDelegate = new UIEventListener.VoidDelegate(this.UserRefuseTeamInvite);
+                ButtonInformation confirmButton = new ButtonInformation();
+                ButtonInformation cancelButton = new ButtonInformation();
+                confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+                confirmButton.buttonDelegate = new UIEventListener.VoidDelegate(this.UserAcceptTeamInvite);
+                cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+                cancelButton.buttonDelegate = new UIEventListener.VoidDelegate(this.UserRefuseTeamInvite);
                 string text = msg.m_inviterPlayerName;
                 // An invite type of 1 uses the "invited you" text. Any other value uses the text
                 // for an answered join request.
@@ -468,7 +468,7 @@ public class TeamManager : Singleton<TeamManager>
                 {
                     text = string.Format(Singleton<TextManager>.Instance.GetText(TextDef.UI_Team_ApplyIn_Invited), text);
                 }
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.TeamInvite, text, buttonInformation, buttonInformation2, 0, MsgPriority.Low, true);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.TeamInvite, text, confirmButton, cancelButton, 0, MsgPriority.Low, true);
             }
         }
     }
@@ -708,16 +708,16 @@ public class TeamManager : Singleton<TeamManager>
             // the panel.
             if (msg.m_errorCode == 10003u)
             {
-                ButtonInformation buttonInformation = new ButtonInformation();
-                ButtonInformation buttonInformation2 = new ButtonInformation();
-                buttonInformation.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
-                buttonInformation2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
-                buttonInformation.buttonDelegate = delegate(UnityEngine.GameObject o)
+                ButtonInformation confirmButton = new ButtonInformation();
+                ButtonInformation cancelButton = new ButtonInformation();
+                confirmButton.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
+                cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+                confirmButton.buttonDelegate = delegate(UnityEngine.GameObject o)
                 {
                     Singleton<TeamManager>.Instance.Send_LeaveAwayTeam();
                 };
-                string msg2 = TextManager.GetText_S(TextDef.Team_ExceedMaxDistance);
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, msg2, buttonInformation, buttonInformation2, 0, MsgPriority.Low, true);
+                string prompt = TextManager.GetText_S(TextDef.Team_ExceedMaxDistance);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, prompt, confirmButton, cancelButton, 0, MsgPriority.Low, true);
             }
         }
     }
@@ -759,8 +759,8 @@ public class TeamManager : Singleton<TeamManager>
             this.m_isOnline = (this.m_code != 0uL);
             this.m_mapID = info.m_mapID;
             LocalPlayer localPlayer = (WorldState.activeScene != null) ? WorldState.activeScene.GetLocalPlayer() : null;
-            ulong num = (ulong)((long)((localPlayer != null) ? localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID) : 0uL));
-            if (num == info.m_playerID)
+            ulong localRoleId = (ulong)((long)((localPlayer != null) ? localPlayer.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID) : 0uL));
+            if (localRoleId == info.m_playerID)
             {
                 this.m_isOnline = true;
             }
