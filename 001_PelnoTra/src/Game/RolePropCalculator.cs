@@ -277,33 +277,33 @@ namespace Game
             // This instance is unused; the two GetDamageSurvival calls each create their own.
             using (RolePropCalculator calc = new RolePropCalculator())
             {
-                float damage2 = 0;
-                float survival2 = 0;
-                float hpRestore2 = 0;
+                float damageAfter = 0;
+                float survivalAfter = 0;
+                float hpRestoreAfter = 0;
                 if (replaceEquip == null)
                 {
-                    damage = damage2;
-                    survival = survival2;
-                    hpRestore = hpRestore2;
+                    damage = damageAfter;
+                    survival = survivalAfter;
+                    hpRestore = hpRestoreAfter;
                     return;
                 }
 
-                float damage1 = 0;
-                float survival1 = 0;
-                float hpRestore1 = 0;
+                float damageBefore = 0;
+                float survivalBefore = 0;
+                float hpRestoreBefore = 0;
 
                 //计算装备之后的属性
-                hpRestore2 = GetDamageSurvival(replaceEquip, out damage2, out survival2, true);
+                hpRestoreAfter = GetDamageSurvival(replaceEquip, out damageAfter, out survivalAfter, true);
 
 
                 //计算装备之前的属性
-                hpRestore1 = GetDamageSurvival(null, out damage1, out survival1, true);
+                hpRestoreBefore = GetDamageSurvival(null, out damageBefore, out survivalBefore, true);
 
 
                 //计算提升后的结果
-                damage = (damage2 - damage1) / damage1;
-                survival = (survival2 - survival1) / survival1;
-                hpRestore = (hpRestore2 - hpRestore1) / hpRestore1;
+                damage = (damageAfter - damageBefore) / damageBefore;
+                survival = (survivalAfter - survivalBefore) / survivalBefore;
+                hpRestore = (hpRestoreAfter - hpRestoreBefore) / hpRestoreBefore;
             }
         }
 
@@ -311,9 +311,9 @@ namespace Game
         {
             using (RolePropCalculator calc = new RolePropCalculator())
             {
-                float damage3 = 0;
-                float survival3 = 0;
-                float hpRestore3 = 0;
+                float damageResult = 0;
+                float survivalResult = 0;
+                float hpRestoreResult = 0;
 
                 Career career = (Career)ItemCheck.GetCareer;
                 int level = ItemCheck.GetLevel;
@@ -340,14 +340,14 @@ namespace Game
                     // Level is set after the equipment values so the Lua side combines them with
                     // the level base.
                     calc.SetLevel(career, level, weaponProps, attackSpeed);
-                    damage3 = (float)calc.GetDamageProp(attackSpeed);
-                    survival3 = (float)calc.GetSurvival();
-                    if (needHpRestore) hpRestore3 = (float)calc.GetHpRestore();
+                    damageResult = (float)calc.GetDamageProp(attackSpeed);
+                    survivalResult = (float)calc.GetSurvival();
+                    if (needHpRestore) hpRestoreResult = (float)calc.GetHpRestore();
                 }
-                damage = damage3;
-                survival = survival3;
+                damage = damageResult;
+                survival = survivalResult;
 
-                return hpRestore3;
+                return hpRestoreResult;
             }
         }
 
