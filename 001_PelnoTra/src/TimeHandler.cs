@@ -358,26 +358,26 @@ public static class GameTime
 
 	public static string GetTimeDescrip( ulong timeData )
 	{
-		ulong times1 = timeData / oneDaySecond;
+		ulong days = timeData / oneDaySecond;
 
 		timeData = timeData % oneDaySecond;
-		ulong times2 = timeData / oneHourSecond;
+		ulong hours = timeData / oneHourSecond;
 
 		timeData = timeData % oneHourSecond;
-		ulong times3 = timeData / oneMinuteSecond;
+		ulong minutes = timeData / oneMinuteSecond;
 
-		ulong times4 = timeData % oneMinuteSecond;
+		ulong seconds = timeData % oneMinuteSecond;
 
-		string str = string.Format( "{0}{1}{2}{3}", times3, Locale.TextManager.GetText_S( Locale.TextDef.TimeHandler_18 ), times4,
+		string str = string.Format( "{0}{1}{2}{3}", minutes, Locale.TextManager.GetText_S( Locale.TextDef.TimeHandler_18 ), seconds,
 		                           Locale.TextManager.GetText_S( Locale.TextDef.RiseDif_Miao ) );
 		              
-		if( times2 > 0 )
+		if( hours > 0 )
 		{
-			str = times2.ToString() + Locale.TextManager.GetText_S( Locale.TextDef.Welfare_FewHouer ) + str;
+			str = hours.ToString() + Locale.TextManager.GetText_S( Locale.TextDef.Welfare_FewHouer ) + str;
 		}
 
-		if( times1 > 0 ){
-			str = times1.ToString() + Locale.TextManager.GetText_S( Locale.TextDef.Common_Day );
+		if( days > 0 ){
+			str = days.ToString() + Locale.TextManager.GetText_S( Locale.TextDef.Common_Day );
 		}
 
 		return str;
