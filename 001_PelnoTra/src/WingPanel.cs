@@ -118,24 +118,24 @@ public class WingPanel : UIScene
 
     protected override void OnStart()
     {
-        Transform right2 = NGUITools.FindChild(base.transform, "Anchor/Offset");
+        Transform offset = NGUITools.FindChild(base.transform, "Anchor/Offset");
 
-        Transform left2 = NGUITools.FindChild(right2, "Left/Exp");
-        m_wingModelPoint = NGUITools.FindChild(right2, "Left/WingModel");
+        Transform expRoot = NGUITools.FindChild(offset, "Left/Exp");
+        m_wingModelPoint = NGUITools.FindChild(offset, "Left/WingModel");
 
-        m_nowDetailedExp = NGUITools.FindChildComponent<UILabel>(left2, "ExpDislay/ExpDesc");
-        m_nowDetailedExpProgress = NGUITools.FindChildComponent<UISprite>(left2, "ExpDislay/ExpProgress");
-        m_expChange = NGUITools.FindChildComponent<UILabel>(left2, "Level_next/DisPlay");
-        m_levelNowIcon = NGUITools.FindChildComponent<UISprite>(left2, "Level_now/Icon");
-        m_levelNextIcon = NGUITools.FindChildComponent<UISprite>(left2, "Level_next/Icon");
-        m_wingRing = NGUITools.FindChild(right2, "Left/WingRing");
+        m_nowDetailedExp = NGUITools.FindChildComponent<UILabel>(expRoot, "ExpDislay/ExpDesc");
+        m_nowDetailedExpProgress = NGUITools.FindChildComponent<UISprite>(expRoot, "ExpDislay/ExpProgress");
+        m_expChange = NGUITools.FindChildComponent<UILabel>(expRoot, "Level_next/DisPlay");
+        m_levelNowIcon = NGUITools.FindChildComponent<UISprite>(expRoot, "Level_now/Icon");
+        m_levelNextIcon = NGUITools.FindChildComponent<UISprite>(expRoot, "Level_next/Icon");
+        m_wingRing = NGUITools.FindChild(offset, "Left/WingRing");
 
-        m_right = NGUITools.FindChild(right2, "Right");
+        m_right = NGUITools.FindChild(offset, "Right");
         m_skillPanelPoint = NGUITools.FindChild(m_right, "SkillPoint");
         m_skillList = NGUITools.FindChild(m_skillPanelPoint, "SkillList");
         m_propList = NGUITools.FindChild(m_right, "PropList/Panel");
         m_itemList = NGUITools.FindChild(m_right, "ItemAdd/ListPoint");
-        m_powerLabel = NGUITools.FindChildComponent<UILabel>(right2, "Left/WingPower");
+        m_powerLabel = NGUITools.FindChildComponent<UILabel>(offset, "Left/WingPower");
         m_levelUpMoney = NGUITools.FindChildComponent<UILabel>(m_right, "MoneyCost/Num");
 
         m_addItemPoint = NGUITools.FindChild(m_right, "ItemAdd/PanelPoint");
@@ -143,7 +143,7 @@ public class WingPanel : UIScene
         UIEventListener.Get(NGUITools.FindChild(m_right, "ItemAdd/Button").gameObject).onClick += OnClick_AddItem;
         UIEventListener.Get(NGUITools.FindChild(m_right, "ExpAdd/Button").gameObject).onClick += OnClick_AddExp;
         UIEventListener.Get(NGUITools.FindChild(m_right, "SkillPoint/SeeMore").gameObject).onClick += OnClick_SeeMoreSkill;
-        UIEventListener.Get(NGUITools.FindChild(right2, "Close_Button").gameObject).onClick +=
+        UIEventListener.Get(NGUITools.FindChild(offset, "Close_Button").gameObject).onClick +=
         delegate(GameObject go)
         {
             Singleton<UIManager>.Instance.CloseScene(this, true);
@@ -160,12 +160,12 @@ public class WingPanel : UIScene
 
     private void FillStr()
     {
-        Transform left2 = NGUITools.FindChild(base.transform, "Anchor/Offset");
-        UILabel label_tit = NGUITools.FindChildComponent<UILabel>(left2, "Tittle");
+        Transform offset = NGUITools.FindChild(base.transform, "Anchor/Offset");
+        UILabel label_tit = NGUITools.FindChildComponent<UILabel>(offset, "Tittle");
         label_tit.text = TextManager.GetText_S(TextDef.WingPanel_Title);
-        UILabel label_skill = NGUITools.FindChildComponent<UILabel>(left2, "Right/SkillPoint/SeeMore/Desc");
+        UILabel label_skill = NGUITools.FindChildComponent<UILabel>(offset, "Right/SkillPoint/SeeMore/Desc");
         label_skill.text = TextManager.GetText_S(TextDef.WingPanel_SeeMoreSkill);
-        UILabel label_cost = NGUITools.FindChildComponent<UILabel>(left2, "Right/MoneyCost/Desc");
+        UILabel label_cost = NGUITools.FindChildComponent<UILabel>(offset, "Right/MoneyCost/Desc");
         label_cost.text = TextManager.GetText_S(TextDef.WingPanel_MoneyCost);
     }
 
