@@ -1689,12 +1689,12 @@ public partial class WorldMap : UIScene
                 uint passedTime = GetTeleportCoolDownSecond();
                 // Vip玩家没CD
                 uint cd = (uint)teleportCD;
-                uint cd2 = 0;
+                uint remainingCd = 0;
                 // Remaining cooldown is never negative. Example: a 300 s cooldown with 120 s
                 // elapsed leaves 180 s, and the button shows "(180s)".
                 if (cd > passedTime)
                 {
-                    cd2 = cd - passedTime;
+                    remainingCd = cd - passedTime;
                 }
 
                 UISprite sprite = m_teleportBtnUIs.uiWidgets[0] as UISprite;
@@ -1702,7 +1702,7 @@ public partial class WorldMap : UIScene
                 {
                     // 显示CD
                     sprite.fillAmount = 1f;
-                    sprite.color = cd2 > 0 ? Color.gray : Color.white;
+                    sprite.color = remainingCd > 0 ? Color.gray : Color.white;
 
                     // 禁用按钮
                     if (m_teleportBtn != null)
@@ -1712,7 +1712,7 @@ public partial class WorldMap : UIScene
                         {
                             // While the cooldown runs, the collider is disabled so taps on the
                             // button are not received.
-                            collider.enabled = cd2 == 0;
+                            collider.enabled = remainingCd == 0;
                         }
                     }
                 }
@@ -1723,7 +1723,7 @@ public partial class WorldMap : UIScene
                     UILabel label = m_teleportBtnUIs.uiWidgets[2] as UILabel;
                     if (label != null)
                     {
-                        label.text = cd2 <= 0 ? teleportStr : (teleportStr + "(" + cd2.ToString() + "s)");
+                        label.text = remainingCd <= 0 ? teleportStr : (teleportStr + "(" + remainingCd.ToString() + "s)");
                     }
                 }
             }
@@ -2928,11 +2928,11 @@ public partial class WorldMap : UIScene
                 ActionCmdInstance actionInstance = thisCtrl.imp.GetCurrent();
                 if (actionInstance != null)
                 {
-                    bool mark = false;
+                    bool fromPool = false;
                     List<Vector2> wayPoint = null;
                     try
                     {
-                        wayPoint = NetCmd.GetPathFromMoveToAction(actionInstance.m_cmd, out mark);
+                        wayPoint = NetCmd.GetPathFromMoveToAction(actionInstance.m_cmd, out fromPool);
                         DrawLinkedPos(ChangePosFromWorldToMiniMap(wayPoint));
                     }
                     finally
@@ -2941,7 +2941,7 @@ public partial class WorldMap : UIScene
                         {
                             // The path goes back to the pool only when the call reported it as
                             // pooled.
-                            if (mark)
+                            if (fromPool)
                             {
                                 Path2dPool.sharedInstance.Free(ref wayPoint);
                             }
@@ -3110,7 +3110,7 @@ public partial class WorldMap : UIScene
 
     private bool UpdateAutoPathWayPoint()
     {
-        bool mark = false;
+        bool hasPath = false;
 
         LocalPlayer localPlayer = HUD.HUDHelper.GetLP();
         if (localPlayer != null)
@@ -3121,22 +3121,22 @@ public partial class WorldMap : UIScene
                 ActionCmdInstance actionInstance = thisCtrl.imp.GetCurrent();
                 if (actionInstance != null)
                 {
-                    bool mark2 = false;
+                    bool fromPool = false;
                     List<Vector2> wayPoint = null;
 
                     try
                     {
-                        wayPoint = NetCmd.GetPathFromMoveToAction(actionInstance.m_cmd, out mark2);
+                        wayPoint = NetCmd.GetPathFromMoveToAction(actionInstance.m_cmd, out fromPool);
                         if (wayPoint != null)
                         {
-                            mark = true;
+                            hasPath = true;
                         }
                     }
                     finally
                     {
                         if (wayPoint != null)
                         {
-                            if (mark2)
+                            if (fromPool)
                             {
                                 Path2dPool.sharedInstance.Free(ref wayPoint);
                             }
@@ -3146,7 +3146,7 @@ public partial class WorldMap : UIScene
             }
         }
 
-        return mark;
+        return hasPath;
     }
 
     private void SetAutoPathInfoDeadTimer()
