@@ -385,16 +385,16 @@ public class WeaponImprovePanel : UIScene
                     Network.Networker.Instance.SendMessage(msg);
                 };
 
-            ButtonInformation btn1 = new ButtonInformation();
-            ButtonInformation btn2 = new ButtonInformation();
-            btn1.buttonName = TextManager.GetText_S(TextDef.ID_WEAPON_ACTIVE);
-            btn1.buttonFunc = (EventDelegate.Callback)delegate()
+            ButtonInformation confirmButton = new ButtonInformation();
+            ButtonInformation cancelButton = new ButtonInformation();
+            confirmButton.buttonName = TextManager.GetText_S(TextDef.ID_WEAPON_ACTIVE);
+            confirmButton.buttonFunc = (EventDelegate.Callback)delegate()
             {
                 action();
             };
-            btn2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
+            cancelButton.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
 
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, string.Format(TextManager.GetText_S(TextDef.ID_WEAPON_ACTIVECOST), nextInfo.NeedItem[0].needNum, Goods.GoodsValue.GetRGBColor(itemInfo.quality), itemInfo.name), btn1, btn2, 0, MsgPriority.Low, true);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, string.Format(TextManager.GetText_S(TextDef.ID_WEAPON_ACTIVECOST), nextInfo.NeedItem[0].needNum, Goods.GoodsValue.GetRGBColor(itemInfo.quality), itemInfo.name), confirmButton, cancelButton, 0, MsgPriority.Low, true);
         }
         else
         {
