@@ -893,10 +893,10 @@ public class TeamPanel : UIScene
         {
             SetState(grid.GetChild(i));
         }
-        Transform grid2 = this.transform.FindChild("Anchor/nearbyplayerPanel/Grid");
-        for (int i = 0; i < grid2.childCount; ++i)
+        Transform nearbyGrid = this.transform.FindChild("Anchor/nearbyplayerPanel/Grid");
+        for (int i = 0; i < nearbyGrid.childCount; ++i)
         {
-            SetState(grid2.GetChild(i));
+            SetState(nearbyGrid.GetChild(i));
         }
     }
 }
