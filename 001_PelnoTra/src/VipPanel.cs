@@ -268,7 +268,7 @@ public class VipPanel : UIScene
         int count = (knight.reward == null) ? 0 : knight.reward.Length;
         if (count <= 0) return;
 
-        int num = 0;
+        int shownCount = 0;
         GameObject gridGo = go.transform.FindChild("Reward/List/Grid").gameObject;
 
         for (int i = 0; i < count; ++i)
@@ -277,11 +277,11 @@ public class VipPanel : UIScene
             if (itemGo != null)
             {
                 // Rewards sit 95 units apart in the order created; failed items leave no gap.
-                itemGo.transform.localPosition = new Vector3(95 * num, 0, 0);
+                itemGo.transform.localPosition = new Vector3(95 * shownCount, 0, 0);
                 // Lets dragging on a reward item scroll the list.
                 itemGo.AddComponent<UIDragScrollView>();
 
-                ++num;
+                ++shownCount;
             }
         }
     }
