@@ -580,7 +580,7 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
     {
         bool ret = true;
         noEnoughId = new List<int>();
-        long num = 0;
+        long ownedCount = 0;
 
         List<Materialcost> equipCosts = new List<Materialcost>();
         Materialcost equipCo = null;
@@ -595,11 +595,11 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
 
                 if (cost[i].id < 0)
                 {
-                    num = Goods.BackpackInfoManager.GetItemNum(1, -cost[i].id, true);
+                    ownedCount = Goods.BackpackInfoManager.GetItemNum(1, -cost[i].id, true);
                 }
                 else if (cost[i].id < 30000)
                 {
-                    num = Goods.BackpackInfoManager.GetItemNum(0, cost[i].id, false);
+                    ownedCount = Goods.BackpackInfoManager.GetItemNum(0, cost[i].id, false);
                 }
                 else
                 {
@@ -622,7 +622,7 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
                 }
 
                 // Items and currencies compare the bag count with needNum.
-                if (num < cost[i].needNum)
+                if (ownedCount < cost[i].needNum)
                 {
                     noEnoughId.Add(cost[i].id);
                     ret = false;
@@ -634,8 +634,8 @@ public class ResourceMakeManager : Singleton<ResourceMakeManager>
         {
             // Counts every bag piece of the id, whether or not it has already been picked in the
             // panel.
-            num = Goods.BackpackInfoManager.Instance.GetEquipListById(equipCosts[i].id).Count;
-            if (num < equipCosts[i].needNum)
+            ownedCount = Goods.BackpackInfoManager.Instance.GetEquipListById(equipCosts[i].id).Count;
+            if (ownedCount < equipCosts[i].needNum)
             {
                 noEnoughId.Add(equipCosts[i].id);
                 ret = false;
