@@ -49,8 +49,8 @@ namespace NewMission
                 panel.OnClosePanel(null);
                 // Reads the static dialogue model set when the panel opened, so it must be read
                 // before anything else replaces that model.
-                int num = Database.Npc.Get((int)NewNpcDialoguePanel.m_model.NpcId).button_para1;
-                Singleton<Daily.DailyManager>.Instance.StartDaily(num); 
+                int dailyType = Database.Npc.Get((int)NewNpcDialoguePanel.m_model.NpcId).button_para1;
+                Singleton<Daily.DailyManager>.Instance.StartDaily(dailyType); 
             }); 
             AddBtnCallBackType(8, Locale.TextManager.GetText_S(Locale.TextDef.NewNpcDia_IsLuckDraw), (GameObject go) =>
             {
@@ -335,8 +335,8 @@ namespace NewMission
                 model.HeadImage = data.npc_head.ToString();
                 model.NpcPosition = entity.position;
                 //随机取得一个npc话语：talk1, talk2
-                int num = UnityEngine.Random.Range(0f, 1f) <= 0.5f ? 0 : 1;
-                if (num == 0)
+                int talkIndex = UnityEngine.Random.Range(0f, 1f) <= 0.5f ? 0 : 1;
+                if (talkIndex == 0)
                 {
                     if (!String.IsNullOrEmpty(data.npc_talk1))
                     {
@@ -347,7 +347,7 @@ namespace NewMission
                         model.NpcTalk = data.npc_talk2;
                     }
                 }
-                else if (num == 1)
+                else if (talkIndex == 1)
                 {
                     if (!String.IsNullOrEmpty(data.npc_talk2))
                     {
