@@ -166,13 +166,13 @@ public class SampleTeamPanel : UIScene
         {
             if (m_state == TState.PrepareTeam)
             {
-                string flag = string.Empty;
+                string dots = string.Empty;
                 // Dots cycle 0,1,2,3 then back to 0, one step per tick.
                 for (int i = 0; i < m_flagCount; i++)
                 {
-                    flag += ".";
+                    dots += ".";
                 }
-                m_timeInfo.text = string.Format("{0}{1}", TextManager.GetText_S((TextDef)186950), flag);
+                m_timeInfo.text = string.Format("{0}{1}", TextManager.GetText_S((TextDef)186950), dots);
                 if (++m_flagCount > 3)
                 {
                     m_flagCount = 0;
