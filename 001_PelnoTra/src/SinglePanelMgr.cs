@@ -63,11 +63,11 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         get
         {
             NewAchievementPanel panel = Game.GlobalUI.sharedInstance.Get<NewAchievementPanel>(Game.GlobalUI.GroupId.Default);
-            BoxCollider component = panel.GetComponent<BoxCollider>();
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
             // Removes the collider on the panel root, presumably so it does not catch clicks meant
             // for what lies under it. Destroy is deferred until the end of the frame. The check
             // makes repeat reads do nothing once the collider is gone.
-            if (component != null)
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
 
             return panel;
@@ -83,9 +83,9 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         T panel = Game.GlobalUI.sharedInstance.Get<T>(Game.GlobalUI.GroupId.Default);
         if (panel != null)
         {
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
-                Object.Destroy(component);
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
+                Object.Destroy(boxCollider);
         }
         return panel;
     }
@@ -124,8 +124,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         get
         {
             var panel = Game.GlobalUI.sharedInstance.Get<BlockedGuidePanel>(Game.GlobalUI.GroupId.Default);
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
 
             return panel;
@@ -149,8 +149,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
     public NewSystemGuidePanel GetNewSystemGuidePanel()
     {
         NewSystemGuidePanel panel = Game.GlobalUI.sharedInstance.Get<NewSystemGuidePanel>(Game.GlobalUI.GroupId.Default);
-        BoxCollider component = panel.GetComponent<BoxCollider>();
-        if (component != null)
+        BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+        if (boxCollider != null)
             Object.Destroy(panel.GetComponent<BoxCollider>());
 
         return panel;
@@ -163,8 +163,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         // exists.
         if (panel != null)
         {
-            var component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            var boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
         } 
         return panel;
@@ -176,8 +176,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         GuildPVPShowPanel panel = Game.GlobalUI.sharedInstance.TryGet<GuildPVPShowPanel>(Game.GlobalUI.GroupId.Default);
         if (panel != null)
         {
-            var component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            var boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
         }
         return panel;
@@ -190,8 +190,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         // caller.
         if (panel != null)
         {
-            var component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            var boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
         }
         return panel;
@@ -370,8 +370,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         get
         {
             NewNpcDialoguePanel panel = Game.GlobalUI.sharedInstance.Get<NewNpcDialoguePanel>(Game.GlobalUI.GroupId.Default);
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
 
             return panel;
@@ -636,9 +636,9 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         // This removes the component already fetched, rather than looking it up a second time.
         if (panel != null)
         {
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
-                Object.Destroy(component);
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
+                Object.Destroy(boxCollider);
         }
 
         return panel;
@@ -649,9 +649,9 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         DarkLandSideTipPanel panel = Game.GlobalUI.sharedInstance.TryGet<DarkLandSideTipPanel>(Game.GlobalUI.GroupId.Default);
         if (panel != null)
         {
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
-                Object.Destroy(component);
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
+                Object.Destroy(boxCollider);
         }
 
         return panel;
@@ -664,8 +664,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
             CountDownPanel panel = Game.GlobalUI.sharedInstance.Get<CountDownPanel>(Game.GlobalUI.GroupId.Default);
             if (panel != null)
             {
-                BoxCollider component = panel.GetComponent<BoxCollider>();
-                if (component != null)
+                BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+                if (boxCollider != null)
                     Object.Destroy(panel.GetComponent<BoxCollider>());
             }
 
@@ -681,8 +681,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
             var transfrom = panel.transform;
             // Looks through transform rather than the component. GetComponent finds the same
             // collider on the same GameObject either way.
-            BoxCollider component = transfrom.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = transfrom.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(transfrom.GetComponent<BoxCollider>());
         }
 
@@ -695,8 +695,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         if (panel != null)
         {
             var transfrom = panel.transform;
-            BoxCollider component = transfrom.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = transfrom.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(transfrom.GetComponent<BoxCollider>());
         }
 
@@ -708,8 +708,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         CountDownPanel panel = Game.GlobalUI.sharedInstance.TryGet<CountDownPanel>(Game.GlobalUI.GroupId.Default);
         if (panel != null)
         {
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
         }
 
@@ -723,8 +723,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
             GuardSkyCityPanel panel = Game.GlobalUI.sharedInstance.Get<GuardSkyCityPanel>(Game.GlobalUI.GroupId.Default);
             if (panel != null)
             {
-                BoxCollider component = panel.GetComponent<BoxCollider>();
-                if (component != null)
+                BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+                if (boxCollider != null)
                     Object.Destroy(panel.GetComponent<BoxCollider>());
             }
 
@@ -737,8 +737,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         GuardSkyCityPanel panel = Game.GlobalUI.sharedInstance.TryGet<GuardSkyCityPanel>(Game.GlobalUI.GroupId.Default);
         if (panel != null)
         {
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
         }
 
@@ -880,8 +880,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         get
         {
             Cutscenepanel panel = Game.GlobalUI.sharedInstance.Get<Cutscenepanel>(Game.GlobalUI.GroupId.Default);
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
 
             return panel;
@@ -904,8 +904,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         get
         {
             NpcShowOnePanel panel = Game.GlobalUI.sharedInstance.Get<NpcShowOnePanel>(Game.GlobalUI.GroupId.Default);
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
 
             return panel;
@@ -931,8 +931,8 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         get
         {
             NpcShowTwoPanel panel = Game.GlobalUI.sharedInstance.Get<NpcShowTwoPanel>(Game.GlobalUI.GroupId.Default);
-            BoxCollider component = panel.GetComponent<BoxCollider>();
-            if (component != null)
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
+            if (boxCollider != null)
                 Object.Destroy(panel.GetComponent<BoxCollider>());
 
             return panel;
@@ -944,11 +944,11 @@ public partial class SinglePanelMgr : Singleton<SinglePanelMgr>
         get
         {
             SkipBtnPanel panel = Game.GlobalUI.sharedInstance.Get<SkipBtnPanel>(Game.GlobalUI.GroupId.Default);
-            BoxCollider component = panel.GetComponent<BoxCollider>();
+            BoxCollider boxCollider = panel.GetComponent<BoxCollider>();
             // DestroyImmediate removes the collider at once. The other getters call Destroy, which
             // defers removal to the end of the frame, so there a GetComponent call in the same
             // frame still finds the collider.
-            if (component != null)
+            if (boxCollider != null)
                 Object.DestroyImmediate(panel.GetComponent<BoxCollider>());
 
             return panel;
