@@ -209,9 +209,9 @@ public class UIRegisterNetMessage
             {
                 kingWarWorldPanelLogic.PersonalityInit(msg);
                 // The king attribute panel may not be open, so it is only refreshed when present.
-                var obj = Singleton<SinglePanelMgr>.Instance.TryGetKingAttributePanel;
-                if(obj != null)
-                    obj.InitPanel();
+                var kingAttributePanel = Singleton<SinglePanelMgr>.Instance.TryGetKingAttributePanel;
+                if(kingAttributePanel != null)
+                    kingAttributePanel.InitPanel();
             }
             else
                 personalityPanelLogic.PersonalityInit(msg);
@@ -285,9 +285,9 @@ public class UIRegisterNetMessage
             // GS2U_SendPlayerPersonalityInfo.
             if (msg.m_type == 1)
             {
-                var obj = Singleton<SinglePanelMgr>.Instance.TryGetKingAttributePanel;
-                if (obj != null)
-                    obj.LoadPicData(msg);
+                var kingAttributePanel = Singleton<SinglePanelMgr>.Instance.TryGetKingAttributePanel;
+                if (kingAttributePanel != null)
+                    kingAttributePanel.LoadPicData(msg);
             }
             else
             {
