@@ -234,10 +234,10 @@ public class RPGem : UIScene
                         listenr.parameter = DiamondAry[i].skillId;
                         listenr.onClick = (_go) =>
                         {
-                            UIEventListener listenr1 = _go.GetComponent<UIEventListener>();
-                            if (listenr1 != null)
+                            UIEventListener clickedListener = _go.GetComponent<UIEventListener>();
+                            if (clickedListener != null)
                             {
-                                SkillDetailPanel.Open((int)listenr1.parameter, TextManager.GetText_S((TextDef)304367), obj, 0);
+                                SkillDetailPanel.Open((int)clickedListener.parameter, TextManager.GetText_S((TextDef)304367), obj, 0);
                             }
                         };
                         j++;
