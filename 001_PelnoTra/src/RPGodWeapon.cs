@@ -206,10 +206,10 @@ public class RPGodWeapon : UIScene
                 listenr.parameter = skills[i];
                 listenr.onClick = (_go) =>
                 {
-                    UIEventListener listenr1 = _go.GetComponent<UIEventListener>();
-                    if (listenr1 != null)
+                    UIEventListener clickedListener = _go.GetComponent<UIEventListener>();
+                    if (clickedListener != null)
                     {
-                        SkillInfo info = listenr1.parameter as SkillInfo;
+                        SkillInfo info = clickedListener.parameter as SkillInfo;
                         if (info != null)
                             SkillDetailPanel.Open(info.id, "Lv" + info.level, obj, info.level);
                     }
