@@ -230,10 +230,10 @@ public class RPPet : UIScene
                     listenr.parameter = skills[j];
                     listenr.onClick = (_go) =>
                     {
-                        UIEventListener listenr1 = _go.GetComponent<UIEventListener>();
-                        LookPetSkill skill = listenr1.parameter as LookPetSkill;
-                        // listenr1 is read before it is checked for null.
-                        if (listenr1 != null && skill != null)
+                        UIEventListener clickedListener = _go.GetComponent<UIEventListener>();
+                        LookPetSkill skill = clickedListener.parameter as LookPetSkill;
+                        // clickedListener is read before it is checked for null.
+                        if (clickedListener != null && skill != null)
                         {
                             SkillDetailPanel.Open(skill.m_petSkillId, "Lv" + skill.m_petSkillLv, obj, skill.m_petSkillLv);
                         }
