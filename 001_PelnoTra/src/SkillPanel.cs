@@ -1950,18 +1950,18 @@ public class SkillPanel : UIScene
 
     public GameObject Load_Skill(SkillProtoShow skillProtoShow, Transform transf, PelnoTra.LocalPlayer lp, SkillTypeMark type)
     {
-        GameObject gameObject = null;
+        GameObject skillItem = null;
         if (skillProtoShow != null)
         {
             UnityEngine.Object obj = ResourcesManager.sharedInstance.SyncLoadUIAsset<UnityEngine.Object>(ResourceIDDefine.SkillContent, null);
             if (obj != null)
             {
-                gameObject = UnityEngine.Object.Instantiate(obj) as GameObject;
-                gameObject.name = Convert.ToString(skillProtoShow.m_skillID);
-                gameObject.transform.parent = transf;
-                gameObject.transform.localScale = new Vector3(1, 1, 1);
-                gameObject.layer = transf.gameObject.layer;
-                UISprite background = NGUITools.FindChildComponent<UISprite>(gameObject.transform, "Background");
+                skillItem = UnityEngine.Object.Instantiate(obj) as GameObject;
+                skillItem.name = Convert.ToString(skillProtoShow.m_skillID);
+                skillItem.transform.parent = transf;
+                skillItem.transform.localScale = new Vector3(1, 1, 1);
+                skillItem.layer = transf.gameObject.layer;
+                UISprite background = NGUITools.FindChildComponent<UISprite>(skillItem.transform, "Background");
                 if (null != background)
                 {
                     UIEventListener.Get(background.gameObject).onClick += OnClick_Select;
@@ -1969,7 +1969,7 @@ public class SkillPanel : UIScene
                 }
 
                 // Skill栏
-                Transform objectTrans = NGUITools.FindChild(gameObject.transform, "Skill_Content");
+                Transform objectTrans = NGUITools.FindChild(skillItem.transform, "Skill_Content");
                 // 挂接相应的图片上去
                 m_skillIcon = NGUITools.FindChildComponent<UISprite>(objectTrans, "Skill_Pic/Skill_Icon");
                 m_skillName = NGUITools.FindChildComponent<UILabel>(objectTrans, "Name/Label");
@@ -2026,28 +2026,28 @@ public class SkillPanel : UIScene
                 // 设置成选中状态
                 if (skillInfoTab.Contains((int)skillProtoShow.m_skillID))
                 {
-                    Light_Skill(gameObject, (int)skillProtoShow.m_skillID,lp);
+                    Light_Skill(skillItem, (int)skillProtoShow.m_skillID,lp);
                 }
 
                 if (null != lp && null != lp.skills)
                 {
                     if (type == SkillTypeMark.Active && lp.skills.IsActiveSlotContain(skillProtoShow.m_skillID))
                     {
-                        ReMarkSKill(gameObject.transform, true);
+                        ReMarkSKill(skillItem.transform, true);
                     }
                     else if (type == SkillTypeMark.Passive && lp.skills.IsPassiveSlotContain(skillProtoShow.m_skillID))
                     {
-                        ReMarkSKill(gameObject.transform, true);
+                        ReMarkSKill(skillItem.transform, true);
                     }
                     else if(type == SkillTypeMark.TransformSkill && lp.skills.IsTransformSlotContain(skillProtoShow.m_skillID))
                     {
-                        ReMarkSKill(gameObject.transform, true);
+                        ReMarkSKill(skillItem.transform, true);
                     }
                 }
             }
         }
 
-        return gameObject;
+        return skillItem;
     }
 
 
@@ -2279,13 +2279,13 @@ public class SkillPanel : UIScene
                             // page switch index, and that index is cast to SkillTypeMark. This
                             // relies on Active, Passive and TransformSkill having the values 0, 1
                             // and 2.
-                            GameObject gameObject = Load_Skill(m_skillProtoShowArray[i][m_skillLoadIndex[i]], m_skillPointArray[i], localPlayer, (SkillTypeMark)i);
+                            GameObject skillItem = Load_Skill(m_skillProtoShowArray[i][m_skillLoadIndex[i]], m_skillPointArray[i], localPlayer, (SkillTypeMark)i);
                             List<Vector2> line = m_skillLineColumn[i];
                             Vector2 skillLine = line[m_skillLoadIndex[i]];
                             // Each row is 130 units tall, and row n sits at y = -130n. The same
                             // 130 is used for the mask height in Load_Skill and
                             // LoadTransformSkill, so the two values must change together.
-                            gameObject.transform.localPosition = new Vector3(0, -skillLine.x * 130, 0);
+                            skillItem.transform.localPosition = new Vector3(0, -skillLine.x * 130, 0);
                             m_skillLoadIndex[i]++;
                         }
                     }
