@@ -21,11 +21,11 @@ public class VideoPlayer : MonoBehaviour
             go.transform.position = new Vector3(0.5f, 0.5f);
         }
                 
-        VideoPlayer component = NGUITools.AddMissingComponent<VideoPlayer>(go);
-        if (component != null)
-            component.PlayFile(file);
+        VideoPlayer player = NGUITools.AddMissingComponent<VideoPlayer>(go);
+        if (player != null)
+            player.PlayFile(file);
 
-        return component;
+        return player;
     }
 
     /// <summary>
