@@ -125,13 +125,13 @@ public class ShopPropItem : MonoBehaviour
     /// </summary>
     private void GetComponent()
     {
-        Transform transform = targetItem.transform;
-        m_icon = transform.FindChild("Pic").GetComponent<UISprite>();
-        m_quality = transform.FindChild("Pic/Quality").GetComponent<UISprite>();
-        m_qualityBg = transform.FindChild("Pic/QualityBG").GetComponent<UISprite>();
-        m_name = transform.FindChild("Name").GetComponent<UILabel>();
-        m_price = transform.FindChild("Price").GetComponent<UILabel>();
-        m_priceIcon = transform.FindChild("Price/BG").GetComponent<UISprite>();
+        Transform itemTransform = targetItem.transform;
+        m_icon = itemTransform.FindChild("Pic").GetComponent<UISprite>();
+        m_quality = itemTransform.FindChild("Pic/Quality").GetComponent<UISprite>();
+        m_qualityBg = itemTransform.FindChild("Pic/QualityBG").GetComponent<UISprite>();
+        m_name = itemTransform.FindChild("Name").GetComponent<UILabel>();
+        m_price = itemTransform.FindChild("Price").GetComponent<UILabel>();
+        m_priceIcon = itemTransform.FindChild("Price/BG").GetComponent<UISprite>();
     }
 
     /// <summary>
