@@ -263,10 +263,10 @@ public class RechargeOpteratorActivity : MonoBehaviour
                         ++outCount;
                     }
 
-                    UIGrid grid1 = listGrid.GetComponent<UIGrid>();
+                    UIGrid uiGrid = listGrid.GetComponent<UIGrid>();
                     UIScrollView scrollView = listGrid.parent.GetComponent<UIScrollView>();
-                    if (grid1)
-                        grid1.repositionNow = true;
+                    if (uiGrid)
+                        uiGrid.repositionNow = true;
 
                     if (scrollView)
                         scrollView.ResetPosition();
