@@ -75,10 +75,10 @@ public class RechargeFirstPanel : UIScene
 			Texture2D tex = retObject as Texture2D;
 			if (page != null)
 			{
-				UITexture tex1 = page.transform.FindChild("Texture").GetComponent<UITexture>();
-				if (tex1 != null && tex != null)
+				UITexture uiTexture = page.transform.FindChild("Texture").GetComponent<UITexture>();
+				if (uiTexture != null && tex != null)
 				{
-					tex1.mainTexture = tex;
+					uiTexture.mainTexture = tex;
 				}
 				
 				// A loaded texture is kept in m_dynaUsedTextures so that it is released together
@@ -98,10 +98,10 @@ public class RechargeFirstPanel : UIScene
 			
 			if (page != null)
 			{
-				UITexture tex1 = page.transform.FindChild("BG_1").GetComponent<UITexture>();
-				if (tex1 != null && tex != null)
+				UITexture background = page.transform.FindChild("BG_1").GetComponent<UITexture>();
+				if (background != null && tex != null)
 				{
-					tex1.mainTexture = tex;
+					background.mainTexture = tex;
 				}
 				
 				m_dynaUsedTextures.Add(tex);
