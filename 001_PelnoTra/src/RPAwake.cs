@@ -287,7 +287,7 @@ public class RPAwake : UIScene
                     var listener2 = _go.GetComponent<UIEventListener>();
                     if (listener2 != null)
                     {
-                        SkillDetailPanel.Open((int)listener2.parameter, Locale.TextManager.GetText_S((TextDef)304367), newObj);
+                        SkillDetailPanel.Open((int)listener2.parameter, Locale.TextManager.GetText_S(TextDef.common_owned), newObj);
                     }
                 };
 

@@ -174,7 +174,7 @@ public class RPBaseInfo : UIScene
                     }
                     else
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)275936));
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.common_RPBaseInfo_Message1));
                     }                  
                 }
             }
@@ -483,19 +483,19 @@ public class RPBaseInfo : UIScene
         switch (type)
         {
             case (byte)Career.Warlock:
-                name = TextManager.GetText_S((TextDef)118861);
+                name = TextManager.GetText_S(TextDef.attribute_knightEnergySave_show);
                 break;
             case (byte)Career.Assassin:
-                name = TextManager.GetText_S((TextDef)264859);
+                name = TextManager.GetText_S(TextDef.attribute_magicianEnergySave_show);
                 break;
             case (byte)Career.Mage:
-                name = TextManager.GetText_S((TextDef)487812);
+                name = TextManager.GetText_S(TextDef.attribute_bravoEnergySave_show);
                 break;
             case (byte)Career.Priest:
-                name = TextManager.GetText_S((TextDef)285375);
+                name = TextManager.GetText_S(TextDef.attribute_soulReaperEnergySave_show);
                 break;
             case (byte)Career.Fighter:
-                name = TextManager.GetText_S((TextDef)44908);
+                name = TextManager.GetText_S(TextDef.attribute_MechanicEnergySave_show);
                 break;
         }
 

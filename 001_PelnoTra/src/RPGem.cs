@@ -111,7 +111,7 @@ public class RPGem : UIScene
             {
                 // Only levels that have at least one gem get a row, so j counts rows shown, not
                 // levels.
-                name.text = string.Format(TextManager.GetText_S((TextDef)520548), i);
+                name.text = string.Format(TextManager.GetText_S(TextDef.diamond_inlayDesc), i);
                 value.text = iGemNum[i].ToString();
                 GameObject obj = NGUITools.AddChild(listObj, cloneObj);
                 if (obj != null)
@@ -237,7 +237,7 @@ public class RPGem : UIScene
                             UIEventListener clickedListener = _go.GetComponent<UIEventListener>();
                             if (clickedListener != null)
                             {
-                                SkillDetailPanel.Open((int)clickedListener.parameter, TextManager.GetText_S((TextDef)304367), obj, 0);
+                                SkillDetailPanel.Open((int)clickedListener.parameter, TextManager.GetText_S(TextDef.common_owned), obj, 0);
                             }
                         };
                         j++;

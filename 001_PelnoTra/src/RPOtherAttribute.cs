@@ -73,7 +73,7 @@ public class RPOtherAttribute : UIScene
         GameObject listObj = trs.FindChild("Attribute").gameObject;
 
         int index = 0;
-        SetAttribute(listObj, TextManager.GetText_S((TextDef)299691), count.ToString(), ref index);
+        SetAttribute(listObj, TextManager.GetText_S(TextDef.common_RPOtherAttribute_MountCount), count.ToString(), ref index);
         Database.Mount mount = MountDatas.datas.config(level);
         if (mount != null)
         {

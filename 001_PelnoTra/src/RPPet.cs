@@ -90,7 +90,7 @@ public class RPPet : UIScene
 
         transform.FindChild("BornTimes").GetComponent<UILabel>().text = MAndPInfoPanel.GetRebornDes(info.m_petRaw);
 
-        transform.FindChild("BattleValue").GetComponent<UILabel>().text = string.Format(TextManager.GetText_S((TextDef)335117) + "：{0}", info.m_petForce);
+        transform.FindChild("BattleValue").GetComponent<UILabel>().text = string.Format(TextManager.GetText_S(TextDef.common_FightingForce) + "：{0}", info.m_petForce);
         AddStarts(info.m_petStar);
 
         Database.Pet petInfo = Database.Pet.Get(info.m_petID);

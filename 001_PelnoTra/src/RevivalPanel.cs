@@ -161,8 +161,8 @@ public class RevivalPanel : UIScene
 
     void InitFont()
     {
-        SetLabel(m_normalText, TextManager.GetText_S((TextDef)93011), Color.white);
-        SetLabel(m_sureButton2_Text, TextManager.GetText_S((TextDef)333010), Color.white);
+        SetLabel(m_normalText, TextManager.GetText_S(TextDef.revive_tips_camp), Color.white);
+        SetLabel(m_sureButton2_Text, TextManager.GetText_S(TextDef.revive_tips_now), Color.white);
     }
 
     //only this function will be exposed out
@@ -259,14 +259,14 @@ public class RevivalPanel : UIScene
                 time = 0;
             }
 
-            SetLabel(m_autoReviveText, string.Format("{0} {1}", TextManager.GetText_S((TextDef)375502),
+            SetLabel(m_autoReviveText, string.Format("{0} {1}", TextManager.GetText_S(TextDef.revive_auto_countDown),
                 time.ToString()), Color.white);
         }
 
         if (m_activeCountDown != null)
         {
             if (isBattleMode)
-                m_activeCountDown.text = string.Format(TextManager.GetText_S((TextDef)76068), m_curCount);
+                m_activeCountDown.text = string.Format(TextManager.GetText_S(TextDef.common_PlayerRevival), m_curCount);
             else
             {
                 string msg = string.Empty;
@@ -299,7 +299,7 @@ public class RevivalPanel : UIScene
         else
         {
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt,
-                "" + TextManager.GetText_S((TextDef)93011) + TextManager.GetText_S((TextDef)323099),
+                "" + TextManager.GetText_S(TextDef.revive_tips_camp) + TextManager.GetText_S((TextDef)323099),
                 null, null, 0, MsgPriority.Low);
         }
     }
@@ -345,7 +345,7 @@ public class RevivalPanel : UIScene
                     break;
             }
             if (bShowTips)
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)395499), null, null, 0, MsgPriority.Low);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.system_is_inactive), null, null, 0, MsgPriority.Low);
         }
         OnClickRevival(go);
 
@@ -390,7 +390,7 @@ public class RevivalPanel : UIScene
 
             if (deadInfo != null)
             {
-                string killerName = string.Format(TextManager.GetText_S((TextDef)509634),
+                string killerName = string.Format(TextManager.GetText_S(TextDef.revive_staticLabel),
                             UIHelps.GetUILabelColorStr(ServerStrings.Localize(deadInfo.m_killerName), Color.red));
                 SetLabel(m_staticLabel, killerName, Color.white);
             }

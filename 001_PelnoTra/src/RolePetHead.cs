@@ -100,11 +100,11 @@ public class RolePetHead : UIScene
 		// The button captions are static and fetched once, then shared by every instance.
 		if(string.IsNullOrEmpty(m_inCombat_str))
 		{
-			m_inCombat_str = Locale.TextManager.GetText_S((Locale.TextDef)139368);
+			m_inCombat_str = Locale.TextManager.GetText_S(Locale.TextDef.common_pet_recall);
 		}
 		if(string.IsNullOrEmpty(m_outCombat_str))
 		{
-			m_outCombat_str = Locale.TextManager.GetText_S((Locale.TextDef)154064);
+			m_outCombat_str = Locale.TextManager.GetText_S(Locale.TextDef.common_Pet_summ);
 		}
 		bool isHaveBattlePet = false;
 		// Start greyed out with an empty bar. Only a pet in BattleIn or BattleOut state lights the
@@ -389,7 +389,7 @@ public class RolePetHead : UIScene
         // instead.
         if (MAndPManager.Instance.IsBattlePetSleep(out pet))
         {
-            string msg = Locale.TextManager.GetText_S((Locale.TextDef)1919);
+            string msg = Locale.TextManager.GetText_S(Locale.TextDef.pet_noRecallTip);
             SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, msg, null, null, 0);
             return;
         }

@@ -97,7 +97,7 @@ public class RollMessage : MonoBehaviour
             if (tbl_equip != null)
             {
                 str = string.Format("Lv.{0}  [{1}]{2}[-]  {3}:{4}", tbl_equip.EquipLevel, Goods.GoodsValue.GetRGBColor(equip.m_quality),
-                    tbl_equip.Name, Locale.TextManager.GetText_S((Locale.TextDef)263848), equip.equipForce);
+                    tbl_equip.Name, Locale.TextManager.GetText_S(Locale.TextDef.force), equip.equipForce);
                 // The difference is against the force stored for this equipment type. For example,
                 // 1200 against 1000 shows "(+200)" in green, and 900 shows "(-100)" in red.
                 int force = equip.equipForce - Goods.BackpackInfoManager.equipForce[tbl_equip.Type];

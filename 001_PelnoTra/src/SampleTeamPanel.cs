@@ -172,7 +172,7 @@ public class SampleTeamPanel : UIScene
                 {
                     dots += ".";
                 }
-                m_timeInfo.text = string.Format("{0}{1}", TextManager.GetText_S((TextDef)186950), dots);
+                m_timeInfo.text = string.Format("{0}{1}", TextManager.GetText_S(TextDef.team_sample_team_waiting), dots);
                 if (++m_flagCount > 3)
                 {
                     m_flagCount = 0;
@@ -180,7 +180,7 @@ public class SampleTeamPanel : UIScene
             }
             else
             {
-                m_timeInfo.text = string.Format(TextManager.GetText_S((TextDef)415827), m_time);
+                m_timeInfo.text = string.Format(TextManager.GetText_S(TextDef.team_sample_team_prepare_enter_copy), m_time);
             }
         }
 
@@ -226,7 +226,7 @@ public class SampleTeamPanel : UIScene
         left.buttonName = Singleton<TextManager>.Instance.GetTextConfirm();
         left.buttonDelegate = OnYesClickLeave;
 
-        string strContent = Singleton<TextManager>.Instance.GetText((TextDef)446010);
+        string strContent = Singleton<TextManager>.Instance.GetText(TextDef.team_quit_confirm);
         
         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, strContent, left, right, 0, MsgPriority.Low, true);
     }

@@ -254,7 +254,7 @@ public class ServerListLittlePanel : UIScene
             if (m_selected.id == m_defualtServerID)
             {
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt,
-                                        Locale.TextManager.GetText_S((Locale.TextDef)2519),
+                                        Locale.TextManager.GetText_S(Locale.TextDef.login_server_connected),
                                         null, null);
             }
             else if (GameLoginModule.TargetServerAvailable(m_selected))
@@ -270,7 +270,7 @@ public class ServerListLittlePanel : UIScene
                     LoginModel.model.Interupt();
                 };
 
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S((Locale.TextDef)113289), 
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S(Locale.TextDef.login_getPlayerList), 
                                                         interBtn, null);
             }
             else
@@ -282,7 +282,7 @@ public class ServerListLittlePanel : UIScene
                     // nothing here.
                 };
 
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S((Locale.TextDef)451140),
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S(Locale.TextDef.login_serverAccessUnavailable),
                                                         btnInfo, null);
             }
         }
@@ -340,7 +340,7 @@ public class ServerListLittlePanel : UIScene
                 ButtonInformation cancelInfo = new ButtonInformation();
                 cancelInfo.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
 
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S((Locale.TextDef)497130),
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S(Locale.TextDef.server_changed_failed_connect_last_confirm),
                                                         btnInfo, cancelInfo);
             }
         }

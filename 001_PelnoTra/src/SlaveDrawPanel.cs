@@ -496,9 +496,9 @@ public class SlaveDrawPanel : UIScene
 
         if (m_LotteryMoney == null) return;
         string format = "{0}{1}{2}";
-        m_txtProgressive_0.text = Locale.TextManager.GetText_S((Locale.TextDef)306952) + m_LotteryMoney.m_pondGold + Locale.TextManager.GetText_S((Locale.TextDef)486599);
-        m_txtProgressive_1.text = Locale.TextManager.GetText_S((Locale.TextDef)211382) + m_LotteryMoney.m_pondDiamond + Locale.TextManager.GetText_S((Locale.TextDef)439601);
-        m_txtProgressive_2.text = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)39398), m_divine_thenine);
+        m_txtProgressive_0.text = Locale.TextManager.GetText_S(Locale.TextDef.divine_curGold) + m_LotteryMoney.m_pondGold + Locale.TextManager.GetText_S(Locale.TextDef.role_gold);
+        m_txtProgressive_1.text = Locale.TextManager.GetText_S(Locale.TextDef.divine_curDimond) + m_LotteryMoney.m_pondDiamond + Locale.TextManager.GetText_S(Locale.TextDef.role_diamond);
+        m_txtProgressive_2.text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.divine_tips), m_divine_thenine);
     }
 
     public void SetDestinyStar(Network.Messages.GS2U_DestinyStar msg)

@@ -645,7 +645,7 @@ public class TeamPanel : UIScene
                 // leader".
                 if (TeamManager.Instance.isLpLeader() && id != TeamManager.Instance.m_teamInfo.m_leaderID)
                 {
-                    m_optEx.Add(Locale.TextManager.GetText_S((Locale.TextDef)466972));
+                    m_optEx.Add(Locale.TextManager.GetText_S(Locale.TextDef.team_give_leader));
                 }
                 MutualPanel.TOption flag = (isFriend ? MutualPanel.TOption.None : MutualPanel.TOption.AddFriend) | MutualPanel.TOption.CheckInfo | MutualPanel.TOption.Chat | MutualPanel.TOption.SendMail;
                 

@@ -129,7 +129,7 @@ public class TitleSystemPanel : MonoBehaviour
 				string prompt = string.Empty;
 				if(titleEffect.type1 == (int)TType.Limite)
 				{
-					prompt = TextManager.GetText_S((TextDef)157179);
+					prompt = TextManager.GetText_S(TextDef.title_get_effect);
 					// 限时称号
 					s_limiyeInfo[info.m_titleID] = td;
 					// Timed titles are not added to the owned list and do not refresh the grids;
@@ -140,11 +140,11 @@ public class TitleSystemPanel : MonoBehaviour
 				{
 					if(titleEffect.type1 == (int)TType.Word)
 					{
-						prompt = TextManager.GetText_S((TextDef)178311);
+						prompt = TextManager.GetText_S(TextDef.title_get_word);
 					}
 					else
 					{
-						prompt = TextManager.GetText_S((TextDef)157179);
+						prompt = TextManager.GetText_S(TextDef.title_get_effect);
 					}
 					// Only add the title if it is not already owned, so a repeated add message
 					// does not duplicate the list entry.
@@ -435,7 +435,7 @@ public class TitleSystemPanel : MonoBehaviour
 			{
 				if(m_slotSetting[i] == 0)
 				{
-					m_titleLabel[i].text = TextManager.GetText_S((TextDef)788);
+					m_titleLabel[i].text = TextManager.GetText_S(TextDef.title_empty);
 				}
 				else
 				{
@@ -454,7 +454,7 @@ public class TitleSystemPanel : MonoBehaviour
 		{
 			if(m_slotSetting[i] == 0)
 			{
-				m_titleLabel[i].text = TextManager.GetText_S((TextDef)788);
+				m_titleLabel[i].text = TextManager.GetText_S(TextDef.title_empty);
 			}
 			else if(null != m_titleLabel[i])
 			{
@@ -628,16 +628,16 @@ public class TitleSystemPanel : MonoBehaviour
 			if(lbl)
 			{
 				string str = string.Empty;
-				str = TextManager.GetText_S((TextDef)385896);
+				str = TextManager.GetText_S(TextDef.title_time_line);
 				// A time of zero or less shows the no-limit text; otherwise the number is followed
 				// by the unit text.
 				if(title.time <= 0)
 				{
-					str += ": " + TextManager.GetText_S((TextDef)5478);
+					str += ": " + TextManager.GetText_S(TextDef.title_time_no_limit);
 				}
 				else
 				{
-					str += ": " + title.time + TextManager.GetText_S((TextDef)177217);
+					str += ": " + title.time + TextManager.GetText_S(TextDef.hour);
 				}
 				lbl.text = str;
 			}
@@ -740,7 +740,7 @@ public class TitleSystemPanel : MonoBehaviour
 				{
 					// 提示选中装备
 					Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, 
-					                                            TextManager.GetText_S((TextDef)272439), 
+					                                            TextManager.GetText_S(TextDef.title_equiped), 
 					                                            null, 
 					                                            null, 
 					                                            0, 
@@ -769,7 +769,7 @@ public class TitleSystemPanel : MonoBehaviour
 					else if(title.type1 == (int)TType.Word)
 					{
 						Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, 
-						                                            TextManager.GetText_S((TextDef)349424), 
+						                                            TextManager.GetText_S(TextDef.title_select_slot), 
 						                                            null, 
 						                                            null, 
 						                                            0, 
@@ -781,7 +781,7 @@ public class TitleSystemPanel : MonoBehaviour
 			else
 			{
 				// 获取方法
-				string acquire = title.type1 == (int)TType.Word ? TextManager.GetText_S((TextDef)38123) : TextManager.GetText_S((TextDef)411304);
+				string acquire = title.type1 == (int)TType.Word ? TextManager.GetText_S(TextDef.title_tips_ungeted_word) : TextManager.GetText_S(TextDef.title_tips_ungeted_effect);
 				// 提示称号
 				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, 
 				                                            acquire, 

@@ -687,7 +687,7 @@ namespace NewMission
             if (!GetMapName(id, m_npcsfromMap, out npcMapName))
             {
                 Common.ULogFile.sharedInstance.Log("Npc({0})'s location map not found!", id);
-                ChatPanel.SystemMsg(TextManager.GetText_S((TextDef)224650) + "Npc");
+                ChatPanel.SystemMsg(TextManager.GetText_S(TextDef.common_EntityMappingTable_Message1) + "Npc");
             }
             return npcMapName;
         }
@@ -699,7 +699,7 @@ namespace NewMission
             if (!GetMapName(id, m_monstersfromMap, out mapName))
             {
                 Common.ULogFile.sharedInstance.Log("Monster({0})'s  location map not found!", id);
-                ChatPanel.SystemMsg(TextManager.GetText_S((TextDef)224650) + "Monster");
+                ChatPanel.SystemMsg(TextManager.GetText_S(TextDef.common_EntityMappingTable_Message1) + "Monster");
             }
             return mapName;
         }
@@ -710,7 +710,7 @@ namespace NewMission
             if (!GetMapName(id, m_collectionsfromMap, out mapName))
             {
                 Common.ULogFile.sharedInstance.Log("Collection({0})'s  location map not found!", id);
-                ChatPanel.SystemMsg(TextManager.GetText_S((TextDef)224650) + "Collection");
+                ChatPanel.SystemMsg(TextManager.GetText_S(TextDef.common_EntityMappingTable_Message1) + "Collection");
             }
             return mapName;
         }
@@ -721,7 +721,7 @@ namespace NewMission
             if (!GetMapName(id, m_useableObjsfromMap, out mapName))
             {
                 Common.ULogFile.sharedInstance.Log("UseableObj({0})'s  location map not found!", id);
-                ChatPanel.SystemMsg(TextManager.GetText_S((TextDef)224650) + "UseableObj");
+                ChatPanel.SystemMsg(TextManager.GetText_S(TextDef.common_EntityMappingTable_Message1) + "UseableObj");
             }
             return mapName;
         }
@@ -739,7 +739,7 @@ namespace NewMission
                 if (mapOfEntity.Count > 1)
                 {
                     Common.ULogFile.sharedInstance.Log("There entity correlates more than one map~~!");
-                    ChatPanel.SystemMsg(TextManager.GetText_S((TextDef)385826));
+                    ChatPanel.SystemMsg(TextManager.GetText_S(TextDef.common_EntityMappingTable_Message2));
                     for (int i = 0; i < mapOfEntity.Count; i++)
                     {
                         ChatPanel.SystemMsg(mapOfEntity[i]);
@@ -897,7 +897,7 @@ namespace NewMission
             if (null == path)
             {
                 SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt,
-                    TextManager.GetText_S((TextDef)424301), null, null, 0, MsgPriority.Low, true);
+                    TextManager.GetText_S(TextDef.common_NewAutoMissManager_Message1), null, null, 0, MsgPriority.Low, true);
                 return false;
             }
 
@@ -916,7 +916,7 @@ namespace NewMission
                 else
                 {
                     SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt,
-                    TextManager.GetText_S((TextDef)424301), null, null, 0, MsgPriority.Low, true);
+                    TextManager.GetText_S(TextDef.common_NewAutoMissManager_Message1), null, null, 0, MsgPriority.Low, true);
                     return false;
                 }
             }
