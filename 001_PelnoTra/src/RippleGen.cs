@@ -273,8 +273,8 @@ public class RippleGen : MonoBehaviour {
                     drawHeight = m_dropTexture.height * m_dropOutTextureScale.y;
                 }
 
-                float x = Random.Range(0, 64 - drawWidth );
-                float y = Random.Range(0, 64 - drawHeight);
+                float x = Random.Range(0, TargetTextureSize - drawWidth );
+                float y = Random.Range(0, TargetTextureSize - drawHeight);
 
                 Rect drawRect = new Rect(x, y, drawWidth, drawHeight);
                 Rect uv = new Rect(0, 0, 64, 64);
@@ -324,8 +324,8 @@ public class RippleGen : MonoBehaviour {
                         m_addWaveMaterial.SetFloat("_B", 1.0f);
                     }
 
-                    float x = (64 - drawWidth) * 0.5f;
-                    float y = (64 - drawHeight) * 0.5f;
+                    float x = (TargetTextureSize - drawWidth) * 0.5f;
+                    float y = (TargetTextureSize - drawHeight) * 0.5f;
 
                     Rect drawRect = new Rect(x, y, drawWidth, drawHeight);
                     Rect uv = new Rect(0, 0, 64, 64);
