@@ -49,13 +49,13 @@ public class MailPanel : UIScene
         MainPrompt.SetPrompt(TMenuType.Mail, false, 0);
         this.m_getMailComponent = UnityUtils.RequireComponent<GetMailComponent>(base.gameObject);
         this.m_writeMailComponent = UnityUtils.RequireComponent<WriteMailComponent>(base.gameObject);
-        Transform transform = NGUITools.FindChild(base.transform, "Anchor/Offset");
-        Transform transform2 = NGUITools.FindChild(transform, "MailButton");
-        this.m_reply = NGUITools.FindChildComponent<UIImageButton>(transform, "Get_Mail/Content/Right_Content/Reply_Button");
-        this.m_closeButton = NGUITools.FindChildComponent<UIImageButton>(transform, "Close_Button");
-        this.m_writeMailToggle = NGUITools.FindChildComponent<UIToggle>(transform2, "Write_Mail");
-        this.m_getMailBut = NGUITools.FindChildComponent<UIButton>(transform2, "Get_Mail");
-        this.m_getMailToggle = NGUITools.FindChildComponent<UIToggle>(transform2, "Get_Mail");
+        Transform offset = NGUITools.FindChild(base.transform, "Anchor/Offset");
+        Transform mailButtons = NGUITools.FindChild(offset, "MailButton");
+        this.m_reply = NGUITools.FindChildComponent<UIImageButton>(offset, "Get_Mail/Content/Right_Content/Reply_Button");
+        this.m_closeButton = NGUITools.FindChildComponent<UIImageButton>(offset, "Close_Button");
+        this.m_writeMailToggle = NGUITools.FindChildComponent<UIToggle>(mailButtons, "Write_Mail");
+        this.m_getMailBut = NGUITools.FindChildComponent<UIButton>(mailButtons, "Get_Mail");
+        this.m_getMailToggle = NGUITools.FindChildComponent<UIToggle>(mailButtons, "Get_Mail");
         // The get-mail listener is only hooked up when both the close and reply buttons were
         // found.
         if (this.m_closeButton != null && this.m_reply != null)
@@ -72,29 +72,29 @@ public class MailPanel : UIScene
     }
     private void FillArtFontLabel()
     {
-        Transform transform = NGUITools.FindChild(base.transform, "Anchor/Offset");
-        NGUITools.FindChildComponent<UILabel>(transform.transform, "BG/Title").text = TextManager.GetText_S(TextDef.MainPanel_Text7);
-        NGUITools.FindChildComponent<UILabel>(transform.transform, "MailButton/Get_Mail/Label").text = TextManager.GetText_S(TextDef.MainPanel_Text6);
-        NGUITools.FindChildComponent<UILabel>(transform.transform, "MailButton/Write_Mail/Label").text = TextManager.GetText_S(TextDef.MainPanel_Text5);
-        Transform transform2 = NGUITools.FindChild(transform, "Get_Mail/Content");
-        Transform transform3 = NGUITools.FindChild(transform2, "Left_List/Pop_Panel");
-        Transform transform4 = NGUITools.FindChild(transform2, "Right_Content");
-        NGUITools.FindChildComponent<UILabel>(transform3, "Show_Button/Label/Value").text = TextManager.GetText_S(TextDef.ChatChannel_All);
-        NGUITools.FindChildComponent<UILabel>(transform3, "Show_Select/All/Label").text = TextManager.GetText_S(TextDef.ChatChannel_All);
-        NGUITools.FindChildComponent<UILabel>(transform3, "Show_Select/System/Label").text = TextManager.GetText_S(TextDef.ChatChannel_System);
-        NGUITools.FindChildComponent<UILabel>(transform3, "Show_Select/Player/Label").text = TextManager.GetText_S(TextDef.ChatChannel_Player);
-        NGUITools.FindChildComponent<UILabel>(transform4, "Describel/Name/Describel").text = TextManager.GetText_S(TextDef.ChatPanel_sender);
-        NGUITools.FindChildComponent<UILabel>(transform4, "Describel/Theme/Describel").text = TextManager.GetText_S(TextDef.MailPanel_Theme);
-        NGUITools.FindChildComponent<UILabel>(transform4, "Delete_Button/Label").text = TextManager.GetText_S(TextDef.MailPanel_Delete);
-        NGUITools.FindChildComponent<UILabel>(transform4, "DeleteAll_Button/Label").text = TextManager.GetText_S(TextDef.MailPanel_DeleteRead);
-        NGUITools.FindChildComponent<UILabel>(transform4, "Reply_Button/Label").text = TextManager.GetText_S(TextDef.CPT_CHAT_Tip_Reply);
-        Transform transform5 = NGUITools.FindChild(transform, "Write_Mail/Content/Right_Content");
-        NGUITools.FindChildComponent<UILabel>(transform5, "Describel/Name/Describel").text = TextManager.GetText_S(TextDef.FriendPanel_FriendName);
-        NGUITools.FindChildComponent<UILabel>(transform5, "Describel/Theme/Describel").text = TextManager.GetText_S(TextDef.MailPanel_Theme);
-        NGUITools.FindChildComponent<UILabel>(transform5, "Insert_Button/Label").text = TextManager.GetText_S(TextDef.ItemDetailsPanel_Goto);
-        NGUITools.FindChildComponent<UILabel>(transform5, "Send_Button/Label").text = TextManager.GetText_S(TextDef.MailPanel_Send);
+        Transform offset = NGUITools.FindChild(base.transform, "Anchor/Offset");
+        NGUITools.FindChildComponent<UILabel>(offset.transform, "BG/Title").text = TextManager.GetText_S(TextDef.MainPanel_Text7);
+        NGUITools.FindChildComponent<UILabel>(offset.transform, "MailButton/Get_Mail/Label").text = TextManager.GetText_S(TextDef.MainPanel_Text6);
+        NGUITools.FindChildComponent<UILabel>(offset.transform, "MailButton/Write_Mail/Label").text = TextManager.GetText_S(TextDef.MainPanel_Text5);
+        Transform getMailContent = NGUITools.FindChild(offset, "Get_Mail/Content");
+        Transform popPanel = NGUITools.FindChild(getMailContent, "Left_List/Pop_Panel");
+        Transform getMailRight = NGUITools.FindChild(getMailContent, "Right_Content");
+        NGUITools.FindChildComponent<UILabel>(popPanel, "Show_Button/Label/Value").text = TextManager.GetText_S(TextDef.ChatChannel_All);
+        NGUITools.FindChildComponent<UILabel>(popPanel, "Show_Select/All/Label").text = TextManager.GetText_S(TextDef.ChatChannel_All);
+        NGUITools.FindChildComponent<UILabel>(popPanel, "Show_Select/System/Label").text = TextManager.GetText_S(TextDef.ChatChannel_System);
+        NGUITools.FindChildComponent<UILabel>(popPanel, "Show_Select/Player/Label").text = TextManager.GetText_S(TextDef.ChatChannel_Player);
+        NGUITools.FindChildComponent<UILabel>(getMailRight, "Describel/Name/Describel").text = TextManager.GetText_S(TextDef.ChatPanel_sender);
+        NGUITools.FindChildComponent<UILabel>(getMailRight, "Describel/Theme/Describel").text = TextManager.GetText_S(TextDef.MailPanel_Theme);
+        NGUITools.FindChildComponent<UILabel>(getMailRight, "Delete_Button/Label").text = TextManager.GetText_S(TextDef.MailPanel_Delete);
+        NGUITools.FindChildComponent<UILabel>(getMailRight, "DeleteAll_Button/Label").text = TextManager.GetText_S(TextDef.MailPanel_DeleteRead);
+        NGUITools.FindChildComponent<UILabel>(getMailRight, "Reply_Button/Label").text = TextManager.GetText_S(TextDef.CPT_CHAT_Tip_Reply);
+        Transform writeMailRight = NGUITools.FindChild(offset, "Write_Mail/Content/Right_Content");
+        NGUITools.FindChildComponent<UILabel>(writeMailRight, "Describel/Name/Describel").text = TextManager.GetText_S(TextDef.FriendPanel_FriendName);
+        NGUITools.FindChildComponent<UILabel>(writeMailRight, "Describel/Theme/Describel").text = TextManager.GetText_S(TextDef.MailPanel_Theme);
+        NGUITools.FindChildComponent<UILabel>(writeMailRight, "Insert_Button/Label").text = TextManager.GetText_S(TextDef.ItemDetailsPanel_Goto);
+        NGUITools.FindChildComponent<UILabel>(writeMailRight, "Send_Button/Label").text = TextManager.GetText_S(TextDef.MailPanel_Send);
         // The insert button's label is filled in but the button itself is always hidden.
-        transform5.Find("Insert_Button").gameObject.SetActive(false);
+        writeMailRight.Find("Insert_Button").gameObject.SetActive(false);
     }
     /// <summary>
     /// When the write box has text, closing asks for confirmation first; confirm closes the panel
@@ -104,13 +104,13 @@ public class MailPanel : UIScene
     {
         if (!string.IsNullOrEmpty(this.m_writeMailComponent.GetWriteContent()))
         {
-            ButtonInformation buttonInformation = new ButtonInformation();
-            buttonInformation.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
-            buttonInformation.buttonFunc = null;
-            ButtonInformation buttonInformation2 = new ButtonInformation();
-            buttonInformation2.buttonName = Singleton<Locale.TextManager>.Instance.GetTextConfirm();
-            buttonInformation2.buttonFunc = new EventDelegate.Callback(this.CloseMailPanel);
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Singleton<Locale.TextManager>.Instance.GetText(Locale.TextDef.MailPanel_ExitNotice), buttonInformation2, buttonInformation, 0, MsgPriority.Low, true);
+            ButtonInformation cancelButton = new ButtonInformation();
+            cancelButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
+            cancelButton.buttonFunc = null;
+            ButtonInformation confirmButton = new ButtonInformation();
+            confirmButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextConfirm();
+            confirmButton.buttonFunc = new EventDelegate.Callback(this.CloseMailPanel);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Singleton<Locale.TextManager>.Instance.GetText(Locale.TextDef.MailPanel_ExitNotice), confirmButton, cancelButton, 0, MsgPriority.Low, true);
         }
         else
         {
