@@ -8,49 +8,49 @@ internal class MailItemComponent : MonoBehaviour
     /// </summary>
     public GameObject CreatMailItem(string prefabPath, MailInfoEx mailInfoEx, int i, UIGrid parent, UIEventListener.VoidDelegate OnClick_MailItem)
     {
-        UnityEngine.Object @object = ResourcesManager.sharedInstance.SyncLoadUIAsset<UnityEngine.Object>(prefabPath, null);
-        if (@object != null)
+        UnityEngine.Object prefab = ResourcesManager.sharedInstance.SyncLoadUIAsset<UnityEngine.Object>(prefabPath, null);
+        if (prefab != null)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(@object) as GameObject;
+            GameObject mailItem = UnityEngine.Object.Instantiate(prefab) as GameObject;
             // The row is named by its index so rows can be told apart under the grid.
-            gameObject.name = i.ToString();
-            gameObject.transform.parent = parent.gameObject.transform;
-            gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-            Transform transform = gameObject.transform.Find("Name");
-            Transform transform2 = gameObject.transform.Find("Them");
-            Transform transform3 = gameObject.transform.Find("IsRead");
-            Transform transform4 = gameObject.transform.Find("Checkmark");
-            UILabel component = transform.GetComponent<UILabel>();
-            UILabel component2 = transform2.GetComponent<UILabel>();
-            UIButton component3 = gameObject.GetComponent<UIButton>();
+            mailItem.name = i.ToString();
+            mailItem.transform.parent = parent.gameObject.transform;
+            mailItem.transform.localPosition = new Vector3(0f, 0f, 0f);
+            mailItem.transform.localScale = new Vector3(1f, 1f, 1f);
+            Transform nameTransform = mailItem.transform.Find("Name");
+            Transform themeTransform = mailItem.transform.Find("Them");
+            Transform readIcon = mailItem.transform.Find("IsRead");
+            Transform checkmark = mailItem.transform.Find("Checkmark");
+            UILabel nameLabel = nameTransform.GetComponent<UILabel>();
+            UILabel themeLabel = themeTransform.GetComponent<UILabel>();
+            UIButton button = mailItem.GetComponent<UIButton>();
             // The click handler and title are only wired when the button and both labels exist;
             // the read-state icon below is set regardless.
-            if (component3 != null && component != null && component2 != null)
+            if (button != null && nameLabel != null && themeLabel != null)
             {
-                this.WriteTitle(gameObject, component, component2, mailInfoEx);
-                UIEventListener listener = UIEventListener.Get(component3.gameObject);
+                this.WriteTitle(mailItem, nameLabel, themeLabel, mailInfoEx);
+                UIEventListener listener = UIEventListener.Get(button.gameObject);
                 listener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(listener.onClick, OnClick_MailItem);
             }
             // A read time of zero means unread; for read mail, the icon shows whether attachments
             // remain.
             if (mailInfoEx.m_mailInfo.m_mailReadTime == 0uL)
             {
-                transform3.GetComponent<UISprite>().spriteName = "Mail_unread";
+                readIcon.GetComponent<UISprite>().spriteName = "Mail_unread";
             }
             else
             {
                 if (mailInfoEx.m_mailInfo.m_ishaveAttach)
                 {
-                    transform3.GetComponent<UISprite>().spriteName = "mail_item";
+                    readIcon.GetComponent<UISprite>().spriteName = "mail_item";
                 }
                 else
                 {
-                    transform3.GetComponent<UISprite>().spriteName = "Mail_haveRead";
+                    readIcon.GetComponent<UISprite>().spriteName = "Mail_haveRead";
                 }
             }
-            transform4.gameObject.SetActive(false);
-            return gameObject;
+            checkmark.gameObject.SetActive(false);
+            return mailItem;
         }
         return null;
     }
