@@ -266,7 +266,7 @@ public class GetMailComponent : MonoBehaviour
     void InitMail()
     {
         int unReadMailNum = 0;
-        int num = 0;
+        int allMailNum = 0;
         List<MailInfo> list = Singleton<PanelLogicManager>.Instance.mailPanelLogic.mailInfo;
         if(list != null && list.Count > 0)
         {
@@ -294,12 +294,12 @@ public class GetMailComponent : MonoBehaviour
                 m_curNum++;
             }
             m_sortMinIndex -= (list.Count - mailStartNum);
-            num = list.Count - mailStartNum;
+            allMailNum = list.Count - mailStartNum;
         }
         m_getMailGrid.repositionNow = true;
         m_allButton.gameObject.SetActive(true);
         // Init replaces both counters, so any earlier totals are discarded.
-        MailNumOp(MailOp.Init, unReadMailNum, num);
+        MailNumOp(MailOp.Init, unReadMailNum, allMailNum);
     }
 
     /// <summary>
@@ -459,16 +459,16 @@ public class GetMailComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Add increases both counters by num and ignores num2. Change adds num to unread and num2 to
+    /// Add increases both counters by num and ignores allNum. Change adds num to unread and allNum to
     /// the total. Read always subtracts exactly one, whatever num is. Del lowers only the total.
     /// </summary>
-    void MailNumOp(MailOp op, int num = 1, int num2 = 1)
+    void MailNumOp(MailOp op, int num = 1, int allNum = 1)
     {
         switch (op)
         {
             case MailOp.Init:
                 m_noReadMailNum = num;
-                m_allMailNum = num2;
+                m_allMailNum = allNum;
                 break;
             case MailOp.Add:
                 m_noReadMailNum += num;
@@ -482,7 +482,7 @@ public class GetMailComponent : MonoBehaviour
                 break;
             case MailOp.Change:
                 m_noReadMailNum += num;
-                m_allMailNum += num2;
+                m_allMailNum += allNum;
                 break;
         }
         m_readMailInfo.text = string.Format("({0}/{1})", m_noReadMailNum, m_allMailNum);
@@ -585,12 +585,12 @@ public class GetMailComponent : MonoBehaviour
         }
     }
     /// <summary>
-    /// Moves every row above the given y down by num row heights. The sentinel y values 0 and
+    /// Moves every row above the given y down by rowCount row heights. The sentinel y values 0 and
     /// float.MaxValue make it do nothing.
     /// </summary>
-    void LoadHiddenMailSort(int num, float removeMaily)
+    void LoadHiddenMailSort(int rowCount, float removeMaily)
     {
-        int distance = num * m_distanceFactor;
+        int distance = rowCount * m_distanceFactor;
         Transform getMailGridTrans = m_getMailGrid.transform;
         if (removeMaily != 0 && removeMaily != float.MaxValue && getMailGridTrans.childCount > 0)
         {
@@ -605,13 +605,13 @@ public class GetMailComponent : MonoBehaviour
         }
     }
     /// <summary>
-    /// Shifts rows by num row heights, down when isAdd is true and up otherwise. With the default
+    /// Shifts rows by rowCount row heights, down when isAdd is true and up otherwise. With the default
     /// float.MaxValue every row moves; otherwise only rows below removeMaily move, which closes the
     /// gap a deleted row left.
     /// </summary>
-    void ReplaceMail(int num, bool isAdd, float removeMaily = float.MaxValue)
+    void ReplaceMail(int rowCount, bool isAdd, float removeMaily = float.MaxValue)
     {
-        int distance = num * m_distanceFactor;
+        int distance = rowCount * m_distanceFactor;
         if (isAdd == true)
         {
             distance = -distance;          
@@ -880,13 +880,13 @@ public class GetMailComponent : MonoBehaviour
     {
         int isFindMail = -1;
         UILabel label = null;
-        string str = go.transform.parent.gameObject.name;
-        if (str.Equals(m_selectType))
+        string selectType = go.transform.parent.gameObject.name;
+        if (selectType.Equals(m_selectType))
         {
             return;
         }
         m_isOpen = true;
-        m_selectType = str;
+        m_selectType = selectType;
         // Both counters start at zero here. The Change calls below then add one per shown row, and
         // one to unread for each mail without a read time.
         MailNumOp(MailOp.Init, 0, 0);
@@ -894,7 +894,7 @@ public class GetMailComponent : MonoBehaviour
         {
             label = NGUITools.FindChildComponent<UILabel>(m_showButton.transform, "Label/Value");
         }
-        if (str.Equals("All"))
+        if (selectType.Equals("All"))
         {
             m_readModel = ReadMailModel.All;
             Transform getMailGridTrans = m_getMailGrid.transform;
@@ -917,7 +917,7 @@ public class GetMailComponent : MonoBehaviour
                 SetSelectMail(getMailGridTrans.GetChild(0).gameObject);
             }
         }
-        else if (str.Equals("System"))
+        else if (selectType.Equals("System"))
         {
             m_readModel = ReadMailModel.System;
             Transform getMailGridTrans = m_getMailGrid.transform;
@@ -976,7 +976,7 @@ public class GetMailComponent : MonoBehaviour
             }
             label.text = Locale.TextManager.GetText_S(Locale.TextDef.NoticeType_System);
         }
-        else if (str.Equals("Player"))
+        else if (selectType.Equals("Player"))
         {
             int isHaveSelect = 0;
             m_readModel = ReadMailModel.Player;
