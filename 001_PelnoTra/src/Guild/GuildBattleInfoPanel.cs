@@ -58,15 +58,15 @@ namespace Guild
             this.m_nodePebble = this.m_listPebble.Find("0");
             this.m_nodeFirstYPebble = this.m_nodePebble.localPosition.y;
             this.m_hpStr = this.m_nodePebble.Find("Hp").GetComponent<UILabel>().text;
-            UILabel component = this.m_nodePebble.Find("CD").GetComponent<UILabel>();
-            this.m_cdStr = component.text;
-            this.m_cdX = component.transform.localPosition.x;
-            this.m_cdY = component.transform.localPosition.y;
+            UILabel cdLabel = this.m_nodePebble.Find("CD").GetComponent<UILabel>();
+            this.m_cdStr = cdLabel.text;
+            this.m_cdX = cdLabel.transform.localPosition.x;
+            this.m_cdY = cdLabel.transform.localPosition.y;
             // x = 10000 moves the CD label off screen and hides it without deactivating it;
             // CountDown uses the same position while no cooldown runs.
-            Vector3 hiddenPosition = component.transform.localPosition;
+            Vector3 hiddenPosition = cdLabel.transform.localPosition;
             hiddenPosition.x = 10000f;
-            component.transform.localPosition = hiddenPosition;
+            cdLabel.transform.localPosition = hiddenPosition;
             base.transform.Find(@"Anchor/BattleInfo").GetComponent<UIAnchor>().uiCamera = Singleton<UIManager>.Instance.camera;
             this.m_pebbleBar = base.transform.Find(@"Anchor/BattleInfo/Offset");
 
@@ -96,19 +96,19 @@ namespace Guild
                     CannonNode node = this.CannonList[i];
                     if (node.m_cd != 0)
                     {
-                        int num3 = node.m_cd - ((int) Time.unscaledTime);
+                        int leftSeconds = node.m_cd - ((int) Time.unscaledTime);
                         // The cooldown is cleared only once it is below zero, so the tick that
                         // reads 0 still shows "0" before the head text is closed on the next one.
-                        if (num3 < 0)
+                        if (leftSeconds < 0)
                         {
                             node.m_cd = 0;
                         }
                         Collection collection = activeScene.Find<Collection>(node.m_collectID);
                         if (collection != null)
                         {
-                            if (num3 >= 0)
+                            if (leftSeconds >= 0)
                             {
-                                string showText = string.Format("[ff0000]{0}{1}[-]", num3, Locale.TextManager.GetText_S(Locale.TextDef.CaptainSetting_CostCount));
+                                string showText = string.Format("[ff0000]{0}{1}[-]", leftSeconds, Locale.TextManager.GetText_S(Locale.TextDef.CaptainSetting_CostCount));
                                 Singleton<HUDTextMonoBehaviour>.Instance.SetObjectHeadText(collection, showText);
                             }
                             else
@@ -133,43 +133,43 @@ namespace Guild
             {
                 // Example: end time 1000, now 925 gives 75, shown as "01:15". The % 3600 keeps
                 // minutes below 60, so an hour or more wraps.
-                int num = this.m_curTime - ((int) Time.unscaledTime);
-                if (num <= 0)
+                int leftSeconds = this.m_curTime - ((int) Time.unscaledTime);
+                if (leftSeconds <= 0)
                 {
-                    num = 0;
+                    leftSeconds = 0;
                 }
-                num %= 0xe10;
-                this.m_timeLabel.text = string.Format("{0:D2}:{1:D2}", num / 60, num % 60);
+                leftSeconds %= 0xe10;
+                this.m_timeLabel.text = string.Format("{0:D2}:{1:D2}", leftSeconds / 60, leftSeconds % 60);
             }
             for (int i = 0; ((this.m_pebbleList != null) && (this.m_pebbleList.Count > 0)) && (i < this.m_pebbleList.Count); i++)
             {
                 PebbleState state = this.m_pebbleList[i];
-                Transform transform = null;
+                Transform row = null;
                 // Rows are matched to states by child index, which relies on DisplayPebbleList
                 // laying rows out in list order.
                 if (i < this.m_listPebble.childCount)
                 {
-                    transform = this.m_listPebble.GetChild(i);
+                    row = this.m_listPebble.GetChild(i);
                 }
-                if (transform != null)
+                if (row != null)
                 {
-                    PebbleCD ecd = UICustomDataHolder.Get(transform.gameObject).data as PebbleCD;
-                    int num3 = ecd.m_cd - ((int) Time.unscaledTime);
-                    if (num3 <= 0)
+                    PebbleCD pebbleCD = UICustomDataHolder.Get(row.gameObject).data as PebbleCD;
+                    int cdLeft = pebbleCD.m_cd - ((int) Time.unscaledTime);
+                    if (cdLeft <= 0)
                     {
-                        num3 = 0;
-                        ecd.m_cd = 0;
+                        cdLeft = 0;
+                        pebbleCD.m_cd = 0;
                     }
-                    UILabel component = transform.Find("CD").GetComponent<UILabel>();
-                    Vector3 localPosition = transform.localPosition;
+                    UILabel cdLabel = row.Find("CD").GetComponent<UILabel>();
+                    Vector3 localPosition = row.localPosition;
                     // The position is copied from the row but only its x and y are used for the CD
                     // label, which is then shown or parked at x = 10000.
-                    localPosition.x = (ecd.m_cd <= 0) ? 10000f : this.m_cdX;
+                    localPosition.x = (pebbleCD.m_cd <= 0) ? 10000f : this.m_cdX;
                     localPosition.y = this.m_cdY;
-                    component.transform.localPosition = localPosition;
-                    if (ecd.m_cd > 0)
+                    cdLabel.transform.localPosition = localPosition;
+                    if (pebbleCD.m_cd > 0)
                     {
-                        component.text = string.Format(this.m_cdStr, num3);
+                        cdLabel.text = string.Format(this.m_cdStr, cdLeft);
                     }
                 }
             }
@@ -192,36 +192,36 @@ namespace Guild
                 for (int i = 0; i < ary.Count; i++)
                 {
                     PebbleState state = ary[i];
-                    Transform transform = this.m_listPebble.Find(count.ToString());
-                    if (transform == null)
+                    Transform row = this.m_listPebble.Find(count.ToString());
+                    if (row == null)
                     {
-                        GameObject obj2 = UnityEngine.Object.Instantiate(this.m_nodePebble.gameObject) as GameObject;
-                        transform = obj2.transform;
-                        transform.name = count.ToString();
-                        transform.parent = this.m_listPebble;
-                        transform.localScale = Vector3.one;
+                        GameObject rowObject = UnityEngine.Object.Instantiate(this.m_nodePebble.gameObject) as GameObject;
+                        row = rowObject.transform;
+                        row.name = count.ToString();
+                        row.parent = this.m_listPebble;
+                        row.localScale = Vector3.one;
                     }
-                    transform.localPosition = new Vector3(this.m_nodePebble.localPosition.x, this.m_nodeFirstYPebble - (height * count), 0f);
-                    transform.gameObject.SetActive(true);
-                    UILabel nameLabel = transform.Find("Name").GetComponent<UILabel>();
+                    row.localPosition = new Vector3(this.m_nodePebble.localPosition.x, this.m_nodeFirstYPebble - (height * count), 0f);
+                    row.gameObject.SetActive(true);
+                    UILabel nameLabel = row.Find("Name").GetComponent<UILabel>();
                     nameLabel.text = string.Empty;
                     Database.Monster monster = Database.Monster.Get((int) state.m_monsterID);
                     if (monster != null)
                     {
                         nameLabel.text = monster.ShowName;
                     }
-                    transform.Find("Hp").GetComponent<UILabel>().text = string.Format(this.m_hpStr, state.m_curHP, state.m_maxHP);
-                    PebbleCD data = UICustomDataHolder.Get(transform.gameObject).data as PebbleCD;
-                    if (data == null)
+                    row.Find("Hp").GetComponent<UILabel>().text = string.Format(this.m_hpStr, state.m_curHP, state.m_maxHP);
+                    PebbleCD pebbleCD = UICustomDataHolder.Get(row.gameObject).data as PebbleCD;
+                    if (pebbleCD == null)
                     {
-                        data = new PebbleCD();
-                        UICustomDataHolder.Get(transform.gameObject).data = data;
+                        pebbleCD = new PebbleCD();
+                        UICustomDataHolder.Get(row.gameObject).data = pebbleCD;
                     }
                     // An already running cooldown is not restarted by later updates; a new reset
                     // time only applies after the old one reaches 0.
-                    if ((state.m_resetTime > 0) && (data.m_cd == 0))
+                    if ((state.m_resetTime > 0) && (pebbleCD.m_cd == 0))
                     {
-                        data.m_cd = ((int) Time.unscaledTime) + ((int) state.m_resetTime);
+                        pebbleCD.m_cd = ((int) Time.unscaledTime) + ((int) state.m_resetTime);
                     }
                     count++;
                 }
@@ -237,52 +237,52 @@ namespace Guild
         private void DisplayRankList(List<GuildWarRank> ary)
         {
             this.m_node.gameObject.SetActive(false);
-            GuildWarRank info = null;
+            GuildWarRank myRank = null;
             // The local player's role ID picks out the entry shown again in the fixed "My" row.
-            ulong num = LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
-            int num2 = 0;
-            UnityEngine.BoxCollider component = this.m_node.GetComponent<UnityEngine.BoxCollider>();
+            ulong myRoleID = LPersistentData.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID);
+            int count = 0;
+            UnityEngine.BoxCollider collider = this.m_node.GetComponent<UnityEngine.BoxCollider>();
             if (ary != null)
             {
                 for (int i = 0; i < ary.Count; i++)
                 {
-                    GuildWarRank rank2 = ary[i];
-                    if (rank2.m_roleID == num)
+                    GuildWarRank rank = ary[i];
+                    if (rank.m_roleID == myRoleID)
                     {
-                        info = rank2;
+                        myRank = rank;
                     }
-                    Transform transform = this.m_list.Find(num2.ToString());
-                    if (transform == null)
+                    Transform row = this.m_list.Find(count.ToString());
+                    if (row == null)
                     {
-                        GameObject obj2 = UnityEngine.Object.Instantiate(this.m_node.gameObject) as GameObject;
-                        transform = obj2.transform;
-                        transform.name = num2.ToString();
-                        transform.parent = this.m_list;
-                        transform.localScale = Vector3.one;
+                        GameObject rowObject = UnityEngine.Object.Instantiate(this.m_node.gameObject) as GameObject;
+                        row = rowObject.transform;
+                        row.name = count.ToString();
+                        row.parent = this.m_list;
+                        row.localScale = Vector3.one;
                     }
                     // Row spacing comes from the template's BoxCollider height; the objective list
                     // uses the Bg sprite height instead.
-                    transform.localPosition = new Vector3(this.m_node.localPosition.x, this.m_nodeFirstY - ((component.size.y * 1f) * num2), 0f);
-                    transform.gameObject.SetActive(true);
-                    transform.Find("Rank").GetComponent<UILabel>().text = rank2.m_rank.ToString();
-                    transform.Find("Name").GetComponent<UILabel>().text = rank2.m_roleName;
-                    transform.Find("Value1").GetComponent<UILabel>().text = rank2.m_killPlayer.ToString();
-                    transform.Find("Value2").GetComponent<UILabel>().text = rank2.m_secondAttack.ToString();
-                    num2++;
+                    row.localPosition = new Vector3(this.m_node.localPosition.x, this.m_nodeFirstY - ((collider.size.y * 1f) * count), 0f);
+                    row.gameObject.SetActive(true);
+                    row.Find("Rank").GetComponent<UILabel>().text = rank.m_rank.ToString();
+                    row.Find("Name").GetComponent<UILabel>().text = rank.m_roleName;
+                    row.Find("Value1").GetComponent<UILabel>().text = rank.m_killPlayer.ToString();
+                    row.Find("Value2").GetComponent<UILabel>().text = rank.m_secondAttack.ToString();
+                    count++;
                 }
             }
-            for (int j = this.m_list.childCount - 1; j >= Math.Max(num2, 1); j--)
+            for (int j = this.m_list.childCount - 1; j >= Math.Max(count, 1); j--)
             {
                 UnityEngine.Object.Destroy(this.m_list.GetChild(j).gameObject);
             }
             this.m_nodeMy.gameObject.SetActive(this.m_nodeMy != null);
             // If the player is not in the list, the "My" row keeps its previous text.
-            if (info != null)
+            if (myRank != null)
             {
-                this.m_nodeMy.Find("Rank").GetComponent<UILabel>().text = info.m_rank.ToString();
-                this.m_nodeMy.Find("Name").GetComponent<UILabel>().text = info.m_roleName;
-                this.m_nodeMy.Find("Value1").GetComponent<UILabel>().text = info.m_killPlayer.ToString();
-                this.m_nodeMy.Find("Value2").GetComponent<UILabel>().text = info.m_secondAttack.ToString();
+                this.m_nodeMy.Find("Rank").GetComponent<UILabel>().text = myRank.m_rank.ToString();
+                this.m_nodeMy.Find("Name").GetComponent<UILabel>().text = myRank.m_roleName;
+                this.m_nodeMy.Find("Value1").GetComponent<UILabel>().text = myRank.m_killPlayer.ToString();
+                this.m_nodeMy.Find("Value2").GetComponent<UILabel>().text = myRank.m_secondAttack.ToString();
             }
         }
 
@@ -342,11 +342,11 @@ namespace Guild
                     CannonNode node = null;
                     for (int j = 0; j < this.CannonList.Count; j++)
                     {
-                        CannonNode node2 = this.CannonList[j];
-                        if (node2.m_collectID == state.m_collectID)
+                        CannonNode existing = this.CannonList[j];
+                        if (existing.m_collectID == state.m_collectID)
                         {
-                            node = node2;
-                            node2.m_resetTime = state.m_resetTime;
+                            node = existing;
+                            existing.m_resetTime = state.m_resetTime;
                             break;
                         }
                     }
