@@ -89,10 +89,10 @@ namespace Guild
             // Touch offset from the background's centre, scaled into UI units; the menu closes
             // only if either axis lies beyond half the sprite size. Example: width 400 closes when
             // |x| > 200.
-            Vector3 vector = UICamera.currentTouch.pos;
-            vector -= UICamera.currentTouch.pressedCam.WorldToScreenPoint(this.m_back.transform.position);
-            vector *= UIRoot.GetPixelSizeAdjustment(base.gameObject);
-            if (((Math.Abs(vector.x) * 2f) > this.m_back.width) || ((Math.Abs(vector.y) * 2f) > this.m_back.height))
+            Vector3 touchOffset = UICamera.currentTouch.pos;
+            touchOffset -= UICamera.currentTouch.pressedCam.WorldToScreenPoint(this.m_back.transform.position);
+            touchOffset *= UIRoot.GetPixelSizeAdjustment(base.gameObject);
+            if (((Math.Abs(touchOffset.x) * 2f) > this.m_back.width) || ((Math.Abs(touchOffset.y) * 2f) > this.m_back.height))
             {
                 Singleton<UIManager>.Instance.CloseScene(this, true);
             }
@@ -131,37 +131,37 @@ namespace Guild
             GS2U_OpenGuildForm guildDetailInfo = Singleton<GuildManager>.Instance.GuildDetailInfo;
             if (guildDetailInfo != null)
             {
-                UISprite component = base.transform.Find("Anchor/Offset/ButtonDetail").GetComponent<UISprite>();
-                Collider collider2 = base.transform.Find("Anchor/Offset/ButtonDetail").GetComponent<Collider>();
+                UISprite detailSprite = base.transform.Find("Anchor/Offset/ButtonDetail").GetComponent<UISprite>();
+                Collider detailCollider = base.transform.Find("Anchor/Offset/ButtonDetail").GetComponent<Collider>();
                 // Details need a positive role code; members with code 0 get a grey button with
                 // its collider disabled.
-                component.color = (info.m_roleCode > 0L) ? Color.white : Color.gray;
-                collider2.enabled = info.m_roleCode > 0L;
+                detailSprite.color = (info.m_roleCode > 0L) ? Color.white : Color.gray;
+                detailCollider.enabled = info.m_roleCode > 0L;
                 // Trade is always disabled here, whatever the rank.
                 base.transform.Find("Anchor/Offset/ButtonTrade").GetComponent<UISprite>().color = Color.gray;
                 base.transform.Find("Anchor/Offset/ButtonTrade").GetComponent<Collider>().enabled = false;
-                UISprite sprite2 = base.transform.Find("Anchor/Offset/ButtonAppoint").GetComponent<UISprite>();
-                Collider collider3 = base.transform.Find("Anchor/Offset/ButtonAppoint").GetComponent<Collider>();
-                bool flag = Singleton<GuildManager>.Instance.IsHasPurview((JobType)guildDetailInfo.m_selfGuildLevel, PowerType.PowerTypeAppoint);
+                UISprite appointSprite = base.transform.Find("Anchor/Offset/ButtonAppoint").GetComponent<UISprite>();
+                Collider appointCollider = base.transform.Find("Anchor/Offset/ButtonAppoint").GetComponent<Collider>();
+                bool canAppoint = Singleton<GuildManager>.Instance.IsHasPurview((JobType)guildDetailInfo.m_selfGuildLevel, PowerType.PowerTypeAppoint);
                 // Appointing needs the permission and a strictly higher own rank value; an equal
                 // value also blocks it.
                 if (guildDetailInfo.m_selfGuildLevel <= info.m_roleGuildLevel)
                 {
-                    flag = false;
+                    canAppoint = false;
                 }
-                sprite2.color = flag ? Color.white : Color.gray;
-                collider3.enabled = flag;
-                UISprite sprite3 = base.transform.Find("Anchor/Offset/ButtonExpel").GetComponent<UISprite>();
-                Collider collider4 = base.transform.Find("Anchor/Offset/ButtonExpel").GetComponent<Collider>();
-                bool flag2 = Singleton<GuildManager>.Instance.IsHasPurview((JobType)guildDetailInfo.m_selfGuildLevel, PowerType.PowerTypeExpel);
+                appointSprite.color = canAppoint ? Color.white : Color.gray;
+                appointCollider.enabled = canAppoint;
+                UISprite expelSprite = base.transform.Find("Anchor/Offset/ButtonExpel").GetComponent<UISprite>();
+                Collider expelCollider = base.transform.Find("Anchor/Offset/ButtonExpel").GetComponent<Collider>();
+                bool canExpel = Singleton<GuildManager>.Instance.IsHasPurview((JobType)guildDetailInfo.m_selfGuildLevel, PowerType.PowerTypeExpel);
                 // Expelling follows the same rule as appointing: the permission plus a strictly
                 // higher own rank value.
                 if (guildDetailInfo.m_selfGuildLevel <= info.m_roleGuildLevel)
                 {
-                    flag2 = false;
+                    canExpel = false;
                 }
-                sprite3.color = flag2 ? Color.white : Color.gray;
-                collider4.enabled = flag2;
+                expelSprite.color = canExpel ? Color.white : Color.gray;
+                expelCollider.enabled = canExpel;
             }
         }
     }
