@@ -61,7 +61,7 @@ namespace Guild
             Vector3 pos = UICamera.currentTouch.pos;
             // Turns the tap into an offset from the background centre in UI units. For a width of
             // 300, a tap more than 150 units to either side counts as outside.
-            pos -= (Vector3)UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
+            pos -= UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
 
             pos *= UIRoot.GetPixelSizeAdjustment(this.gameObject);
             if (Mathf.Abs(pos.x) * 2 > m_back.width || Mathf.Abs(pos.y) * 2 > m_back.height)
@@ -72,12 +72,12 @@ namespace Guild
 
         private void OnAppoint(GameObject go)
         {
-            int num = int.Parse(go.name);
+            int rankCode = int.Parse(go.name);
             int job = PelnoTra.LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.GuildLevel);
             // Choosing rank 9 while the local player's own guild rank is 9 is treated as handing
             // over leadership and needs confirmation; every other choice is sent directly as a
             // rank change.
-            if (num == 9 && job == num)
+            if (rankCode == (int)RS_GUILD_LEVEL.LEADER && job == rankCode)
             {
                 ButtonInformation confirm = new ButtonInformation();
                 ButtonInformation cancel = new ButtonInformation();
@@ -96,7 +96,7 @@ namespace Guild
             }
             else
             {
-                Singleton<GuildManager>.Instance.RequestRecruit(m_memberInfo.m_roleID, (byte)num);
+                Singleton<GuildManager>.Instance.RequestRecruit(m_memberInfo.m_roleID, (byte)rankCode);
             }
             // The popup closes at once, even while the confirmation dialog is still open; the
             // dialog's callback still reaches the stored member.
