@@ -234,12 +234,12 @@ namespace Goods
                 }
             }
 
-            BackpackInfo info1 = GetBackpackInfoByType(ContainerType.Item_Location_Equip_Bag);
-            if (info1 != null)
+            BackpackInfo equipBagInfo = GetBackpackInfoByType(ContainerType.Item_Location_Equip_Bag);
+            if (equipBagInfo != null)
             {
-                if (info1 != null && info1.m_goodsOfUid != null)
+                if (equipBagInfo != null && equipBagInfo.m_goodsOfUid != null)
                 {
-                    foreach (GoodsInfoBase goods in info1.m_goodsOfUid.Values)
+                    foreach (GoodsInfoBase goods in equipBagInfo.m_goodsOfUid.Values)
                     {
                         EquipInfo equip = goods as EquipInfo;
                         if (equip != null) equipList.Add(equip);
@@ -290,11 +290,11 @@ namespace Goods
                     ItemInfo item = goods as ItemInfo;
                     if (item != null)
                     {
-                        Database.Item http = Database.Item.Get((int)item.m_id);
-                        if (http != null && http.useType == type && http.level <= level)
+                        Database.Item itemConfig = Database.Item.Get((int)item.m_id);
+                        if (itemConfig != null && itemConfig.useType == type && itemConfig.level <= level)
                         {
                             // A subType of 0 matches any useParam1.
-                            if (subType == 0 || http.useParam1 == subType)
+                            if (subType == 0 || itemConfig.useParam1 == subType)
                             {
                                 itemList.Add(item);
                             }
@@ -326,7 +326,7 @@ namespace Goods
 
         public int GetItemCountInBag(int id, ContainerType type)
         {
-            uint num = 0;
+            uint count = 0;
             BackpackInfo info = GetBackpackInfoByType(type);
             if (info != null && info.m_goodsOfUid != null)
             {
@@ -335,16 +335,16 @@ namespace Goods
                     ItemInfo item = goods as ItemInfo;
                     if (item != null && item.m_id == id)
                     {
-                        num += item.m_count;
+                        count += item.m_count;
                     }
                 }
             }
-            return (int)num;
+            return (int)count;
         }
         //needGetSame 是否计算相同功效的物品  如绑定金币加上金币、绑定钱券加上钱券
         public static int GetItemNum(int type, int itemId, bool needGetSame = false)
         {
-            int num = 0;
+            int count = 0;
             // Type 1 reads wealth from role properties; any other type counts bag items by id.
             if (type == 1)
             {
@@ -358,29 +358,29 @@ namespace Goods
                         switch (itemId)
                         {
                             case (int)WealthType.BindGold:
-                                num += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.BindGold));
-                                num += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.Gold));
+                                count += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.BindGold));
+                                count += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.Gold));
                                 break;
                             case (int)WealthType.BindDiamond:
-                                num += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.BindDiamond));
-                                num += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.Diamond));
+                                count += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.BindDiamond));
+                                count += property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy(WealthType.Diamond));
                                 break;
                             default:
-                                num = property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy((WealthType)itemId));
+                                count = property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy((WealthType)itemId));
                                 break;
                         }
                     }
                     else
                     {
-                        num = property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy((WealthType)itemId));
+                        count = property.GetBaseProp<int>(RoleDefine.GetRoleBaseAtrByWealthy((WealthType)itemId));
                     }
                 }
             }
             else
             {
-                num = Singleton<BackpackInfoManager>.Instance.GetItemCountInBag(itemId);
+                count = Singleton<BackpackInfoManager>.Instance.GetItemCountInBag(itemId);
             }
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -389,7 +389,7 @@ namespace Goods
         /// </summary>
         public int GetEquipCount(int id)
         {
-            int num = 0;
+            int count = 0;
             BackpackInfo info = GetBackpackInfoByType(ContainerType.Item_Location_Dress);
             if (info != null && info.m_goodsOfUid != null)
             {
@@ -397,15 +397,15 @@ namespace Goods
                 {
                     if (goods != null)
                     {
-                        Database.Equipment http = Database.Equipment.Get((int)goods.m_id);
-                        if (http != null && http.TierBonusID == id)
+                        Database.Equipment equipConfig = Database.Equipment.Get((int)goods.m_id);
+                        if (equipConfig != null && equipConfig.TierBonusID == id)
                         {
-                            num += 1;
+                            count += 1;
                         }
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         public void CheckCanDressEquip(int lv)
@@ -435,12 +435,12 @@ namespace Goods
             // from config, and it is placed only when that slot lies within the opened count.
             if (type == ContainerType.Item_Location_Dress)
             {
-                Database.Equipment http = Database.Equipment.Get((int)item.m_id);
-                if (http != null)
+                Database.Equipment equipConfig = Database.Equipment.Get((int)item.m_id);
+                if (equipConfig != null)
                 {
-                    if (http.Type < info.m_openedCount)
+                    if (equipConfig.Type < info.m_openedCount)
                     {
-                        item.m_index = (byte)http.Type;
+                        item.m_index = (byte)equipConfig.Type;
                         info.m_goodsOfIndex[item.m_index] = item;
                         info.m_goodsOfUid[item.m_uid] = item;
                         BackPackFullSet(true);
@@ -780,22 +780,22 @@ namespace Goods
         {
             if (msg != null)
             {
-                Database.Item http = Database.Item.Get((int)msg.m_itemID);
-                if (http != null && http.cdGroup > 0)
+                Database.Item itemConfig = Database.Item.Get((int)msg.m_itemID);
+                if (itemConfig != null && itemConfig.cdGroup > 0)
                 {
-                    Database.ItemCDandCount itemCount = Database.ItemCDandCount.Get(http.cdGroup);
+                    Database.ItemCDandCount itemCount = Database.ItemCDandCount.Get(itemConfig.cdGroup);
                     if (itemCount != null)
                     {
                         // Config cooldown is in seconds and the stored value is in milliseconds;
                         // for example 1.5 becomes 1500.
                         uint time = (uint)(itemCount.value * 1000);
-                        SetItemUseTime((ushort)http.cdGroup, time);
-                        Game.Sig.goods.emit_ItemCD(1, (ushort)http.cdGroup);
+                        SetItemUseTime((ushort)itemConfig.cdGroup, time);
+                        Game.Sig.goods.emit_ItemCD(1, (ushort)itemConfig.cdGroup);
                     }
 
                     // For use type 3 items, a warning shows once the remaining use count is 5 or
                     // fewer.
-                    if (http.useType == 3)
+                    if (itemConfig.useType == 3)
                     {
                         uint costNum = ItemCheck.GetUseNum();
                         if (costNum <= 5)
@@ -975,12 +975,12 @@ namespace Goods
                 BackpackInfo backback = GetBackpackInfoByType(ContainerType.Item_Location_Recycle);
                 for (byte i = (byte)(backback.m_openedCount - 1); i > 0; i--)
                 {
-                    GoodsInfoBase goods1 = null;
-                    backback.m_goodsOfIndex.TryGetValue((byte)(i - 1), out goods1);
-                    if (goods1 != null)
+                    GoodsInfoBase movedGoods = null;
+                    backback.m_goodsOfIndex.TryGetValue((byte)(i - 1), out movedGoods);
+                    if (movedGoods != null)
                     {
-                        goods1.m_index = i;
-                        backback.m_goodsOfIndex[i] = goods1;
+                        movedGoods.m_index = i;
+                        backback.m_goodsOfIndex[i] = movedGoods;
                         Game.Sig.goods.emit_GoodsUpdateOne(type, i);
                     }
                 }
@@ -1105,19 +1105,19 @@ namespace Goods
             // previously worn piece or cleared below.
             backpack.m_goodsOfUid.Remove(msg.m_itemUID);
 
-            Database.Equipment http = Database.Equipment.Get((int)goods.m_id);
+            Database.Equipment equipConfig = Database.Equipment.Get((int)goods.m_id);
             byte? msgIndex = null;
-            if (http != null && http.Type < dress.m_openedCount)
+            if (equipConfig != null && equipConfig.Type < dress.m_openedCount)
             {
                 // Whatever already occupies this worn slot is read before being overwritten, so it
                 // can be swapped back into the bag.
-                dress.m_goodsOfIndex.TryGetValue((byte)http.Type, out oldDressGoods);
+                dress.m_goodsOfIndex.TryGetValue((byte)equipConfig.Type, out oldDressGoods);
                 //装备穿上之后成为绑定物品，使能装备替换功能
                 goods.isBind = true;
                 // The bag slot the new piece came from is remembered; the replaced piece goes back
                 // into exactly that slot.
                 msgIndex = goods.m_index;
-                goods.m_index = (byte)http.Type;
+                goods.m_index = (byte)equipConfig.Type;
                 dress.m_goodsOfIndex[goods.m_index] = goods;
                 dress.m_goodsOfUid[goods.m_uid] = goods;
                 equipForce[goods.m_index] = (goods as EquipInfo).equipForce;
@@ -1154,21 +1154,21 @@ namespace Goods
 
         public static void SendPlayerUseItem(ulong uid, int id, ushort num, bool needPrompt)
         {
-            Database.Item http = Database.Item.Get(id);
+            Database.Item itemConfig = Database.Item.Get(id);
             // This is a global throttle across all items: a use within 0.5 s of the last sent use
             // is dropped silently, even when needPrompt is set.
             if (Time.time - useTime < waitTime)//wait
             {
                 return;
             }
-            if (http != null)
+            if (itemConfig != null)
             {
-                if (http.cdGroup != 0)
+                if (itemConfig.cdGroup != 0)
                 {
                     long time = DateTime.Now.Ticks / 10000;
                     // itemCd holds absolute expiry times in milliseconds, indexed by cooldown
                     // group, so the group must be below the array length of 14.
-                    if (time < itemCd[http.cdGroup])
+                    if (time < itemCd[itemConfig.cdGroup])
                     {
                         if (needPrompt)
                         {
@@ -1179,7 +1179,7 @@ namespace Goods
                     }
                 }
 
-                if (!ItemCheck.CheckLevel(http.level))
+                if (!ItemCheck.CheckLevel(itemConfig.level))
                 {
                     if (needPrompt)
                     {
@@ -1189,7 +1189,7 @@ namespace Goods
                     return;
                 }
 
-                if (!ItemCheck.CheckItemCareer(http.usePlayerClass))
+                if (!ItemCheck.CheckItemCareer(itemConfig.usePlayerClass))
                 {
                     if (needPrompt)
                     {
@@ -1199,9 +1199,9 @@ namespace Goods
                     return;
                 }
 
-                if (http.usesound != null)
+                if (itemConfig.usesound != null)
                 {
-                    EventSound.play(http.usesound);
+                    EventSound.play(itemConfig.usesound);
                 }
                 Network.Messages.U2GS_UseItem useItem = new Network.Messages.U2GS_UseItem();
                 useItem.m_itemUID = uid;
@@ -1522,19 +1522,19 @@ namespace Goods
         #region 提交背包空位不足提示
         private void GoodsLaveNumber(byte type)
         {
-            int num = 0;
+            int freeSlots = 0;
             switch ((ContainerType)type)
             {
                 case ContainerType.Item_Location_Bag:
-                    num = GetBackpackLaveNumByType(ContainerType.Item_Location_Bag);
+                    freeSlots = GetBackpackLaveNumByType(ContainerType.Item_Location_Bag);
                     // A warning shows for 1 to 5 free slots and a separate prompt plus sound for
                     // exactly 0. Unknown containers report int.MaxValue and never warn.
-                    if (num > 0 && num <= 5)
+                    if (freeSlots > 0 && freeSlots <= 5)
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.BagLaveFewNumber), num), null, null, 0,
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.BagLaveFewNumber), freeSlots), null, null, 0,
                         MsgPriority.Low, true);
                     }
-                    if (num == 0)
+                    if (freeSlots == 0)
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.BagLaveZeroNumber), null, null, 0,
                         MsgPriority.Low, true);
@@ -1542,13 +1542,13 @@ namespace Goods
                     }
                     break;
                 case ContainerType.Item_Location_Equip_Bag:
-                    num = GetBackpackLaveNumByType(ContainerType.Item_Location_Equip_Bag);
-                    if (num > 0 && num <= 5)
+                    freeSlots = GetBackpackLaveNumByType(ContainerType.Item_Location_Equip_Bag);
+                    if (freeSlots > 0 && freeSlots <= 5)
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.BagLaveFewNumber2), num), null, null, 0,
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.BagLaveFewNumber2), freeSlots), null, null, 0,
                         MsgPriority.Low, true);
                     }
-                    if (num == 0)
+                    if (freeSlots == 0)
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.BagLaveZeroNumber2), null, null, 0,
                        MsgPriority.Low, true);
@@ -1556,13 +1556,13 @@ namespace Goods
                     }
                     break;
                 case ContainerType.Item_Location_Gem_Bag:
-                    num = GetBackpackLaveNumByType(ContainerType.Item_Location_Gem_Bag);
-                    if (num > 0 && num <= 5)
+                    freeSlots = GetBackpackLaveNumByType(ContainerType.Item_Location_Gem_Bag);
+                    if (freeSlots > 0 && freeSlots <= 5)
                     {
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.BagLaveFewNumber3), num), null, null, 0,
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.BagLaveFewNumber3), freeSlots), null, null, 0,
                         MsgPriority.Low, true);
                     }
-                    if (num == 0)
+                    if (freeSlots == 0)
                     {
                         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.BagLaveZeroNumber3), null, null, 0,
                         MsgPriority.Low, true);
