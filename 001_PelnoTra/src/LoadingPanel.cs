@@ -115,10 +115,10 @@ public class LoadingPanel : UIScene
         // they are set above.
         InitPanel();
 
-        Transform trans1 = base.transform.FindChild("Anchor_BottomRight/BG");
-        if (trans1 != null)
+        Transform bgTrans = base.transform.FindChild("Anchor_BottomRight/BG");
+        if (bgTrans != null)
         {
-            m_bg = trans1.GetComponent<UITexture>();
+            m_bg = bgTrans.GetComponent<UITexture>();
         }
     }
 
@@ -238,10 +238,10 @@ public class LoadingPanel : UIScene
             }
 
             // 进度数字
-            GameObject n = NGUITools.AddChild(this.gameObject);
-            if (n != null)
+            GameObject progressInfo = NGUITools.AddChild(this.gameObject);
+            if (progressInfo != null)
             {
-                lable = n.AddComponent<UILabel>();
+                lable = progressInfo.AddComponent<UILabel>();
                 //动态字体
                 lable.trueTypeFont = Resources.Load("Default/UI/Font/DynamicFont") as Font;
                 lable.overflowMethod = UILabel.Overflow.ResizeFreely;
@@ -249,9 +249,9 @@ public class LoadingPanel : UIScene
                 lable.fontSize = 27;
 
                 lable.depth = 120;
-                n.name = "ProgressInfo";
+                progressInfo.name = "ProgressInfo";
                 // The percent label sits 25 units below the bar.
-                n.transform.localPosition = new Vector3(0, progressBarHeight - 25, -10);
+                progressInfo.transform.localPosition = new Vector3(0, progressBarHeight - 25, -10);
             }
         }
 
@@ -431,8 +431,7 @@ public class LoadingPanel : UIScene
     public void SetProgressStepSpeed(StepSpeed speedEnum)
     {
         // Any unknown enum value falls back to LowSpeed.
-        StepSpeed func = speedEnum;
-        switch (func)
+        switch (speedEnum)
         {
             case StepSpeed.LowSpeed:
                 {
@@ -647,7 +646,7 @@ public class LoadingPanel : UIScene
                                     // 宠物
                                     for (int i = 0; i < pets.Count; i++)
                                     {
-                                        PelnoTra.Pet p = pets[i] as PelnoTra.Pet;
+                                        PelnoTra.Pet p = pets[i];
                                         if (p != null)
                                         {
                                             p.transform.LookAt(target, Vector3.up);
