@@ -74,13 +74,13 @@ public class GameScene : Common.GameManager.IGameScene
 			m_heartbeater.Initialize(true);
 			// Seven slots but six states are filled; slot 6 stays null, and PushState treats a
 			// null slot as a request to push no state object.
-			m_states = new Common.GameManager.IGameState[7];
-			m_states[0] = new UpdateState(this);
-			m_states[1] = new LoginState(this);
-			m_states[2] = new CreatePlayerState(this);
-			m_states[3] = new SelectPlayerState(this);
-			m_states[4] = new SceneLoadingState(this);
-			m_states[5] = new WorldState(this);
+			m_states = new Common.GameManager.IGameState[(int)GameStateId.Count];
+			m_states[(int)GameStateId.GameUpdate] = new UpdateState(this);
+			m_states[(int)GameStateId.Login] = new LoginState(this);
+			m_states[(int)GameStateId.CreatePlayer] = new CreatePlayerState(this);
+			m_states[(int)GameStateId.SelectPlayer] = new SelectPlayerState(this);
+			m_states[(int)GameStateId.SceneLoading] = new SceneLoadingState(this);
+			m_states[(int)GameStateId.World] = new WorldState(this);
 			// The Default state is pushed before the message bindings exist, so messages handled
 			// by this class are not bound during that push.
 			base.PushState<GameStateId>(GameStateId.Default);
@@ -106,7 +106,7 @@ public class GameScene : Common.GameManager.IGameScene
 	{
 		m_heartbeater.Uninitialize();
 		// Assumes OnEnterScene got as far as creating m_states; a null array here would throw.
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < (int)GameStateId.Count; i++)
 		{
 			if (m_states[i] != null)
 			{
@@ -143,20 +143,20 @@ public class GameScene : Common.GameManager.IGameScene
 	/// </summary>
 	public T GetLoadedState<T>() where T : Common.GameManager.IGameState
 	{
-		T val = GetCurrentState() as T;
-		if (val != null)
+		T state = GetCurrentState() as T;
+		if (state != null)
 		{
-			return val;
+			return state;
 		}
 		for (int i = 0; i < m_states.Length; i++)
 		{
-			val = (m_states[i] as T);
-			if (val != null)
+			state = (m_states[i] as T);
+			if (state != null)
 			{
-				return val;
+				return state;
 			}
 		}
-		return val;
+		return state;
 	}
 
 	/// <summary>
@@ -164,28 +164,28 @@ public class GameScene : Common.GameManager.IGameScene
 	/// </summary>
 	protected override bool PushState(uint stateId, object arg = null, Common.GameManager.ReservedAction action = Common.GameManager.ReservedAction.NONE)
 	{
-		Common.GameManager.IGameState val = m_states[stateId];
-		bool flag = false;
-		if (val == null)
+		Common.GameManager.IGameState state = m_states[stateId];
+		bool pushed = false;
+		if (state == null)
 		{
 			Common.GameManager.IGameState stateObject = null;
 			// A null slot is forwarded with the final flag set to true, which differs from the
 			// normal path below.
-			flag = base.PushState(stateObject, arg, action, true);
-			if (!flag)
+			pushed = base.PushState(stateObject, arg, action, true);
+			if (!pushed)
 			{
 				return false;
 			}
 		}
 		else
 		{
-			flag = base.PushState(val, arg, action, false);
-			if (!flag)
+			pushed = base.PushState(state, arg, action, false);
+			if (!pushed)
 			{
 				return false;
 			}
 		}
-		return flag;
+		return pushed;
 	}
 
 	private bool NetMessageDefaultHandler(Network.Messages.BaseMessage msg)
@@ -231,7 +231,7 @@ public class GameScene : Common.GameManager.IGameScene
 			}
 		}
 		// netError is dereferenced here without a null check, unlike the loop above.
-		string arg = PartialErrorDesc.GetErrorFullDesc(netError.m_errorCode, netError.m_params, out errDesc, out errParams);
+		string errorText = PartialErrorDesc.GetErrorFullDesc(netError.m_errorCode, netError.m_params, out errDesc, out errParams);
 		PlayErrorSound(netError);
 		if (errDesc != null)
 		{
@@ -241,7 +241,7 @@ public class GameScene : Common.GameManager.IGameScene
 			{
 				if ((errDesc.enumValue & ErrorDesc.ErrorAction.CHATBOX) != 0)
 				{
-					ChatPanel.SystemMsg(arg);
+					ChatPanel.SystemMsg(errorText);
 				}
 				if ((errDesc.enumValue & ErrorDesc.ErrorAction.POPUP) != 0)
 				{
@@ -249,11 +249,11 @@ public class GameScene : Common.GameManager.IGameScene
 					{
 						// For this code the text after the last colon is dropped; a description
 						// with no colon makes LastIndexOf return -1 and Substring throw.
-						Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, arg.Substring(0, arg.LastIndexOf(':')));
+						Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, errorText.Substring(0, errorText.LastIndexOf(':')));
 					}
 					else
 					{
-						Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, arg);
+						Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, errorText);
 					}
 				}
 				if ((errDesc.enumValue & ErrorDesc.ErrorAction.CONFIRM) != 0)
@@ -263,7 +263,7 @@ public class GameScene : Common.GameManager.IGameScene
 						buttonName = Singleton<TextManager>.Instance.GetTextConfirm(),
 						buttonFunc = null
 					};
-					Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, arg, button);
+					Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, errorText, button);
 				}
 			}
 		}
@@ -273,20 +273,20 @@ public class GameScene : Common.GameManager.IGameScene
 		case ErrorCode.ERR_NOTIFY_FIND_CALLBACK_USER_ERROR:
 		case ErrorCode.ERR_NORMAL_INVALID_AUCTION_CODE:
 		case ErrorCode.ERR_NORMAL_INVALID_AUCTION_COOLING:
-			if (errParams != null && errParams.Count >= 1 && errParams.TryGet(out ulong value, 0))
+			if (errParams != null && errParams.Count >= 1 && errParams.TryGet(out ulong code, 0))
 			{
-				WorldState.activeScene?.OnNetMessage_ErrorCode_InvalidCode(value);
+				WorldState.activeScene?.OnNetMessage_ErrorCode_InvalidCode(code);
 			}
 			break;
 		case ErrorCode.ERR_MSG_CG_FARDISTANCE:
 			// The far-distance handling needs a monster id and two floats, and applies only when
 			// that monster is in the active scene.
-			if (errParams != null && errParams.Count >= 3 && errParams.TryGet(out ulong value2, 0) && errParams.TryGet(out float value3, 1) && errParams.TryGet(out float value4, 2))
+			if (errParams != null && errParams.Count >= 3 && errParams.TryGet(out ulong monsterCode, 0) && errParams.TryGet(out float x, 1) && errParams.TryGet(out float z, 2))
 			{
 				PelnoTra.Scene activeScene = WorldState.activeScene;
-				if (activeScene != null && activeScene.Find<PelnoTra.Monster>(value2) != null)
+				if (activeScene != null && activeScene.Find<PelnoTra.Monster>(monsterCode) != null)
 				{
-					activeScene.SetFarDisCode(value2, value3, value4);
+					activeScene.SetFarDisCode(monsterCode, x, z);
 				}
 			}
 			break;
