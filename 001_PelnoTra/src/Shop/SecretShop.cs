@@ -59,18 +59,18 @@ namespace Shop
             m_Offset.Find("textSecret").gameObject.SetActive(false);
             m_Offset.Find("text1").gameObject.SetActive(false);
 
-            Transform go = null;
+            Transform slot = null;
             // Slots are looked up as itemPanel_0, itemPanel_1, ..., bounded by childCount; gaps in
             // numbering are skipped, so m_listItem index need not match the name suffix.
             for (int i = 0; i < m_itmePanel.childCount; i++)
             {
-                go = m_itmePanel.FindChild("itemPanel_" + i);
-                if (go != null)
+                slot = m_itmePanel.FindChild("itemPanel_" + i);
+                if (slot != null)
                 {
-                    go.gameObject.SetActive(false);
-                    UIEventListener.Get(go.gameObject).onClick = btnSeleckItemHandler;
-                    UIEventListener.Get(go.FindChild("BuyButton").gameObject).onClick = btnBuyItemHandler;
-                    m_listItem.Add(go);
+                    slot.gameObject.SetActive(false);
+                    UIEventListener.Get(slot.gameObject).onClick = btnSeleckItemHandler;
+                    UIEventListener.Get(slot.FindChild("BuyButton").gameObject).onClick = btnBuyItemHandler;
+                    m_listItem.Add(slot);
                 }
             }
 
@@ -129,9 +129,9 @@ namespace Shop
                 m_seconds -= 1;
             }
             // Fields are not zero-padded, so 1 h 5 min 3 s shows as 1:5:3.
-            string aa = "{0}:{1}:{2}";
-            string str = string.Format(aa, m_hours, m_minutes, m_seconds);
-            m_textCountdown.text = string.Format(TextManager.GetText_S(TextDef.SecretShop_text2), str);
+            string timeFormat = "{0}:{1}:{2}";
+            string timeText = string.Format(timeFormat, m_hours, m_minutes, m_seconds);
+            m_textCountdown.text = string.Format(TextManager.GetText_S(TextDef.SecretShop_text2), timeText);
         }
 
         /// <summary>
@@ -243,10 +243,10 @@ namespace Shop
             buttonTwo.buttonFunc = null;
             string str = "{0}{1}{2}{3}{4}";
             string itemName = "[00ff00]" + m_theSelectItem.m_itemName.text + "[-]";
-            string a = m_theSelectItem.m_MysteriousShopItem.m_money_type == 1 ? TextManager.GetText_S(TextDef.SecretShop_text1) : TextManager.GetText_S(TextDef.SecretShop_text3);
+            string currencyName = m_theSelectItem.m_MysteriousShopItem.m_money_type == 1 ? TextManager.GetText_S(TextDef.SecretShop_text1) : TextManager.GetText_S(TextDef.SecretShop_text3);
             // Total cost is count times unit price, matching the price label on the slot.
-            string b = "[00ff00]" + (m_theSelectItem.m_MysteriousShopItem.m_number * m_theSelectItem.m_MysteriousShopItem.m_money).ToString() + "[-]";
-            str = string.Format(str, itemName, TextManager.GetText_S(TextDef.SecretShop_text4), b, a, TextManager.GetText_S(TextDef.SecretShop_text5));
+            string totalCost = "[00ff00]" + (m_theSelectItem.m_MysteriousShopItem.m_number * m_theSelectItem.m_MysteriousShopItem.m_money).ToString() + "[-]";
+            str = string.Format(str, itemName, TextManager.GetText_S(TextDef.SecretShop_text4), totalCost, currencyName, TextManager.GetText_S(TextDef.SecretShop_text5));
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, str, buttonOne, buttonTwo);
         }
 
