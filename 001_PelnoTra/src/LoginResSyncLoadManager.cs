@@ -188,25 +188,25 @@ public class LoginResSyncLoadManager : Singleton<LoginResSyncLoadManager>
     /// </summary>
     int CountNumToStage()
     {
-        int num = 0;
+        int stageOffset = 0;
         if (m_nowLoadState == LoadStage.Model)
         {
-            num = m_nowNum;
+            stageOffset = m_nowNum;
         }
         else if (m_nowLoadState == LoadStage.VFX)
         {
-            num = m_nowNum - m_models.Length;
+            stageOffset = m_nowNum - m_models.Length;
         }
         else if (m_nowLoadState == LoadStage.Sounds)
         {
-            num = m_nowNum - (m_models.Length + m_vfx.Length);
+            stageOffset = m_nowNum - (m_models.Length + m_vfx.Length);
         }
         else if (m_nowLoadState == LoadStage.Panel)
         {
-            num = m_nowNum - (m_models.Length + m_vfx.Length + m_sounds.Length);
+            stageOffset = m_nowNum - (m_models.Length + m_vfx.Length + m_sounds.Length);
         }
 
-        return num;
+        return stageOffset;
     }
 
     /// <summary>
@@ -215,25 +215,25 @@ public class LoginResSyncLoadManager : Singleton<LoginResSyncLoadManager>
     /// </summary>
     int ToGetLoadCount(int length)
     {
-        int num = 0;
+        int loadCount = 0;
         int lastnum = CountNumToStage();
 
         if (m_end)
         {
-            num = length - lastnum;
+            loadCount = length - lastnum;
         }
         else
         {
             if (length - lastnum < m_everyFrameLoadNum)
             {
-                num = length - lastnum;
+                loadCount = length - lastnum;
             }
             else
             {
-                num = m_everyFrameLoadNum;
+                loadCount = m_everyFrameLoadNum;
             }
         }
-        return num;
+        return loadCount;
     }
 
     // 加载界面资源
@@ -241,11 +241,11 @@ public class LoginResSyncLoadManager : Singleton<LoginResSyncLoadManager>
     {
         if (m_panels != null)
         {
-            int num = ToGetLoadCount(m_panels.Length);
+            int loadCount = ToGetLoadCount(m_panels.Length);
             int lastnum = CountNumToStage();
             // lastnum is read once before the loop, so the m_nowNum++ inside does not shift the
             // bounds.
-            for (int i = lastnum; i < lastnum + num; i++)
+            for (int i = lastnum; i < lastnum + loadCount; i++)
             {
                 m_nowNum++;
                 SyncLoadPanel(m_panels[i]);
@@ -265,9 +265,9 @@ public class LoginResSyncLoadManager : Singleton<LoginResSyncLoadManager>
     {
         if (m_models != null)
         {
-            int num = ToGetLoadCount(m_models.Length);
+            int loadCount = ToGetLoadCount(m_models.Length);
             int lastnum = CountNumToStage();
-            for (int i = lastnum; i < lastnum + num; i++)
+            for (int i = lastnum; i < lastnum + loadCount; i++)
             {
                 m_nowNum++;
                 SyncLoadModel(PelnoTra.EquipTool.MakeLoginSyncModelPath(m_models[i]));
@@ -279,9 +279,9 @@ public class LoginResSyncLoadManager : Singleton<LoginResSyncLoadManager>
     {
         if (m_vfx != null)
         {
-            int num = ToGetLoadCount(m_vfx.Length);
+            int loadCount = ToGetLoadCount(m_vfx.Length);
             int lastnum = CountNumToStage();
-            for (int i = lastnum; i < lastnum + num; i++)
+            for (int i = lastnum; i < lastnum + loadCount; i++)
             {
                 m_nowNum++;
                 SyncLoadVFX(PelnoTra.EquipTool.MakeLoginSyncVFXPath(m_vfx[i]));
@@ -293,9 +293,9 @@ public class LoginResSyncLoadManager : Singleton<LoginResSyncLoadManager>
     {
         if (m_sounds != null)
         {
-            int num = ToGetLoadCount(m_sounds.Length);
+            int loadCount = ToGetLoadCount(m_sounds.Length);
             int lastnum = CountNumToStage();
-            for (int i = lastnum; i < lastnum + num; i++)
+            for (int i = lastnum; i < lastnum + loadCount; i++)
             {
                 m_nowNum++;
                 SyncLoadSound(m_sounds[i]);
