@@ -211,25 +211,25 @@ namespace MountAndPet
             // Hides the template itself; it is re-shown below only when the list has an entry for
             // index 0.
             m_cityNode.gameObject.SetActive(false);
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < ary.Count; ++i)
             {
                 CityInfo info = ary[i];
                 // Existing clones are reused by name, but extra clones from an earlier, longer
                 // list stay visible.
-                Transform child = m_cityList.Find(num.ToString());
+                Transform child = m_cityList.Find(count.ToString());
                 if (child == null)
                 {
                     GameObject go = UnityEngine.Object.Instantiate(m_cityNode.gameObject) as GameObject;
                     child = go.transform;
-                    child.name = num.ToString();
+                    child.name = count.ToString();
                     child.parent = m_cityList;
                     child.localScale = Vector3.one;
                 }
                 child.localPosition = info.Postion;
                 // Stores the on-screen slot in the data so UpdateCityOne can find the same node
                 // later.
-                info.Index = num;
+                info.Index = count;
                 child.gameObject.SetActive(true);
                 DisplayCityOne(info, child);
 
@@ -239,7 +239,7 @@ namespace MountAndPet
                 // Written on every pass; leaves the previous text when the list is empty.
                 m_captureNum.text = Singleton<PetActivityManager>.Instance.CaptureCityCount.ToString();
                 m_point.text = Singleton<PetActivityManager>.Instance.Point.ToString();
-                ++num;
+                ++count;
             }
 
             DisplayIncomeTime();
@@ -351,7 +351,7 @@ namespace MountAndPet
         {
             float firstY = m_reportFirstY;
             m_reportNode.gameObject.SetActive(false);
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < ary.Count; ++i)
             {
                 Network.Messages.PvpBattleReportInfo info = ary[i];
@@ -359,12 +359,12 @@ namespace MountAndPet
                 // Reports for unknown cities are skipped without using a row, so the row numbers
                 // stay dense.
                 if (city == null) continue;
-                Transform child = m_reportList.Find(num.ToString());
+                Transform child = m_reportList.Find(count.ToString());
                 if (child == null)
                 {
                     GameObject go = UnityEngine.Object.Instantiate(m_reportNode.gameObject) as GameObject;
                     child = go.transform;
-                    child.name = num.ToString();
+                    child.name = count.ToString();
                     child.parent = m_reportList;
                     child.localScale = Vector3.one;
                 }
@@ -422,11 +422,11 @@ namespace MountAndPet
                 // Rows stack downward by each label's height, e.g. heights 40 and 50 place rows at
                 // Y, Y-40 and Y-90.
                 firstY -= label.height;
-                num++;
+                count++;
             }
 
             // Removes leftover rows past this list but never the template at index 0.
-            for (int i = m_reportList.childCount - 1; i >= Math.Max(num, 1); --i)
+            for (int i = m_reportList.childCount - 1; i >= Math.Max(count, 1); --i)
             {
                 UnityEngine.Object.Destroy(m_reportList.GetChild(i).gameObject);
             }
@@ -438,22 +438,22 @@ namespace MountAndPet
         {
             if (ary == null) return;
             m_rankNode.gameObject.SetActive(false);
-            int num = 0;
+            int count = 0;
             BoxCollider box = m_rankNode.GetComponent<BoxCollider>();
             for (int i = 0; i < ary.Count && i < m_rankMaxCount; ++i)
             {
                 Network.Messages.RankInfo info = ary[i];
-                Transform child = m_rankList.Find(num.ToString());
+                Transform child = m_rankList.Find(count.ToString());
                 if (child == null)
                 {
                     GameObject go = UnityEngine.Object.Instantiate(m_rankNode.gameObject) as GameObject;
                     child = go.transform;
-                    child.name = num.ToString();
+                    child.name = count.ToString();
                     child.parent = m_rankList;
                     child.localScale = Vector3.one;
                 }
                 // Rows are spaced by the template collider height, so that collider must exist.
-                child.localPosition = new Vector3(0f, m_rankFirstY - num * box.size.y, 0f);
+                child.localPosition = new Vector3(0f, m_rankFirstY - count * box.size.y, 0f);
                 child.gameObject.SetActive(true);
                 UILabel labelRank = child.Find("Rank").GetComponent<UILabel>();
                 UILabel labelName = child.Find("Name").GetComponent<UILabel>();
@@ -461,9 +461,9 @@ namespace MountAndPet
                 labelRank.text = info.m_rankSort.ToString();
                 labelName.text = info.m_name;
                 labelValue.text = info.m_rankValue1.ToString();
-                num++;
+                count++;
             }
-            for (int i = m_rankList.childCount - 1; i >= Math.Max(num, 1); --i)
+            for (int i = m_rankList.childCount - 1; i >= Math.Max(count, 1); --i)
             {
                 UnityEngine.Object.Destroy(m_rankList.GetChild(i).gameObject);
             }
