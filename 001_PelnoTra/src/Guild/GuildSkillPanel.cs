@@ -276,7 +276,7 @@ namespace Guild
 		{
 			m_node.gameObject.SetActive(false);
 			
-			int num = 0;
+			int count = 0;
 			int guildLevel = 0;
 			int myResource = 0;
 			
@@ -305,17 +305,17 @@ namespace Guild
 				
 				// Rows are reused by name, so a refresh rewrites existing clones before creating
 				// new ones. Row "0" is the template itself, shown again here as the first row.
-				Transform skillNode = m_list.Find(num.ToString());
+				Transform skillNode = m_list.Find(count.ToString());
 				if (skillNode == null)
 				{
 					GameObject temp = Instantiate(m_node.gameObject) as GameObject;
 					skillNode = temp.transform;
-					skillNode.name = num.ToString();
+					skillNode.name = count.ToString();
 					skillNode.parent = m_list;
 					skillNode.localScale = Vector3.one;
 				}
 				
-				skillNode.localPosition = new Vector3(m_node.localPosition.x, topY - tempH * num, 0);
+				skillNode.localPosition = new Vector3(m_node.localPosition.x, topY - tempH * count, 0);
 				skillNode.gameObject.SetActive(true);
 				
 				UIResourPath.SetAllIcon(ResourceType.Skill, skillNode.Find("Icon").GetComponent<UISprite>(), db.skillicon.ToString());
@@ -346,10 +346,10 @@ namespace Guild
 				
 				UIEventListener.Get(button.gameObject).onClick = OnButtonReseach;						
 				
-				num++;
+				count++;
 			}
 			//整理剩余，不要向后扩展
-			for (int i = m_list.childCount - 1, max = System.Math.Max(num, 1); i >= max; i--)
+			for (int i = m_list.childCount - 1, max = System.Math.Max(count, 1); i >= max; i--)
             {
                 Destroy(m_list.GetChild(i).gameObject);
             }
@@ -372,7 +372,7 @@ namespace Guild
 		{
 			m_nodeStudy.gameObject.SetActive(false);
 			
-			int num = 0;
+			int count = 0;
 			float tempH = m_nodeStudy.GetComponent<BoxCollider>().size.y;
 			float topY = (m_listStudy.GetComponent<UIPanel>().baseClipRegion.w - tempH) / 2 - 0.1f;
 			for (int i = 0; ary != null && i < ary.Count; i++)
@@ -393,17 +393,17 @@ namespace Guild
 					continue;
 				}
 				
-				Transform skillNode = m_listStudy.Find(num.ToString());
+				Transform skillNode = m_listStudy.Find(count.ToString());
 				if (skillNode == null)
 				{
 					GameObject temp = Instantiate(m_nodeStudy.gameObject) as GameObject;
 					skillNode = temp.transform;
-					skillNode.name = num.ToString();
+					skillNode.name = count.ToString();
 					skillNode.parent = m_listStudy;
 					skillNode.localScale = Vector3.one;
 				}
 				
-				skillNode.localPosition = new Vector3(m_nodeStudy.localPosition.x, topY - tempH * num, 0);
+				skillNode.localPosition = new Vector3(m_nodeStudy.localPosition.x, topY - tempH * count, 0);
 				skillNode.gameObject.SetActive(true);
 				
 				UIResourPath.SetAllIcon(ResourceType.Skill, skillNode.Find("Icon").GetComponent<UISprite>(), db.skillicon.ToString());
@@ -436,10 +436,10 @@ namespace Guild
 				
 				UIEventListener.Get(button.gameObject).onClick = OnButtonStudy;
 				
-				num++;
+				count++;
 			}
 			//整理剩余，不要向后扩展
-			for (int i = m_listStudy.childCount - 1, max = System.Math.Max(num, 1); i >= max; i--)
+			for (int i = m_listStudy.childCount - 1, max = System.Math.Max(count, 1); i >= max; i--)
             {
                 Destroy(m_listStudy.GetChild(i).gameObject);
             }
