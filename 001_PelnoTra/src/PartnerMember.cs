@@ -393,7 +393,7 @@ public class PartnerMember : MonoBehaviour
 
     private int IncludeBoxNum(uint activeNum)
     {
-        int num = 0;
+        int boxCount = 0;
         List<int> buddyGiftList = BuddyGift.GetKeys(false, null);
         if (buddyGiftList != null)
         {
@@ -403,12 +403,12 @@ public class PartnerMember : MonoBehaviour
                 // a threshold therefore shakes that gift but adds no box width to the bar.
                 if (BuddyGift.Get(buddyGiftList[i]).active_team < activeNum)
                 {
-                    num++;
+                    boxCount++;
                 }
             }
 
         }
-        return num;
+        return boxCount;
     }
 
     private void OnClick_GiftDetail(GameObject btn)
