@@ -327,22 +327,22 @@ public class GameScene : Common.GameManager.IGameScene
 		switch (type)
 		{
 		case KickOutType.LoginFighting:
-			msg = TextManager.GetText_S((TextDef)36776);
+			msg = TextManager.GetText_S(TextDef.KickedByServer_LoginFighting);
 			break;
 		case KickOutType.Normal:
-			msg = TextManager.GetText_S((TextDef)385296);
+			msg = TextManager.GetText_S(TextDef.KickedByServer_Normal);
 			break;
 		case KickOutType.TimeOut:
-			msg = TextManager.GetText_S((TextDef)368244);
+			msg = TextManager.GetText_S(TextDef.KickedByServer_TimeOut);
 			break;
 		case KickOutType.ServerClosed:
-			msg = TextManager.GetText_S((TextDef)253675);
+			msg = TextManager.GetText_S(TextDef.KickedByServer_ServerClosed);
 			break;
 		case KickOutType.TimeOutLoadChara:
-			msg = TextManager.GetText_S((TextDef)368244);
+			msg = TextManager.GetText_S(TextDef.KickedByServer_TimeOut_LoadChara);
 			break;
 		default:
-			msg = TextManager.GetText_S((TextDef)249591);
+			msg = TextManager.GetText_S(TextDef.NetDisconnected);
 			break;
 		}
 		LoginLogic.DisConnectedMessageBox(GameSettingData.MessageBoxLevel.MessageBox_Disconnect, msg);
@@ -356,11 +356,11 @@ public class GameScene : Common.GameManager.IGameScene
 		{
 			if (msg.m_code == 0)
 			{
-				LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)113289), null, showBtn: true);
+				LoginLogic.StopLoginStepBox(TextManager.GetText_S(TextDef.login_getPlayerList), null, showBtn: true);
 			}
 			else
 			{
-				LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)123192) + "," + TextManager.GetText_S((TextDef)34944), null, showBtn: true);
+				LoginLogic.StopLoginStepBox(TextManager.GetText_S(TextDef.login_authenticateFailed) + "," + TextManager.GetText_S(TextDef.login_getLSOnlineFailedMsg), null, showBtn: true);
 			}
 		}
 	}
@@ -454,7 +454,7 @@ public class GameScene : Common.GameManager.IGameScene
 	private void OnNetMessage(GS2U_ReconnectLoginRequestFail msg)
 	{
 		Singleton<LoginLogic>.Instance.StopLoginTicker();
-		LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)57559), null, showBtn: true, TextManager.GetText_S((TextDef)347677));
+		LoginLogic.StopLoginStepBox(TextManager.GetText_S(TextDef.login_reConnectGSFailed), null, showBtn: true, TextManager.GetText_S((TextDef)347677));
 	}
 
 	private void OnNetMessage(GS2U_Chatinfo msg)

@@ -60,7 +60,7 @@ public class ItemJumpPanel : UIScene
             if (!ItemJump(itemId, panelName))
             {
                 Database.Item ItemConfData = Database.Item.Get(itemId);
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, ItemConfData != null ? string.Format(TextManager.GetText_S((TextDef)482736), ItemConfData.name) : string.Empty, null, null, 0, MsgPriority.Low);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, ItemConfData != null ? string.Format(TextManager.GetText_S(TextDef.notEnough), ItemConfData.name) : string.Empty, null, null, 0, MsgPriority.Low);
             }
             return true;
         }
@@ -225,7 +225,7 @@ public class ItemJumpPanel : UIScene
         // closes itself.
         if (pos == Vector3.zero)
         {
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)178849), null, null, 0, MsgPriority.Low);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.resource_getPathFail), null, null, 0, MsgPriority.Low);
             Singleton<UIManager>.Instance.CloseScene(this, true);
             result = false;
         }

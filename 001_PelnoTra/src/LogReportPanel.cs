@@ -208,7 +208,7 @@ internal class LogReportPanel : UIScene
         // The prompt is shown and the panel closes even when nothing was selected or every read
         // failed.
         Singleton<SinglePanelMgr>.Instance.MessagePanel( MsgType.SystemPrompt,
-            Locale.TextManager.GetText_S( (Locale.TextDef)246700 ), null, null, 0, MsgPriority.Low, true );
+            Locale.TextManager.GetText_S( Locale.TextDef.system_log_submit_tips ), null, null, 0, MsgPriority.Low, true );
         OnClose( null );
     }
 

@@ -232,7 +232,7 @@ public class LoginLogic : Singleton<LoginLogic>
 
                 if (state != null && state is LoginState)
                 {
-                    StopLoginStepBox(TextManager.GetText_S((TextDef)70838), null, false, null);
+                    StopLoginStepBox(TextManager.GetText_S(TextDef.login_platformAuthenticated), null, false, null);
                     GameLoginModule.DoLoadLoginServerList();
                     gotSome = true;
                 }
@@ -263,7 +263,7 @@ public class LoginLogic : Singleton<LoginLogic>
         bool gotSome = false;
         try
         {
-            string showMsg = TextManager.GetText_S((TextDef)139742);            
+            string showMsg = TextManager.GetText_S(TextDef.login_platformLogin_failed);            
 
             var currentScene = GameSceneManager.sharedInstance.GetCurrentTickScene();
 
@@ -290,7 +290,7 @@ public class LoginLogic : Singleton<LoginLogic>
                             if (logintype == "1")
                             {
                                 LogToFile("PlatformLogin --> Customer Canceled");
-                                showMsg = TextManager.GetText_S((TextDef)213577);
+                                showMsg = TextManager.GetText_S(TextDef.login_platformLogin_customCanceled);
                             }
                             else
                             {
@@ -344,7 +344,7 @@ public class LoginLogic : Singleton<LoginLogic>
 
                 int boxLevel = 288;
                 // The player's current queue position is filled into the localized text.
-                string showMsg = string.Format(TextManager.GetText_S((TextDef)266840), ls2u_LoginQue.m_currentNumber);
+                string showMsg = string.Format(TextManager.GetText_S(TextDef.login_queueToLoginLS), ls2u_LoginQue.m_currentNumber);
                 string btnMsg = TextManager.GetText_S((TextDef)471776);
 
                 // The static delegate is created once and then reused on later calls.
@@ -400,12 +400,12 @@ public class LoginLogic : Singleton<LoginLogic>
             {
                 case Login_LS_Result.LoginResultSucc:
                     {
-                        StopLoginStepBox(TextManager.GetText_S((TextDef)380113), null, true, null);
+                        StopLoginStepBox(TextManager.GetText_S(TextDef.login_authenticateSucc), null, true, null);
                         if (!string.IsNullOrEmpty(serverMsg))
                         {
                             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, serverMsg, null, null, 0, MsgPriority.Low, true);
                         }
-                        msgStr = string.Concat(TextManager.GetText_S((TextDef)380113), "\r\n", serverMsg);
+                        msgStr = string.Concat(TextManager.GetText_S(TextDef.login_authenticateSucc), "\r\n", serverMsg);
                         // During reconnection or auto login, success text must not stop the flow
                         // with a box. The line list is requested straight away instead.
                         if (this.loginInfo.isReConnToGS || this.loginInfo.autoLogin)
@@ -419,7 +419,7 @@ public class LoginLogic : Singleton<LoginLogic>
                         useMessageBox = true;
                         msgStr = string.Concat(new string[]
 					    {
-						    TextManager.GetText_S((TextDef)437004),
+						    TextManager.GetText_S(TextDef.login_serverReturn),
 						    "\r\n",
 						    serverMsg
 					    });
@@ -430,7 +430,7 @@ public class LoginLogic : Singleton<LoginLogic>
                         useMessageBox = true;
                         msgStr = string.Concat(new string[]
 					    {
-						    TextManager.GetText_S((TextDef)66873),
+						    TextManager.GetText_S(TextDef.login_accountDenied),
 						    "\r\n",
 						    serverMsg
 					    });
@@ -441,7 +441,7 @@ public class LoginLogic : Singleton<LoginLogic>
                         useMessageBox = true;
                         msgStr = string.Concat(new string[]
 					    {
-						    TextManager.GetText_S((TextDef)23003),
+						    TextManager.GetText_S(TextDef.login_deviceDenied),
 						    "\r\n",
 						    serverMsg
 					    });
@@ -452,7 +452,7 @@ public class LoginLogic : Singleton<LoginLogic>
                         useMessageBox = true;
                         msgStr = string.Concat(new string[]
 					    {
-						    TextManager.GetText_S((TextDef)213546),
+						    TextManager.GetText_S(TextDef.login_ResultServerMaintain),
 						    "\r\n",
 						    serverMsg
 					    });
@@ -463,7 +463,7 @@ public class LoginLogic : Singleton<LoginLogic>
                         useMessageBox = true;
                         msgStr = string.Concat(new string[]
 					    {
-						    TextManager.GetText_S((TextDef)483279),
+						    TextManager.GetText_S(TextDef.login_dbError),
 						    "\r\n",
 						    serverMsg
 					    });
@@ -473,7 +473,7 @@ public class LoginLogic : Singleton<LoginLogic>
                     useMessageBox = true;
                     msgStr = string.Concat(new string[]
 				    {
-					    TextManager.GetText_S((TextDef)253675),
+					    TextManager.GetText_S(TextDef.KickedByServer_ServerClosed),
 					    "\r\n",
 					    serverMsg
 				    });
@@ -484,7 +484,7 @@ public class LoginLogic : Singleton<LoginLogic>
             // sends the same U2LS_RequestGSLine that the silent success branch sends.
             if (useMessageBox && ret == Login_LS_Result.LoginResultSucc)
             {
-                LoginLogic.TwoWaySelectBox(msgStr, TextManager.GetText_S((TextDef)317746), delegate(GameObject _go1)
+                LoginLogic.TwoWaySelectBox(msgStr, TextManager.GetText_S(TextDef.login_goOn), delegate(GameObject _go1)
                 {
                     U2LS_RequestGSLine msg3 = new U2LS_RequestGSLine();
                     Networker.Instance.SendMessage(msg3);
@@ -504,7 +504,7 @@ public class LoginLogic : Singleton<LoginLogic>
                 LoginLogic.LogToFile("Request GameServer List with U2LS_RequestGSLine");
                 U2LS_RequestGSLine request = new U2LS_RequestGSLine();
                 Networker.Instance.SendMessage(request);
-                LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)25095), null, true, null);
+                LoginLogic.StopLoginStepBox(TextManager.GetText_S(TextDef.login_getGSOnline), null, true, null);
             }
             else
             {
@@ -538,7 +538,7 @@ public class LoginLogic : Singleton<LoginLogic>
         // with 3 servers and {0,1,2} tried, Count 3 >= 3 ends the search.
         if (this.loginInfo.m_LineIndex.Count >= this.loginInfo.gameServerList.m_gameServers.Count)
         {
-            LoginLogic.DisConnectedMessageBox(TextManager.GetText_S((TextDef)353217), null, null);
+            LoginLogic.DisConnectedMessageBox(TextManager.GetText_S(TextDef.wolrd_ChangeLineError), null, null);
             this.StopLoginTicker();
             return;
         }
@@ -605,7 +605,7 @@ public class LoginLogic : Singleton<LoginLogic>
                 // flow falls through to the retry logic below instead of ending the session.
                 if (!canAccess && !Singleton<LoginLogic>.Instance.loginInfo.isReConnToGS)
                 {
-                    LoginLogic.DisConnectedMessageBox(TextManager.GetText_S((TextDef)148232), null, null);
+                    LoginLogic.DisConnectedMessageBox(TextManager.GetText_S(TextDef.login_getGSOnlineFailed), null, null);
                     return;
                 }                
 
@@ -681,15 +681,15 @@ public class LoginLogic : Singleton<LoginLogic>
             }
             else
             {
-                string msg1 = TextManager.GetText_S((TextDef)422573);
-                string msg2 = TextManager.GetText_S((TextDef)34944);
+                string msg1 = TextManager.GetText_S(TextDef.login_serverListGSDownLoadFailedMsg);
+                string msg2 = TextManager.GetText_S(TextDef.login_getLSOnlineFailedMsg);
 
                 UIEventListener.VoidDelegate onBtnCallback1 = delegate(UnityEngine.GameObject _btn1)
                 {
                     LoginLogic.LogToFile("Request GameLineServerList with U2LS_RequestGSLine");
                     U2LS_RequestGSLine request = new U2LS_RequestGSLine();
                     Networker.Instance.SendMessage(request);
-                    Common.Root.coro.StartCoroutine(this.StopLoginStepBox_NoConflict(0.1f, TextManager.GetText_S((TextDef)25095)));
+                    Common.Root.coro.StartCoroutine(this.StopLoginStepBox_NoConflict(0.1f, TextManager.GetText_S(TextDef.login_getGSOnline)));
                 };
                 string msg3 = TextManager.GetText_S((TextDef)471776);
 
@@ -707,7 +707,7 @@ public class LoginLogic : Singleton<LoginLogic>
         }
         else
         {
-            LoginLogic.StopLoginStepBox(TextManager.GetText_S((TextDef)113289), null, true, null);
+            LoginLogic.StopLoginStepBox(TextManager.GetText_S(TextDef.login_getPlayerList), null, true, null);
         }
     }
 
@@ -883,7 +883,7 @@ public class LoginLogic : Singleton<LoginLogic>
             mainWorldScene.FreezeLocalPlayer(0.1f);
         }
         this.ChangeGSLineRequest(ChangeLineRequest.CHANGELINE);
-        this.SetCancelChangeLineMessageBox(TextManager.GetText_S((TextDef)25095), true);
+        this.SetCancelChangeLineMessageBox(TextManager.GetText_S(TextDef.login_getGSOnline), true);
     }
 
     private void ChangeGSLineRequest(ChangeLineRequest request = ChangeLineRequest.CHANGELINE)
@@ -905,7 +905,7 @@ public class LoginLogic : Singleton<LoginLogic>
 
         if (GSInfo == null)
         {
-            string msg = TextManager.GetText_S((TextDef)107619);
+            string msg = TextManager.GetText_S(TextDef.login_GSChangeLineRollBackMsg);
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, msg, null, null, 0, MsgPriority.Low, true);
             this.CancelChangeLine(null);
         }
@@ -913,7 +913,7 @@ public class LoginLogic : Singleton<LoginLogic>
         {
             // This progress box has no cancel action, because the switch cannot be cancelled once
             // the acknowledgement is under way.
-            this.SetCancelChangeLineMessageBox(TextManager.GetText_S((TextDef)506072), false);
+            this.SetCancelChangeLineMessageBox(TextManager.GetText_S(TextDef.login_connecting), false);
             Common.Root.coro.StartCoroutine(CommonHelper.UIHelps.DoFuncAfterFunc(delegate
             {
                 this.loginInfo.isChangeGSLine = true;
@@ -1034,7 +1034,7 @@ public class LoginLogic : Singleton<LoginLogic>
     {
         // Level 297 is the change-line box. It is shown with a cancel action while the panel is
         // built, and it is closed at the end of this method.
-        this.SetCancelChangeLineMessageBox(TextManager.GetText_S((TextDef)214995), true);
+        this.SetCancelChangeLineMessageBox(TextManager.GetText_S(TextDef.login_GSChangeLineGetListSucc), true);
         bool flag = false;
         if (changeLineResponse != null)
         {
@@ -1053,7 +1053,7 @@ public class LoginLogic : Singleton<LoginLogic>
 					{
 						this.CancelChangeLine(_go);
 					});
-                    manualSelectionPanel.SetTitle(TextManager.GetText_S((TextDef)387918));
+                    manualSelectionPanel.SetTitle(TextManager.GetText_S(TextDef.login_changeGSInGame_GSList));
                 }
                 else
                 {
@@ -1089,7 +1089,7 @@ public class LoginLogic : Singleton<LoginLogic>
         {
             // This prompt appears whenever no selection panel could be created, including when the
             // response or the server list is empty.
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)148232), null, null, 0, MsgPriority.Low, true);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.login_getGSOnlineFailed), null, null, 0, MsgPriority.Low, true);
         }
         this.CloseCancelChangeLineMessageBox();
     }
@@ -1389,7 +1389,7 @@ public class LoginLogic : Singleton<LoginLogic>
                 {
                     this.DoReConnToServer();
                 }
-                LoginLogic.DisConnectedMessageBox(GameSettingData.MessageBoxLevel.MessageBox_Disconnect, Singleton<TextManager>.Instance.GetText((TextDef)249591), null, null); 
+                LoginLogic.DisConnectedMessageBox(GameSettingData.MessageBoxLevel.MessageBox_Disconnect, Singleton<TextManager>.Instance.GetText(TextDef.NetDisconnected), null, null); 
             }
         }
         // This runs on every state change, which undoes any skip-frame pause that is still set.
@@ -1734,7 +1734,7 @@ public class LoginLogic : Singleton<LoginLogic>
         }
         else if(!canUse)
         {
-            LoginLogic.DisConnectedMessageBox(GameSettingData.MessageBoxLevel.MessageBox_Disconnect, Singleton<TextManager>.Instance.GetText((TextDef)249591), null, null); 
+            LoginLogic.DisConnectedMessageBox(GameSettingData.MessageBoxLevel.MessageBox_Disconnect, Singleton<TextManager>.Instance.GetText(TextDef.NetDisconnected), null, null); 
             LoginLogic.LogWarningToFile("Net State is NetDisconnected!!");
         }        
     }
@@ -1780,7 +1780,7 @@ public class LoginLogic : Singleton<LoginLogic>
         ReconnectTipsPanel reconnectTipsPanel = ReconnectTipsPanel.Get(countDown, 10f, 1f, resetData, forceClose);
         if(reconnectTipsPanel == null)
         {
-            LeveledMessageBox.Get(299, Singleton<TextManager>.Instance.GetText((TextDef)249591), Singleton<TextManager>.Instance.GetText((TextDef)347677), null, null, null, false, false);
+            LeveledMessageBox.Get(299, Singleton<TextManager>.Instance.GetText(TextDef.NetDisconnected), Singleton<TextManager>.Instance.GetText((TextDef)347677), null, null, null, false, false);
         }
         return reconnectTipsPanel;
     }
@@ -1794,7 +1794,7 @@ public class LoginLogic : Singleton<LoginLogic>
             {
                 // The text shows the attempt count passed in, which is m_gsTryConnCount from the
                 // server list handler.
-                reconnectTipsPanel.setAppendMessage = string.Format(TextManager.GetText_S((TextDef)376598), reconnTimes);
+                reconnectTipsPanel.setAppendMessage = string.Format(TextManager.GetText_S(TextDef.login_reconnent_message2), reconnTimes);
                 reconnectTipsPanel.SetBtnClickAble(true, false);
             }
         }

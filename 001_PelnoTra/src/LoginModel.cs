@@ -653,25 +653,25 @@ public class LoginModel
         switch (result)
         {
             case Login_LS_Result.LoginResultSucc:
-                textId = (Locale.TextDef)380113;
+                textId = Locale.TextDef.login_authenticateSucc;
                 break;
             case Login_LS_Result.LoginResultSearchFail:
-                textId = (Locale.TextDef)437004;
+                textId = Locale.TextDef.login_serverReturn;
                 break;
             case Login_LS_Result.LoginResultAccountDenied:
-                textId = (Locale.TextDef)66873;
+                textId = Locale.TextDef.login_accountDenied;
                 break;
             case Login_LS_Result.LoginResultDeviceDenied:
-                textId = (Locale.TextDef)23003;
+                textId = Locale.TextDef.login_deviceDenied;
                 break;
             case Login_LS_Result.LoginResultServerMaintain:
-                textId = (Locale.TextDef)213546;
+                textId = Locale.TextDef.login_ResultServerMaintain;
                 break;
             case Login_LS_Result.LoginResultDbErr:
-                textId = (Locale.TextDef)483279;
+                textId = Locale.TextDef.login_dbError;
                 break;
             default:
-                textId = (Locale.TextDef)253675;
+                textId = Locale.TextDef.KickedByServer_ServerClosed;
                 break;
         }
 
@@ -693,7 +693,7 @@ public class LoginModel
         if (msg.m_result == 0)
         {
             ButtonInformation buttonOk = new ButtonInformation();
-            buttonOk.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)317746);
+            buttonOk.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.login_goOn);
             buttonOk.buttonDelegate = new UIEventListener.VoidDelegate((GameObject go) =>
             {
                 SendRequestGSLine();

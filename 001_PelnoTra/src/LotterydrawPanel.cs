@@ -161,7 +161,7 @@ public class LotterydrawPanel : UIScene
         // the player confirms in the dialog.
         if (LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond) < m_LotteryInfo.m_fiftyTimeCost)
         {
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((TextDef)421707), null, null);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(TextDef.NotEnough_dimond), null, null);
             return;
         }
 
@@ -185,7 +185,7 @@ public class LotterydrawPanel : UIScene
         bi2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
         bi2.buttonFunc = null;
 
-        string content = string.Format(TextManager.GetText_S((TextDef)470528), m_LotteryInfo.m_fiftyTimeCost, 50);
+        string content = string.Format(TextManager.GetText_S(TextDef.LotteryForTower_money), m_LotteryInfo.m_fiftyTimeCost, 50);
         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, content, bi1, bi2);
     }
 
@@ -201,7 +201,7 @@ public class LotterydrawPanel : UIScene
         }
         if (LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond) < m_LotteryInfo.m_tenTimeCost)
         {
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((TextDef)421707), null, null);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(TextDef.NotEnough_dimond), null, null);
             return;
         }
 
@@ -220,7 +220,7 @@ public class LotterydrawPanel : UIScene
         bi2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
         bi2.buttonFunc = null;
 
-        string content = string.Format(TextManager.GetText_S((TextDef)470528), m_LotteryInfo.m_tenTimeCost, 10);
+        string content = string.Format(TextManager.GetText_S(TextDef.LotteryForTower_money), m_LotteryInfo.m_tenTimeCost, 10);
         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, content, bi1, bi2);
     }
 
@@ -236,7 +236,7 @@ public class LotterydrawPanel : UIScene
         }
         if (LPersistentData.props.GetBaseProp<int>(RolebaseAttribute.Diamond) < m_LotteryInfo.m_oneTimeCost)
         {
-            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)421707), null, null);
+            Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.NotEnough_dimond), null, null);
             return;
         }
 
@@ -256,7 +256,7 @@ public class LotterydrawPanel : UIScene
         bi2.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
         bi2.buttonFunc = null;
 
-        string content = string.Format(TextManager.GetText_S((TextDef)470528), m_LotteryInfo.m_oneTimeCost, 1);
+        string content = string.Format(TextManager.GetText_S(TextDef.LotteryForTower_money), m_LotteryInfo.m_oneTimeCost, 1);
         Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, content, bi1, bi2);
     }
 
@@ -337,7 +337,7 @@ public class LotterydrawPanel : UIScene
 
         // Floors are stored 0-based, so the label shows floor + 1.
         int curFloor = m_MoveFloorList[index];
-        m_txtCurLayer.text = string.Format(TextManager.GetText_S((TextDef)155728), (curFloor + 1));
+        m_txtCurLayer.text = string.Format(TextManager.GetText_S(TextDef.LotteryForTower_floors), (curFloor + 1));
         m_curShowEffect = m_effectList[curFloor];
         if (m_curShowEffect != null)
         {
@@ -426,7 +426,7 @@ public class LotterydrawPanel : UIScene
                     if (item != null)
                     {
                         item.SetActive(true);
-                        m_txtCurLayer.text = string.Format(TextManager.GetText_S((TextDef)155728), m_LotteryInfo.m_itemList[j].m_pool_id);
+                        m_txtCurLayer.text = string.Format(TextManager.GetText_S(TextDef.LotteryForTower_floors), m_LotteryInfo.m_itemList[j].m_pool_id);
                     }
                     break;
                 }
@@ -469,19 +469,19 @@ public class LotterydrawPanel : UIScene
         if (_total > 0)
         {
             string txt = "[ff0000]" + _day.ToString() + "[-]";
-            txt += TextManager.GetText_S((TextDef)276826);
+            txt += TextManager.GetText_S(TextDef.oneDay);
 
             txt += "[ff0000]" + _hour.ToString() + "[-]";
-            txt += TextManager.GetText_S((TextDef)177217);
+            txt += TextManager.GetText_S(TextDef.hour);
 
             txt += "[ff0000]" + _min.ToString() + "[-]";
-            txt += TextManager.GetText_S((TextDef)429359);
+            txt += TextManager.GetText_S(TextDef.minute);
 
             txt += "[ff0000]" + _sec.ToString() + "[-]";
-            txt += TextManager.GetText_S((TextDef)50462);
+            txt += TextManager.GetText_S(TextDef.second);
             return txt;
         }
-        return TextManager.GetText_S((TextDef)24845);
+        return TextManager.GetText_S(TextDef.recharge_activity__end);
     }
 
 
@@ -654,10 +654,10 @@ public class LotterydrawPanel : UIScene
             m_curShowEffect.SetActive(true);
         }
 
-        m_txtCurLayer.text = string.Format(TextManager.GetText_S((TextDef)155728), floor);
-        m_tenPrice.text = msg.m_tenTimeCost.ToString() + TextManager.GetText_S((TextDef)439601);
-        m_fityPrice.text = msg.m_fiftyTimeCost.ToString() + TextManager.GetText_S((TextDef)439601);
-        m_oncePrice.text = msg.m_oneTimeCost.ToString() + TextManager.GetText_S((TextDef)439601);
+        m_txtCurLayer.text = string.Format(TextManager.GetText_S(TextDef.LotteryForTower_floors), floor);
+        m_tenPrice.text = msg.m_tenTimeCost.ToString() + TextManager.GetText_S(TextDef.role_diamond);
+        m_fityPrice.text = msg.m_fiftyTimeCost.ToString() + TextManager.GetText_S(TextDef.role_diamond);
+        m_oncePrice.text = msg.m_oneTimeCost.ToString() + TextManager.GetText_S(TextDef.role_diamond);
         for (int t = 0; t < m_LotteryInfo.m_itemList.Count && t < m_rewardList.Count; t++)
         {
             UpdateItemGroodData(m_rewardList[t], m_LotteryInfo.m_itemList[t]);

@@ -169,7 +169,7 @@ public class MainLeft : MonoBehaviour {
         UILabel name = m_team == null ? null : m_team.transform.FindChild("Name").GetComponent<UILabel>();
         if (name)
         {
-            name.text = TextManager.GetText_S((TextDef)268131);
+            name.text = TextManager.GetText_S(TextDef.team_sample_team_prepre_team);
         }
     }
 

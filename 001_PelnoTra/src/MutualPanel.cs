@@ -325,7 +325,7 @@ class MutualPanel : UIScene
         // Acting on oneself only shows a prompt, and the panel stays open.
         if (m_isLocalPlayer)
         {
-            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)515726));
+            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.chat_can_not_opt_lp_self));
 
         }
         else
@@ -349,7 +349,7 @@ class MutualPanel : UIScene
     {
         if (m_isLocalPlayer)
         {
-            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)515726));
+            SinglePanelMgr.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.chat_can_not_opt_lp_self));
         }
         else
         {

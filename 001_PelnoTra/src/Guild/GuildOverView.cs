@@ -114,14 +114,14 @@ namespace Guild
 		private void OnQuitGuild(GameObject go)
 		{
 			// 字符串提示
-			string str = Locale.TextManager.GetText_S((Locale.TextDef)243764);
+			string str = Locale.TextManager.GetText_S(Locale.TextDef.guild_quitTip);
 
 			// A leader sees a different confirmation text here, since QuitGuildHandle disbands the
 			// guild rather than leaving it.
 			if(Singleton<GuildManager>.Instance.GuildDetailInfo != null 
 			   && Singleton<GuildManager>.Instance.GuildDetailInfo.m_selfGuildLevel == (int)JobType.JobLeader)
 			{
-				str = Locale.TextManager.GetText_S((Locale.TextDef)111672);
+				str = Locale.TextManager.GetText_S(Locale.TextDef.guild_overTip);
 			}
 
 			ButtonInformation button1 = new ButtonInformation();
@@ -188,7 +188,7 @@ namespace Guild
 			}
 			else
 			{
-				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)111563), null, null, 0, MsgPriority.Low, true);
+				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.guild_powerApply), null, null, 0, MsgPriority.Low, true);
 			}
 		}
 
@@ -211,7 +211,7 @@ namespace Guild
 			}
 			else
 			{
-				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)77337), null, null, 0, MsgPriority.Low, true);
+				Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.guild_powerModify), null, null, 0, MsgPriority.Low, true);
 			}
 		}
 
@@ -330,7 +330,7 @@ namespace Guild
 
 		private void FillString()
 		{
-			list_3.Find("Mark/Describle").GetComponent<UILabel>().text = Locale.TextManager.GetText_S((Locale.TextDef)112949);
+			list_3.Find("Mark/Describle").GetComponent<UILabel>().text = Locale.TextManager.GetText_S(Locale.TextDef.guildPVP_OpenMark);
 		}
 
 		private void CheckPVPOpen()

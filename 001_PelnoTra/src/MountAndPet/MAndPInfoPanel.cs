@@ -71,7 +71,7 @@ namespace MountAndPet
                 m_name.color = Goods.GoodsValue.GetColor(info.Quality);
                 m_battleValue.text = string.Format(m_battleString, Singleton<MAndPManager>.Instance.GetCurBattleValue());
                 m_reborn.text = GetRebornDes(info.reBorn);
-                m_convertDes.text = string.Format(TextManager.GetText_S((TextDef)390521), UIData.GetAttributrInfo(2, info.ConvertRate,false));
+                m_convertDes.text = string.Format(TextManager.GetText_S(TextDef.petConvertDes), UIData.GetAttributrInfo(2, info.ConvertRate,false));
 
                 m_restrictTime.gameObject.SetActive(info.IsSpecial);
                 if (info.IsSpecial)
@@ -423,7 +423,7 @@ namespace MountAndPet
                 Database.PetFairyPoint data = Database.PetFairyPoint.Get(info.reBorn + 1);
                 if (data != null && data.brkthrough == 1)
                 {
-                    rebornStr = TextManager.GetText_S((TextDef)186713);
+                    rebornStr = TextManager.GetText_S(TextDef.common_breach);
                 }
             }
             m_buttonRebornLabel.text = rebornStr;
@@ -441,7 +441,7 @@ namespace MountAndPet
 
             // Splits reborn into stage and remainder; with rebornLevel 10, reborn 23 gives 2 and
             // 3. A GlobalSetup value of 0 would make this divide by zero.
-            String des = string.Format(TextManager.GetText_S((TextDef)127911), reborn / rebornLevel, reborn % rebornLevel);
+            String des = string.Format(TextManager.GetText_S(TextDef.pet_rebornValue), reborn / rebornLevel, reborn % rebornLevel);
             return des;
         }
 

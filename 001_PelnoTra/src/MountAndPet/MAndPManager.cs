@@ -172,7 +172,7 @@ namespace MountAndPet
             if (IsBattlePetSleep(out sysPet))
             {
                 //你的宝宝正在睡眠中
-                var msg = TextManager.GetText_S((TextDef)367003);
+                var msg = TextManager.GetText_S(TextDef.pet_sleep_can_not_switch);
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, msg, null, null);
             }
             else
@@ -1315,7 +1315,7 @@ namespace MountAndPet
             cancel.buttonName = Singleton<TextManager>.Instance.GetTextCancel();
             cancel.buttonFunc = null;
             m_tempSwitch = info;
-            var msg = string.Format(TextManager.GetText_S((TextDef)7107), info.Name);
+            var msg = string.Format(TextManager.GetText_S(TextDef.pet_switchTip), info.Name);
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, msg, confirm, cancel);
         }
         MAPNode m_tempSwitch;

@@ -92,19 +92,19 @@ namespace MountAndPet
             // An empty or unchanged name is rejected before the length check.
             if (name.Length == 0 || name == m_data.Name)
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)260758));
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.common_inputName_Message));
                 return;
             }
             // The name must be 1 to 12 by the rule StringUtils applies; it may adjust name through
             // ref.
             if (!StringUtils.ValidStringLength(ref name, 1, 12))
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)186773));
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.pet_rename_lenght_limit));
                 return;
             }
             if (WordFilter.IsContainsSensitiveWord(name))
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)302519));
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.pet_rename_has_invalid_word));
                 return;
             }
 

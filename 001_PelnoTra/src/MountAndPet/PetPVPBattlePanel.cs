@@ -246,7 +246,7 @@ namespace MountAndPet
                 UnityEngine.Object.Destroy(m_myTeamlist.GetChild(i).gameObject);
             }
 
-            m_myTeamBattleValue.text = string.Format(TextManager.GetText_S((TextDef)303914), totalBattle);
+            m_myTeamBattleValue.text = string.Format(TextManager.GetText_S(TextDef.pet_teamBattle), totalBattle);
         }
 
         void DisplayOtherTeam(CityInfo data)
@@ -301,7 +301,7 @@ namespace MountAndPet
             {
                 UnityEngine.Object.Destroy(m_otherTeamlist.GetChild(i).gameObject);
             }
-            m_otherTeamBattleValue.text = string.Format(TextManager.GetText_S((TextDef)303914), data.Force);
+            m_otherTeamBattleValue.text = string.Format(TextManager.GetText_S(TextDef.pet_teamBattle), data.Force);
             m_captureName.text = data.RoleName;
             m_otherTittle.text = string.Format("{0} LV.{1}", data.Name, data.Level);
         }

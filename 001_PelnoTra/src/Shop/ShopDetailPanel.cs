@@ -344,7 +344,7 @@ namespace Shop
                         cancel.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
                         cancel.buttonFunc = null;
 
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S((Locale.TextDef)88712), comfirm, cancel, 0, MsgPriority.Low, true);
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S(Locale.TextDef.push_mall_diamond), comfirm, cancel, 0, MsgPriority.Low, true);
                         return;
                     }
                     break;
@@ -362,7 +362,7 @@ namespace Shop
                         cancel.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
                         cancel.buttonFunc = null;
 
-                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S((Locale.TextDef)88712), comfirm, cancel, 0, MsgPriority.Low, true);
+                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, Locale.TextManager.GetText_S(Locale.TextDef.push_mall_diamond), comfirm, cancel, 0, MsgPriority.Low, true);
                         return;
                     }
                     break;
@@ -378,7 +378,7 @@ namespace Shop
             cancelButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
             cancelButton.buttonFunc = null;
 
-            string text = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)122491), m_itemName.text, m_curNumber);
+            string text = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.shop_buyConfirm), m_itemName.text, m_curNumber);
 
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, text, okButton, cancelButton, 0, MsgPriority.Low, true);
         }
