@@ -116,12 +116,12 @@ public class LoginLogic : Singleton<LoginLogic>
     {
         if (this.m_loginTicker == null)
         {
-            GameObject gameObject = new GameObject();
-            gameObject.name = "LoginTicker";
+            GameObject tickerObject = new GameObject();
+            tickerObject.name = "LoginTicker";
             // The ticker object is kept across scene loads and hidden from the hierarchy.
-            UnityEngine.Object.DontDestroyOnLoad(gameObject);
-            gameObject.hideFlags = HideFlags.HideInHierarchy;
-            this.m_loginTicker = gameObject.AddComponent<LoginTicker>();
+            UnityEngine.Object.DontDestroyOnLoad(tickerObject);
+            tickerObject.hideFlags = HideFlags.HideInHierarchy;
+            this.m_loginTicker = tickerObject.AddComponent<LoginTicker>();
             if(this.m_loginTicker != null)
             {
                 this.m_loginTicker.InitLoginTicker();
@@ -545,8 +545,8 @@ public class LoginLogic : Singleton<LoginLogic>
         // The random pick retries itself when it hits a tried index. The recursion ends because
         // the check above guarantees at least one untried index. For example, with 3 servers and
         // {0,2} tried, the method repeats until it draws 1.
-        int num = UnityEngine.Random.Range(0, this.loginInfo.gameServerList.m_gameServers.Count);
-        if (this.loginInfo.m_LineIndex.IndexOf(num) >= 0)
+        int lineIndex = UnityEngine.Random.Range(0, this.loginInfo.gameServerList.m_gameServers.Count);
+        if (this.loginInfo.m_LineIndex.IndexOf(lineIndex) >= 0)
         {
             this.ChangeNextLine();
         }
@@ -556,7 +556,7 @@ public class LoginLogic : Singleton<LoginLogic>
             // without switching.
             if (this.loginInfo.m_ChangeType == ChangeLineType.CHANGELOGIN)
             {
-                this.LoginChange(num);
+                this.LoginChange(lineIndex);
                 return;
             }
             return;
@@ -579,12 +579,12 @@ public class LoginLogic : Singleton<LoginLogic>
 
     private void OnLS2U_GameLineServerList(BaseMessage msg)
     {
-        LS2U_GameLineServerList lS2U_GameLineServerList = msg as LS2U_GameLineServerList;
-        bool flag = false;
+        LS2U_GameLineServerList serverList = msg as LS2U_GameLineServerList;
+        bool lineChosen = false;
         LoginLogic.LogToFile("Received LS2U_GameLineServerList ");
-        if (lS2U_GameLineServerList != null)
+        if (serverList != null)
         {
-            this.loginInfo.gameServerList = lS2U_GameLineServerList;
+            this.loginInfo.gameServerList = serverList;
             // The tried-line record starts empty for every new server list, so indices from an
             // older list never block lines in the new one.
             this.loginInfo.m_LineIndex = new List<int>();
@@ -626,7 +626,7 @@ public class LoginLogic : Singleton<LoginLogic>
                                 {
                                     this.loginInfo.m_ChangeType = ChangeLineType.CHANGELINENULL;
                                     this.loginInfo.m_CurLineIndex = i;
-                                    flag = true;
+                                    lineChosen = true;
                                     PanelTool.UN_MaskPanel();
                                     PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, gameServers[i].m_lineid.ToString());
                                     PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.Player_CN_LastLoginGSName, gameServers[i].m_lineid.ToString());
@@ -648,7 +648,7 @@ public class LoginLogic : Singleton<LoginLogic>
                     {
                         this.loginInfo.m_ChangeType = ChangeLineType.CHANGELOGIN;
                         this.loginInfo.m_CurLineIndex = j;
-                        flag = true;
+                        lineChosen = true;
                         PanelTool.UN_MaskPanel();
                         PlayerSetting.SavePlayerSettings(GamePlayerSettings.Player_string_LastLoginGSID, gameServers[j].m_lineid.ToString());
                         PlayerSetting.SavePlayerSettings_CN(GamePlayerSettings.Player_CN_LastLoginGSName, gameServers[j].m_lineid.ToString());
@@ -658,7 +658,7 @@ public class LoginLogic : Singleton<LoginLogic>
                 }
             }
         }
-        if (!flag)
+        if (!lineChosen)
         {
             LogErrorToFile("No Usable Server in GameLineServerList");
             if (Singleton<LoginLogic>.Instance.loginInfo.isReConnToGS)
@@ -731,16 +731,16 @@ public class LoginLogic : Singleton<LoginLogic>
                 if (gS2U.m_info != null && gS2U.m_info.Count != 0)
                 {
                     UserPlayerData userPlayerData = PanelTool.DefaultSelectRoleData(gS2U.m_info);
-                    Transform transform;
+                    Transform model;
                     if (userPlayerData != null)
                     {
                         // The default role's model is loaded with its equipment, the weapons are
                         // taken off, and the model is released right away. No reference to the
-                        // transform is kept.
-                        transform = PelnoTra.EquipTool.LoadModelAccordingEquipList(userPlayerData.m_career, userPlayerData.m_visible_equips, userPlayerData.m_fashionList, userPlayerData.m_refine_levels);
-                        PelnoTra.EquipTool.UnloadWeapon(transform, EquipmentDefine.EquipmentType.Offhand, (Career)userPlayerData.m_career);
-                        PelnoTra.EquipTool.UnloadWeapon(transform, EquipmentDefine.EquipmentType.Weapon, (Career)userPlayerData.m_career);
-                        PelroTo.GameAssetsLoader.Unload(ref transform);
+                        // model is kept.
+                        model = PelnoTra.EquipTool.LoadModelAccordingEquipList(userPlayerData.m_career, userPlayerData.m_visible_equips, userPlayerData.m_fashionList, userPlayerData.m_refine_levels);
+                        PelnoTra.EquipTool.UnloadWeapon(model, EquipmentDefine.EquipmentType.Offhand, (Career)userPlayerData.m_career);
+                        PelnoTra.EquipTool.UnloadWeapon(model, EquipmentDefine.EquipmentType.Weapon, (Career)userPlayerData.m_career);
+                        PelroTo.GameAssetsLoader.Unload(ref model);
                     }
 
                     var list = new List<ulong>();
@@ -1035,7 +1035,7 @@ public class LoginLogic : Singleton<LoginLogic>
         // Level 297 is the change-line box. It is shown with a cancel action while the panel is
         // built, and it is closed at the end of this method.
         this.SetCancelChangeLineMessageBox(TextManager.GetText_S(TextDef.login_GSChangeLineGetListSucc), true);
-        bool flag = false;
+        bool panelCreated = false;
         if (changeLineResponse != null)
         {
             // The identity is kept for RequestAccessGS, which uses it as the key for the chosen
@@ -1048,7 +1048,7 @@ public class LoginLogic : Singleton<LoginLogic>
                 ManualSelectionPanel manualSelectionPanel = ManualSelectionPanel.CreateNewPanel(gameServers.Count, ref widgets, true);
                 if (manualSelectionPanel != null)
                 {
-                    flag = true;
+                    panelCreated = true;
                     manualSelectionPanel.SetPanelCloseCallBackFunc(delegate (GameObject _go)
 					{
 						this.CancelChangeLine(_go);
@@ -1085,7 +1085,7 @@ public class LoginLogic : Singleton<LoginLogic>
                 }
             }
         }
-        if (!flag)
+        if (!panelCreated)
         {
             // This prompt appears whenever no selection panel could be created, including when the
             // response or the server list is empty.
