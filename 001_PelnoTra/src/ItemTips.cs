@@ -468,12 +468,12 @@ public class PropsCalc
                     {
                         // The values come in triples of key, value and calcType. A trailing
                         // partial triple is ignored.
-                        float[] array = null;
-                        if (ex.Property.TryGetValue(ItemCheck.GetCareer, out array))
+                        float[] triples = null;
+                        if (ex.Property.TryGetValue(ItemCheck.GetCareer, out triples))
                         {
-                            for (int j = 0; j < array.Length / 3; j++)
+                            for (int j = 0; j < triples.Length / 3; j++)
                             {
-                                PropsCalc.SetProps(propsList, (int)array[3 * j], array[3 * j + 1], (int)array[3 * j + 2]);
+                                PropsCalc.SetProps(propsList, (int)triples[3 * j], triples[3 * j + 1], (int)triples[3 * j + 2]);
                             }
                         }
                     }
@@ -559,16 +559,16 @@ public class PropsCalc
         {
             return;
         }
-        bool flag = false;
+        bool found = false;
         for (int i = 0; i < equipSuit.Count; i++)
         {
             if (suitId == equipSuit[i].suitId)
             {
                 equipSuit[i].suitNum++;
-                flag = true;
+                found = true;
             }
         }
-        if (!flag)
+        if (!found)
         {
             PropsCalc.SuitInfo suitInfo = new PropsCalc.SuitInfo();
             suitInfo.suitId = suitId;
@@ -604,12 +604,12 @@ public class PropsCalc
         {
             if (infos[i] != null)
             {
-                float num = 1f;
+                float factor = 1f;
                 if (infos[i].m_propType == 1)
                 {
-                    num += addValue;
+                    factor += addValue;
                 }
-                PropsCalc.SetProps(propsList, infos[i].m_propKey, infos[i].m_propValue * num, infos[i].m_calcType);
+                PropsCalc.SetProps(propsList, infos[i].m_propKey, infos[i].m_propValue * factor, infos[i].m_calcType);
             }
         }
     }
