@@ -613,7 +613,7 @@ public class MainMenuPanel : UIScene
 
         List<MainMenu> soneMenuList = null;
         bool isActive = false;
-        int num = 0;
+        int promptNum = 0;
         switch ((TMenuType)cfg.id)
         {
             case TMenuType.Social:
@@ -624,7 +624,7 @@ public class MainMenuPanel : UIScene
                 break;
             default:
                 isActive = MainPrompt.GetPrompt((TMenuType)cfg.id);
-                num = MainPrompt.GetPromptNum((TMenuType)cfg.id);
+                promptNum = MainPrompt.GetPromptNum((TMenuType)cfg.id);
                 break;
         }
 
@@ -634,14 +634,14 @@ public class MainMenuPanel : UIScene
         isPrompt.SetActive(isActive);
         if (isActive)
         {
-            if (num == 0)
+            if (promptNum == 0)
             {
                 promptNumLb.enabled = false;
             }
             else
             {
                 promptNumLb.enabled = true;
-                promptNumLb.text = num.ToString();
+                promptNumLb.text = promptNum.ToString();
             }
 
             // 给红点的位置赋值
@@ -774,18 +774,18 @@ public class MainMenuPanel : UIScene
                 if (temp != null)
                 {
                     bool isActive = MainPrompt.GetPrompt((TMenuType)temp.id);
-                    int num = MainPrompt.GetPromptNum((TMenuType)temp.id);
+                    int promptNum = MainPrompt.GetPromptNum((TMenuType)temp.id);
                     // Like the main template, the submenu template's badge state is rewritten
                     // before each clone.
                     sonIsPrompt.SetActive(isActive);
-                    if (num == 0)
+                    if (promptNum == 0)
                     {
                         sonPromptNum.enabled = false;
                     }
                     else
                     {
                         sonPromptNum.enabled = true;
-                        sonPromptNum.text = num.ToString();
+                        sonPromptNum.text = promptNum.ToString();
                     }
 
                     UIResourPath.SetAllSprite(ResourceType.MainMenu, sonMenuIcon, "MenuIcon_" + temp.icon);
