@@ -907,8 +907,8 @@ public class MainPrompt
     /// Badge flags and counts are indexed by menu type value; types 48 and above have no badge and
     /// are ignored by every accessor.
     /// </summary>
-    private static bool[] m_prompt = new bool[48];
-    private static int[] m_promptNum = new int[48];
+    private static bool[] m_prompt = new bool[(int)TMenuType.Count];
+    private static int[] m_promptNum = new int[(int)TMenuType.Count];
     public static int m_nextGuidId = 0;
 
     /// <summary>
@@ -934,7 +934,7 @@ public class MainPrompt
     public static bool ClearPromptByType(TMenuType type)
     {
         int intType = (int)type;
-        if (intType < 48)
+        if (intType < (int)TMenuType.Count)
         {
             // The pending guide id's corner mark is cleared only when the badge was actually on.
             if (m_prompt[intType] == true)
@@ -963,7 +963,7 @@ public class MainPrompt
     public static void SetPrompt(TMenuType type, bool value, int num = 0)
     {
         int intType = (int)type;
-        if (intType < 48)
+        if (intType < (int)TMenuType.Count)
         {
             // Counts add up and may go negative in a call, but are clamped at 0; for example 2
             // plus -5 gives 0.
@@ -995,7 +995,7 @@ public class MainPrompt
     /// <returns></returns>
     public static bool GetPrompt(TMenuType type)
     {
-        return (int)type < 48 ? m_prompt[(int)type] : false;
+        return (int)type < (int)TMenuType.Count ? m_prompt[(int)type] : false;
     }
 
     /// <summary>
@@ -1006,7 +1006,7 @@ public class MainPrompt
     public static int GetPromptNum(TMenuType type)
     {
         int intType = (int)type;
-        return intType < 48 ? m_promptNum[intType] : 0;
+        return intType < (int)TMenuType.Count ? m_promptNum[intType] : 0;
     }
 
 }
