@@ -23,7 +23,7 @@ public class MakeEquipsPanel : MakeResTemp
         Transform canMakeTrans = curItem.transform.FindChild("CanMake");
 
         List<int> noEnoughIds = null;
-        int num = 0;
+        int rowIndex = 0;
         if (itemIdList != null)
         {
             for (int i = 0; i < itemIdList.Count; i++)
@@ -45,9 +45,9 @@ public class MakeEquipsPanel : MakeResTemp
                         canMakeTrans.localScale = Vector3.zero;
                     }
 
-                    GameObject curObj = NGUITools.AddChild(m_itemListParent.gameObject, curItem) as GameObject;
+                    GameObject curObj = NGUITools.AddChild(m_itemListParent.gameObject, curItem);
                     // The first listed recipe is shown in the detail view and preselected.
-                    if (num == 0)
+                    if (rowIndex == 0)
                     {
                         UpdateDetail(info);
                         if (curObj != null)
@@ -61,8 +61,8 @@ public class MakeEquipsPanel : MakeResTemp
                         curObj.name = info.id.ToString();
                         // Rows are laid out 75 units apart downward: the third row sits at y =
                         // -150.
-                        curObj.transform.localPosition = new Vector3(0, -75 * num, 0);
-                        num++;
+                        curObj.transform.localPosition = new Vector3(0, -75 * rowIndex, 0);
+                        rowIndex++;
                         UIEventListener uiEvent = UIEventListener.Get(curObj);
                         // The recipe rides on the listener so a click can pass it to UpdateDetail.
                         uiEvent.parameter = info;
