@@ -187,17 +187,17 @@ namespace MountAndPet
 		public int GetActivityCount()
 		{
 
-			int num = 0;
+			int count = 0;
 
 			for (int i = 0; i < m_mapetList.Count; i++)
 			{
 				if (m_mapetList[i].IsLight)
 				{
-					num++;
+					count++;
 				}
 			}
 
-			return num;
+			return count;
 		}
 		
 		public string[] MAPTypeName;
