@@ -1102,13 +1102,12 @@ public class LoginLogic : Singleton<LoginLogic>
             cancelFunc = new UIEventListener.VoidDelegate(this.CancelChangeLine);
         }
         // Level 297 is the same level that CloseCancelChangeLineMessageBox closes.
-        LeveledMessageBox result = LeveledMessageBox.Get(297, msg, TextManager.GetText_S((TextDef)471776), cancelFunc, null, null, false, false);
-        return result;
+        return LeveledMessageBox.Get((int)GameSettingData.MessageBoxLevel.MessageBox_ChangeGSLine, msg, TextManager.GetText_S((TextDef)471776), cancelFunc, null, null, false, false);
     }
 
     private void CloseCancelChangeLineMessageBox()
     {
-        LeveledMessageBox.CloseLeveledMessageBox(297);
+        LeveledMessageBox.CloseLeveledMessageBox((int)GameSettingData.MessageBoxLevel.MessageBox_ChangeGSLine);
     }
 
     public static void StopLoginStepBox(string showMsg, Action callBack = null, bool showBtn = true, string btnName = null)
@@ -1259,7 +1258,7 @@ public class LoginLogic : Singleton<LoginLogic>
     {
         // Level 299 is the disconnect box that MaskConstReconnectTipsPanel shows when no reconnect
         // panel is available.
-        LeveledMessageBox.CloseLeveledMessageBox(299);
+        LeveledMessageBox.CloseLeveledMessageBox((int)GameSettingData.MessageBoxLevel.MessageBox_Disconnect);
         LoginLogic.ReHandleNetMsg();
         LoginLogic.ReStartHeartBeater();
     }
@@ -1352,7 +1351,7 @@ public class LoginLogic : Singleton<LoginLogic>
         // the world state a lost connection starts an automatic reconnect.
         if(Networker.Instance.isConnected)
         {
-            LeveledMessageBox.CloseLeveledMessageBox(299);
+            LeveledMessageBox.CloseLeveledMessageBox((int)GameSettingData.MessageBoxLevel.MessageBox_Disconnect);
         }
         else if(LoginLogic.CheckIsWorldState())
         {
@@ -1780,7 +1779,7 @@ public class LoginLogic : Singleton<LoginLogic>
         ReconnectTipsPanel reconnectTipsPanel = ReconnectTipsPanel.Get(countDown, 10f, 1f, resetData, forceClose);
         if(reconnectTipsPanel == null)
         {
-            LeveledMessageBox.Get(299, Singleton<TextManager>.Instance.GetText(TextDef.NetDisconnected), Singleton<TextManager>.Instance.GetText((TextDef)347677), null, null, null, false, false);
+            LeveledMessageBox.Get((int)GameSettingData.MessageBoxLevel.MessageBox_Disconnect, Singleton<TextManager>.Instance.GetText(TextDef.NetDisconnected), Singleton<TextManager>.Instance.GetText((TextDef)347677), null, null, null, false, false);
         }
         return reconnectTipsPanel;
     }

@@ -424,7 +424,7 @@ public class LoginTicker : MonoBehaviour
                         }
 
                         //防止部分界面进度条信息覆盖弹窗信息
-                        LeveledMessageBox.CloseLeveledMessageBox(299);
+                        LeveledMessageBox.CloseLeveledMessageBox((int)GameSettingData.MessageBoxLevel.MessageBox_Disconnect);
                     }, null, null);
 
                     return retSystem;
@@ -717,7 +717,7 @@ public class LoginTicker : MonoBehaviour
                         LoginLogic.DoNetConnected();
                         // Removes the progress box that may still be showing from before the
                         // reconnect.
-                        LeveledMessageBox.CloseLeveledMessageBox(299);
+                        LeveledMessageBox.CloseLeveledMessageBox((int)GameSettingData.MessageBoxLevel.MessageBox_Disconnect);
 
                         if (Singleton<LoginLogic>.Instance.loginInfo.isReConnToGS)
                         {
