@@ -1016,19 +1016,19 @@ public class NoticePanel : UIScene
                 if (tempScrollView != null)
                 {
                     //此处为了解决UISCROLLVIEW和BUTTON的拖动冲突问题使用此方法
-                    var neededComp1 = itemSlot.AddComponent<UIDragScrollView>();
-                    if (neededComp1 != null)
+                    var dragScrollView = itemSlot.AddComponent<UIDragScrollView>();
+                    if (dragScrollView != null)
                     {
-                        neededComp1.scrollView = tempScrollView;
+                        dragScrollView.scrollView = tempScrollView;
                     }
 
-                    var neededComp2 = itemSlot.AddComponent<BoxCollider>();
-                    if (neededComp2 != null)
+                    var slotCollider = itemSlot.AddComponent<BoxCollider>();
+                    if (slotCollider != null)
                     {
-                        neededComp2.center = Vector3.zero;
+                        slotCollider.center = Vector3.zero;
                         // The 85 by 85 collider lets each reward slot both receive taps and drag
                         // the scroll view.
-                        neededComp2.size = new Vector3(85, 85, 0);
+                        slotCollider.size = new Vector3(85, 85, 0);
                     }
                 }
                 UIEventListener.Get(itemSlot).onClick += (_go) =>
