@@ -375,7 +375,7 @@ public class HonorDresPanel : UIScene
 		{
 			// The old model is detached from the rotation node before unloading, so the new model
 			// is its only child.
-			m_model.transform.parent = (Transform)null;
+			m_model.transform.parent = null;
 			Transform trans = m_model.transform;
 			PelroTo.GameAssetsLoader.Unload(ref trans);
 		}

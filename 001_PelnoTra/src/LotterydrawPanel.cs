@@ -772,11 +772,11 @@ public class LotterydrawPanel : UIScene
 				UIToggle toggle = child.GetComponent<UIToggle>();
 				if (toggle != null)
 				{
-					if(toggle.value == (bool)true)
+					if(toggle.value == true)
 					{
 						return 1;
 					}
-					else if(toggle.value == (bool)false)
+					else if(toggle.value == false)
 					{
 						return 0;
 					}

@@ -69,8 +69,8 @@ public class MainPanel : UIScene
         // SetTempActivityBtn moves it back.
         m_tempBtnActivePos = m_tempActivityBtnTrs.localPosition;
         m_tempActivityBtnTrs.gameObject.SetActive(true);
-        m_tempActivityBtnLab = (UILabel)m_tempActivityBtnTrs.FindChild("Name").GetComponent<UILabel>();
-        m_tempActivityBtnSpr = (UISprite)m_tempActivityBtnTrs.FindChild("Icon").GetComponent<UISprite>();
+        m_tempActivityBtnLab = m_tempActivityBtnTrs.FindChild("Name").GetComponent<UILabel>();
+        m_tempActivityBtnSpr = m_tempActivityBtnTrs.FindChild("Icon").GetComponent<UISprite>();
         
 		m_topTrs = transform.FindChild("Top");
         m_menuTwoTrs = TopRight.FindChild("ActivityOffset/MenuTwo");

@@ -519,7 +519,7 @@ namespace MountAndPet
                 Vector3 localPos = UICamera.currentTouch.pos;
                 // Touch position relative to the background centre, converted to UI units for
                 // comparison with its size.
-                localPos -= (Vector3)UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
+                localPos -= UICamera.currentTouch.pressedCam.WorldToScreenPoint(m_back.transform.position);
                 localPos *= UIRoot.GetPixelSizeAdjustment(this.gameObject);
 
                 // Collapses only for clicks outside the background rectangle; a collapsed bar
