@@ -188,20 +188,20 @@ public class ItemTips : UIScene
             spriteObj.SetActive(false);
             return;
         }
-        UISprite component = spriteObj.transform.GetComponent<UISprite>();
+        UISprite bgSprite = spriteObj.transform.GetComponent<UISprite>();
         spriteObj.transform.localPosition = new Vector3(0f, this.y, 0f);
         WordwrapUtil.WrappedUILabel(text, str);
         // Pads the sprite so it extends past the label by the label's offset at top and bottom.
         // For example, a 60-high label at y = -8 gives a sprite 76 high.
-        component.height = text.height - 2 * (int)text.transform.localPosition.y;
-        this.y -= component.height + 10f;
+        bgSprite.height = text.height - 2 * (int)text.transform.localPosition.y;
+        this.y -= bgSprite.height + 10f;
     }
     private void SetMoneyNum(Database.Item item, int num, ButtonInformation buttonOne, ButtonInformation buttonTwo)
     {
-        UISprite component = this.m_money.FindChild("Icon").GetComponent<UISprite>();
-        UIResourPath.SetMoneyIcon(WealthType.BindGold, component);
+        UISprite moneyIcon = this.m_money.FindChild("Icon").GetComponent<UISprite>();
+        UIResourPath.SetMoneyIcon(WealthType.BindGold, moneyIcon);
         float height = (float)this.m_money.FindChild("Bg").GetComponent<UISprite>().height;
-        float height2 = (float)this.m_addBtn.GetComponent<UISprite>().height;
+        float addBtnHeight = (float)this.m_addBtn.GetComponent<UISprite>().height;
         // Anchored at its centre, so it is placed half its height below the cursor.
         this.m_money.localPosition = new Vector3(0f, this.y - height / 2f, 0f);
         this.y -= height + 10f;
@@ -216,10 +216,10 @@ public class ItemTips : UIScene
             this.m_useNum.gameObject.SetActive(false);
             return;
         }
-        this.m_useNum.localPosition = new Vector3(0f, this.y - height2 / 2f, 0f);
+        this.m_useNum.localPosition = new Vector3(0f, this.y - addBtnHeight / 2f, 0f);
         this.m_numLabel.text = "1";
         this.m_useNum.gameObject.SetActive(true);
-        this.y -= height2 + 10f;
+        this.y -= addBtnHeight + 10f;
     }
     private void SetButton(ButtonInformation buttonOne, ButtonInformation buttonTwo)
     {
@@ -275,11 +275,11 @@ public class ItemTips : UIScene
         // -250 makes both backgrounds 250 high.
         this.m_background.height = -(int)this.y;
         this.m_picBackground.height = -(int)this.y;
-        BoxCollider component = this.m_picBackground.transform.GetComponent<BoxCollider>();
+        BoxCollider picCollider = this.m_picBackground.transform.GetComponent<BoxCollider>();
         // The collider hangs downward from the top edge, so its centre is half the content height
         // below.
-        component.center = new Vector3(0f, this.y / 2f, 0f);
-        component.size = new Vector3((float)this.m_picBackground.width, (float)this.m_picBackground.height, 0f);
+        picCollider.center = new Vector3(0f, this.y / 2f, 0f);
+        picCollider.size = new Vector3((float)this.m_picBackground.width, (float)this.m_picBackground.height, 0f);
     }
     private void OnClick_Add(GameObject go, bool isPressed)
     {
