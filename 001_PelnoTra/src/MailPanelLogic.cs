@@ -68,10 +68,10 @@ public class MailPanelLogic
         MainPanel mainPanel = Singleton<SinglePanelMgr>.Instance.TryGetMainPanel();
         if (mainPanel != null)
         {
-            UnityEngine.Transform transform = mainPanel.transform.Find("Right/NewMail");
-            if (transform != null)
+            UnityEngine.Transform newMailIcon = mainPanel.transform.Find("Right/NewMail");
+            if (newMailIcon != null)
             {
-                transform.gameObject.SetActive(isShow);
+                newMailIcon.gameObject.SetActive(isShow);
             }
         }
     }

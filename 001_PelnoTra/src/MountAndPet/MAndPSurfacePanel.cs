@@ -186,11 +186,11 @@ namespace MountAndPet
 
                         if (child != null)
                         {
-                            UITexture component = child.GetComponent<UITexture>();
+                            UITexture texture = child.GetComponent<UITexture>();
 
-                            if (component != null)
+                            if (texture != null)
                             {
-                                component.mainTexture = tex;
+                                texture.mainTexture = tex;
                             }
                         }
                     }
