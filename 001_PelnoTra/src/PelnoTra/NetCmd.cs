@@ -25,15 +25,15 @@ namespace PelnoTra
 			// posX and posY fields.
 			PosInfo_List list = new PosInfo_List(2);
 			
-			PosInfo info1 = new PosInfo();
-			info1.m_x = start.x;
-			info1.m_y = start.y;
-			list.Add (info1);
+			PosInfo startInfo = new PosInfo();
+			startInfo.m_x = start.x;
+			startInfo.m_y = start.y;
+			list.Add (startInfo);
 			
-			PosInfo info2 = new PosInfo();
-			info2.m_x = target.x;
-			info2.m_y = target.y;
-			list.Add (info2);
+			PosInfo targetInfo = new PosInfo();
+			targetInfo.m_x = target.x;
+			targetInfo.m_y = target.y;
+			list.Add (targetInfo);
 			
 			msg.m_posInfos = list;
 			
@@ -381,12 +381,12 @@ namespace PelnoTra
 				action.SetId(ActionCmdId.MoveTo);
 				using (DataWriter writer = action.CreateWriter())
 				{
-					Vector2 pos2 = default(Vector2);
+					Vector2 pos = default(Vector2);
 					for (int p = 0; p < msg.m_posInfos.Count; p++)
 					{
-						pos2.x = msg.m_posInfos[p].m_x;
-						pos2.y = msg.m_posInfos[p].m_y;
-						writer.Write(pos2);
+						pos.x = msg.m_posInfos[p].m_x;
+						pos.y = msg.m_posInfos[p].m_y;
+						writer.Write(pos);
 					}
 				}
 			}
