@@ -107,23 +107,23 @@ namespace PelnoTra {
 		// 在构建特效的资源名字(资源路径)时前缀添加  "登录过程中用到的特效标志loginSync_"  
 		//----------------
 		public static string ResetLoginSyncPath(string value, bool isVFX) {
-			string value2 = string.Empty;
+			string loginSyncPath = string.Empty;
 			if( !string.IsNullOrEmpty( value ) ) {
 				if (isVFX) {
 					int index = value.IndexOf("/");
 					if (index != -1) {
 						string prefixValue = value.Substring(0, index);
 						string endValue = value.Substring(index+1);
-						value2 = string.Format(LoginVFXRestName, prefixValue, endValue);
+						loginSyncPath = string.Format(LoginVFXRestName, prefixValue, endValue);
 					} else {
-						value2 = string.Format(LoginRestName, value);
+						loginSyncPath = string.Format(LoginRestName, value);
 					}
 				}
 				else {
-					value2 = string.Format(LoginRestName, value);
+					loginSyncPath = string.Format(LoginRestName, value);
 				}
 			}
-			return value2;
+			return loginSyncPath;
 		}
 
 		public static string MakeLoginSyncVFXPath(string value) {
@@ -171,13 +171,13 @@ namespace PelnoTra {
 		//---------------
 		// 武器切换相关
 		//---------------
-		private static int GetCareerNumber(string str)
+		private static int GetCareerNumber(string modelName)
 		{
-			if (str != null && str != string.Empty) {
-				int index = str.IndexOf( '_' );
-	            if( index != -1 && index < str.Length - 2 )
+			if (modelName != null && modelName != string.Empty) {
+				int index = modelName.IndexOf( '_' );
+	            if( index != -1 && index < modelName.Length - 2 )
 	            {
-	                char number = str[ index + 1 ];
+	                char number = modelName[ index + 1 ];
 	                if( char.IsDigit( number ) )
 	                {
 	                    return number - '0';
@@ -831,7 +831,7 @@ namespace PelnoTra {
 
 				if (string.IsNullOrEmpty(model)) {
 					// This runs even when info is null. The resulting exception is caught below.
-					Common.DataTable equipsTbl = (Common.DataTable)Database.PlayerDesc.Get((int)info.m_career).Equip;
+					Common.DataTable equipsTbl = Database.PlayerDesc.Get((int)info.m_career).Equip;
 					if (equipsTbl != null) {
 						for (int i = 0; i < equipsTbl.GetArrayCount(); ++i) {
 							int equipId = 0;
