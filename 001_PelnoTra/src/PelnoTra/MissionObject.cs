@@ -12,7 +12,7 @@ namespace PelnoTra
 		public Collection():base()
 		{
 			// Target type passed to mission checks to match this kind of object.
-			m_targetType = 13;
+			m_targetType = (int)EnumOfMissTargetType.Collect;
 		}
     }
     
@@ -60,13 +60,13 @@ namespace PelnoTra
 		{
 			if(m_skin != null)
 			{
-				EntitySkin.EquipInfo info = m_skin.Get(0);
+				EntitySkin.EquipInfo info = m_skin.Get(EntitySkin.MainEquipTypeId);
 				int anim = 0;
 				// The equip id packs the template id in the high 16 bits and the animation in the
 				// low 16; only the template id is kept and the animation is replaced, e.g. id 7
 				// with anim 2 packs to 7<<16|2 = 458754.
 				int id = UnpackId(info.id, out anim);
-				return m_skin.SetEquipData(0, PackIdAnim(id, animId));
+				return m_skin.SetEquipData(EntitySkin.MainEquipTypeId, PackIdAnim(id, animId));
 			}
 			return false;
 		}
@@ -147,19 +147,19 @@ namespace PelnoTra
       case (int)CollectType.GuildResidentCollect:
         return true;
       case (int)CollectType.CrossServe1Type:
-        var data1 = LPersistentData.props;
-        if (data1 != null)
+        var playerProps = LPersistentData.props;
+        if (playerProps != null)
 				{
-					var camp = data1.GetBaseProp<int>(RolebaseAttribute.Camp);
-	        var id = GlobalSetup.Get("battle_war_Object");
-	        if (id != null && id.setpara != null)
+					var camp = playerProps.GetBaseProp<int>(RolebaseAttribute.Camp);
+	        var setup = GlobalSetup.Get("battle_war_Object");
+	        if (setup != null && setup.setpara != null)
 	        {
 	          // Camp 2 reads the first configured object id, any other camp the second; if the
 	          // list is too short or no props or setup exist, the pickup is allowed.
 	          int pos = camp == 2 ? 0 : 1;
-	          if (pos < id.setpara.GetArrayCount())
+	          if (pos < setup.setpara.GetArrayCount())
 	          {
-	            if(data.id != id.setpara.Get<Int32>(pos))
+	            if(data.id != setup.setpara.Get<Int32>(pos))
 	            {
 	              return false;
 	            }
@@ -324,7 +324,7 @@ namespace PelnoTra
 	{
 		public UseableObject():base()
 		{
-			m_targetType = 15;
+			m_targetType = (int)EnumOfMissTargetType.UseableObj;
 		}
 	}
 
