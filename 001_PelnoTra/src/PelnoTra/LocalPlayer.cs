@@ -81,7 +81,7 @@ namespace PelnoTra
 					// reapplied.
 					if (!result.IsDirty(RoleSkin.EquipType.Body))
 					{
-						result.Dirty(0);
+						result.Dirty(EntitySkin.MainEquipTypeId);
 					}
 					RoleLoader.LoadXRayMaterial(result.root);
 					EquipTool.MakeSuit(result.root, EquipTool.Usage.LocalPlayer);
@@ -273,8 +273,8 @@ namespace PelnoTra
 			Navigator navigator = this.m_scene.navigator;
 			if (navigator != null)
 			{
-				Vector2 to = navigator.Get2DSize();
-				Vector2 vector = to * 0.5f;
+				Vector2 size = navigator.Get2DSize();
+				Vector2 center = size * 0.5f;
 				Vector3 position = this.position;
 				MapElement.WayPointNode nearestWayPoint = this.scene.GetNearestWayPoint(ref position);
 				if (nearestWayPoint != null)
@@ -286,7 +286,7 @@ namespace PelnoTra
 				{
 					// With no waypoint, the player faces the navigator's center, which is half its
 					// 2D size, mapped onto XZ.
-					this.LookAtPosition(MathLib.ToVector3_XOZ(ref vector), false);
+					this.LookAtPosition(MathLib.ToVector3_XOZ(ref center), false);
 				}
 			}
 		}
@@ -380,10 +380,10 @@ namespace PelnoTra
 						// stops there.
 						if (posIndexId < i && LPersistentData.petPosIndexList[i] != 0UL)
 						{
-							Pet pet2 = this.scene.Find<Pet>(LPersistentData.petPosIndexList[i]);
-							if (pet2 != null)
+							Pet livePet = this.scene.Find<Pet>(LPersistentData.petPosIndexList[i]);
+							if (livePet != null)
 							{
-								pet2.posIndexId = posIndexId;
+								livePet.posIndexId = posIndexId;
 								break;
 							}
 						}
@@ -522,21 +522,21 @@ namespace PelnoTra
 
 		public override ulong GetForce(bool isAll = false)
 		{
-			ulong num = this.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce);
+			ulong force = this.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PlayerForce);
 			if (this.awakenId > 0U)
 			{
 				// A force of 1000 with the default factor of 1.15 gives 1150. The cast to ulong
 				// truncates, so 1001 gives 1151 and not 1151.15.
-				double num2 = (double)num * (double)this.m_awakenFactor;
-				num = (ulong)num2;
+				double awakenedForce = (double)force * (double)this.m_awakenFactor;
+				force = (ulong)awakenedForce;
 			}
 			if (isAll)
 			{
 				// Pet force is added after the awaken factor is applied, so it is never scaled by
 				// it.
-				num += this.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PetForce);
+				force += this.props.GetBaseProp<ulong>(RolebaseAttribute.PriProp_PetForce);
 			}
-			return num;
+			return force;
 		}
 
 		public override bool IsLocal()
@@ -555,11 +555,11 @@ namespace PelnoTra
 			// arrives on this shared signal.
 			if (!this.IsDead() && character != null && base.code == character.code && type == RolebaseAttribute.Hp)
 			{
-				int baseProp = this.props.GetBaseProp<int>(RolebaseAttribute.Hp);
+				int hp = this.props.GetBaseProp<int>(RolebaseAttribute.Hp);
 				// Health at or below 20% of max health turns on the blood effect. With a max of
 				// 5000, it triggers at 1000 or less. Max health is cast to int before the
 				// multiply, and this path only ever enables the effect.
-				if ((double)baseProp <= 0.2 * (int)this.props.GetBattleProp(AllBattleProp.Maxhp) && this.scene != null && this.scene.gfxController != null)
+				if ((double)hp <= 0.2 * (int)this.props.GetBattleProp(AllBattleProp.Maxhp) && this.scene != null && this.scene.gfxController != null)
 				{
 					this.scene.gfxController.EnableBloodEffect(true);
 				}
@@ -681,8 +681,7 @@ namespace PelnoTra
 
 		public virtual bool RequestPKModeChange(PKFlag newAggroFlag)
 		{
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		public void EnableUserInput(bool enable = true)
@@ -774,8 +773,8 @@ namespace PelnoTra
 			{
 				return false;
 			}
-			Vector2 vector = this.position2d;
-			ULogFile.sharedInstance.Log("QueryEscapeFromDeadZone, at x = {0}, z = {1}, mapId = {2}", vector.x, vector.y, this.scene.mapId);
+			Vector2 pos = this.position2d;
+			ULogFile.sharedInstance.Log("QueryEscapeFromDeadZone, at x = {0}, z = {1}, mapId = {2}", pos.x, pos.y, this.scene.mapId);
 			Mapsetting mapsetting = Mapsetting.Get(this.scene.mapId);
 			if (mapsetting != null)
 			{
