@@ -341,11 +341,11 @@ namespace PelnoTra
             var mapId = this.m_scene.mapId;
             if (this.props != null)
             {
-                var _mapId = this.props.GetBaseProp<int>(RolebaseAttribute.PlaneID);
+                var planeId = this.props.GetBaseProp<int>(RolebaseAttribute.PlaneID);
 
-                if (_mapId != 0)
+                if (planeId != 0)
                 {
-                    mapId = _mapId;
+                    mapId = planeId;
                 }
             }
 
