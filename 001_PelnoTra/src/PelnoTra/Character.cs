@@ -1649,28 +1649,28 @@ namespace PelnoTra
                                 switch (resultList[index])
                                 {
                                     case 1:
-                                        sb.Append(TextManager.GetText_S((TextDef)303650));
+                                        sb.Append(TextManager.GetText_S(TextDef.F_1));
                                         break;
                                     case 2:
-                                        sb.Append(TextManager.GetText_S((TextDef)302476));
+                                        sb.Append(TextManager.GetText_S(TextDef.B_1));
                                         break;
                                     case 4:
-                                        sb.Append(TextManager.GetText_S((TextDef)182327));
+                                        sb.Append(TextManager.GetText_S(TextDef.C_1));
                                         break;
                                     case 8:
-                                        sb.Append(TextManager.GetText_S((TextDef)230481));
+                                        sb.Append(TextManager.GetText_S(TextDef.D_1));
                                         break;
                                     case 16:
-                                        sb.Append(TextManager.GetText_S((TextDef)335400));
+                                        sb.Append(TextManager.GetText_S(TextDef.skill_desc_hit));
                                         break;
                                     case 32:
-                                        sb.Append(TextManager.GetText_S((TextDef)265133));
+                                        sb.Append(TextManager.GetText_S(TextDef.E_1));
                                         break;
                                     case 64:
-                                        sb.Append(TextManager.GetText_S((TextDef)66545));
+                                        sb.Append(TextManager.GetText_S(TextDef.skill_desc_pkPrcotect));
                                         break;
                                     case 128:
-                                        sb.Append(TextManager.GetText_S((TextDef)497025));
+                                        sb.Append(TextManager.GetText_S(TextDef.skill_desc_treatment));
                                         break;
                                     default:
                                         break;
@@ -1681,12 +1681,12 @@ namespace PelnoTra
                                 }
                                 if (averageLifeDrainList != null && averageLifeDrainList.Count > index && averageLifeDrainList[index] != 0)
                                 {
-                                    sb.Append(TextManager.GetText_S((TextDef)484005));
+                                    sb.Append(TextManager.GetText_S(TextDef.skill_desc_backHurt));
                                     sb.Append(" " + averageLifeDrainList[index]);
                                 }
                                 if (averageDmgBack != 0)
                                 {
-                                    sb.Append(TextManager.GetText_S((TextDef)234394));
+                                    sb.Append(TextManager.GetText_S(TextDef.skill_desc_suckBlood));
                                     sb.Append(" " + averageDmgBack);
                                 }
                                 ChatPanel.SystemMsg(sb.ToString());

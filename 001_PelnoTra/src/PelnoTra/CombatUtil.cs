@@ -146,7 +146,7 @@ namespace PelnoTra
             }
             if (targetCharacter == null)
             {
-                m_sysCheckMsg = Locale.TextManager.GetText_S((Locale.TextDef)78378);
+                m_sysCheckMsg = Locale.TextManager.GetText_S(Locale.TextDef.attack_noMonster);
             }
 
             return targetCharacter;
@@ -843,7 +843,7 @@ namespace PelnoTra
                         bool targetEteelShield = target.pfsm.IsExistState((uint)PlayerState.PLAYER_STEEL_SHIELD_STATE);
                         if (targetEteelShield)
                         {
-                            m_sysCheckMsg = TextManager.GetText_S((TextDef)252057);
+                            m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_pkProtectShow);
                         }
                         valid = valid && !targetEteelShield; //玩家在金钟罩状态，不属于可攻击对象
                     }
@@ -867,7 +867,7 @@ namespace PelnoTra
                 bool targetHide = target.pfsm.IsExistState((uint)PlayerState.PLAYER_HIDE_STATE);
                 if (targetHide) //目标处于隐藏状态，不能攻击
                 {
-                    m_sysCheckMsg = TextManager.GetText_S((TextDef)479421);
+                    m_sysCheckMsg = TextManager.GetText_S(TextDef.attack_blur);
                 }
                 return (!targetHide && target is Npc == false && target.IsLocal() == false);
              }
@@ -945,7 +945,7 @@ namespace PelnoTra
                     }
                     else
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)430697);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.attack_campWrong);
                     }
                 }
                 else if (ownerCamp == Camp.CampBlueBattle) // 阵营pk蓝方阵营攻击
@@ -956,7 +956,7 @@ namespace PelnoTra
                     }
                     else
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)430697);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.attack_campWrong);
                     }
                 }
                 else if (owner.props.IsInDuelPanles()) // 只能对比武对象使用战斗技能
@@ -990,18 +990,18 @@ namespace PelnoTra
                                 }
                                 else
                                 {
-                                    m_sysCheckMsg = TextManager.GetText_S((TextDef)160456);
+                                    m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_teamKillUnValid);
                                 }
                             }
                             else
                             {
-                                m_sysCheckMsg = TextManager.GetText_S((TextDef)240916); 
+                                m_sysCheckMsg = TextManager.GetText_S(TextDef.attack_NotAllowedNotMatchState); 
                             }
                         }
                     }
                     else
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)408114); 
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_attackFriend); 
                     }
                 }
                 else if (target is Monster) 
@@ -1012,7 +1012,7 @@ namespace PelnoTra
                     }
                     else
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)327060);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.attack_campFriendly);
                     }
                 }
             }
@@ -1106,7 +1106,7 @@ namespace PelnoTra
             if (!initiator.IsDeadOrSleep())
                 return true;
 
-            msg = TextManager.GetText_S((TextDef)382770);
+            msg = TextManager.GetText_S(TextDef.duel_targetDead);
             return false;
         }
 
@@ -1120,7 +1120,7 @@ namespace PelnoTra
             if (mapsetting == null || !MapUtil.MapIsDuelPlanes(mapsetting))
                 return true;
 
-            msg = TextManager.GetText_S((TextDef)499645);
+            msg = TextManager.GetText_S(TextDef.duel_hostDueling);
             return false;
         }
 
@@ -1131,7 +1131,7 @@ namespace PelnoTra
             if (!initiator.props.IsInRequestDuelInterval)
                 return true;
 
-            msg = TextManager.GetText_S((TextDef)115823);
+            msg = TextManager.GetText_S(TextDef.duel_timeInveterl);
             return false;
         }
 
@@ -1142,7 +1142,7 @@ namespace PelnoTra
             if (target != null && target.transform != null && target.props != null)
                 return true;
 
-            msg = TextManager.GetText_S((TextDef)40290);
+            msg = TextManager.GetText_S(TextDef.duel_distanceFar);
             return false;
         }
 
@@ -1161,7 +1161,7 @@ namespace PelnoTra
             msg = string.Empty;
             if(!target.IsDeadOrSleep())
                 return true;
-            msg = TextManager.GetText_S((TextDef)382770);
+            msg = TextManager.GetText_S(TextDef.duel_targetDead);
             return false;
         }
 
@@ -1174,10 +1174,10 @@ namespace PelnoTra
                 if (mapset.pkflag == 1 || mapset.pkflag == 3)
                     return true;
 
-                msg = TextManager.GetText_S((TextDef)448246);
+                msg = TextManager.GetText_S(TextDef.duel_mapCantDuel);
             }
             else
-                msg = TextManager.GetText_S((TextDef)37711);
+                msg = TextManager.GetText_S(TextDef.duel_mapWrong);
             return false;
         }
 
@@ -1187,7 +1187,7 @@ namespace PelnoTra
             if (initiator.props.GetBaseProp<int>(RolebaseAttribute.Level) >= 30)
                 return true;
 
-            msg = TextManager.GetText_S((TextDef)207528);
+            msg = TextManager.GetText_S(TextDef.duel_hostLevelLow);
             return false;
         }
 
@@ -1196,7 +1196,7 @@ namespace PelnoTra
             msg = string.Empty;
             if (target.props.GetBaseProp<int>(RolebaseAttribute.Level) >= 30)
                 return true;
-            msg = TextManager.GetText_S((TextDef)11385);
+            msg = TextManager.GetText_S(TextDef.duel_targetLevelLow);
             return false;
         }
 
@@ -1206,7 +1206,7 @@ namespace PelnoTra
             if (!Singleton<FriendsManager>.Instance.IsInBlack(target.props.GetBaseProp<ulong>(RolebaseAttribute.RoleID)))
                 return true;
 
-            msg = TextManager.GetText_S((TextDef)192967);
+            msg = TextManager.GetText_S(TextDef.duel_targetInBlack);
             return false;
         }
 
@@ -1218,7 +1218,7 @@ namespace PelnoTra
             if (mapsetting == null || !MapUtil.MapIsDuelPlanes(mapsetting))
                 return true;
 
-            msg = TextManager.GetText_S((TextDef)229768);
+            msg = TextManager.GetText_S(TextDef.duel_targetDueling);
             return false;
         }
 
@@ -1244,7 +1244,7 @@ namespace PelnoTra
                 Networker.Instance.SendMessage(req);
             };
 
-            string content = string.Format(TextManager.GetText_S((TextDef)21045), msg.m_name);
+            string content = string.Format(TextManager.GetText_S(TextDef.duel_invitation), msg.m_name);
             Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.PK, content, agreeButton, refuseButton);
 #endif
         }
@@ -1564,12 +1564,12 @@ namespace PelnoTra
                 }
                 else
                 {
-                    m_sysCheckMsg = TextManager.GetText_S((TextDef)221054);
+                    m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_hostDead);
                 }
             }
             else
             {
-                m_sysCheckMsg = TextManager.GetText_S((TextDef)7664);
+                m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_hostNoLead);
             }
             return valid;
         }
@@ -1613,13 +1613,13 @@ namespace PelnoTra
         {
             if (!string.IsNullOrEmpty(msg))
             {
-                if(string.Equals(msg, TextManager.GetText_S((TextDef)198939)) ||
-                    string.Equals(msg, TextManager.GetText_S((TextDef)49788)) ||
-                    string.Equals(msg, TextManager.GetText_S((TextDef)205665)) )
+                if(string.Equals(msg, TextManager.GetText_S(TextDef.skill_noEnoughSP)) ||
+                    string.Equals(msg, TextManager.GetText_S(TextDef.skill_cding)) ||
+                    string.Equals(msg, TextManager.GetText_S(TextDef.skill_noUserNumber)) )
                 {
                     return;
                 }
-                if(string.Equals(msg,TextManager.GetText_S((TextDef)78378)))
+                if(string.Equals(msg,TextManager.GetText_S(TextDef.attack_noMonster)))
                 {
                     Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt,msg);
                 }
@@ -1655,11 +1655,11 @@ namespace PelnoTra
                     valid = IsCD || !IsHaveNumber ? false : ret;
                     if (IsCD)
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)49788);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_cding);
                     }
                     else if (!IsHaveNumber)
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)205665);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_noUserNumber);
                     }
                 }
             }
@@ -1678,7 +1678,7 @@ namespace PelnoTra
             {
                 if(user.props.GetBaseProp<int>(RolebaseAttribute.CurCourage) < user.props.GetBaseProp<int>(RolebaseAttribute.MaxCourage))
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S((TextDef)18730));
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, TextManager.GetText_S(TextDef.skill_noEnoughCourage));
                     bHasCou = false;
                 }
             }
@@ -1705,7 +1705,7 @@ namespace PelnoTra
                     valid = component.IsSkillHaveUsabelNumber(id);
                     if (!valid)
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)205665);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_noUserNumber);
                     }
                 }
             }
@@ -1756,7 +1756,7 @@ namespace PelnoTra
                 }
                 else
                 {
-                    m_sysCheckMsg = TextManager.GetText_S((TextDef)198939);
+                    m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_noEnoughSP);
                 }
             }
             return valid;
@@ -1830,7 +1830,7 @@ namespace PelnoTra
                 if (user.pfsm.IsExistState((uint)PlayerState.PLAYER_SILENCE_STATE)
                     && skillProto.m_school == SkillSchool.Magic)
                 {
-                    m_sysCheckMsg = TextManager.GetText_S((TextDef)375189);
+                    m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_silence);
                     valid = false;
                 }
 
@@ -1839,7 +1839,7 @@ namespace PelnoTra
                     && Singleton<SkillManager>.Instance.IsActiveSkill(skillProto.m_skillType)
                     && Singleton<SkillManager>.Instance.IsNeedMainWeapon(skillProto))
                 {
-                    m_sysCheckMsg = TextManager.GetText_S((TextDef)387801);
+                    m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_disarm);
                     valid = false;
                 }
 
@@ -1860,15 +1860,15 @@ namespace PelnoTra
                 {
                     if (user.pfsm.IsExistState((uint)PlayerState.PLAYER_OVER_STATE))
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)313901);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_dizzy);
                     }
                     if (user.pfsm.IsExistState((uint)PlayerState.PLAYER_TITUM_STATE))
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)191739);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_freeze);
                     }
                     if (user.pfsm.IsExistState((uint)PlayerState.PLAYER_NO_ANIMATION_STATE))
                     {
-                        m_sysCheckMsg = TextManager.GetText_S((TextDef)199464);
+                        m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_deform);
                     }
                     valid = false;
                 }
@@ -1918,7 +1918,7 @@ namespace PelnoTra
             }
             if (!valid)
             {
-                m_sysCheckMsg = TextManager.GetText_S((TextDef)182651);
+                m_sysCheckMsg = TextManager.GetText_S(TextDef.skill_noMatchArms);
             }
             return valid;
         }

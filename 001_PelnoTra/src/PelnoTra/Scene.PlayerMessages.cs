@@ -199,7 +199,7 @@ namespace PelnoTra
 						{
 		                    PlayerPrefs.SetInt(name, 1);
 		                    ButtonInformation yesButton = new ButtonInformation();
-		                    yesButton.buttonName = TextManager.GetText_S((TextDef)347677);
+		                    yesButton.buttonName = TextManager.GetText_S(TextDef.personality_confirm);
 		                    yesButton.buttonFunc = null;
 		                    yesButton.buttonDelegate = (GameObject _go) =>
 		                    {
@@ -213,8 +213,8 @@ namespace PelnoTra
 		                        ULogFile.sharedInstance.Log("SendMessage U2GS_RechargeGettingEvent 100 评价奖励");
 		                    };
 		                    ButtonInformation noButton = new ButtonInformation();
-		                    noButton.buttonName = TextManager.GetText_S((TextDef)471776);
-		                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S((TextDef)102902),
+		                    noButton.buttonName = TextManager.GetText_S(TextDef.D_4);
+		                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, TextManager.GetText_S(TextDef.goRatingTips),
 		                                                           yesButton, noButton, 200, MsgPriority.Low, true);
 		                }
                     
@@ -230,7 +230,7 @@ namespace PelnoTra
 							player.props.SetBaseProp(RolebaseAttribute.MaxExp, (int)msg.m_maxExp);
 							ChatPanel.GoodsPrompt(ResourceType.Public, "ExpIcon", string.Empty, 0, (int)msg.m_addExp);
 
-							string prompt = string.Format(TextManager.GetText_S((TextDef)81877), msg.m_level);
+							string prompt = string.Format(TextManager.GetText_S(TextDef.H_4), msg.m_level);
 							ChatPanel.SystemMsg(prompt);
 						}
 
@@ -280,17 +280,17 @@ namespace PelnoTra
 						{
 							case WealthType.Gold:
 								attrType = RolebaseAttribute.Gold;
-								text = TextManager.GetText_S((TextDef)168364);
-								dotFrom = TextManager.GetText_S((TextDef)486599);
+								text = TextManager.GetText_S(TextDef.prompt_getGold);
+								dotFrom = TextManager.GetText_S(TextDef.role_gold);
 								break;
 							case WealthType.BindGold:
 								attrType = RolebaseAttribute.BindGold;
-								text = TextManager.GetText_S((TextDef)424000);
+								text = TextManager.GetText_S(TextDef.prompt_getBindGold);
 								break;
 							case WealthType.Diamond:
 								attrType = RolebaseAttribute.Diamond;
-								text = TextManager.GetText_S((TextDef)81334);
-								dotFrom = TextManager.GetText_S((TextDef)439601);
+								text = TextManager.GetText_S(TextDef.prompt_getDiamond);
+								dotFrom = TextManager.GetText_S(TextDef.role_diamond);
 								break;
 							case WealthType.Prestige:
 								attrType = RolebaseAttribute.Prestige;
@@ -300,7 +300,7 @@ namespace PelnoTra
 								break;
 							case WealthType.BindDiamond:
 								attrType = RolebaseAttribute.BindDiamond;
-								text = TextManager.GetText_S((TextDef)336970);
+								text = TextManager.GetText_S(TextDef.prompt_getBindDiamond);
 								break;
 							case WealthType.PurpleEssence:
 								attrType = RolebaseAttribute.PurpleEssence;
@@ -313,7 +313,7 @@ namespace PelnoTra
 								break;
 							case WealthType.Integral:
 								attrType = RolebaseAttribute.Integral;
-								text = TextManager.GetText_S((TextDef)79522);
+								text = TextManager.GetText_S(TextDef.prompt_getIntegral);
 								break;
 							case WealthType.MagicCrystal:
 								attrType = RolebaseAttribute.MagicCrystal;
@@ -359,11 +359,11 @@ namespace PelnoTra
 									// The statistics event name is the source text plus a suffix
 									// chosen by direction of change; the payload is a JSON object
 									// mapping the reason to the signed delta, e.g. {"3": -50}.
-									dotFrom = dotFrom + "_" + TextManager.GetText_S((TextDef)369454);
+									dotFrom = dotFrom + "_" + TextManager.GetText_S(TextDef.equip_refining_increase);
 								}
 								else
 								{
-									dotFrom = dotFrom + "_" + TextManager.GetText_S((TextDef)308261);
+									dotFrom = dotFrom + "_" + TextManager.GetText_S(TextDef.common_decrease);
                                 }
                                 Dictionary<string, object> dic = new Dictionary<string, object>();
                                 dic.Add(msg.m_reason.ToString(), (int)(msg.m_wealth - old));

@@ -23,7 +23,7 @@ namespace PelnoTra
             : base(PelroTo.EntityState.UseableObj, PelroTo.EntityState._Begin)
         {
             // Default bar text, used when the object has no collect_string of its own.
-            m_readBarStr = Locale.TextManager.GetText_S((Locale.TextDef)509573);
+            m_readBarStr = Locale.TextManager.GetText_S(Locale.TextDef.task_collecting);
         }
 
         protected override bool OnEnable()

@@ -104,7 +104,7 @@ namespace Treasure {
                 MissionUtils.WriteMoveGolesToBlackboard(golelist);
             }
             else if (Singleton<GameSettingData>.Instance.TryGetEnumIndexedServerDataFromDict_Bool(1673611u)) {
-                string content = TextManager.GetText_S((TextDef)484636);
+                string content = TextManager.GetText_S(TextDef.personality_noPicFunc);
                 Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, content, null, null, 0, MsgPriority.Low, true);
             }
         }

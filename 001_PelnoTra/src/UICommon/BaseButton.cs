@@ -70,7 +70,7 @@ namespace UICommon
                 return null;
             }
             ButtonInformation button = new ButtonInformation();
-            button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)4445);
+            button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.goods_use);
             // Assigned only inside the Skill callback.
             UIScene jumpScene = null;
 
@@ -244,7 +244,7 @@ namespace UICommon
                         {
                             return null;//不需要鼠标点击使用物品
                         }
-                        button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)4445);
+                        button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.goods_use);
                         // The callback rechecks m_info because it runs at click time, and the
                         // shared field may have been changed since the button was built.
                         button.buttonFunc = () =>
@@ -268,12 +268,12 @@ namespace UICommon
                                     {
                                         ButtonInformation confirmButton = new ButtonInformation();
                                         ButtonInformation readyButton = new ButtonInformation();
-                                        confirmButton.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)347677);
+                                        confirmButton.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.personality_confirm);
                                         confirmButton.buttonFunc = () => {
                                             action();
                                         };
                                         readyButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
-                                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, string.Format(Locale.TextManager.GetText_S((Locale.TextDef)127198), itemInfo.useParam1, RoleAttributePanel.getExpFactor), confirmButton, readyButton);
+                                        Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.goods_usePrompt), itemInfo.useParam1, RoleAttributePanel.getExpFactor), confirmButton, readyButton);
                                         // Confirming sends the use request; cancelling sends
                                         // nothing.
                                         return;
@@ -334,7 +334,7 @@ namespace UICommon
             if (ItemUseCheck(ItemOperate.NoStorage))
             {
                 ButtonInformation button = new ButtonInformation();
-                button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)320852);
+                button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.goods_getIn);
                 button.buttonFunc = MoveInMes;
                 return button;
             }
@@ -386,7 +386,7 @@ namespace UICommon
         {
             // Always offered; MoveOutMes sends a request only from the three storage containers.
             ButtonInformation button = new ButtonInformation();
-            button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)82332);
+            button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.goods_getOut);
             button.buttonFunc = MoveOutMes;
             return button;
         }
@@ -437,7 +437,7 @@ namespace UICommon
             if (ItemUseCheck(ItemOperate.NoDiscard)&&!m_info.isLock)
             {
                 ButtonInformation button = new ButtonInformation();
-                button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)417471);
+                button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.goods_sell);
                 button.buttonFunc = RemoveMes;
                 return button;
             }
@@ -476,7 +476,7 @@ namespace UICommon
                 if (equip.m_quality >= 3)
                 {
                     Database.Equipment equipEntry = Database.Equipment.Get((int)m_info.m_id);
-                    str = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)519539), Goods.GoodsValue.GetRGBColor(equip.m_quality), equipEntry != null ? equipEntry.Name : "XXX");
+                    str = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.goods_sellPrompt), Goods.GoodsValue.GetRGBColor(equip.m_quality), equipEntry != null ? equipEntry.Name : "XXX");
                 }
             }
             else
@@ -484,7 +484,7 @@ namespace UICommon
                 Database.Item item = Database.Item.Get((int)m_info.m_id);
                 if (item != null && item.Selljudge != 0)
                 {
-                    str = string.Format(Locale.TextManager.GetText_S((Locale.TextDef)519539), Goods.GoodsValue.GetRGBColor(item.quality), item.name);
+                    str = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.goods_sellPrompt), Goods.GoodsValue.GetRGBColor(item.quality), item.name);
                 }
             }
             // With no prompt text the item is discarded at once.
@@ -496,7 +496,7 @@ namespace UICommon
             {
                 ButtonInformation confirmButton = new ButtonInformation();
                 ButtonInformation readyButton = new ButtonInformation();
-                confirmButton.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)347677);
+                confirmButton.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.personality_confirm);
                 confirmButton.buttonFunc = () =>
                 {
                     action();
@@ -513,7 +513,7 @@ namespace UICommon
         private ButtonInformation DressButton()
         {
             ButtonInformation button = new ButtonInformation();
-            button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)405033);
+            button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.weaponVerbRus);
             button.buttonFunc = DressMes;
             return button;
         }
@@ -538,7 +538,7 @@ namespace UICommon
                 PelnoTra.LocalPlayer obj = scene.GetLocalPlayer();
                 if (obj.awakenId > 0)//觉醒不能换
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)123317));//装备不可穿
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.prompt_equipFail));//装备不可穿
                     return;
                 }
             }
@@ -550,18 +550,18 @@ namespace UICommon
             {
                 if (!ItemCheck.CheckEquipCareer(equip.Class))
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)240380));//职业不对
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.prompt_equipCareerFail));//职业不对
                     return;
                 }
                 if (!ItemCheck.CheckLevel(equip.EquipLevel))
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)202606));//等级低
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.prompt_equipLevelFail));//等级低
                     return;
                 }
             }
             else
             {
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)332194));//不能穿
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.E_4));//不能穿
                 return;
             }
 
@@ -583,7 +583,7 @@ namespace UICommon
                 }
                 else
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)382412));//请勿频繁装备
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.trade_opCD));//请勿频繁装备
                 }
             };
 
@@ -594,13 +594,13 @@ namespace UICommon
             {
                 ButtonInformation confirmButton = new ButtonInformation();
                 ButtonInformation readyButton = new ButtonInformation();
-                confirmButton.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)347677);
+                confirmButton.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.personality_confirm);
                 confirmButton.buttonFunc = () =>
                 {
                     action();
                 };
                 readyButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, string.Format(Locale.TextManager.GetText_S((Locale.TextDef)455161), Goods.GoodsValue.GetRGBColor(equipInfo.m_quality), equip != null ? equip.Name : "XXX"), confirmButton, readyButton);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, string.Format(Locale.TextManager.GetText_S(Locale.TextDef.prompt_equipDress), Goods.GoodsValue.GetRGBColor(equipInfo.m_quality), equip != null ? equip.Name : "XXX"), confirmButton, readyButton);
             }
             else
             {
@@ -615,7 +615,7 @@ namespace UICommon
         private ButtonInformation DischargeButton()
         {
             ButtonInformation button = new ButtonInformation();
-            button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)160751);
+            button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.goods_unload);
             button.buttonFunc = DischargeMes;
             return button;
         }
@@ -637,7 +637,7 @@ namespace UICommon
                 PelnoTra.LocalPlayer obj = scene.GetLocalPlayer();
                 if (obj.awakenId > 0)//觉醒不能换
                 {
-                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S((Locale.TextDef)123317));//装备不可穿
+                    Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, Locale.TextManager.GetText_S(Locale.TextDef.prompt_equipFail));//装备不可穿
                     return;
                 }
             }
@@ -656,7 +656,7 @@ namespace UICommon
         private ButtonInformation RecoverButton()
         {
             ButtonInformation button = new ButtonInformation();
-            button.buttonName = Locale.TextManager.GetText_S((Locale.TextDef)142897);
+            button.buttonName = Locale.TextManager.GetText_S(Locale.TextDef.goods_reBuy);
             button.buttonFunc = RecoverMes;
             return button;
         }

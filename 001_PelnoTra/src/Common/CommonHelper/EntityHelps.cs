@@ -64,22 +64,22 @@ namespace Common.CommonHelper
         public static string FlagStrToCN(PelnoTra.PKFlag flag)
         {
             // Any flag not listed below, including Error, keeps this fallback text.
-            string cn = Locale.TextManager.GetText_S((Locale.TextDef)133125);//"英文文本错误"
+            string cn = Locale.TextManager.GetText_S(Locale.TextDef.skill_defaultMode);//"英文文本错误"
             switch (flag)
             {
                 case PelnoTra.PKFlag.PeaceMode:
                     {
-                        cn = Locale.TextManager.GetText_S((Locale.TextDef)479345);//和平
+                        cn = Locale.TextManager.GetText_S(Locale.TextDef.skill_peaceMode);//和平
                         break;
                     }
                 case PelnoTra.PKFlag.BeastMode:
                     {
-                        cn = Locale.TextManager.GetText_S((Locale.TextDef)13575);//善恶
+                        cn = Locale.TextManager.GetText_S(Locale.TextDef.skill_slaughteMode);//善恶
                         break;
                     }
                 case PelnoTra.PKFlag.SoleMode:
                     {
-                        cn = Locale.TextManager.GetText_S((Locale.TextDef)166234);//单人
+                        cn = Locale.TextManager.GetText_S(Locale.TextDef.skill_sSlaughteMode);//单人
                         break;
                     }
             }
