@@ -286,11 +286,7 @@ namespace PelnoTra
 
 		public virtual bool IsFinish()
 		{
-			bool flag = false;
-
-			flag = m_runtime >= period;
-
-			return flag;
+			return m_runtime >= period;
 		}
 
 		public virtual float GetDurationTime(SkillState skillState)
@@ -502,9 +498,7 @@ namespace PelnoTra
 
 		public override bool IsFinish()
 		{
-			bool flag = base.IsFinish();
-
-			return flag;
+			return base.IsFinish();
 		}
 
 		public override void OnTargetResultRecv()
@@ -687,9 +681,7 @@ namespace PelnoTra
 
 		public override bool IsFinish()
 		{
-			bool flag = base.IsFinish();
-
-			return flag;
+			return base.IsFinish();
 		}
 
 		public void PlaySprintEffect(float m_x, float m_y)
@@ -980,9 +972,7 @@ namespace PelnoTra
 
 		public override bool IsFinish()
 		{
-			bool flag = base.IsFinish();
-
-			return flag;
+			return base.IsFinish();
 		}
 
 		public override void OnBegin()
