@@ -2530,10 +2530,10 @@ namespace PelnoTra
                             writer.Write<uint>(skillID);
                             // The target count sits between the header and the ids. Reading and
                             // writing must keep this order.
-                            var num = reader.Read<uint>();
-                            writer.Write<uint>(num);
+                            var targetCount = reader.Read<uint>();
+                            writer.Write<uint>(targetCount);
 
-                            for (int i = 0; i < num; ++i)
+                            for (int i = 0; i < targetCount; ++i)
                             {
                                 var targetID = reader.Read<UInt64>();
                                 writer.Write<UInt64>(targetID);
@@ -2556,9 +2556,9 @@ namespace PelnoTra
                             writer.Write<uint>(skillInstID);
                             writer.Write<uint>(skillId);
                             writer.Write<uint>(phase);
-                            var num = reader.Read<uint>();
-                            writer.Write<uint>(num);
-                            for (int i = 0; i < num; ++i)
+                            var targetCount = reader.Read<uint>();
+                            writer.Write<uint>(targetCount);
+                            for (int i = 0; i < targetCount; ++i)
                             {
                                 var targetID = reader.Read<UInt64>();
                                 writer.Write<UInt64>(targetID);

@@ -116,9 +116,9 @@ namespace PelnoTra
                         skillLv = dr.Read<UInt32>();
                         timeStamp = dr.Read<UInt32>();
 
-                        int num = dr.Read<int>();
+                        int targetCount = dr.Read<int>();
 
-                        for (int i = 0; i < num; ++i)
+                        for (int i = 0; i < targetCount; ++i)
                         {
                             targetId = dr.Read<UInt64>();
                             targets.Add(targetId);
