@@ -143,8 +143,8 @@ namespace PelnoTra
             // The low 31 bits carry the wing level. A set top bit means the wing is not active, so
             // nothing is equipped.
             int wingLevel = tempValue & 0x7fffffff;
-            int flag = tempValue & unchecked((int)0x80000000);
-            bool isActivate = flag == 0 ? true : false;
+            int inactiveBit = tempValue & unchecked((int)0x80000000);
+            bool isActivate = inactiveBit == 0 ? true : false;
             
             if (isActivate)
             {
