@@ -395,7 +395,7 @@ namespace PelroTo
 
         int ReflushSelfLOD(bool force = false)
         {
-            int num = 0;
+            int totalMaxParticles = 0;
             if (m_particleSystems != null && m_particleSystems.Length > 0)
             {
                 // Without force, this runs only when the global LOD differs from the one last
@@ -417,7 +417,7 @@ namespace PelroTo
                                 // The returned total counts only systems that are active at the
                                 // current LOD.
                                 ps.maxParticles = FixMaxParticle(m_particleDensity, oriPSInfo[i].maxParticle);
-                                num += ps.maxParticles;
+                                totalMaxParticles += ps.maxParticles;
                             }
                             else
                             {
@@ -427,7 +427,7 @@ namespace PelroTo
                     }
                 }
             }
-            return num;
+            return totalMaxParticles;
         }
 
         void Update()
@@ -437,7 +437,7 @@ namespace PelroTo
 
         static void ReflushLOD(bool force = false)
         {
-            int num = 0;
+            int totalMaxParticles = 0;
             if (m_modelsWithVFX != null && m_modelsWithVFX.Count > 0)
             {
                 // Exceptions from individual models are swallowed, so one failure does not
@@ -452,7 +452,7 @@ namespace PelroTo
             }
             if (force)
             {
-                m_maxParticles = num;
+                m_maxParticles = totalMaxParticles;
             }
         }
 
