@@ -262,9 +262,9 @@ namespace PelroTo
             if (IsBlocked(cellIndex))
             {
                 int[] neighbors = new int[GetMaxNeighborNumber()];
-                int num = GetNeighbors(cellIndex, ref neighbors);
+                int neighborCount = GetNeighbors(cellIndex, ref neighbors);
                 float minDistSq = float.MaxValue;
-                for (int i = 0; i < num; ++i)
+                for (int i = 0; i < neighborCount; ++i)
                 {
                     var nc = neighbors[i];
                     if (!IsBlocked(nc))
