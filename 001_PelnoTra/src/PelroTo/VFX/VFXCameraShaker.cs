@@ -237,10 +237,10 @@ namespace PelroTo.VFX
 
                 // Entries at and past count are the finished ones moved to the tail; removing them
                 // in one range avoids shifting elements on each removal.
-                int num = this.m_shakeTaskList.Count - count;
-                if(num > 0)
+                int finishedCount = this.m_shakeTaskList.Count - count;
+                if(finishedCount > 0)
                 {
-                    this.m_shakeTaskList.RemoveRange(count, num);
+                    this.m_shakeTaskList.RemoveRange(count, finishedCount);
                 }
 
                 // Once the last task is gone the transform is put back to the captured rest pose.
