@@ -12,8 +12,8 @@ namespace Bussiness
 	{
 		private void Awake()
 		{
-			GameObject gameObject = base.transform.Find("Anchor/Offset/ButtonClose").gameObject;
-			UIEventListener.Get(gameObject).onClick = OnClose;
+			GameObject closeButton = base.transform.Find("Anchor/Offset/ButtonClose").gameObject;
+			UIEventListener.Get(closeButton).onClick = OnClose;
 		}
 
 		private void OnEnable()
