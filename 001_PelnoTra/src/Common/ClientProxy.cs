@@ -135,16 +135,16 @@ public class ClientProxy : MonoBehaviour
                     {
                         string gameObjectName = string.Empty;
                         ctx.PopString(out gameObjectName);
-                        GameObject gameObject = null;
+                        GameObject targetObject = null;
                         if (gameObjectName == "this")
                         {
-                            gameObject = this.gameObject;
+                            targetObject = this.gameObject;
                         }
                         else
                         {
-                            gameObject = GameObject.Find(gameObjectName);
+                            targetObject = GameObject.Find(gameObjectName);
                         }
-                        if (gameObject != null)
+                        if (targetObject != null)
                         {
                             string methodName;
                             ctx.PopString(out methodName);
@@ -162,11 +162,11 @@ public class ClientProxy : MonoBehaviour
                                     PelroTo.Message.ParseParams(ref newParam, param.Substring(valueIndex + 1), param.Substring(0, valueIndex));
                                     // Only the first parsed value is passed. DontRequireReceiver
                                     // makes a missing method a no-op instead of an error.
-                                    gameObject.SendMessage(methodName, newParam.Count <= 0 ? null : newParam[0].Value, SendMessageOptions.DontRequireReceiver);
+                                    targetObject.SendMessage(methodName, newParam.Count <= 0 ? null : newParam[0].Value, SendMessageOptions.DontRequireReceiver);
                                 }
                                 else
                                 {
-                                    gameObject.SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
+                                    targetObject.SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
                                 }
                             }
                         }
