@@ -473,12 +473,12 @@ namespace DayNightSwitch
             MainPanel tempMainPanel = UIManager.Instance.FindUISceneByType<MainPanel>();
             if (tempMainPanel != null)
             {
-                GameObject obj = tempMainPanel.m_dayNight;
-                m_moon = obj.transform.Find("BackPanel/Background/Moon").gameObject;
-                m_sun = obj.transform.Find("BackPanel/Background/Sun").gameObject;
-                m_dayBackground = (obj.transform.Find("BackPanel/Background")).GetComponent<UISprite>();
-                m_clound1 = obj.transform.Find("BackPanel/Background/Cloud1").gameObject;
-                m_clound2 = obj.transform.Find("BackPanel/Background/Cloud2").gameObject;
+                GameObject dayNight = tempMainPanel.m_dayNight;
+                m_moon = dayNight.transform.Find("BackPanel/Background/Moon").gameObject;
+                m_sun = dayNight.transform.Find("BackPanel/Background/Sun").gameObject;
+                m_dayBackground = (dayNight.transform.Find("BackPanel/Background")).GetComponent<UISprite>();
+                m_clound1 = dayNight.transform.Find("BackPanel/Background/Cloud1").gameObject;
+                m_clound2 = dayNight.transform.Find("BackPanel/Background/Cloud2").gameObject;
             }
             // The flag clears even when no MainPanel was found. The property getters will look the
             // objects up again later.
