@@ -100,12 +100,12 @@ namespace PelnoTra.PlayerBT
 
                     // A dead or sleeping monster starts a new search; a live one becomes the
                     // attack target and no search is done.
-                    bool b = chr.IsDeadOrSleep();
-                    if (!b)
+                    bool deadOrSleep = chr.IsDeadOrSleep();
+                    if (!deadOrSleep)
                     {
                         o.Write_AttackTarget(chr.code);
                     }
-                    return b;
+                    return deadOrSleep;
                 }
             }
 
