@@ -23,13 +23,13 @@ namespace PelnoTra
 
         public override bool Uninitialize()
         {
-            bool b = base.Uninitialize();
+            bool result = base.Uninitialize();
             
             // Restores the default so a reused state does not keep the previous skill's animation
             // time.
             m_durationTime = 1.0f;
             
-            return b;
+            return result;
         }
 
         public override void Initial()
@@ -248,14 +248,14 @@ namespace PelnoTra
 
         public override bool Uninitialize()
         {
-            bool b = base.Uninitialize();
+            bool result = base.Uninitialize();
             
             m_beAtkVfxIds.Clear();
             m_beAtcCodes.Clear();
             
             m_vfxId = 0;
             
-            return b;
+            return result;
         }
 
         public override void OnTick(float dt)
