@@ -290,13 +290,13 @@ namespace ImproveFoece
             {
                 curNum = curPet.Star;
                 curValue = curNum;
-                int num = dbInfo.GetMinParameter(curNum);
-                if (num != 0) curValue = num;
+                int nextParameter = dbInfo.GetMinParameter(curNum);
+                if (nextParameter != 0) curValue = nextParameter;
             }
             // The max star level splits into a quality tier by 11 and a sub step: for 25 that is
             // tier 2 and (25 % 11) / 2 = 1.
-            string str = string.Format("{0}{1}", Goods.GoodsValue.GetQualityName(allNum / 11), allNum % 11 / 2);
-            SetPageInfo(dbInfo, string.Format(dbInfo.Description, str), curNum, allNum);
+            string maxStarText = string.Format("{0}{1}", Goods.GoodsValue.GetQualityName(allNum / 11), allNum % 11 / 2);
+            SetPageInfo(dbInfo, string.Format(dbInfo.Description, maxStarText), curNum, allNum);
         }
 
         private void SetPetTransform(Database.ImprovePower dbInfo)
@@ -310,8 +310,8 @@ namespace ImproveFoece
             {
                 curNum = curPet.reBorn;
                 curValue = curNum;
-                int num = dbInfo.GetMinParameter(curNum);
-                if (num != 0) curValue = num;
+                int nextParameter = dbInfo.GetMinParameter(curNum);
+                if (nextParameter != 0) curValue = nextParameter;
             }
             SetPageInfo(dbInfo, string.Format(dbInfo.Description, allNum / 11, allNum % 11), curNum, allNum);
         }
@@ -403,11 +403,11 @@ namespace ImproveFoece
             }
             else if (cur >= all)
             {
-                int num = dbInfo.GetMinParameter(value);
-                if (num != 0 && num != value)
+                int nextParameter = dbInfo.GetMinParameter(value);
+                if (nextParameter != 0 && nextParameter != value)
                 {
                     cur = 0;
-                    value = num;
+                    value = nextParameter;
                 }
             }
         }
