@@ -287,11 +287,11 @@ namespace UICommon
                                         // Usable count is the smaller of the per-use cap and the
                                         // stack size. Example: cap 10 with a stack of 3 gives 3;
                                         // cap 5 with a stack of 20 gives 5.
-                                        int num = (int)(itemInfo.useMaxCount <= (long)((ulong)item.m_count) ? itemInfo.useMaxCount : (int)item.m_count);
+                                        int usableCount = (int)(itemInfo.useMaxCount <= (long)((ulong)item.m_count) ? itemInfo.useMaxCount : (int)item.m_count);
                                         // With more than one usable, a quantity tooltip is shown
                                         // so the player can choose how many. A single item is used
                                         // straight away.
-                                        if (num > 1)
+                                        if (usableCount > 1)
                                         {
                                             // These nested GetUIButton calls reassign m_type and
                                             // m_info with the same values, so the shared state
@@ -467,7 +467,7 @@ namespace UICommon
             };
 
             Goods.EquipInfo equip = m_info as Goods.EquipInfo; //丢弃装备
-            string str = null;
+            string promptText = null;
             // Equipment asks for confirmation at quality 3 or above. Other items ask when
             // Selljudge is nonzero. "XXX" stands in for the name when the equipment entry is
             // missing.
@@ -476,7 +476,7 @@ namespace UICommon
                 if (equip.m_quality >= 3)
                 {
                     Database.Equipment equipEntry = Database.Equipment.Get((int)m_info.m_id);
-                    str = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.goods_sellPrompt), Goods.GoodsValue.GetRGBColor(equip.m_quality), equipEntry != null ? equipEntry.Name : "XXX");
+                    promptText = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.goods_sellPrompt), Goods.GoodsValue.GetRGBColor(equip.m_quality), equipEntry != null ? equipEntry.Name : "XXX");
                 }
             }
             else
@@ -484,11 +484,11 @@ namespace UICommon
                 Database.Item item = Database.Item.Get((int)m_info.m_id);
                 if (item != null && item.Selljudge != 0)
                 {
-                    str = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.goods_sellPrompt), Goods.GoodsValue.GetRGBColor(item.quality), item.name);
+                    promptText = string.Format(Locale.TextManager.GetText_S(Locale.TextDef.goods_sellPrompt), Goods.GoodsValue.GetRGBColor(item.quality), item.name);
                 }
             }
             // With no prompt text the item is discarded at once.
-            if (string.IsNullOrEmpty(str))
+            if (string.IsNullOrEmpty(promptText))
             {
                 action();
             }
@@ -502,7 +502,7 @@ namespace UICommon
                     action();
                 };
                 readyButton.buttonName = Singleton<Locale.TextManager>.Instance.GetTextCancel();
-                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, str, confirmButton, readyButton);
+                Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemMsg, promptText, confirmButton, readyButton);
             }
         }
 
