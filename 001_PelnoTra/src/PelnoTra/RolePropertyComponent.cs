@@ -847,8 +847,7 @@ namespace PelnoTra
 
         string _Dump()
         {
-            string str = string.Empty;
-            return str;
+            return string.Empty;
         }
     }
 }
