@@ -157,8 +157,7 @@ namespace PelnoTra
 
         public override bool IsFinish()
         {
-            bool isFinish = base.IsFinish();
-            return isFinish;
+            return base.IsFinish();
         }
 
         public override void OnHit(int index)

@@ -114,8 +114,7 @@ namespace PelnoTra
 
         protected override bool OnInit(System.Object param)
         {
-            bool ret = base.OnInit(param);
-            return ret;
+            return base.OnInit(param);
         }
 
         protected override uint CheckTransImp(float _dt)

@@ -142,8 +142,7 @@ namespace PelnoTra
 
         protected override bool OnInit(System.Object param)
         {
-            bool ret = base.OnInit(param);
-            return ret;
+            return base.OnInit(param);
         }
 
         protected override void OnDestroy()

@@ -71,8 +71,7 @@ namespace PelnoTra
 	
 		public override bool IsFinish()
 		{
-			var ret = base.IsFinish();
-			return ret;
+			return base.IsFinish();
 		}
 
 		public override void OnNumericalResultRecv (int index)

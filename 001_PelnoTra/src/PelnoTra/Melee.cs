@@ -79,8 +79,7 @@ namespace PelnoTra
 	
 		public override bool IsFinish()
 		{
-			var ret = base.IsFinish();
-			return ret;
+			return base.IsFinish();
 		}
 
 		//帧数到的时候启动,播放攻击特效

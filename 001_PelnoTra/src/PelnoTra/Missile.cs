@@ -77,8 +77,7 @@ namespace PelnoTra
 
         public override bool IsFinish()
         {
-            var ret = base.IsFinish();
-            return ret;
+            return base.IsFinish();
         }
 
 

@@ -137,8 +137,7 @@ namespace PelnoTra
         }
         protected override bool OnInit(System.Object param)
         {
-            bool ret = base.OnInit(param);
-            return ret;
+            return base.OnInit(param);
         }
         protected override void OnDestroy()
         {
@@ -414,9 +413,7 @@ namespace PelnoTra
 
         public override bool IsTransAble(uint dest)
         {
-            bool ret = true;
-
-            return ret;
+            return true;
         }
 
         private bool CanMove()

@@ -75,8 +75,7 @@ namespace PelnoTra
 	
 		public override bool IsFinish()
 		{
-			var ret = base.IsFinish();
-			return ret;
+			return base.IsFinish();
 		}
 
 		//播放攻击特效

@@ -111,9 +111,7 @@ namespace PelnoTra
 
         public override bool IsFinish()
         {
-            bool isFinish = base.IsFinish();
-            
-            return isFinish; 
+            return base.IsFinish();
         }
 
         /// <summary>

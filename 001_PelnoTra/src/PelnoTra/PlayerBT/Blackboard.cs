@@ -267,8 +267,7 @@ namespace PelnoTra.PlayerBT
     {
         get
         {
-            bool ret				= m_isDragJustEnd;
-            return ret;
+            return m_isDragJustEnd;
         }
     }
 
