@@ -332,8 +332,8 @@ namespace PelnoTra.PlayerBT
                         var target = o.skillMainlyTarget;
                         if (target != null && target.transform != null && o.controller != null)
                         {
-                            float distance1 = target.GetDistance2d(o.controller.host.position2d);
-                            isEnough = distance1 > distance;
+                            float targetDistance = target.GetDistance2d(o.controller.host.position2d);
+                            isEnough = targetDistance > distance;
                         }
                     }
                     return isEnough && o.owner != null && o.owner.pfsm != null && !o.owner.pfsm.IsExistCanNotMoveState();
@@ -485,8 +485,8 @@ namespace PelnoTra.PlayerBT
                         }
                         if (target != null && target.transform != null)
                         {
-                            float distance1 = target.GetDistance2d(o.controller.host.position2d);
-                            isEnough = distance1 > distance;
+                            float targetDistance = target.GetDistance2d(o.controller.host.position2d);
+                            isEnough = targetDistance > distance;
                         }
                     }
                     return isEnough && o.owner != null && o.owner.pfsm != null && !o.owner.pfsm.IsExistCanNotMoveState();
@@ -625,10 +625,10 @@ namespace PelnoTra.PlayerBT
                     }
                     if (target != null && target.transform != null && o.controller.host.transform != null)
                     {
-                        float distance1 = target.GetDistance2d(o.controller.host.position2d);
+                        float targetDistance = target.GetDistance2d(o.controller.host.position2d);
                         // 0.01 of slack lets a player standing exactly at the talk radius still
                         // pass despite float error.
-                        float distanceSq = distance1 - Distance_Epsilon;
+                        float distanceSq = targetDistance - Distance_Epsilon;
                         isEnough = distanceSq <= distance;
                     }
                     return isEnough
@@ -978,10 +978,10 @@ namespace PelnoTra.PlayerBT
             }
             if (target != null)
             {
-                float distance1 = target.GetDistance2d(o.controller.host.position2d);
+                float targetDistance = target.GetDistance2d(o.controller.host.position2d);
                 // Same 0.01 slack as Action_TalkToNpc, so a player exactly at radiusDistance
                 // counts as in range.
-                bool isEnough = distance1 - Distance_Epsilon <= distance;
+                bool isEnough = targetDistance - Distance_Epsilon <= distance;
                 return isEnough;
             }
             return false;
