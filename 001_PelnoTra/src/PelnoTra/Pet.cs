@@ -1036,14 +1036,14 @@ namespace PelnoTra
                 // The offset distance is (tmpIndex/2 + 1) * PosXInterval, using integer division.
                 // Examples: slot 0 or 1 gives 1.5, slot 2 or 3 gives 3.0, slot 5 gives 1.5 behind,
                 // and slot 8 gives 0. Odd slots go to one side and even slots to the other.
-                UnityEngine.Vector2 val2 = tmp * (((int)(tmpIndex / 2) + 1) * PosXInterval);
-                UnityEngine.Vector2 result1 = col1 + ((posIndexId) % 2 == 1 ? val2 : -val2);
+                UnityEngine.Vector2 offset = tmp * (((tmpIndex / 2) + 1) * PosXInterval);
+                UnityEngine.Vector2 slotPos = col1 + ((posIndexId) % 2 == 1 ? offset : -offset);
 
                 // The height always comes from the host, so the result does not depend on the
                 // ground under the slot.
                 curPos.y = hostEntity.position.y;
-                curPos.x = result1.x;
-                curPos.z = result1.y;
+                curPos.x = slotPos.x;
+                curPos.z = slotPos.y;
             }
             return curPos;
         }
