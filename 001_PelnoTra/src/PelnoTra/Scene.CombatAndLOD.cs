@@ -638,16 +638,16 @@ namespace PelnoTra
             sb.Append(setting != null ? setting.name : string.Empty);
             sb.Append('/');
             sb.Append(SceneScriptFileName);
-            int ret1 = RunScript(sb.ToString());
+            int mapScriptResult = RunScript(sb.ToString());
 
             sb.Length = 0;
             sb.Append("Scene/");
             sb.Append(SceneScriptFileName);
-            int ret2 = RunScript(sb.ToString());
+            int sceneScriptResult = RunScript(sb.ToString());
 
             // True if either script returned nonzero. Scripts that fail or return 0 count as
             // absent.
-            return ret1 != 0 || ret2 != 0;
+            return mapScriptResult != 0 || sceneScriptResult != 0;
         }
 
         /// <summary>
