@@ -694,11 +694,11 @@ public class BaseScene {
     if (m_wayPointRoot != null) {
       var planData = m_wayPointRoot.GetComponent<WayPointPlanData>();
       if ( planData != null ){
-        Vector2 pos2 = Vector2.zero;
+        Vector2 pos2d = Vector2.zero;
         // The lookup is two-dimensional, with the world z mapped to y.
-        pos2.x = pos.x;
-        pos2.y = pos.z;
-        int index = planData.GetNearestIndexBypos(ref pos2);
+        pos2d.x = pos.x;
+        pos2d.y = pos.z;
+        int index = planData.GetNearestIndexBypos(ref pos2d);
         if (index != -1) {
           return planData.m_pointInfo[index];
         }
