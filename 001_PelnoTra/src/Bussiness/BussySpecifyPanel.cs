@@ -162,8 +162,8 @@ namespace Bussiness
         {
             // Reads the order from the data stored on the selected row's item by QueryTrade, not
             // from the detail copy in m_goods.
-            var obj = m_curSelected.transform.Find("BussyItem").GetComponent<BussyItem>();
-            var msg = Common.UICustomDataHolder.Get(obj.gameObject).data as QueryTradeList;
+            var bussyItem = m_curSelected.transform.Find("BussyItem").GetComponent<BussyItem>();
+            var msg = Common.UICustomDataHolder.Get(bussyItem.gameObject).data as QueryTradeList;
             if (msg == null)
             {
                 return;
@@ -177,8 +177,8 @@ namespace Bussiness
 
         private void CancelHandle()
         {
-            var obj = m_curSelected.transform.Find("BussyItem").GetComponent<BussyItem>();
-            var msg = Common.UICustomDataHolder.Get(obj.gameObject).data as QueryTradeList;
+            var bussyItem = m_curSelected.transform.Find("BussyItem").GetComponent<BussyItem>();
+            var msg = Common.UICustomDataHolder.Get(bussyItem.gameObject).data as QueryTradeList;
             if (msg == null)
             {
                 return;
