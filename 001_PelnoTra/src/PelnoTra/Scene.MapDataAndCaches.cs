@@ -50,8 +50,8 @@ namespace PelnoTra
                                     // These paths keep the "Assets/Resources/" prefix and have no
                                     // extension. GetAllNpcTextureOfMap builds paths relative to
                                     // Resources instead.
-                                    string str = "Assets/Resources/Textures/Image_npc/NpcShow_" + task.showTwos[i];
-                                    lstNpcShow.Add(str);
+                                    string texturePath = "Assets/Resources/Textures/Image_npc/NpcShow_" + task.showTwos[i];
+                                    lstNpcShow.Add(texturePath);
                                 }
 
                             }
@@ -64,8 +64,8 @@ namespace PelnoTra
                                 if (!lstLoadedNpcShowId.Contains(task.showOnes[i]))
                                 {
                                     lstLoadedNpcShowId.Add(task.showOnes[i]);
-                                    string str = "Assets/Resources/Textures/Image_npc/NpcShow_" + task.showOnes[i];
-                                    lstNpcShow.Add(str);
+                                    string texturePath = "Assets/Resources/Textures/Image_npc/NpcShow_" + task.showOnes[i];
+                                    lstNpcShow.Add(texturePath);
                                 }
 
                             }
@@ -122,9 +122,9 @@ namespace PelnoTra
                                 lstLoadedNpcShowId.Add(mapNpc.npc_head);
                                 // This path is relative to Resources, with no "Assets/Resources/"
                                 // prefix, unlike the paths built in GetTexturesOfMap.
-                                string str = "Textures/Image_npc/NpcShow_" + mapNpc.npc_head;
+                                string texturePath = "Textures/Image_npc/NpcShow_" + mapNpc.npc_head;
 
-                                lstNpcShow.Add(str);
+                                lstNpcShow.Add(texturePath);
                             }
                         }
                     }
