@@ -230,7 +230,7 @@ namespace PelnoTra.PetBT
                 }
             }
 
-            var flag = true;
+            var noSkillTarget = true;
             if (o.skillProto != null)
             {
                 if (!SkillManager.Instance.IsSkillNeedMainlyTarget(o.skillProto) || SkillManager.Instance.IsAssistantSkill(o.skillProto))
@@ -246,13 +246,13 @@ namespace PelnoTra.PetBT
                         // 0.8 is the combat radius stored together with a successful skill target
                         // match.
                         o.Write_RadiusCombatDistance(0.8f);
-                        flag = false;
+                        noSkillTarget = false;
                     }
                 }
             }
             // Any failure, whether no skill, an invalid target or no skill targets, clears the
             // whole current combat state.
-            if (flag) 
+            if (noSkillTarget) 
                 o.EraseCurrCombat();
         }
         #endregion
