@@ -326,20 +326,20 @@ namespace PelnoTra.PetBT
 			Blackboard o = (input as Blackboard);
 			ActionCmdController ctrl = o.controller;
 			Pet owner = o.owner;
-			bool flag = false;
+			bool finished = false;
 			Character target = o.moveTarget;
 			if (target != null && ctrl != null && owner != null && owner.transform != null && target.transform != null)
 			{
 				// A failed precondition check ends the node with Success, not failure.
-				flag = !CalBattleCurPos(o);
+				finished = !CalBattleCurPos(o);
 
-				if (CheckReplan(owner, target) && !flag)
+				if (CheckReplan(owner, target) && !finished)
 				{
 					m_targetBeforePos = target.position;
 					PetReplanPath(owner, o.controller, m_curTargetPosition, MoveDistance(o, o.radiusDistance));
 				}
 			}
-			return (flag ? BehaviorTree.RunningStatus.Finish : BehaviorTree.RunningStatus.Executing);
+			return (finished ? BehaviorTree.RunningStatus.Finish : BehaviorTree.RunningStatus.Executing);
 		}
 
 		protected override void DoExit(object input, BehaviorTree.RunningStatus exitId)
