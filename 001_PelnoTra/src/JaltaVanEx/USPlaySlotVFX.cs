@@ -40,7 +40,7 @@ namespace JaltaVanEx
                 }
                 if (m_target != null)
 				{
-					var slot = SlotTool.GetSlotTransform(m_target, (SlotTool.Slot)m_slot);
+					var slot = SlotTool.GetSlotTransform(m_target, m_slot);
 					// Falls back to the target's own transform when the requested slot is absent.
 					if (slot == null)
 						slot = m_target;

@@ -100,9 +100,9 @@ namespace PelnoTra
 
                 //效果类型
                 m_type = (BuffEffectType)data.BuffEffect;
-                m_param[0] = (float)data.BuffParam1;
-                m_param[1] = (float)data.BuffParam2;
-                m_param[2] = (float)data.BuffParam3;
+                m_param[0] = data.BuffParam1;
+                m_param[1] = data.BuffParam2;
+                m_param[2] = data.BuffParam3;
                 m_param[3] = data.BuffParam4;
 
                 m_durationDisplay = data.DurationDisplay == 1 ? true : false;

@@ -2015,7 +2015,7 @@ namespace PelnoTra
             if (character != null && character.props != null)
             {
                 int sp = character.props.GetBaseProp<int>(RolebaseAttribute.Sp);
-                int remainSp = Mathf.Max(0, (int)(sp - dashCost));
+                int remainSp = Mathf.Max(0, sp - dashCost);
                 character.props.SetBaseProp(RolebaseAttribute.Sp, remainSp);
             }
         }
@@ -2026,7 +2026,7 @@ namespace PelnoTra
             if (character != null && character.props != null)
             {
                 int energy = character.props.GetBaseProp<int>(RolebaseAttribute.CurEnergy);
-                int leftEnergy = Mathf.Max(0, (int)(energy - dashCost));
+                int leftEnergy = Mathf.Max(0, energy - dashCost);
                 character.props.SetBaseProp(RolebaseAttribute.CurEnergy, leftEnergy);
             }
         }

@@ -222,9 +222,9 @@ namespace PelnoTra
 				this.props.SetBaseProp(RolebaseAttribute.Code, initInfo.m_code);
 				this.props.SetBaseProp(RolebaseAttribute.RoleID, initInfo.m_roleID);
 				this.props.SetBaseProp(RolebaseAttribute.Name, initInfo.m_name);
-				this.props.SetBaseProp(RolebaseAttribute.M_x, (float)initInfo.m_x);
+				this.props.SetBaseProp(RolebaseAttribute.M_x, initInfo.m_x);
 				// The server z coordinate is stored as M_y, since the map plane is XZ.
-				this.props.SetBaseProp(RolebaseAttribute.M_y, (float)initInfo.m_z);
+				this.props.SetBaseProp(RolebaseAttribute.M_y, initInfo.m_z);
 				this.props.SetBaseProp(RolebaseAttribute.Level, (int)initInfo.m_level);
 				this.props.SetBaseProp(RolebaseAttribute.Camp, initInfo.m_camp);
 				this.props.SetBaseProp(RolebaseAttribute.Career, (int)initInfo.m_career);
@@ -238,7 +238,7 @@ namespace PelnoTra
 				this.props.SetBaseProp(RolebaseAttribute.MaxCourage, (int)initInfo.m_max_courage);
 				this.props.SetBattleProp(AllBattleProp.Maxhp, (float)initInfo.m_hp);
 				this.props.SetBattleProp(AllBattleProp.Mana, (float)initInfo.m_mp);
-				this.props.SetBattleProp(AllBattleProp.Movespeed, (float)initInfo.m_speed);
+				this.props.SetBattleProp(AllBattleProp.Movespeed, initInfo.m_speed);
 				this.props.EmitHpPerMesg(200);
 				this.props.EmitHpMesg(2147483647);
 				if (initInfo.m_refine_levels != null)

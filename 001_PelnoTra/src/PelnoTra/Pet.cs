@@ -221,7 +221,7 @@ namespace PelnoTra
             Database.Pet petData = Database.Pet.Get(petId);
             if (petData != null) 
             {
-                petType = (Pet.PetType)(int)petData.PetType;
+                petType = (Pet.PetType)petData.PetType;
             }
         }
         // 初始化

@@ -106,7 +106,7 @@ namespace PelnoTra
 			if( this.props != null )
 			{
 				this.props.id = initInfo.m_roleID;
-				this.props.SetBattleProp( AllBattleProp.Movespeed, (float)(initInfo.m_speed) );
+				this.props.SetBattleProp( AllBattleProp.Movespeed, initInfo.m_speed );
 				this.props.SetBaseProp( RolebaseAttribute.Name, initInfo.m_name );
 				this.props.SetBaseProp( RolebaseAttribute.Career, (int)initInfo.m_career );
 				this.props.SetBaseProp( RolebaseAttribute.RoleID, initInfo.m_roleID );

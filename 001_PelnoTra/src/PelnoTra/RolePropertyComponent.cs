@@ -298,7 +298,7 @@ namespace PelnoTra
                             // The low 31 bits of the packed wing value are the wing level used to
                             // look up Wing data; e.g. 0x80000005 gives level 5 with the top bit
                             // set.
-                            int intWingLevel = (int)(intWingModelTmp & 0x7FFFFFFF);
+                            int intWingLevel = intWingModelTmp & 0x7FFFFFFF;
                             // The top bit is a hide flag: a clear bit means the wing is shown, a
                             // set bit means it is hidden. Masking into an int keeps only that bit,
                             // so any nonzero result means hidden.

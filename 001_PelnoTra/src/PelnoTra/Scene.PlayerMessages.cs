@@ -342,7 +342,7 @@ namespace PelnoTra
 							// text above.
 							if(msg.m_wealth > old)
 							{
-								Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(text, (uint)(msg.m_wealth - old)), null, null, 0, MsgPriority.Low, true);
+								Singleton<SinglePanelMgr>.Instance.MessagePanel(MsgType.SystemPrompt, string.Format(text, msg.m_wealth - old), null, null, 0, MsgPriority.Low, true);
 							}
 
 							if (attrType == RolebaseAttribute.Diamond)			// 钻石统计接入

@@ -1398,7 +1398,7 @@ namespace PelnoTra
                 {
                     if(skillDef.m_cast_shake != 0)
                     {
-                        CameraShake shake = CameraShake.Get((int)skillDef.m_cast_shake);
+                        CameraShake shake = CameraShake.Get(skillDef.m_cast_shake);
                         if(shake != null)
                         {
                             return DoShake(shake);
@@ -1417,7 +1417,7 @@ namespace PelnoTra
                 {
                     if (skillDef.m_hit_shake != 0)
                     {
-                        CameraShake shake = CameraShake.Get((int)skillDef.m_hit_shake);
+                        CameraShake shake = CameraShake.Get(skillDef.m_hit_shake);
                         if (shake != null)
                         {
                             return DoShake(shake);

@@ -214,7 +214,7 @@ namespace PelroTo
                 for (int i = 0; i < m_entityList.Count; ++i)
                 {
                     var entity = m_entityList[i];
-                    action((ulong)(entity.code), entity);
+                    action(entity.code, entity);
                 }
             }
         }

@@ -62,10 +62,10 @@ namespace PelnoTra.PlayerBT {
                         var cmd = ActionCmd.New();
                         // The command carries the skill ID followed by three zero words, written
                         // in this order.
-                        cmd.m_id = 13;
+                        cmd.m_id = (int)ActionCmdId.Prepare;
                         cmd.m_period = 30.0f;
                         using (var writer = cmd.CreateWriter()) {
-                            writer.Write((uint)blackboard.skillProto.m_skillID);
+                            writer.Write(blackboard.skillProto.m_skillID);
                             writer.Write((uint)0);
                             writer.Write((uint)0);
                             writer.Write((uint)0);
