@@ -53,7 +53,7 @@ namespace PelnoTra
                     roleskin.Initialize(0, model);
 					if( lodLevel != PelroTo.ModelLODLevel.Hide && !roleskin.IsDirty(RoleSkin.EquipType.Body) )
 					{
-						((PelroTo.EntitySkin)roleskin).Dirty(0);
+						((PelroTo.EntitySkin)roleskin).Dirty(PelroTo.EntitySkin.MainEquipTypeId);
 					}
                     RoleLoader.LoadNormalMaterial(roleskin.root);
                     EquipTool.MakeSuit(roleskin.root, EquipTool.Usage.Player);
