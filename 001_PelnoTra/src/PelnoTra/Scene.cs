@@ -385,11 +385,11 @@ namespace PelnoTra
         // Receive GS2U_ChangeCamp
         void OnNetMessage(GS2U_ChangeCamp msg)
         {
-            Character item = this.Find<Character>(msg.m_code);
+            Character character = this.Find<Character>(msg.m_code);
 
-            if (item != null && item.props != null)
+            if (character != null && character.props != null)
             {
-                item.props.SetBaseProp(RolebaseAttribute.Camp, (int)msg.m_camp);
+                character.props.SetBaseProp(RolebaseAttribute.Camp, (int)msg.m_camp);
             }
         }
 
@@ -498,12 +498,12 @@ namespace PelnoTra
         // Receive props
         void OnNetMessage(GS2U_PropSync msg)
         {
-            Character item = this.Find<Character>(msg.m_code);
+            Character character = this.Find<Character>(msg.m_code);
 
             // Props sync is skipped for characters that are not in the scene or have no props yet.
-            if (item != null && item.props != null)
+            if (character != null && character.props != null)
             {
-                item.props.PropSync(msg);
+                character.props.PropSync(msg);
             }
         }
 
