@@ -313,8 +313,8 @@ namespace Network
                                     fieldName = fieldName.Substring(1);
 
                                     L.NewTable();//创建一个数组
-                                    Int16 len2 = curReader.ReadInt16();
-                                    for (int j = 0; j < len2; ++j)
+                                    Int16 arrayLength = curReader.ReadInt16();
+                                    for (int j = 0; j < arrayLength; ++j)
                                     {
                                         _ReadValue(L, defTable, types[i]);
                                         L.RawSetI(-2, j+1);
@@ -410,9 +410,9 @@ namespace Network
                                 L.GetField(outTable, fieldName);
                                 if (isArr && L.IsTable(-1))
                                 {
-                                    UInt16 len2 = (UInt16)L.RawLen(-1);
-                                    curWriter.Write(len2);
-                                    for (int j = 0; j < len2; ++j)
+                                    UInt16 arrayLength = (UInt16)L.RawLen(-1);
+                                    curWriter.Write(arrayLength);
+                                    for (int j = 0; j < arrayLength; ++j)
                                     {
                                         L.RawGetI(-1, j + 1);
                                         _WriteValue(L, defTable, types[i]);
