@@ -161,9 +161,9 @@ public class ResUpdateReward : MonoBehaviour
         }
         if (m_current)
         {
-            // Level 1 selects token 0 and level 2 selects token 1. At level 0 GetDescription gets
-            // -1 and falls back to the default text.
-            m_current.text = can ? GetDescription(GetCurrentUpdated() - 1) : TextManager.GetText_S(TextDef.ResUpdateReward_7);
+            // Level 1 selects token 0 and level 2 selects token 1. At level 0 GetDescription falls
+            // back to the default text.
+            m_current.text = can ? GetDescription(GetCurrentUpdated()) : TextManager.GetText_S(TextDef.ResUpdateReward_7);
         }
 
         Transform parent = transform.FindChild("List/Grid");
