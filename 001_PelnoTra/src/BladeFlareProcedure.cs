@@ -84,16 +84,16 @@ public class BladeFlareProcedure : MonoBehaviour
             if (m_material == null)
             {
                 m_material = AssetsUtils.ResourcesLoad("Prefab/role/monster/blade", null) as Material;
-                if (m_material != null) m_bladeFlareGo.renderer.material = m_material;
-                else Use = false;
             }
+            if (m_material != null) m_bladeFlareGo.renderer.material = m_material;
+            else Use = false;
 
             if (m_bladeFlareMesh == null)
             {
                 m_bladeFlareMesh = new Mesh();
                 m_bladeFlareMesh.name = name + "BladeFlareMesh";
-                m_bladeFlareGo.GetComponent<MeshFilter>().mesh = m_bladeFlareMesh;
             }
+            m_bladeFlareGo.GetComponent<MeshFilter>().mesh = m_bladeFlareMesh;
 
             // Squared thresholds are cached so Update can compare against sqrMagnitude without a
             // square root; they are only computed when the trail object is first created, so later
