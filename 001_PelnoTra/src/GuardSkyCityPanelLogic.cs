@@ -8,7 +8,7 @@ public class GuardSkyCityPanelLogic
     private float m_remainSeconds = 0;
     private int m_showRemainSeconds = 0;
     private bool m_isAlreadyHidden = false;
-    private float m_stayTime = 3.0f;
+    private float m_stayTime = 0.3f;
     private int m_disapperLimitLine = 3;
 
     public bool isInSeconds
@@ -143,8 +143,8 @@ public class GuardSkyCityPanelLogic
     }
 
     /// <summary>
-    /// Fades out at most once per displayed number while more than 3 s remain; e.g. showTime 5 with
-    /// realTime 1.9 passes the 3 s stay but fails the limit line.
+    /// Fades out at most once per displayed number while more than 3 s remain: a number stays 0.3 s
+    /// and then fades over HiddenNum's 0.7 s, e.g. showTime 5 from realTime 4.7 on.
     /// </summary>
     private void DisappearSlowly(float realTime, float showTime)
     {
