@@ -602,7 +602,7 @@ public class LoginModel
             var md5str = userInfo.m_token + msg.m_time + msg.m_deviceId;
             var md5bytes = Encoding.Default.GetBytes(md5str ?? string.Empty);
             var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            msg.m_sign = md5.ComputeHash(md5bytes).ToString();
+            msg.m_sign = BitConverter.ToString(md5.ComputeHash(md5bytes)).Replace("-", string.Empty).ToLower();
             bool ret = Networker.Instance.SendMessage(msg);
 
             Log(string.Format("SendLoginLSRequest =>{0}, {1}, {2}", userInfo.m_userID, userInfo.m_userName, ret));

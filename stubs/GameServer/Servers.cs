@@ -304,8 +304,8 @@ namespace GameServerStandIn
                     }
                     c.account = account.id;
                 }
-                log(string.Format("login: account \"{0}\" (device {1}, protocol {2}) -> {3}, account id {4}",
-                    name, login.m_deviceId, login.m_versionPro, (Login_LS_Result)result.m_result, result.m_accountID));
+                log(string.Format("login: account \"{0}\" (device {1}, protocol {2}, sign {5}) -> {3}, account id {4}",
+                    name, login.m_deviceId, login.m_versionPro, (Login_LS_Result)result.m_result, result.m_accountID, login.m_sign));
                 c.Send(result);
                 return;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -92,6 +93,8 @@ namespace Game.Tests
                 // No card picked: no Create (it would send no career).
                 Assert.DoesNotContain("Create_Player", create);
                 Assert.True(session.ServerLogged(line => line.StartsWith("login: account \"kim\"") && line.EndsWith("LoginResultSucc, account id 1")));
+                // The request is signed with the MD5 of its token, time and device, as hex digits.
+                Assert.True(session.ServerLogged(line => line.StartsWith("login: account \"kim\"") && Regex.IsMatch(line, "sign [0-9a-f]{32}\\)")));
             }
         }
 
