@@ -969,9 +969,9 @@ public class MainPrompt
             // plus -5 gives 0.
             m_promptNum[intType] += num;
             m_promptNum[intType] = m_promptNum[intType] >= 0 ? m_promptNum[intType] : 0;
-            // The flag stays on only while the count is positive, so a zero count hides the badge
-            // whatever value was passed.
-            m_prompt[intType] = m_promptNum[intType] > 0 ? value : false;
+            // A call without a count sets the flag as passed; a count that falls to 0 hides the
+            // badge whatever value was passed.
+            m_prompt[intType] = m_promptNum[intType] > 0 || num == 0 ? value : false;
             CountPromptSum();
             // The signal carries the requested value even when the stored flag was forced to
             // false.

@@ -189,7 +189,11 @@ namespace Game.Tests
         {
             const string mail = "MailPanel(Clone)/Anchor/Offset/Get_Mail/Content/";
             int ore = BackpackInfoManager.Instance.GetItemCountInBag(5002);
-            m_session.OpenMenu(6);
+            // The mail unread since login puts a badge (with no count) on the menu's mail entry.
+            m_session.Run("tap MainPanel(Clone)/TopLeft/MyHeadOffset/Head", "wait 0.2");
+            MainMenuPanel menu = Singleton<Common.UIManager>.Instance.FindUISceneByType<MainMenuPanel>();
+            Assert.True(menu.transform.Find("Anchor/Offset/Panel/Grid/6/Prompt").gameObject.activeSelf);
+            m_session.Run("tap " + Menu + "6", "wait 1");
             Await("role 10001 reads mail 1: Welcome");
             Assert.Equal("Welcome", m_session.Label(mail + "Left_List/Panel/Grid/0/Them"));
             // The first mail is read on opening: nothing unread is left.
