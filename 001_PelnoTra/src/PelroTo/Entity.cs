@@ -499,13 +499,11 @@ namespace PelroTo
 
         /// <summary>
         /// This returns Vector2.up (+Z) when the point is too close to give a direction. The y
-        /// component, which is XOZ z, is zeroed before the length is taken, so the result only ever
-        /// points along x.
+        /// component is XOZ z.
         /// </summary>
         public Vector2 GetTargetDirection2d(Vector2 position)
         {
             Vector2 vToTarget = position - MathLib.ToVector2_XOZ(m_skin.root.position);
-            vToTarget.y = 0;
 
             float sqrLen = vToTarget.sqrMagnitude;
             if (sqrLen < Epsilon_RotateLenSq)
