@@ -149,15 +149,11 @@ public class QueueDataSystem<TKey,TValue>
     /// <param name="step">指定的队列</param>
     public void EndTickQueueDelegateSystem(TKey step)
     {
-        // This also makes the named system current, or clears the current one if the key is
-        // missing.
-        if (!allQueue.TryGetValue(step, out curQueue))
-        {
-		    curQueue = null;
-        }
-		else
+        // The current system stays current, whichever system is stopped.
+        TValue queue;
+        if (allQueue.TryGetValue(step, out queue))
 		{
-            curQueue.EndTickQueueDelegateSystem();
+            queue.EndTickQueueDelegateSystem();
 		}
 
     }
