@@ -78,7 +78,7 @@ public class SceneViewCameraController : MonoBehaviour
                 if (movePaths.Count > m_curIndex)
                 {
                     m_start = false;
-                    iTween.Stop();
+                    iTween.Stop(gameObject);
                     // The next segment starts one frame later, after iTween.Stop has taken effect,
                     // so the new MoveTo is not cancelled with the old one.
                     StartCoroutine(WaitFrameToDo(1, (_str) =>
@@ -149,13 +149,14 @@ public class SceneViewCameraController : MonoBehaviour
 						viewPaths.Add(null);
 						continue;
 					}	
-                    // If viewPathNames is shorter, or a load fails, no entry is added and later
-                    // view paths shift onto the wrong move paths.
+                    // A missing view name or a failed load adds a null entry, so later view paths
+                    // stay on their move paths.
+                    iTweenPathEX viewPath = null;
                     if (i < viewPathNames.Count)
                     {
-                        iTweenPathEX viewPath = InstantiateiTweenPathEXPrefab(viewPathNames[i]);
-                        viewPaths.Add(viewPath);
+                        viewPath = InstantiateiTweenPathEXPrefab(viewPathNames[i]);
                     }
+                    viewPaths.Add(viewPath);
                 }
             }
         }
@@ -208,14 +209,12 @@ public class SceneViewCameraController : MonoBehaviour
 							viewPaths.Add(null);
 							continue;
 						}	
+						iTweenPathEX viewPath = null;
 						if (i < viewPathNames.Count)
 						{
-							iTweenPathEX viewPath = null;
-							if(Singleton<SceneViewPathInfoReader>.Instance.InitializeiTweenPathEX(viewPathNames[i], ref viewPath))
-							{
-								viewPaths.Add(viewPath);
-							}
+							Singleton<SceneViewPathInfoReader>.Instance.InitializeiTweenPathEX(viewPathNames[i], ref viewPath);
 						}
+						viewPaths.Add(viewPath);
 					}
 				}
 			}
@@ -321,7 +320,7 @@ public class SceneViewCameraController : MonoBehaviour
 
     public void StopViewCamera()
     {
-        iTween.Stop();
+        iTween.Stop(gameObject);
         // Stops the pending segment hand-off so it cannot start a new path after the paths below
         // are destroyed.
         StopCoroutine("WaitFrameToDo");

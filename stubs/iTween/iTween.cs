@@ -75,6 +75,19 @@ public class iTween : MonoBehaviour
         s_tweens.Clear();
     }
 
+    /// <summary>Stops the tweens running on target.</summary>
+    public static void Stop(GameObject target)
+    {
+        foreach (iTween tween in s_tweens.ToArray())
+        {
+            if (tween != null && tween.gameObject == target)
+            {
+                s_tweens.Remove(tween);
+                Destroy(tween);
+            }
+        }
+    }
+
     private void Update()
     {
         m_elapsed += Time.deltaTime;
