@@ -340,7 +340,7 @@ namespace Database
                 // process the fields by your sight
                 one.m_Pool_id = Pool_id;
                 one.m_Id = Id;
-                one.m_Need_brodcast = q.GetInt("Need_onboard");
+                one.m_Need_brodcast = q.GetInt("Need_brodcast");
                 one.m_Is_flash = q.GetInt("Is_flash");
                 one.m_ItemId = q.GetInt("Item_id");
                 one.m_Item_number = q.GetInt("Item_number");
