@@ -211,10 +211,8 @@ namespace GameLogic
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildRecruitAgree, new ErrorDesc.Desc("  {0} 유저가 길드 가입을 수락했습니다.", "s", ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildRecruitJoinFailed, new ErrorDesc.Desc(" 당신이 모집한 {0} 유저가 길드 가입에 실패했습니다", "s", ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildRecruitTargetHaveGuild, new ErrorDesc.Desc("  {0} 유저가 이미 길드가 있어,모집하지 못 했습니다.", "s", ErrorDesc.DescType.Tips));
-			// The code name and the wording of this entry and the next do not agree. Which text a
-			// player sees is decided only by the code the server returns.
-			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildDealJoinGuildSuccess, new ErrorDesc.Desc("  {0} 길드 가입 실패", "s", ErrorDesc.DescType.Tips));
-			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildDealJoinGuildFailed, new ErrorDesc.Desc("  {0} 길드 가입 완료", "s", ErrorDesc.DescType.Tips));
+			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildDealJoinGuildSuccess, new ErrorDesc.Desc("  {0} 길드 가입 완료", "s", ErrorDesc.DescType.Tips));
+			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildDealJoinGuildFailed, new ErrorDesc.Desc("  {0} 길드 가입 실패", "s", ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildOtherJoinGuildSuccess, new ErrorDesc.Desc("  {0} 길드 가입", "s", ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildOtherExitGuildSuccess, new ErrorDesc.Desc("  {0} 길드 탈퇴", "s", ErrorDesc.DescType.Tips));
 			ErrorDesc.errorDescErrorCode_KOR.Add(ErrorCode.GuildKickGuildMemberSuccess, new ErrorDesc.Desc("  {0} 추방 완료", "s", ErrorDesc.DescType.Tips));
