@@ -146,8 +146,8 @@ public static class MathLib
 
     public static int FloorPowerOfTwo(int x)
     {
-        // For an exact power of two this returns half of it. Example: 8 gives 4, 9 gives 8.
-        return CeilPowerOfTwo(x) >> 1;
+        // The ceiling of x + 1 is above x, so half of it is at most x. Example: 8 gives 8, 9 gives 8.
+        return CeilPowerOfTwo(x + 1) >> 1;
     }
 
     public static int CeilPowerOfTwo(int x)
