@@ -673,15 +673,15 @@ namespace HUD
 			{
 				MarkUIChanged(m_characterMsg.targetHP.gameObject, setActHp);
                 SetActiveSelf(m_characterMsg.targetHP.gameObject, setActHp, this.tempCode, SetHUDActiveType.PLAYER_HP);
+                if (isRelativeHp)
+                {
+                    m_characterMsg.targetHP.fillAmount += hp;
+                }
+                else
+                {
+                    m_characterMsg.targetHP.fillAmount = hp;
+                }
 			}
-            if (isRelativeHp)
-            {
-                m_characterMsg.targetHP.fillAmount += hp;
-            }
-            else
-            {
-                m_characterMsg.targetHP.fillAmount = hp;
-            }
 		}
 
 		public void SetPlayerStatePicPos()
