@@ -79,9 +79,18 @@ namespace MapElement
             MessageSerializer.Write_Int32(w, 0);
         }
 
+        /// <summary>
+        /// Reads past the neighbor ids and the trailing zero that Serialize writes; the ids are not
+        /// turned back into waypoints here.
+        /// </summary>
         public override void Deserialize(BinaryReader r)
         {
             base.Deserialize(r);
+            int count = MessageSerializer.Read_Int32(r);
+            for (int i = 0; i <= count; i++)
+            {
+                MessageSerializer.Read_Int32(r);
+            }
         }
     }
 }
