@@ -98,13 +98,13 @@ public class GuildPVPResultPanel : UIScene
         }
         if (guild2 != null && guild2.m_guildID == Singleton<PanelLogicManager>.Instance.guildPVPLogic.redGuildID)
         {
+            m_guild1Name.text = guild2.m_guildName;
+            m_guild1Grades.text = guild2.m_point.ToString();
             if (guild1 != null)
             {
-                m_guild1Name.text = guild2.m_guildName;
-                m_guild1Grades.text = guild2.m_point.ToString();
+                m_guild2Name.text = guild1.m_guildName;
+                m_guild2Grades.text = guild1.m_point.ToString();
             }
-            m_guild2Name.text = guild1.m_guildName;
-            m_guild2Grades.text = guild1.m_point.ToString();
         }
     }
 
