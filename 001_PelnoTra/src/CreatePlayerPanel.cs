@@ -955,8 +955,8 @@ public class CreatePlayerPanel : UIScene
     private bool IsClickMiddleCard(string name, float cardEulerY, CareerLine cardCareerLine)
     {
         // A card counts as at the center only when the clicked object is that card and its angle
-        // is within ±3° of its rest angle.
-        return name == m_selectCareerTran.name && cardEulerY > cardCareerLine.endLine - 3 && cardEulerY < cardCareerLine.endLine + 3;
+        // is within ±3° of its rest angle, across 0°/360° (card "1" rests at 0°).
+        return name == m_selectCareerTran.name && Mathf.Abs(Mathf.DeltaAngle(cardEulerY, cardCareerLine.endLine)) < 3;
     }
 
     private bool IsSelectCareerEffective(GameObject go)
@@ -1722,18 +1722,35 @@ public class CreatePlayerPanel : UIScene
     }
 
     /// <summary>
-    /// The order flag tells BeganToAppearPos which side the new model slides in from.
+    /// The order flag tells BeganToAppearPos which side the new model slides in from. Classes that
+    /// are not open are passed over, as a card click refuses them.
     /// </summary>
     private void ChooseLastCareer()
     {
         m_selectCareerOrder = SelectCareerOrder.Last;
-        ChooseCareer(LastCarerr((Career)m_selectCareer));
+        int career = LastCarerr((Career)m_selectCareer);
+        for (int i = 0; i < (int)Career.Count && !IsCareerOpen(career); i++)
+        {
+            career = LastCarerr((Career)career);
+        }
+        ChooseCareer(career);
     }
 
     private void ChooseNextCareer()
     {
         m_selectCareerOrder = SelectCareerOrder.Next;
-        ChooseCareer(NextCarerr((Career)m_selectCareer));
+        int career = NextCarerr((Career)m_selectCareer);
+        for (int i = 0; i < (int)Career.Count && !IsCareerOpen(career); i++)
+        {
+            career = NextCarerr((Career)career);
+        }
+        ChooseCareer(career);
+    }
+
+    private static bool IsCareerOpen(int career)
+    {
+        PlayerDesc playerDesc = PlayerDesc.Get(career);
+        return playerDesc != null && playerDesc.player_switch == 1;
     }
 
     /// <summary>
