@@ -451,9 +451,7 @@ public class CacheBuffer<T> where T : struct
     {
         if (m_buffer != null && func != null)
         {
-            // Visits up to the dirty mark rather than m_count, so elements left from before Clear
-            // are included.
-            for (int i = 0; i < m_buffer.dirty; ++i)
+            for (int i = 0; i < m_count; ++i)
             {
                 func(m_buffer.data[i]);
             }

@@ -82,7 +82,7 @@ namespace Common.BitMsger
             return null;
         }
 
-        void Tick(float elapsedTime)
+        public void Tick(float elapsedTime)
         {
             // Only publishers with auto tick enabled are advanced here; others must be ticked by
             // their owner.
