@@ -968,17 +968,7 @@ public class CreatePlayerPanel : UIScene
         }
         else
         {
-            PlayerDesc playerDesc = PlayerDesc.Get(m_selectCareer);
-            // Only a PlayerDesc with player_switch == 1 is selectable. A missing row counts as
-            // closed.
-            if (playerDesc != null && playerDesc.player_switch == 1)
-            {
-                isEffective = true;
-            }
-            else
-            {
-                isEffective = false;
-            }
+            isEffective = IsCareerOpen(m_selectCareer);
         }
         return isEffective;
     }
@@ -1747,6 +1737,9 @@ public class CreatePlayerPanel : UIScene
         ChooseCareer(career);
     }
 
+    /// <summary>
+    /// Only a PlayerDesc with player_switch == 1 is selectable. A missing row counts as closed.
+    /// </summary>
     private static bool IsCareerOpen(int career)
     {
         PlayerDesc playerDesc = PlayerDesc.Get(career);
