@@ -600,9 +600,7 @@ public class LoginModel
             msg.m_versionPro = 362;
             msg.m_time = DateTime.Now.Ticks;
             var md5str = userInfo.m_token + msg.m_time + msg.m_deviceId;
-            var md5bytes = Encoding.Default.GetBytes(md5str ?? string.Empty);
-            var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            msg.m_sign = BitConverter.ToString(md5.ComputeHash(md5bytes)).Replace("-", string.Empty).ToLower();
+            msg.m_sign = StringUtils.ConvertToMd5(md5str).ToLower();
             bool ret = Networker.Instance.SendMessage(msg);
 
             Log(string.Format("SendLoginLSRequest =>{0}, {1}, {2}", userInfo.m_userID, userInfo.m_userName, ret));
