@@ -150,8 +150,8 @@ public class QueueDataSystem<TKey,TValue>
     public void EndTickQueueDelegateSystem(TKey step)
     {
         // The current system stays current, whichever system is stopped.
-        TValue queue;
-        if (allQueue.TryGetValue(step, out queue))
+        TValue queue = GetTargetQueue(step);
+        if (queue != null)
 		{
             queue.EndTickQueueDelegateSystem();
 		}
