@@ -506,9 +506,8 @@ public class UniSoundSystem : MonoBehaviour
         UniSoundFX fx = this.GetSFXInfo(id);
         if ((id != SoundDef.UNIT_INVALID) && (fx != null))
         {
-            // The sound is treated as 3D only when both x and y are non-zero. A source exactly on
-            // either axis plays as 2D, and z is not checked.
-            bool ret = (x != 0) && (y != 0);
+            // The sound is treated as 3D unless its position is the origin (no position given).
+            bool ret = (x != 0) || (y != 0) || (z != 0);
 
             // Sound.xml must ensure
             if (fx.IsLoop())
@@ -539,7 +538,7 @@ public class UniSoundSystem : MonoBehaviour
         UniSoundFX fx = this.GetSFXInfo(id);
         if ((id != SoundDef.UNIT_INVALID) && (fx != null))
         {
-            bool ret = (x != 0) && (y != 0);
+            bool ret = (x != 0) || (y != 0) || (z != 0);
 
             // Sound.xml must ensure
             if (fx.IsLoop())

@@ -67,6 +67,12 @@ namespace Game.Tests
                 EventSound.play(EventSound.TEvent.OpenBag, false);
                 session.RunFrames(2);
                 Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_open" && s.isPlaying);
+                // One the world posts at a place on the ground (height 0) plays there in 3D, with
+                // the queue's 10..20 range.
+                Vector3 ground = new Vector3(12f, 0f, 7f);
+                Assert.True(UniSoundSystem.sharedInstance.PostSFX3d("ui_click", ref ground));
+                session.RunFrames(2);
+                Assert.Contains(UniSoundSystem.sharedInstance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "ui_click" && s.isPlaying && s.maxDistance == 20f && s.transform.position == ground);
 
                 // Settings from the main menu: the music switch turned off stops the music; saved
                 // (Save, then yes), it is kept in PlayerPrefs; "mail only from friends" turned on is
